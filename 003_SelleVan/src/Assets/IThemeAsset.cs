@@ -1,0 +1,19 @@
+using System;
+using Ellemex.Studio.Core;
+using Ellemex.Studio.Core.Assets;
+
+namespace SelleVan.Assets
+{
+    /// <summary>
+    /// Template asset with aspect ratio, default menu and HD flag on top of IAsset.
+    /// </summary>
+    public interface IThemeAsset : IAsset
+    {
+        Guid Guid { get; }
+        string GroupName { get; }
+        string TemplatePath { get; }
+        SelleVan.Common.VMDAspectRatio AspectRatio { get; }
+        string DefaultMenu { get; }
+        bool IsHD { get; }
+    }
+}

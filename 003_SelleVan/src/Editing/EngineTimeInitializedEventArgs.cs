@@ -1,0 +1,11 @@
+using System;
+
+namespace SelleVan.Editing
+{
+    public class EngineTimeInitializedEventArgs : EventArgs
+    {
+        public EngineTimeInitializedEventArgs()
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace SelleVan.Editing.Extensions
+{
+    /// <summary>
+    /// Pairs which transition (selected or random) with which clips (all or empty). It matches the
+    /// four Apply...Transition members of TimelineAction.
+    /// </summary>
+    public enum ApplyTransitionType
+    {
+        SelectedToAll,
+        SelectedToEmpty,
+        RandomToAll,
+        RandomToEmpty
+    }
+}

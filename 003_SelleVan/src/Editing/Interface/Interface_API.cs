@@ -1,0 +1,52 @@
+using SelleVan.Movie.Interface;
+using SelleVan.Assets.Interface;
+using SelleVan.MovieOption.Interface;
+using SelleVan.Utilities.UndoRedo;
+
+using MFEditing;
+using NEEPro;
+using SelleVan.EffectProperties;
+using SelleVan.Editing.EditToolImpl;
+using SelleVan.AssetsManager;
+using SelleVan.Effects;
+using SelleVan.Common;
+using SelleVan.Assets;
+using SelleVan.PlayerEngine;
+using SelleVan.Editing.Unity;
+using SelleVan.Movie;
+using System.Windows.Media.Animation;
+
+namespace SelleVan.Editing.Interface
+{
+    public enum EditingStatus
+    {
+        IsInEditing,
+        IsInLoading,
+        IsInUndoRedo,
+        IsOutEditing,
+        IsInApplyingMovieTheme,
+    }
+
+    /// <summary>
+    /// NoError is first and so 0; an unset value reads as success.
+    /// </summary>
+    public enum LoadError
+    {
+        NoError,
+        Unknown,
+        FilesLoadFailed,
+        HardwareCheckingFailed
+    }
+
+    /// <summary>
+    /// Groups a movie with its library, settings and undo History so they are handed around
+    /// together.
+    /// </summary>
+    public interface IEditItem
+    {
+        IMovie Movie { get; }
+        ILibrary Library { get; }
+        IMovieSetting Setting { get; }
+        History History { get; }
+    }
+}

@@ -1,0 +1,18 @@
+namespace SelleVan.Editing
+{
+	/// <summary>
+	/// Summary description for SegmentEffectType.
+	/// </summary>
+    public enum SegmentEffectType
+    {
+        /// <summary>
+        /// Original is 0 and so the default; the other values pick a segment treatment.
+        /// </summary>
+        Original = 0,
+        Blur = 1,
+        Mosaic = 2,
+        Image = 3,
+        Color = 4,
+        Desaturation = 5,
+    }
+}

@@ -1,0 +1,7 @@
+using SelleVan.Common;
+
+
+namespace SelleVan.Editing
+{
+    public class TimelineActionEvent : CompositeWpfEvent<TimelineActionEventArgs> { }
+}

@@ -1,0 +1,21 @@
+namespace SelleVan.EffectProperties.Interface
+{
+    public enum ChangeStateAction
+    {
+        /// <summary>
+        /// SmallerThanMin and LargerThanMax report a value outside the allowed range.
+        /// </summary>
+        Start,
+        Delta,
+        Completed,
+        SmallerThanMin,
+        LargerThanMax,
+    }
+
+    public enum PropertyAction
+    {
+        LinkItems,
+        ExpandPropertyTree,
+        ExpandSpecificNode,
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows.Media.Animation;
+
+using SelleVan.Editing.Interface;
+using SelleVan.Effects.Undo;
+
+namespace SelleVan.Movie.Interface
+{
+    /// <summary>
+    /// CustomName can be set, while IsCustom is read-only.
+    /// </summary>
+    public interface ICustomizableItem
+    {
+        bool IsCustom { get; }
+        string CustomName { get; set; }
+    }
+}

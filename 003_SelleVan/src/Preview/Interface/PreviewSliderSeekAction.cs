@@ -1,0 +1,44 @@
+using System.Windows.Media.Animation;
+using System.Windows;
+using SelleVan.Editing.Interface;
+using SelleVan.AssetsManager;
+using SelleVan.Effects;
+using SelleVan.Editing;
+using SelleVan.Common;
+using SelleVan.Utilities.UndoRedo;
+using SelleVan.Movie.Interface;
+using SelleVan.Movie;
+
+namespace SelleVan.Preview.Interface
+{
+    public enum PreviewSliderSeekAction
+    {
+        /// <summary>
+        /// Start, ongoing and end phases of a slider seek.
+        /// </summary>
+        SlideSeekStart,
+        SlideSeeking,
+        SlideSeekEnd,
+    }
+
+    public enum PlaybackCommand
+    {
+        /// <summary>
+        /// Cut jumps and frame steps each come in previous/next pairs.
+        /// </summary>
+        JumpToPreviousCut,
+        JumpToNextCut,
+        SeekToPreviousFrame,
+        SeekToNextFrame,
+        Stop,
+        JumpToFirstFrame,
+        JumpToLastFrame,
+    }
+
+    public enum PreTrimAction
+    {
+        SubClipGenerated,
+        ImageLenChanged,
+        ClipTrimed,
+    }
+}

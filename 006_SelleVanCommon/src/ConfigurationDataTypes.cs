@@ -1,0 +1,354 @@
+namespace SelleVan.Common
+{
+    using System;
+    using SelleVan.Common.Resources;
+
+    #region AMCCommands
+    /// <summary>
+    /// Members take implicit values from 0 in declaration order, so inserting a member renumbers
+    /// every command after it. Add new commands at the end.
+    /// </summary>
+    public enum AMCCommandId
+    {
+        MainWndLoaded = 0,
+        HostWndLoaded,
+        HostWndUnLoaded,
+        StartProject,
+        StartMovieProject,
+        PrepareExport,
+        StartExport,
+        AbortExport,
+        CanExit,
+        ConfirmEndSession,
+        Undo,
+        Redo,
+        OpenProject_NV,
+        OpenProject_Image,
+        OpenProject_WLMM,
+        SaveProject,
+        SaveAsProject,
+        CaptureToHardDisk,
+        BurnAgain,
+        ModifyAuthoringProject,
+        CaptureToDisc,
+        DiscImportProject,
+        StartNewProject,
+        EditCurrentDisc,
+        CaptureToDiscAgain,
+        EndBurn,
+        MainWndClosed,
+        DropZoneDropped,
+        ContentInstallCheck,
+        ApplicationSettingChanged,
+        HasTitles,
+        AutoSaveProject,
+        MainWndPreLoaded,
+        SwitchDiscFormat,
+        DiscFormatSwitched,
+        ConfirmSaveDocChanges,
+        StartPageLoaded,
+        EditingPageLoaded,
+        StartHandoverDVDPAL,
+        StartHandoverDVDNTSC,
+        StartHandoverBDPAL,
+        StartHandoverBDNTSC,
+        SavePackagedProject,
+        SaveTemplateProject,
+        OpenProject_Template,
+        Export_SelectExportTypeChanged,
+        Export_SelectFormatChanged,
+        Export_SelectProfileChanged,
+        Export_SelectPriorityChanged,
+        Export_COPYDATA_MSG,
+        Export_Server_HWND,
+        Export_BrowseOutputFile,
+        Export_PromptVSR,
+        Export_ExportFinish,
+        Export_ConfigureProfile,
+        Export_ConfigureProfileDone,
+        Export_ProfileUserChange,
+        Export_PrepareConfigureProfile,
+        PageSwitched,
+        RefreshExportTitle,
+        Export_SetSubtitleAttachment,
+    }
+
+    /// <summary>
+    /// Values run from 0 in declaration order, so reordering the members changes the number each
+    /// dialog maps to.
+    /// </summary>
+    public enum AMCDialogId
+    {
+        EraseDiscDlg = 0,
+        DiscInfoDlg,
+        KeysDlg,
+        HelpDlg,
+        DelEmptyMovieDlg,
+        FinalizeDiscDlg,
+        MakeCoverDlg,
+        AppSettingDlg,
+        RecordingFormatDlg,
+        KwikMediaDlg,
+    }
+
+    /// <summary>
+    /// Values are implicit from 0, so the order of declaration fixes the number of each page
+    /// command.
+    /// </summary>
+    public enum AMCPageCmdId
+    {
+        GetPreviousPageID = 0,
+        GetNextPageID,
+        GetPageReturnCode,
+        SetCurAndPrePage,
+        NextPage,
+        PreviousPage,
+        GetStartPageType,
+    }
+
+    public enum CmdType
+    {
+        UnknownCmd = 0,
+        ServerCmd,
+    }
+    #endregion AMCCommands
+
+    #region AVCHDMedium_Mode
+    public enum AVCHDMedium_Mode
+    {
+        AVCHDMM_None = 0,
+        AVCHDMM_WriteToDisc,
+        AVCHDMM_WriteToFolder,
+        AVCHDMM_WriteToMemoryStick,
+        AVCHDMM_WriteToSDCard,
+        AVCHDMM_WriteToUSBStick,
+    }
+    #endregion AVCHDMedium_Mode
+
+    #region BGRendering
+    public enum BGRenderingCodec
+    {
+        DV = 0,
+        Mpeg2,
+    }
+
+    public enum BGRenderingMode
+    {
+        Idle = 0,
+        Always,
+        Never,
+    }
+
+    public enum BGRenderingState
+    {
+        Started = 0,
+        Stopped,
+        Running,
+        Completed,
+    }
+    #endregion BGRendering
+
+    #region DefaultScaleType
+    public enum DefaultScaleType
+    {
+        FitToScreen = 0,
+        ScaleAndFit,
+        OriginalSize,
+    }
+    #endregion DefaultScaleType
+
+    #region DragStatus
+    public enum DragStatus
+    {
+        NotAllowed = 0,
+        Move,
+        Add,
+        ReplacePlaceholder,
+        Replace,
+    }
+    #endregion DragStatus
+
+    #region DropZoneProjectType
+    public enum DropZoneProjectType
+    {
+        None = 0,
+        OneClickVideoStory,
+        Editing,
+        Authoring,
+    }
+    #endregion DropZoneProjectType
+
+    #region FilterMode
+    public enum FilterMode
+    {
+        Unknown = 0,
+        All,
+        LastImported,
+        Used,
+        Unused,
+        MyFavorites,
+        SampleMusic,
+        MyMusic,
+    }
+    #endregion FilterMode
+
+    #region FrameRate
+    /// <summary>
+    /// Members are named rates, not numbers: FR_29_97 has the value 5, not 29.97. Convert through
+    /// an explicit mapping.
+    /// </summary>
+    public enum FrameRate
+    {
+        Unknown = 0,
+        Custom,
+        FR_23_976,
+        FR_24,
+        FR_25,
+        FR_29_97,
+        FR_50,
+        FR_59_94,
+    }
+    #endregion
+
+    #region FrameStruct
+    public enum FrameStruct
+    {
+        Unknown = 0,
+        Progressive,
+        Interlaced,
+    }
+    #endregion
+
+    #region AudioChannel
+    /// <summary>
+    /// Every value except Unknown equals the channel count, except CH_5_1, which is 6 for 5 main
+    /// channels plus one LFE channel.
+    /// </summary>
+    public enum AudioChannel
+    {
+        Unknown = 0,
+        Mono = 1,
+        Stereo = 2,
+        CH_3 = 3,
+        CH_4_0 = 4,
+        CH_5_0 = 5,
+        CH_5_1 = 6,
+    }
+    #endregion
+
+    #region AspectRatio
+    /// <summary>
+    /// Values are explicit and out of order: Custom is 4 while AR_2_1 is 5 and AR_9_16 is 6, so new
+    /// members must not reuse a number.
+    /// </summary>
+    public enum AspectRatio
+    {
+        Unknown = 0,
+        AR_4_3 = 1,
+        AR_16_9 = 2,
+        AR_2_1 = 5,
+        AR_221x100 = 3,
+        AR_9_16 = 6,
+        Custom = 4,
+    }
+    #endregion
+
+    #region AssetFormat
+    /// <summary>
+    /// Values are implicit from 0, so the vertical formats added last get 7 and 8. Inserting before
+    /// them would renumber them.
+    /// </summary>
+    public enum AssetFormat
+    {
+        Unknown = 0,
+        NTSC_4X3,
+        NTSC_16X9_SD,
+        NTSC_16X9_HD,
+        PAL_4X3,
+        PAL_16X9_SD,
+        PAL_16X9_HD,
+        /// <summary>
+        /// format for vertical video
+        /// </summary>
+        NTSC_9X16_HD,
+        /// <summary>
+        /// format for vertical video
+        /// </summary>
+        PAL_9X16_HD,
+    }
+
+    /// <summary>
+    /// Each factor is a separate bit, so a format is described by OR-ing them. For example, NTSC
+    /// 4:3 SD is IsSD|IsNTSC|Is4X3 = 0x000E.
+    /// </summary>
+    [Flags]
+    public enum AssetFormatFactor
+    {
+        None = 0x0000,
+        /// <summary>
+        /// Init is a bit of its own and can be tested apart from the format bits.
+        /// </summary>
+        Init = 0x0001,
+        IsSD = 0x0002,
+        IsNTSC = 0x0004,
+        Is4X3 = 0x0008,
+        Is9X16 = 0x0010,
+    }
+    #endregion
+
+    #region FullScreenMode
+    /// <summary>
+    /// Values start at 1, so default(FullScreenMode) is 0 and matches no named member.
+    /// </summary>
+    public enum FullScreenMode
+    {
+        FullScreenNormal = 1,
+        FullScreenExtend = 2,
+    }
+    #endregion FullScreenMode
+
+    #region RecodeStickDetection
+    public enum ExtDetectionType
+    {
+        Scene = 0,
+        Music,
+        Commercial,
+        Beat,
+    }
+    #endregion RecodeStickDetection
+
+    #region ExMediaDetection
+    public enum ExMediaDetectionOperation
+    {
+        Init = 0,
+        Start,
+        Abort,
+        Check,
+        Clear,
+    }
+    #endregion ExMediaDetection
+
+    #region ExEllemexDevice
+    public enum ExEllemexDeviceType
+    {
+        Import = 0,
+        VR,
+        Capture,
+    }
+    #endregion ExEllemexDevice
+
+    #region ExtSampleFormat
+    /// <summary>
+    /// Both interlace orders are separate bits; None (0) means no flag is set and must be tested by
+    /// equality, not HasFlag.
+    /// </summary>
+    [Flags]
+    public enum ExtSampleFormat
+    {
+        None                 = 0,
+        Progressive          = 0x00000001,
+        InterlaceTopFirst    = 0x00000002,
+        InterlaceBottomFirst = 0x00000004,
+    }
+    #endregion ExtSampleFormat
+}

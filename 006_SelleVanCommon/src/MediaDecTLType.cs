@@ -1,0 +1,29 @@
+namespace SelleVan.Common
+{
+    #region TimelineEnum
+    /// <summary>
+    /// Relative position of a frame
+    /// </summary>
+    public enum TLFramePos
+    {
+        /// <summary>
+        /// The negative values mark relative positions and cannot be confused with real frame
+        /// indexes, which are zero or more.
+        /// </summary>
+        TLFramePos_INVALID = -1,
+        TLFramePos_PREVIOUS = -240,
+        TLFramePos_NEXT = -241,
+    }
+
+    /// <summary>
+    /// Geometry type
+    /// </summary>
+    public enum TLGeometry
+    {
+        TLGeometry_UNKNOWN = 0,
+        TLGeometry_RECTANGLE,
+        TLGeometry_ELLIPSE,
+    }
+    #endregion
+
+}

@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+
+namespace SelleVan.Common
+{
+	public class XMLNode
+    {
+		public string Name;
+		public string Value;
+
+		public XMLNode()
+        {
+		}
+	}
+	public class XMLFileHelper
+    {
+		private XmlDocument xmlDocument;
+
+		private XmlElement xmlFilesNode;
+
+		private XmlElement xmlRoot;
+
+		/// <summary>
+		/// Builds an empty document with a version 1 root; WriteXMLCount only works after this
+		/// call.
+		/// </summary>
+		public void CreateXMLFile()
+        {
+			try
+            {
+                xmlDocument = new XmlDocument();
+				// The declaration must be appended before the root element, so that it is the
+				// first node of the document.
+				xmlDocument.AppendChild(xmlDocument.CreateXmlDeclaration("1.0", "utf-8", null));
+				xmlRoot = xmlDocument.CreateElement("root");
+				xmlRoot.SetAttribute("version", "1");
+				xmlDocument.AppendChild(xmlRoot);
+			}
+			catch(Exception exception)
+            {
+				NVTrace.ExceptionOutput(exception);
+			}
+		}
+
+		public void WriteXMLCount(int count)
+        {
+			try
+            {
+				if (xmlDocument != null && xmlRoot != null)
+                {
+					xmlFilesNode = xmlDocument.CreateElement("Files");
+					xmlFilesNode.SetAttribute("count", count.ToString());
+					xmlRoot.AppendChild(xmlFilesNode);
+				}
+			}
+			catch(Exception exception)
+            {
+				NVTrace.ExceptionOutput(exception);
+			}
+		}
+
+		public void Save(string file)
+        {
+			try
+            {
+				if (File.Exists(file))
+                {
+					// The old file is removed first, so a failed save afterwards leaves no file at
+					// all.
+					File.Delete(file);
+				}
+				xmlDocument.Save(file);
+			}
+			catch(Exception exception)
+            {
+				NVTrace.ExceptionOutput(exception);
+			}
+		}
+
+		public void Load(string filePath)
+        {
+			try
+            {
+				xmlDocument = new XmlDocument();
+				// A null resolver keeps the loader from fetching external DTDs or entities named
+				// in the file.
+				xmlDocument.XmlResolver = null;
+				xmlDocument.Load(filePath);
+			}
+			catch(Exception exception)
+            {
+				NVTrace.ExceptionOutput(exception);
+			}
+		}
+
+		/// <summary>
+		/// Reads from "Root", which is case-sensitive and differs from the "root" element
+		/// CreateXMLFile writes, so a document built here gives an empty list. Folder entries come
+		/// first, then File entries.
+		/// </summary>
+		public List<XMLNode> ReadContent()
+        {
+			List<XMLNode> lists = new List<XMLNode>();
+			if (xmlDocument != null)
+            {
+				XmlNode nodes = xmlDocument.SelectSingleNode("Root");
+				if (nodes == null)
+                {
+					return lists;
+				}
+				XmlNode nodes1 = nodes.SelectSingleNode("Folders");
+				if (nodes1 != null)
+                {
+                    foreach (var obj in nodes1.SelectNodes("Folder"))
+                    {
+                        XmlNode nodes2 = obj as XmlNode;
+                        if (nodes2 != null)
+                        {
+                            string name = nodes2.Name;
+                            string innerText = nodes2.InnerText;
+                            lists.Add(new XMLNode()
+                            {
+                                Name = name,
+                                Value = innerText
+                            });
+                        }
+                    }
+				}
+				XmlNode nodes3 = nodes.SelectSingleNode("Files");
+				if (nodes3 != null)
+                {
+                    foreach (var obj in nodes3.SelectNodes("File"))
+                    {
+                        XmlNode nodes4 = obj as XmlNode;
+                        if (nodes4 != null)
+                        {
+                            string names = nodes4.Name;
+                            string str = nodes4.InnerText;
+                            lists.Add(new XMLNode()
+                            {
+                                Name = names,
+                                Value = str
+                            });
+                        }
+                    }
+				}
+			}
+			return lists;
+		}
+
+		public string ReadItemValue(string name)
+        {
+			if (xmlDocument != null)
+            {
+				XmlNode nodes = xmlDocument.SelectSingleNode("Root");
+				if (nodes == null)
+                {
+					return null;
+				}
+				XmlNode nodes1 = nodes.SelectSingleNode(name);
+				if (nodes1 != null)
+                {
+					string str = nodes1.InnerText;
+					char[] chrArray = new char[]
+					{
+						'\r',
+						'\t'
+					};
+					// Only carriage returns and tabs are trimmed; spaces and line feeds are kept.
+					str = str.TrimStart(chrArray);
+					str = str.TrimEnd(chrArray);
+					return str;
+				}
+			}
+			return null;
+		}
+	}
+}

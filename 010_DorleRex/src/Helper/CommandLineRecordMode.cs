@@ -1,0 +1,8 @@
+namespace DorleRex.Helper
+{
+    public enum CommandLineRecordMode
+    {
+        FullScreen,
+        Window
+    }
+}

@@ -1,0 +1,13 @@
+namespace DorleRex.Helper
+{
+    /// <summary>
+    /// Drop outcome the drag feedback is based on; NotAllowed rejects the drop.
+    /// </summary>
+    public enum DragStatus
+    {
+        NotAllowed,
+        Move,
+        Add,
+        ReplacePlaceholder
+    }
+}

@@ -1,0 +1,527 @@
+using DorleRex.Helper;
+using DorleRex.Playback;
+using DorleRex.Timeline.Helper;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+
+namespace DorleRex.Timeline.ViewModels
+{
+	/// <summary>
+	/// Clip on the video track. StartTime/EndTime place it on the timeline;
+	/// StartTimeInFile/EndTimeInFile place it in the recorded file, so the two ranges have the same
+	/// length but may sit at different offsets.
+	/// </summary>
+	public class TrimItem : VisualItem
+	{
+		private bool preSelected;
+
+		private bool isTrimming;
+
+		private FrameworkElement _view;
+
+		private Point _startPoint;
+
+		private long startTime;
+
+		private long endTime;
+
+		private bool isSelected;
+
+		private ObservableCollection<FrameWithIndex> _timelineFrames;
+
+		public override long StartTime
+		{
+			get
+			{
+				return this.startTime;
+			}
+			set
+			{
+				// Setting the same value raises no notifications, so bindings to the frame and
+				// duration properties stay quiet.
+				bool flag = this.startTime == value;
+				if (!flag)
+				{
+					this.startTime = value;
+					// The display frame follows the committed start, which drops any preview left
+					// over from an edge drag.
+					this.DisplayStartTimeFrame = this.StartTimeFrame;
+					base.ReportPropertyChanged("StartTime");
+					base.ReportPropertyChanged("StartTimeFrame");
+					base.ReportPropertyChanged("DisplayStartTimeFrame");
+					base.ReportPropertyChanged("Duration");
+				}
+			}
+		}
+
+		public override long StartTimeFrame
+		{
+			get
+			{
+				return RefTime.DurationToFrameCount(this.startTime, base.Timeline.FrameRate);
+			}
+		}
+
+		public override long EndTime
+		{
+			get
+			{
+				return this.endTime;
+			}
+			set
+			{
+				bool flag = this.endTime == value;
+				if (!flag)
+				{
+					this.endTime = value;
+					this.DisplayEndTimeFrame = this.EndTimeFrame;
+					base.ReportPropertyChanged("EndTime");
+					base.ReportPropertyChanged("EndTimeFrame");
+					base.ReportPropertyChanged("DisplayEndTimeFrame");
+					base.ReportPropertyChanged("Duration");
+				}
+			}
+		}
+
+		public override long EndTimeFrame
+		{
+			get
+			{
+				return RefTime.DurationToFrameCount(this.endTime, base.Timeline.FrameRate);
+			}
+		}
+
+		public long StartTimeInFile { get; set; }
+
+		public long EndTimeInFile { get; set; }
+
+		public override bool IsSelected
+		{
+			get
+			{
+				return this.isSelected;
+			}
+			set
+			{
+				bool flag = this.isSelected != value;
+				if (flag)
+				{
+					this.isSelected = value;
+					base.ReportPropertyChanged("IsSelected");
+				}
+			}
+		}
+
+		public ObservableCollection<FrameWithIndex> TimelineFrames
+		{
+			get
+			{
+				return this._timelineFrames;
+			}
+		}
+
+		public void ClearThumbnails()
+		{
+			foreach (FrameWithIndex frame in this.TimelineFrames)
+			{
+				frame.Dispose();
+			}
+			this.TimelineFrames.Clear();
+		}
+
+		public void UpdateTimelineFrames()
+		{
+			base.ReportPropertyChanged("TimelineFrames");
+		}
+
+		public TrimItem(long startTime, long endTime, TimelineViewModel timelineViewModel) : base(timelineViewModel, timelineViewModel.VideoTrack)
+		{
+			this.EffectType = EffectType.None;
+			// Both pairs start out equal; they only drift apart once a cut or trim shifts the clip
+			// along the timeline.
+			this.StartTime = (this.StartTimeInFile = startTime);
+			this.EndTime = (this.EndTimeInFile = endTime);
+			this._timelineFrames = new ObservableCollection<FrameWithIndex>();
+		}
+
+		protected override void OnLoaded(object sender)
+		{
+			FrameworkElement frameworkElement = sender as FrameworkElement;
+			bool flag = frameworkElement != null;
+			if (flag)
+			{
+				this._view = frameworkElement;
+				frameworkElement.PreviewMouseLeftButtonDown += this.Element_PreviewMouseLeftButtonDown;
+				frameworkElement.PreviewMouseLeftButtonUp += this.Element_PreviewMouseLeftButtonUp;
+				frameworkElement.PreviewMouseRightButtonDown += this.Element_PreviewMouseRightButtonDown;
+				Thumb thumb = frameworkElement.FindName("ItemLeftThumb") as Thumb;
+				Thumb thumb2 = frameworkElement.FindName("ItemRightThumb") as Thumb;
+				bool flag2 = thumb != null;
+				if (flag2)
+				{
+					thumb.DragDelta += new DragDeltaEventHandler(this.LeftThumb_DragDelta);
+					thumb.DragStarted += new DragStartedEventHandler(this.LeftThumb_DragStarted);
+					thumb.DragCompleted += new DragCompletedEventHandler(this.LeftThumb_DragCompleted);
+				}
+				bool flag3 = thumb2 != null;
+				if (flag3)
+				{
+					thumb2.DragDelta += new DragDeltaEventHandler(this.RightThumb_DragDelta);
+					thumb2.DragStarted += new DragStartedEventHandler(this.RightThumb_DragStarted);
+					thumb2.DragCompleted += new DragCompletedEventHandler(this.RightThumb_DragCompleted);
+				}
+			}
+		}
+
+		private void Element_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+		{
+			// No selection changes while an item is being added or a trim is running.
+			bool flag = this.Timeline.IsAddingVisualItem || this.Timeline.IsTrimming;
+			if (!flag)
+			{
+				// A click on an item that was already selected at mouse-down narrows the selection
+				// on release, so a press that starts a drag keeps the group selected.
+				bool flag2 = this.IsSelected && this.preSelected;
+				if (flag2)
+				{
+					bool flag3 = Keyboard.Modifiers != ModifierKeys.Control;
+					if (flag3)
+					{
+						// A plain click keeps only this item; with Ctrl, the item is toggled off.
+						this.Track.UnSelectOthers(this);
+					}
+					else
+					{
+						this.Track.SetSelector(this, false, true);
+					}
+				}
+			}
+		}
+
+		protected override void OnUnLoaded(object sender)
+		{
+			FrameworkElement frameworkElement = sender as FrameworkElement;
+			bool flag = frameworkElement != null;
+			if (flag)
+			{
+				this._view = null;
+				frameworkElement.PreviewMouseLeftButtonDown -= this.Element_PreviewMouseLeftButtonDown;
+				frameworkElement.PreviewMouseLeftButtonUp -= this.Element_PreviewMouseLeftButtonUp;
+				frameworkElement.PreviewMouseRightButtonDown -= this.Element_PreviewMouseRightButtonDown;
+				Thumb thumb = frameworkElement.FindName("ItemLeftThumb") as Thumb;
+				Thumb thumb2 = frameworkElement.FindName("ItemRightThumb") as Thumb;
+				bool flag2 = thumb != null;
+				if (flag2)
+				{
+					thumb.DragDelta -= new DragDeltaEventHandler(this.LeftThumb_DragDelta);
+					thumb.DragStarted -= new DragStartedEventHandler(this.LeftThumb_DragStarted);
+					thumb.DragCompleted -= new DragCompletedEventHandler(this.LeftThumb_DragCompleted);
+				}
+				bool flag3 = thumb2 != null;
+				if (flag3)
+				{
+					thumb2.DragDelta -= new DragDeltaEventHandler(this.RightThumb_DragDelta);
+					thumb2.DragStarted -= new DragStartedEventHandler(this.RightThumb_DragStarted);
+					thumb2.DragCompleted -= new DragCompletedEventHandler(this.RightThumb_DragCompleted);
+				}
+			}
+		}
+
+		private void Element_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+		{
+			bool flag = this.Timeline.IsAddingVisualItem || this.Timeline.IsTrimming;
+			if (!flag)
+			{
+				// An item not yet selected is selected at mouse-down, and preSelected stays false
+				// so the mouse-up that follows leaves it selected.
+				bool flag2 = !this.IsSelected;
+				if (flag2)
+				{
+					bool flag3 = Keyboard.Modifiers != ModifierKeys.Control;
+					if (flag3)
+					{
+						this.Timeline.ClearAllSelectors();
+					}
+					else
+					{
+						// Ctrl extends the selection, but only within this track.
+						this.Timeline.UnSelectOtherTrack(this.Track);
+					}
+					this.Track.SetSelector(this, true, true);
+					this.preSelected = false;
+				}
+				else
+				{
+					this.preSelected = true;
+				}
+			}
+		}
+
+		private void Element_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
+		{
+			bool flag = !this.IsSelected;
+			if (flag)
+			{
+				this.Timeline.ClearAllSelectors();
+				this.Track.SetSelector(this, true, true);
+			}
+		}
+
+		private void RightThumb_DragStarted(object sender, DragStartedEventArgs e)
+		{
+			this.isTrimming = true;
+			this.Timeline.IsDragging = true;
+			// finalTime starts at the current edge, so a drag that never moves compares equal when
+			// it ends and commits nothing.
+			this.finalTime = this.EndTimeFrame;
+			bool flag = this.Timeline.PlaybackController.MediaPlayerState == MediaPlayerState.Play;
+			if (flag)
+			{
+				this.Timeline.PlaybackController.Pause();
+			}
+			// Playback stops pushing the playhead position while the drag seeks to preview the
+			// edge.
+			this.Timeline.PlaybackController.IsUpdatePosition = false;
+			Grid grid = FrameworkElementExtension.FindParentByName(this._view, "TimelineGrid") as Grid;
+			bool flag2 = grid != null;
+			if (flag2)
+			{
+				double mouseX = Mouse.GetPosition(grid).X;
+				// TrimOffset is the pixel gap between the edge and the pointer, in TimelineGrid
+				// coordinates.
+				this.Timeline.TrimOffset = TimeLineConstant.ConvertTimeToUIWidth(this.Timeline.Zoom, this.EndTimeFrame) - mouseX;
+			}
+			// The right handle measures from the item view; the left handle measures from
+			// TimelineGrid.
+			this._startPoint = Mouse.GetPosition(this._view);
+		}
+
+		private void RightThumb_DragDelta(object sender, DragDeltaEventArgs e)
+		{
+			Point position = Mouse.GetPosition(this._view);
+			double offset = position.X - this._startPoint.X;
+			// The offset is rounded to the zoom's UI-width step before it becomes a frame count.
+			offset = TimeLineConstant.GetRoundUIWidthFromUIWidth(this.Timeline.Zoom, offset);
+			bool flag = this.isTrimming;
+			if (flag)
+			{
+				long newTime = TimeLineConstant.ConvertUIWidthToTime(this.Timeline.Zoom, offset) + this.EndTimeFrame;
+				double distance = Math.Abs(TimeLineConstant.ConvertTimeToUIWidth(this.Timeline.Zoom, newTime) - TimeLineConstant.ConvertTimeToUIWidth(this.Timeline.Zoom, this.Timeline.CurrentTime));
+				// The edge snaps to the playhead when the two are within 10 pixels at the current
+				// zoom.
+				bool flag2 = distance <= 10.0;
+				if (flag2)
+				{
+					newTime = this.Timeline.CurrentTime;
+					this.Timeline.IsSnapped = true;
+				}
+				else
+				{
+					this.Timeline.IsSnapped = false;
+				}
+				long start = this.StartTimeFrame;
+				long end = this.EndTimeFrame;
+				// The edge may only move inward. A target past either end is clamped, chosen by
+				// the sign of the drag.
+				bool flag3 = newTime <= end && newTime >= start;
+				if (flag3)
+				{
+					this.finalTime = newTime;
+				}
+				else if (offset > 0.0)
+				{
+					this.finalTime = end;
+				}
+				else
+				{
+					this.finalTime = start;
+				}
+				// Only the display value changes during a drag; EndTime is untouched until the
+				// drag completes.
+				this.DisplayEndTimeFrame = this.finalTime;
+				this.Timeline.Seek(this.DisplayEndTimeFrame, true);
+				base.ReportPropertyChanged("DisplayEndTimeFrame");
+				base.ReportPropertyChanged("DisplayDuration");
+			}
+		}
+
+		private void RightThumb_DragCompleted(object sender, DragCompletedEventArgs e)
+		{
+			bool flag = this.isTrimming;
+			if (flag)
+			{
+				this.isTrimming = false;
+				// The edge has not moved, so nothing is committed and the drag state is simply
+				// cleared.
+				bool flag2 = this.EndTimeFrame != this.finalTime;
+				if (flag2)
+				{
+					this.DisplayEndTimeFrame = this.EndTimeFrame;
+					VideoTrack videoTrack = (VideoTrack)this.Track;
+					TrimItem removedItem = null;
+					// Dragging the right edge onto the start removes the whole clip. AddUndo saves
+					// the clip list here because no Cut runs.
+					bool flag3 = this.StartTimeFrame == this.finalTime;
+					if (flag3)
+					{
+						removedItem = this;
+						videoTrack.AddUndo();
+					}
+					else
+					{
+						// A right-edge trim is a cut at finalTime followed by deleting the right
+						// part, parts[1]. Cut returns null when finalTime is 0 or at or past the
+						// timeline end.
+						List<TrimItem> parts = videoTrack.Cut(this.finalTime, true);
+						bool flag4 = parts != null && parts.Count > 1;
+						if (flag4)
+						{
+							removedItem = parts[1];
+						}
+					}
+					bool flag5 = removedItem != null;
+					if (flag5)
+					{
+						List<PropertyUndoRedoOperation> operations = new List<PropertyUndoRedoOperation>();
+						List<PropertyUndoRedoOperation> trimOperations = videoTrack.Trim(new List<VisualItem> { removedItem }, true);
+						this.Timeline.GetTimelineThumbnails(true, null);
+						operations.AddRange(trimOperations);
+						VideoEditHistory.AddHistory(operations);
+						// finalTime is reset to -1 only after a commit; an unmoved drag or a
+						// failed cut leaves it as it was.
+						this.finalTime = -1L;
+					}
+				}
+				else
+				{
+					this.Timeline.IsDragging = false;
+				}
+				this.Timeline.TrimOffset = 0.0;
+			}
+			// The snap indicator is cleared even when isTrimming was false.
+			this.Timeline.IsSnapped = false;
+		}
+
+		private void LeftThumb_DragStarted(object sender, DragStartedEventArgs e)
+		{
+			this.isTrimming = true;
+			this.Timeline.IsDragging = true;
+			this.finalTime = this.StartTimeFrame;
+			bool flag = this.Timeline.PlaybackController.MediaPlayerState == MediaPlayerState.Play;
+			if (flag)
+			{
+				this.Timeline.PlaybackController.Pause();
+			}
+			this.Timeline.PlaybackController.IsUpdatePosition = false;
+			Grid grid = FrameworkElementExtension.FindParentByName(this._view, "TimelineGrid") as Grid;
+			bool flag2 = grid != null;
+			if (flag2)
+			{
+				double mouseX = Mouse.GetPosition(grid).X;
+				this.Timeline.TrimOffset = TimeLineConstant.ConvertTimeToUIWidth(this.Timeline.Zoom, this.StartTimeFrame) - mouseX;
+			}
+			// This point is taken in TimelineGrid coordinates, matching LeftThumb_DragDelta.
+			this._startPoint = Mouse.GetPosition(grid);
+		}
+
+		private void LeftThumb_DragDelta(object sender, DragDeltaEventArgs e)
+		{
+			Grid grid = FrameworkElementExtension.FindParentByName(this._view, "TimelineGrid") as Grid;
+			Point position = Mouse.GetPosition(grid);
+			double offset = position.X - this._startPoint.X;
+			offset = TimeLineConstant.GetRoundUIWidthFromUIWidth(this.Timeline.Zoom, offset);
+			bool flag = this.isTrimming;
+			if (flag)
+			{
+				long newTime = TimeLineConstant.ConvertUIWidthToTime(this.Timeline.Zoom, offset) + this.StartTimeFrame;
+				double distance = Math.Abs(TimeLineConstant.ConvertTimeToUIWidth(this.Timeline.Zoom, newTime) - TimeLineConstant.ConvertTimeToUIWidth(this.Timeline.Zoom, this.Timeline.CurrentTime));
+				bool flag2 = distance <= 10.0;
+				if (flag2)
+				{
+					newTime = this.Timeline.CurrentTime;
+					this.Timeline.IsSnapped = true;
+				}
+				else
+				{
+					this.Timeline.IsSnapped = false;
+				}
+				long start = this.StartTimeFrame;
+				long end = this.EndTimeFrame;
+				bool flag3 = newTime <= end && newTime >= start;
+				if (flag3)
+				{
+					this.finalTime = newTime;
+				}
+				else if (offset > 0.0)
+				{
+					this.finalTime = end;
+				}
+				else
+				{
+					this.finalTime = start;
+				}
+				this.DisplayStartTimeFrame = this.finalTime;
+				this.Timeline.Seek(this.DisplayStartTimeFrame, true);
+				base.ReportPropertyChanged("DisplayStartTimeFrame");
+				base.ReportPropertyChanged("DisplayDuration");
+			}
+		}
+
+		private void LeftThumb_DragCompleted(object sender, DragCompletedEventArgs e)
+		{
+			bool flag = this.isTrimming;
+			if (flag)
+			{
+				this.isTrimming = false;
+				bool flag2 = this.StartTimeFrame != this.finalTime;
+				if (flag2)
+				{
+					this.DisplayStartTimeFrame = this.StartTimeFrame;
+					VideoTrack videoTrack = (VideoTrack)this.Track;
+					TrimItem removedItem = null;
+					// Dragging the left edge onto the end removes the whole clip.
+					bool flag3 = this.EndTimeFrame == this.finalTime;
+					if (flag3)
+					{
+						removedItem = this;
+						videoTrack.AddUndo();
+					}
+					else
+					{
+						// A left-edge trim is a cut at finalTime followed by deleting the left
+						// part, parts[0].
+						List<TrimItem> parts = videoTrack.Cut(this.finalTime, true);
+						bool flag4 = parts != null && parts.Count > 1;
+						if (flag4)
+						{
+							removedItem = parts[0];
+						}
+					}
+					bool flag5 = removedItem != null;
+					if (flag5)
+					{
+						List<PropertyUndoRedoOperation> operations = new List<PropertyUndoRedoOperation>();
+						List<PropertyUndoRedoOperation> trimOperations = videoTrack.Trim(new List<VisualItem> { removedItem }, true);
+						this.Timeline.GetTimelineThumbnails(true, null);
+						operations.AddRange(trimOperations);
+						VideoEditHistory.AddHistory(operations);
+						this.finalTime = -1L;
+					}
+				}
+				else
+				{
+					this.Timeline.IsDragging = false;
+				}
+				this.Timeline.TrimOffset = 0.0;
+			}
+			this.Timeline.IsSnapped = false;
+		}
+
+		private long finalTime = -1L;
+	}
+}

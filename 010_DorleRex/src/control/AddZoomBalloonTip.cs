@@ -1,0 +1,20 @@
+using System.Windows.Controls.Primitives;
+
+namespace DorleRex.control
+{
+    public class AddZoomBalloonTip: BalloonTip
+    {
+        protected override bool IsShowBalloonTip()
+        {
+            // Shown only while the saved setting is still true.
+            return CommonSettings.Instance.IsShowAddZoomToolTip;
+        }
+
+        public override void CloseBalloonTip()
+        {
+            // Dismissal is persisted immediately so the hint stays hidden in later sessions.
+            CommonSettings.Instance.IsShowAddZoomToolTip = false;
+            CommonSettings.Instance.Save();
+        }
+    }
+}

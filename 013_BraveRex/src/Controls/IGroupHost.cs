@@ -1,0 +1,11 @@
+using System.Windows;
+namespace BraveRex.Controls
+{
+    /// <summary>
+    /// Gives access to the element that hosts a group.
+    /// </summary>
+    public interface IGroupHost
+    {
+        FrameworkElement Panel { get; }
+    }
+}

@@ -1,0 +1,13 @@
+using BackItUp.Theme.Models;
+using Microsoft.Practices.Prism.Events;
+
+namespace BackItUp.Theme.Events
+{
+    /// <summary>
+    /// To handle shell content changed event
+    /// </summary>
+    public class ShellContentChangedEvent : CompositePresentationEvent<ShellContent>
+    {
+
+    }
+}

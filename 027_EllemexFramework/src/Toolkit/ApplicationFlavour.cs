@@ -1,0 +1,19 @@
+namespace Ellemex.Framework.Toolkit
+{
+    /// <summary>
+    /// Represent an application flavour type.
+    /// </summary>
+    public enum ApplicationFlavour
+    {
+        /// <summary>Reserved</summary>
+        Full = 0,
+        /// <summary>Reserved</summary>
+        Lite,
+        /// <summary>Reserved</summary>
+        Essentials,
+        /// <summary>Reserved</summary>
+        Trial,
+        /// <summary>Reserved</summary>
+        Free
+    }
+}

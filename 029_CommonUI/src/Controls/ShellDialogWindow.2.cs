@@ -1,0 +1,48 @@
+using System.Windows;
+
+namespace CommonUI.Controls
+{
+    /// <summary>
+    /// Footer button layouts for a shell dialog.
+    /// </summary>
+    public enum ShellDialogFooterButtonLayout
+    {
+        Default,
+
+        SplitThree
+    }
+
+    public enum IndicatorStatus
+    {
+        None,
+
+        Pending,
+
+        Running,
+
+        Done,
+
+        Failed
+    }
+
+    /// <summary>
+    /// Dialog size classes, largest to smallest.
+    /// </summary>
+    public enum DialogType
+    {
+        Max,
+
+        Standard,
+
+        Min
+    }
+
+    internal enum ShellDialogWidthProfile
+    {
+        Titled,
+
+        Inline,
+
+        Content
+    }
+}

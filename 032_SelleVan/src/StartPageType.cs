@@ -1,0 +1,14 @@
+namespace SelleVan
+{
+    /// <summary>
+    /// Explicit values keep each menu variant's number fixed if members are reordered.
+    /// </summary>
+    public enum StartPageType
+    {
+        NormalMenu=0,
+        CaptureToHardDiscContinueMenu = 1,
+        EditContinueMenu = 2,
+        BurnContinueMenu = 3,
+        RecordToDiscContinueMenu = 4
+    }
+}

@@ -1,0 +1,10 @@
+namespace MiniHub.ViewModels
+{
+    /// <summary>
+    /// Declares no members, so instances carry no state.
+    /// </summary>
+    public class ClearAllSelectedTagsItemViewModel
+    {
+
+    }
+}

@@ -1,0 +1,33 @@
+namespace CymeLix.NET.AI.Executer
+{
+    /// <summary>
+    /// Ordered stages of a run; handlers set Step as they begin their stage.
+    /// </summary>
+    public enum ExecutionStep
+    {
+        /// <summary>
+        /// To be executed.
+        /// </summary>
+        Pending,
+
+        /// <summary>
+        /// Upload image.
+        /// </summary>
+        Upload,
+
+        /// <summary>
+        /// Execute task.
+        /// </summary>
+        Execute,
+
+        /// <summary>
+        /// Download images from the service.
+        /// </summary>
+        Download,
+
+        /// <summary>
+        /// All steps have completed.
+        /// </summary>
+        Completed,
+    }
+}

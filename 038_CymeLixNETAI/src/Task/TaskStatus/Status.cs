@@ -1,0 +1,3 @@
+namespace CymeLix.NET.AI.Task.TaskStatus
+{
+}

@@ -1,0 +1,28 @@
+using System.Runtime.CompilerServices;
+using System.Windows;
+
+
+namespace MFEditing
+{
+    /// <summary>
+    /// Values are grouped by range: 1-4 decoding failures, 100 hardware support, 1000-1003 missing
+    /// video extensions.
+    /// </summary>
+    public enum MFEditingErrorCode : int
+    {
+        NoError                         = 0,
+        UnexpectedError                 = 1,
+        VideoSoftwareDecodeError        = 2,
+        VideoHardwareDecodeError        = 3,
+        AudioDecodeError                = 4,
+        DX11NotSupported                = 100,
+        MPEG2VideoExtensionNotFound     = 1000,
+        HEVCVideoExtensionNotFound      = 1001,
+        VP9VideoExtensionNotFound       = 1002,
+        AV1VideoExtensionNotFound       = 1003,
+        /// <summary>
+        /// Evaluates to 10000, clear of the other ranges.
+        /// </summary>
+        OutofMemoryError                = 1000 * 10,
+    };
+}

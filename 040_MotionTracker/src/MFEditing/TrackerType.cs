@@ -1,0 +1,21 @@
+using System.Runtime.CompilerServices;
+
+namespace MFEditing
+{
+    /// <summary>
+    /// Each mode has an explicit number, so reordering members never changes a value.
+    /// </summary>
+    public enum TrackerType : int
+    {
+        SingleObjectTracker         = 0,
+        SingleObjectReverseTracker  = 1,
+        /// <summary>
+        /// Runs in both directions, combining the forward and reverse modes.
+        /// </summary>
+        SingleObjectBidirectionTracker = 2,
+        SingleStepTracker           = 3,
+        SingleStepReverseTracker    = 4,
+        FaceTracker                 = 5,
+        FaceTrackerMultiThreadV1    = 6,
+    }
+}

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+using Utilities;
+using BIUCore;
+using BIUCore.Models;
+using BIUCore.DataManager;
+
+namespace LocalFileRestore.Runner
+{
+    /// <summary>
+    /// Restores from a backup catalog. The format flag and version number come straight from the
+    /// restore data.
+    /// </summary>
+    public class NbiDataRestore : BaseRestore
+    {        
+        protected RestoreJob restoreJob = null;
+
+        public NbiDataRestore(RestoreData resData) : base(resData){ }
+
+        #region Start
+        /// <summary>
+        /// Each call creates a new job and replaces restoreJob. Stop then reaches only the latest
+        /// one.
+        /// </summary>
+        public override bool Start()
+        {
+            //Don't check job exist in manager,because we only need run it once...
+            StartRestore();
+
+            return true;
+        }
+        #endregion
+
+        #region Stop
+        /// <summary>
+        /// Force-stops the job that Start created.
+        /// </summary>
+        public override bool Stop()
+        {
+            if(this.restoreJob != null)
+            {
+                UIJobManagerInstance.ForceStop(this.restoreJob);
+            }
+
+            return true;
+        }
+        #endregion
+
+        /// <summary>
+        /// Builds the job, subscribes to its status events, then adds it to the manager and
+        /// force-starts it. Subscribing before the start lets the handlers receive the start event.
+        /// Exceptions are logged, not rethrown.
+        /// </summary>
+        private void StartRestore()
+        {
+            try
+            {
+                this.restoreJob = Job.CreateNewJob(JobType.Restore) as RestoreJob;
+                this.restoreJob.CreatedTime = DateTime.Now;
+                this.restoreJob.IsActived = true;
+                this.restoreJob.JobName = _restoreData.JobName;
+                
+                this.restoreJob.TargetPath = _restoreData.TargetPath;
+
+                if (this.restoreJob.RestoreOption == null)
+                {
+                    this.restoreJob.RestoreOption = new RestoreOption();
+                }
+
+                // Disc sources use the optical target; everything else uses the local target.
+                this.restoreJob.JobTarget = _restoreData.IsCD ? JobTarget.Optical : JobTarget.Local;
+                this.restoreJob.IsOldFormatVersion = _restoreData.IsOldVersion;
+                this.restoreJob.OldVersionNumber = _restoreData.OldVersionNumber;
+
+                //fixed restore issue for cd
+                this.restoreJob.RestoreOption.ConflictOpt = ConflictOption.Overwrite;
+                // Defaults to archive output. This is cleared below when the level is None or
+                // CatalogOnly.
+                this.restoreJob.RestoreOption.IsArchive = true;
+                this.restoreJob.RestoreOption.OnlineUserEmail = String.Empty;
+
+                this.restoreJob.RestoreOption.CompressLevel = _restoreData.CompressLevel;
+                this.restoreJob.RestoreOption.IsNeedPassword = _restoreData.IsNeedPassword;
+                this.restoreJob.RestoreOption.Password = _restoreData.Password;
+
+                this.restoreJob.BackupArchivePath = _restoreData.BackupArchivePath;
+
+                if (this.restoreJob.RestoreOption.CompressLevel == CompressLevel.None ||
+                    this.restoreJob.RestoreOption.CompressLevel == CompressLevel.CatalogOnly)
+                {
+                    this.restoreJob.RestoreOption.IsArchive = false;
+                }
+
+                if (this.restoreJob.SelectedFileList == null)
+                {
+                    this.restoreJob.SelectedFileList = new List<RestoreFile>();
+                }
+                // One RestoreFile per root folder. An empty list adds no items.
+                foreach (var rootFolder in _restoreData.RootFolderList)
+                {
+                    RestoreFile restoreFile = new RestoreFile() { FilePath = rootFolder };
+                    this.restoreJob.SelectedFileList.Add(restoreFile);
+                }
+
+                this.restoreJob.NbiFilePath = _restoreData.NbiFilePath;
+                this.restoreJob.NbixFilePath = _restoreData.NbixFilePath;
+                this.restoreJob.BackupTarget = _restoreData.BackupTarget;
+
+                this.restoreJob.JobStatus.PropertyChanged += new PropertyChangedEventHandler(JobStatus_PropertyChanged);
+                this.restoreJob.JobStatus.JobStartEventHandler += new JobStatusChangedEventHandler(JobStatus_JobStartEventHandler);
+                this.restoreJob.JobStatus.JobEndEventHandler += new JobStatusChangedEventHandler(JobStatus_JobEndEventHandler);
+
+                UIJobManagerInstance.AddRestoreJob(this.restoreJob);
+                // The job must be added to the manager before ForceStart.
+                UIJobManagerInstance.ForceStart(this.restoreJob);
+            }
+            catch (Exception e)
+            {
+                BackItUp.NLogger.LogHelper.DefaultLogger.Error("StartRestore", e);
+            }
+        }
+
+        #region Event handler
+        /// <summary>
+        /// Forwards the job's status changes to this runner's properties. Unlisted property names
+        /// are ignored.
+        /// </summary>
+        void JobStatus_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            switch (e.PropertyName)
+            {
+                case "TotalCount":
+                    this.TotalFileCount = this.restoreJob.JobStatus.TotalCount;
+                    break;
+                case "TotalSize":
+                    this.TotalFileSize = this.restoreJob.JobStatus.TotalSize;
+                    break;
+                case "SucceededCount":
+                    this.TransferredFileCount = this.restoreJob.JobStatus.SucceededCount;
+                    break;
+                case "SucceededSize":
+                    this.TransferredFileSize = this.restoreJob.JobStatus.SucceededSize;
+                    break;
+                case "Progress":
+                    // A job value of 45 becomes a Progress of 0.45.
+                    this.Progress = this.restoreJob.JobStatus.Progress / 100.0f;
+                    break;
+                case "CurrentItem":
+                    this.CurrentFile = this.restoreJob.JobStatus.CurrentItem;
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        void JobStatus_JobStartEventHandler(object sender, JobStatusChangedEventArgs e)
+        {
+            OnRestoreStartEventHandler(e);
+        }
+
+        void JobStatus_JobEndEventHandler(object sender, JobStatusChangedEventArgs e)
+        {
+            OnRestoreEndEventHandler(e);
+        }
+        #endregion
+
+    }
+}

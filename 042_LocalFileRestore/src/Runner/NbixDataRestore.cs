@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+using Utilities;
+using BIUCore;
+using BIUCore.Models;
+using BIUCore.DataManager;
+
+namespace LocalFileRestore.Runner
+{
+    /// <summary>
+    /// Restores the reworked format. It always uses the local target and the new format, and
+    /// ignores IsCD, IsOldVersion and OldVersionNumber in the restore data.
+    /// </summary>
+    public class NbixDataRestore : BaseRestore
+    {        
+        protected RestoreJob restoreJob = null;
+
+        public NbixDataRestore(RestoreData resData) : base(resData){ }
+
+        #region Start
+        /// <summary>
+        /// Every call creates a new job and overwrites restoreJob. Stop then affects only the
+        /// latest one.
+        /// </summary>
+        public override bool Start()
+        {
+            //Don't check job exist in manager,because we only need run it once...
+            StartRestore();
+
+            return true;
+        }
+        #endregion
+
+        #region Stop
+        /// <summary>
+        /// Force-stops the job that Start created.
+        /// </summary>
+        public override bool Stop()
+        {
+            if(this.restoreJob != null)
+            {
+                UIJobManagerInstance.ForceStop(this.restoreJob);
+            }
+
+            return true;
+        }
+        #endregion
+
+        /// <summary>
+        /// Configures the job, attaches the status handlers, and only then adds and force-starts
+        /// it, so no early event is lost. Exceptions are logged and swallowed.
+        /// </summary>
+        private void StartRestore()
+        {
+            try
+            {
+                this.restoreJob = Job.CreateNewJob(JobType.Restore) as RestoreJob;
+                this.restoreJob.CreatedTime = DateTime.Now;
+                this.restoreJob.IsActived = true;
+                this.restoreJob.JobName = _restoreData.JobName;
+                // The format is fixed as new, with version 0, for this runner.
+                this.restoreJob.IsOldFormatVersion = false;
+                this.restoreJob.OldVersionNumber = 0;
+
+                this.restoreJob.TargetPath = _restoreData.TargetPath;
+
+                if (this.restoreJob.RestoreOption == null)
+                {
+                    this.restoreJob.RestoreOption = new RestoreOption();
+                }
+
+                // The target is always local here, even for disc sources.
+                this.restoreJob.JobTarget = JobTarget.Local;
+                //fixed restore issue for cd
+                this.restoreJob.RestoreOption.ConflictOpt = ConflictOption.Overwrite;
+                // Archive output is the default. It is turned off below for the None and
+                // CatalogOnly levels.
+                this.restoreJob.RestoreOption.IsArchive = true;
+                this.restoreJob.RestoreOption.OnlineUserEmail = String.Empty;
+
+                this.restoreJob.RestoreOption.CompressLevel = _restoreData.CompressLevel;
+                this.restoreJob.RestoreOption.IsNeedPassword = _restoreData.IsNeedPassword;
+                this.restoreJob.RestoreOption.Password = _restoreData.Password;
+
+                this.restoreJob.BackupArchivePath = _restoreData.BackupArchivePath;
+
+                if (this.restoreJob.RestoreOption.CompressLevel == CompressLevel.None ||
+                    this.restoreJob.RestoreOption.CompressLevel == CompressLevel.CatalogOnly)
+                {
+                    this.restoreJob.RestoreOption.IsArchive = false;
+                }
+
+                if (this.restoreJob.SelectedFileList == null)
+                {
+                    this.restoreJob.SelectedFileList = new List<RestoreFile>();
+                }
+                // One RestoreFile per root folder. A null list throws into the catch below.
+                foreach (var rootFolder in _restoreData.RootFolderList)
+                {
+                    RestoreFile restoreFile = new RestoreFile() { FilePath = rootFolder };
+                    this.restoreJob.SelectedFileList.Add(restoreFile);
+                }
+
+                this.restoreJob.NbiFilePath = _restoreData.NbiFilePath;
+                this.restoreJob.NbixFilePath = _restoreData.NbixFilePath;
+                this.restoreJob.BackupTarget = _restoreData.BackupTarget;
+
+                this.restoreJob.JobStatus.PropertyChanged += new PropertyChangedEventHandler(JobStatus_PropertyChanged);
+                this.restoreJob.JobStatus.JobStartEventHandler += new JobStatusChangedEventHandler(JobStatus_JobStartEventHandler);
+                this.restoreJob.JobStatus.JobEndEventHandler += new JobStatusChangedEventHandler(JobStatus_JobEndEventHandler);
+
+                UIJobManagerInstance.AddRestoreJob(this.restoreJob);
+                // The job must be registered with the manager before it is force-started.
+                UIJobManagerInstance.ForceStart(this.restoreJob);
+            }
+            catch (Exception e)
+            {
+                BackItUp.NLogger.LogHelper.DefaultLogger.Error("StartRestore", e);
+            }
+        }
+
+        #region Event handler
+        /// <summary>
+        /// Copies the job's status values into this runner's properties. Other property names are
+        /// ignored.
+        /// </summary>
+        void JobStatus_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            switch (e.PropertyName)
+            {
+                case "TotalCount":
+                    this.TotalFileCount = this.restoreJob.JobStatus.TotalCount;
+                    break;
+                case "TotalSize":
+                    this.TotalFileSize = this.restoreJob.JobStatus.TotalSize;
+                    break;
+                case "SucceededCount":
+                    this.TransferredFileCount = this.restoreJob.JobStatus.SucceededCount;
+                    break;
+                case "SucceededSize":
+                    this.TransferredFileSize = this.restoreJob.JobStatus.SucceededSize;
+                    break;
+                case "Progress":
+                    // The job's percentage is scaled to 0 to 1, so 45 becomes 0.45.
+                    this.Progress = this.restoreJob.JobStatus.Progress / 100.0f;
+                    break;
+                case "CurrentItem":
+                    this.CurrentFile = this.restoreJob.JobStatus.CurrentItem;
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        void JobStatus_JobStartEventHandler(object sender, JobStatusChangedEventArgs e)
+        {
+            OnRestoreStartEventHandler(e);
+        }
+
+        void JobStatus_JobEndEventHandler(object sender, JobStatusChangedEventArgs e)
+        {
+            OnRestoreEndEventHandler(e);
+        }
+        #endregion
+    
+    
+    }
+}

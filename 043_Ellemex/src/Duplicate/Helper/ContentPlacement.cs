@@ -1,0 +1,9 @@
+namespace Ellemex.Duplicate.Helper
+{
+    public enum ContentPlacement
+    {
+        TextOverImage,
+        ImageLeftTextRight,
+        TextLeftImageRight
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ellemex.DuplicateManager
+{
+  /// <summary>
+  /// Raised once folder detection has finished.
+  /// </summary>
+  public delegate void FolderDetectFinish();
+}

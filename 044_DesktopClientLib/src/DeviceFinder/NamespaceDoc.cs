@@ -1,0 +1,6 @@
+namespace DesktopClientLib.DeviceFinder
+{
+    /// The namespace to handle device discovery.
+    internal class NamespaceDoc
+    { }
+}

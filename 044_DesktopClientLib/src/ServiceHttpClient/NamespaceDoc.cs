@@ -1,0 +1,6 @@
+namespace DesktopClientLib.ServiceHttpClient
+{
+    /// The service HTTP client namespace.
+    internal class NamespaceDoc
+    { }
+}

@@ -1,0 +1,16 @@
+using System.Runtime.InteropServices;
+
+namespace Ellemex.Framework.SmmContracts
+{
+    /// <summary>
+    /// Passed to metadata and thumbnail calls. ThumbnailQuery defaults to Lazy, while GetMetadata
+    /// defaults to Immediate.
+    /// </summary>
+    [Guid("2BC5CA49-21B7-49A1-AA7B-184BA15022F2")]
+    [ComVisible(true)]
+    public enum GmdsUpdate
+    {
+        Immediate,
+        Lazy
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace Elnolin.ViewModels
+{
+    /// <summary>
+    /// Stack is 0 and the default.
+    /// </summary>
+    public enum PlaceViewMode
+    {
+        Stack,
+        Detail,
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+
+namespace Ellemex.Framework.MediaLibrary
+{
+    /// <summary>
+    /// Drive is fixed at construction, but UpdateThumbnail has a public setter, so any handler can
+    /// change it for later readers.
+    /// </summary>
+    public class MediaLibraryDeviceChangedEventArgs : EventArgs
+    {
+        public MediaLibraryDeviceChangedEventArgs(Drive drive, bool updateThumbnail)
+        {
+            this.Drive = drive;
+            this.UpdateThumbnail = updateThumbnail;
+        }
+        public Drive Drive { get; private set; }
+        public bool UpdateThumbnail { get; set; }
+    }
+}

@@ -1,0 +1,30 @@
+namespace Ellemex.Framework.MediaLibrary
+{
+    /// <summary>
+    /// Smart album tag type
+    /// </summary>
+    public enum SmartAlbumTagType
+    {
+        /// <summary>
+        /// Unused
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Normal tag
+        /// </summary>
+        NormalTag = 1,
+
+        /// <summary>
+        /// Person tag
+        /// This will NOT be stored persistently. It is only an indicater for the smart albums editor to convert user name display into person tag.
+        /// </summary>
+        PersonTag = 2,
+
+        /// <summary>
+        /// GeoTag
+        /// This will NOT be stored persistently. It is only an indicater for the smart albums editor to convert user name display into Place tag.
+        /// </summary>
+        GeoTag = 3
+    }
+}

@@ -1,0 +1,10 @@
+namespace Ellemex.Recode.ViewModels
+{
+    public enum HDDPriorityOption
+    {
+        /// <summary>
+        /// Unknown is the only member.
+        /// </summary>
+        Unknown,
+    }
+}

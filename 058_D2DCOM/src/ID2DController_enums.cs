@@ -1,0 +1,127 @@
+using System.Runtime.CompilerServices;
+
+namespace D2DCOM
+{
+	/// <summary>
+	/// Values start at 1, so 0 is no defined format; members after the first count up, IT_WINIMG
+	/// being 15.
+	/// </summary>
+	public enum ImageFormat
+	{
+		IT_EXIF = 1,
+		IT_TIFFEP,
+		IT_FLASHPIX,
+		IT_BMP,
+		IT_CIFF,
+		IT_GIF,
+		IT_JFIF,
+		IT_PCD,
+		IT_PICT,
+		IT_PNG,
+		IT_TIFF,
+		IT_TIFFIT,
+		IT_JP2,
+		IT_JPX,
+		IT_WINIMG
+	}
+
+	/// <summary>
+	/// Ids are fixed 32-bit keys shared with the native side; the enum value must match exactly,
+	/// and the ordering carries no meaning.
+	/// </summary>
+	public enum MetadataId
+	{
+		METAID_INVALID = 0,
+		METAID_VOLUME_NAME = 884178763,
+		METAID_TITLE_NAME = -1158513087,
+		METAID_TITLE_NUMBER = 1892575455,
+		METAID_AUDIOCD_ARTIST = 1280822963,
+		METAID_AUDIOCD_TITLE = -1973750809,
+		METAID_AUDIOCD_ALBUM = -872519401,
+		METAID_AUDIOCD_ALBUMARTIST = 803610081,
+		METAID_AUDIOCD_TRACKNUMBER = 1109891994,
+		METAID_AUDIOCD_YEAR = 1358001604,
+		METAID_AUDIOCD_DISCNO = -863767173,
+		METAID_AUDIOCD_DISCCOUNT = 232643295,
+		METAID_AUDIOCD_GENRE = -2005741957,
+		METAID_AUDIOCD_LABEL = 1752083224,
+		METAID_AUDIOCD_COMPOSER = -460922571,
+		METAID_AUDIOCD_COMPILATION = -718423031,
+		METAID_AUDIO_BITRATE = 229321737,
+		METAID_AUDIO_NUMCHANNELS = -420792255,
+		METAID_AUDIO_CODEC = 1538429593,
+		METAID_AUDIO_LANGISO639 = -1762352088,
+		METAID_AUDIO_LANGUAGE = 116881217,
+		METAID_AUDIO_SAMPLERATE = -1967310712,
+		METAID_AUDIO_DURATION = 2046401074,
+		METAID_AUDIO_SIZE = 582880916,
+		METAID_VIDEO_DURATION = 1662667240,
+		METAID_VIDEO_SIZE = -1754350107,
+		METAID_VIDEO_BITRATE = 2109540806,
+		METAID_VIDEO_CODEC = -1972070247,
+		METAID_VIDEO_FRAMERATE = 240816753,
+		METAID_VIDEO_INTERLACED = 1170059118,
+		METAID_VIDEO_WIDTH = 291202338,
+		METAID_VIDEO_HEIGHT = -744154615,
+		METAID_VIDEO_ASPECTRATIO = 786069712
+	}
+
+	public enum NonSelectReasons
+	{
+		NSR_NONE,
+		NSR_LICENSE_DISALLOW,
+		NSR_LICENSE_ACTIVATE,
+		NSR_UNKNOWN
+	}
+
+	public enum PreviewState
+	{
+		PS_PLAYING,
+		PS_PAUSED,
+		PS_STOPPED,
+		PS_UNKNOWN
+	}
+
+	public enum SourceItemType
+	{
+		SIT_UNKNOWN,
+		SIT_AGGREGATE,
+		SIT_AUDIO,
+		SIT_VIDEO,
+		SIT_SUBTITLE,
+		SIT_IMAGE
+	}
+
+	public enum SourceType
+	{
+		NOT_SUPPORTED = 0,
+		AUDIO = 1,
+		DVD = 2,
+		BD = 3,
+		AVCHD = 4
+	}
+
+	/// <summary>
+	/// Single-bit values 1, 2, 4, 8 allow combining as flags; TT_CLOUD is implicitly 2, and TT_ALL
+	/// = -1 sets every bit.
+	/// </summary>
+	public enum TargetType
+	{
+		TT_WPD = 1,
+		TT_CLOUD,
+		TT_LIBRARY = 4,
+		TT_LOCAL = 8,
+		TT_ALL = -1
+	}
+
+	public enum VideoFormat
+	{
+		VT_AVI = 1,
+		VT_MPEG,
+		VT_ASF,
+		VT_WMV,
+		VT_MP4,
+		VT_MP2,
+		VT_3GP
+	}
+}

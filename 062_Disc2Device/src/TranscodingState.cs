@@ -1,0 +1,17 @@
+namespace Disc2Device
+{
+  #region Using directives
+  #endregion
+
+  /// <summary>
+  /// Lifecycle states of a transcoding job.
+  /// </summary>
+  internal enum TranscodingState
+  {
+    Preparing,
+    Waiting,
+    Running,
+    Failed,
+    Finished
+  }
+}

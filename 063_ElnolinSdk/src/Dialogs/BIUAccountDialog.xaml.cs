@@ -1,0 +1,204 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Markup;
+using Ellemex.Framework.SmmContracts.MediaLibrary;
+using Ellemex.Framework.UXLibrary.Controls;
+using Ellemex.Library.Extensions;
+using Elnolin.Sdk.Helper;
+using Elnolin.Sdk.Helper.BackItUp;
+using Elnolin.Sdk.Resources;
+using Elnolin.Sdk.ViewModels;
+namespace Elnolin.Sdk.Dialogs
+{
+	public class BIUAccountDialog : ToolWindow, IComponentConnector
+	{
+		public string RegistryLink { get; set; }
+
+		public BIUAccountDialog(Elnolin.Sdk.ViewModels.BIUShareViewModel share, bool createShare, IEnumerable items, bool isSlideshow, Func<bool> transcode, long needSpace)
+		{
+			this.share = share;
+			this.createShare = createShare;
+			this.items = items;
+			this.isSlideshow = isSlideshow;
+			this.transcode = transcode;
+			this.needSpace = needSpace;
+			if (createShare)
+			{
+				Title = StringLoader.EllemexBackItUpAndSendIt;
+				RegistryLink = string.Format(CultureInfo.CurrentCulture, Strings.IDS_SEND_IT_REGISTRY, StringLoader.EllemexBackItUpAndSendIt);
+			}
+			else
+			{
+				Title = StringLoader.BackItUpName;
+				RegistryLink = string.Format(CultureInfo.CurrentCulture, Strings.IDS_SEND_IT_REGISTRY, StringLoader.BackItUpName);
+			}
+			BIUAccountViewModel.Instance.PropertyChanged += BIUAccountViewModel_PropertyChanged;
+			DataContext = BIUAccountViewModel.Instance;
+			InitializeComponent();
+		}
+
+		private void BIUAccountViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+			bool flag = e.PropertyName.Equals("IsAuthenticated", StringComparison.OrdinalIgnoreCase) && BIUAccountViewModel.Instance.IsAuthenticated;
+			if (flag)
+			{
+				Close();
+				bool flag2 = this.share != null;
+				if (flag2)
+				{
+					this.share.Resend();
+				}
+				else
+				{
+					bool flag3 = this.items != null;
+					if (flag3)
+					{
+						Dispatcher.BeginInvoke((Action)delegate
+						{
+							bool flag4 = this.needSpace > BIUAccountViewModel.Instance.Available;
+							if (flag4)
+							{
+								UXMessageBox.Show(Strings.IDS_SEND_IT_SPACE_NOT_ENOUGH);
+							}
+							else
+							{
+								bool flag5 = this.createShare;
+								if (flag5)
+								{
+									var bIUShareDialog = new BIUShareDialog(this.items, this.isSlideshow, this.transcode)
+									{
+										Owner = Application.Current.FindActiveWindow()
+									};
+									bIUShareDialog.ShowDialog();
+								}
+								else
+								{
+									var enumerable = from item in this.items.OfType<LibraryItemViewModel>()
+									where !item.IsFileOffline
+									select item;
+									foreach (var libraryItemViewModel in enumerable.ToList<LibraryItemViewModel>())
+									{
+										BackItUp.CallManager.Instance.FileManager.UploadFile(libraryItemViewModel.Uri.OriginalString, libraryItemViewModel.MimeType, libraryItemViewModel.FileSize, libraryItemViewModel.FileModificationTime);
+									}
+									bool flag6 = this.transcode != null;
+									if (flag6)
+									{
+										this.transcode.Invoke();
+									}
+								}
+							}
+						});
+					}
+				}
+			}
+		}
+
+		private void PasswordBox_LostFocus(object sender, RoutedEventArgs e)
+		{
+			var passwordBox = (PasswordBox)sender;
+			var validationString = passwordBox.DataContext as ValidationString;
+			bool flag = validationString != null;
+			if (flag)
+			{
+				validationString.Content = passwordBox.Password;
+			}
+		}
+
+		private void InputBox_KeyUp(object sender, KeyEventArgs e)
+		{
+			bool flag = e.Key == Key.Return && BIUAccountViewModel.Instance.BIUShareLogOnCommand.CanExecute(null);
+			if (flag)
+			{
+				this.logonButton.Focus();
+				BIUAccountViewModel.Instance.BIUShareLogOnCommand.Execute(null);
+			}
+		}
+
+		private void self_Closed(object sender, EventArgs e)
+		{
+			BIUAccountViewModel.Instance.PropertyChanged -= BIUAccountViewModel_PropertyChanged;
+			BIUAccountViewModel.Instance.ClearError();
+		}
+
+		private void self_Closing(object sender, CancelEventArgs e)
+		{
+			bool isStartLogOn = BIUAccountViewModel.Instance.IsStartLogOn;
+			if (isStartLogOn)
+			{
+				e.Cancel = true;
+			}
+		}
+
+		[DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		public void InitializeComponent()
+		{
+			if (!_contentLoaded)
+			{
+				_contentLoaded = true;
+				var resourceLocator = new Uri("/MediaHub.Sdk;component/dialogs/biuaccountdialog.xaml", UriKind.Relative);
+				System.Windows.Application.LoadComponent(this, resourceLocator);
+			}
+		}
+
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		[DebuggerNonUserCode]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1033:InterfaceMethodsShouldBeCallableByChildTypes")]
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1800:DoNotCastUnnecessarily")]
+		void IComponentConnector.Connect(int connectionId, object target)
+		{
+			switch (connectionId)
+			{
+			case 1:
+				((BIUAccountDialog)target).Closed += new EventHandler(self_Closed);
+				((BIUAccountDialog)target).Closing += new System.ComponentModel.CancelEventHandler(self_Closing);
+				return;
+			case 2:
+				this.button = (Button)target;
+				return;
+			case 3:
+				((TextBox)target).KeyUp += new KeyEventHandler(InputBox_KeyUp);
+				return;
+			case 4:
+				((PasswordBox)target).LostFocus += new RoutedEventHandler(PasswordBox_LostFocus);
+				((PasswordBox)target).KeyUp += new KeyEventHandler(InputBox_KeyUp);
+				return;
+			case 5:
+				this.logonButton = (Button)target;
+				return;
+			}
+			this._contentLoaded = true;
+		}
+
+		[SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+		internal Button button;
+
+		[SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+		internal Button logonButton;
+
+		private bool _contentLoaded;
+
+		private BIUShareViewModel share;
+
+		private bool createShare;
+
+		private IEnumerable items;
+
+		private bool isSlideshow;
+
+		private Func<bool> transcode;
+
+		private long needSpace;
+	}
+}

@@ -1,0 +1,230 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Markup;
+using Ellemex.Framework.SmmContracts.MediaLibrary;
+using Ellemex.Framework.UXLibrary.Controls;
+using Ellemex.Library.Extensions;
+using Elnolin.Sdk.Composition;
+using Elnolin.Sdk.Helper;
+using Elnolin.Sdk.Resources;
+using Elnolin.Sdk.ViewModels;
+namespace Elnolin.Sdk.Dialogs
+{
+	public class BIUShareDialog : ToolWindow, IComponentConnector
+	{
+		public BIUShareDialog(IEnumerable items, bool isSlideshow, Func<bool> transcode)
+		{
+			if (items.IsNullOrEmpty())
+			{
+				return;
+			}
+			var shareKind = ShareKind.Image;
+			if (isSlideshow)
+			{
+				shareKind = ShareKind.Slideshow;
+			}
+			else
+			{
+				shareKind = items.OfType<LibraryItemViewModel>().Any(item => item.MediaKind == MediaKind.Music) ? ShareKind.Music : ShareKind.Image;
+			}
+			BIUShareViewModel.ShareView = new BIUShareViewModel(items, shareKind, transcode);
+			BIUShareViewModel.ShareView.ShareSent += BIUShare_ShareSent;
+			BIUShareViewModel.ShareView.ShowShareInfo = !BIUShareViewModel.SuppressShareInfoAlways;
+			DataContext = BIUShareViewModel.ShareView;
+			InitializeComponent();
+		}
+
+		private void BIUShare_ShareSent(object sender, EventArgs e)
+		{
+			var isSending = BIUShareViewModel.ShareView.IsSending;
+			var sharekind = BIUShareViewModel.ShareView.Sharekind;
+			var mainView = BIUShareViewModel.ShareView.MainView;
+			Close();
+			Dispatcher.BeginInvoke((Action)delegate
+			{
+				if (isSending == false)
+				{
+					var bIUShareFinishDialog = new BIUShareFinishDialog
+					{
+						Owner = Application.Current.FindActiveWindow()
+					};
+					bIUShareFinishDialog.ShowDialog();
+					if (bIUShareFinishDialog.ViewContent)
+					{
+						if (sharekind == ShareKind.Image)
+						{
+							mainView.TrySelectView("MainViewMode.ImageLibrary");
+							var viewModelBase = CompositionHelper.Default.Container.GetExportedValue<ViewModelBase>("MainViewMode.ImageLibrary");
+							(viewModelBase as MainViewModelBase).ContentViewMode = "MainViewMode.BIUShareImageAndVideoBrowsing";
+							(viewModelBase as IViewModeSelectorExtension).Refresh();
+						}
+						else if (sharekind == ShareKind.Music)
+						{
+							mainView.TrySelectView("MainViewMode.MusicBrowsing");
+							var viewModelBase2 = CompositionHelper.Default.Container.GetExportedValue<ViewModelBase>("MainViewMode.MusicBrowsing");
+							var mainBrowsingViewModelBase = viewModelBase2 as MainBrowsingViewModelBase;
+							mainBrowsingViewModelBase.ContentViewMode = "MainViewMode.BIUShareMusicBrowsing";
+							mainBrowsingViewModelBase.MediaItemGroupingMode = MediaItemGroupingMode.Undefined;
+							(viewModelBase2 as IViewModeSelectorExtension).Refresh();
+						}
+						else if (sharekind == ShareKind.Slideshow)
+						{
+							mainView.TrySelectView("MainViewMode.ProjectBrowsing");
+							var viewModelBase3 = CompositionHelper.Default.Container.GetExportedValue<ViewModelBase>("MainViewMode.ProjectBrowsing");
+							(viewModelBase3 as MainViewModelBase).ContentViewMode = "MainViewMode.BIUShareSlideshowBrowsing";
+							(viewModelBase3 as IViewModeSelectorExtension).Refresh();
+						}
+					}
+				}
+			});
+		}
+
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+		private void TextBox_LostFocus(object sender, RoutedEventArgs e)
+		{
+			var textBox = sender as TextBox;
+			bool flag = textBox != null && !string.IsNullOrEmpty(textBox.Text);
+			if (flag)
+			{
+				AcceptText(textBox);
+			}
+		}
+
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+		private void TextBox_KeyUp(object sender, KeyEventArgs e)
+		{
+			var textBox = sender as TextBox;
+			bool flag = textBox != null && !string.IsNullOrEmpty(textBox.Text) && e.Key == Key.Return;
+			if (flag)
+			{
+				AcceptText(textBox);
+			}
+		}
+
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+		private void AcceptText(TextBox textBox)
+		{
+			ValidationString validationString = new EmailValidatorString();
+			validationString.Content = textBox.Text;
+			validationString.Validate(false);
+			bool hasError = validationString.HasError;
+			if (!hasError)
+			{
+				textBox.Clear();
+				bool flag = !BIUShareViewModel.ShareView.Receivers.Contains(validationString.Content);
+				if (flag)
+				{
+					BIUShareViewModel.ShareView.Receivers.Add(validationString.Content);
+				}
+			}
+		}
+
+		private void SendEMail(object sender, KeyEventArgs e)
+		{
+			bool flag = sender is TextBox;
+			if (flag)
+			{
+				bool flag2 = e.Key == Key.Return && BIUShareViewModel.ShareView.SendCommand.CanExecute(null);
+				if (flag2)
+				{
+					this.sendButton.Focus();
+					BIUShareViewModel.ShareView.SendCommand.Execute(null);
+				}
+			}
+		}
+
+		private void self_Loaded(object sender, RoutedEventArgs e)
+		{
+			this.leftGrid.MaxWidth = this.leftGrid.ActualWidth;
+			Dispatcher.BeginInvoke((Action)delegate { sendItEmailAddress.Focus(); });
+		}
+
+		private void self_Closing(object sender, CancelEventArgs e)
+		{
+			var isSending = BIUShareViewModel.ShareView.IsSending;
+			if (!isSending.HasValue)
+			{
+				var result = UXMessageBox.Show((NeverShowAgain)null, Strings.IDS_SEND_IT_CANCEL_PROMPT, MessageBoxButton.YesNo);
+				if (result == MessageBoxResult.No)
+				{
+					e.Cancel = true;
+					return;
+				}
+				BIUShareViewModel.ShareView.DeleteShare();
+				BIUShareViewModel.ShareView.Close();
+			}
+		}
+
+		[System.Diagnostics.DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		public void InitializeComponent()
+		{
+			if (!_contentLoaded)
+			{
+				_contentLoaded = true;
+				var resourceLocator = new Uri("/MediaHub.Sdk;component/dialogs/biusharedialog.xaml", UriKind.Relative);
+				System.Windows.Application.LoadComponent(this, resourceLocator);
+			}
+		}
+
+		[System.Diagnostics.DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+		internal Delegate _CreateDelegate(Type delegateType, string handler)
+		{
+			return Delegate.CreateDelegate(delegateType, this, handler);
+		}
+
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		[DebuggerNonUserCode]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1033:InterfaceMethodsShouldBeCallableByChildTypes")]
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1800:DoNotCastUnnecessarily")]
+		void IComponentConnector.Connect(int connectionId, object target)
+		{
+			switch (connectionId)
+			{
+			case 1:
+				((BIUShareDialog)target).Loaded += new RoutedEventHandler(self_Loaded);
+				((BIUShareDialog)target).Closing += new System.ComponentModel.CancelEventHandler(self_Closing);
+				return;
+			case 2:
+				this.leftGrid = (Grid)target;
+				return;
+			case 3:
+				this.sendItEmailAddress = (BIUShareReceivers)target;
+				return;
+			case 4:
+                ((TextBox)target).KeyUp += new KeyEventHandler(SendEMail);
+				return;
+			case 5:
+                ((TextBox)target).KeyUp += new KeyEventHandler(SendEMail);
+				return;
+			case 6:
+				this.sendButton = (Button)target;
+				return;
+			}
+			this._contentLoaded = true;
+		}
+
+		[SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+		internal Grid leftGrid;
+
+		[SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+		internal BIUShareReceivers sendItEmailAddress;
+
+		[SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+		internal Button sendButton;
+
+		private bool _contentLoaded;
+	}
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+namespace Elnolin.Sdk.Dialogs
+{
+	public class GreaterThanValueConverter : IValueConverter
+	{
+		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			bool flag = value == null || parameter == null;
+			object result;
+			if (flag)
+			{
+				result = false;
+			}
+			else
+			{
+				long num = 0;
+				// Only a boxed long passes, so an int value returns false. The parameter may be
+				// any object whose text parses as a long, e.g. "1024".
+				bool flag2 = !(value is long) || !long.TryParse(parameter.ToString(), out num);
+				if (flag2)
+				{
+					result = false;
+				}
+				else
+				{
+					// With parameter "1024", a value of 2048 gives true and 1024 gives false.
+					result = ((long)value > num);
+				}
+			}
+			return result;
+		}
+
+		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			throw new NotSupportedException();
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace Elnolin.Sdk.GroupingList
+{
+	/// <summary>
+	/// Sort order of calendar groups.
+	/// </summary>
+	public enum CalendarSortingMode
+	{
+		Ascending = 0,
+		Descending = 1
+	}
+}

@@ -1,0 +1,33 @@
+using System;
+using CustomGroup = Elnolin.Sdk.Helper.CustomGroup;
+using ICustomGroupFactory = Elnolin.Sdk.Helper.ICustomGroupFactory;
+
+namespace Elnolin.Sdk.Helper
+{
+  public class AlbumViewGroupFactory : ICustomGroupFactory
+  {
+    /// <summary>
+    /// Album view: album container at level 0, a stub group at level 1, item groups at level 2; any
+    /// other level throws.
+    /// </summary>
+    public CustomGroup CreateCustomGroup(object name, int level)
+    {
+      if (level == 0)
+      {
+        return new AlbumContainerGroup(name, level, this);
+      }
+      else if (level == 1)
+      {
+        return new StubGroup(name, level, this);
+      }
+      else if (level == 2)
+      {
+        return new BottomGroup(name, Ellemex.Framework.SmmContracts.ThumbnailSize.M165x246);
+      }
+      else
+      {
+        throw new ArgumentOutOfRangeException("level");
+      }
+    }
+  }
+}

@@ -1,0 +1,11 @@
+namespace Elnolin.Sdk.Helper
+{
+    /// <summary>
+    /// How media items are laid out in a list: as tiles or as detail rows.
+    /// </summary>
+    public enum MediaItemDisplayMode
+    {
+        Tile,
+        Detail
+    }
+}

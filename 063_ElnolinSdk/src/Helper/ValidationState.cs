@@ -1,0 +1,15 @@
+namespace Elnolin.Sdk.Helper
+{
+    /// <summary>
+    /// Validation progress of a media item, starting at Unchanged = 0, the enum default.
+    /// </summary>
+    public enum ValidationState
+    {
+        Unchanged = 0,
+        Changed,
+        ValidatedAutomatically,
+        ValidatedLocally,
+        ValidatingOnline,
+        ValidatedOnline
+    }
+}

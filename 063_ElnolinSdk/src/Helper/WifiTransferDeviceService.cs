@@ -1,0 +1,566 @@
+#define CODE_ANALYSIS
+
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Windows.Threading;
+using System.Xml.Linq;
+
+namespace Elnolin.Sdk.Helper
+{
+  /// <summary>
+  /// WebDAV client for a phone's transfer service; requests are asynchronous and their callbacks
+  /// run on thread-pool threads.
+  /// </summary>
+  public class WifiTransferDeviceService
+  {
+    /// <summary>
+    /// Host to last activity time, shared by all instances; writers lock on the dictionary itself,
+    /// so readers must do the same.
+    /// </summary>
+    public static readonly IDictionary<string, DateTime> LastAccessTime = (IDictionary<string, DateTime>) new Dictionary<string, DateTime>();
+    private const int WebdavPort = 8989;
+    private const string WebdavUserAgent = "MediaHome";
+    private const int RequestTimeout = 20000;
+    private const int StatusCode207 = 207;
+    private const string APIDeviceInfo = "deviceInfo";
+    private const int BlockSize = 5242880;
+
+    [SuppressMessage("Microsoft.Usage", "CA2234:PassSystemUriObjectsInsteadOfStrings")]
+    [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
+    public void GetDeviceInfo(Uri url, Action<string, string, string, bool, Storage> succeeded, Action failed)
+    {
+      if ((object) url == null)
+          throw new ArgumentNullException(nameof (url));
+      // Resolved relative to url, so "deviceInfo" replaces the last path segment unless url ends
+      // with a slash.
+      HttpWebRequest request = (HttpWebRequest) WebRequest.Create(new Uri(url, "deviceInfo"));
+      request.Proxy = (IWebProxy) null;
+          request.Timeout = 20000;
+          request.Method = "GET";
+      // The DispatcherTimer aborts the request after 20 s; it only ticks if created on a thread
+      // with a running dispatcher, otherwise request.Timeout does not cover async calls.
+      DispatcherTimer timer = new DispatcherTimer();
+      timer.Interval = TimeSpan.FromMilliseconds(20000.0);
+      timer.Tick += (EventHandler) ((sender, e) => request.Abort());
+      timer.Start();
+      request.BeginGetResponse(new AsyncCallback(headInfo =>
+      {
+        timer.Stop();
+        try
+        {
+          using (HttpWebResponse response = (HttpWebResponse) request.EndGetResponse(headInfo))
+          {
+            if (response.StatusCode == HttpStatusCode.OK)
+            {
+              using (StreamReader inputStream = new StreamReader(response.GetResponseStream()))
+              {
+                string name = (string) null;
+                IDictionary<string, JToken> dictionary = (IDictionary<string, JToken>) JsonConvert.DeserializeObject(inputStream.ReadToEnd());
+                if (dictionary.ContainsKey("name"))
+                  name = (string) dictionary["name"];
+                string uuid = (string) null;
+                if (dictionary.ContainsKey("deviceId"))
+                  uuid = (string) dictionary["deviceId"];
+                // A device counts as video-only unless it reports an audio size or an audio count.
+                bool isVideoOnly = true;
+                string webdavUrl = (string) null;
+                if (dictionary.ContainsKey("webDavUrl"))
+                  webdavUrl = (string) dictionary["webDavUrl"];
+                else if (dictionary.ContainsKey("webdavUrl"))
+                  webdavUrl = (string) dictionary["webdavUrl"];
+                Storage storage = new Storage()
+                {
+                    Name = "external"
+                };
+                if (dictionary.ContainsKey("capacity"))
+                {
+                  // Inside "capacity", "total", "free", "video" and "photo" are required; a
+                  // missing one throws and ends in the failed callback.
+                  IDictionary<string, JToken> dictionary1 = (IDictionary<string, JToken>) dictionary["capacity"];
+                  storage.Capacity = (long) dictionary1["total"];
+                  storage.Free = (long) dictionary1["free"];
+                  storage.VideoSize = (long) dictionary1["video"];
+                  if (dictionary1.ContainsKey("audio"))
+                  {
+                    storage.AudioSize = (long) dictionary1["audio"];
+                    isVideoOnly = false;
+                  }
+                  storage.PhotoSize = (long) dictionary1["photo"];
+                }
+                if (dictionary.ContainsKey("fileCount"))
+                {
+                  IDictionary<string, JToken> dictionary2 = (IDictionary<string, JToken>) dictionary["fileCount"];
+                  storage.VideoNumber = (int) dictionary2["video"];
+                  if (dictionary2.ContainsKey("audio"))
+                  {
+                    storage.AudioNumber = (int) dictionary2["audio"];
+                    isVideoOnly = false;
+                  }
+                  storage.PhotoNumber = (int) dictionary2["photo"];
+                }
+                if (succeeded != null)
+                  succeeded(name, webdavUrl, uuid, isVideoOnly, storage);
+              }
+            }
+            else if (failed != null)
+              failed();
+          }
+        }
+        catch (Exception ex)
+        {
+          Console.WriteLine(ex.StackTrace);
+          if (failed != null)
+            failed();
+        }
+      }), (object) null);
+    }
+
+    [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
+    [SuppressMessage("Microsoft.Design", "CA1026:DefaultParametersShouldNotBeUsed")]
+    public void Browse(Uri url, string type, Action<IDictionary<string, FileItem>, string> succeeded = null, Action failed = null)
+    {
+      if ((object) url == null)
+          throw new ArgumentNullException(nameof (url));
+      HttpWebRequest request = (HttpWebRequest) WebRequest.Create(new Uri(string.Format((IFormatProvider) CultureInfo.CurrentCulture, "{0}://{1}:{2}/{3}", (object) url.Scheme, (object) url.Host, (object) url.Port, (object) type)));
+      request.Proxy = (IWebProxy) null;
+          request.Timeout = 20000;
+          request.Method = "PROPFIND";
+      // Depth 1 lists the folder and its direct children only.
+      request.Headers["Depth"] = "1";
+      DispatcherTimer timer = new DispatcherTimer();
+      timer.Interval = TimeSpan.FromMilliseconds(20000.0);
+      timer.Tick += (EventHandler) ((sender, e) => request.Abort());
+      timer.Start();
+      request.BeginGetResponse(new AsyncCallback(asyncResult =>
+      {
+        timer.Stop();
+        try
+        {
+          using (HttpWebResponse response = (HttpWebResponse) request.EndGetResponse(asyncResult))
+          {
+            if (response.StatusCode == (HttpStatusCode) 207)
+            {
+              IDictionary<string, FileItem> fileList = (IDictionary<string, FileItem>) new Dictionary<string, FileItem>();
+              using (StreamReader streamReader = new StreamReader(response.GetResponseStream()))
+              {
+                // The XML is read from the response stream directly; the StreamReader around it is
+                // never read.
+                XDocument xdocument = XDocument.Load(response.GetResponseStream());
+                XNamespace xnamespace = (XNamespace) "DAV:";
+                foreach (XElement descendant in xdocument.Descendants(xnamespace + "response"))
+                {
+                  XElement element = descendant.Element(xnamespace + "propstat").Element(xnamespace + "prop");
+                  string str = Uri.UnescapeDataString(descendant.Element(xnamespace + "href").Value);
+                  // The folder's own entry comes back with href "/type/"; trimming the slashes
+                  // lets it be skipped.
+                  if (!(str.Trim('/') == type))
+                  {
+                    string extension = Path.GetExtension(str);
+                    // HEIC files are listed only on Windows 10 or later.
+                    if (extension == null || !extension.Equals(".heic", StringComparison.OrdinalIgnoreCase) || Environment.OSVersion.Version.Major >= 10)
+                    {
+                      IDictionary<string, object> metadata = (IDictionary<string, object>) new Dictionary<string, object>();
+                      DateTime result1 = DateTime.MinValue;
+                      // creationdate is required here; a response without it throws and the whole
+                      // listing fails.
+                      if (DateTime.TryParse(element.Element(xnamespace + "creationdate").Value, (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.None, out result1))
+                        metadata["create_date"] = (object) result1;
+                      XElement xelement = element.Element(xnamespace + "getlastmodified");
+                      if (xelement != null)
+                      {
+                        string dateValue = xelement.Value;
+                        if (!string.IsNullOrEmpty(dateValue))
+                        {
+                          // Strips a trailing "GMT" before parsing, then marks the unspecified
+                          // result as UTC, e.g. "Tue, 01 Jun 2021 10:00:00 GMT" becomes 10:00 UTC.
+                          int num = dateValue.IndexOf("GMT", StringComparison.OrdinalIgnoreCase);
+                          if (num > 0)
+                            dateValue = dateValue.Substring(0, num);
+                          string s = dateValue.Trim();
+                          DateTime result2 = DateTime.MinValue;
+                          if (DateTime.TryParse(s, (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.None, out result2))
+                          {
+                            if (result2.Kind == DateTimeKind.Unspecified)
+                              result2 = DateTime.SpecifyKind(result2, DateTimeKind.Utc);
+                            metadata["modified_date"] = (object) result2;
+                          }
+                        }
+                      }
+                      long result3 = 0;
+                      XElement xelement1 = element.Element(xnamespace + "getcontentlength");
+                      // A missing or unparsable length gives size 0.
+                      if (xelement1 != null && !long.TryParse(xelement1.Value, NumberStyles.Integer, (IFormatProvider) CultureInfo.InvariantCulture, out result3))
+                        result3 = 0L;
+                      XElement xelement2 = element.Element(xnamespace + "displayname");
+                      string str1 = Path.GetFileNameWithoutExtension(str);
+                      if (xelement2 != null)
+                        str1 = xelement2.Value;
+                      XElement xelement3 = element.Element(xnamespace + "getcontenttype");
+                      string str2 = "";
+                      if (xelement3 != null)
+                        str2 = xelement3.Value;
+                      // Keyed by unescaped href, so a repeated href keeps the last entry.
+                      fileList[str] = new FileItem()
+                      {
+                          MediaKind = type,
+                          Name = str1,
+                          Path = str,
+                          MimeType = str2,
+                          Size = result3,
+                          Metadata = metadata
+                      };
+                    }
+                  }
+                }
+              }
+              if (succeeded != null)
+                succeeded(fileList, type);
+            }
+            else if (failed != null)
+              failed();
+          }
+        }
+        catch (Exception ex)
+        {
+          if (failed != null)
+            failed();
+        }
+      }), (object) null);
+    }
+
+    public void GetThumbnail(Uri url, Action<Stream> succeeded, Action<Stream> failed)
+    {
+      if ((object) url == null)
+          throw new ArgumentNullException(nameof (url));
+      // Keeps the file path and asks the server for a medium thumbnail through the query string.
+      this.FileAction(new Uri(string.Format((IFormatProvider) CultureInfo.CurrentCulture, "{0}://{1}:{2}{3}?thumbnail=medium", (object) url.Scheme, (object) url.Host, (object) url.Port, (object) url.PathAndQuery)), "GET", HttpStatusCode.OK, (Action<long, Stream>) ((size, inStream) =>
+      {
+        byte[] buffer = new byte[5242880];
+        // The stream is handed to succeeded positioned at its end, without being rewound; the
+        // receiver must seek back before reading.
+        MemoryStream memoryStream = new MemoryStream();
+        while (true)
+        {
+          int count = inStream.Read(buffer, 0, buffer.Length);
+          if (count > 0)
+            memoryStream.Write(buffer, 0, count);
+          else
+            break;
+        }
+        if (succeeded != null)
+          succeeded((Stream) memoryStream);
+      }), (Action) (() =>
+      {
+        if (failed != null)
+          failed((Stream) null);
+      }));
+    }
+
+    public void Download(
+      Uri url,
+      string path,
+      Action<bool> succeeded,
+      Action<bool> failed,
+      Func<string, long, long, bool> progress)
+    {
+      if ((object) url == null)
+          throw new ArgumentNullException(nameof (url));
+      this.UpdateLastAccess(url.Host);
+      this.FileAction(url, "GET", HttpStatusCode.OK, (Action<long, Stream>) ((size, inStream) =>
+      {
+        bool flag = false;
+        byte[] buffer = new byte[5242880];
+        // CreateNew throws if the file exists; the exception ends in the failed callback.
+        using (FileStream outstream = new FileStream(path, FileMode.CreateNew))
+        {
+          long num = 0;
+          int num1 = 0;
+          while (true)
+          {
+            int count = inStream.Read(buffer, 0, buffer.Length);
+            if (count <= 0)
+              break;
+            ++num1;
+            outstream.Write(buffer, 0, count);
+            num += (long) count;
+            // Refreshes the host's access time every 10000 blocks read.
+            if (num1 % 10000 == 0)
+              this.UpdateLastAccess(url.Host);
+            // progress is required; returning false stops the download, and succeeded then
+            // receives true to signal cancellation.
+            if (!progress.Invoke(path, size, num))
+            {
+              flag = true;
+              break;
+            }
+          }
+        }
+        if (succeeded != null)
+          succeeded(flag);
+      }), (Action) (() =>
+      {
+        if (failed != null)
+          failed(true);
+      }));
+    }
+
+        [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
+        [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "0")]
+        [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "2")]
+        public void Download(Uri url, string path, Func<string, long, long, bool> progress)
+    {
+      HttpWebRequest httpWebRequest = (HttpWebRequest) WebRequest.Create(url);
+      httpWebRequest.Proxy = (IWebProxy) null;
+          httpWebRequest.Timeout = 20000;
+          httpWebRequest.Method = "GET";
+      httpWebRequest.UserAgent = "MediaHome";
+      try
+      {
+        using (HttpWebResponse response = (HttpWebResponse) httpWebRequest.GetResponse())
+        {
+          if (response.StatusCode == HttpStatusCode.OK)
+          {
+            using (Stream responseStream = response.GetResponseStream())
+            {
+              byte[] buffer = new byte[5242880];
+              using (FileStream outstream = new FileStream(path, FileMode.CreateNew))
+              {
+                long num = 0;
+                int num1 = 0;
+                while (true)
+                {
+                  int count = responseStream.Read(buffer, 0, buffer.Length);
+                  if (count > 0)
+                  {
+                    ++num1;
+                    outstream.Write(buffer, 0, count);
+                    num += (long) count;
+                    if (num1 % 10000 == 0)
+                      this.UpdateLastAccess(url.Host);
+                    if (!progress.Invoke(path, response.ContentLength, num))
+                      break;
+                  }
+                  else
+                    break;
+                }
+              }
+            }
+          }
+        }
+      }
+      catch (Exception ex)
+      {
+        Console.WriteLine(ex.StackTrace);
+      }
+    }
+
+    [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "4")]
+    [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
+    public void Upload(
+      Uri url,
+      string path,
+      DateTime modificationDate,
+      Action<bool> succeeded,
+      Action<bool> failed,
+      Func<string, long, long, bool> progress)
+    {
+      if ((object) url == null)
+          throw new ArgumentNullException(nameof (url));
+      this.UpdateLastAccess(url.Host);
+      bool flag = false;
+      HttpWebRequest request = (HttpWebRequest) WebRequest.Create(url);
+      request.Proxy = (IWebProxy) null;
+          request.Timeout = 20000;
+          request.KeepAlive = true;
+          request.Method = "PUT";
+      request.UserAgent = "MediaHome";
+      FileInfo fileInfo = new FileInfo(path);
+      // Content length is fixed up front from the file size; the write loop must send exactly that
+      // many bytes.
+      request.ContentLength = fileInfo.Length;
+      try
+      {
+        Stream outStream = (Stream) null;
+        request.BeginGetRequestStream(new AsyncCallback(callback => outStream = request.EndGetRequestStream(callback)), (object) null);
+        // Polls every 500 ms for the request stream, up to 40000 times, blocking the calling
+        // thread.
+        for (int index = 0; outStream == null && index < 40000; ++index)
+          System.Threading.Thread.Sleep(500);
+        // On timeout failed is reported, but execution continues; the null stream then throws and
+        // the catch reports failed again.
+        if (outStream == null && failed != null)
+          failed(true);
+        using (outStream)
+        {
+          byte[] buffer = new byte[5242880];
+          using (FileStream fileStream = fileInfo.OpenRead())
+          {
+            long num = 0;
+            int num1 = 0;
+            while (true)
+            {
+              int count = fileStream.Read(buffer, 0, buffer.Length);
+              if (count <= 0)
+                break;
+              ++num1;
+              outStream.Write(buffer, 0, count);
+              num += (long) count;
+              if (num1 % 10000 == 0)
+                this.UpdateLastAccess(url.Host);
+              if (progress != null && !progress.Invoke(path, fileInfo.Length, num))
+              {
+                flag = true;
+                break;
+              }
+            }
+            outStream.Flush();
+          }
+        }
+      }
+      catch (Exception ex)
+      {
+        if (failed != null)
+          failed(true);
+      }
+      // A cancelled upload reports succeeded(true) without waiting for the server's response.
+      if (flag)
+      {
+        if (succeeded != null)
+          succeeded(flag);
+      }
+      else
+      {
+        DispatcherTimer timer = new DispatcherTimer();
+        timer.Interval = TimeSpan.FromMilliseconds(20000.0);
+        timer.Tick += (EventHandler) ((sender, e) => request.Abort());
+        timer.Start();
+        request.BeginGetResponse(new AsyncCallback(asyncResult =>
+        {
+          timer.Stop();
+          try
+          {
+            using (HttpWebResponse response = (HttpWebResponse) request.EndGetResponse(asyncResult))
+            {
+              if (response.StatusCode == HttpStatusCode.Created)
+              {
+                // After a 201 Created, the file's modification time is set through PROPPATCH;
+                // DateTime.MinValue skips this step.
+                if (modificationDate != DateTime.MinValue)
+                {
+                  try
+                  {
+                    XNamespace xnamespace1 = (XNamespace) "DAV:";
+                    XNamespace xnamespace2 = (XNamespace) "urn:schemas-microsoft-com:";
+                    // Win32LastModifiedTime in the urn:schemas-microsoft-com: namespace, formatted
+                    // as RFC 1123.
+                    XDocument patch = new XDocument(new XDeclaration("1.0", "utf-8", "yes"), (object) new XElement(xnamespace1 + "propertyupdate", (object) new XAttribute(XNamespace.Xmlns + "D", (object) xnamespace1), (object) new XAttribute(XNamespace.Xmlns + "Z", (object) xnamespace2), (object) new XElement(xnamespace1 + "set", (object) new XElement(xnamespace1 + "prop", (object) new XElement(xnamespace2 + "Win32LastModifiedTime", (object) modificationDate.ToString(CultureInfo.CurrentCulture.DateTimeFormat.RFC1123Pattern, (IFormatProvider) CultureInfo.InvariantCulture))))));
+                    HttpWebRequest httpWebRequest = (HttpWebRequest) WebRequest.Create(url);
+                    httpWebRequest.Proxy = (IWebProxy) null;
+                          httpWebRequest.Timeout = 20000;
+                          httpWebRequest.Method = "PROPPATCH";
+                    httpWebRequest.UserAgent = "MediaHome";
+                    Stream requestStream = httpWebRequest.GetRequestStream();
+                    patch.Save(requestStream);
+                    requestStream.Flush();
+                    using (HttpWebResponse response1 = (HttpWebResponse) httpWebRequest.GetResponse())
+                    {
+                      HttpStatusCode statusCode = response1.StatusCode;
+                    }
+                  }
+                  catch (Exception ex)
+                  {
+                    // A failed PROPPATCH is only logged; the upload is still reported as
+                    // succeeded.
+                    Console.WriteLine(ex.StackTrace);
+                  }
+                }
+                if (succeeded != null)
+                  succeeded(flag);
+              }
+              else if (failed != null)
+                failed(true);
+            }
+          }
+          catch (Exception ex)
+          {
+            Console.WriteLine(ex.StackTrace);
+            if (failed != null)
+              failed(true);
+          }
+        }), (object) null);
+      }
+    }
+
+    public void Delete(Uri url, Action succeeded, Action failed)
+    {
+      if ((object) url == null)
+          throw new ArgumentNullException(nameof (url));
+      // Only 204 No Content counts as success; any other status, even 200, calls failed.
+      this.FileAction(url, "DELETE", HttpStatusCode.NoContent, (Action<long, Stream>) ((size, stream) =>
+      {
+        if (succeeded != null)
+          succeeded();
+      }), failed);
+    }
+
+    [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
+    private void FileAction(
+      Uri url,
+      string method,
+      HttpStatusCode okCode,
+      Action<long, Stream> succeeded,
+      Action failed)
+    {
+      HttpWebRequest request = (HttpWebRequest) WebRequest.Create(url);
+      request.Proxy = (IWebProxy) null;
+          request.Timeout = 20000;
+          request.Method = method;
+      request.UserAgent = "MediaHome";
+      DispatcherTimer timer = new DispatcherTimer();
+      timer.Interval = TimeSpan.FromMilliseconds(20000.0);
+      timer.Tick += (EventHandler) ((sender, e) => request.Abort());
+      timer.Start();
+      request.BeginGetResponse(new AsyncCallback(asyncResult =>
+      {
+        timer.Stop();
+        try
+        {
+          using (HttpWebResponse response = (HttpWebResponse) request.EndGetResponse(asyncResult))
+          {
+            // The response stream is open only while succeeded runs; callers must read it before
+            // returning.
+            if (response.StatusCode == okCode)
+            {
+              if (succeeded != null)
+              {
+                using (Stream responseStream = response.GetResponseStream())
+                  succeeded(response.ContentLength, responseStream);
+              }
+            }
+            else if (failed != null)
+              failed();
+          }
+        }
+        catch (Exception ex)
+        {
+          Console.WriteLine(ex.StackTrace);
+          if (failed != null)
+            failed();
+        }
+      }), (object) null);
+    }
+
+    private void UpdateLastAccess(string host)
+    {
+      lock (WifiTransferDeviceService.LastAccessTime)
+        WifiTransferDeviceService.LastAccessTime[host] = DateTime.Now;
+    }
+  }
+}

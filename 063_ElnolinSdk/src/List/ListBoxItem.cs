@@ -1,0 +1,116 @@
+using System;
+using System.Windows;
+using System.Windows.Automation;
+using System.Windows.Automation.Peers;
+using Ellemex.Framework.SmmContracts.MediaLibrary;
+using Ellemex.Library;
+using Elnolin.Sdk.Helper;
+
+namespace Elnolin.Sdk.List
+{
+    /// <summary>
+    /// Content control used as a list row; it raises a bubbling IsSelectedChanged event, forwards
+    /// data context changes to IVirtualizingAware items and sets an automation id for UI testing.
+    /// </summary>
+    public class ListBoxItem : System.Windows.Controls.ContentControl, IDropTargetItem
+    {
+        public static readonly RoutedEvent IsSelectedChangedEvent = EventManager.RegisterRoutedEvent("IsSelectedChanged", RoutingStrategy.Bubble, typeof(EventHandler<RoutedEventArgs>), typeof(ListBoxItem));
+        /// <summary>
+        /// Changing IsSelected invalidates measure, so a selected row may size differently; the
+        /// change callback raises IsSelectedChangedEvent.
+        /// </summary>
+        public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register("IsSelected", typeof(bool), typeof(ListBoxItem), new FrameworkPropertyMetadata((object)false, FrameworkPropertyMetadataOptions.AffectsMeasure, (sender, e) => ((ListBoxItem)sender).OnIsSelectedChanged(), null));
+
+        static ListBoxItem()
+        {
+            // Without this override the row would fall back to the ContentControl style instead of
+            // a style keyed to ListBoxItem.
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ListBoxItem), new FrameworkPropertyMetadata(typeof(ListBoxItem)));
+        }
+
+        /// <summary>
+        /// Exposed as a plain EventHandler, yet the routed event is registered with
+        /// EventHandler&lt;RoutedEventArgs&gt;; the handler is passed to AddHandler as a Delegate.
+        /// </summary>
+        public event EventHandler IsSelectedChanged
+        {
+            add
+            {
+                this.AddHandler(ListBoxItem.IsSelectedChangedEvent, (Delegate)value);
+            }
+            remove
+            {
+                this.RemoveHandler(ListBoxItem.IsSelectedChangedEvent, (Delegate)value);
+            }
+        }
+
+        public bool IsSelected
+        {
+            get
+            {
+                return (bool)this.GetValue(ListBoxItem.IsSelectedProperty);
+            }
+            set
+            {
+                this.SetValue(ListBoxItem.IsSelectedProperty, (object)value);
+            }
+        }
+
+        private void OnIsSelectedChanged()
+        {
+            // Bubbles, so a parent list can listen for any row's selection change in one place.
+            this.RaiseEvent(new RoutedEventArgs(ListBoxItem.IsSelectedChangedEvent));
+        }
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            // When a row is reused for another item, the old item is told first that it stopped
+            // rendering, then the new one that it started; a null on either side is skipped.
+            if (e.Property == FrameworkElement.DataContextProperty)
+            {
+                if (e.OldValue is IVirtualizingAware oldValue)
+                    oldValue.RenderingStopped((FrameworkElement)this);
+                if (e.NewValue is IVirtualizingAware newValue)
+                    newValue.RenderingStarted((FrameworkElement)this);
+            }
+            // Base is called last, so the notifications run before other handlers see the new data
+            // context.
+            base.OnPropertyChanged(e);
+        }
+
+        public object TargetItem
+        {
+            get
+            {
+                // The row itself is the drop target, not its data item.
+                return (object)this;
+            }
+        }
+
+        protected override AutomationPeer OnCreateAutomationPeer()
+        {
+            // Order matters: an item that is both IMediaItem and IAutomationPeerInfo gets its file
+            // name, not its AutomationId.
+            if (this.DataContext is IMediaItem mediaItem)
+            {
+                AutomationProperties.SetAutomationId((DependencyObject)this, mediaItem.FileName);
+            }
+            else if (this.DataContext is System.Windows.Data.CollectionViewGroup group)
+            {
+                // Group rows use the group name; a null Name would throw here before the fallback
+                // text applies.
+                AutomationProperties.SetAutomationId((DependencyObject)this, group.Name.ToString() ?? "MH No Setting");
+            }
+            else if (this.DataContext is IAutomationPeerInfo peerInfo)
+            {
+                AutomationProperties.SetAutomationId((DependencyObject)this, peerInfo.AutomationId);
+            }
+            else
+            {
+                // With no data context the id falls back to the fixed text "MH No Setting".
+                AutomationProperties.SetAutomationId((DependencyObject)this, this.DataContext != null ? this.DataContext.ToString() : "MH No Setting");
+            }
+            return (AutomationPeer)new CustomAutomationPeer((object)this, AutomationControlType.ListItem);
+        }
+    }
+}

@@ -1,0 +1,172 @@
+using Elnolin.Sdk.Helper;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Linq;
+
+namespace Elnolin.Sdk.ViewModels
+{
+    /// <summary>
+    /// Connects column header sorting to a collection view and saves the sort order in the view
+    /// setting as "Property,isAscending" pairs.
+    /// </summary>
+    public class CollectionSortBase : IDisposable
+    {
+        private const char PropertySplitter = ',';
+        private ViewSetting viewSetting;
+        private bool isSortingSupported;
+        private ICollectionView collectionView;
+        private SortDescriptionCollection sortDescriptions;
+        private IList<HeaderSort> collectionViewSorts = (IList<HeaderSort>) new List<HeaderSort>();
+
+        public event EventHandler<PropertyChangedEventArgs> HeaderSortChanged;
+
+        public HeaderSort this[string header]
+        {
+            get
+            {
+                if (this.sortDescriptions != null && this.isSortingSupported)
+                {
+                    // Header objects are cached by name, ignoring case, so repeated lookups for
+                    // the same header return the same instance.
+                    IEnumerable<HeaderSort> collection = Enumerable.Where<HeaderSort>((IEnumerable<HeaderSort>)this.collectionViewSorts, (Func<HeaderSort, bool>)(item => item.PropertyName.Equals(header, StringComparison.OrdinalIgnoreCase)));
+                    if (Enumerable.Count<HeaderSort>(collection) == 1)
+                        return Enumerable.First<HeaderSort>(collection);
+                    // The header's position in the sort descriptions becomes its index; zero means
+                    // it is the primary sort key.
+                    int index = 0;
+                    ListSortDirection? direction = new ListSortDirection?();
+                    foreach (SortDescription sortDescription in (Collection<SortDescription>)this.sortDescriptions)
+                    {
+                        if (sortDescription.PropertyName.Equals(header, StringComparison.OrdinalIgnoreCase))
+                        {
+                            direction = new ListSortDirection?(sortDescription.Direction);
+                            break;
+                        }
+                        ++index;
+                    }
+                    ListSortDirection? direction1;
+                    int index1;
+                    if (!direction.HasValue)
+                    {
+                        direction1 = new ListSortDirection?();
+                        index1 = -1;
+                    }
+                    else
+                    {
+                        direction1 = direction;
+                        index1 = index;
+                    }
+                    HeaderSort headerSort = new HeaderSort(this.sortDescriptions, header, direction1, index1);
+                    this.collectionViewSorts.Add(headerSort);
+                    return headerSort;
+                }
+                // When sorting is off, the header gets no collection, so setting Direction on it
+                // does nothing.
+                HeaderSort headerSort1 = new HeaderSort((SortDescriptionCollection)null, header, new ListSortDirection?(), -1);
+                this.collectionViewSorts.Add(headerSort1);
+                return headerSort1;
+            }
+        }
+
+        public CollectionSortBase(
+          ViewSetting viewSetting,
+          ICollectionView collectionView,
+          bool isSortingSupported)
+        {
+            if (collectionView == null)
+                throw new ArgumentNullException("collectionView");
+            this.viewSetting = viewSetting;
+            this.isSortingSupported = isSortingSupported;
+            this.collectionView = collectionView;
+            this.sortDescriptions = SortDescriptionsHelper.GetSortDescriptionsFromCollectionView(collectionView);
+            this.Initialize();
+        }
+
+        private void Initialize()
+        {
+            if (this.isSortingSupported && this.viewSetting != null)
+            {
+                if (!string.IsNullOrEmpty(this.viewSetting.SortingColumns))
+                {
+                    // The saved string alternates property and direction, for example
+                    // "Title,True,Size,False"; an odd count means malformed data and the whole
+                    // string is ignored.
+                    string[] strArray = this.viewSetting.SortingColumns.Split(',');
+                    int num = Enumerable.Count<string>((IEnumerable<string>)strArray);
+                    if (strArray != null && num >= 2 && num % 2 == 0)
+                    {
+                        // Pairs are applied from last to first because each Direction set inserts
+                        // at position 0, so the first saved pair ends up as the primary sort
+                        // again.
+                        for (int index = num; index > 1; index -= 2)
+                        {
+                            bool result;
+                            if (bool.TryParse(strArray[index - 1], out result))
+                                this[strArray[index - 2]].Direction = new ListSortDirection?(!result ? ListSortDirection.Descending : ListSortDirection.Ascending);
+                        }
+                    }
+                }
+                if (this.collectionView != null)
+                    this.collectionView.Refresh();
+                // The handler is attached after the saved order has been restored, so restoring
+                // does not write the setting back.
+                if (this.sortDescriptions != null)
+                    ((INotifyCollectionChanged)this.sortDescriptions).CollectionChanged += new NotifyCollectionChangedEventHandler(this.INotifyCollectionChanged_OnSortDescriptionsChanged);
+            }
+        }
+
+        private void INotifyCollectionChanged_OnSortDescriptionsChanged(
+          object sender,
+          NotifyCollectionChangedEventArgs e)
+        {
+            if (e == null)
+                throw new ArgumentNullException("e");
+            // Only additions are persisted; a removal that is not followed by an insert does not
+            // update the saved string.
+            if (e.Action == NotifyCollectionChangedAction.Add)
+            {
+                if (this.sortDescriptions != null)
+                {
+                    string empty = string.Empty;
+                    foreach (SortDescription sortDescription in (Collection<SortDescription>)this.sortDescriptions)
+                    {
+                        if (!string.IsNullOrEmpty(empty))
+                            empty += ",";
+                        string str1 = empty + sortDescription.PropertyName + "," + (sortDescription.Direction == ListSortDirection.Ascending).ToString();
+                        empty = str1;
+                    }
+                    // This is reached only when sorting is supported and viewSetting is non-null,
+                    // because Initialize attaches this handler only in that case.
+                    this.viewSetting.SortingColumns = empty;
+                }
+                if (this.collectionView != null)
+                    this.collectionView.Refresh();
+                // The SyncRoot of the new items is scanned, and the first sort description found
+                // there names the header reported as changed.
+                if (!(e.NewItems.SyncRoot is System.Collections.ICollection syncRoot))
+                    return;
+                SortDescription sortDescription1 = Enumerable.FirstOrDefault<SortDescription>(Enumerable.OfType<SortDescription>((System.Collections.IEnumerable)syncRoot));
+                EventHandler<PropertyChangedEventArgs> headerSortChanged = this.HeaderSortChanged;
+                if (headerSortChanged == null)
+                    return;
+                headerSortChanged((object)this, new PropertyChangedEventArgs(sortDescription1.PropertyName));
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize((object)this);
+        }
+
+        protected virtual void Dispose(bool isDisposing)
+        {
+            if (!isDisposing || this.sortDescriptions == null)
+                return;
+            ((INotifyCollectionChanged)this.sortDescriptions).CollectionChanged -= new NotifyCollectionChangedEventHandler(this.INotifyCollectionChanged_OnSortDescriptionsChanged);
+        }
+    }
+}

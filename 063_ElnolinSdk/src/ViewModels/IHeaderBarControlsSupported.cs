@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Elnolin.Sdk.ViewModels
+{
+    public interface IHeaderBarControlsSupported
+    {
+        IEnumerable<string> Positions { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Elnolin.Sdk.ViewModels
+{
+    public interface IStackDetailView
+    {
+        void GoToOverview();
+    }
+}

@@ -1,0 +1,46 @@
+using Elnolin.Sdk.Helper;
+
+namespace Elnolin.Sdk.ViewModels
+{
+    /// <summary>
+    ///     Which attribute the collection is sorted by
+    /// </summary>
+    public enum ItemSortMode
+    {
+        /// <summary>
+        /// The items ordered in a own determined way
+        /// </summary>
+        [LocalizableDescription("IDS_MANUALLY")]
+        Manually,
+
+        /// <summary>
+        ///     The items are ordered by create date
+        /// </summary>
+        [LocalizableDescription("IDS_DATE")]
+        Date,
+
+        /// <summary>
+        ///     The items are ordered by thier name
+        /// </summary>
+        [LocalizableDescription("IDS_TITLE")]
+        Name,
+
+        /// <summary>
+        ///     The items are ordered by their type , e.g. image or video
+        /// </summary>
+        [LocalizableDescription("IDS_TYPE")]
+        Type,
+
+        /// <summary>
+        /// The items are ordered by there rating
+        /// </summary>
+        [LocalizableDescription("IDS_SORT_BY_RATING")]
+        Rating,
+
+        /// <summary>
+        ///     The items are ordered by thier file name
+        /// </summary>
+        [LocalizableDescription("IDS_NAME")]
+        FileName,
+    }
+}
