@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
-using Ellemex.Localization;
+using Ellemex.Recode.CommonContracts;
 
 
 namespace Ellemex.Recode.CommonContracts.Encoding

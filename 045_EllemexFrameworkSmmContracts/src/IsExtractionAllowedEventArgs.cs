@@ -1,0 +1,11 @@
+using System;
+
+namespace Ellemex.Framework.SmmContracts
+{
+    /// <summary>
+    /// Passed with IThumbnailProvider.IsExtractionAllowed.
+    /// </summary>
+    public class IsExtractionAllowedEventArgs : EventArgs
+    {
+    }
+}
