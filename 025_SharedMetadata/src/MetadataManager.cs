@@ -356,7 +356,7 @@ namespace SharedMetadata
                 String size = file.Length.ToString();
                 String modification = file.LastWriteTimeUtc.ToString("yyyy-MM-dd HH:mm:ss");
                 String fileName = file.Name;
-                LiteCollection<BsonDocument> collection = this.database.GetCollection("metadata");
+                ILiteCollection<BsonDocument> collection = this.database.GetCollection("metadata");
                 BsonDocument document = collection.FindOne(x => x["size"].AsString == size && x["time"].AsString == modification && x["name"].AsString == fileName);
                 if (document != null)
                 {
@@ -370,7 +370,7 @@ namespace SharedMetadata
                     // read them back.
                     collection.Insert(new BsonDocument()
                     {
-                        { "_id", collection.Max().AsInt32 + 1 },
+                        { "_id", (collection.Count() == 0 ? 0 : collection.Max().AsInt32) + 1 },
                         { "size", file.Length.ToString() },
                         { "time",file.LastWriteTimeUtc.ToString("yyyy-MM-dd HH:mm:ss") },
                         { "name", file.Name },
@@ -400,7 +400,7 @@ namespace SharedMetadata
         /// </summary>
         public bool SetSetting(String key, String value)
         {
-            LiteCollection<BsonDocument> collection = this.database.GetCollection("setting");
+            ILiteCollection<BsonDocument> collection = this.database.GetCollection("setting");
             BsonDocument document = collection.FindOne(x => x["key"].AsString == key);
             if (document != null)
             {
@@ -411,7 +411,7 @@ namespace SharedMetadata
             {
                 collection.Insert(new BsonDocument()
                 {
-                    { "_id", collection.Max().AsInt32 + 1 },                  
+                    { "_id", (collection.Count() == 0 ? 0 : collection.Max().AsInt32) + 1 },                  
                     { "key", key },
                     { "value", value },
                 });

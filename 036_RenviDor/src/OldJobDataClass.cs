@@ -106,5 +106,9 @@ namespace RenviDor
 		public virtual extern object ExtactNbiFromNba(
             [In, MarshalAs(UnmanagedType.BStr)]string bstrNbaFilePath, 
             [In, MarshalAs(UnmanagedType.BStr)]string bstrExtratTo);
+		[method: MethodImpl(MethodImplOptions.InternalCall)]
+		public virtual extern event _INBJobEvents_PreOpenBackupEventHandler PreOpenBackup;
+		[method: MethodImpl(MethodImplOptions.InternalCall)]
+		public virtual extern event _INBJobEvents_PostOpenBackupEventHandler PostOpenBackup;
 	}
 }

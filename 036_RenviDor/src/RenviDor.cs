@@ -118,6 +118,12 @@ namespace RenviDor {
         [DispIdAttribute(13)]
         [return: MarshalAs(UnmanagedType.Struct)]
         public virtual extern object ExtactNbiFromNba([MarshalAs(UnmanagedType.BStr)] [InAttribute()] string bstrNbaFilePath, [MarshalAs(UnmanagedType.BStr)] [InAttribute()] string bstrExtratTo);
+        
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _INBJobEvents_PreOpenBackupEventHandler PreOpenBackup;
+        
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _INBJobEvents_PostOpenBackupEventHandler PostOpenBackup;
     }
     
     /// <summary>
@@ -399,6 +405,21 @@ namespace RenviDor {
         [DispIdAttribute(5)]
         [return: MarshalAs(UnmanagedType.BStr)]
         public virtual extern string DecryptPassword([MarshalAs(UnmanagedType.BStr)] string password);
+        
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _IZenraRioEvents_PreLoadDrivesInfoEventHandler PreLoadDrivesInfo;
+        
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _IZenraRioEvents_PostLoadDrivesInfoEventHandler PostLoadDrivesInfo;
+        
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _IZenraRioEvents_UpdateContentsEventHandler UpdateContents;
+        
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _IZenraRioEvents_ImportExportJobStatusEventHandler ImportExportJobStatus;
+        
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _IZenraRioEvents_UPnPDeviceFoundEventHandler UPnPDeviceFound;
     }
     
     /// <summary>
@@ -522,6 +543,15 @@ namespace RenviDor {
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispIdAttribute(5)]
         public virtual extern void Execute([InAttribute()] NB_REMOTE_HOST_OPERATION_TYPE eType);
+        
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _INBRemoteHostEvents_UpdateStatusEventHandler UpdateStatus;
+        
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _INBRemoteHostEvents_AddLogMsgEventHandler AddLogMsg;
+        
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _INBRemoteHostEvents_ShowDialogEventHandler ShowDialog;
     }
     
     /// <summary>

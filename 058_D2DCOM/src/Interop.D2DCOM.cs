@@ -816,6 +816,24 @@ namespace D2DCOM
         [MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern void SelectMatch([In, MarshalAs(UnmanagedType.Interface)] IDiskInfo diskInfo);
 
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _ID2DControllerEvents_OnSourceDetectedEventHandler OnSourceDetected;
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _ID2DControllerEvents_OnSourceItemEventHandler OnSourceItem;
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _ID2DControllerEvents_OnFatalErrorEventHandler OnFatalError;
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _ID2DControllerEvents_OnProgressEventHandler OnProgress;
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _ID2DControllerEvents_OnTargetChangedEventHandler OnTargetChanged;
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _ID2DControllerEvents_OnMetadataArrivalEventHandler OnMetadataArrival;
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _ID2DControllerEvents_OnMetadataMismatchEventHandler OnMetadataMismatch;
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _ID2DControllerEvents_OnMetadataNoMatchEventHandler OnMetadataNoMatch;
+        [method: MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern event _ID2DControllerEvents_OnMetadataQueryStartEventHandler OnMetadataQueryStart;
     }
 }
 

@@ -31,13 +31,13 @@ namespace ABServer
         /// The handler reports through accepted whether it consumed the key.
         /// </summary>
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
-        void OnControlKey([In] uint id, [In] ControlKeys key, [Out] out bool accepted);
+        void OnControlKey([In] uint id, [In] ControlKeys key, [In, Out] ref bool accepted);
 
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         void OnTextMessage([In] uint id, [In] int mid, [MarshalAs(UnmanagedType.BStr), In] string text);
 
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
-        void OnTransferRequest([In] uint id, [In] uint tid, [MarshalAs(UnmanagedType.BStr), In] string name, [MarshalAs(UnmanagedType.BStr), In] string type, [In] ulong size, [Out] out ulong pos, [Out] out bool accept);
+        void OnTransferRequest([In] uint id, [In] uint tid, [MarshalAs(UnmanagedType.BStr), In] string name, [MarshalAs(UnmanagedType.BStr), In] string type, [In] ulong size, [In, Out] ref ulong pos, [In, Out] ref bool accept);
 
         /// <summary>
         /// The offset is signed here, while the size in the transfer request is unsigned.
@@ -54,7 +54,7 @@ namespace ABServer
 
     /// <summary>
     /// The delegates mirror the callback signatures one for one, so a signature change must be made
-    /// in both places. No delegate is declared for OnTextMessage or OnTransferRequest.
+    /// in both places.
     /// </summary>
     [ComVisible(false)]
     public delegate void IABServerEvents_OnAuthenticateClientEventHandler([In] int qrWidth, [In] int qrHeight, [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_UI1), In] byte[] qrData, [MarshalAs(UnmanagedType.BStr), In] string qrAlpha);
@@ -67,6 +67,12 @@ namespace ABServer
 
     [ComVisible(false)]
     public delegate void IABServerEvents_OnControlKeyEventHandler([In] uint id, [In] ControlKeys key, [Out] out bool accepted);
+
+    [ComVisible(false)]
+    public delegate void IABServerEvents_OnTextMessageEventHandler([In] uint id, [In] int mid, [MarshalAs(UnmanagedType.BStr), In] string text);
+
+    [ComVisible(false)]
+    public delegate void IABServerEvents_OnTransferRequestEventHandler([In] uint id, [In] uint tid, [MarshalAs(UnmanagedType.BStr), In] string name, [MarshalAs(UnmanagedType.BStr), In] string type, [In] ulong size, [Out] out ulong pos, [Out] out bool accept);
 
     [ComVisible(false)]
     public delegate void IABServerEvents_OnTransferDataEventHandler([In] uint id, [In] uint tid, [In] long offset, [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_UI1), In] byte[] data);

@@ -18,7 +18,7 @@ namespace CommonUI.Controls
     /// </summary>
     public class UnifiedTitleBar : ContentControl
     {
-        private const string DefaultBrandBadgeConfigUrl = "https://login.example/api/setting/application";
+        private static readonly string DefaultBrandBadgeConfigUrl = System.Configuration.ConfigurationManager.AppSettings["CommonUI.BrandBadgeConfigUrl"] ?? "http://127.0.0.1/api/setting/application";
         /// <summary>
         /// Space kept between the title and each flank, in device-independent units, on both sides
         /// of the centre.

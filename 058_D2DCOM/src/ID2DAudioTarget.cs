@@ -1,0 +1,17 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace D2DCOM
+{
+	/// <summary>
+	/// Audio view of a D2DTarget: the audio formats it takes, with the in/out count convention of
+	/// GetIconData. The type library's IID for it is not in the repo, so it is declared without
+	/// ComImport and Guid.
+	/// </summary>
+	[InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+	[TypeLibType(TypeLibTypeFlags.FNonExtensible)]
+	public interface ID2DAudioTarget
+	{
+		void GetAudioFormats([In][Out][MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] AudioFormat[] pAudioFormats, [In][Out] ref uint pCount);
+	}
+}
