@@ -70,7 +70,7 @@ namespace Belnomex.Modules.Flash.ExternalInterface
         /// </summary>
         /// <param name="functionName">The name of the function to call.</param>
         /// <param name="arguments">The parameters to pass to the function.</param>
-        /// <returns>null; no result is read back.</returns>
+        /// <returns>The module's answer, decoded; null when the call is dropped or fails.</returns>
         private object Call(string functionName, params object[] arguments)
         {
             // Arguments are only null when a caller passes null explicitly. Call("x") gives an
@@ -91,10 +91,10 @@ namespace Belnomex.Modules.Flash.ExternalInterface
             try
             {
                 // The call is encoded before the lock is taken.
-                ExternalInterfaceSerializer.EncodeInvoke(functionName, arguments);
+                string request = ExternalInterfaceSerializer.EncodeInvoke(functionName, arguments);
                 lock (syncObject)
                 {
-                    return null;
+                    return ExternalInterfaceSerializer.DecodeResult(_flashPlayer.CallFunction(request));
                 }
             }
             catch (System.Runtime.InteropServices.COMException comException)
@@ -107,9 +107,26 @@ namespace Belnomex.Modules.Flash.ExternalInterface
 
         #region Auto Start
 
-        [SuppressMessage("Microsoft.Performance", "CA1822:MarkMembersAsStatic")]
         private void AutoStart()
         {
+            // The player starts once, when automatic start is on and the launcher, module and
+            // gateway are all set.
+            if (!_startAutomatically || _flashPlayer != null || string.IsNullOrEmpty(_launcherPath) || string.IsNullOrEmpty(_modulePath) || string.IsNullOrEmpty(_gatewayUrl))
+            {
+                return;
+            }
+            // The settings reach the launcher as name=value pairs; empty ones are left out.
+            FlashVars = string.Join("&", new[]
+            {
+                new[] { "modulePath", _modulePath }, new[] { "gatewayUrl", _gatewayUrl }, new[] { "flags", _flags },
+                new[] { "productId", _productId }, new[] { "themeUrl", _themeUrl }, new[] { "mode", _mode },
+                new[] { "country", Country }, new[] { "appMode", AppMode }, new[] { "culture", Culture }
+            }.Where(pair => !string.IsNullOrEmpty(pair[1])).Select(pair => pair[0] + "=" + Uri.EscapeDataString(pair[1])));
+            _flashPlayer = new FlashPlayer { Dock = DockStyle.Fill, BackColor = _backgroundColor, FlashVars = FlashVars };
+            _flashPlayer.FlashCall += FlashPlayer_FlashCall;
+            Controls.Add(_flashPlayer);
+            _flashPlayer.LoadMovie(0, _launcherPath);
+            _loaded = true;
         }
 
         #endregion
@@ -126,7 +143,6 @@ namespace Belnomex.Modules.Flash.ExternalInterface
 
         #region State
 
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
         private FlashPlayer _flashPlayer;
         /// <summary>
         /// Call checks this flag after _loaded. While it is set, every outbound command is dropped.
@@ -284,7 +300,6 @@ namespace Belnomex.Modules.Flash.ExternalInterface
         }
         public string Culture { get; set; }
 
-        [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         public string FlashVars { get; private set; }
 
         #endregion
@@ -1019,10 +1034,28 @@ namespace Belnomex.Modules.Flash.ExternalInterface
         #region SelectFunction
 
         /// <summary>
+        /// Handles a call from the module: decodes it, selects the function and answers the module
+        /// with the result. A request that does not decode is reported through ModuleControlError.
+        /// </summary>
+        private void FlashPlayer_FlashCall(object sender, FlashCallEventArgs e)
+        {
+            ExternalInterfaceCall functionCall;
+            try
+            {
+                functionCall = ExternalInterfaceSerializer.DecodeInvoke(e.Request);
+            }
+            catch (FormatException formatException)
+            {
+                OnModuleControlError(formatException.Message, e.Request);
+                return;
+            }
+            _flashPlayer.SetReturnValue(ExternalInterfaceSerializer.EncodeResult(SelectFunction(functionCall)));
+        }
+
+        /// <summary>
         /// Called when the controller receives an external interface call.
         /// </summary>
         /// <param name="functionCall">The function call (verified) in which the module call is encoded.</param>
-        [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
         private bool SelectFunction(ExternalInterfaceCall functionCall)
         {

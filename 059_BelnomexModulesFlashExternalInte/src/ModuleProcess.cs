@@ -71,8 +71,6 @@ namespace Belnomex.Modules.Flash.ExternalInterface
     internal delegate void ModuleGetPhotoItemsEventCallbackHandler(string uid, Model.Photo[] photos);
     internal delegate void ModuleGetPhotoNodesEventCallbackHandler(string uid, Model.IPhotoNode[] nodes);
     internal delegate void ModuleInitEventCallbackHandler(string uid, Model.InitialParameters initialParameters);
-    internal delegate void ModuleLoadImageCallbackHandler(string url, string newUrl);
-    internal delegate void ModuleLoadImageErrorHandler(string url, string errorMessage);
 }
 namespace Belnomex.Modules.Flash.ExternalInterface.Readers
 {
