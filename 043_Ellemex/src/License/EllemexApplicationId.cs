@@ -453,10 +453,70 @@ namespace Ellemex.License
 
         #endregion
 
+        #region Names that callers use for the ids above
+        NAPP_ID_ELLEMEX_BURNING_ROM = EllemexApp_EllemexBurningROM,
+        BurningRom = EllemexApp_EllemexBurningROM,
+        BurningRomExpress = EllemexApp_EllemexExpress,
+        EllemexCoverDesigner = EllemexApp_EllemexCoverDesigner,
+        Ellemex_A__CoverDesigner = EllemexApp_EllemexCoverDesigner,
+        Ellemex2020_Burn = EllemexApp_EllemexBurningROM2020,
+        ELLEMEX_APPLICATION_RECODE = EllemexApp_EllemexRecode,
+        ELLEMEX_APPLICATION_RECODE_2016 = EllemexApp_EllemexRecode2016,
+        ELLEMEX_APPLICATION_RECODE_2017 = EllemexApp_EllemexRecode2017,
+        ELLEMEX_APPLICATION_RECODE_2018 = EllemexApp_EllemexRecode2018,
+        ELLEMEX_APPLICATION_ID_NEROBACKITUP = EllemexApp_EllemexBackItUp,
+        ELLEMEX_APPLICATION_ID_NEROBACKITUP_2021 = EllemexApp_EllemexBackItUp2021,
+        ELLEMEX_APPLICATION_ID_NEROBACKITUP_2022 = EllemexApp_EllemexBackItUp2022,
+        ELLEMEX_APPLICATION_ID_NEROBACKITUP_2023 = EllemexApp_EllemexBackItUp2023,
+        ELLEMEX_APPLICATION_ID_NEROBACKITUP_2028 = EllemexApp_EllemexBackItUp2028,
+        ELLEMEX_APPLICATION_ID_NEROLAUNCHER = DummyApp_EllemexLauncher,
+        KnowHowPlus = EllemexApp_EllemexKnowHowPlus,
+        KnowhowPlus = EllemexApp_EllemexKnowHowPlus,
+        kEllemexApp_MediaHome = EllemexApp_EllemexMediaHub,
+        NAPP_ELLEMEX_START = EllemexApp_EllemexLauncher2019,
+        NAPP_NONE = EllemexApp_Invalid,
+        Default = EllemexApp_Any,
+        AISRRunTimeFilter = EllemexApp_EllemexAI_TensorRTRuntime,
+        #endregion
+
+        #region Ids that callers name and no member above holds
+        NAPP_ID_TUNEITUP = 422,
+        AppMN19 = 423,
+        HelpAppRN19 = 424,
+        Application_EllemexKnowHow = 425,
+        BurningRomScratch = 426,
+        EE = 427,
+        EllemexApp_NKH = 428,
+        Ellemex_Assistant = 429,
+        LiveGuide = 430,
+        LiveGuideApp = 431,
+        MEDIABROWSER_2025 = 432,
+        NAPP_BD_REINVENTION = 433,
+        NAPP_BD_REINVENTION_ELLEMEX2018 = 434,
+        NAPP_CINEPLAYER = 435,
+        NAPP_VIDEO_EFFECT_STUDIO = 436,
+        NAPP_VIDEO_SUITE_REINVENTION = 437,
+        NATI_Music2Go = 438,
+        Wish_Vision = 439,
+        ELLEMEX_APPLICATION_ID_ELLEMEXMusicAllStarsBIU = 440,
+        ELLEMEX_APPLICATION_ID_NEROBACKITUPSTORE_WINDOWS = 441,
+        ELLEMEX_APPLICATION_ID_NEROBACKITUP_2022_SPECIAL = 442,
+        ELLEMEX_APPLICATION_RECODE_7 = 443,
+        ELLEMEX_APPLICATION_RECODE_8 = 444,
+        ELLEMEX_APPLICATION_RECODE_9 = 445,
+        ELLEMEX_APPLICATION_RECODE_10 = 446,
+        ELLEMEX_APPLICATION_RECODE_2012 = 447,
+        ELLEMEX_APPLICATION_RECODE_2013 = 448,
+        ELLEMEX_APPLICATION_RECODE_2014 = 449,
+        ELLEMEX_APPLICATION_RECODE_2015 = 450,
+        ELLEMEX_APPLICATION_VISION_7 = 451,
+        ELLEMEX_APPLICATION_VISION_8 = 452,
+        #endregion
+
         /// <summary>
-        /// EllemexApp_Max is one above the highest real id 421; a new id must take 422 and Max must
+        /// EllemexApp_Max is one above the highest real id 452; a new id must take 453 and Max must
         /// move up, or range checks below Max will reject it.
         /// </summary>
-        EllemexApp_Max = 422,
+        EllemexApp_Max = 453,
     }
 }

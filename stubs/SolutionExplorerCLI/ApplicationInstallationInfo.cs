@@ -1,0 +1,27 @@
+// Stand-in for SolutionExplorerCLI.ApplicationInstallationInfo: the installation record of one of
+// the maker's applications (executable path, version, current language).
+namespace SolutionExplorerCLI
+{
+    public class ApplicationInstallationInfo
+    {
+        private readonly string currentLanguage;
+
+        internal ApplicationInstallationInfo(string installationPath, string appVersion, string currentLanguage)
+        {
+            InstallationPath = installationPath;
+            AppVersion = appVersion;
+            this.currentLanguage = currentLanguage;
+        }
+
+        /// <summary>Full path of the application's executable.</summary>
+        public string InstallationPath { get; }
+
+        public string AppVersion { get; }
+
+        /// <summary>Culture name of the language the application is set to.</summary>
+        public string GetAppCurrentLanguage()
+        {
+            return currentLanguage;
+        }
+    }
+}
