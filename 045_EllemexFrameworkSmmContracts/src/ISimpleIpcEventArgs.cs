@@ -1,0 +1,9 @@
+namespace Ellemex.Framework.SmmContracts
+{
+    public interface ISimpleIpcEventArgs
+    {
+        SimpleIpcMessage Message { get; }
+
+        int SenderId { get; }
+    }
+}
