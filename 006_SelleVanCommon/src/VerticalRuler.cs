@@ -204,7 +204,7 @@ namespace SelleVan.Common
                         new Typeface("Segoe UI"),
                         8,
                         this.RenderBrush);
-                    ft.TextAlignment = TextAlignment.Left;
+                    ft.TextAlignment = System.Windows.TextAlignment.Left;
 
                     // The rotation is pushed only around the label and popped right after, so the
                     // tick lines stay unrotated.
@@ -252,7 +252,7 @@ namespace SelleVan.Common
                         new Typeface("Segoe UI"),
                         8,
                         this.RenderBrush);
-                    ft.TextAlignment = TextAlignment.Left;
+                    ft.TextAlignment = System.Windows.TextAlignment.Left;
 
                     dc.PushTransform(_textTransform);
                     dc.DrawText(ft, new Point(textLocation.X + 0.5, textLocation.Y + 0.5));

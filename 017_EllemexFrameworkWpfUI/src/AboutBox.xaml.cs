@@ -7,7 +7,6 @@ using System.Windows.Media.Animation;
 using Ellemex.Framework.UXLibrary.Controls;
 using Ellemex.Framework.Toolkit;
 using Ellemex.Framework.UXLibrary.Helper;
-using Ellemex.Framework.UXLibrary.Helper.ImageProvider;
 using Ellemex.Framework.UXLibrary.Helper.Bbcode;
 using Ellemex.Framework.UXLibrary;
 

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using Ellemex.Framework.Toolkit;
 using Ellemex.Framework.UXLibrary.Helper.Bbcode;
+using Ellemex.Framework.UXLibrary.Helper.Bbcode.Tags;
 
 namespace Ellemex.Framework.Wpf.UI
 {
@@ -16,9 +17,6 @@ namespace Ellemex.Framework.Wpf.UI
 
       var application = EllemexApplication.Current;
       if (application != null) {
-        // Register Bbcode tag handlers
-        TagHandlers.RegisterDefaultHandler (new WeblinkFactory (application.OpenLicenseLink));
-        Logger.Debug ("Added license link to global BBCode handlers");
 
         if (application.EnableSystemPrefsEvents) {
           Logger.Debug ("Enabling system pref change monitoring");

@@ -1,5 +1,4 @@
 using Ellemex.Framework.Toolkit;
-using Ellemex.Framework.Wpf.UI.Utilities;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;

@@ -1,4 +1,5 @@
 using Ellemex.Framework.UXLibrary.Helper.Bbcode;
+using Ellemex.Framework.UXLibrary.Helper.Bbcode.Tags;
 
 namespace Ellemex.Framework.Wpf.UI
 {

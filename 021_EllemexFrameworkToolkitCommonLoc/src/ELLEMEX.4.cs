@@ -7,7 +7,7 @@ namespace Ellemex.Framework.Toolkit.CommonLocationsData
     /// static getter that returns a fixed string, so nothing here holds state, needs initialising
     /// or can throw.
     /// </summary>
-    static class ELLEMEX
+    static partial class ELLEMEX
     {
 
         /// <summary>
@@ -15,7 +15,7 @@ namespace Ellemex.Framework.Toolkit.CommonLocationsData
         /// repeat ids from GENERATION_id11 (4, 5, 6, 12, 87 and others). An application id
         /// therefore identifies an entry only together with its generation and product line.
         /// </summary>
-        public static class GENERATION_id10
+        public static partial class GENERATION_id10
         {
             /// <summary>
             /// The id is text, not a number, so any comparison against it is a string comparison:
@@ -173,7 +173,7 @@ namespace Ellemex.Framework.Toolkit.CommonLocationsData
             /// Unlike the EZ line, this line adds a generation level to its folders
             /// ("Ellemex\Ellemex 10"). Its registry keys are the same as the EZ line's.
             /// </summary>
-            public static class PRODUCT_LINE_EllemexX
+            public static partial class PRODUCT_LINE_EllemexX
             {
                 /// <summary>
                 /// "1001" is distinct from "1002", the EZ line in the same generation.
@@ -814,7 +814,7 @@ namespace Ellemex.Framework.Toolkit.CommonLocationsData
                     }
                 }
                 ////////////////////////////////////////////////////////////////////////////
-                public static class APPLICATION_CalmeVan
+                public static partial class APPLICATION_CalmeVan
                 {
                     public static string name
                     {
@@ -839,7 +839,7 @@ namespace Ellemex.Framework.Toolkit.CommonLocationsData
         }
 
         ///////////////////////////////////////////////////////////////////////
-        public static class GENERATION_id11
+        public static partial class GENERATION_id11
         {
             /// <summary>
             /// Line id "2". The registry paths of this line carry no generation segment, only
@@ -1656,10 +1656,10 @@ namespace Ellemex.Framework.Toolkit.CommonLocationsData
             /// "Ellemex 12\". The application ids here (128 to 142) repeat no id used elsewhere in
             /// this catalogue.
             /// </summary>
-            public static class PRODUCT_LINE_Ellemex12Suite
+            public static partial class PRODUCT_LINE_Ellemex12Suite
             {
                 // Applications
-				public static class APPLICATION_id127 {
+				public static partial class APPLICATION_id127 {
                     public static string name {
                         get { return "EllemexBurningROM"; }
                     }

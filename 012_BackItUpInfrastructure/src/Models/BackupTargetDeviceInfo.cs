@@ -7,7 +7,7 @@ using BIUCore.Models;
 using BIUCore.Preferences;
 using BackItUp.Infrastructure.Extensions;
 using BackItUp.Theme;
-using NLogger;
+using BackItUp.NLogger;
 using Utilities.Common;
 using Utilities.Extensions;
 using BIUCore.ShadowCopy;

@@ -7,7 +7,7 @@ using BackItUp.Infrastructure.Formatter;
 using BackItUp.Infrastructure.Limitation;
 using BackItUp.Infrastructure.Navigation;
 using BackItUp.Theme;
-using NLogger;
+using BackItUp.NLogger;
 using Utilities.Common;
 
 namespace BackItUp.Infrastructure.Models

@@ -18,7 +18,7 @@ using _RemotableHandle = NOSProductRegistrationLib._RemotableHandle;
 
 namespace Ellemex.Framework.Policy
 {
-	public class Ellemex11Policy
+	public partial class Ellemex11Policy : IApplicationPolicy
 	{
 		public class Parameters
 		{
@@ -69,7 +69,7 @@ namespace Ellemex.Framework.Policy
 
 		private readonly Parameters parameters;
 
-		private readonly ILicensedApplication licensedApplication;
+		private ILicensedApplication licensedApplication;
 
 		private bool initializedFail;
 

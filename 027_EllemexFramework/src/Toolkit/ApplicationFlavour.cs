@@ -14,6 +14,10 @@ namespace Ellemex.Framework.Toolkit
         /// <summary>Reserved</summary>
         Trial,
         /// <summary>Reserved</summary>
-        Free
+        Free,
+        /// <summary>Reserved</summary>
+        Show,
+        /// <summary>Reserved</summary>
+        Regular
     }
 }

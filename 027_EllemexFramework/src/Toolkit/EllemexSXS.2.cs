@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace Ellemex.Framework.Toolkit
 {
-    internal static class EllemexSXS
+    internal static partial class EllemexSXS
     {
         public class Generation
         {

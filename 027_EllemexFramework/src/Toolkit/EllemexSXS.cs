@@ -13,6 +13,48 @@ namespace Ellemex.Framework.Toolkit
         private static readonly IDictionary<string, Generation> configuration;
         #endregion
 
+        #region Construction
+        ///<summary>
+        ///Fills the configuration from the common locations catalogue: generations by id, their
+        ///product lines by name, each with its registry key shared for all.
+        ///</summary>
+        static EllemexSXS()
+        {
+            configuration = new Dictionary<string, Generation>();
+            foreach (var generationType in typeof(CommonLocationsData.ELLEMEX).GetNestedTypes().Where(t => t.Name.StartsWith("GENERATION_id")))
+            {
+                var generation = new Generation
+                {
+                    Id = CatalogueValue(generationType, "id") ?? generationType.Name.Substring("GENERATION_id".Length),
+                    Name = CatalogueValue(generationType, "name"),
+                    ProductLines = new Dictionary<string, ProductLine>()
+                };
+                foreach (var lineType in generationType.GetNestedTypes().Where(t => t.Name.StartsWith("PRODUCT_LINE_")))
+                {
+                    var sharedForAll = lineType.GetNestedType("REGISTRY_SHARED_FOR_ALL");
+                    generation.ProductLines[CatalogueValue(lineType, "name") ?? lineType.Name.Substring("PRODUCT_LINE_".Length)] = new ProductLine
+                    {
+                        Id = CatalogueValue(lineType, "id"),
+                        Name = CatalogueValue(lineType, "name"),
+                        Registry = new Registry
+                        {
+                            Shared = new SharedRegistry
+                            {
+                                ForAll = new RegistryKeys { CurrentUser = CatalogueValue(sharedForAll, "HKCU"), LocalMachine = CatalogueValue(sharedForAll, "HKLM") }
+                            }
+                        }
+                    };
+                }
+                configuration[generation.Id] = generation;
+            }
+        }
+
+        private static string CatalogueValue(System.Type type, string name)
+        {
+            return type?.GetProperty(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)?.GetValue(null, null) as string;
+        }
+        #endregion
+
         #region Methods
         ///<summary>
         ///Returns the family language of the given product from product configuration.

@@ -14,6 +14,16 @@ namespace Ellemex.Framework.Toolkit
         /// Something went wrong while preparing to start/starting the 
         /// help application; e.g. a process launch error occured
         /// </summary>
-        InternalError
+        InternalError,
+
+        /// <summary>
+        /// The help application is not installed
+        /// </summary>
+        AppUnavailable,
+
+        /// <summary>
+        /// The help could not be loaded for security reasons
+        /// </summary>
+        SecurityViolation
     }
 }

@@ -1,0 +1,10 @@
+namespace Ellemex.Framework.Burn.ViewModel
+{
+    public enum BurnEngineStatus
+    {
+        NotInitialized,
+        NoDriveFound,
+        NoDriveAccessible,
+        Success
+    }
+}

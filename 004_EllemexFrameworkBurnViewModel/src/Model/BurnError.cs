@@ -1,0 +1,12 @@
+namespace Ellemex.Framework.Burn.ViewModel
+{
+    public enum BurnError
+    {
+        NoError,
+        NoMediaInDrive,
+        WrongMediaType,
+        MediaTooSmall,
+        WriteFailed,
+        Aborted
+    }
+}

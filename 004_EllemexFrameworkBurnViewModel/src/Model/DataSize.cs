@@ -1,0 +1,7 @@
+namespace Ellemex.Framework.Burn.ViewModel
+{
+    public struct DataSize
+    {
+        public long Bytes;
+    }
+}

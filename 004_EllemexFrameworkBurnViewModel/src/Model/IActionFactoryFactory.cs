@@ -1,0 +1,10 @@
+namespace Ellemex.Framework.Burn.ViewModel
+{
+    /// <summary>
+    /// Creates the actions of one BurnContext.
+    /// </summary>
+    public interface IActionFactoryFactory
+    {
+        IActionFactory CreateActionFactory(BurnContext context);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Ellemex.Framework.Burn.ViewModel
+{
+    public class MediaCapacity
+    {
+        public DataSize totalCapacity;
+        public DataSize freeCapacity;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ellemex.Framework.Burn.ViewModel
+{
+    public enum MultiBurnProcessPhase
+    {
+        Idle,
+        Burning,
+        WaitingForUserInteraction
+    }
+}

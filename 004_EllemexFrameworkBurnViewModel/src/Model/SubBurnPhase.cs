@@ -1,0 +1,9 @@
+namespace Ellemex.Framework.Burn.ViewModel
+{
+    public enum SubBurnPhase
+    {
+        None,
+        WaitingForMedia,
+        WritingData
+    }
+}

@@ -1,0 +1,10 @@
+namespace Ellemex.Framework.Burn.ViewModel
+{
+    public enum UserInteractionReturnType
+    {
+        NotHandled,
+        Ok,
+        Retry,
+        Cancel
+    }
+}

@@ -1,0 +1,16 @@
+namespace SelleVan.Common
+{
+    /// <summary>
+    /// Receives trace events and writes them out.
+    /// </summary>
+    public interface IListener
+    {
+        void Close();
+
+        void AddEvent(TraceEvent traceEvent);
+
+        void AddMessage(string message);
+
+        string Name { get; }
+    }
+}

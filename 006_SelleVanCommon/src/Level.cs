@@ -1,0 +1,12 @@
+namespace SelleVan.Common
+{
+    /// <summary>
+    /// Severity of a trace event.
+    /// </summary>
+    public enum Level
+    {
+        Information,
+        Warning,
+        Error
+    }
+}

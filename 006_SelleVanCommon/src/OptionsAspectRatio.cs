@@ -1,0 +1,10 @@
+namespace SelleVan.Common
+{
+    /// <summary>
+    /// Aspect ratio of a title.
+    /// </summary>
+    public enum OptionsAspectRatio
+    {
+        None
+    }
+}

@@ -1,0 +1,10 @@
+namespace SelleVan.Common
+{
+    /// <summary>
+    /// Kind of title.
+    /// </summary>
+    public enum TitleType
+    {
+        None
+    }
+}

@@ -1,0 +1,12 @@
+namespace SelleVan.Common
+{
+    /// <summary>
+    /// Editing view of a title.
+    /// </summary>
+    public enum TitleViewMode
+    {
+        None,
+        Easy,
+        Advanced
+    }
+}

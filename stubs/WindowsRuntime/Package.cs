@@ -1,0 +1,16 @@
+// Stand-in for Windows.ApplicationModel.Package: an installed Store package and its app entries.
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace Windows.ApplicationModel
+{
+    public class Package
+    {
+        private readonly List<AppListEntry> entries = new List<AppListEntry>();
+
+        public Task<IReadOnlyList<AppListEntry>> GetAppListEntriesAsync()
+        {
+            return Task.FromResult<IReadOnlyList<AppListEntry>>(entries);
+        }
+    }
+}
