@@ -1,0 +1,11 @@
+namespace BIUCore.Models
+{
+    /// <summary>
+    /// How a monthly schedule names its day: the Nth day of the month, or a weekday of the Nth week.
+    /// </summary>
+    public enum MonthlyMode
+    {
+        NthDayOfMonth,
+        NthWeekOfMonth
+    }
+}

@@ -1,0 +1,17 @@
+namespace BIUCore.Models
+{
+    /// <summary>
+    /// A sync job between a left and a right folder.
+    /// </summary>
+    public class SyncJob : Job
+    {
+        public SyncJob()
+        {
+            Type = JobType.Sync;
+        }
+
+        public string LeftPath { get; set; }
+
+        public string RightPath { get; set; }
+    }
+}
