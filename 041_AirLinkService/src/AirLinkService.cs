@@ -34,6 +34,7 @@ namespace AirLinkService
         }
 
         private ABServerClass abServer;
+        private bool isServerRunning;
         private IDictionary<uint, DeviceInfo> deviceDic = new Dictionary<uint, DeviceInfo>();
 
         private ServerCommandParser commandParser;
@@ -173,7 +174,7 @@ namespace AirLinkService
         {
             get
             {
-                return abServer.IsRunning;
+                return isServerRunning;
             }
         }
 
@@ -181,7 +182,7 @@ namespace AirLinkService
         {
             get
             {
-                return abServer.IsTerminated;
+                return abServer == null;
             }
         }
 
@@ -194,8 +195,14 @@ namespace AirLinkService
             Action action = () =>
             {
                 abServer = new ABServerClass();
+                abServer.OnClientConnected += abServer_OnClientConnected;
+                abServer.OnClientDisconnected += abServer_OnClientDisconnected;
+                abServer.OnTextMessage += abServer_OnTextMessage;
+                abServer.OnTimeout += abServer_OnTimeout;
 
-                abServer.SetPaperBack(AppId, HeartBeat);
+                abServer.RegisterApplication(AppId, "AirLinkService");
+                abServer.Start(HeartBeat);
+                isServerRunning = true;
             };
             RunAction(action);
 
@@ -208,8 +215,17 @@ namespace AirLinkService
             Action action = () =>
             {
                 abServer.Stop();
+                isServerRunning = false;
             };
             RunAction(action);
+        }
+
+        public void Dispose()
+        {
+            if (abServer != null)
+            {
+                Stop();
+            }
         }
 
         public void SendCommand(uint deviceId, int cmdId, string cmd = "")

@@ -265,10 +265,12 @@ namespace BackItUp.LiveUpdate
 			{
 				liveUpdateProcess.IsSuccess = false;
 				liveUpdateProcess.State = enumLiveUpdateProcessState.StateDownloadEnd;
+				LiveUpdateState(liveUpdateProcess);
 				return;
 			}
 			// Subscribed before the download starts so the first progress callback is not missed.
 			liveUpdateProduct.PropertyChanged += liveUpdateProduct_PropertyChanged;
+			liveUpdateProcess.IsSuccess = true;
 			liveUpdateProcess.State = enumLiveUpdateProcessState.StateDownloading;
 			LiveUpdateState(liveUpdateProcess);
 			if (!localLiveUpdateWrapper.Download())
@@ -316,6 +318,7 @@ namespace BackItUp.LiveUpdate
 				LiveUpdateState(liveUpdateProcess);
 				return;
 			}
+			liveUpdateProcess.IsSuccess = true;
 			liveUpdateProcess.State = enumLiveUpdateProcessState.StateLaunchEnd;
 			LiveUpdateState(liveUpdateProcess);
 		}

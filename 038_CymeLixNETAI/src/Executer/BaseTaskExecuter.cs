@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using CymeLix.NET.AI.Handler.Context;
 using CymeLix.NET.AI.Task.Generator;
 using CymeLix.NET.AI.Task.TaskStatus;
-using CymeLix.NET.NativeLayer.AINativeWrapper;
+using static CymeLix.NET.NativeLayer.AINativeWrapper;
 using CymeLix.NET.Utils;
 using CymeLix.NET.AI.Task.Uploader;
 using CymeLix.NET.AI.Handler;

@@ -2,7 +2,7 @@ namespace CymeLix.NET.AI.Executer
 {
     using System;
     using CymeLix.NET.AI.Task.TaskStatus;
-    using CymeLix.NET.NativeLayer.AINativeWrapper;
+    using static CymeLix.NET.NativeLayer.AINativeWrapper;
     using CymeLix.NET.Utils;
 
     /// <summary>

@@ -1,7 +1,7 @@
 namespace CymeLix.NET.AI.Executer
 {
     using System.Collections.Generic;
-    using CymeLix.NET.NativeLayer.AINativeWrapper;
+    using static CymeLix.NET.NativeLayer.AINativeWrapper;
     using CymeLix.NET.Utils;
 
     public enum ExecutionResultType

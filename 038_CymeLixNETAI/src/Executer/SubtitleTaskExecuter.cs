@@ -6,7 +6,7 @@ namespace CymeLix.NET.AI.Executer
     using CymeLix.NET.AI.Handler;
     using CymeLix.NET.AI.Handler.Context;
     using CymeLix.NET.AI.Task.Generator;
-    using CymeLix.NET.NativeLayer.AINativeWrapper;
+    using static CymeLix.NET.NativeLayer.AINativeWrapper;
     using CymeLix.NET.Utils;
 
     /// <summary>

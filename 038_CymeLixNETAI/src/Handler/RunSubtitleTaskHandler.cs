@@ -5,7 +5,7 @@ namespace CymeLix.NET.AI.Handler
     using CymeLix.NET.AI.Task;
     using CymeLix.NET.AI.Task.TaskStatus;
     using CymeLix.NET.NativeLayer;
-    using CymeLix.NET.NativeLayer.AINativeWrapper;
+    using static CymeLix.NET.NativeLayer.AINativeWrapper;
     using CymeLix.NET.UIError;
     using CymeLix.NET.Utils;
 

@@ -6,7 +6,7 @@ namespace CymeLix.NET.AI.Handler
     using CymeLix.NET.AI.Handler.Context;
     using CymeLix.NET.AI.Task.Uploader;
     using CymeLix.NET.NativeLayer;
-    using CymeLix.NET.NativeLayer.AINativeWrapper;
+    using static CymeLix.NET.NativeLayer.AINativeWrapper;
     using CymeLix.NET.UIError;
     using CymeLix.NET.Utils;
 

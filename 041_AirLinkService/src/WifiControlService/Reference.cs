@@ -58,7 +58,7 @@ namespace AirLinkService.WifiControlService {
         }
         
         [System.Runtime.Serialization.DataMemberAttribute()]
-        public AirLinkService.WifiControlService.WifiDeviceState device_state {
+        public global::AirLinkService.WifiControlService.WifiDeviceState device_state {
             get {
                 return this.device_stateField;
             }
@@ -121,7 +121,7 @@ namespace AirLinkService.WifiControlService {
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="WifiControlService.IWifiControlService", CallbackContract=typeof(AirLinkService.WifiControlService.IWifiControlServiceCallback))]
+    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="WifiControlService.IWifiControlService", CallbackContract=typeof(global::AirLinkService.WifiControlService.IWifiControlServiceCallback))]
     public interface IWifiControlService {
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IWifiControlService/GetConnnectionString", ReplyAction="http://tempuri.org/IWifiControlService/GetConnnectionStringResponse")]
@@ -140,10 +140,10 @@ namespace AirLinkService.WifiControlService {
         void StopMovingBackups();
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IWifiControlService/GetConnectedDevices", ReplyAction="http://tempuri.org/IWifiControlService/GetConnectedDevicesResponse")]
-        AirLinkService.WifiControlService.WifiDeviceInformation[] GetConnectedDevices();
+        global::AirLinkService.WifiControlService.WifiDeviceInformation[] GetConnectedDevices();
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IWifiControlService/GetDeviceState", ReplyAction="http://tempuri.org/IWifiControlService/GetDeviceStateResponse")]
-        AirLinkService.WifiControlService.WifiDeviceState GetDeviceState(string deviceId, string deviceModelName);
+        global::AirLinkService.WifiControlService.WifiDeviceState GetDeviceState(string deviceId, string deviceModelName);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IWifiControlService/AddServicePortToWinFireWall", ReplyAction="http://tempuri.org/IWifiControlService/AddServicePortToWinFireWallResponse")]
         void AddServicePortToWinFireWall();
@@ -162,10 +162,10 @@ namespace AirLinkService.WifiControlService {
         void WifiDeviceDisconnected(string deviceId, string deviceModelName);
         
         [System.ServiceModel.OperationContractAttribute(IsOneWay=true, Action="http://tempuri.org/IWifiControlService/WifiDeviceOperationStarted")]
-        void WifiDeviceOperationStarted(string deviceId, string deviceModelName, AirLinkService.WifiControlService.WifiDeviceOperationType operationType);
+        void WifiDeviceOperationStarted(string deviceId, string deviceModelName, global::AirLinkService.WifiControlService.WifiDeviceOperationType operationType);
         
         [System.ServiceModel.OperationContractAttribute(IsOneWay=true, Action="http://tempuri.org/IWifiControlService/WifiDeviceOperationEnded")]
-        void WifiDeviceOperationEnded(string deviceId, string deviceModelName, AirLinkService.WifiControlService.WifiDeviceOperationType operationType);
+        void WifiDeviceOperationEnded(string deviceId, string deviceModelName, global::AirLinkService.WifiControlService.WifiDeviceOperationType operationType);
         
         [System.ServiceModel.OperationContractAttribute(IsOneWay=true, Action="http://tempuri.org/IWifiControlService/WifiConnectionInfoStringModified")]
         void WifiConnectionInfoStringModified(string newConnectionInfoString);
@@ -173,7 +173,7 @@ namespace AirLinkService.WifiControlService {
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    public partial class WifiControlServiceClient : System.ServiceModel.DuplexClientBase<AirLinkService.WifiControlService.IWifiControlService>, AirLinkService.WifiControlService.IWifiControlService {
+    public partial class WifiControlServiceClient : System.ServiceModel.DuplexClientBase<global::AirLinkService.WifiControlService.IWifiControlService>, global::AirLinkService.WifiControlService.IWifiControlService {
         
         public WifiControlServiceClient(System.ServiceModel.InstanceContext callbackInstance) : 
                 base(callbackInstance) {
@@ -215,11 +215,11 @@ namespace AirLinkService.WifiControlService {
             base.Channel.StopMovingBackups();
         }
 
-        public AirLinkService.WifiControlService.WifiDeviceInformation[] GetConnectedDevices() {
+        public global::AirLinkService.WifiControlService.WifiDeviceInformation[] GetConnectedDevices() {
             return base.Channel.GetConnectedDevices();
         }
 
-        public AirLinkService.WifiControlService.WifiDeviceState GetDeviceState(string deviceId, string deviceModelName) {
+        public global::AirLinkService.WifiControlService.WifiDeviceState GetDeviceState(string deviceId, string deviceModelName) {
             return base.Channel.GetDeviceState(deviceId, deviceModelName);
         }
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using CymeLix.NET.AI.Executer;
-using CymeLix.NET.NativeLayer.AINativeWrapper;
+using static CymeLix.NET.NativeLayer.AINativeWrapper;
 using CymeLix.NET.Utils;
 
 namespace CymeLix.NET.AI.Handler.Context

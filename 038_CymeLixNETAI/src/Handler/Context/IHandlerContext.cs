@@ -4,7 +4,7 @@ namespace CymeLix.NET.AI.Handler.Context
     using System.Collections.Generic;
     using System.Threading;
     using CymeLix.NET.AI.Executer;
-    using CymeLix.NET.NativeLayer.AINativeWrapper;
+    using static CymeLix.NET.NativeLayer.AINativeWrapper;
     using CymeLix.NET.Utils;
 
     /// <summary>

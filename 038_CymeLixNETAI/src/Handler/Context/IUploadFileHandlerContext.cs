@@ -1,7 +1,7 @@
 namespace CymeLix.NET.AI.Handler.Context
 {
     using CymeLix.NET.AI.Executer;
-    using CymeLix.NET.NativeLayer.AINativeWrapper;
+    using static CymeLix.NET.NativeLayer.AINativeWrapper;
     using CymeLix.NET.Utils;
     /// <summary>
     /// Fields the upload handler reads, and the UploadedFileUrl it writes.

@@ -6,7 +6,7 @@ namespace CymeLix.NET.AI.Handler.Context
     using System.Threading;
     using CymeLix.NET.AI.Executer;
     using CymeLix.NET.NativeLayer;
-    using CymeLix.NET.NativeLayer.AINativeWrapper;
+    using static CymeLix.NET.NativeLayer.AINativeWrapper;
     using CymeLix.NET.Utils;
 
     /// <summary>

@@ -1,4 +1,4 @@
-using CymeLix.NET.NativeLayer.AINativeWrapper;
+using static CymeLix.NET.NativeLayer.AINativeWrapper;
 
 namespace CymeLix.NET.AI.Task.TaskStatus
 {

@@ -1,0 +1,7 @@
+namespace BackItUp.LiveUpdate
+{
+	public enum enumProductType
+	{
+		enumProductType_App
+	}
+}

@@ -1,0 +1,8 @@
+namespace BackItUp.LiveUpdate
+{
+	public enum enumUpdateType
+	{
+		enumUpdateType_Setup,
+		enumUpdateType_Patch
+	}
+}

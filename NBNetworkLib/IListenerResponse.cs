@@ -1,0 +1,11 @@
+using System.Net;
+
+namespace NBNetworkLib
+{
+    public interface IListenerResponse
+    {
+        HttpStatusCode StatusCode { get; set; }
+
+        string ContentType { get; set; }
+    }
+}
