@@ -10,13 +10,24 @@ namespace Ellemex.License
     /// </summary>
     public class CEllemexApplicationAdapter : IEllemexApplication
     {
+        private static int startedCount;
+
         private LicenseSession session;
+
+        internal static bool IsStarted
+        {
+            get { return System.Threading.Volatile.Read(ref startedCount) > 0; }
+        }
 
         public OnAppStart_Status OnAppStart(EllemexApplicationId applicationId, EllemexApplicationFlags applicationFlags, LicenseInitFlags initFlags, IntPtr parentWindow, CultureInfo culture)
         {
             if (session != null)
             {
                 session.Close();
+            }
+            else
+            {
+                System.Threading.Interlocked.Increment(ref startedCount);
             }
             session = LicenseWrapApi.OpenSession((int)applicationId, LicenseWrapApi.GetLicenseVersion(), (uint)initFlags);
             return (OnAppStart_Status)session.OnAppStart((uint)applicationFlags, (uint)initFlags, culture?.Name);
@@ -38,6 +49,7 @@ namespace Ellemex.License
             {
                 session.Close();
                 session = null;
+                System.Threading.Interlocked.Decrement(ref startedCount);
             }
         }
 

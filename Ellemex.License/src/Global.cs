@@ -20,6 +20,12 @@ namespace Ellemex.License
             LicenseWrapApi.OldPathLicense = enable;
         }
 
+        /// <summary>Whether a running application has started its licence (IEllemexApplication.OnAppStart) and not yet exited.</summary>
+        public static bool IsEllemexLicenseInitializedByEllemexApplication()
+        {
+            return CEllemexApplicationAdapter.IsStarted;
+        }
+
         /// <summary>Version of the installed licence data.</summary>
         public static long GetEllemexLicenseVersion()
         {

@@ -7,8 +7,34 @@ namespace Ellemex.License
     {
         string GetSerialString();
 
+        string GetFormattedSerialString(SerialFormat_Flag format);
+
         DistribId GetDistrib();
 
-        InternalGetLimitation_Error InternalGetLimitation(LicenseLimitationId id, ref long value, ref EnumLicenseLimitationState state);
+        int GetOEM();
+
+        EllemexProductId GetProduct();
+
+        EllemexProductGroupId GetProductGroup();
+
+        SerialNumberGenerationId GetGeneration();
+
+        InstallerCategory GetInstallerCategory();
+
+        string GetInternalProductName();
+
+        bool IsDemo();
+
+        bool IsExpired();
+
+        bool IsOEMDistribution();
+
+        bool IsRetailDistribution();
+
+        bool IsAppStoreDistributon();
+
+        bool IsApplicationStartable(EllemexApplicationId applicationId);
+
+        InternalGetLimitation_Error InternalGetLimitation(LicenseLimitationId id, ref int value, ref EnumLicenseLimitationState state);
     }
 }

@@ -23,5 +23,47 @@ namespace Ellemex.License
         int GetLimitation(LicenseLimitationId id, GetLimitation_Flag flags);
 
         EnumLicenseLimitationState GetLimitationState(LicenseLimitationId id);
+
+        void GetApplicationId(ref EllemexApplicationId applicationId, ref EllemexApplicationVariant variant);
+
+        EllemexProductId GetProductId();
+
+        EllemexProductGroupId GetProductGroupId();
+
+        bool GetUpdateState(out string version, out string releaseNote, ref bool forceUpdate);
+
+        bool GetUpdateStateSync(int applicationId, ref string version, ref string releaseNote, ref bool forceUpdate);
+
+        EnumLicenseResult GetState(CultureInfo culture);
+
+        bool IsLimitationVisible(LicenseLimitationId id);
+
+        int GetLimitation_MultipleLimitations(LicenseLimitationId[] ids, MultipleLimitationCombination_Flag combination, GetLimitation_Flag flags = GetLimitation_Flag.Default);
+
+        int GetUsedLimitations(ref LicenseLimitationId[] limitations, bool reset);
+
+        int GetSerialCount();
+
+        IAbstractSerialNumber GetAbstractSerialNumber(int index);
+
+        bool GetDistributionId(int serialIndex, ref DistribId distribId, ref int distribSubId);
+
+        void ActualiseLicense(ActualiseLicense_Flag flags = 0);
+
+        bool GetApplicationState(EllemexApplicationId applicationId, EllemexApplicationVariant variant);
+
+        bool GetApplicationState(EllemexApplicationId applicationId, EllemexApplicationVariant variant, ref EnumLicenseLimitationState state);
+
+        bool GetApplicationState(EllemexApplicationId applicationId, EllemexApplicationVariant variant, ref EnumLicenseLimitationState state, ref long value);
+
+        bool GetApplicationState(EllemexApplicationId applicationId, EllemexApplicationVariant variant, ref EnumLicenseLimitationState state, ref int maxValue, ref long currentValue);
+
+        EnumEllemex365State GetEllemex365State(IntPtr parentWindow, ref int remainingDays);
+
+        bool IsApplicationStartable(EllemexApplicationId applicationId);
+
+        bool IsSignin();
+
+        bool ShowSigninDialog(IntPtr parentWindow);
     }
 }

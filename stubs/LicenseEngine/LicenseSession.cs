@@ -8,6 +8,9 @@ namespace LicenseWrap
         /// <summary>Engine answer to an application start: the licence does not allow it.</summary>
         public const int StartDenied = 1;
 
+        /// <summary>Licence state: no valid serial is stored.</summary>
+        public const int NoValidSerial = 1;
+
         /// <summary>Limitation state "disabled".</summary>
         public const int LimitationDisabled = 0;
 
@@ -99,6 +102,132 @@ namespace LicenseWrap
         public bool OnCloseMainWindow()
         {
             return true;
+        }
+
+        /// <summary>The application and variant the licence was issued for: no serial names another, so the session's own application and no variant (0).</summary>
+        public void GetApplicationId(out int applicationId, out int variant)
+        {
+            applicationId = ApplicationId;
+            variant = 0;
+        }
+
+        /// <summary>Product and product group of the licence; 0 (unknown) without a serial.</summary>
+        public int GetProductId()
+        {
+            return 0;
+        }
+
+        public int GetProductGroupId()
+        {
+            return 0;
+        }
+
+        /// <summary>Licence state for a culture (EULA, serial); without a serial: no valid serial (1).</summary>
+        public int GetState(string cultureName)
+        {
+            return NoValidSerial;
+        }
+
+        /// <summary>Licence state of one application variant: disabled, with value 0; the licence holds none.</summary>
+        public int GetApplicationState(int applicationId, int variant, out long value, out int maxValue)
+        {
+            value = 0;
+            maxValue = 0;
+            return LimitationDisabled;
+        }
+
+        /// <summary>Whether a limitation is shown to the user; the licence lists none.</summary>
+        public bool IsLimitationVisible(int limitationId)
+        {
+            return false;
+        }
+
+        /// <summary>Update offered by the licence server for an application: none is known (no server).</summary>
+        public bool GetUpdateState(int applicationId, out string version, out string releaseNote, out bool forceUpdate)
+        {
+            version = string.Empty;
+            releaseNote = string.Empty;
+            forceUpdate = false;
+            return false;
+        }
+
+        /// <summary>Ellemex 365 subscription state (0: none) and its days left (0).</summary>
+        public int GetSubscriptionState(out int remainingDays)
+        {
+            remainingDays = 0;
+            return 0;
+        }
+
+        /// <summary>Whether a user is signed in to the licence account; there is no sign-in here.</summary>
+        public bool IsSignedIn()
+        {
+            return false;
+        }
+
+        /// <summary>Re-reads the stored licences; none is stored, so nothing changes.</summary>
+        public void Reload(uint flags)
+        {
+        }
+
+        /// <summary>Product, OEM id, expiry and other data of a stored serial. There are no serials, so any index is out of range.</summary>
+        public int GetSerialProduct(int serialIndex)
+        {
+            throw new System.ArgumentOutOfRangeException(nameof(serialIndex));
+        }
+
+        public int GetSerialProductGroup(int serialIndex)
+        {
+            throw new System.ArgumentOutOfRangeException(nameof(serialIndex));
+        }
+
+        public int GetSerialGeneration(int serialIndex)
+        {
+            throw new System.ArgumentOutOfRangeException(nameof(serialIndex));
+        }
+
+        public int GetSerialOem(int serialIndex)
+        {
+            throw new System.ArgumentOutOfRangeException(nameof(serialIndex));
+        }
+
+        public int GetSerialInstallerCategory(int serialIndex)
+        {
+            throw new System.ArgumentOutOfRangeException(nameof(serialIndex));
+        }
+
+        public string GetSerialInternalProductName(int serialIndex)
+        {
+            throw new System.ArgumentOutOfRangeException(nameof(serialIndex));
+        }
+
+        public bool IsSerialDemo(int serialIndex)
+        {
+            throw new System.ArgumentOutOfRangeException(nameof(serialIndex));
+        }
+
+        public bool IsSerialRetail(int serialIndex)
+        {
+            throw new System.ArgumentOutOfRangeException(nameof(serialIndex));
+        }
+
+        public bool IsSerialFromStore(int serialIndex)
+        {
+            throw new System.ArgumentOutOfRangeException(nameof(serialIndex));
+        }
+
+        public bool IsSerialExpired(int serialIndex)
+        {
+            throw new System.ArgumentOutOfRangeException(nameof(serialIndex));
+        }
+
+        public bool IsSerialApplicationStartable(int serialIndex, int applicationId)
+        {
+            throw new System.ArgumentOutOfRangeException(nameof(serialIndex));
+        }
+
+        public string FormatSerial(int serialIndex, uint flags)
+        {
+            throw new System.ArgumentOutOfRangeException(nameof(serialIndex));
         }
 
         public void Close()

@@ -63,5 +63,54 @@ namespace Ellemex.License.Tests
             }
             Assert.Null(Global.GetAbstractSerialNumber(serial));
         }
+        [Theory]
+        [InlineData(MultipleLimitationCombination_Flag.MLC_ALL)]
+        [InlineData(MultipleLimitationCombination_Flag.MLC_ANY)]
+        public void MultipleLimitations_AreRefused(MultipleLimitationCombination_Flag combination)
+        {
+            using (IApplicationLicense license = Global.CheckAndInitLicense(EllemexApplicationId.EllemexApp_EllemexBackItUp))
+            {
+                LicenseLimitationId[] ids = { LicenseLimitationId.LicenseLimitationID_Backitup_Online_Storage, LicenseLimitationId.LicenseLimitationID_Add_Scheduled_Jobs };
+                Assert.Equal(0, license.GetLimitation_MultipleLimitations(ids, combination, GetLimitation_Flag.GETLIMITATION_FLAG_AUTO_ACTIVATION));
+                Assert.Equal(0, license.GetLimitation_MultipleLimitations(new LicenseLimitationId[0], combination));
+            }
+        }
+
+        [Fact]
+        public void ApplicationState_TrialAndSubscription_AreRefused()
+        {
+            using (IApplicationLicense license = Global.CheckAndInitLicense(EllemexApplicationId.EllemexApp_EllemexMediaHub))
+            {
+                var state = EnumLicenseLimitationState.LICENSE_LIMITATION_STATE_OK;
+                int maxValue = -1;
+                long currentValue = -1;
+                Assert.False(license.GetApplicationState(EllemexApplicationId.EllemexApp_EllemexMediaHub, EllemexApplicationVariant.ELLEMEX_APPLICATION_VARIANT_STANDARD, ref state, ref maxValue, ref currentValue));
+                Assert.False(state > 0);
+                Assert.False(license.IsApplicationStartable(EllemexApplicationId.AISRRunTimeFilter));
+                Assert.False(license.IsLimitationVisible(LicenseLimitationId.LT_AppCore_UseWeblinks));
+                int remainingDays = 30;
+                Assert.Equal(EnumEllemex365State.ELLEMEX365_NOT_INSTALLED, license.GetEllemex365State(IntPtr.Zero, ref remainingDays));
+                Assert.Equal(0, remainingDays);
+                Assert.False(license.IsSignin());
+                Assert.Equal(0, license.GetSerialCount());
+                Assert.Null(license.GetAbstractSerialNumber(0));
+            }
+        }
+
+        [Fact]
+        public void UsedLimitations_ListCountedReads_UntilReset()
+        {
+            using (IApplicationLicense license = Global.CheckAndInitLicense(EllemexApplicationId.EllemexApp_EllemexMediaHub))
+            {
+                license.GetLimitation(LicenseLimitationId.LicenseLim_NV_UltraHD, GetLimitation_Flag.Consume);
+                license.GetLimitation(LicenseLimitationId.LicenseLim_NV_UltraHD, GetLimitation_Flag.Default);
+                license.GetLimitation(LicenseLimitationId.LicenseLim_4K_Playback, GetLimitation_Flag.GLF_DONT_COUNT);
+
+                var limitations = new LicenseLimitationId[1];
+                Assert.Equal(1, license.GetUsedLimitations(ref limitations, true));
+                Assert.Equal(LicenseLimitationId.LicenseLim_NV_UltraHD, limitations[0]);
+                Assert.Equal(0, license.GetUsedLimitations(ref limitations, false));
+            }
+        }
     }
 }

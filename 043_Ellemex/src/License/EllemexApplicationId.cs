@@ -477,11 +477,11 @@ namespace Ellemex.License
         NAPP_NONE = EllemexApp_Invalid,
         Default = EllemexApp_Any,
         AISRRunTimeFilter = EllemexApp_EllemexAI_TensorRTRuntime,
+        AppMN19 = DummyApp_PrerequisiteInstaller2019,
         #endregion
 
         #region Ids that callers name and no member above holds
         NAPP_ID_TUNEITUP = 422,
-        AppMN19 = 423,
         HelpAppRN19 = 424,
         Application_EllemexKnowHow = 425,
         BurningRomScratch = 426,

@@ -1,0 +1,10 @@
+using System;
+
+namespace Ellemex.License
+{
+    [Flags]
+    public enum ActualiseLicense_Flag
+    {
+        ForceSync = 0x1,
+    }
+}
