@@ -65,15 +65,19 @@ namespace BackItUp.LiveUpdate.Tests
             }
             finally
             {
-                if (saved != null)
-                {
-                    key.SetValue("LiveUpdateOption", saved, RegistryValueKind.DWord);
-                }
-                else
-                {
-                    key.DeleteValue("LiveUpdateOption", false);
-                }
                 key.Close();
+                // Reopened: Mono's registry drops a key left without values, which ends the first handle.
+                using (RegistryKey again = Registry.CurrentUser.CreateSubKey(StringConstant.REGISTRY_KEY_ELLEMEX_BACKITUP))
+                {
+                    if (saved != null)
+                    {
+                        again.SetValue("LiveUpdateOption", saved, RegistryValueKind.DWord);
+                    }
+                    else
+                    {
+                        again.DeleteValue("LiveUpdateOption", false);
+                    }
+                }
             }
         }
     }
