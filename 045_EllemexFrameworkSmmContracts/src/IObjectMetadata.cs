@@ -5,5 +5,9 @@ namespace Ellemex.Framework.SmmContracts
     /// </summary>
     public interface IObjectMetadata
     {
+        /// <summary>
+        /// The object's properties.
+        /// </summary>
+        IPropertyContainer GeneralMetadata { get; }
     }
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace Ellemex.Framework.SmmContracts
 {
     /// <summary>
@@ -5,5 +7,17 @@ namespace Ellemex.Framework.SmmContracts
     /// </summary>
     public interface IPropertyContainer
     {
+        bool HasProperty(IPropertyKey key);
+
+        /// <summary>
+        /// The value of the property, or null when it is not held.
+        /// </summary>
+        object TryGetObject(IPropertyKey key);
+
+        string GetString(IPropertyKey key);
+
+        void SetString(IPropertyKey key, string value);
+
+        DateTime GetTimestamp(IPropertyKey key);
     }
 }

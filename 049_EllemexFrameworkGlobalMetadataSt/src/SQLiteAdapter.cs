@@ -1043,7 +1043,7 @@ namespace Ellemex.Framework.GlobalMetadataStore
                     case SQLiteErrorCode.Busy:
                     case SQLiteErrorCode.Locked:
                     case SQLiteErrorCode.Interrupt:
-                    case SQLiteErrorCode.IOErr:
+                    case SQLiteErrorCode.IoErr:
                         errcode = DBErrorCode.Busy;
                         Message = "The Operation can not be finished, please try it again later";
                         break;                        

@@ -77,6 +77,9 @@ namespace Ellemex.Framework.SmmBasics
                     hasStarted = true;
                     OnTaskStarted();
                 }
+            }
+            if (!isAborted)
+            {
                 SetActive(true);
                 bool more;
                 try
