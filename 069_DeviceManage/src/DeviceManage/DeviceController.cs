@@ -115,6 +115,9 @@ namespace DeviceManage
             this.deviceManager.LocalDiskChanged += new EventHandler<LogicalDiskEventArrivedEventArgs>(deviceManager_LogicalDiskChanged);
             
             this.deviceManager.OnCDRomDriveChanged += DeviceManager_OnCDRomDriveChanged;
+            this.deviceManager.OnTbtDeviceDetected += (pid, vid) => HIDHelper.GetSerialNumber(HIDHelper.HIDVendorIdForGarvofen, HIDHelper.HIDProductIdForOneBigDockSSD, _log);
+            this.deviceManager.OnMemoryCardChanged += (sender, e) => RefreshDeviceActionAsync(refreshDeviceCancellationToken);
+            this.deviceManager.OnUsbDeviceChanged += (added, device, usbDevice) => RefreshDeviceActionAsync(refreshDeviceCancellationToken);
 
             // Guarded so that calling Init again does not schedule a second periodic refresh; the
             // first run starts at once.
@@ -334,9 +337,6 @@ namespace DeviceManage
             _log.Info("RefreshDasPartitions:" + device.Model);
             var newPartList = this.deviceManager.RefreshDevicePartitions(device.DiskParts);
             
-            // Reads Count before the null check, so a null result throws here instead of returning
-            // null.
-            var count = newPartList.Count;
             if (newPartList == null || newPartList.Count <= 0)
             {
                 return null;
@@ -476,10 +476,10 @@ namespace DeviceManage
                     {
                         LogHelper.UILogger.Debug(string.Format("WLogicalDiskCreateWatcher_EventArrived: {0}", logicalDisk));
                         // Matched by volume serial number ignoring case; a new disk is queued only
-                        // when one with the same serial is already queued.
+                        // when none with the same serial is queued yet.
                         LogicalDiskDevice existDevice = QueueOfLogicalDisk.FirstOrDefault(item => string.Compare(logicalDisk.VolumeSerialNumber, item.VolumeSerialNumber, true) == 0);
 
-                        if (existDevice != null)
+                        if (existDevice == null)
                         {
                             QueueOfLogicalDisk.Enqueue(logicalDisk);
                         }

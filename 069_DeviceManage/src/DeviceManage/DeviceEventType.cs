@@ -1,0 +1,11 @@
+namespace DeviceManage
+{
+    /// <summary>
+    /// Whether a watched volume or device arrived or went away.
+    /// </summary>
+    public enum DeviceEventType
+    {
+        Connected,
+        Disconnected
+    }
+}
