@@ -29,8 +29,8 @@ namespace BackItUp.Infrastructure.Services
         {
             try
             {
-                // The port-only constructor listens on all local addresses.
-                listener = new TcpListener(port);
+                // The redirect listener is reached from this machine's browser only: loopback.
+                listener = new TcpListener(System.Net.IPAddress.Loopback, port);
                 listener.Start();
 
                 while (is_active)

@@ -10,7 +10,7 @@ namespace BackItUp.Infrastructure.UPnP
     public class NativeNUPnPScanWrapper : IDisposable
     {
         private IntPtr _scanHandle;
-        public UPnPScan_Callback _fnCallback = (a, d, e, f) =>
+        public UPnPScan_Callback _fnCallback = (IntPtr a, UPnPScanEvent d, IntPtr e, ref NUPnPDeviceInfo f) =>
         {
             return 0;
         };

@@ -28,7 +28,7 @@ namespace BackItUp.Infrastructure.UPnP
         /// </summary>
         private const int UPNP_SCAN_TIME = 15;
         private Thread _upnpScanThread;
-        public UPnPScan_Callback _fnCallback = (a, d, e, f) =>
+        public UPnPScan_Callback _fnCallback = (IntPtr a, UPnPScanEvent d, IntPtr e, ref NUPnPDeviceInfo f) =>
         {
             return 0;
         };

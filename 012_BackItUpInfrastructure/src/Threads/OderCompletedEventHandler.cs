@@ -1,0 +1,4 @@
+namespace BackItUp.Infrastructure.Threads
+{
+	public delegate void OderCompletedEventHandler(object sender, OderCompletedEventArgs args);
+}
