@@ -7,7 +7,7 @@ namespace BraveRex
     /// Data model for a side-by-side install layout: generations hold product lines, and each
     /// product line holds its folders, registry key sets and applications.
     /// </summary>
-    static class EllemexSXS
+    static partial class EllemexSXS
     {
         public class Generation
         {

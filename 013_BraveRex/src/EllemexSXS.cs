@@ -103,7 +103,7 @@ namespace BraveRex
             {
                 // A current-user value always wins. The machine-wide value is read only when the
                 // user key or value is absent, has the wrong type, or throws.
-                if (ReadFromRegistry(Registry.CurrentUser, hkcu, attr, out value))
+                if (ReadFromRegistry(Microsoft.Win32.Registry.CurrentUser, hkcu, attr, out value))
                 {
                     return;
                 }
@@ -111,7 +111,7 @@ namespace BraveRex
 
             if (hklm != null)
             {
-                if (ReadFromRegistry(Registry.LocalMachine, hklm, attr, out value))
+                if (ReadFromRegistry(Microsoft.Win32.Registry.LocalMachine, hklm, attr, out value))
                 {
                     return;
                 }

@@ -106,6 +106,7 @@ namespace BraveRex
     public enum Screens
     {
         Welcome1 = 0,
+        Welcome = Welcome1,
         Welcome2,
         FolderSelected,
         AddFolder,
