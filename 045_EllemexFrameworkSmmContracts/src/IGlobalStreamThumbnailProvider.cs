@@ -1,9 +1,15 @@
+using System;
+using System.IO;
+
 namespace Ellemex.Framework.SmmContracts
 {
     /// <summary>
     /// Gives the thumbnails of media objects as streams.
     /// </summary>
-    public interface IGlobalStreamThumbnailProvider
+    public interface IGlobalStreamThumbnailProvider : IThumbnailProviderBase
     {
+        void PutThumbnail(IMediaObjectId sourceId, ThumbnailSize size, DateTime fileModificationTime, Stream thumbnail);
+
+        void Delete(IMediaObjectId sourceId);
     }
 }

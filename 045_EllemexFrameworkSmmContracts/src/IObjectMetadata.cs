@@ -9,5 +9,10 @@ namespace Ellemex.Framework.SmmContracts
         /// The object's properties.
         /// </summary>
         IPropertyContainer GeneralMetadata { get; }
+
+        /// <summary>
+        /// How the properties were extracted.
+        /// </summary>
+        IExtractionInfo ExtractionInfo { get; }
     }
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace Ellemex.Framework.SmmContracts
 {
     /// <summary>
@@ -5,5 +7,14 @@ namespace Ellemex.Framework.SmmContracts
     /// </summary>
     public interface IThumbnailProviderBase
     {
+        /// <summary>
+        /// Whether a current thumbnail of the size is stored for the file at this modification time.
+        /// </summary>
+        bool IsThumbnailExisting(IMediaPath sourceFile, ThumbnailSize size, DateTime fileModificationTime);
+
+        /// <summary>
+        /// Writes the gathered metadata changes to the metadata store now.
+        /// </summary>
+        void ForceGmdsUpdate();
     }
 }
