@@ -3,8 +3,6 @@ using DesktopClientLib.Services;
 using InTheHand.Net;
 using InTheHand.Net.Bluetooth;
 using System;
-using DesktopClientLib.DeviceConnection.Upnp;
-using DesktopClientLib.DeviceConnection.Bluetooth;
 using System.Runtime.InteropServices;
 
 namespace DesktopClientLib.DeviceFinder

@@ -349,6 +349,14 @@ namespace DesktopClientLib.Services
         }
 
         /// <summary>
+        /// A COM IStream over count bytes of the remote file from offset.
+        /// </summary>
+        public IStream OpenStream(String url, String filePath, int offset, int count)
+        {
+            return new ComStreamWrapper(this.GetServiceClient(url), filePath, offset, count);
+        }
+
+        /// <summary>
         /// The first use of a URL builds a client and calls alive before caching it. If either step
         /// throws, nothing is cached, so the next call tries again. A malformed URL throws
         /// UriFormatException. A host that is neither IPv4 nor DNS throws ArgumentException.

@@ -2,7 +2,6 @@ using InTheHand.Net;
 using InTheHand.Net.Sockets;
 using DesktopClientLib.DeviceFinder;
 using Google.ProtocolBuffers;
-using EllemexCore;
 using System.Security.Cryptography.X509Certificates;
 using DesktopClientLib.ServiceHttpClient;
 using System.Net.NetworkInformation;

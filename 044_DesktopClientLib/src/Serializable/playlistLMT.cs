@@ -1,0 +1,14 @@
+namespace DesktopClientLib.Serializable
+{
+    using System.Xml.Serialization;
+
+    /// <summary>
+    /// A data type of the phone's REST services (MediaService), read from or sent as XML; this
+    /// library reads none of its fields.
+    /// </summary>
+    [XmlType(Namespace = "urn:android.ellemex.com:xsd")]
+    [XmlRoot(Namespace = "urn:android.ellemex.com:xsd", IsNullable = false)]
+    public class playlistLMT
+    {
+    }
+}
