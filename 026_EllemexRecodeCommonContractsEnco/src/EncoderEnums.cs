@@ -123,6 +123,12 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         [LocalizableDescription("idsAutomatic")]
         KeepOriginal = 0,
 
+        [LocalizableDescription("idsAutomatic")]
+        Automatic = KeepOriginal,
+
+        [LocalizableDescription("idsAutomatic")]
+        SameAsSource = KeepOriginal,
+
         [LocalizableDescription("idsCustom")]
         Custom = 1,
 

@@ -9,7 +9,6 @@ using Ellemex.Framework.SmmBasics;
 using Ellemex.Framework.SmmContracts;
 using Ellemex.Framework.Toolkit;
 using Guid = System.Guid;
-using Ellemex.Framework.Media.Utilities;
 using Ellemex.Framework.SmmContracts.MediaLibrary;
 
 namespace Ellemex.Framework.GlobalThumbnailProvider

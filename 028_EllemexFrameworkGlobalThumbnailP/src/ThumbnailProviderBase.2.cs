@@ -19,7 +19,9 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
     {
         Ok = 0,
         NoAccess = 1,
-        Poisoned = 2
+        Poisoned = 2,
+        Success = Ok,
+        AllOk = Ok
     }
 
     /// <summary>

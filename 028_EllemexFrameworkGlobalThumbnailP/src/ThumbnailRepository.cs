@@ -15,7 +15,9 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
     {
         None = 0x00,
         Deleted = 0x01,
-        Poisoned = 0x02
+        Poisoned = 0x02,
+        IsDeleted = Deleted,
+        IsPoisoned = Poisoned
     }
 
 

@@ -288,7 +288,7 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
             List<ThumbnailFileAndSize> tsSizes = new List<ThumbnailFileAndSize>();
             // One set of free storage slots is reserved for each requested size before extraction,
             // so the extractor knows where to write each thumbnail.
-            foreach (var size in query.ComSizes)
+            foreach (var size in query.Sizes)
             {
                 tsSizes.Add(new ThumbnailFileAndSize(size, this.Provider(size).GetCurrentStorageSlots(true)));
             }

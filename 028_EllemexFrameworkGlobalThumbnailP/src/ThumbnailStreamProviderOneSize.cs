@@ -443,6 +443,22 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
         }
 
         /// <summary>
+        /// Returns one thumbnail stream per source id, each got as <see cref="GetThumbnailStream"/> gets it.
+        /// </summary>
+        public IEnumerable<Stream> GetThumbnailStreams(IEnumerable<MediaObjectId> sourceIds, ThumbnailQuery query)
+        {
+            if (sourceIds == null)
+            {
+                throw new ArgumentNullException("sourceIds");
+            }
+
+            foreach (MediaObjectId sourceId in sourceIds)
+            {
+                yield return GetThumbnailStream(new ThumbnailQuery(query, query.FirstSize) { SourceId = sourceId });
+            }
+        }
+
+        /// <summary>
         /// Returns true only if a stream was produced. If an InvalidDataException occurs, the lock
         /// is released before recovery, and recovery takes the writer lock itself.
         /// </summary>
@@ -694,14 +710,14 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
                     try
                     {
                         rwlock.EnterWriter();
-                        catalog = new ThumbnailCatalog(ipc, lastChangeIndexProvider, rwlock, createIfMissing: true, utilityFileBaseName: thumbCatFileName, validateCatalog: false);
+                        catalog = new ThumbnailCatalog(ipc, lastChangeIndexProvider, rwlock, assertLock: true, filename: thumbCatFileName, debugOutput: false);
                     }
                     catch (InvalidDataException e)
                     {
                         // Recovery always throws ThumbnailProviderException, so this second
                         // construction is not reached on that path.
                         RecoverCatalogFile(e, false);
-                        catalog = new ThumbnailCatalog(ipc, lastChangeIndexProvider, rwlock, createIfMissing: true, utilityFileBaseName: thumbCatFileName, validateCatalog: false);
+                        catalog = new ThumbnailCatalog(ipc, lastChangeIndexProvider, rwlock, assertLock: true, filename: thumbCatFileName, debugOutput: false);
                     }
                     finally
                     {

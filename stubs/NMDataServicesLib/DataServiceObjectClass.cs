@@ -1,0 +1,81 @@
+// Stand-in for the data-services object behind a URI. Only local files can be reached here. A
+// thumbnail of an image is the image scaled down; other media can't be decoded here, so their
+// thumbnail is a plain tile whose colour is computed from the file's bytes.
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+
+namespace NMDataServicesLib
+{
+    public class DataServiceObjectClass : INMDSCreateStream, INMDSGetObjectThumbnail2
+    {
+        private readonly Uri uri;
+
+        public DataServiceObjectClass(Uri uri)
+        {
+            if (uri == null)
+                throw new ArgumentNullException("uri");
+            this.uri = uri;
+        }
+
+        private string LocalPath
+        {
+            get
+            {
+                if (!uri.IsFile)
+                    throw new FileNotFoundException("The object can't be reached: " + uri);
+                return uri.LocalPath;
+            }
+        }
+
+        public object CreateStream()
+        {
+            return new ManagedIStream(new FileStream(LocalPath, FileMode.Open, FileAccess.Read, FileShare.Read));
+        }
+
+        public object GetThumbnailStream(string mediaType, int sizeInPixel, uint flags)
+        {
+            if (sizeInPixel <= 0)
+                throw new ArgumentOutOfRangeException("sizeInPixel");
+
+            byte[] content = File.ReadAllBytes(LocalPath);
+            Bitmap thumbnail;
+            try
+            {
+                using (var image = new Bitmap(new MemoryStream(content)))
+                {
+                    double scale = Math.Min(1.0, (double)sizeInPixel / Math.Max(image.Width, image.Height));
+                    thumbnail = new Bitmap(image, Math.Max(1, (int)(image.Width * scale)), Math.Max(1, (int)(image.Height * scale)));
+                }
+            }
+            catch (ArgumentException)
+            {
+                thumbnail = new Bitmap(sizeInPixel, sizeInPixel * 9 / 16 > 0 ? sizeInPixel * 9 / 16 : 1);
+                using (var g = Graphics.FromImage(thumbnail))
+                    g.Clear(ColorOf(content));
+            }
+
+            var output = new MemoryStream();
+            using (thumbnail)
+                thumbnail.Save(output, ImageFormat.Jpeg);
+            output.Seek(0, SeekOrigin.Begin);
+            return new ManagedIStream(output);
+        }
+
+        private static Color ColorOf(byte[] content)
+        {
+            int r = 0, g = 0, b = 0;
+            for (int i = 0; i < content.Length; i++)
+            {
+                switch (i % 3)
+                {
+                    case 0: r = (r * 31 + content[i]) & 0xFF; break;
+                    case 1: g = (g * 31 + content[i]) & 0xFF; break;
+                    default: b = (b * 31 + content[i]) & 0xFF; break;
+                }
+            }
+            return Color.FromArgb(r, g, b);
+        }
+    }
+}
