@@ -1,16 +1,25 @@
 using System;
 using System.IO;
+using BIUCore.Cloud;
 
-namespace BIUCore.DataManager
+namespace BIUCore
 {
     /// <summary>
     /// The program's shared data: the job manager over the jobs folder under the user's
-    /// application data.
+    /// application data, and the user's cloud account.
     /// </summary>
     public static class DataManager
     {
         private static readonly Lazy<UIJobManager> uiJobManager = new Lazy<UIJobManager>(() =>
             new UIJobManager(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Ellemex", "BackItUp", "Jobs")));
+
+        private static readonly IMyCloud myCloud = new MyCloud();
+
+        /// <summary>The user's account at the maker's cloud.</summary>
+        public static IMyCloud MyCloudInstance
+        {
+            get { return myCloud; }
+        }
 
         public static UIJobManager UIJobManagerInstance
         {

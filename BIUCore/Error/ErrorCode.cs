@@ -11,8 +11,10 @@ namespace BIUCore.Error
         NoError = E_SUCCESS,
         Successful = E_SUCCESS,
         JobSuccessful = E_SUCCESS,
+        None = E_SUCCESS,
         JobInstall,
         ERR_USER_ABORT,
+        Cancelled = ERR_USER_ABORT,
         PipelineOrderWasCanceled,
         ExceptionHasHappeneed,
         SourceFolderNotFound,
@@ -23,6 +25,7 @@ namespace BIUCore.Error
         ERR_BACKUP_SUCCESS_REMOTE_CLEAR_SURPLUSVERSION,
         ERR_WRITE_EVENT_TO_EVENT_VIEWER,
         E_CatalogLoad_BadFormat,
-        Backup_Tape_CatalogLoad_NotSupport
+        Backup_Tape_CatalogLoad_NotSupport,
+        PartialSuccess
     }
 }

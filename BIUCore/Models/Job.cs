@@ -9,6 +9,7 @@ namespace BIUCore.Models
     [XmlInclude(typeof(BackupJob))]
     [XmlInclude(typeof(SyncJob))]
     [XmlInclude(typeof(RestoreJob))]
+    [XmlInclude(typeof(DriveBackupJob))]
     public class Job
     {
         public Job()
@@ -17,6 +18,35 @@ namespace BIUCore.Models
             CreatedTime = DateTime.Now;
             JobScheduleOption = new JobScheduleOption();
             IsActived = true;
+            JobStatus = new JobStatus();
+        }
+
+        /// <summary>
+        /// A new job of the class that the type stands for: a backup, sync or restore job, else a
+        /// plain job of that type.
+        /// </summary>
+        public static Job CreateNewJob(JobType type)
+        {
+            Job job;
+            switch (type)
+            {
+                case JobType.Backup:
+                case JobType.ODDBackupJob:
+                    job = new BackupJob();
+                    break;
+                case JobType.Sync:
+                    job = new SyncJob();
+                    break;
+                case JobType.Restore:
+                case JobType.RestoreAutomation:
+                    job = new RestoreJob();
+                    break;
+                default:
+                    job = new Job();
+                    break;
+            }
+            job.Type = type;
+            return job;
         }
 
         public string JobID { get; set; }
@@ -36,6 +66,19 @@ namespace BIUCore.Models
         public DateTime LastRunTime { get; set; }
 
         public bool IsActived { get; set; }
+
+        /// <summary>The version of the old engine that wrote the job's backup; 0 for the current format.</summary>
+        public int OldVersionNumber { get; set; }
+
+        public string OldDescription { get; set; }
+
+        /// <summary>The result of the job's last run: its error code and the files that failed.</summary>
+        [XmlIgnore]
+        public BIUCore.Error.JobError Error { get; set; }
+
+        /// <summary>The progress and events of the job's current run.</summary>
+        [XmlIgnore]
+        public JobStatus JobStatus { get; set; }
 
         /// <summary>The file the job's settings are stored in.</summary>
         [XmlIgnore]

@@ -1,28 +1,29 @@
 namespace BIUCore.Models
 {
     /// <summary>
-    /// The kind of a job.
+    /// The kind of a job. The other spellings of a kind are the same value under the names other
+    /// callers use.
     /// </summary>
     public enum JobType
     {
         Backup,
-        BACKUP,
-        BackupJob,
-        FileBackup,
         ODDBackupJob,
         Burning,
         Sync,
-        SYNC,
-        SyncJob,
-        Synchronization,
         Mirror,
         Restore,
         RestoreAutomation,
         LiveAutomation,
         Mobile,
-        MobileBackup,
-        MobileBackupJob,
-        MobileJob,
-        Transfer
+        Transfer,
+        BACKUP = Backup,
+        BackupJob = Backup,
+        FileBackup = Backup,
+        SYNC = Sync,
+        SyncJob = Sync,
+        Synchronization = Sync,
+        MobileBackup = Mobile,
+        MobileBackupJob = Mobile,
+        MobileJob = Mobile
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using BIUCore.DataManager;
+using BIUCore;
 using BIUCore.Models;
 using Xunit;
 

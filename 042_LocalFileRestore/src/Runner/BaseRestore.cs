@@ -4,7 +4,7 @@ using System.ComponentModel;
 using BIUCore;
 using Utilities;
 using BIUCore.Models;
-using BIUCore.DataManager;
+using static BIUCore.DataManager;
 
 namespace LocalFileRestore.Runner
 {

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using Utilities;
 using BIUCore;
 using BIUCore.Models;
-using BIUCore.DataManager;
+using static BIUCore.DataManager;
 
 namespace LocalFileRestore.Runner
 {

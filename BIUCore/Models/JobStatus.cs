@@ -1,0 +1,84 @@
+using System.ComponentModel;
+using BIUCore.Error;
+
+namespace BIUCore.Models
+{
+    /// <summary>
+    /// The progress of a job's run: counts and sizes of the items to handle and handled, the item
+    /// at hand and the percentage done; raises PropertyChanged by each property's name, and the
+    /// job's start and end events.
+    /// </summary>
+    public class JobStatus : INotifyPropertyChanged
+    {
+        private long totalCount;
+        private long totalSize;
+        private long succeededCount;
+        private long succeededSize;
+        private int progress;
+        private string currentItem;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public event JobStatusChangedEventHandler JobStartEventHandler;
+
+        public event JobStatusChangedEventHandler JobEndEventHandler;
+
+        public long TotalCount
+        {
+            get { return totalCount; }
+            set { totalCount = value; OnPropertyChanged("TotalCount"); }
+        }
+
+        public long TotalSize
+        {
+            get { return totalSize; }
+            set { totalSize = value; OnPropertyChanged("TotalSize"); }
+        }
+
+        public long SucceededCount
+        {
+            get { return succeededCount; }
+            set { succeededCount = value; OnPropertyChanged("SucceededCount"); }
+        }
+
+        public long SucceededSize
+        {
+            get { return succeededSize; }
+            set { succeededSize = value; OnPropertyChanged("SucceededSize"); }
+        }
+
+        /// <summary>Percent done, 0 to 100.</summary>
+        public int Progress
+        {
+            get { return progress; }
+            set { progress = value; OnPropertyChanged("Progress"); }
+        }
+
+        public string CurrentItem
+        {
+            get { return currentItem; }
+            set { currentItem = value; OnPropertyChanged("CurrentItem"); }
+        }
+
+        internal void RaiseJobStart(Job job)
+        {
+            var handler = JobStartEventHandler;
+            if (handler != null)
+                handler(this, new JobStatusChangedEventArgs(job, ErrorCode.E_SUCCESS));
+        }
+
+        internal void RaiseJobEnd(Job job, ErrorCode error)
+        {
+            var handler = JobEndEventHandler;
+            if (handler != null)
+                handler(this, new JobStatusChangedEventArgs(job, error));
+        }
+
+        private void OnPropertyChanged(string name)
+        {
+            var handler = PropertyChanged;
+            if (handler != null)
+                handler(this, new PropertyChangedEventArgs(name));
+        }
+    }
+}

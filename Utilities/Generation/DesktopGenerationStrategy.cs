@@ -1,0 +1,14 @@
+namespace Utilities.Generation
+{
+    /// <summary>
+    /// The names of the desktop edition's parts.
+    /// </summary>
+    public class DesktopGenerationStrategy
+    {
+        /// <summary>The Windows service name of the program's service (NBService).</summary>
+        public string NBServiceName
+        {
+            get { return "NBService"; }
+        }
+    }
+}
