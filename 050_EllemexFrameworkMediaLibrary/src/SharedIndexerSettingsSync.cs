@@ -13,6 +13,7 @@ namespace Ellemex.Framework.MediaLibrary
     using Ellemex.Framework.MediaLibrary.Helper;
     using Ellemex.Framework.SmmContracts;
     using Ellemex.Framework.SmmContracts.MediaLibrary;
+    using MediaLibraryFeatures = Ellemex.Framework.MediaLibrary.LibraryFeatures;
 
     /// <summary>
     /// Functions for synchronization of the indexer settings with the shared indexer settings.
