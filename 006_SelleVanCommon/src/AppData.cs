@@ -186,6 +186,7 @@ namespace SelleVan.Common
         public static string AppDataFolder
         {
             get { return _appDataFolder; }
+            set { _appDataFolder = value; }
         }
 
 		/// <summary>

@@ -11,7 +11,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 
-using NEE = Ellemex.Encoding;
+using NEE;
 
 namespace SelleVan.Common
 {

@@ -491,6 +491,8 @@ namespace SelleVan.Common
         public TemplateSection TemplateSettings = new TemplateSection();
 
         public ExportSection Export = new ExportSection();
+
+        public CustomSettingsSection CustomSettings = new CustomSettingsSection();
         
         /// <summary>
         /// Any failure while reading, fixing or first saving is traced, and fresh defaults are

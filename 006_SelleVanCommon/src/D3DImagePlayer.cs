@@ -124,7 +124,7 @@ namespace SelleVan.Common
             // events are routed to HandlePlaybackEvent.
             if (_builder == null && _source != null)
             {
-                if (_source.Type == MediaSourceType.File)
+                if (_source.Type == PlayBackSourceType.MediaFile)
                 {
                     _builder = DirectShowBuilder.CreateHandler<D3DImageMediaFileBuilder>(true);
                 }

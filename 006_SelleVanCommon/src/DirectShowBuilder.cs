@@ -36,7 +36,7 @@ namespace SelleVan.Common
         private const int DSHOW_VOLUME_MAX = 0;
         private const int DSHOW_BALACE_MAX_ABS = 10000;
 
-        private readonly nint _userId = new nint(unchecked((int)0xDEADBEEF));
+        private readonly nint _userId = new IntPtr(unchecked((int)0xDEADBEEF));
         public nint HWndVideo = IntPtr.Zero;
 
         private static readonly Guid Video = new Guid("73646976-0000-0010-8000-00AA00389B71");
@@ -547,6 +547,44 @@ namespace SelleVan.Common
                 NVTrace.ExceptionOutput(ex);
                 throw ex;
             }
+        }
+
+        /// <summary>
+        /// Creates the editing engine's source filter for the timeline and adds it to the graph,
+        /// which is created on first use. Its video pin plays group 0 and its audio pin group 1;
+        /// the filter and both pins are kept for later updates, seeking and background rendering.
+        /// </summary>
+        protected IBaseFilter CreateEditingEngineFilter(NeTimeline timeline)
+        {
+            if (timeline == null)
+            {
+                throw new ArgumentNullException("timeline");
+            }
+
+            if (_graph == null)
+            {
+                _graph = new FilterGraph() as IGraphBuilder;
+            }
+
+            AdjustMemoryThresholdByTimeLine(timeline);
+
+            IBaseFilter neSource = new NeEditingEngineClass() as IBaseFilter;
+            DsError.ThrowExceptionForHR(_graph.AddFilter(neSource, NEESOURCEFILTERNAME));
+            _sourceFilter = neSource;
+
+            _neeVideoPin = DsFindPin.ByMediaType(neSource, PinDirection.Output, MediaType.Video) as INeEditingEngineVideoPin;
+            if (_neeVideoPin != null)
+            {
+                _neeVideoPin.UpdateTimelineGroup(timeline.GetGroup(0));
+            }
+
+            _neeAudioPin = DsFindPin.ByMediaType(neSource, PinDirection.Output, MediaType.Audio) as INeEditingEnginePin;
+            if (_neeAudioPin != null && timeline.GroupsCount > 1)
+            {
+                _neeAudioPin.UpdateTimelineGroup(timeline.GetGroup(1));
+            }
+
+            return neSource;
         }
 
         /// <summary>
@@ -1274,7 +1312,7 @@ namespace SelleVan.Common
             {
                 if (msg == WM_GRAPH_NOTIFY && lParam == (nint)GraphInstanceId && _graph != null)
                 {
-                    nint param1, param2;
+                    IntPtr param1, param2;
                     EventCode evCode = EventCode.Complete;
                     IMediaEvent mediaEvt = _graph as IMediaEvent;
 

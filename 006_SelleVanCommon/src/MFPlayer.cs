@@ -350,6 +350,41 @@ namespace SelleVan.Common
             }
         }
 
+        PlaybackState IPlaybackControl.State
+        {
+            get { return _state; }
+        }
+
+        // The engine player has no volume, loop or auto-play setting and reports no size or length
+        // of its own: reads give the defaults and writes are ignored, as with SpeedRatio.
+        double IPlaybackControl.Volume
+        {
+            get { return 1; }
+            set { }
+        }
+
+        bool IPlaybackControl.IsLoop
+        {
+            get { return false; }
+            set { }
+        }
+
+        bool IPlaybackControl.IsAutoPlay
+        {
+            get { return false; }
+            set { }
+        }
+
+        Size IPlaybackControl.Resolution
+        {
+            get { return Size.Empty; }
+        }
+
+        long IPlaybackControl.Duration
+        {
+            get { return 0; }
+        }
+
         public long Position
         {
             get { return _currentPosition; }

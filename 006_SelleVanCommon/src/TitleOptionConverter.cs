@@ -205,9 +205,8 @@ namespace SelleVan.Common
 
         public static OptionsFrameRate DoubleToFrameRate(double value)
         {
-            // Compares after rounding to two decimals, so 23.976 rounds to 23.98 and does not
-            // match 23.97; only inputs from 23.965 up to 23.975 map here.
-            if (Math.Round(value, 2) == 23.97)
+            // Compares after rounding to two decimals, so 23.976 (and 24000/1001) rounds to 23.98.
+            if (Math.Round(value, 2) == 23.98)
             {
                 return OptionsFrameRate.FrameRate_23_976;
             }

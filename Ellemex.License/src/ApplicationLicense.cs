@@ -59,6 +59,19 @@ namespace Ellemex.License
             subBrandId = (EnumSubBrandId)subBrand;
         }
 
+        /// <summary>
+        /// Branding with its names and colour; false while the licence has no branding (no serial).
+        /// </summary>
+        public bool GetBranding(out EnumBrandingId brandingId, out EnumSubBrandId subBrandId, out string brandingName, out string application, out string fullName, out EnumBrandColorId colorId)
+        {
+            GetBranding(out brandingId, out subBrandId);
+            application = GetApplicationName() ?? string.Empty;
+            fullName = GetProductName() ?? string.Empty;
+            brandingName = string.Empty;
+            colorId = EnumBrandColorId.Ellemex_Red_Default_i11;
+            return brandingId != 0;
+        }
+
         public IAbstractSerialNumber GetUsedSerial()
         {
             int index = Session.GetUsedSerialIndex();
@@ -79,6 +92,23 @@ namespace Ellemex.License
                 usedLimitations.Add(id);
             }
             return state > 0 ? (int)value : 0;
+        }
+
+        public int GetLimitation(LicenseLimitationId id)
+        {
+            return GetLimitation(id, GetLimitation_Flag.Default);
+        }
+
+        /// <summary>
+        /// State of a limitation with its limit and the count used so far.
+        /// </summary>
+        public EnumLicenseLimitationState GetLimitationState(LicenseLimitationId id, ref int maxValue, ref long currentValue)
+        {
+            long value;
+            EnumLicenseLimitationState state = (EnumLicenseLimitationState)Session.GetLimitation((int)id, (uint)GetLimitation_Flag.GLF_DONT_COUNT, out value);
+            maxValue = (int)value;
+            currentValue = 0;
+            return state;
         }
 
         public EnumLicenseLimitationState GetLimitationState(LicenseLimitationId id)

@@ -16,13 +16,19 @@ namespace Ellemex.License
 
         void GetBranding(out EnumBrandingId brandingId, out EnumSubBrandId subBrandId);
 
+        bool GetBranding(out EnumBrandingId brandingId, out EnumSubBrandId subBrandId, out string brandingName, out string application, out string fullName, out EnumBrandColorId colorId);
+
         IAbstractSerialNumber GetUsedSerial();
 
         bool IsLanguageAllowed(CultureInfo culture);
 
         int GetLimitation(LicenseLimitationId id, GetLimitation_Flag flags);
 
+        int GetLimitation(LicenseLimitationId id);
+
         EnumLicenseLimitationState GetLimitationState(LicenseLimitationId id);
+
+        EnumLicenseLimitationState GetLimitationState(LicenseLimitationId id, ref int maxValue, ref long currentValue);
 
         void GetApplicationId(ref EllemexApplicationId applicationId, ref EllemexApplicationVariant variant);
 

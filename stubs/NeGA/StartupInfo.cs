@@ -12,5 +12,6 @@ namespace NeGA
         public int OneSessionCount { get; set; }
         public string Solution { get; set; }
         public string ProductName { get; set; }
+        public int IntervalInMilliseconds { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using BackItUp.Infrastructure.EllemexAPIWrapper;
 
 namespace NorveBex.EllemexLicenseWrapper
 {

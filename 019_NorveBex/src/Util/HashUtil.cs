@@ -42,7 +42,7 @@ namespace NorveBex.Util
             {
                 using (var sha256 = SHA256.Create())
                 {
-                    var fileStream = file.OpenRead();
+                    using (var fileStream = file.OpenRead())
                     if (file.Length > memorySize)
                     {
                         fileStream.Seek(0, SeekOrigin.Begin);

@@ -123,6 +123,36 @@ namespace NorveBex.ViewModel
 
         #endregion
 
+        public FeedbackViewModel()
+        {
+            _service = new FeedbackService();
+            SendFeedBackCommand = new RelayCommand<Window>(SendFeedBackAsync, CanSendFeedBack);
+            ViewLogCommand = new RelayCommand(ViewLog, CanViewLog);
+            ViewScreenshotCommand = new RelayCommand(ViewScreenshot);
+            EditImageCommand = new RelayCommand(EditImage);
+            var logFolder = new DirectoryInfo(App.Logger.LogFolder);
+            LogFiles = new ObservableCollection<FileInfo>(logFolder.Exists ? logFolder.GetFiles() : new FileInfo[0]);
+            LogFile = LogFiles.Count > 0 ? LogFiles[LogFiles.Count - 1] : null;
+            if (Application.Current?.MainWindow != null)
+            {
+                ScreenShot = CreateScreenShot(Application.Current.MainWindow);
+            }
+            try
+            {
+                using (var searcher = new ManagementObjectSearcher("SELECT Caption, Version FROM Win32_OperatingSystem"))
+                {
+                    foreach (var os in searcher.Get())
+                    {
+                        SystemInfo = os["Caption"] + " " + os["Version"] + Environment.NewLine + "USBxCOPY " + Product.Version;
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                SystemInfo = Environment.OSVersion + Environment.NewLine + "USBxCOPY " + Product.Version;
+            }
+        }
+
         #region privates
 
 

@@ -11,6 +11,7 @@ namespace MFEditing
     public enum MFEditingErrorCode : int
     {
         NoError                         = 0,
+        MFEDITING_ERR_SUCCEEDED         = NoError,
         UnexpectedError                 = 1,
         VideoSoftwareDecodeError        = 2,
         VideoHardwareDecodeError        = 3,
@@ -24,5 +25,12 @@ namespace MFEditing
         /// Evaluates to 10000, clear of the other ranges.
         /// </summary>
         OutofMemoryError                = 1000 * 10,
+        MFEDITING_LOAD_TARGET_UNKNOWN_FILETYPE,
+        MFEDITING_LOAD_TARGET_UNSUPPORTED_CONTAINER,
+        MFEDITING_LOAD_TARGET_UNSUPPORTED_VIDEO_CODEC,
+        MFEDITING_LOAD_TARGET_UNSUPPORTED_AUDIO_CODEC,
+        MFEDITING_LOAD_TARGET_PROP_NOTSUPPORT,
+        MFEDITING_LOAD_TARGET_VIDEO_DECODE_ERROR,
+        MFEDITING_ERR_OSVERSIONNOTSUPPORTED,
     };
 }

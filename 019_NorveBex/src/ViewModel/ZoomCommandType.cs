@@ -1,0 +1,9 @@
+namespace NorveBex.ViewModel
+{
+    public enum ZoomCommandType
+    {
+        zoomIn,
+        zoomOut,
+        reset,
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for MFEditing.ImageData of the maker's editing engine (COM interop): a picture handed back by the engine (pData points at height rows of stride bytes).
+using System;
+
+namespace MFEditing
+{
+    public struct ImageData
+    {
+        public int width;
+        public int height;
+        public int stride;
+        public IntPtr pData;
+    }
+}

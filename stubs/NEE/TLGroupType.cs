@@ -1,0 +1,9 @@
+// Stand-in for NEE.TLGroupType of the maker's editing engine (COM interop): the kind of a timeline group.
+namespace NEE
+{
+    public enum TLGroupType
+    {
+        TLGT_VIDEO,
+        TLGT_AUDIO,
+    }
+}

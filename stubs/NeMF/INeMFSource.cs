@@ -1,0 +1,18 @@
+// Stand-in for NeMF.INeMFSource of the maker's NeMF engine: a media file opened for its information.
+namespace NeMF
+{
+    public interface INeMFSource
+    {
+        void OpenURL(string url);
+
+        object GetFileInfo(NeMFMediaInfoKey key);
+
+        object GetVideoStreamInfo(int streamIndex, NeMFMediaInfoKey key);
+
+        object GetAudioStreamInfo(int streamIndex, NeMFMediaInfoKey key);
+
+        NeMFErrorCode VideoDecodeCheck(string url);
+
+        int HasAudioStreamNotSupported();
+    }
+}
