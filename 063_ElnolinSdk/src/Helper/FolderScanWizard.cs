@@ -96,9 +96,9 @@ namespace Elnolin.Sdk.Helper
                 tempResultsFile = Path.Combine(Path.GetTempPath(), FolderScannerFileName);
 
                 // Delete the earlier result if we have any
-                if (FileOperations.Exists(tempResultsFile))
+                if (Ellemex.MediaLibrary.FileOperations.Exists(tempResultsFile))
                 {
-                    FileOperations.Delete(tempResultsFile);
+                    Ellemex.MediaLibrary.FileOperations.Delete(tempResultsFile);
                 }
             }
 

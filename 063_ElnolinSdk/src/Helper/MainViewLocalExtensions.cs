@@ -75,7 +75,7 @@ namespace Elnolin.Sdk.Helper
                     if (files.Any())
                     {
                         // A single existing file with a supported extension is enough for true.
-                        if (files.OfType<string>().Where(file => FileOperations.Exists(file))
+                        if (files.OfType<string>().Where(file => Ellemex.MediaLibrary.FileOperations.Exists(file))
                             .Select(file => new FileInfo(file)).Where(file => file.Extension.IsSupported())
                             .Select(file => file.FullName).Any())
                         {

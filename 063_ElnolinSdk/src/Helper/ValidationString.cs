@@ -1,0 +1,121 @@
+using System.ComponentModel;
+
+namespace Elnolin.Sdk.Helper
+{
+    /// <summary>
+    /// A text that an input field binds to, with its validation state. The base rule: when empty
+    /// text is checked, it is an error with the empty-value message. Validate returns true when
+    /// there is an error.
+    /// </summary>
+    public class ValidationString : INotifyPropertyChanged
+    {
+        private readonly string emptyValue;
+        private string content = string.Empty;
+        private bool hasError;
+        private string errorString = string.Empty;
+
+        public ValidationString(string emptyValue)
+        {
+            this.emptyValue = emptyValue;
+            ValidatingOnContentChanged = true;
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// Whether each change of <see cref="Content"/> is validated at once (empty text not
+        /// counted as an error then).
+        /// </summary>
+        public bool ValidatingOnContentChanged { get; set; }
+
+        public string Content
+        {
+            get
+            {
+                return content;
+            }
+            set
+            {
+                var newContent = value ?? string.Empty;
+                if (content != newContent)
+                {
+                    content = newContent;
+                    OnPropertyChanged(nameof(Content));
+                    if (ValidatingOnContentChanged)
+                    {
+                        Validate(false);
+                    }
+                }
+            }
+        }
+
+        public bool HasError
+        {
+            get
+            {
+                return hasError;
+            }
+            protected set
+            {
+                if (hasError != value)
+                {
+                    hasError = value;
+                    OnPropertyChanged(nameof(HasError));
+                }
+            }
+        }
+
+        public string ErrorString
+        {
+            get
+            {
+                return errorString;
+            }
+            protected set
+            {
+                if (errorString != value)
+                {
+                    errorString = value;
+                    OnPropertyChanged(nameof(ErrorString));
+                }
+            }
+        }
+
+        protected string EmptyValue => emptyValue;
+
+        public virtual bool Validate(bool checkingEmpty)
+        {
+            if (checkingEmpty && string.IsNullOrEmpty(Content))
+            {
+                ErrorString = emptyValue;
+                HasError = true;
+            }
+            else
+            {
+                ClearError();
+            }
+
+            return HasError;
+        }
+
+        /// <summary>
+        /// Marks the text as wrong with a message from outside (e.g. the server's answer).
+        /// </summary>
+        public void SetError(string error)
+        {
+            ErrorString = error;
+            HasError = true;
+        }
+
+        public void ClearError()
+        {
+            HasError = false;
+            ErrorString = string.Empty;
+        }
+
+        protected void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}

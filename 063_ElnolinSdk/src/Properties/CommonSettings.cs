@@ -1,0 +1,144 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Xml.Serialization;
+
+namespace Elnolin.Sdk.Properties
+{
+    /// <summary>
+    /// Settings that the hub, MiniHub and the plug-ins share, kept as XML in the user's roaming
+    /// application data folder. Every public read/write property is written on Save and read back
+    /// when the instance is first used.
+    /// </summary>
+    public class CommonSettings : INotifyPropertyChanged
+    {
+        private const string FileName = "CommonSettings.xml";
+
+        private static readonly object syncRoot = new object();
+        private static CommonSettings instance;
+
+        private string syncEventName = string.Empty;
+        private int maximumFileCountWithoutDialog = 100;
+        private string biuClientName = string.Empty;
+        private bool isShowBalloonForFolder = true;
+        private bool isGetTVShowInformation = true;
+        private bool isGetMovieInformation = true;
+        private string appFolderFiltering = string.Empty;
+        private bool isAutoWatchFolder = true;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public static CommonSettings Instance
+        {
+            get
+            {
+                lock (syncRoot)
+                {
+                    return instance ?? (instance = Load());
+                }
+            }
+        }
+
+        private static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Ellemex", "MediaHub", FileName);
+
+        public string SyncEventName
+        {
+            get { return syncEventName; }
+            set { Set(ref syncEventName, value, nameof(SyncEventName)); }
+        }
+
+        public int MaximumFileCountWithoutDialog
+        {
+            get { return maximumFileCountWithoutDialog; }
+            set { Set(ref maximumFileCountWithoutDialog, value, nameof(MaximumFileCountWithoutDialog)); }
+        }
+
+        public string BIUClientName
+        {
+            get { return biuClientName; }
+            set { Set(ref biuClientName, value, nameof(BIUClientName)); }
+        }
+
+        public bool IsShowBalloonForFolder
+        {
+            get { return isShowBalloonForFolder; }
+            set { Set(ref isShowBalloonForFolder, value, nameof(IsShowBalloonForFolder)); }
+        }
+
+        public bool IsGetTVShowInformation
+        {
+            get { return isGetTVShowInformation; }
+            set { Set(ref isGetTVShowInformation, value, nameof(IsGetTVShowInformation)); }
+        }
+
+        public bool IsGetMovieInformation
+        {
+            get { return isGetMovieInformation; }
+            set { Set(ref isGetMovieInformation, value, nameof(IsGetMovieInformation)); }
+        }
+
+        public string AppFolderFiltering
+        {
+            get { return appFolderFiltering; }
+            set { Set(ref appFolderFiltering, value, nameof(AppFolderFiltering)); }
+        }
+
+        public bool IsAutoWatchFolder
+        {
+            get { return isAutoWatchFolder; }
+            set { Set(ref isAutoWatchFolder, value, nameof(IsAutoWatchFolder)); }
+        }
+
+        public void Save()
+        {
+            lock (syncRoot)
+            {
+                try
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+                    using (var stream = File.Create(FilePath))
+                    {
+                        new XmlSerializer(typeof(CommonSettings)).Serialize(stream, this);
+                    }
+                }
+                catch (Exception e)
+                {
+                    Trace.TraceError("CommonSettings.Save: " + e.Message);
+                }
+            }
+        }
+
+        private static CommonSettings Load()
+        {
+            try
+            {
+                if (File.Exists(FilePath))
+                {
+                    using (var stream = File.OpenRead(FilePath))
+                    {
+                        return (CommonSettings)new XmlSerializer(typeof(CommonSettings)).Deserialize(stream);
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                // A damaged file starts over with the defaults.
+                Trace.TraceError("CommonSettings.Load: " + e.Message);
+            }
+
+            return new CommonSettings();
+        }
+
+        private void Set<T>(ref T field, T value, string propertyName)
+        {
+            if (Equals(field, value))
+            {
+                return;
+            }
+
+            field = value;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}
