@@ -15,6 +15,14 @@ namespace BIUCore
 
         private static readonly IMyCloud myCloud = new MyCloud();
 
+        private static readonly RestorePointManager restorePointManager = new RestorePointManager();
+
+        /// <summary>The restore points and backup data of the jobs.</summary>
+        public static RestorePointManager RestorePointManager
+        {
+            get { return restorePointManager; }
+        }
+
         /// <summary>The user's account at the maker's cloud.</summary>
         public static IMyCloud MyCloudInstance
         {

@@ -6,6 +6,7 @@ using System.Threading;
 using BackItUp.NLogger;
 using BIUCore.Core;
 using BIUCore.Error;
+using BIUCore.Event;
 using BIUCore.Models;
 
 namespace BIUCore
@@ -20,6 +21,7 @@ namespace BIUCore
         private readonly string jobsFolder;
         private readonly List<Job> jobs = new List<Job>();
         private readonly Dictionary<Job, RestoreRunner> runners = new Dictionary<Job, RestoreRunner>();
+        private readonly List<Job> queuedJobs = new List<Job>();
 
         public UIJobManager(string jobsFolder)
         {
@@ -37,6 +39,21 @@ namespace BIUCore
             get { lock (jobs) return jobs.OfType<SyncJob>().ToList(); }
         }
 
+        /// <summary>The phone backup jobs.</summary>
+        public List<Job> MobileBackupJobList
+        {
+            get { lock (jobs) return jobs.Where(j => j.Type == JobType.Mobile).ToList(); }
+        }
+
+        /// <summary>The backup job the program keeps by itself (the automatic one); null when there is none.</summary>
+        public BackupJob DefaultBackupJob
+        {
+            get { lock (jobs) return jobs.OfType<BackupJob>().FirstOrDefault(j => j.Type == JobType.LiveAutomation); }
+        }
+
+        /// <summary>Raised when a job is added to the list or removed from it.</summary>
+        public event JobListModifiedEventHandler JobListModified;
+
         /// <summary>Stores the job's settings, adding it to the list when it is new.</summary>
         public void SaveJob(Job job)
         {
@@ -44,11 +61,14 @@ namespace BIUCore
                 throw new ArgumentNullException("job");
             Directory.CreateDirectory(jobsFolder);
             loader.Save(job, Path.Combine(jobsFolder, job.JobID + ".xml"));
+            bool isNew;
             lock (jobs)
             {
-                jobs.RemoveAll(j => string.Equals(j.JobID, job.JobID, StringComparison.OrdinalIgnoreCase));
+                isNew = jobs.RemoveAll(j => string.Equals(j.JobID, job.JobID, StringComparison.OrdinalIgnoreCase)) == 0;
                 jobs.Add(job);
             }
+            if (isNew)
+                OnJobListModified(JobListModifiedEventArgs.ModifyType.Add, job);
         }
 
         public void UpdateJob(Job job)
@@ -56,15 +76,78 @@ namespace BIUCore
             SaveJob(job);
         }
 
-        public void DeleteBackupJob(BackupJob job)
+        public ErrorCode DeleteBackupJob(BackupJob job)
+        {
+            return DeleteJob(job);
+        }
+
+        public ErrorCode DeleteSyncJob(SyncJob job)
+        {
+            return DeleteJob(job);
+        }
+
+        /// <summary>Removes the job and its settings file; a job that runs is not deleted.</summary>
+        private ErrorCode DeleteJob(Job job)
+        {
+            if (job == null)
+                return ErrorCode.E_FAIL;
+            if (RunningJob != null && string.Equals(RunningJob.JobID, job.JobID, StringComparison.OrdinalIgnoreCase))
+                return ErrorCode.E_FAIL;
+            lock (jobs)
+                jobs.RemoveAll(j => string.Equals(j.JobID, job.JobID, StringComparison.OrdinalIgnoreCase));
+            lock (queuedJobs)
+                queuedJobs.RemoveAll(j => string.Equals(j.JobID, job.JobID, StringComparison.OrdinalIgnoreCase));
+            try
+            {
+                string path = Path.Combine(jobsFolder, job.JobID + ".xml");
+                if (File.Exists(path))
+                    File.Delete(path);
+            }
+            catch (IOException ex)
+            {
+                LogHelper.DefaultLogger.Error("Cannot delete job " + job.JobName, ex);
+                return ErrorCode.E_FAIL;
+            }
+            OnJobListModified(JobListModifiedEventArgs.ModifyType.Remove, job);
+            return ErrorCode.OK;
+        }
+
+        /// <summary>
+        /// Sets the job aside while another job runs: it starts once the running job has ended.
+        /// </summary>
+        public void SetTempAbortJob(Job job)
         {
             if (job == null)
                 return;
-            lock (jobs)
-                jobs.RemoveAll(j => string.Equals(j.JobID, job.JobID, StringComparison.OrdinalIgnoreCase));
-            string path = Path.Combine(jobsFolder, job.JobID + ".xml");
-            if (File.Exists(path))
-                File.Delete(path);
+            lock (queuedJobs)
+            {
+                if (!queuedJobs.Contains(job))
+                    queuedJobs.Add(job);
+            }
+            if (RunningJob == null)
+                StartNextQueuedJob();
+        }
+
+        private void StartNextQueuedJob()
+        {
+            Job next = null;
+            lock (queuedJobs)
+            {
+                if (queuedJobs.Count > 0)
+                {
+                    next = queuedJobs[0];
+                    queuedJobs.RemoveAt(0);
+                }
+            }
+            if (next != null)
+                ForceStart(next);
+        }
+
+        private void OnJobListModified(JobListModifiedEventArgs.ModifyType type, Job job)
+        {
+            var handler = JobListModified;
+            if (handler != null)
+                handler(this, new JobListModifiedEventArgs(type, job));
         }
 
         /// <summary>The job that runs now; null when none runs.</summary>
@@ -97,6 +180,8 @@ namespace BIUCore
             var thread = new Thread(() =>
             {
                 RunningJob = job;
+                job.JobStatus.RunningState = JobState.Running;
+                job.JobStatus.UIState = UIJobState.Executing;
                 ErrorCode result = ErrorCode.E_SUCCESS;
                 job.JobStatus.RaiseJobStart(job);
                 try
@@ -113,12 +198,15 @@ namespace BIUCore
                 lock (runners)
                     runners.Remove(job);
                 RunningJob = null;
+                job.JobStatus.RunningState = JobState.NotRunning;
+                job.JobStatus.UIState = result == ErrorCode.E_SUCCESS ? UIJobState.Success : result == ErrorCode.ERR_USER_ABORT ? UIJobState.Ignored : UIJobState.Failed;
                 job.Error = new JobError { ErrorCode = result };
                 if (runner != null)
                     job.Error.FailedFileList.AddRange(runner.FailedFiles);
                 job.JobStatus.RaiseJobEnd(job, result);
                 if (callback != null)
                     callback();
+                StartNextQueuedJob();
             });
             thread.IsBackground = true;
             thread.Start();

@@ -43,17 +43,37 @@ namespace Utilities
             get { return GetBoolean("IsToolTipsEnabled", true); }
         }
 
-        /// <summary>A TCP port on this machine that no one listens on now.</summary>
+        /// <summary>
+        /// The loopback port of the program's sign-in redirect listener: the stored setting
+        /// "AvailablePort" where it is set; else a port that no one listened on when first asked,
+        /// the same for the rest of the session (the listener and the redirect address must agree).
+        /// </summary>
         public int AvailablePort
         {
             get
             {
-                var listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
-                return port;
+                int port;
+                if (int.TryParse(GetString("AvailablePort", null), NumberStyles.Integer, CultureInfo.InvariantCulture, out port) && port > 0 && port < 65536)
+                    return port;
+                lock (cache)
+                {
+                    object cached;
+                    if (cache.TryGetValue("AvailablePort", out cached))
+                        return (int)cached;
+                    var listener = new TcpListener(IPAddress.Loopback, 0);
+                    listener.Start();
+                    port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                    listener.Stop();
+                    cache["AvailablePort"] = port;
+                    return port;
+                }
             }
+        }
+
+        /// <summary>Whether this is the free edition (stored setting "IsFreemiumVersion"; off by default).</summary>
+        public bool IsFreemiumVersion
+        {
+            get { return GetBoolean("IsFreemiumVersion", false); }
         }
 
         /// <summary>Stores the setting and writes the settings file.</summary>

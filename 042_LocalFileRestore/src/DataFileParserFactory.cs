@@ -18,6 +18,9 @@ namespace LocalFileRestore
         Rework = 3,
         DriveBackup = 4,
         Current = 5,
+        CURRENTVERION = Current,
+        THREEINTHREE = 6,
+        THREEPOINTTWO = 7,
     }
 }
 

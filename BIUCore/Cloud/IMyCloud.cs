@@ -3,11 +3,13 @@ namespace BIUCore.Cloud
     /// <summary>
     /// The user's account at the maker's cloud.
     /// </summary>
-    public interface IMyCloud
+    public interface IMyCloud : ICloud
     {
-        bool IsSignedIn { get; }
-
         /// <summary>The signed-in user; null when no one is signed in.</summary>
         CloudUser User { get; }
+
+        string GetEmail();
+
+        string GetDisplayname();
     }
 }

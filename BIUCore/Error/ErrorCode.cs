@@ -26,6 +26,7 @@ namespace BIUCore.Error
         ERR_WRITE_EVENT_TO_EVENT_VIEWER,
         E_CatalogLoad_BadFormat,
         Backup_Tape_CatalogLoad_NotSupport,
-        PartialSuccess
+        PartialSuccess,
+        E_FAIL
     }
 }

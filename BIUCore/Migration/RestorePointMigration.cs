@@ -28,7 +28,7 @@ namespace BIUCore.Migration
             return Migrate(() => BaseMigration.ParseDriveBackupJob(READ_DATA_TYPES.RD_READ_CONFIG, path, false), new DriveBackupJob(), path);
         }
 
-        private static Job Migrate(Func<BaseMigration> open, BackupJob job, string path)
+        private static Job Migrate(Func<MigratedJob> open, BackupJob job, string path)
         {
             try
             {

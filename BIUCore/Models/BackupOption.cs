@@ -10,5 +10,11 @@ namespace BIUCore.Models
         public bool IsNeedPassword { get; set; }
 
         public string Password { get; set; }
+
+        /// <summary>The account at the online service the job backs up to.</summary>
+        public string OnlineUserEmail { get; set; }
+
+        /// <summary>The compression the user chose; UNSPECIFIED until the user chooses.</summary>
+        public CompressLevel UICompressLevel { get; set; }
     }
 }

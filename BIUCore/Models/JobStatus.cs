@@ -16,6 +16,12 @@ namespace BIUCore.Models
         private long succeededSize;
         private int progress;
         private string currentItem;
+        private UIJobState uiState = UIJobState.NotRun;
+        private JobState runningState;
+        private long finishedCount;
+        private ODDBackupStep oddBackupStep;
+        private string burningPhase;
+        private int burningPhaseProgress;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -58,6 +64,56 @@ namespace BIUCore.Models
         {
             get { return currentItem; }
             set { currentItem = value; OnPropertyChanged("CurrentItem"); }
+        }
+
+        /// <summary>The state the program shows for the job.</summary>
+        public UIJobState UIState
+        {
+            get { return uiState; }
+            set { uiState = value; OnPropertyChanged("UIState"); }
+        }
+
+        /// <summary>Whether the engine runs the job now.</summary>
+        public JobState RunningState
+        {
+            get { return runningState; }
+            set { runningState = value; OnPropertyChanged("RunningState"); }
+        }
+
+        /// <summary>Items handled so far, failed ones included.</summary>
+        public long FinishedCount
+        {
+            get { return finishedCount; }
+            set { finishedCount = value; OnPropertyChanged("FinishedCount"); }
+        }
+
+        /// <summary>The step of a backup to an optical disc.</summary>
+        public ODDBackupStep ODDBackupStep
+        {
+            get { return oddBackupStep; }
+            set { oddBackupStep = value; OnPropertyChanged("ODDBackupStep"); }
+        }
+
+        /// <summary>The burn engine's phase while the disc is written, and its percent done.</summary>
+        public string BurningPhase
+        {
+            get { return burningPhase; }
+            set { burningPhase = value; OnPropertyChanged("BurningPhase"); }
+        }
+
+        public int BurningPhaseProgress
+        {
+            get { return burningPhaseProgress; }
+            set { burningPhaseProgress = value; OnPropertyChanged("BurningPhaseProgress"); }
+        }
+
+        /// <summary>
+        /// Has the views read the state again (as when the day changes and the texts that count
+        /// days from the last or next run are out of date).
+        /// </summary>
+        public void RefreshState()
+        {
+            OnPropertyChanged("UIState");
         }
 
         internal void RaiseJobStart(Job job)

@@ -49,6 +49,9 @@ namespace BIUCore.Models
         OnlineTarget_WebDav_HiDrive,
         OnlineTarget_WebDav_MagentaCloud,
         OnlineTarget_WebDav_PCloud,
-        OnlineTarget_WebDav_Qloud
+        OnlineTarget_WebDav_Qloud,
+        PCloud = pCloud,
+        Magenta = MagentaCLOUD,
+        Hidrive = HiDrive
     }
 }

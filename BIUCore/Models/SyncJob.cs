@@ -8,7 +8,10 @@ namespace BIUCore.Models
         public SyncJob()
         {
             Type = JobType.Sync;
+            SyncOption = new SyncOption();
         }
+
+        public SyncOption SyncOption { get; set; }
 
         public string LeftPath { get; set; }
 

@@ -9,6 +9,38 @@ namespace Utilities.Common
     /// </summary>
     public static class AnalyticsHelper
     {
+        /// <summary>The program's screens, as page views name them.</summary>
+        public enum Screens
+        {
+            Home,
+            BackupTaskSelection,
+            DiscInfo,
+            EraseDisc,
+            FileBackupList,
+            FileBackupOptions,
+            FileBackupSchedule,
+            FileBackupSourceCustomizeSelection,
+            FileBackupSourceSelection,
+            MobileBackup,
+            MobileBackupInstallation,
+            OnlineStorageSignIn,
+            SignIn,
+            SyncFolderSelection,
+            SyncList,
+            SyncSchedule,
+            WebUpgrade
+        }
+
+        public static void TrackEvent(string category, string action)
+        {
+            LogHelper.DefaultLogger.DebugFormat("Analytics event {0}/{1}", category, action);
+        }
+
+        public static void TrackPageView(Screens screen)
+        {
+            LogHelper.DefaultLogger.DebugFormat("Analytics page view {0}", screen);
+        }
+
         public static void TrackErrorEvent(string category, string action, int errorCode)
         {
             LogHelper.DefaultLogger.DebugFormat("Analytics error event {0}/{1}: {2}", category, action, errorCode);

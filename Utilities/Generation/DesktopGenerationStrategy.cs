@@ -10,5 +10,11 @@ namespace Utilities.Generation
         {
             get { return "NBService"; }
         }
+
+        /// <summary>Whether this is a volume-licence edition; the desktop edition is not.</summary>
+        public virtual bool IsVLVersion
+        {
+            get { return false; }
+        }
     }
 }

@@ -3,7 +3,7 @@ using System.Windows;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.ServiceLocation;
 using BackItUp.Infrastructure;
-using BIUCore.DataManager;
+using static BIUCore.DataManager;
 using Utilities.Common;
 using BackItUp.Theme;
 using BackItUp.Theme.Events;
@@ -81,7 +81,7 @@ namespace BackItUp.Infrastructure.CommonUtility
                 {
                     displayText = ResourceProvider.LoadString("IDS_EXIT_APP_WITHOUT_JOB_RUNNING"); 
                 }
-                bool? dialogResult = TaskDialogHelper.ShowTaskDialog(string.Empty, displayText, ResourceProvider.LoadString("IDS_YES"), ResourceProvider.LoadString("IDS_NO"));
+                bool? dialogResult = TaskDialogHelper.ShowTaskDialog(string.Empty, displayText, ResourceProvider.LoadString("IDS_YES"), ResourceProvider.LoadString("IDS_NO"), string.Empty);
                 if (!(dialogResult ?? false))
                 {
                     result=false;

@@ -3,7 +3,7 @@ using System.Windows;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.ServiceLocation;
 using BackItUp.Infrastructure;
-using BIUCore.DataManager;
+using static BIUCore.DataManager;
 using Utilities.Common;
 using System.Threading;
 using BackItUp.Theme.Events;

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using RenviDor;
+using JobType = BIUCore.Models.JobType;
 using LocalFileRestore;
 using BackItUp.NLogger;
 using BIUCore.Models;
@@ -12,7 +13,7 @@ using BackItUp.Infrastructure.Models;
 using BackItUp.Infrastructure.UserInterop;
 using Microsoft.Practices.ServiceLocation;
 using Microsoft.Practices.Prism.Events;
-using BIUCore.DataManager;
+using static BIUCore.DataManager;
 using BackItUp.Infrastructure.Events;
 using BIUCore.Database;
 using BIUCore.Migration;
@@ -670,7 +671,7 @@ namespace BackItUp.Infrastructure.Extensions
                     EllemexGuideHelper.SendEllemexGuideTracking(new EllemexGuideTracking(result.Item1,
                                     result.Item2,
                                     result.Item3,
-                                    result.Item4));
+                                    result.Item4, 0, 0, string.Empty, string.Empty));
                 });   
             }
 
@@ -912,7 +913,7 @@ namespace BackItUp.Infrastructure.Extensions
             isKeepBackups = true;
             if (isNeedToShowCheckBox && !isOddOrCloudTarget)
             {
-                ret = TaskDialogHelper.ShowTaskDialog(strCaption, strDesc, strYesButtonText, strNoButtonText, string.Empty, 2, true, ref isKeepBackups);
+                ret = TaskDialogHelper.ShowTaskDialog(strCaption, strDesc, strYesButtonText, strNoButtonText, string.Empty, 2, true, out isKeepBackups);
             }
             else
             {

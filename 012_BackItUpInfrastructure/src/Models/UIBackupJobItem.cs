@@ -9,6 +9,7 @@ using BackItUp.Infrastructure.Navigation;
 using BackItUp.Theme;
 using BackItUp.NLogger;
 using Utilities.Common;
+using Utilities.Extensions;
 
 namespace BackItUp.Infrastructure.Models
 {

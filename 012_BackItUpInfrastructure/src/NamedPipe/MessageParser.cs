@@ -1,7 +1,7 @@
 using System.Windows;
 using BackItUp.Infrastructure.Interface;
 using BackItUp.NLogger;
-using BIUCore.DataManager;
+using static BIUCore.DataManager;
 using BIUCore.Schedule;
 using LitJson;
 

@@ -13,7 +13,7 @@ namespace BackItUp.SmartPhone.CommonWindow
 
     public interface ICommonWindowViewModel
     {
-        DisplayMode DisplayMode { get; }
+        CommonWindow.DisplayMode DisplayMode { get; }
 
         /// <summary>
         /// Called before the window closes; returning false keeps it open.

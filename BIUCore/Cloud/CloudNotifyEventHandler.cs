@@ -1,0 +1,4 @@
+namespace BIUCore.Cloud
+{
+    public delegate void CloudNotifyEventHandler(object sender, CloudNotifyEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace BIUCore.Event
+{
+    public delegate void JobListModifiedEventHandler(object sender, JobListModifiedEventArgs e);
+}

@@ -1,0 +1,8 @@
+namespace BIUCore.Models
+{
+    public enum SyncMode
+    {
+        Sync,
+        SyncMirror
+    }
+}

@@ -1,0 +1,25 @@
+using System.Text.RegularExpressions;
+
+namespace Utilities.Common
+{
+    /// <summary>
+    /// Format checks of what the user types.
+    /// </summary>
+    public static class RegexUtil
+    {
+        private static readonly Regex emailRegex = new Regex(@"^[^@\s]+@[^@\s]+\.[^@\s.]+$");
+        private static readonly Regex serialNumberRegex = new Regex(@"^[A-Z0-9]{4}(-[A-Z0-9]{4}){3,7}$", RegexOptions.IgnoreCase);
+
+        /// <summary>One @, no spaces, and a dot in the domain part.</summary>
+        public static bool IsEmail(string text)
+        {
+            return !string.IsNullOrEmpty(text) && emailRegex.IsMatch(text.Trim());
+        }
+
+        /// <summary>Whether the text has the form of a serial number (groups of four letters or digits joined by dashes); says nothing of its validity.</summary>
+        public static bool IsValidSN(string text)
+        {
+            return !string.IsNullOrEmpty(text) && serialNumberRegex.IsMatch(text.Trim());
+        }
+    }
+}
