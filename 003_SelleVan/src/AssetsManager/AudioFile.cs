@@ -204,11 +204,11 @@ namespace SelleVan.AssetsManager
         /// Reading the album back does not reverse the hex encoding done on save, so a loaded Album
         /// holds the hex text.
         /// </summary>
-        internal override void CloneFromXMLFile(Vision.AssetsManager.Serialization.MediaFile xmlFile)
+        internal override void CloneFromXMLFile(SelleVan.AssetsManager.Serialization.MediaFile xmlFile)
         {
             base.CloneFromXMLFile(xmlFile);
 
-            Vision.AssetsManager.Serialization.AudioFile audio = xmlFile as Vision.AssetsManager.Serialization.AudioFile;
+            SelleVan.AssetsManager.Serialization.AudioFile audio = xmlFile as SelleVan.AssetsManager.Serialization.AudioFile;
             if (audio != null)
             {
                 this.GroupName = audio.GroupName;
@@ -218,13 +218,13 @@ namespace SelleVan.AssetsManager
             }
         }
 
-        internal override Vision.AssetsManager.Serialization.MediaFile CloneToXMLFile()
+        internal override SelleVan.AssetsManager.Serialization.MediaFile CloneToXMLFile()
         {
-            Vision.AssetsManager.Serialization.MediaFile xmlFile = new Vision.AssetsManager.Serialization.AudioFile();
+            SelleVan.AssetsManager.Serialization.MediaFile xmlFile = new SelleVan.AssetsManager.Serialization.AudioFile();
             base.CloneToXMLFile(xmlFile);
 
             //Save special info
-            Vision.AssetsManager.Serialization.AudioFile audio = xmlFile as Vision.AssetsManager.Serialization.AudioFile;
+            SelleVan.AssetsManager.Serialization.AudioFile audio = xmlFile as SelleVan.AssetsManager.Serialization.AudioFile;
             if (audio != null)
             {
                 audio.GroupName = this.GroupName;
