@@ -1,0 +1,20 @@
+using System;
+
+namespace DorleRex.Helper
+{
+    /// <summary>
+    /// The editor's delegate command: NVCommon's, under the name the editor's files use.
+    /// </summary>
+    public class DelegateCommand<T> : SelleVan.Common.DelegateCommand<T>
+    {
+        public DelegateCommand(Action<T> executeMethod)
+            : base(executeMethod)
+        {
+        }
+
+        public DelegateCommand(Action<T> executeMethod, System.Func<T, bool> canExecuteMethod)
+            : base(executeMethod, canExecuteMethod)
+        {
+        }
+    }
+}
