@@ -14,5 +14,9 @@ namespace NeMF
         NeMFErrorCode VideoDecodeCheck(string url);
 
         int HasAudioStreamNotSupported();
+
+        void GetThumbnailAsync(string url, object callback, uint maxSize, uint timeMs);
+
+        void StopGetThumbnail();
     }
 }

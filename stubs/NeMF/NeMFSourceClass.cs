@@ -52,6 +52,19 @@ namespace NeMF
             return new FileInfo(url).Length > 0 ? 1 : 0;
         }
 
+        // No decoder reads a frame here: the request ends at once with an error to the callback's
+        // engine events (a missing file as unknown, any other as an unsupported video codec).
+        public void GetThumbnailAsync(string url, object callback, uint maxSize, uint timeMs)
+        {
+            var events = callback as INeMFEvent;
+            if (events != null)
+                events.OnErrorOccured(unchecked((int)0x80004005), VideoDecodeCheck(url), "No frame can be decoded: " + url);
+        }
+
+        public void StopGetThumbnail()
+        {
+        }
+
         private void CheckOpened()
         {
             if (url == null)

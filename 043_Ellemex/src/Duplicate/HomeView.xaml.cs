@@ -5,7 +5,6 @@ using Ellemex.Duplicate.Controls.ProgressHub;
 using Ellemex.Duplicate.Dialogs;
 using Ellemex.Duplicate.Events;
 using Ellemex.Duplicate.Helper;
-using Ellemex.Duplicate.Helper.Duplicate;
 using Ellemex.Duplicate.Resources;
 using Ellemex.Duplicate.Views;
 using Ellemex.DuplicateManager;

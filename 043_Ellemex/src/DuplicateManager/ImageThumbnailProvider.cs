@@ -5,6 +5,7 @@ using System.Security.Cryptography;
 using System.Collections.Generic;
 using System.Linq;
 using NeMF;
+using Ellemex.Framework.SmmBasics;
 
 namespace Ellemex.DuplicateManager
 {

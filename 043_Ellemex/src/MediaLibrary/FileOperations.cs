@@ -182,6 +182,16 @@ namespace Ellemex.MediaLibrary
 			return File.Exists(path);
 		}
 
+		/// <summary>
+		/// Checks whether the item at the URI is a local file marked read-only or system.
+		/// </summary>
+		/// <param name="uri"></param>
+		/// <returns></returns>
+		public static bool IsReadOnly(Uri uri)
+		{
+			return uri != null && uri.IsFile && IsLocalFileReadOnly(uri.LocalPath);
+		}
+
 		private static bool IsLocalFileReadOnly(string fileName)
 		{
 			try

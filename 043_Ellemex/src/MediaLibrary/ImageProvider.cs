@@ -9,6 +9,7 @@ using System.Collections.Concurrent;
 using Ellemex.Duplicate.Helper;
 using Ellemex.DuplicateManager;
 using Ellemex.Duplicate;
+using Elnolin.Sdk.Helper;
 
 namespace Ellemex.MediaLibrary
 {
@@ -28,6 +29,7 @@ namespace Ellemex.MediaLibrary
 		public static readonly BitmapImage DefaultPhotoThumbnail = CreateImageSource(DefaultPhotoThumbnailUri, false);
 		public static readonly BitmapImage DefaultAudioThumbnail = CreateImageSource(DefaultAudioThumbnailUri, false);
 		public static readonly BitmapImage DefaultVideoThumbnail = CreateImageSource(DefaultVideoThumbnailUri, false);
+		public static readonly BitmapImage DefaultMusicThumbnail = DefaultAudioThumbnail;
 
 		public static Uri GetThumbnailUri()
 		{

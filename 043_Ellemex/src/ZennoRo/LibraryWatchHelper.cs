@@ -5,7 +5,6 @@ using System.Threading;
 
 namespace ZennoRo
 {
-    public delegate void ShellChangedEventhandler(string shellPath);
     /// <summary>
     /// Polls the shell libraries every two seconds on a background thread and raises ShellChanged
     /// with the parsing name of the library root or library whose contents changed.
