@@ -21,6 +21,11 @@ namespace ImageProcessLib
             JPEGQuality = 0.9;
         }
 
+        public INMImageOperationList OperationList
+        {
+            get { return this; }
+        }
+
         public double JPEGQuality { get; set; }
 
         public bool AllowExifDataTransfer { get; set; }

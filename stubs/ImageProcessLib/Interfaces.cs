@@ -60,6 +60,8 @@ namespace ImageProcessLib
 
     public interface INMImageManager
     {
+        INMImageOperationList OperationList { get; }
+
         void ExportTo(ImageProcess_ImageFormat format, IStream target);
     }
 

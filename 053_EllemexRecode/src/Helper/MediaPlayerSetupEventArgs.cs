@@ -1,7 +1,7 @@
 using System;
 using Ellemex.Framework.Wpf;
 using Ellemex.Recode.Properties;
-using RenderingTargetType = Ellemex.Recode.Encoding.MediaPlayerComponent.RenderingTargetType;
+using RenderingTargetType = Ellemex.Recode.Helper.RenderingTargetType;
 using System.Windows;
 
 namespace Ellemex.Recode.Helper

@@ -1,4 +1,5 @@
 using Ellemex.Recode.Encoding;
+using Ellemex.Recode.Helper;
 using Ellemex.Recode.ViewModels;
 using NMPlaybackComponentLib;
 using System;

@@ -1,5 +1,6 @@
 using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.Encoding;
+using Ellemex.Recode.Helper;
 using Ellemex.Recode.ViewModels;
 using NMPlaybackComponentLib;
 using System;

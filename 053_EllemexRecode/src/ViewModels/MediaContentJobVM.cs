@@ -1,5 +1,6 @@
 using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.CommonContracts.Encoding;
+using Resolution = Ellemex.Recode.CommonContracts.Resolution;
 using Ellemex.Recode.Dialogs;
 using Ellemex.Recode.Encoding;
 using Ellemex.Recode.Encoding.PTT;
@@ -1068,7 +1069,7 @@ namespace Ellemex.Recode.ViewModels
             {
                 // With SameAsSource the size comes from the encoder's default video settings, so
                 // Encoder and its Default must already exist here.
-                if (CurrentBaseProfileInfo.ResolutionID.ID == Resolution.SameAsSource)
+                if (CurrentBaseProfileInfo.ResolutionID.ID == CommonContracts.Encoding.Resolution.SameAsSource)
                 {
                     return new Resolution(Encoder.Default.Video.Width.Value, Encoder.Default.Video.Height.Value);
                 }

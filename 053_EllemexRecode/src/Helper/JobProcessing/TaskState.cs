@@ -13,6 +13,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
         /// </summary>
         DoneWithUnkwownAudioFormat,
         DoneWithUnsupportAudioFormat,
-        AbortedWithUnkwownAudioFormat
+        AbortedWithUnkwownAudioFormat,
+        AbortedWithUnsupportAudioFormat
     }
 }

@@ -1,0 +1,34 @@
+
+namespace Ellemex.Recode.CommonContracts.Encoding
+{
+    public enum AudioEncoding
+    {
+        AUDIOENC_MP3,
+        Mp3,
+        DolbyDigitalAc3Dual,
+        Undefined,
+        Default,
+        LPCM,
+        AC3,
+        Wave,
+        None,
+        DELite,
+        Lpcm,
+        Mpeg2,
+        AAC,
+        ATSC,
+        AMR_NB,
+        HEAAC,
+        HEAACv2,
+        WAVE_DPLNC,
+        WMA9,
+        MP2,
+        DTS,
+        dts_ES_discrete6,
+        Real_Cook,
+        FLAC,
+        MP3,
+        MPEG4,
+        MPEG
+    }
+}

@@ -1,0 +1,13 @@
+namespace Ellemex.Recode.CommonContracts.Encoding
+{
+    /// <summary>
+    /// Constant or variable bitrate.
+    /// </summary>
+    public enum BitrateMode
+    {
+        ConstantBitRate,
+        VariableBitRate,
+        CBR = ConstantBitRate,
+        VBR = VariableBitRate
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Ellemex.Recode.CommonContracts.Encoding
+{
+    public interface IVideoEncoder
+    {
+    }
+}

@@ -1,0 +1,11 @@
+
+namespace Ellemex.Recode.CommonContracts
+{
+    public enum ProgressedOperationResult
+    {
+        Aborted,
+        Pending,
+        Completed,
+        Error
+    }
+}

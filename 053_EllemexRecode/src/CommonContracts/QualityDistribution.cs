@@ -1,0 +1,11 @@
+
+namespace Ellemex.Recode.CommonContracts
+{
+    public enum QualityDistribution
+    {
+        Normal,
+        NoQualityFocus,
+        MainMovie,
+        ExtraTitles
+    }
+}

@@ -1,0 +1,11 @@
+
+namespace Ellemex.Recode.CommonContracts
+{
+    public enum RecodeJobState
+    {
+        Importing,
+        Running,
+        Pending,
+        WAITING
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace Ellemex.Recode.CommonContracts
+{
+    public enum VideoScanType
+    {
+        Progressive,
+        Interlaced,
+        NonInterlaced
+    }
+}

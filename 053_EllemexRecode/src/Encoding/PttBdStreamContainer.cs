@@ -1,0 +1,17 @@
+using System;
+using NMTTranscoderLib;
+
+namespace Ellemex.Recode.Encoding
+{
+    /// <summary>
+    /// A Blu-ray item that holds streams (title, angle).
+    /// </summary>
+    public class PttBdStreamContainer : PttDvdStreamContainer
+    {
+        public PttBdStreamContainer(INMTranscoderItemConfigurator configurator, PttItem parent, PttItem previous, int internalIndex)
+            : base(configurator, parent, previous)
+        {
+            InternalIndex = internalIndex;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Ellemex.Recode.Helper.JobProcessing
+{
+    public class FileImportTask
+    {
+    }
+}

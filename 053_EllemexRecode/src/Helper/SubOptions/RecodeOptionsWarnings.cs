@@ -1,0 +1,37 @@
+using System.Xml.Linq;
+using Ellemex.Recode.Utilities;
+using Ellemex.Recode.Utilities.ExtensionMethods;
+
+namespace Ellemex.Recode.Helper.SubOptions
+{
+    /// <summary>
+    /// The questions and warnings the user chose not to see again.
+    /// </summary>
+    public class RecodeOptionsWarnings
+    {
+        public bool DoNotOptimizeAgain { get; set; }
+        public bool QuietDiscardJob { get; set; }
+        public bool QuietIncompatibleSettings { get; set; }
+        public bool QuietRemoveExtraStreams { get; set; }
+
+        public XElement XmlSerialize(string name)
+        {
+            return new XElement(name,
+                                new XAttribute("DoNotOptimizeAgain", DoNotOptimizeAgain),
+                                new XAttribute("QuietDiscardJob", QuietDiscardJob),
+                                new XAttribute("QuietIncompatibleSettings", QuietIncompatibleSettings),
+                                new XAttribute("QuietRemoveExtraStreams", QuietRemoveExtraStreams));
+        }
+
+        public void XmlDeserialize(XElement xmlElement)
+        {
+            if (xmlElement != null)
+            {
+                DoNotOptimizeAgain = xmlElement.GetAttribute("DoNotOptimizeAgain", DoNotOptimizeAgain);
+                QuietDiscardJob = xmlElement.GetAttribute("QuietDiscardJob", QuietDiscardJob);
+                QuietIncompatibleSettings = xmlElement.GetAttribute("QuietIncompatibleSettings", QuietIncompatibleSettings);
+                QuietRemoveExtraStreams = xmlElement.GetAttribute("QuietRemoveExtraStreams", QuietRemoveExtraStreams);
+            }
+        }
+    }
+}

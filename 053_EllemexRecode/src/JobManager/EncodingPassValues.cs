@@ -1,0 +1,8 @@
+using System;
+
+namespace Ellemex.Recode.JobManager
+{
+    public class EncodingPassValues
+    {
+    }
+}

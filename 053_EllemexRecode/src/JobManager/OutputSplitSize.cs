@@ -1,0 +1,11 @@
+
+namespace Ellemex.Recode.JobManager
+{
+    public enum OutputSplitSize
+    {
+        Undefined,
+        Special,
+        Disabled,
+        FSS_700M
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Linq;
+using Ellemex.Recode.Dialogs;
+using Ellemex.Recode.Encoding;
+using Ellemex.Recode.CommonContracts;
+using Ellemex.Recode.Helper;
+using Ellemex.Recode.JobManager;
+
+namespace Ellemex.Recode.ViewModels
+{
+    /// <summary>
+    /// Base of the job lists that rip a disc.
+    /// </summary>
+    public abstract class RipDiscJobListVM : JobListVMBase
+    {
+        protected RipDiscJobListVM(MediaSourceType mediaType, RecodeJobType jobType, string viewModeName)
+            : base(mediaType, viewModeName)
+        {
+            JobType = jobType;
+        }
+
+        public RecodeJobType JobType { get; private set; }
+
+        /// <summary>
+        /// The sum of the estimated output sizes of the jobs that have a source.
+        /// </summary>
+        public override long TotalEstimatedOutputSize
+        {
+            get
+            {
+                return JobStack.ActiveJobs.Items.OfType<MediaContentJobVM>().Where(a => a.MediaSource != null).Sum(a => a.MediaSource.CompressedSize);
+            }
+        }
+
+        public override void ImportItems(PathScanFinishedArgs e, int insertIndex)
+        {
+            StartImport(e.FoundPaths, insertIndex);
+        }
+
+        protected override EditProfileDlg CreateEditProfileDialog()
+        {
+            // No dialog is created when no encoder exists for the current base profile.
+            var encoder = EncoderFactory.CreateEncoder(this.CurrentBaseProfileInfo, 1);
+            if (encoder == null)
+                return null;
+            EncoderFactory.SetEncoderProperties(encoder, this.CurrentBaseProfileInfo, null, false);
+            return new EditProfileDlg(this.CurrentBaseProfileInfo, this.CurrentDevice.RecodeDevice, encoder, this.MediaType, null, true);
+        }
+    }
+}

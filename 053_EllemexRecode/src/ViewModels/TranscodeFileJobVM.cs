@@ -1,0 +1,25 @@
+using System;
+using Ellemex.Recode.Helper;
+using Ellemex.Recode.JobManager;
+
+namespace Ellemex.Recode.ViewModels
+{
+    /// <summary>
+    /// View model of a job that transcodes files.
+    /// </summary>
+    public class TranscodeFileJobVM : MediaContentJobVM
+    {
+        public TranscodeFileJobVM(RecodeJobType jobType, RecodeJob job)
+            : base(job)
+        {
+            JobType = jobType;
+        }
+
+        public RecodeJobType JobType { get; private set; }
+
+        public override MasterPlaybackVM PlaybackVM
+        {
+            get { return Locator.Instance.VideoPlaybackVM; }
+        }
+    }
+}
