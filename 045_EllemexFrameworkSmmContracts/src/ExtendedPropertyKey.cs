@@ -104,5 +104,19 @@ namespace Ellemex.Framework.SmmContracts
         #endif
         [MetadataIdMapping("NMDS.MetaData.IPTC.CountryPrimaryLocationCode", ExtractionLevel.Fast)]
         IPTCCountryCode = 0x101F,
+        // Other names of the keys above.
+        RotationDegree = Rotation,
+        VideoRotation = Rotation,
+        Framerate = FramerateNumerater,
+        FramerateDen = FramerateDonominator,
+        Copyright = IPTCCopyright,
+        ImageIptcExtCopyrightNotice = IPTCCopyright,
+        Author = IPTCCreator,
+        Artist = IPTCCreator,
+        ImageIptcExtByline = IPTCCreator,
+        City = IPTCCity,
+        Country = IPTCCountry,
+        CountryCode = IPTCCountryCode,
+        CountryIso = IPTCCountryCode,
     }
 }

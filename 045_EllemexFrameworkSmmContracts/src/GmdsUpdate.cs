@@ -11,6 +11,21 @@ namespace Ellemex.Framework.SmmContracts
     public enum GmdsUpdate
     {
         Immediate,
-        Lazy
+        Lazy,
+        // Normal stores at once, Background defers like Lazy.
+        Normal = Immediate,
+        Background = Lazy,
+        None,
+        Never,
+        NeverUpdate = Never,
+        NoChanges,
+        TrackChanges,
+        SmartUpdate,
+        AddIfNeeded,
+        Auto,
+        AutodetectMetadataProvider,
+        OfflineRecandScan,
+        GenerateThumbnailIfInvalid,
+        AssumeInfinitelyCorrect,
     }
 }

@@ -27,6 +27,25 @@ namespace Ellemex.Framework.SmmContracts
         OutOfProcess = 0x2000,
         DiffIsMultipleOfOneHour = 0x4000,
         Failed2GetUriFromSourceId = 0x8000,
+        StoreOrUpdateGmds = 0x10000,
+        ThumbnailStored = 0x20000,
+        StoreAsPoisoned = 0x40000,
+        NonFixableProblem = 0x80000,
+        UnchangedPoisened = 0x100000,
+        ThumbnailWasCurrentPMS = 0x200000,
+        UpdatedThumbnail = 0x400000,
+        // Other names of the steps above.
+        Undefined = None,
+        ThumbnailAlreadyExists = ThumbnailFileExists,
+        ThumbnailIsCurrent = ThumbnailFileIsHereAndCurrent,
+        FileIsPoisoned = PoisonedInGmds,
+        MediaKindUndefined = MediaKindUnspecified,
+        ExtractOk = ExtractionResultOk,
+        ExtractNoAccess = ExtractionResultNoAccess,
+        ExtractFail = ExtractionResultPoisoned,
+        ExtractThumbnail = Extraction,
+        ExtractThumbnailOop = OutOfProcess,
+        FileUriIsNull = Failed2GetUriFromSourceId,
     }
 
 }

@@ -11,5 +11,10 @@ namespace Ellemex.Framework.SmmContracts
         void PutThumbnail(IMediaObjectId sourceId, ThumbnailSize size, DateTime fileModificationTime, Stream thumbnail);
 
         void Delete(IMediaObjectId sourceId);
+
+        /// <summary>
+        /// The thumbnail of the query's first size, or null.
+        /// </summary>
+        Stream GetThumbnailStream(IThumbnailQuery query);
     }
 }

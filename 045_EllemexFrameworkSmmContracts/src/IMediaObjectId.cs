@@ -10,5 +10,7 @@ namespace Ellemex.Framework.SmmContracts
         Int64 FolderId { get; }
         String BaseName { get; }
         Boolean IsNewWifiDevice { get; }
+        long LongHash { get; }
+        bool IsEllemexConnectFileId { get; }
     }
 }

@@ -9,6 +9,11 @@ namespace Ellemex.Framework.SmmContracts
     {
         MediaObjectId GetObjectId(IMediaPath path);
 
+        /// <summary>
+        /// The id of the object of the (escaped) base name in the folder.
+        /// </summary>
+        MediaObjectId GetObjectIdFromBaseName(long folderId, string baseName, bool isNewWifiDevice);
+
         IEnumerable<MediaObjectId> GetObjectIds(IEnumerable<IMediaPath> paths);
 
         IMediaPath GetPathToObject(MediaObjectId objectId);
@@ -16,5 +21,10 @@ namespace Ellemex.Framework.SmmContracts
         void MoveFolder(IMediaPath oldPath, IMediaPath newPath);
 
         void DeleteVolume(IMediaPath volumePath);
+
+        /// <summary>
+        /// The id changes (renames, moves) recorded after change index start up to end.
+        /// </summary>
+        IEnumerable<IMediaObjectIdChange> GetChangesBetweenIndexes(long start, long end);
     }
 }

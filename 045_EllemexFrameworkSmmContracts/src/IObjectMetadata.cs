@@ -14,5 +14,17 @@ namespace Ellemex.Framework.SmmContracts
         /// How the properties were extracted.
         /// </summary>
         IExtractionInfo ExtractionInfo { get; }
+
+        /// <summary>
+        /// How the object stands in the metadata store.
+        /// </summary>
+        IDatabaseInfo DatabaseInfo { get; }
+
+        /// <summary>
+        /// The number of streams (audio, video) whose properties are held apart from the general ones.
+        /// </summary>
+        int StreamCount { get; }
+
+        IPropertyContainer GetStreamMetadata(int streamIndex);
     }
 }

@@ -19,5 +19,9 @@ namespace Ellemex.Framework.SmmContracts
         void SetString(IPropertyKey key, string value);
 
         DateTime GetTimestamp(IPropertyKey key);
+
+        void SetDouble(IPropertyKey key, double value);
+
+        void SetBytes(IPropertyKey key, byte[] value);
     }
 }

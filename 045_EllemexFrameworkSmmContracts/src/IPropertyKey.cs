@@ -5,5 +5,9 @@ namespace Ellemex.Framework.SmmContracts
     /// </summary>
     public interface IPropertyKey
     {
+        /// <summary>
+        /// The number of the predefined or extended key (0 for a custom key).
+        /// </summary>
+        int Key { get; }
     }
 }

@@ -19,5 +19,7 @@ namespace Ellemex.Framework.SmmContracts
         /// The value of a property of the volume, or null when it has none.
         /// </summary>
         string GetPropertyValue(string propertyName);
+
+        string VolumeLabel { get; }
     }
 }

@@ -270,7 +270,7 @@ namespace Elnolin.IndexingManager
 
             if (uri.IsFile)
             {
-                return FileOperations.IsDriveReady(uri.LocalPath);
+                return Ellemex.MediaLibrary.FileOperations.IsDriveReady(uri.LocalPath);
             }
 
             // Non-file URIs throw here, unlike the generic file system which returns false.

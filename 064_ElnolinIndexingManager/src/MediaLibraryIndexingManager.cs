@@ -183,7 +183,7 @@ namespace Elnolin.IndexingManager
                             MHStackTrace.Instance.Trace(e);
                         }
                     }
-                    else if (Ellemex.Library.FileOperations.IsDriveReady(folder.Drive.DriveName))
+                    else if (Ellemex.MediaLibrary.FileOperations.IsDriveReady(folder.Drive.DriveName))
                     {
                         disconnectedIndexedFolders.Add(folder);
                     }

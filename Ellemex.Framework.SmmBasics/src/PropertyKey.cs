@@ -23,6 +23,11 @@ namespace Ellemex.Framework.SmmBasics
 
         public string CustomName { get; private set; }
 
+        public int Key
+        {
+            get { return Id; }
+        }
+
         public bool Equals(PropertyKey other)
         {
             return other != null && Id == other.Id && string.Equals(CustomName, other.CustomName, StringComparison.Ordinal);

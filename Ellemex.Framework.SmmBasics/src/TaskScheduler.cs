@@ -170,6 +170,14 @@ namespace Ellemex.Framework.SmmBasics
             }
         }
 
+        /// <summary>
+        /// Stops the scheduler: queued tasks are aborted and no new ones run.
+        /// </summary>
+        public void Shutdown()
+        {
+            Dispose();
+        }
+
         public void Dispose()
         {
             List<Task> left;

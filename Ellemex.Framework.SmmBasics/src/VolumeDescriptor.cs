@@ -95,6 +95,11 @@ namespace Ellemex.Framework.SmmBasics
             return descriptor;
         }
 
+        public string VolumeLabel
+        {
+            get { return GetPropertyValue(LabelProperty); }
+        }
+
         public string Serialize()
         {
             var text = new StringBuilder();

@@ -22,6 +22,20 @@ namespace Ellemex.Framework.SmmContracts.Tests
         }
 
         [Fact]
+        public void ExtractedSizesGrowOneStepAtATime()
+        {
+            // The thumbnail store walks from its size down one enum step at a time to S128x128;
+            // every step it passes must be an extracted size.
+            var sizes = new[] { ThumbnailSize.Pico16x12, ThumbnailSize.Nano32x24, ThumbnailSize.Micro64x48, ThumbnailSize.Mini80x60, ThumbnailSize.S128x128, ThumbnailSize.Small160x120, ThumbnailSize.Large320x240 };
+            for (int i = 1; i < sizes.Length; i++)
+            {
+                Assert.Equal(sizes[i - 1], sizes[i] - 1);
+            }
+            Assert.Equal(ThumbnailSize.Large320x240, ThumbnailSize.Large);
+            Assert.Equal(ThumbnailSize.Small160x120, ThumbnailSize.Small);
+        }
+
+        [Fact]
         public void LocalModificationTimeIsTurnedIntoUtc()
         {
             var local = new DateTime(2020, 5, 1, 12, 0, 0, DateTimeKind.Local);

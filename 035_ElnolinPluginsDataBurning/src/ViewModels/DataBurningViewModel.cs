@@ -538,7 +538,7 @@ namespace Elnolin.Plugins.DataBurning.ViewModels
                                 return;
                             }
 
-                            if (!Ellemex.Library.FileOperations.CheckFolderReadWriteAccess(burnOptions.TempFolder))
+                            if (!Ellemex.MediaLibrary.FileOperations.CheckFolderReadWriteAccess(burnOptions.TempFolder))
                             {
                                 UXMessageBox.Show(Sdk.Resources.Strings.IDS_DISCCOPYPLUGIN_ERROR_NO_ACCESS_TO_TEMP_IMAGE_FOLDER);
                                 return;

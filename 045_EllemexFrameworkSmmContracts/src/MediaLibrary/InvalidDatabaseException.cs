@@ -19,6 +19,21 @@ namespace Ellemex.Framework.SmmContracts.MediaLibrary
         public InvalidDatabaseException(string message, Exception inner)
         : base(message, inner) { }
 
+        public InvalidDatabaseException(string message, Version requiredVersion, Version currentVersion)
+        : base(message)
+        {
+            RequiredVersion = requiredVersion;
+            CurrentVersion = currentVersion;
+        }
+
+        /// <summary>
+        /// The database version the library needs, and the one the database has (null when it has
+        /// none).
+        /// </summary>
+        public Version RequiredVersion { get; private set; }
+
+        public Version CurrentVersion { get; private set; }
+
         protected InvalidDatabaseException(SerializationInfo info, StreamingContext context)
         : base(info, context) { }
     }

@@ -97,7 +97,7 @@ namespace Elnolin.Dialogs
                 return;
             // A folder that cannot be read and written is rejected, and neither lastPath nor
             // SaveLocation changes.
-            if (!FileOperations.CheckFolderReadWriteAccess(pPath))
+            if (!Ellemex.MediaLibrary.FileOperations.CheckFolderReadWriteAccess(pPath))
             {
                 UXMessageBox.Show(Strings.IDS_SELECTED_DIRECTORY_IS_INVALID);
                 return;

@@ -109,9 +109,9 @@ namespace Elnolin.Helper
             if (project == null)
                 throw new ArgumentNullException("project");
 
-            Ellemex.Library.FileOperations.Delete(project.SchemaPath);
-            Ellemex.Library.FileOperations.Delete(project.ProjectPath);
-            Ellemex.Library.FileOperations.Delete(project.TimelinePath);
+            Ellemex.MediaLibrary.FileOperations.Delete(project.SchemaPath);
+            Ellemex.MediaLibrary.FileOperations.Delete(project.ProjectPath);
+            Ellemex.MediaLibrary.FileOperations.Delete(project.TimelinePath);
         }
     }
 }

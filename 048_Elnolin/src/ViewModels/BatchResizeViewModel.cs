@@ -789,7 +789,7 @@ namespace Elnolin.ViewModels
                                 {
                                     // FileMode.Create truncates an existing file, so an overwrite
                                     // replaces the whole content.
-                                    using (var file = FileOperations.Open(newLocation,
+                                    using (var file = Ellemex.MediaLibrary.FileOperations.Open(newLocation,
                                         FileMode.Create, FileAccess.ReadWrite, FileShare.Delete))
                                     {
                                         using (Profiler.CreateSample("ImageEdit.PersistState.ImageManager.ExportTo"))

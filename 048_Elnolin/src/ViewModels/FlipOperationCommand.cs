@@ -25,7 +25,7 @@ namespace Elnolin.ViewModels
             if (Owner.SelectedItem != null)
             {                
                 // Remote items are allowed only while the modification control is visible.
-                if (Owner.IsClipSelectionActive || Owner.SelectedItem.IsOversized() || Ellemex.Library.FileOperations.IsReadOnly(Owner.SelectedItem.Uri) ||
+                if (Owner.IsClipSelectionActive || Owner.SelectedItem.IsOversized() || Ellemex.MediaLibrary.FileOperations.IsReadOnly(Owner.SelectedItem.Uri) ||
                     (!Owner.PlayToViewModel.SelectedItem.IsLocal && !Owner.IsModificationControlVisible))
                     return false;
                 else if (Owner.SelectedItem.ErrorState != Ellemex.Framework.SmmContracts.MediaLibrary.ErrorState.None)

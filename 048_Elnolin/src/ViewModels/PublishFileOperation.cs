@@ -438,7 +438,7 @@ namespace Elnolin.ViewModels
             foreach (var slideshow in slideshows)
             {
                 string targetFile = slideshow.FileMediaItem.FileName;
-                if (Ellemex.Library.FileOperations.Exists(targetFile))
+                if (Ellemex.MediaLibrary.FileOperations.Exists(targetFile))
                 {
                     try
                     {
@@ -446,7 +446,7 @@ namespace Elnolin.ViewModels
                         // and only the item array is released.
                         if (!Owner.ForceDialogFreeTranscoding)
                         {
-                            Ellemex.Library.FileOperations.Delete(targetFile);
+                            Ellemex.MediaLibrary.FileOperations.Delete(targetFile);
                         }
                     }
                     catch (IOException ex)
