@@ -7,7 +7,9 @@ namespace SelleVan.Common
     {
 		None,
 		RectangleShape,
-		CircleShape
+		CircleShape,
+		Rectangle = RectangleShape,
+		Ellipse = CircleShape
 	}
   	/// <summary>
   	/// Values are ordinal from 0, so the order must stay stable wherever they are stored or passed
@@ -21,7 +23,8 @@ namespace SelleVan.Common
 		NMD_CH_3,
 		NMD_CH_4_0,
 		NMD_CH_5_0,
-		NMD_CH_5_1
+		NMD_CH_5_1,
+		NMD_AUDIO_CHANNELS_2 = NMD_CH_STEREO
 	}
 
     public enum NMDFrameStruct

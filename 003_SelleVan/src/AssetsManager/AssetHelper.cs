@@ -8,7 +8,7 @@ using System.Security.Cryptography;
 using System.Windows.Media.Imaging;
 using System.Runtime.InteropServices.ComTypes;
 using SelleVan.Common;
-using MediaFile = SelleVan.Assets.FileAsset;
+using MediaFile = SelleVan.AssetsManager.FileAsset;
 using SelleVan.Assets;
 using SelleVan.Assets.Interface;
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using SelleVan.Common;
 using SelleVan.MediaAsset;
 using SelleVan.AssetsManager.Serialization;
-using MediaFile = SelleVan.Assets.FileAsset;
+using MediaFile = SelleVan.AssetsManager.FileAsset;
 
 namespace SelleVan.AssetsManager
 {

@@ -7,7 +7,7 @@ using System.Windows;
 using SelleVan.Assets;
 using SelleVan.Assets.Interface;
 using SelleVan.Common;
-using MediaFile = SelleVan.Assets.FileAsset;
+using MediaFile = SelleVan.AssetsManager.FileAsset;
 using SelleVan.MovieOption.Interface;
 
 namespace SelleVan.AssetsManager

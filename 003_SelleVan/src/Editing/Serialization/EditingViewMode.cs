@@ -8,5 +8,7 @@ namespace SelleVan.Editing.Serialization
     {
         Timeline = 0,
         Storyboard = 1,
+        Advanced = Timeline,
+        Easy = Storyboard,
     }
 }

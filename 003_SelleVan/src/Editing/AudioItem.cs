@@ -1,0 +1,63 @@
+using SelleVan.Assets.Interface;
+using SelleVan.Movie.Interface;
+
+namespace SelleVan.Editing
+{
+    /// <summary>
+    /// An audio file (or a video's sound) on an audio track.
+    /// </summary>
+    public class AudioItem : AVFileItem
+    {
+        public AudioItem(AssetId assetID, long startTime, double frameRate, long leftOffset, long rightOffset)
+            : base(assetID, startTime, StreamFrames(assetID, frameRate), frameRate, leftOffset, rightOffset)
+        {
+            if (MediaAsset != null)
+            {
+                StreamIndex = MediaAsset.AudioStreamIndex;
+            }
+            LoadBasicEffects();
+        }
+
+        internal AudioItem(SelleVan.Common.DataNode parent, double frameRate)
+        {
+            Parent = parent;
+            _frameRate = frameRate;
+        }
+
+        protected AudioItem(AudioItem item)
+            : base(item)
+        {
+        }
+
+        public override ItemType ItemType
+        {
+            get { return ItemType.AudioItem; }
+        }
+
+        public override AssetType AssetType
+        {
+            get { return AssetType.Audio; }
+        }
+
+        internal override AssetType SupportedEffectType
+        {
+            get { return AssetType.AudioEffect; }
+        }
+
+        public override object Clone()
+        {
+            return new AudioItem(this);
+        }
+
+        private static long StreamFrames(AssetId assetID, double frameRate)
+        {
+            IMediaAsset asset = assetID != null ? assetID.MediaAsset : null;
+            if (asset == null)
+            {
+                return 1;
+            }
+            long duration = asset.AudioStreamDuration > 0 ? asset.AudioStreamDuration : asset.Duration;
+            return ToFrames(duration, frameRate);
+        }
+    }
+}
