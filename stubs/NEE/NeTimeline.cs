@@ -1,11 +1,9 @@
 // Stand-in for NEE.NeTimeline of the maker's editing engine (COM interop): an editing timeline: its groups (0 video, 1 audio) and its length in 100 ns units.
 namespace NEE
 {
-    public interface NeTimeline
+    public interface NeTimeline : INeTimeline
     {
         int GroupsCount { get; }
-
-        long Duration { get; }
 
         INeTimelineGroup GetGroup(int index);
     }

@@ -8,7 +8,7 @@ namespace Elnolin.Sdk.ExternalPlaylist
 	/// <summary>
 	/// A playlist imported from an external player.
 	/// </summary>
-	public interface IExternalPlaylistViewModel : IPlaylistViewModel
+	public interface IExternalPlaylistViewModel : IPlaylistViewModel, System.IDisposable
 	{
 		ExternalPlaylistCategory Category { get; }
 
@@ -21,6 +21,6 @@ namespace Elnolin.Sdk.ExternalPlaylist
 		/// <summary>
 		/// Receives items in chunks. isLastChunk is true on the final chunk.
 		/// </summary>
-		void Update(IList<IExternalPlaylistItemViewModel> source, bool isLastChunk);
+		void Update(IList<IExternalPlaylistItemViewModel> source, bool isLastChunk = false);
 	}
 }

@@ -82,7 +82,7 @@ namespace Elnolin.Sdk.Helper
             // Without a comparer the item is appended. With one, it goes to the index Find
             // returns.
             ProtectedItems.Insert(
-                sort == null ? ProtectedItemCount : Find(newItem, sort),
+                sort == null ? Find(newItem) : Find(newItem, sort),
                 newItem);
 
             // ProtectedItemCount mirrors ProtectedItems.Count after every change, before the base
@@ -176,6 +176,15 @@ namespace Elnolin.Sdk.Helper
         {
             _onCollectionChangedMethod.Invoke(collection, new[] { e });
         }
+        /// <summary>
+        /// The index where an item added without a comparer goes: at the end. A sorted group
+        /// (BottomSortableGroup) puts it at its place in its own order.
+        /// </summary>
+        protected virtual int Find(object newItem)
+        {
+            return ProtectedItemCount;
+        }
+
         /// <summary>
         /// Binary search for an insert index, assuming ProtectedItems is already sorted by the same
         /// comparer. An equal item returns its own index, so the new item goes before it. Example

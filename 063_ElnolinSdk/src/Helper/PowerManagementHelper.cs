@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using Ellemex.Framework.SmmBasics;
 using Ellemex.Library.Helper;
-using Ellemex.MediaLibrary.MediaLibraries;
+using static Ellemex.MediaLibrary.MediaLibraries;
 
 namespace Elnolin.Sdk.Helper
 {

@@ -2,8 +2,6 @@ namespace Elnolin.Sdk.ViewModels
 {
   using System.Globalization;
   using Attributes;
-  using MediaLibrary.Interfaces;
-  using MediaLibrary.Playlist.Interfaces;
   using Nfx.Oops.Contracts;
 
   /// <summary>

@@ -9,7 +9,6 @@ namespace Elnolin.Sdk.ViewModels
   using System.Windows.Input;
   using System.Windows.Media;
   using System.Windows.Media.Imaging;
-  using MediaLibrary;
   using Ellemex.Library;
   using Ellemex.MediaLibrary;
   using Ellemex.Nfx.Core;

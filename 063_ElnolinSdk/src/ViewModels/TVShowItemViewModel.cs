@@ -11,7 +11,6 @@ namespace Elnolin.Sdk.ViewModels
   using System.Windows.Media;
   using System.Windows.Media.Imaging;
   using Desktop.MediaLibrary;
-  using MediaLibrary.Interfaces;
   using Ellemex.Library;
   using Ellemex.MediaLibrary;
   using Ellemex.Nfx.Core;

@@ -1,0 +1,10 @@
+namespace Elnolin.Sdk.List
+{
+    /// <summary>
+    /// A panel whose scrolling can be animated.
+    /// </summary>
+    public interface IScrollAnimation
+    {
+        bool IsScrollAnimationEnabled { get; set; }
+    }
+}
