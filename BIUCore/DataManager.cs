@@ -29,6 +29,13 @@ namespace BIUCore
             get { return myCloud; }
         }
 
+        /// <summary>Throws unless the user's account is at the maker's cloud, whose user and subscription types the caller reads.</summary>
+        public static void ThrowIfNotEllemexCloudStorage()
+        {
+            if (!(myCloud is MyCloud))
+                throw new InvalidOperationException("The account is not at the maker's cloud storage.");
+        }
+
         public static UIJobManager UIJobManagerInstance
         {
             get { return uiJobManager.Value; }

@@ -71,9 +71,69 @@ namespace BIUCore
                 OnJobListModified(JobListModifiedEventArgs.ModifyType.Add, job);
         }
 
-        public void UpdateJob(Job job)
+        /// <summary>The backup jobs, oldest first.</summary>
+        public List<BackupJob> SortedBackupJobList
         {
-            SaveJob(job);
+            get { return BackupJobList.OrderBy(j => j.CreatedTime).ToList(); }
+        }
+
+        /// <summary>The sync jobs, oldest first.</summary>
+        public List<SyncJob> SortedSyncJobList
+        {
+            get { return SyncJobList.OrderBy(j => j.CreatedTime).ToList(); }
+        }
+
+        /// <summary>Stores the job's settings; false when they cannot be written.</summary>
+        public bool UpdateJob(Job job)
+        {
+            try
+            {
+                SaveJob(job);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LogHelper.DefaultLogger.Error("Cannot save job " + job.JobName, ex);
+                return false;
+            }
+        }
+
+        public ErrorCode AddBackupJob(BackupJob job)
+        {
+            return UpdateJob(job) ? ErrorCode.OK : ErrorCode.E_FAIL;
+        }
+
+        public ErrorCode AddSyncJob(SyncJob job)
+        {
+            return UpdateJob(job) ? ErrorCode.OK : ErrorCode.E_FAIL;
+        }
+
+        /// <summary>Lets the job's schedule start it again.</summary>
+        public void ActiveJob(Job job)
+        {
+            job.IsActived = true;
+            UpdateJob(job);
+        }
+
+        /// <summary>Keeps the job's schedule from starting it.</summary>
+        public void DeactiveJob(Job job)
+        {
+            job.IsActived = false;
+            UpdateJob(job);
+        }
+
+        /// <summary>A name no other job has: the job's kind (Backup, Sync, ...) and the first free number.</summary>
+        public string GetUniqueJobName(Job job)
+        {
+            List<string> names;
+            lock (jobs)
+                names = jobs.Where(j => j != job).Select(j => j.JobName).ToList();
+            for (int i = 1; ; i++)
+            {
+                string name = job.GetType().Name.Replace("Job", string.Empty) + " " + i;
+                if (!names.Contains(name, StringComparer.OrdinalIgnoreCase))
+                    return name;
+            }
         }
 
         public ErrorCode DeleteBackupJob(BackupJob job)

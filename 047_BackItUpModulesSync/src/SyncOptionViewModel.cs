@@ -46,6 +46,7 @@ namespace BackItUp.Modules.Sync
 
     using Utilities.Common;
     using Utilities.Extensions;
+    using Utility = Utilities.Common.Utility;
 
     /// <summary>
     /// The sync option view model.

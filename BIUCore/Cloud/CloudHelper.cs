@@ -134,5 +134,12 @@ namespace BIUCore.Cloud
         {
             return "https://www.vendor.example/redir.php?keyword=" + keyword + (isSignedInUser ? "&signedin=1" : string.Empty);
         }
+
+        /// <summary>As above; withEmail adds the signed-in user's e-mail to the address.</summary>
+        public static string GetShortenerUrl(ShortenerUrlKeyword keyword, bool isSignedInUser, bool withEmail)
+        {
+            string email = DataManager.MyCloudInstance.GetEmail();
+            return GetShortenerUrl(keyword, isSignedInUser) + (withEmail && !string.IsNullOrEmpty(email) ? "&email=" + Uri.EscapeDataString(email) : string.Empty);
+        }
     }
 }

@@ -12,7 +12,7 @@ namespace BIUCore.Cloud
     public class CloudManager
     {
         private static readonly CloudManager instance = new CloudManager();
-        private readonly List<ICloud> cloudList = new List<ICloud>();
+        private readonly List<IMyCloud> cloudList = new List<IMyCloud>();
 
         public static CloudManager Instance
         {
@@ -21,13 +21,13 @@ namespace BIUCore.Cloud
 
         public event EventHandler<CloudManagerListChangedEventArgs> CloudListChanged;
 
-        public List<ICloud> CloudList
+        public List<IMyCloud> CloudList
         {
             get { lock (cloudList) return cloudList.ToList(); }
         }
 
         /// <summary>The account with this e-mail at the target's service; null when it is not signed in here.</summary>
-        public ICloud FindCloudByEmail(OnlineTarget target, string email)
+        public IMyCloud FindCloudByEmail(OnlineTarget target, string email)
         {
             if (string.IsNullOrEmpty(email))
                 return null;

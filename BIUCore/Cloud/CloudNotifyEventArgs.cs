@@ -3,18 +3,18 @@ using System;
 namespace BIUCore.Cloud
 {
     /// <summary>
-    /// An account operation's end: which operation and whether it succeeded.
+    /// An account operation's end: which operation and how it ended.
     /// </summary>
     public class CloudNotifyEventArgs : EventArgs
     {
-        public CloudNotifyEventArgs(CloudOperationType optType, bool isSucceeded)
+        public CloudNotifyEventArgs(CloudOperationType optType, CloudOperationEventArgs evtArgs)
         {
             OptType = optType;
-            IsSucceeded = isSucceeded;
+            EvtArgs = evtArgs;
         }
 
         public CloudOperationType OptType { get; private set; }
 
-        public bool IsSucceeded { get; private set; }
+        public CloudOperationEventArgs EvtArgs { get; private set; }
     }
 }

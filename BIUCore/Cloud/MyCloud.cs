@@ -1,5 +1,6 @@
 // Stands in for the client of the maker's cloud service, which cannot be reached here: no one is
-// signed in, so the account has no user and no space.
+// signed in, so the account has no user and no space; signing in fails as with no connection.
+using System.Net;
 using BackItUp.OnlineService;
 
 namespace BIUCore.Cloud
@@ -17,6 +18,55 @@ namespace BIUCore.Cloud
         }
 
         public CloudUser User { get; private set; }
+
+        public CloudUser CachedUser { get; private set; }
+
+        public Subscription Subscription { get; private set; }
+
+        public bool IsUnlimitedAccount
+        {
+            get { return false; }
+        }
+
+        public bool IsProFeatureEnable
+        {
+            get { return Subscription != null; }
+        }
+
+        /// <summary>Each operation ends at once here, so none is ever under way.</summary>
+        public bool IsBusy
+        {
+            get { return false; }
+        }
+
+        public void SignIn(string email, string password)
+        {
+            Fail(CloudOperationType.Login);
+        }
+
+        public void SetToken(string token, string code)
+        {
+            Fail(CloudOperationType.SignIn);
+        }
+
+        public void SignOut()
+        {
+            if (User != null)
+                CachedUser = User;
+            User = null;
+            Subscription = null;
+            OnNotify(new CloudNotifyEventArgs(CloudOperationType.SignOut, new CloudOperationEventArgs(true, null)));
+        }
+
+        /// <summary>No one is signed in, so there is no subscription to read.</summary>
+        public void RefreshSubscriptionASyncMode()
+        {
+        }
+
+        private void Fail(CloudOperationType operation)
+        {
+            OnNotify(new CloudNotifyEventArgs(operation, new CloudOperationEventArgs(false, new WebException("The maker's cloud service cannot be reached."))));
+        }
 
         public CloudStorageProvider CloudProvider
         {

@@ -97,7 +97,7 @@ namespace BIUCore.Core
                 catch (Exception ex)
                 {
                     BackItUp.NLogger.LogHelper.DefaultLogger.Error("Restore of " + source + " failed", ex);
-                    FailedFiles.Add(new FailedFile { FilePath = target });
+                    FailedFiles.Add(new FailedFile { FilePath = target, Message = ex.Message });
                 }
                 doneSize += size;
                 status.Progress = (int)(totalSize > 0 ? doneSize * 100 / totalSize : (i + 1) * 100L / items.Count);

@@ -12,6 +12,8 @@ namespace BIUCore.Error
         Successful = E_SUCCESS,
         JobSuccessful = E_SUCCESS,
         None = E_SUCCESS,
+        ERR_OK = E_SUCCESS,
+        Success = E_SUCCESS,
         JobInstall,
         ERR_USER_ABORT,
         Cancelled = ERR_USER_ABORT,

@@ -17,6 +17,12 @@ namespace BIUCore.Error
 
         public string ExtensionMessage { get; set; }
 
+        /// <summary>The text of the error: the message that tells more, else the error code's name.</summary>
+        public string Message
+        {
+            get { return string.IsNullOrEmpty(ExtensionMessage) ? ErrorCode.ToString() : ExtensionMessage; }
+        }
+
         public List<FailedFile> FailedFileList { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using BIUCore.Error;
 
@@ -22,6 +23,8 @@ namespace BIUCore.Models
         private ODDBackupStep oddBackupStep;
         private string burningPhase;
         private int burningPhaseProgress;
+        private long indexedFiles;
+        private bool isIndexing;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -106,6 +109,25 @@ namespace BIUCore.Models
             get { return burningPhaseProgress; }
             set { burningPhaseProgress = value; OnPropertyChanged("BurningPhaseProgress"); }
         }
+
+        /// <summary>The files indexed so far while the job's sources are indexed before a run.</summary>
+        public long IndexedFiles
+        {
+            get { return indexedFiles; }
+            set { indexedFiles = value; OnPropertyChanged("IndexedFiles"); }
+        }
+
+        /// <summary>Whether the sources are being indexed before a run; clearing it ends the indexing.</summary>
+        public bool IsIndexing
+        {
+            get { return isIndexing; }
+            set { isIndexing = value; OnPropertyChanged("IsIndexing"); }
+        }
+
+        /// <summary>When the remaining time shown was last renewed, and the text shown then.</summary>
+        public DateTime LastEstimatedUpdateTime { get; set; }
+
+        public string LastEstimatedTimeOnUI { get; set; }
 
         /// <summary>
         /// Has the views read the state again (as when the day changes and the texts that count

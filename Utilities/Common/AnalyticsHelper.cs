@@ -36,6 +36,11 @@ namespace Utilities.Common
             LogHelper.DefaultLogger.DebugFormat("Analytics event {0}/{1}", category, action);
         }
 
+        public static void TrackEvent(string category, string action, string label, int value)
+        {
+            LogHelper.DefaultLogger.DebugFormat("Analytics event {0}/{1}/{2}: {3}", category, action, label, value);
+        }
+
         public static void TrackPageView(Screens screen)
         {
             LogHelper.DefaultLogger.DebugFormat("Analytics page view {0}", screen);

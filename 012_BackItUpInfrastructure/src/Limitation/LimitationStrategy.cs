@@ -34,7 +34,12 @@ namespace BackItUp.Infrastructure.Limitation
 		BIULimitationID_OnlineStorage = 5,
 		BIULimitationID_WebDAV = 6,
 		BIULimitationID_BackupToODD = 7,
-		BIULimitationID_LicenseLim_BIU_Snapshot = 8
+		BIULimitationID_LicenseLim_BIU_Snapshot = 8,
+		SCHEDULE = BIULimitationID_ScheduleBackup,
+		SCHEDULE_BACKUP = BIULimitationID_ScheduleBackup,
+		ONLINE_VOLUME_FUNC = BIULimitationID_OnlineStorage,
+		WEBDAV_VOLUME_FUNC = BIULimitationID_WebDAV,
+		SNAPSHOTTASK_VOLUME_FUNC = BIULimitationID_LicenseLim_BIU_Snapshot
 	}
 
 

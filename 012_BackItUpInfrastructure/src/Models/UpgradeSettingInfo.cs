@@ -12,12 +12,21 @@ namespace BackItUp.Infrastructure.Models
         {
             OK,
             SpaceNotSufficient,
+            QuotaLimit = SpaceNotSufficient,
         }
         public enum JobCreator
         {
             Menu,
             Backup ,
             Sync ,
+            None = Menu,
+            Job = Backup,
+            Default = Backup,
+            Syncronizer = Sync,
+            Schedule = Sync,
+            NEW = Backup,
+            FileBackup = Backup,
+            NBIU = Backup,
         }
         Conditions condition;
         /// <summary>

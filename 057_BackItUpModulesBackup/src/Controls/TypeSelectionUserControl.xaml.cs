@@ -1,7 +1,7 @@
 using BackItUp.Infrastructure.Limitation;
 using BackItUp.Modules.Backup.Event;
 using BackItUp.Modules.Backup.Model;
-using BackItUp.Modules.Backup.Model.JobTask;
+using static BackItUp.Modules.Backup.Model.JobTask;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.ServiceLocation;

@@ -5,7 +5,7 @@ using BackItUp.Infrastructure.Interface;
 using BackItUp.Infrastructure.Limitation;
 using BackItUp.Infrastructure.Models;
 using BackItUp.Infrastructure.Navigation;
-using BIUCore.DataManager;
+using static BIUCore.DataManager;
 using BIUCore.Models;
 using BIUCore.Error;
 using BackItUp.NLogger;

@@ -628,7 +628,7 @@ namespace BackItUp.Modules.Home.Cloud
                     {
                         str += "&utm_medium=IAM%20-%20Backup%20Options&utm_term=Continuously&utm_campaign=NBIU%20PC%20IAM";
                     }
-                    else if ((isProFeatureDisabled || !isLogin) && settingInfo.CompressionType != CompressionTypes.None)
+                    else if ((isProFeatureDisabled || !isLogin) && settingInfo.CompressionType != CompressLevel.None)
                     {
                         str += "&utm_medium=IAM%20-%20Backup%20Options&utm_term=Compression&utm_campaign=NBIU%20PC%20IAM";
                     }

@@ -339,7 +339,7 @@ namespace BackItUp.Modules.Home.Cloud
                 return;
             }
             // Confirm the operation of clicking Yes button
-            if (TaskDialogHelper.ShowTaskDialog(string.Empty, ResourceProvider.LoadString("IDS_CLOUD_ARE_YOU_SURE_LOGOUT"), ResourceProvider.LoadString("IDS_YES"), ResourceProvider.LoadString("IDS_NO")) != true)
+            if (TaskDialogHelper.ShowTaskDialog(string.Empty, ResourceProvider.LoadString("IDS_CLOUD_ARE_YOU_SURE_LOGOUT"), ResourceProvider.LoadString("IDS_YES"), ResourceProvider.LoadString("IDS_NO"), string.Empty) != true)
                 return;
             ErrorMessage = null;
             _myCloud.SignOut();
@@ -372,7 +372,7 @@ namespace BackItUp.Modules.Home.Cloud
             {
                 LogHelper.UILogger.Debug("navigationJournal is NULL");
             }
-            ViewController.Instance.GotoHomeView();
+            ViewController.Instance.GotoHomeView(null);
         }
 	
         #endregion
@@ -442,7 +442,7 @@ namespace BackItUp.Modules.Home.Cloud
         /// </summary>
         private void StartSignIn(bool retryAcceptPolice = false)
         {
-            if (!Utility.IsValidEmailAddress(EMail))
+            if (!RegexUtil.IsEmail(EMail))
             {
                 ErrorMessage = ResourceProvider.LoadString("IDS_INVALID_EMAIL");
                 return;
@@ -472,7 +472,7 @@ namespace BackItUp.Modules.Home.Cloud
                 Application.Current.Dispatcher.BeginInvoke(new Action(AskForTermsPolicy));
                 return;
             }            
-            if (TaskDialogHelper.ShowTaskDialog(ResourceProvider.LoadString("IDS_LEGAL_TERMS_UPDATED"), ResourceProvider.LoadString("IDS_LEGAL_TERMS_UPDATED_DESC"), ResourceProvider.LoadString("IDS_I_AGREE"), ResourceProvider.LoadString("IDS_CANCEL")) == true)
+            if (TaskDialogHelper.ShowTaskDialog(ResourceProvider.LoadString("IDS_LEGAL_TERMS_UPDATED"), ResourceProvider.LoadString("IDS_LEGAL_TERMS_UPDATED_DESC"), ResourceProvider.LoadString("IDS_I_AGREE"), ResourceProvider.LoadString("IDS_CANCEL"), string.Empty) == true)
             {
                 StartSignIn(true);
             }

@@ -54,8 +54,8 @@ namespace BackItUp.Modules.Home.Converter
                     // For example, 90 seconds becomes a TimeSpan of 1 minute 30 seconds before
                     // formatting.
                     TimeSpan ts = TimeSpan.FromSeconds(dSecond);
-                    JobExtension.RefreshFrequencyType refeshType;
-                    string timeString = JobExtension.GetEstimatedTime(ts, out refeshType);
+                    JobExtension.RefreshFrequencyType refeshType = default(JobExtension.RefreshFrequencyType);
+                    string timeString = JobExtension.GetEstimatedTime(ts, ref refeshType);
 
                     // Throttle: until a refresh is due for this frequency type, the previously
                     // shown text is reused rather than the new estimate.

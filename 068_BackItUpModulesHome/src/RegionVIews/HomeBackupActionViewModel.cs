@@ -272,7 +272,7 @@ namespace BackItUp.Modules.Home.RegionVIews
 
             try
             {
-                ShowSelectedInExplorer.FileOrFolder(filePath, false);
+                ShowSelectedInExplorer.FileOrFolder(filePath);
             }
             catch (Exception e)
             {

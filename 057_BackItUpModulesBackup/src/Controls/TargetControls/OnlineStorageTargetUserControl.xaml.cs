@@ -4,7 +4,7 @@ using BackItUp.Modules.Backup.Event;
 using BIUCore;
 using BIUCore.Cloud;
 using BIUCore.Cloud.WebDav;
-using BIUCore.DataManager;
+using static BIUCore.DataManager;
 using BIUCore.Models;
 using BIUCore.Native;
 using Microsoft.Practices.Prism.Commands;

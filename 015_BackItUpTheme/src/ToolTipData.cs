@@ -1,6 +1,6 @@
 using Utilities.Common;
 
-namespace Utilities
+namespace BackItUp.Theme
 {
     /// <summary>
     /// The content of a tooltip: the text of a string id.
