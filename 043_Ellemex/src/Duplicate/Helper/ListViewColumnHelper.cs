@@ -14,7 +14,7 @@ namespace Ellemex.Duplicate.Helper
         /// no ancestor that sets a value reads these defaults.
         /// </summary>
         public static readonly DependencyProperty FirstColumnWidthProperty = DependencyProperty.RegisterAttached("FirstColumnWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(defaultValue: (100d), flags: FrameworkPropertyMetadataOptions.Inherits));
-        public static double GetFirstColumnWidth(DependencyObject obj)
+        public static double GetFirstColumnWidth(this DependencyObject obj)
         {
             // Each accessor throws ArgumentNullException on a null target rather than letting
             // GetValue or SetValue fail.
@@ -22,7 +22,7 @@ namespace Ellemex.Duplicate.Helper
             return (double)(obj.GetValue(FirstColumnWidthProperty));
         }
 
-        public static void SetFirstColumnWidth(DependencyObject obj, double value)
+        public static void SetFirstColumnWidth(this DependencyObject obj, double value)
         {
             if (obj == null) { throw new ArgumentNullException("obj"); }
             // Setting a value on an element overrides the inherited value for that element and its
@@ -32,13 +32,13 @@ namespace Ellemex.Duplicate.Helper
 
 
         public static readonly DependencyProperty NameColumnWidthProperty = DependencyProperty.RegisterAttached("NameColumnWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(defaultValue: (0d), flags: FrameworkPropertyMetadataOptions.Inherits));
-        public static double GetNameColumnWidth(DependencyObject obj)
+        public static double GetNameColumnWidth(this DependencyObject obj)
         {
             if (obj == null) { throw new ArgumentNullException("obj"); }
             return (double)(obj.GetValue(NameColumnWidthProperty));
         }
 
-        public static void SetNameColumnWidth(DependencyObject obj, double value)
+        public static void SetNameColumnWidth(this DependencyObject obj, double value)
         {
             if (obj == null) { throw new ArgumentNullException("obj"); }
             obj.SetValue(NameColumnWidthProperty, value);
@@ -46,13 +46,13 @@ namespace Ellemex.Duplicate.Helper
 
 
         public static readonly DependencyProperty FilePathColumnWidthProperty = DependencyProperty.RegisterAttached("FilePathColumnWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(defaultValue: (0d), flags: FrameworkPropertyMetadataOptions.Inherits));
-        public static double GetFilePathColumnWidth(DependencyObject obj)
+        public static double GetFilePathColumnWidth(this DependencyObject obj)
         {
             if (obj == null) { throw new ArgumentNullException("obj"); }
             return (double)(obj.GetValue(FilePathColumnWidthProperty));
         }
 
-        public static void SetFilePathColumnWidth(DependencyObject obj, double value)
+        public static void SetFilePathColumnWidth(this DependencyObject obj, double value)
         {
             if (obj == null) { throw new ArgumentNullException("obj"); }
             obj.SetValue(FilePathColumnWidthProperty, value);
@@ -60,13 +60,13 @@ namespace Ellemex.Duplicate.Helper
 
 
         public static readonly DependencyProperty ResolutionColumnWidthProperty = DependencyProperty.RegisterAttached("ResolutionColumnWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(defaultValue: (0d), flags: FrameworkPropertyMetadataOptions.Inherits));
-        public static double GetResolutionColumnWidth(DependencyObject obj)
+        public static double GetResolutionColumnWidth(this DependencyObject obj)
         {
             if (obj == null) { throw new ArgumentNullException("obj"); }
             return (double)(obj.GetValue(ResolutionColumnWidthProperty));
         }
 
-        public static void SetResolutionColumnWidth(DependencyObject obj, double value)
+        public static void SetResolutionColumnWidth(this DependencyObject obj, double value)
         {
             if (obj == null) { throw new ArgumentNullException("obj"); }
             obj.SetValue(ResolutionColumnWidthProperty, value);
@@ -74,13 +74,13 @@ namespace Ellemex.Duplicate.Helper
 
 
         public static readonly DependencyProperty SizeColumnWidthProperty = DependencyProperty.RegisterAttached("SizeColumnWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(defaultValue: (0d), flags: FrameworkPropertyMetadataOptions.Inherits));
-        public static double GeSizeColumnWidth(DependencyObject obj)
+        public static double GeSizeColumnWidth(this DependencyObject obj)
         {
             if (obj == null) { throw new ArgumentNullException("obj"); }
             return (double)(obj.GetValue(SizeColumnWidthProperty));
         }
 
-        public static void SetSizeColumnWidth(DependencyObject obj, double value)
+        public static void SetSizeColumnWidth(this DependencyObject obj, double value)
         {
             if (obj == null) { throw new ArgumentNullException("obj"); }
             obj.SetValue(SizeColumnWidthProperty, value);
@@ -88,13 +88,13 @@ namespace Ellemex.Duplicate.Helper
 
 
         public static readonly DependencyProperty DateCreatedColumnWidthProperty = DependencyProperty.RegisterAttached("DateCreatedColumnWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(defaultValue: (0d), flags: FrameworkPropertyMetadataOptions.Inherits));
-        public static double GetDateCreatedColumnWidth(DependencyObject obj)
+        public static double GetDateCreatedColumnWidth(this DependencyObject obj)
         {
             if (obj == null) { throw new ArgumentNullException("obj"); }
             return (double)(obj.GetValue(DateCreatedColumnWidthProperty));
         }
 
-        public static void SetDateCreatedColumnWidth(DependencyObject obj, double value)
+        public static void SetDateCreatedColumnWidth(this DependencyObject obj, double value)
         {
             if (obj == null) { throw new ArgumentNullException("obj"); }
             obj.SetValue(DateCreatedColumnWidthProperty, value);
@@ -102,13 +102,13 @@ namespace Ellemex.Duplicate.Helper
 
 
         public static readonly DependencyProperty DateModifiedColumnWidthProperty = DependencyProperty.RegisterAttached("DateModifiedColumnWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(defaultValue: (0d), flags: FrameworkPropertyMetadataOptions.Inherits));
-        public static double GetDateModifiedColumnWidth(DependencyObject obj)
+        public static double GetDateModifiedColumnWidth(this DependencyObject obj)
         {
             if (obj == null) { throw new ArgumentNullException("obj"); }
             return (double)(obj.GetValue(DateModifiedColumnWidthProperty));
         }
 
-        public static void SetDateModifiedColumnWidth(DependencyObject obj, double value)
+        public static void SetDateModifiedColumnWidth(this DependencyObject obj, double value)
         {
             if (obj == null) { throw new ArgumentNullException("obj"); }
             obj.SetValue(DateModifiedColumnWidthProperty, value);
@@ -119,13 +119,13 @@ namespace Ellemex.Duplicate.Helper
         /// itself from a value set once on the list.
         /// </summary>
         public static readonly DependencyProperty RowWidthProperty = DependencyProperty.RegisterAttached("RowWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(defaultValue: (0d), flags: FrameworkPropertyMetadataOptions.Inherits));
-        public static double GetRowWidth(DependencyObject obj)
+        public static double GetRowWidth(this DependencyObject obj)
         {
             if (obj == null) { throw new ArgumentNullException("obj"); }
             return (double)(obj.GetValue(RowWidthProperty));
         }
 
-        public static void SetRowWidth(DependencyObject obj, double value)
+        public static void SetRowWidth(this DependencyObject obj, double value)
         {
             if (obj == null) { throw new ArgumentNullException("obj"); }
             obj.SetValue(RowWidthProperty, value);
