@@ -30,7 +30,21 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         /// Place the output of the conversion in ISO format
         /// </summary>
         [LocalizableDescription("idsJobTargetISO")]
-        SaveToIso
+        SaveToIso,
+        FILE_STREAMING,
+        DvdVr,
+        DvdVideo,
+        DvdVideo_8cm,
+        SpecificMediaFile,
+
+        // The names the Recode program also writes for the same targets.
+        MEDIA = SaveToHDD,
+        TargetTypeFolder = SaveToHDD,
+        ISOIMAGE = SaveToIso,
+        TargetTypeISO = SaveToIso,
+        DISC = BurnToDisc,
+        Dvd = BurnToDisc,
+        TargetTypeDVDDisc = BurnToDisc
     }
 
     /// <summary>
@@ -62,7 +76,37 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         [Description("WMV9")]
         WMV9,
         [Description("HEVC/H.265")]
-        H_265
+        H_265,
+        Mpeg1,
+        VobDVD,
+        Mpeg2DVD,
+        ProResProxy,
+        ProRes4444,
+        DNxHD444,
+        DNxHD444_10bit,
+        VP9,
+        XvidAVC,
+        QuickTime,
+        Encoding_Xpress_Pro,
+
+        // The names the Recode program also writes for the same encodings.
+        Undefined = Unknown,
+        Unspecified = Unknown,
+        None = Unknown,
+        NONE = Unknown,
+        H264 = H_264,
+        Avc = H_264,
+        AVC = H_264,
+        MPEG4_AVC = H_264,
+        H265 = H_265,
+        Hevc = H_265,
+        HEVC = H_265,
+        EncodingHEVC = H_265,
+        MPEG2 = Mpeg2,
+        MPEG4 = Mpeg4,
+        EncodingDVDStandard = VobDVD,
+        DVD = VobDVD,
+        Mpeg2OnDvd = Mpeg2DVD
     }
 
     /// <summary>
@@ -77,7 +121,10 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         Progressive,    // Progressive presentation
         Passthrough,    // Passthrough the interlacing information from the video source
         BottomFieldFirst,    // Interlaced presentation: bottom-field-first
-        TopFieldFirst    // Interlaced presentation: top-field-first
+        TopFieldFirst,    // Interlaced presentation: top-field-first
+        SignalInterlaced,    // Interlaced presentation, field order not given
+
+        SignalProgressive = Progressive
     }
 
     /// <summary>
@@ -102,7 +149,44 @@ namespace Ellemex.Recode.CommonContracts.Encoding
 
         UltraHD4KHEVCSubProfile = 7,
 
-        UltraHD8KHEVCSubProfile = 8
+        UltraHD8KHEVCSubProfile = 8,
+
+        H2654KISO = 9,
+
+        H2654KVimeo = 10,
+
+        H2658KISO = 11,
+
+        H265_8Bit_Interlaced = 12,
+
+        H265_10Bit_Interlaced = 13,
+
+        H265_12Bit_Interlaced = 14,
+
+        HEVCSubProfileDefaultSetting = 15,
+
+        HEVCSubProfileMain = 16,
+
+        HEVCSubProfileMainStillPicture = 17,
+
+        ZentevikBluRayXpressProSubProfileDefaultSetting = 18,
+
+        ZentevikBluRayXpressProSubProfileHD = 19,
+
+        ZentevikBluRayXpressProSubProfileHDHigh = 20,
+
+        // The names the Recode program also writes for the same sub-profiles.
+        AppleIPOD_25 = AppleIPOD25,
+
+        AppleIPOD_40 = AppleIPOD40,
+
+        uHD_BestQuality = HDHEVCSubProfile,
+
+        AvcUHD = UltraHD4KSubProfile,
+
+        UHD_2160P = UltraHD4KHEVCSubProfile,
+
+        UHD_4320P = UltraHD8KHEVCSubProfile
     }
 
     /// <summary>

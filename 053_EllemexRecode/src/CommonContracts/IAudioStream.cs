@@ -1,8 +1,18 @@
 using System;
+using Ellemex.Recode.CommonContracts.Encoding;
 
 namespace Ellemex.Recode.CommonContracts
 {
-    public interface IAudioStream
+    public interface IAudioStream : IItem
     {
+        int BitRate { get; }
+
+        int Channels { get; }
+
+        int SampleRate { get; }
+
+        AudioEncoding Format { get; }
+
+        int InternalIndex { get; }
     }
 }

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using NMTTranscoderLib;
+using Ellemex.Recode.CommonContracts;
 
 namespace Ellemex.Recode.Encoding
 {
@@ -11,6 +14,21 @@ namespace Ellemex.Recode.Encoding
         public PttDvdStreamContainer(INMTranscoderItemConfigurator configurator, PttItem parent, PttItem previous)
             : base(configurator, parent, previous)
         {
+        }
+
+        public IEnumerable<IVideoStream> VideoStreams
+        {
+            get { return Children.OfType<IVideoStream>(); }
+        }
+
+        public IEnumerable<IAudioStream> AudioStreams
+        {
+            get { return Children.OfType<IAudioStream>(); }
+        }
+
+        public IEnumerable<ISubtitleStream> SubtitleStreams
+        {
+            get { return Children.OfType<ISubtitleStream>(); }
         }
     }
 }

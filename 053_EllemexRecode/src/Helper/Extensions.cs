@@ -11,7 +11,7 @@ namespace Ellemex.Recode.Helper
         /// <summary>
         /// The text of an enum value: a <see cref="LocalizableDescriptionAttribute"/> id is loaded
         /// from the string table, a plain description is shown as it stands, and a value with
-        /// neither shows its name.
+        /// neither shows its name. Of a value's several names, the one with a description counts.
         /// </summary>
         public static string GetLocalizedDescription(this Enum value)
         {
@@ -20,9 +20,13 @@ namespace Ellemex.Recode.Helper
                 throw new ArgumentNullException("value");
             }
 
-            FieldInfo field = value.GetType().GetField(value.ToString());
-            if (field != null)
+            // A value may stand under several names (aliases); the one that carries the description counts.
+            foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static))
             {
+                if (!value.Equals(field.GetValue(null)))
+                {
+                    continue;
+                }
                 var attribute = (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
                 if (attribute != null)
                 {

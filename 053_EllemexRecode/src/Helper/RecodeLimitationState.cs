@@ -1,8 +1,13 @@
 
 namespace Ellemex.Recode.Helper
 {
+    /// <summary>
+    /// The licence state of a feature. Unavailable is 0: callers test a state against 0 to tell
+    /// whether the feature may be used.
+    /// </summary>
     public enum RecodeLimitationState
     {
+        Unavailable,
         Allowed,
         Partial,
         LicenseLimited,
@@ -14,7 +19,6 @@ namespace Ellemex.Recode.Helper
         Disabled,
         Disable,
         Enable,
-        Unavailable,
         Available
     }
 }

@@ -1,8 +1,107 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ellemex.Recode.CommonContracts;
+using Ellemex.Recode.Helper;
 
 namespace Ellemex.Recode.JobManager
 {
+    /// <summary>
+    /// A job of the job stack: what is converted (source, its kind, the per-item choices), how
+    /// (profile, device) and where to (target path, disc recorder, copies), and what it produced.
+    /// </summary>
     public class RecodeJob
     {
+        private readonly Dictionary<string, JobMediaSourceItem> _mediaSourceItems = new Dictionary<string, JobMediaSourceItem>();
+
+        public RecodeJob()
+        {
+            GUID = Guid.NewGuid().ToString();
+            BaseProfile = new RecodeBaseProfile(true);
+            JobSubtitles = new List<ProfileSubtitleAttributes>();
+            Copies = 1;
+        }
+
+        public string GUID { get; private set; }
+
+        public string Title { get; set; }
+
+        public string MediaSourcePath { get; set; }
+
+        public MediaSourceType MediaType { get; set; }
+
+        /// <summary>
+        /// The id of the imported medium; empty while the source was not imported.
+        /// </summary>
+        public string UniqueMediaID { get; set; }
+
+        public string DiscName { get; set; }
+
+        public RecodeBaseProfile BaseProfile { get; private set; }
+
+        public RecodeDevice Device { get; set; }
+
+        public string TargetPath { get; set; }
+
+        /// <summary>
+        /// A path the job removes when it is cancelled or fails.
+        /// </summary>
+        public string CleanUpTargetPath { get; set; }
+
+        public string RecoderID { get; set; }
+
+        public int RecorderSpeed { get; set; }
+
+        public int Copies { get; set; }
+
+        public string[] ProducedFiles { get; set; }
+
+        public List<ProfileSubtitleAttributes> JobSubtitles { get; private set; }
+
+        public IEnumerable<JobMediaSourceItem> AllJobMediaSourceItems
+        {
+            get { return _mediaSourceItems.Values; }
+        }
+
+        public JobMediaSourceItem GetJobMediaSourceItem(string uniqueId)
+        {
+            JobMediaSourceItem item;
+            return uniqueId != null && _mediaSourceItems.TryGetValue(uniqueId, out item) ? item : null;
+        }
+
+        public void AddJobMediaSourceItem(JobMediaSourceItem item)
+        {
+            _mediaSourceItems[item.UniqueId] = item;
+        }
+
+        /// <summary>
+        /// Takes every setting of another job (its id aside).
+        /// </summary>
+        public void CopyFrom(RecodeJob other)
+        {
+            if (other == null)
+            {
+                return;
+            }
+            Title = other.Title;
+            MediaSourcePath = other.MediaSourcePath;
+            MediaType = other.MediaType;
+            UniqueMediaID = other.UniqueMediaID;
+            DiscName = other.DiscName;
+            BaseProfile.CopyFrom(other.BaseProfile, true, true);
+            Device = other.Device;
+            TargetPath = other.TargetPath;
+            CleanUpTargetPath = other.CleanUpTargetPath;
+            RecoderID = other.RecoderID;
+            RecorderSpeed = other.RecorderSpeed;
+            Copies = other.Copies;
+            ProducedFiles = other.ProducedFiles == null ? null : (string[])other.ProducedFiles.Clone();
+            JobSubtitles = other.JobSubtitles.Select(subtitle => subtitle.Clone()).ToList();
+            _mediaSourceItems.Clear();
+            foreach (var item in other._mediaSourceItems.Values)
+            {
+                AddJobMediaSourceItem(item.Clone());
+            }
+        }
     }
 }

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+
+namespace Ellemex.Recode.CommonContracts
+{
+    /// <summary>
+    /// Walks the tree of a media source.
+    /// </summary>
+    public static class ItemExtensions
+    {
+        /// <summary>
+        /// The item's children, first to last.
+        /// </summary>
+        public static IEnumerable<IItem> ImmediateChildren(this IItem item)
+        {
+            for (IItem child = item.FirstChild; child != null; child = child.Next)
+            {
+                yield return child;
+            }
+        }
+
+        /// <summary>
+        /// Every item below this one, each before its own children.
+        /// </summary>
+        public static IEnumerable<IItem> Descendants(this IItem item)
+        {
+            foreach (IItem child in item.ImmediateChildren())
+            {
+                yield return child;
+                foreach (IItem descendant in child.Descendants())
+                {
+                    yield return descendant;
+                }
+            }
+        }
+    }
+}
