@@ -12,6 +12,14 @@ namespace Ellemex.Framework.SmmBasics
     {
         private readonly Dictionary<IPropertyKey, object> values = new Dictionary<IPropertyKey, object>();
 
+        /// <summary>
+        /// The keys of the held properties.
+        /// </summary>
+        public IEnumerable<IPropertyKey> Keys
+        {
+            get { return values.Keys; }
+        }
+
         public bool HasProperty(IPropertyKey key)
         {
             return values.ContainsKey(Checked(key));
@@ -60,6 +68,16 @@ namespace Ellemex.Framework.SmmBasics
         public void SetBytes(IPropertyKey key, byte[] value)
         {
             values[Checked(key)] = value;
+        }
+
+        public void SetObject(IPropertyKey key, object value)
+        {
+            values[Checked(key)] = value;
+        }
+
+        public void Remove(IPropertyKey key)
+        {
+            values.Remove(Checked(key));
         }
 
         private static IPropertyKey Checked(IPropertyKey key)

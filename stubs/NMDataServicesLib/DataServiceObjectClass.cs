@@ -1,6 +1,7 @@
 // Stand-in for the data-services object behind a URI. Only local files can be reached here. A
 // thumbnail of an image is the image scaled down; other media can't be decoded here, so their
-// thumbnail is a plain tile whose colour is computed from the file's bytes.
+// thumbnail is a plain tile whose colour is computed from the file's bytes. The basic entry
+// information (size, attributes, times) is read from the file system.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -8,7 +9,7 @@ using System.IO;
 
 namespace NMDataServicesLib
 {
-    public class DataServiceObjectClass : INMDSCreateStream, INMDSGetObjectThumbnail2
+    public class DataServiceObjectClass : INMDSCreateStream, INMDSGetObjectThumbnail2, INMDSDirEntryBasicInfo
     {
         private readonly Uri uri;
 
@@ -27,6 +28,29 @@ namespace NMDataServicesLib
                     throw new FileNotFoundException("The object can't be reached: " + uri);
                 return uri.LocalPath;
             }
+        }
+
+        public NMDS_DIR_ENTRY_ATTRS GetAttributes()
+        {
+            return (File.GetAttributes(LocalPath) & FileAttributes.Directory) != 0
+                ? NMDS_DIR_ENTRY_ATTRS.NMDS_DIR_ENTRY_ATTRS_DIRECTORY
+                : NMDS_DIR_ENTRY_ATTRS.NMDS_DIR_ENTRY_ATTRS_NONE;
+        }
+
+        public NMDSInt64 GetFileSize()
+        {
+            // A directory has no length of its own.
+            return new NMDSInt64(Directory.Exists(LocalPath) ? 0 : new FileInfo(LocalPath).Length);
+        }
+
+        public void GetFileTimes(out NMDSTimeStamp creationTime, out NMDSTimeStamp lastWriteTime, out NMDSTimeStamp lastAccessTime)
+        {
+            var entry = new FileInfo(LocalPath);
+            if (!entry.Exists && !Directory.Exists(LocalPath))
+                throw new FileNotFoundException("The object can't be reached: " + uri);
+            creationTime = new NMDSTimeStamp(entry.CreationTimeUtc);
+            lastWriteTime = new NMDSTimeStamp(entry.LastWriteTimeUtc);
+            lastAccessTime = new NMDSTimeStamp(entry.LastAccessTimeUtc);
         }
 
         public object CreateStream()

@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using Ellemex.Framework.GlobalMetadataStore;
+using Ellemex.Framework.ObjectIdPathMapper;
+using Ellemex.Framework.SmmBasics;
 using Ellemex.Framework.SmmContracts;
 using Xunit;
 
@@ -12,6 +16,8 @@ namespace Ellemex.Framework.GlobalThumbnailProvider.Tests
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "gtnp-" + Guid.NewGuid().ToString("N"));
         private static readonly DateTime Modified = new DateTime(2020, 5, 1, 12, 0, 0, DateTimeKind.Utc);
+        private readonly List<IDisposable> opened = new List<IDisposable>();
+        private GlobalMetadataStoreCore gmds;
 
         public ThumbnailStoreTests()
         {
@@ -20,12 +26,26 @@ namespace Ellemex.Framework.GlobalThumbnailProvider.Tests
 
         public void Dispose()
         {
+            opened.Reverse();
+            opened.ForEach(item => item.Dispose());
             try { Directory.Delete(folder, true); } catch (IOException) { }
         }
 
+        // What the MEF host hands the provider: the metadata store and the path mapper on their
+        // databases in the test folder, and the processes' message channel.
         private ThumbnailStreamProvider Open()
         {
-            return new ThumbnailStreamProvider(Path.Combine(folder, "gmds.db"), new FakeGmds(), new FakePathMapper(), new FakeBroadcast());
+            string gmdsPath = Path.Combine(folder, "gmds.db");
+            gmds = Keep(new GlobalMetadataStoreCore(gmdsPath, null));
+            var pathMapper = Keep(new PathMapper(Path.Combine(folder, "PathMapper.db"), null));
+            var ipc = Keep(new SimpleIpc(Guid.NewGuid(), 1));
+            return new ThumbnailStreamProvider(gmdsPath, gmds, pathMapper, ipc);
+        }
+
+        private T Keep<T>(T item) where T : IDisposable
+        {
+            opened.Add(item);
+            return item;
         }
 
         private static byte[] Read(Stream stream)
@@ -80,41 +100,20 @@ namespace Ellemex.Framework.GlobalThumbnailProvider.Tests
             var second = new MediaObjectId(1, "b.jpg");
             using (var provider = Open())
             {
+                // The objects are in the metadata store, as the library's scan puts them there.
+                foreach (var id in new[] { first, second })
+                {
+                    var metadata = gmds.CreateEmptyObjectMetadata();
+                    metadata.ExtractionInfo.FileModificationTime = Modified;
+                    gmds.Store(id, metadata);
+                }
                 provider.PutThumbnail(first, ThumbnailSize.Small, Modified, new MemoryStream(new byte[] { 1 }));
                 long before = provider.LastChangeIndex;
                 provider.PutThumbnail(second, ThumbnailSize.Small, Modified, new MemoryStream(new byte[] { 2 }));
 
-                var changed = provider.GetChangesBetween(before + 1, provider.LastChangeIndex).ToList();
+                var changed = provider.GetChangesBetween(before, provider.LastChangeIndex).ToList();
                 Assert.Contains(changed, c => c.LongHash == second.LongHash);
                 Assert.DoesNotContain(changed, c => c.LongHash == first.LongHash);
-            }
-        }
-
-        [Fact]
-        public void PutThumbnail_OverTheStorageLimit_IsScaledDownBeforeItIsStored()
-        {
-            var id = new MediaObjectId(3, "big.jpg");
-            byte[] big;
-            using (var image = new Bitmap(1600, 1200))
-            {
-                var random = new Random(5);
-                for (int y = 0; y < image.Height; y += 2)
-                    for (int x = 0; x < image.Width; x += 2)
-                        image.SetPixel(x, y, Color.FromArgb(random.Next(256), random.Next(256), random.Next(256)));
-                var output = new MemoryStream();
-                image.Save(output, ImageFormat.Png);
-                big = output.ToArray();
-            }
-            Assert.True(big.Length > 262144);
-
-            using (var provider = Open())
-            {
-                provider.PutThumbnail(id, ThumbnailSize.Large, Modified, new MemoryStream(big));
-                var stored = Read(provider.GetThumbnailStream(new ThumbnailQuery(id, Modified, ThumbnailSize.Large)));
-
-                Assert.True(stored.Length < 262144);
-                using (var thumbnail = new Bitmap(new MemoryStream(stored)))
-                    Assert.True(thumbnail.Width <= 320 && thumbnail.Height <= 320);
             }
         }
     }

@@ -1,0 +1,13 @@
+// Stand-in for the COM interface INMDSDirEntryBasicInfo of NMDataServicesLib (the data-services
+// engine): the size, attributes and times of the directory entry behind a URI.
+namespace NMDataServicesLib
+{
+    public interface INMDSDirEntryBasicInfo
+    {
+        NMDS_DIR_ENTRY_ATTRS GetAttributes();
+
+        NMDSInt64 GetFileSize();
+
+        void GetFileTimes(out NMDSTimeStamp creationTime, out NMDSTimeStamp lastWriteTime, out NMDSTimeStamp lastAccessTime);
+    }
+}
