@@ -54,6 +54,9 @@ namespace BIUCore
         /// <summary>Raised when a job is added to the list or removed from it.</summary>
         public event JobListModifiedEventHandler JobListModified;
 
+        /// <summary>Notifications and questions of a running job (the disc engine's, which is absent here).</summary>
+        public event ShowDialogEventHandler ShowDialog;
+
         /// <summary>Stores the job's settings, adding it to the list when it is new.</summary>
         public void SaveJob(Job job)
         {

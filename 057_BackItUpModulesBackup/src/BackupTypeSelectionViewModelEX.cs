@@ -227,7 +227,7 @@ namespace BackItUp.Modules.Backup
                         // Online is not selected directly. The UI is asked to act as if the online
                         // target was clicked, so the user still has to pick an account.
                         case JobTask.JobTaskType.Online:
-                            this.EventAggregator.GetEvent<UIActionEvent<Object>>().Publish(new UIActionEventArgs<Object>() { ActionType = ActionType.TriggerOnlineStorageTargetClickEvent });
+                            this.EventAggregator.GetEvent<UIActionEvent<Object>>().Publish(new UIActionEventArgs<Object>() { ActionType = UIActionTypes.TriggerOnlineStorageTargetClickEvent });
                             break;
                         case JobTask.JobTaskType.Snapshot:
                         case JobTask.JobTaskType.Sync:

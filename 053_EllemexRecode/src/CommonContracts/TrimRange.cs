@@ -2,7 +2,29 @@ using System;
 
 namespace Ellemex.Recode.CommonContracts
 {
+    /// <summary>
+    /// The part of an item that is kept: from Start to End. An End of zero means the item is not
+    /// trimmed at its end.
+    /// </summary>
     public class TrimRange
     {
+        public TimeSpan Start { get; set; }
+
+        public TimeSpan End { get; set; }
+
+        public bool IsEmpty()
+        {
+            return Start == TimeSpan.Zero && End == TimeSpan.Zero;
+        }
+
+        /// <summary>
+        /// The length that remains of an item of the given duration (in ticks) after trimming.
+        /// </summary>
+        public TimeSpan GetTrimmedDuration(long duration)
+        {
+            var full = TimeSpan.FromTicks(duration);
+            var end = (End == TimeSpan.Zero || End > full) ? full : End;
+            return end > Start ? end - Start : TimeSpan.Zero;
+        }
     }
 }

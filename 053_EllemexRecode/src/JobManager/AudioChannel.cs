@@ -1,13 +1,18 @@
+using System;
 
 namespace Ellemex.Recode.JobManager
 {
+    /// <summary>
+    /// Audio channel layouts; the number of each is its channel count (EncoderFactory compares
+    /// source channel counts with it).
+    /// </summary>
     public enum AudioChannel
     {
-        Undefined,
-        Default,
-        AudioChannelMono,
-        AudioChannelStereo,
-        AudioChannels5p1,
-        AudioChannels7p1
+        Undefined = -1,
+        Default = 0,
+        AudioChannelMono = 1,
+        AudioChannelStereo = 2,
+        AudioChannels5p1 = 6,
+        AudioChannels7p1 = 8
     }
 }

@@ -2,7 +2,10 @@ using System;
 
 namespace Ellemex.Recode.JobManager
 {
-    public class EncodingPassValues
+    /// <summary>
+    /// The encoding pass setting of a profile; the values are the transcoder's pass numbers.
+    /// </summary>
+    public enum EncodingPassValues
     {
     }
 }

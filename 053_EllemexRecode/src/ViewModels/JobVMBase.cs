@@ -1,5 +1,6 @@
 using System;
 using Ellemex.Recode.Helper;
+using Ellemex.Recode.Helper.JobProcessing;
 using Ellemex.Recode.JobManager;
 
 namespace Ellemex.Recode.ViewModels
@@ -16,6 +17,11 @@ namespace Ellemex.Recode.ViewModels
         }
 
         public RecodeJob Job { get; protected set; }
+
+        /// <summary>
+        /// The container of the job stack that runs this job; null while the job is edited.
+        /// </summary>
+        public IRunnableJobContainer JobContainer { get; set; }
 
         public abstract RecodeCanStart CanStart();
 

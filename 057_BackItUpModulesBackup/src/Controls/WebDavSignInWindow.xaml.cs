@@ -109,7 +109,7 @@ namespace BackItUp.Modules.Backup.Controls
         /// <summary>
         /// Entries are only ever appended here, never cleared.
         /// </summary>
-        public Utilities.ExtendedClass.ObservableRangeCollection<OnlineProviderEntry> Entries { get; set; } = new Utilities.ExtendedClass.ObservableRangeCollection<OnlineProviderEntry>();
+        public DeviceManage.Helper.ObservableRangeCollection<OnlineProviderEntry> Entries { get; set; } = new DeviceManage.Helper.ObservableRangeCollection<OnlineProviderEntry>();
 
         public bool IsValid
         {

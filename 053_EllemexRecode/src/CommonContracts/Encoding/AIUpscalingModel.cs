@@ -5,6 +5,7 @@ namespace Ellemex.Recode.CommonContracts.Encoding
     /// </summary>
     public enum AIUpscalingModel
     {
-        None
+        None,
+        Disabled = None
     }
 }

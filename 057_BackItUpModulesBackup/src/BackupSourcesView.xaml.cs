@@ -1,0 +1,42 @@
+using System.ComponentModel.Composition;
+using System.Windows;
+using System.Windows.Controls;
+using BackItUp.Infrastructure.Interface;
+
+namespace BackItUp.Modules.Backup
+{
+    /// <summary>
+    /// The view of <see cref="BackupSourcesViewModel"/>, created by 012's ViewController under the name "BackupSourcesView".
+    /// </summary>
+    [Export]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    public partial class BackupSourcesView : UserControl, ICleanup
+    {
+        public BackupSourcesView()
+        {
+            InitializeComponent();
+        }
+
+        [Import]
+        public BackupSourcesViewModel ViewModel
+        {
+            get { return DataContext as BackupSourcesViewModel; }
+            set { DataContext = value; }
+        }
+
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            ViewModel?.Loaded(sender, e);
+        }
+
+        private void UserControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            ViewModel?.Unloaded(sender, e);
+        }
+
+        public void Cleanup()
+        {
+            (ViewModel as ICleanup)?.Cleanup();
+        }
+    }
+}

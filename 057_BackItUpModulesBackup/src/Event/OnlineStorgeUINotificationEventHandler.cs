@@ -1,0 +1,4 @@
+namespace BackItUp.Modules.Backup.Event
+{
+    public delegate void OnlineStorgeUINotificationEventHandler(object sender, OnlineStorgeUINotificationEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace BIUCore.Event
+{
+    public delegate void ShowDialogEventHandler(object sender, ShowDialogEventArgs e);
+}

@@ -1,0 +1,32 @@
+using System.ComponentModel.Composition;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using BackItUp.Infrastructure;
+using Microsoft.Practices.Prism.Regions;
+
+namespace BackItUp
+{
+    /// <summary>
+    /// The main window. It holds the regions the modules navigate in: "MainRegion" (012's RegionNames) and
+    /// "HomeActionRegion" (068's HomeRegionNames); each shows its region's active view.
+    /// </summary>
+    [Export]
+    public partial class Shell : Window
+    {
+        [ImportingConstructor]
+        public Shell(IRegionManager regionManager)
+        {
+            InitializeComponent();
+            AddRegion(regionManager, RegionNames.MainRegion, mainRegion);
+            AddRegion(regionManager, "HomeActionRegion", homeActionRegion);
+        }
+
+        private static void AddRegion(IRegionManager regionManager, string name, ContentControl host)
+        {
+            var region = new Region(name);
+            region.ActiveViewChanged += (sender, e) => host.Content = region.ActiveViews.FirstOrDefault();
+            regionManager.Regions.Add(region);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the BurnAPI COM library: a recorder.
+using System;
+
+namespace BurnAPILib
+{
+    public interface IOpticalDevice
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the NMT transcoder COM library: the meta information of an item (key -> value).
+namespace NMTTranscoderLib
+{
+    public interface INMMetaInformation
+    {
+        object GetValue(string key);
+    }
+}

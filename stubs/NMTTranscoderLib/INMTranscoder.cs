@@ -1,0 +1,24 @@
+// Stand-in for the NMT transcoder COM library: a transcoder over a tree of items.
+namespace NMTTranscoderLib
+{
+    public interface INMTranscoder
+    {
+        INMTranscoderItemConfigurator GetRootItemConfigurator();
+
+        INMTranscoderItemConfigurator GetTranscoderSource();
+
+        INMTranscoderOptions GetTranscoderOptions();
+
+        INMTranscoderProgress GetTranscoderProgress();
+
+        void StartTranscoder();
+
+        void CancelTranscoder();
+
+        void PauseTranscoder();
+
+        void ResumeTranscoder();
+
+        bool CanPauseTranscoder();
+    }
+}

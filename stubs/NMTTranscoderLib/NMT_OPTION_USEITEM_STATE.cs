@@ -1,0 +1,12 @@
+// Stand-in for the NMT transcoder COM library: whether an item takes part in the transcode.
+namespace NMTTranscoderLib
+{
+    public enum NMT_OPTION_USEITEM_STATE
+    {
+        NMT_OPTION_USEITEM_STATE_DISABLED,
+        NMT_OPTION_USEITEM_STATE_ENABLED,
+        NMT_OPTION_USEITEM_OFF = NMT_OPTION_USEITEM_STATE_DISABLED,
+        NMT_OPTION_USEITEM_ON = NMT_OPTION_USEITEM_STATE_ENABLED,
+        NMT_OPTION_USEITEM_STATE_ON = NMT_OPTION_USEITEM_STATE_ENABLED
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the NMT transcoder COM library: the state of a running transcode (the NMJS_ names
+// are the library's short names for the same states).
+namespace NMTTranscoderLib
+{
+    public enum NMT_PROGRESS_JOBSTATE
+    {
+        NMT_PROGRESS_JOBSTATE_IDLE,
+        NMT_PROGRESS_JOBSTATE_RUNNING,
+        NMT_PROGRESS_JOBSTATE_PAUSED,
+        NMT_PROGRESS_JOBSTATE_FINISHED,
+        NMT_PROGRESS_JOBSTATE_FAILED,
+        NMT_PROGRESS_JOBSTATE_ABORTED,
+        NMJS_RUNNING = NMT_PROGRESS_JOBSTATE_RUNNING,
+        NMJS_PAUSED = NMT_PROGRESS_JOBSTATE_PAUSED,
+        NMJS_SUCCESS = NMT_PROGRESS_JOBSTATE_FINISHED,
+        NMJS_ERROR = NMT_PROGRESS_JOBSTATE_FAILED,
+        NMJS_CANCEL = NMT_PROGRESS_JOBSTATE_ABORTED
+    }
+}

@@ -1,0 +1,144 @@
+// Stand-in for the NMT transcoder COM library: one item of a transcoder's tree. An item with a
+// source path is a file the transcoder reads; its options say whether it is used and where its
+// output goes.
+using System;
+using System.Collections.Generic;
+
+namespace NMTTranscoderLib
+{
+    internal class NMTranscoderItem : INMTranscoderItemConfigurator, INMTranscoderOptions,
+        INMTranscoderOptionSetOutputFileName, INMTranscoderOptionUseItem, INMMetaInformation,
+        INMTranscoderOptionRange
+    {
+        internal const string UseItemOption = "NMT.Option.UseItem..{CC15DC07-B626-4ee8-892C-9B5819C304DA}";
+        internal const string OutputFileNameOption = "NMT.Option.SetOutputFileName..{9A3EF1F8-2EE8-4217-A8F4-DF89A4F4D26A}";
+        internal const string RangeOption = "NMT.Option.Range..{90A21290-3F23-4786-A246-3D4C8E64AB30}";
+
+        private readonly List<NMTranscoderItem> _children = new List<NMTranscoderItem>();
+        private readonly Dictionary<string, object> _metaInformation = new Dictionary<string, object>();
+        private NMT_OPTION_USEITEM_STATE _useItem = NMT_OPTION_USEITEM_STATE.NMT_OPTION_USEITEM_STATE_ENABLED;
+
+        public NMTranscoderItem(string id, string sourcePath)
+        {
+            Id = id;
+            SourcePath = sourcePath;
+        }
+
+        public string Id { get; private set; }
+
+        public string SourcePath { get; private set; }
+
+        public string OutputFileName { get; private set; }
+
+        public bool IsUsed
+        {
+            get { return _useItem == NMT_OPTION_USEITEM_STATE.NMT_OPTION_USEITEM_STATE_ENABLED; }
+        }
+
+        public IList<NMTranscoderItem> Children
+        {
+            get { return _children; }
+        }
+
+        public INMTranscoderOptions GetItemOptions()
+        {
+            return this;
+        }
+
+        public int GetChildItemCount()
+        {
+            return _children.Count;
+        }
+
+        public string GetChildItemId(int index)
+        {
+            return _children[index].Id;
+        }
+
+        public INMTranscoderItemConfigurator GetChildItemConfigurator(string itemId)
+        {
+            return _children.Find(c => c.Id == itemId);
+        }
+
+        public bool IsOptionSupported(string optionId)
+        {
+            return optionId == UseItemOption || ((optionId == OutputFileNameOption || optionId == RangeOption) && SourcePath != null);
+        }
+
+        public object GetOption(string optionId)
+        {
+            return IsOptionSupported(optionId) ? this : null;
+        }
+
+        public int GetOptionCount()
+        {
+            return SourcePath != null ? 3 : 1;
+        }
+
+        public string GetOptionId(int index)
+        {
+            return index == 0 ? UseItemOption : index == 1 ? OutputFileNameOption : RangeOption;
+        }
+
+        public void SetFileName(string fileName, bool autoExtend)
+        {
+            OutputFileName = fileName;
+        }
+
+        public void SetUseItem(NMT_OPTION_USEITEM_STATE state)
+        {
+            _useItem = state;
+        }
+
+        public NMT_OPTION_USEITEM_STATE GetUseItem()
+        {
+            return _useItem;
+        }
+    
+        /// <summary>
+        /// Meta information the transcoder found for this item.
+        /// </summary>
+        public IDictionary<string, object> MetaInformation
+        {
+            get { return _metaInformation; }
+        }
+
+        /// <summary>
+        /// The part of the source that is transcoded, in 100 ns ticks; an end of 0 is the source's end.
+        /// </summary>
+        public long RangeStart { get; private set; }
+
+        public long RangeEnd { get; private set; }
+
+        public void GetRange(out long start, out long end)
+        {
+            start = RangeStart;
+            end = RangeEnd;
+        }
+
+        public void SetRange(long start, long end)
+        {
+            if (start < 0 || (end != 0 && end < start))
+            {
+                throw new ArgumentOutOfRangeException("end");
+            }
+            RangeStart = start;
+            RangeEnd = end;
+        }
+
+        public INMMetaInformation GetItemMetaInformation()
+        {
+            return this;
+        }
+
+        public object GetValue(string key)
+        {
+            object value;
+            if (!_metaInformation.TryGetValue(key, out value))
+            {
+                throw new KeyNotFoundException(key);
+            }
+            return value;
+        }
+    }
+}
