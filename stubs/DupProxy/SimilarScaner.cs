@@ -1,7 +1,8 @@
 // Stand-in for the duplicate finder's native similar-image engine. It reads each image with
-// System.Drawing, reduces it to a 64-bit difference hash (9x8 grey levels, one bit per
-// neighbour comparison) and calls two pictures similar when the share of equal bits reaches the
-// threshold. Pictures are sorted into the caller's modes: the same picture in another format
+// System.Drawing, reduces it to a 128-bit fingerprint (a difference hash: 9x8 grey levels, one
+// bit per neighbour comparison, and a mean hash: 8x8 grey levels, one bit per cell brighter than
+// the mean, so that smooth pictures with few edges still differ by their layout) and calls two
+// pictures similar when the share of equal bits reaches the threshold. Pictures are sorted into the caller's modes: the same picture in another format
 // ("Similar.Formats"), the same picture at another size ("Similar.Resized"), shots taken within
 // the time interval ("Similar.SeriesImage"), shots taken at the same place ("Similar.Location",
 // with the place of each group) and the other similar pictures ("Similar.Motive").
@@ -35,6 +36,7 @@ namespace DupProxy
         {
             public List<string> Paths;
             public ulong Hash;
+            public ulong MeanHash;
             public int Width;
             public int Height;
             public DateTime? Taken;
@@ -178,8 +180,7 @@ namespace DupProxy
             return string.Equals(Path.GetExtension(a.Paths[0]), Path.GetExtension(b.Paths[0]), StringComparison.OrdinalIgnoreCase);
         }
 
-        /// <summary>Percent of equal bits of the two hashes.</summary>
-        public static double Similarity(ulong a, ulong b)
+        private static int DifferentBits(ulong a, ulong b)
         {
             ulong diff = a ^ b;
             int bits = 0;
@@ -188,12 +189,14 @@ namespace DupProxy
                 diff &= diff - 1;
                 bits++;
             }
-            return 100.0 * (64 - bits) / 64;
+            return bits;
         }
 
+        /// <summary>Percent of equal bits of the two fingerprints (both hashes).</summary>
         private static double Similarity(Picture a, Picture b)
         {
-            return Similarity(a.Hash, b.Hash);
+            int bits = DifferentBits(a.Hash, b.Hash) + DifferentBits(a.MeanHash, b.MeanHash);
+            return 100.0 * (128 - bits) / 128;
         }
 
         private static double Meters(Tuple<double, double> a, Tuple<double, double> b)
@@ -219,6 +222,7 @@ namespace DupProxy
                     {
                         Paths = paths,
                         Hash = HashOf(image),
+                        MeanHash = MeanHashOf(image),
                         Width = image.Width,
                         Height = image.Height,
                         Taken = TakenOf(image),
@@ -233,15 +237,10 @@ namespace DupProxy
         }
 
         /// <summary>Difference hash: 9x8 grey levels, a bit set where a pixel is brighter than its right neighbour.</summary>
-        public static ulong HashOf(Image image)
+        private static ulong HashOf(Image image)
         {
-            using (var small = new Bitmap(9, 8, PixelFormat.Format24bppRgb))
+            using (var small = Shrink(image, 9, 8))
             {
-                using (var g = Graphics.FromImage(small))
-                {
-                    g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBilinear;
-                    g.DrawImage(image, 0, 0, 9, 8);
-                }
                 ulong hash = 0;
                 int bit = 0;
                 for (int y = 0; y < 8; y++)
@@ -257,6 +256,40 @@ namespace DupProxy
                 }
                 return hash;
             }
+        }
+
+        /// <summary>Mean hash: 8x8 grey levels, a bit set where a cell is brighter than the mean of all cells.</summary>
+        private static ulong MeanHashOf(Image image)
+        {
+            using (var small = Shrink(image, 8, 8))
+            {
+                var grey = new double[64];
+                for (int i = 0; i < 64; i++)
+                {
+                    grey[i] = Grey(small.GetPixel(i % 8, i / 8));
+                }
+                double mean = grey.Average();
+                ulong hash = 0;
+                for (int i = 0; i < 64; i++)
+                {
+                    if (grey[i] > mean)
+                    {
+                        hash |= 1UL << i;
+                    }
+                }
+                return hash;
+            }
+        }
+
+        private static Bitmap Shrink(Image image, int width, int height)
+        {
+            var small = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+            using (var g = Graphics.FromImage(small))
+            {
+                g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBilinear;
+                g.DrawImage(image, 0, 0, width, height);
+            }
+            return small;
         }
 
         private static double Grey(Color c)

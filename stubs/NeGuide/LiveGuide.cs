@@ -20,7 +20,7 @@ namespace NeGuide
             uiCallback = callback;
         }
 
-        public void Select(int levelOne, int levelTwo, int levelThree, int levelFour, int contextScreen, int contextError, string screen, string error)
+        public void Select(int levelOne, int levelTwo, int levelThree, int levelFour, int contextScreen, int contextError, string screen = "", string error = "")
         {
             levels[0] = levelOne;
             levels[1] = levelTwo;

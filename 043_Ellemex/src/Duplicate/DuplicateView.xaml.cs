@@ -644,12 +644,12 @@ namespace Ellemex.Duplicate
               Strings.IDS_APP_NAME,
               message,
               UseButtons.YesNo,
-              PredefinedButtonId.YesBtn)
+              PredefinedButtonId.Yes)
             {
               Owner = owner
             };
             msgDlg.ShowDialog();
-            if (msgDlg.Result != PredefinedButtonId.YesBtn)
+            if (msgDlg.Result != PredefinedButtonId.Yes)
             {
               return;
             }
@@ -1321,12 +1321,12 @@ namespace Ellemex.Duplicate
                         Strings.IDS_APP_NAME,
                         message,
                         UseButtons.YesNo,
-                        PredefinedButtonId.YesBtn)
+                        PredefinedButtonId.Yes)
                       {
                         Owner = owner
                       };
                       msgDlg.ShowDialog();
-                      if (msgDlg.Result == PredefinedButtonId.NoBtn || msgDlg.Result == PredefinedButtonId.CloseBtn)
+                      if (msgDlg.Result == PredefinedButtonId.No || msgDlg.Result == PredefinedButtonId.Cancel)
                       {
                         return;
                       }
@@ -1498,12 +1498,12 @@ namespace Ellemex.Duplicate
                         Strings.IDS_APP_NAME,
                         message,
                         UseButtons.YesNo,
-                        PredefinedButtonId.YesBtn)
+                        PredefinedButtonId.Yes)
                       {
                         Owner = owner
                       };
                       msgDlg.ShowDialog();
-                      if (msgDlg.Result == PredefinedButtonId.NoBtn || msgDlg.Result == PredefinedButtonId.CloseBtn)
+                      if (msgDlg.Result == PredefinedButtonId.No || msgDlg.Result == PredefinedButtonId.Cancel)
                       {
                         return;
                       }
@@ -1552,12 +1552,12 @@ namespace Ellemex.Duplicate
                         Strings.IDS_APP_NAME,
                         message,
                         UseButtons.YesNo,
-                        PredefinedButtonId.YesBtn)
+                        PredefinedButtonId.Yes)
                       {
                         Owner = owner
                       };
                       msgDlg.ShowDialog();
-                      if (msgDlg.Result == PredefinedButtonId.NoBtn || msgDlg.Result == PredefinedButtonId.CloseBtn)
+                      if (msgDlg.Result == PredefinedButtonId.No || msgDlg.Result == PredefinedButtonId.Cancel)
                       {
                         return;
                       }
@@ -1605,12 +1605,12 @@ namespace Ellemex.Duplicate
                         Strings.IDS_APP_NAME,
                         message,
                         UseButtons.YesNo,
-                        PredefinedButtonId.YesBtn)
+                        PredefinedButtonId.Yes)
                       {
                         Owner = owner
                       };
                       msgDlg.ShowDialog();
-                      if (msgDlg.Result == PredefinedButtonId.NoBtn || msgDlg.Result == PredefinedButtonId.CloseBtn)
+                      if (msgDlg.Result == PredefinedButtonId.No || msgDlg.Result == PredefinedButtonId.Cancel)
                       {
                         return;
                       }

@@ -28,7 +28,7 @@ namespace Ellemex.Duplicate
             {
                 if (!canOpenWebLink.HasValue)
                 {
-                    canOpenWebLink = EllemexLicenseWrap.License_Check(EllemexApplicationId.EllemexApp_NKH, EllemexFeatureId.KnowHow_WEB);
+                    canOpenWebLink = EllemexLicenseWrap.License_Check((int)EllemexApplicationId.EllemexApp_NKH, (int)EllemexFeatureId.KnowHow_WEB);
                 }
 
                 return canOpenWebLink.Value;

@@ -523,7 +523,7 @@ namespace Ellemex.Duplicate
             Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() =>
             {
                 var mainWindowHandle = this.GetHandle();
-                uint dm_licensed = 415;
+                int dm_licensed = 415;
                 var starttime = Environment.TickCount;
                 var _hasUxLicense = EllemexLicenseWrap.License_Check(dm_licensed, -1);
                 if (!EllemexLicenseWrap.License_Check(dm_licensed, 551))

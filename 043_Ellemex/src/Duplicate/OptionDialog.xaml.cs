@@ -209,7 +209,7 @@ namespace Ellemex.Duplicate
             {
                 // The help tool starts only when it is installed and licensed; otherwise F1 shows
                 // the about box.
-                bool installEllemexStart = TorsaLia.EllemexLicenseWrap.License_Check(EllemexApplicationId.EllemexApp_NKH, EllemexFeatureId.KnowHow_WEB);
+                bool installEllemexStart = TorsaLia.EllemexLicenseWrap.License_Check((int)EllemexApplicationId.EllemexApp_NKH, (int)EllemexFeatureId.KnowHow_WEB);
 
                 if (License.IsEllemexKnownHowInstalled() && installEllemexStart)
                 {

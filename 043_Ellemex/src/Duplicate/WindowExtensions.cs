@@ -1,6 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Interop;
+using Ellemex.Duplicate.Controls;
+using Ellemex.Duplicate.Helper;
 
 namespace Ellemex.Duplicate
 {

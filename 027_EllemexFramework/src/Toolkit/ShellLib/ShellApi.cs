@@ -55,6 +55,9 @@ namespace Ellemex.Framework.Toolkit.ShellLib
         public static extern int SHGetDesktopFolder(out IntPtr ppshf);
 
         [DllImport("shell32.dll")]
+        public static extern int SHGetFolderLocation(IntPtr hwndOwner, int nFolder, IntPtr hToken, uint dwReserved, out IntPtr ppidl);
+
+        [DllImport("shell32.dll")]
         public static extern int SHBindToParent(IntPtr pidl, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, out IntPtr ppv, ref IntPtr ppidlLast);
 
         [DllImport("shlwapi.dll")]
