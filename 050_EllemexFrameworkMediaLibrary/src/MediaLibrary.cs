@@ -277,6 +277,7 @@ namespace Ellemex.Framework.MediaLibrary
                 ProviderConnectionString = providerConnectionString,
             }.ConnectionString;
 
+            SQLiteDbConfiguration.Apply();
             entities = new Entities(entityConnectionString);
             entities.MediaLibrary = this;
             activeContext = entities;
@@ -359,7 +360,7 @@ namespace Ellemex.Framework.MediaLibrary
             Save(false);
         }
 
-        public void SaveAndStartWriteBack(StartWriteBack startWriteBack)
+        public void SaveAndStartWriteBack(StartWriteBack startWriteBack = StartWriteBack.OnlyForChangedFiles)
         {
             VerifyAccess();
             entities.Save(true, startWriteBack);
@@ -591,17 +592,17 @@ namespace Ellemex.Framework.MediaLibrary
 
         public DispatcherOperation BeginInvoke(Action action)
         {
-            return dispatcher.BeginInvoke(action);
+            return dispatcher.BeginInvoke(DispatcherPriority.Normal, action);
         }
 
         public DispatcherOperation BeginInvoke(Action<MediaLibrary> action)
         {
-            return dispatcher.BeginInvoke(new Action(() => action(this)));
+            return dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => action(this)));
         }
 
         public DispatcherOperation BeginInvoke<TArgument>(TArgument arg, Action<MediaLibrary, TArgument> action)
         {
-            return dispatcher.BeginInvoke(new Action(() => action(this, arg)));
+            return dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => action(this, arg)));
         }
 
         public DispatcherOperation BeginInvoke<TArgument>(DispatcherPriority priority, TArgument arg, Action<MediaLibrary, TArgument> action)

@@ -451,7 +451,7 @@ namespace Ellemex.Framework.MediaLibrary
             var slideshow = Slideshow.CreateSlideshow(
                     keySlideshow: 0,
                     name: name,
-                    kind: (short)SlideshowEditingType.Photobook,
+                    kind: (short)SlideshowKind.Photobook,
                     pages: pages,
                     projectGuid: projectId.ToString(),
                     creationTime: null,
@@ -483,7 +483,7 @@ namespace Ellemex.Framework.MediaLibrary
             var slideshow = Slideshow.CreateSlideshow(
                     keySlideshow: 0,
                     name: name,
-                    kind: (short)SlideshowEditingType.Manual,
+                    kind: (short)SlideshowKind.Slideshow,
                     pages: 0,
                     projectGuid: Guid.Empty.ToString(),
                     creationTime: null,

@@ -35,7 +35,7 @@ namespace Ellemex.Framework.MediaLibrary
 
         private static QueryAdapter1<Entities, long, IEnumerable<SmartAlbumTagQueryResult>> SmartAlbumTagKeyQuery4Tag = CompiledQueries.CreateQueryAdapter1(
             (Entities entities, long key) =>
-                from smartAlbumTag in entities.SmartAlbumTag.Where(item => item.PKSmartAlbumTag == key && item.TagType == 0)
+                from smartAlbumTag in entities.SmartAlbumTag.Where(item => item.PKSmartAlbumTag == key && item.TagType == (int)SmartAlbumTagType.NormalTag)
                 join tag in entities.Tag on smartAlbumTag.FKTagorPerson equals tag.PKTag
                 join smartAlbum in entities.SmartAlbum on smartAlbumTag.FKSmartAlbum equals smartAlbum.PKSmartAlbum
                 select new SmartAlbumTagQueryResult() { SmartAlbumTag = smartAlbumTag, Tag = tag, SmartAlbum = smartAlbum }
@@ -43,8 +43,8 @@ namespace Ellemex.Framework.MediaLibrary
 
         private static QueryAdapter1<Entities, long, IEnumerable<SmartAlbumTagQueryResult>> SmartAlbumTagKeyQuery4Person = CompiledQueries.CreateQueryAdapter1(
             (Entities entities, long key) =>
-                from smartAlbumTag in entities.SmartAlbumTag.Where(item => item.PKSmartAlbumTag == key && item.TagType == 1)
-                join person in entities.Person.Where(person => person.Type == 1) on smartAlbumTag.FKTagorPerson equals person.PKPerson
+                from smartAlbumTag in entities.SmartAlbumTag.Where(item => item.PKSmartAlbumTag == key && item.TagType == (int)SmartAlbumTagType.PersonTag)
+                join person in entities.Person2 on smartAlbumTag.FKTagorPerson equals person.PKPerson
                 join smartAlbum in entities.SmartAlbum on smartAlbumTag.FKSmartAlbum equals smartAlbum.PKSmartAlbum
                 select new SmartAlbumTagQueryResult() { SmartAlbumTag = smartAlbumTag, Person = person, SmartAlbum = smartAlbum }
         );

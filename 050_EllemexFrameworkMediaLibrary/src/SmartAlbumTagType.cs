@@ -25,6 +25,16 @@ namespace Ellemex.Framework.MediaLibrary
         /// GeoTag
         /// This will NOT be stored persistently. It is only an indicater for the smart albums editor to convert user name display into Place tag.
         /// </summary>
-        GeoTag = 3
+        GeoTag = 3,
+
+        /// <summary>
+        /// An excluded tag (before the upgrade that moved exclusion into the tag state).
+        /// </summary>
+        Exclude = 4,
+
+        /// <summary>
+        /// Same as <see cref="NormalTag"/>.
+        /// </summary>
+        Tag = NormalTag
     }
 }

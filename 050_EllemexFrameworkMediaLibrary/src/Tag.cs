@@ -162,7 +162,7 @@ namespace Ellemex.Framework.MediaLibrary {
 			var query = from tag in mediaLibrary.Entities.Tag.SelectMany(
                     tag => mediaLibrary.Entities.FileTag2,				  
 						  (tag, fileTag2) => new { tag, fileTag2 })
-						   where tag.tag.PKTag == tag.fileTag2.PrimaryKey && tag.fileTag2.KeyType == FileTagType.Tag
+						   where tag.tag.PKTag == tag.fileTag2.PrimaryKey && tag.fileTag2.KeyType == (byte)FileTagType.Tag
 						   select new { tag = tag.tag, KeyNumber = tag.fileTag2.KeyNumber };
 						
 			foreach (var item in query)
@@ -391,14 +391,14 @@ namespace Ellemex.Framework.MediaLibrary {
                     //query the relavent filetags from database
                     var filetagQuery = (from fileTag2 in ml.Entities.FileTag2
                                         where (allFileKeys.Contains(fileTag2.PrimaryKey) && fileTag2.KeyType == 0)
-                                                || (allTagKeys.Contains(fileTag2.PrimaryKey) && fileTag2.KeyType == FileTagType.Tag)
+                                                || (allTagKeys.Contains(fileTag2.PrimaryKey) && fileTag2.KeyType == (byte)FileTagType.Tag)
                                         orderby fileTag2.PrimaryKey
                                         select fileTag2);
                       
                     List<FileTag2> fileTag2sList = filetagQuery.ToList();
 
-                    List<FileTag2> fileTags = fileTag2sList.Where(ft => ft.KeyType == FileTagType.File).ToList(); //File to Tag
-                    List<FileTag2> tagFiles = fileTag2sList.Where(ft => ft.KeyType == FileTagType.Tag).ToList();//Tag to File                        
+                    List<FileTag2> fileTags = fileTag2sList.Where(ft => ft.KeyType == (byte)FileTagType.File).ToList(); //File to Tag
+                    List<FileTag2> tagFiles = fileTag2sList.Where(ft => ft.KeyType == (byte)FileTagType.Tag).ToList();//Tag to File                        
 
                     //enumerate each file
                     IEnumerator<File> fileEnumerator = files.GetEnumerator();
@@ -477,7 +477,7 @@ namespace Ellemex.Framework.MediaLibrary {
             var query = (from tag in FileTag2s.SelectMany(collectionSelector,
                               (fileTag2, tag) => new { fileTag2 = fileTag2, tag = tag })
                          where tagKeysDel.Contains(tag.tag.PKTag) 
-                         && tag.fileTag2.PrimaryKey == tag.tag.PKTag && tag.fileTag2.KeyType == FileTagType.Tag
+                         && tag.fileTag2.PrimaryKey == tag.tag.PKTag && tag.fileTag2.KeyType == (byte)FileTagType.Tag
                          orderby tag.tag.PKTag
                          select new { Tag = tag.tag, FileTag2 = tag.fileTag2 });
                         

@@ -102,7 +102,7 @@ namespace Ellemex.Framework.MediaLibrary
                         return;
                     }
 
-                    var chunk = FileByPrimaryKeys(mediaLibrary.Entities, startPkFile).Take(step).ToList();
+                    var chunk = FileByPrimaryKeys.Invoke(mediaLibrary.Entities, startPkFile).Take(step).ToList();
 
 
                     if ((chunk == null) || (!chunk.Any()))
@@ -135,8 +135,10 @@ namespace Ellemex.Framework.MediaLibrary
                 (entities_f, startPkFile_f) =>
                 from file in entities_f.File
                 from folder in entities_f.Folder
+                from drive in entities_f.Drive
                 where file.ItemCreationTimeSource == 0
                 && file.FKFolder == folder.PKFolder
+                && folder.FKDrive == drive.PKDrive
                 && file.PKFile > startPkFile_f
                 orderby file.PKFile
                 select
@@ -145,8 +147,8 @@ namespace Ellemex.Framework.MediaLibrary
                     File = file,
                     IsThumbnailMoved = false,
                     FolderId = folder.MediaObjectFolderId,
-                    folderName = folder.Name + '\\',
-                    VolumeId = folder.VolumeId
+                    folderName = folder.FolderName + '\\',
+                    VolumeId = drive.VolumeId
                 }
                 );
 

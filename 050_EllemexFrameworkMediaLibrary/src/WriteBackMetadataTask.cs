@@ -164,7 +164,7 @@ namespace Ellemex.Framework.MediaLibrary
         private const int fileBlockSize = 1024;
 
         private static QueryAdapter2<Entities, long, long, IQueryable<File>> FilesQuery =
-            new QueryAdapter2<Entities, long, long, IQueryable<File>>();
+            new QueryAdapter2<Entities, long, long, IQueryable<File>>((entities, start, end) => entities.File.Where(file => file.PKFile >= start && file.PKFile < end && (file.StateInternal & (int)FileStates.MetadataNeedWriteBack) != 0).OrderBy(file => file.PKFile));
         private static void BeginInvoke(MediaLibrary mediaLibrary, CreateTaskParameter parameter)
         {
             mediaLibrary.BeginInvoke(DispatcherPriority.ApplicationIdle, parameter, (library, arg1) =>
@@ -797,8 +797,8 @@ namespace Ellemex.Framework.MediaLibrary
             });
         }
 
-        private static QueryAdapter2<Entities, long, long, IQueryable<FileTag2>> FileTagsQuery = new QueryAdapter2<Entities, long, long, IQueryable<FileTag2>>();
-        private static QueryAdapter2<Entities, long, long, IQueryable<Tag>> TagsQuery = new QueryAdapter2<Entities, long, long, IQueryable<Tag>>();
+        private static QueryAdapter2<Entities, long, long, IQueryable<FileTag2>> FileTagsQuery = new QueryAdapter2<Entities, long, long, IQueryable<FileTag2>>((entities, first, last) => entities.FileTag2.Where(fileTag2 => fileTag2.PrimaryKey >= first && fileTag2.PrimaryKey <= last && fileTag2.KeyType == (byte)FileTagType.File).OrderBy(fileTag2 => fileTag2.PrimaryKey));
+        private static QueryAdapter2<Entities, long, long, IQueryable<Tag>> TagsQuery = new QueryAdapter2<Entities, long, long, IQueryable<Tag>>((entities, first, last) => entities.Tag.Where(tag => tag.PKTag >= first && tag.PKTag <= last).OrderBy(tag => tag.PKTag));
 
     }
 }

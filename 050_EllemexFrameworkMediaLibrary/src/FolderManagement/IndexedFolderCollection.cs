@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
+using Ellemex.Framework.SmmContracts;
 
 namespace Ellemex.Framework.MediaLibrary.FolderManagement
 {
@@ -24,6 +25,15 @@ namespace Ellemex.Framework.MediaLibrary.FolderManagement
         }
 
         public event EventHandler<IndexedFoldersChangedEventArgs> IndexedFoldersChanged;
+
+        /// <summary>
+        /// Adds the folder that a media object id stands for, with a new folder configuration.
+        /// </summary>
+        public void Add(IMediaObjectId mediaObjectId)
+        {
+            var mediaPath = MediaLibrary.ObjectIdPathMapper.GetPathToObject(mediaObjectId as MediaObjectId);
+            Add(new IndexedFolder(mediaPath, null));
+        }
 
         protected override void InsertItem(int index, IndexedFolder item)
         {

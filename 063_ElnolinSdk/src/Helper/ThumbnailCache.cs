@@ -116,6 +116,14 @@ namespace Elnolin.Sdk.Helper
         }
 
         /// <summary>
+        /// Removes every thumbnail from the cache.
+        /// </summary>
+        public void ClearAll()
+        {
+            this.DeleteItemFromCache(this.cache.Values.ToList());
+        }
+
+        /// <summary>
         /// Cut down the cache that satisfied with the specified percent.
         /// </summary>
         /// <param name="reservedPercent">The reserved percent size of the max cache size.</param>

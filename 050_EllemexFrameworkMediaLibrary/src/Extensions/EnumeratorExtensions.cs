@@ -1,0 +1,23 @@
+namespace Ellemex.Framework.MediaLibrary.Extensions
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// Reads an enumerator in portions: each enumeration of a portion continues where the
+    /// enumerator stands.
+    /// </summary>
+    public static class EnumeratorExtensions
+    {
+        /// <summary>
+        /// The next at most <paramref name="count"/> elements of <paramref name="enumerator"/>,
+        /// read only when the result is enumerated.
+        /// </summary>
+        public static IEnumerable<T> Take<T>(this IEnumerator<T> enumerator, int count)
+        {
+            for (int i = 0; i < count && enumerator.MoveNext(); i++)
+            {
+                yield return enumerator.Current;
+            }
+        }
+    }
+}
