@@ -6,7 +6,7 @@ namespace Ellemex.FileScannerLib
     using Ellemex.Framework.SmmContracts;
     using Ellemex.Framework.SmmContracts.MediaLibrary;
     using Ellemex.Library.Extensions;
-    using Ellemex.MediaLibrary.SmmComponents;
+    using static Ellemex.MediaLibrary.SmmComponents;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;

@@ -9,7 +9,7 @@ using Ellemex.Framework.SmmContracts;
 using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Ellemex.Library.Extensions;
 using Ellemex.MediaLibrary;
-using Ellemex.MediaLibrary.SmmComponents;
+using static Ellemex.MediaLibrary.SmmComponents;
 
 namespace Ellemex.FileScannerLib
 {

@@ -12,7 +12,7 @@ namespace Ellemex.FileScannerLib {
   using Library.Extensions;
 
   using MediaLibrary;
-  using MediaLibrary.SmmComponents;
+  using static MediaLibrary.SmmComponents;
 
   public class RenameEntriesTask : UpdateTask {
     private const Int32 chunkSize = 64;

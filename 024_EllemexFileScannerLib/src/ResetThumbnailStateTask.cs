@@ -14,7 +14,7 @@ namespace Ellemex.FileScannerLib {
 
   using Library.Extensions;
 
-  using MediaLibrary.SmmComponents;
+  using static MediaLibrary.SmmComponents;
 
   /// <summary>
   /// For video files whose thumbnail the user picked, deletes the stored thumbnail and sets the

@@ -25,5 +25,9 @@ namespace Ellemex.FileScannerLib {
       this.Drive = drive;
       this.FileSystem = fileSystem;
     }
+
+    protected ScanningTask(TaskPriority priority, LibraryAdapter libraryAdapter)
+      : this(priority, libraryAdapter, null, null) {
+    }
   }
 }

@@ -92,6 +92,27 @@ namespace Ellemex.FileScannerLib
       get { return TaskId.ThumbnailExtractionTask; }
     }
 
+    /// <summary>
+    /// The files in <paramref name="state"/>, of one drive (or of all when <paramref name="drivePk"/>
+    /// is null), in the order they were added.
+    /// </summary>
+    private static IEnumerable<ExtractionInfo> ScanThumbnailQuery(Entities entities, long? drivePk, ThumbnailState state, bool isNamePlainInDatabase)
+    {
+      int stateValue = (int)state;
+      var rows = from file in entities.File
+                 join folder in entities.Folder on file.FKFolder equals folder.PKFolder
+                 join drive in entities.Drive on folder.FKDrive equals drive.PKDrive
+                 where file.ThumbnailStateInternal == stateValue && (drivePk == null || drive.PKDrive == drivePk.Value)
+                 orderby file.PKFile
+                 select new { file, drive.DriveName, folder.FolderName, folder.MediaObjectFolderId };
+      return rows.AsEnumerable().Select(row => new ExtractionInfo
+      {
+        File = row.file, DriveName = row.DriveName, FolderName = row.FolderName, FileName = row.file.FileName, Extension = row.file.Extension,
+        Guid = row.file.UniqueId, MediaItemFolderId = row.MediaObjectFolderId, IsLocallyAvailable = isNamePlainInDatabase,
+        ModificationTime = row.file.FileModificationTime, ThumbnailState = state
+      });
+    }
+
     public static long TotalCount { get; set; }
     public static long ProcessedCount { get; set; }
 

@@ -38,6 +38,23 @@ namespace Ellemex.FileScannerLib
     readonly IGlobalThumbnailProvider thumbnailProvider;
     readonly QueryAdapter0<Entities, IQueryable<ExtractionInfo>> scanThumbnailQuery;
 
+    public ThumbnailUpgradeTask(LibraryAdapter libraryAdapter)
+      : base(TaskPriority.Normal, libraryAdapter)
+    {
+      thumbnailProvider = SmmComponents.GlobalThumbnailProvider;
+      itemsProcessed = new List<ExtractionInfo>(chunkSize);
+      // Every file that UpgradeThumbnails has not yet marked Updated or NoThumbnail.
+      scanThumbnailQuery = new QueryAdapter0<Entities, IQueryable<ExtractionInfo>>(entities =>
+        from file in entities.File
+        join folder in entities.Folder on file.FKFolder equals folder.PKFolder
+        join drive in entities.Drive on folder.FKDrive equals drive.PKDrive
+        where file.ThumbnailStateInternal != (int)ThumbnailState.Updated && file.ThumbnailStateInternal != (int)ThumbnailState.NoThumbnail
+        orderby file.PKFile
+        select new ExtractionInfo { File = file, DriveName = drive.DriveName, FolderName = folder.FolderName, FileName = file.FileName, Extension = file.Extension,
+                                    Guid = file.UniqueId, MediaItemFolderId = folder.MediaObjectFolderId, ModificationTime = file.FileModificationTime });
+      activeSubTask = QueryFiles;
+    }
+
     [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
     protected override bool ProcessChunk()
     {

@@ -74,7 +74,7 @@ namespace Ellemex.FileScannerLib
 
             // Library work runs through the adapter delegate at Normal dispatcher priority rather
             // than on the scanning thread directly.
-            LibraryAdapter.Invoke(delegate(MediaLibrary mediaLibrary)
+            LibraryAdapter.Invoke(delegate(Ellemex.Framework.MediaLibrary.MediaLibrary mediaLibrary)
             {
                 watchFolders = mediaLibrary.IndexedFolders;
                 if (watchFolders != null)

@@ -208,7 +208,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                 int codecLength = codec.ValueGroup.Length;
                 // First looks for a profile in the text after the codec match, e.g. the "MA" tail
                 // after a codec token.
-                string lastName = this.fileName.Substring(codecIndex + codecLength);
+                string lastName = new string('\\', codecIndex + codecLength) + this.fileName.Substring(codecIndex + codecLength);
                 GetAudioProfile(lastName);
                 if (this.Profile == null)
                 {

@@ -480,13 +480,13 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                                     int count = 1;
                                     foreach (string coverFileName in Directory.GetFiles(currentCoverImageDir).ToList())
                                     {
-                                        if (File.Exists(coverFileName))
+                                        if (System.IO.File.Exists(coverFileName))
                                         {
                                             if (count > maxAvailableNum)
                                             {
                                                 try
                                                 {
-                                                    File.Delete(coverFileName);
+                                                    System.IO.File.Delete(coverFileName);
                                                 }
                                                 catch (Exception e)
                                                 {
@@ -653,7 +653,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
         {
             // URLs whose target file already exists are dropped, so only missing images are
             // downloaded.
-            urls = urls.Where(url => !File.Exists(filePath + url.AbsolutePath.Split("/".ToCharArray()).Last())).ToList();
+            urls = urls.Where(url => !System.IO.File.Exists(filePath + url.AbsolutePath.Split("/".ToCharArray()).Last())).ToList();
 
             List<System.Threading.Tasks.Task> tasks = new List<System.Threading.Tasks.Task>();
 
@@ -693,7 +693,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
             {
                 // An existing file is never downloaded again, and no download starts once
                 // cancelled.
-                if (!File.Exists(fileName) && !IsCanceled)
+                if (!System.IO.File.Exists(fileName) && !IsCanceled)
                 {
                     Task<byte[]> task = httpClient.GetByteArrayAsync(uri);
                     task.Wait(cancelTokenSource.Token);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Ellemex.Framework.MediaLibrary;
-using Ellemex.Framework.MediaLibrary.Entities;
+using static Ellemex.Framework.MediaLibrary.Entities;
 using Ellemex.Framework.MediaLibrary.Helper;
 using Ellemex.Framework.MediaLibrary.FolderManagement;
 using Ellemex.Framework.SmmBasics;
@@ -70,7 +70,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
         private void QueryFiles()
         {
             this.LibraryAdapter.Invoke(
-                delegate (MediaLibrary mediaLibrary)
+                delegate (Ellemex.Framework.MediaLibrary.MediaLibrary mediaLibrary)
                 {
                     // The file list is built once and cached; later calls only slice the remaining
                     // items.
@@ -181,7 +181,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
         /// </summary>
         private void UpdateFiles(List<Folder> changedFolders)
         {
-            this.LibraryAdapter.Invoke(delegate(MediaLibrary mediaLibrary)
+            this.LibraryAdapter.Invoke(delegate(Ellemex.Framework.MediaLibrary.MediaLibrary mediaLibrary)
                 {
                     // reset IsMovieTVShowAnalyzed for the recursive files of changedFolders
                     var type = MediaKind.VideoMovie.ToString();

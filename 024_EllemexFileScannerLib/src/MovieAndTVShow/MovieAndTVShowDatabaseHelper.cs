@@ -9,7 +9,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
     using Ellemex.Framework.MediaLibrary.FolderManagement;
     using Ellemex.Framework.MediaLibrary.Helper;
     using Ellemex.Framework.SmmBasics.Extensions;
-    using Ellemex.MediaLibrary.MediaLibraries;
+    using static Ellemex.MediaLibrary.MediaLibraries;
     using TMDbAPILib.JsonObject.Search;
     using TMDbAPILib.JsonObject.TvShows;
 

@@ -219,7 +219,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
         {
             // Files already saved under filePath are skipped. The file name is the last segment of
             // the URL path, so two URLs ending in the same name count as one file.
-            urls = urls.Where(url => !File.Exists(filePath + url.AbsolutePath.Split("/".ToCharArray()).Last())).ToList();
+            urls = urls.Where(url => !System.IO.File.Exists(filePath + url.AbsolutePath.Split("/".ToCharArray()).Last())).ToList();
 
             var downloadTasks = new List<System.Threading.Tasks.Task>();
             foreach (var url in urls)
@@ -264,7 +264,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                 // content changed online under the same name keeps its old copy. Every exception,
                 // including cancellation, is traced and swallowed, so one failed image does not
                 // stop the caller's loop.
-                if (!File.Exists(fileName) && !this.isAbort)
+                if (!System.IO.File.Exists(fileName) && !this.isAbort)
                 {
                     Task<byte[]> downloadTask = this.httpClient.GetByteArrayAsync(uri);
                     downloadTask.Wait(this.cancelTokenSource.Token);
@@ -505,7 +505,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                         string fileNameNeedDelete = subFiles.Last();
                         try
                         {
-                            File.Delete(fileNameNeedDelete);
+                            System.IO.File.Delete(fileNameNeedDelete);
                         }
                         catch (Exception ex)
                         {

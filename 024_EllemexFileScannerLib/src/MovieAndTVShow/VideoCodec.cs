@@ -83,11 +83,12 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
             //only detect profile when has codec
             if (this.Codec != null)
             {
-                // The profile text starts right after the codec match. For "Show.x264.Hi10P.mkv",
-                // the match "x264" at index 5 with length 4 leaves ".Hi10P.mkv".
+                // The profile text starts right after the codec match; what precedes it is blanked so
+                // that the profile keeps its index in the name. For "Show.x264.Hi10P.mkv", the match
+                // "x264" at index 5 with length 4 leaves nine backslashes and ".Hi10P.mkv".
                 int start = codecProperty.ValueGroup.Index;
                 int lenth = codecProperty.ValueGroup.Length;
-                string tmp1 = this.fileName.Substring(start + lenth);
+                string tmp1 = new string('\\', start + lenth) + this.fileName.Substring(start + lenth);
                 var profileProperties = PropertyDetectHelper.Detect(tmp1, "VideoProfile", this.videoProfilePattens);
                 MovieProperty profileProperty = PropertyDetectHelper.GetTheBestPropertyValue(tmp1, profileProperties);
                 this.Profile = profileProperty;

@@ -1,0 +1,14 @@
+// Stand-in for TMDbAPILib's page of search results (The Movie Database web API, JSON read with snake_case names).
+using System.Collections.Generic;
+
+namespace TMDbAPILib.JsonObject.Search
+{
+    public class SearchContainer<T>
+    {
+        public int Page { get; set; }
+
+        public List<T> Results { get; set; } = new List<T>();
+
+        public int TotalResults { get; set; }
+    }
+}

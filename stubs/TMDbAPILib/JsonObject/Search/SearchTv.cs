@@ -1,0 +1,17 @@
+// Stand-in for TMDbAPILib's TV show found by a search (The Movie Database web API, JSON read with snake_case names).
+using System;
+
+namespace TMDbAPILib.JsonObject.Search
+{
+    public class SearchTv
+    {
+        public int Id { get; set; }
+
+        public string Name { get; set; }
+
+        public DateTime? FirstAirDate { get; set; }
+
+        /// <summary>The caller's ranking of this result (0 first); not part of the answer.</summary>
+        public int Priority { get; set; }
+    }
+}
