@@ -14,7 +14,6 @@ namespace DorleRex.Main { }
 namespace DorleRex.Model { }
 namespace DorleRex.Resource.Language { }
 namespace DorleRex.Resources.I18N { }
-namespace DorleRex.Timeline.Resources { }
 namespace DorleRex.UserControls.TabSubtitleRelated { }
 namespace DorleRex.Utilities { }
 namespace DorleRex.Utils { }
@@ -35,3 +34,4 @@ namespace DorleRex.Timeline.Utility { }
 namespace DorleRex.Timeline.Views { }
 namespace DorleRex.Subtitle.View.Control { }
 namespace CaptureScreenLib.Helper { }
+namespace DorleRex.Subtitle.ViewModels { }

@@ -1,17 +1,20 @@
-// Stand-in for MFEditing.EncLimits of the maker's editing engine: one hardware encoder's limits, as the engine reports them.
+// Stand-in for MFEditing.EncLimits of the maker's editing engine: one encoder's limits, as the engine reports them
+// for a device (its LUID; 0 is the software encoder) and a codec (its id, as GetCodecID gives it).
+using System;
+
 namespace MFEditing
 {
     public struct EncLimits
     {
-        public long luid;
-        public int codecID;
+        public ulong luid;
+        public Guid codecID;
         public int bActiveMFT;
         public int bSupport;
-        public long MaxWidth;
-        public long MaxHeight;
-        public long MinWidth;
-        public long MinHeight;
-        public long ResolutionStep;
+        public uint MaxWidth;
+        public uint MaxHeight;
+        public uint MinWidth;
+        public uint MinHeight;
+        public uint ResolutionStep;
         public uint Max_frameRate_numerator;
         public uint Max_frameRate_denomerator;
     }

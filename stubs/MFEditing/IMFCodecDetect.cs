@@ -8,5 +8,7 @@ namespace MFEditing
         bool HardwareDecodeCheck(string videoPath);
 
         bool SoftwareDecodeCheck(string videoPath);
+
+        bool CheckVideoExtension(VideoExtensions extension);
     }
 }

@@ -22,5 +22,11 @@ namespace MFEditing
         {
             return videoPath != null && File.Exists(videoPath);
         }
+
+        /// <summary>No Windows video extension (HEVC) is installed here.</summary>
+        public bool CheckVideoExtension(VideoExtensions extension)
+        {
+            return false;
+        }
     }
 }

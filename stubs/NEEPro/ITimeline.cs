@@ -3,5 +3,10 @@ namespace NEEPro
 {
     public interface ITimeline
     {
+        ITimelineVideoStream GetVideoStream();
+
+        ITimelineAudioStream GetAudioStream();
+
+        TLTimeSpan MarkRange { get; set; }
     }
 }

@@ -13,5 +13,6 @@ namespace NeGA
         public string Solution { get; set; }
         public string ProductName { get; set; }
         public int IntervalInMilliseconds { get; set; }
+        public int ProductNameCdIndex { get; set; }
     }
 }

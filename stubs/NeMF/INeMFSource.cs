@@ -18,5 +18,7 @@ namespace NeMF
         void GetThumbnailAsync(string url, object callback, uint maxSize, uint timeMs);
 
         void StopGetThumbnail();
+
+        void Shutdown();
     }
 }

@@ -12,5 +12,11 @@ namespace NeMF
         NeMF_ErrorCode_AE_ErrorCode_EncodingNotSupported,
         NeMF_ErrorCode_AE_ErrorCode_VideoStreamCount_Empty,
         NeMF_ErrorCode_AE_ErrorCode_VideoStreamCount_NotSupport,
+        NEMF_ERROR_CODE_OK = NeMF_ErrorCode_OK,
+        NEMF_ERROR_CODE_MEDIASOURCE_SHUTDOWN = 100,
+        NEMF_ERROR_CODE_UNSUPPORTED_VIDEO_FORMAT_MPEG2,
+        NEMF_ERROR_CODE_VIDEO_FORMAT_NOT_HEVC,
+        NEMF_ERROR_CODE_UNSUPPORTED_VIDEO_FORMAT_VP9,
+        NEMF_ERROR_CODE_UNSUPPORTED_VIDEO_FORMAT_AV1,
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for NeMF.NeMFMediaInfoKey of the maker's NeMF engine: the keys of file and stream information.
+// Stand-in for NeMF.NeMFMediaInfoKey of the maker's NeMF engine: the keys of file and stream information
+// (the programs name them in the spellings of several engine versions).
 namespace NeMF
 {
     public enum NeMFMediaInfoKey
@@ -22,5 +23,24 @@ namespace NeMF
         MFMediaInfoKey_VideoRotation,
         MFMediaInfoKey_ImagePixelAspectRatio_Numerator,
         MFMediaInfoKey_ImagePixelAspectRatio_Denominator,
+        NEEMEDIA_INFO_KEY_DURATION,
+        NEEMEDIA_INFO_KEY_FILE_SIZE,
+        NEEMEDIA_INFO_KEY_BITRATE,
+        NEEMEDIA_INFO_KEY_VIDEO_TRACK_COUNT,
+        NEEMEDIA_INFO_KEY_AUDIO_TRACK_COUNT,
+        NEEMEDIA_INFO_KEY_WIDTH,
+        NEEMEDIA_INFO_KEY_HEIGHT,
+        NEEMEDIA_INFO_KEY_FRAMERATE_NUM,
+        NEEMEDIA_INFO_KEY_FRAMERATE_DEN,
+        NEEMEDIA_INFO_KEY_PIXEL_X,
+        NEEMEDIA_INFO_KEY_PIXEL_Y,
+        NEEMEDIA_INFO_KEY_VIDEO_CODEC,
+        NEEMEDIA_INFO_KEY_CHANNEL_COUNT,
+        NEEMEDIA_INFO_KEY_SAMPLE_RATE,
+        NEEMEDIA_INFO_KEY_BITS_PER_SAMPLE,
+        NEEMEDIA_INFO_KEY_AUDIO_BYTERATE,
+        MediaInfoKey_VideoStreamNumber,
+        MediaInfoKey_Width,
+        MediaInfoKey_Height,
     }
 }

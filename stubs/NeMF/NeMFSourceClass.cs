@@ -65,6 +65,12 @@ namespace NeMF
         {
         }
 
+        // Closes the opened file: information can't be read again until another is opened.
+        public void Shutdown()
+        {
+            url = null;
+        }
+
         private void CheckOpened()
         {
             if (url == null)

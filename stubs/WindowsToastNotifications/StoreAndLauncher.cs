@@ -1,6 +1,7 @@
 // Stand-in for the WinRT Store package and launcher APIs (Windows.ApplicationModel.Package,
-// Windows.Management.Deployment.PackageManager, Windows.System.Launcher). This machine has no
-// Store: no package is installed and no package can handle a URI.
+// Windows.Management.Deployment.PackageManager, Windows.ApplicationModel.Core.AppListEntry,
+// Windows.System.Launcher). This machine has no Store: no package is installed, no app entry
+// starts and no package can handle a URI.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -28,6 +29,22 @@ namespace Windows.ApplicationModel
         public bool IsFramework { get; set; }
         public PackageId Id { get; set; }
         public string InstalledPath { get; set; }
+
+        public Task<IReadOnlyList<Windows.ApplicationModel.Core.AppListEntry>> GetAppListEntriesAsync()
+        {
+            return Task.FromResult<IReadOnlyList<Windows.ApplicationModel.Core.AppListEntry>>(new Windows.ApplicationModel.Core.AppListEntry[0]);
+        }
+    }
+}
+
+namespace Windows.ApplicationModel.Core
+{
+    public sealed class AppListEntry
+    {
+        public Task<bool> LaunchAsync()
+        {
+            return Task.FromResult(false);
+        }
     }
 }
 
@@ -36,6 +53,11 @@ namespace Windows.Management.Deployment
     public sealed class PackageManager
     {
         public IEnumerable<Package> FindPackagesForUser(string userSecurityId)
+        {
+            return new Package[0];
+        }
+
+        public IEnumerable<Package> FindPackagesForUser(string userSecurityId, string packageFamilyName)
         {
             return new Package[0];
         }

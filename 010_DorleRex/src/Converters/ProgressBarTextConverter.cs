@@ -25,7 +25,7 @@ namespace DorleRex.Converters
 
                 int percent = 0;
                 // An empty range counts as complete, which also avoids dividing by zero.
-                if (DoubleUtilities.AreClose(beginingRange, endRange))
+                if (SelleVan.Common.DoubleUtilities.AreClose(beginingRange, endRange))
                 {
                     percent = 100;
                 }

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 using DorleRex.Helper;
-using DorleRex.Timeline.View;
+using DorleRex.Timeline.Helper;
 
 namespace DorleRex.Converters
 {
@@ -30,7 +30,7 @@ namespace DorleRex.Converters
                 // The track width is clamped so it never drops below MinWidth, so the tracks
                 // always cover at least that width.
                 width = TimeLineConstant.ConvertTimeToUIWidth(faceWidth, ScrollViewerLeftTime);
-                if (DoubleUtilities.LessThanOrClose(width, MinWidth))
+                if (SelleVan.Common.DoubleUtilities.LessThanOrClose(width, MinWidth))
                     width = MinWidth;//宽度不能小于最小宽度
 
             }

@@ -360,10 +360,10 @@ namespace DorleRex.Dialog
             System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromHandle(this.GetHandle());
             // Only the rectangle shape keeps the width-to-height ratio. Other shapes use 1.0, so
             // their height equals their width.
-            double ratio = CommonSettings.Instance.CameraShape == CameraShape.RECTANGLE ? this.ratio : 1.0;
+            double ratio = CommonSettings.Instance.CameraShape == CameraShape.Original ? this.ratio : 1.0;
             int cameraSmallestWidth = (int)screenRecorderViewModel.CameraSmallestSize.Width;
             int cameraSmallestHeight = (int)screenRecorderViewModel.CameraSmallestSize.Height;
-            if (CommonSettings.Instance.CameraShape != CameraShape.RECTANGLE)
+            if (CommonSettings.Instance.CameraShape != CameraShape.Original)
             {
                 // Non-rectangular shapes are square, so their minimum is the smaller of the two
                 // minimum sides.
@@ -446,11 +446,11 @@ namespace DorleRex.Dialog
             double windowTop = cameraPreviewWindow.Top + cameraPreviewWindow.strokeThickness;
             int cameraSmallestWidth = (int)screenRecorderViewModel.CameraSmallestSize.Width;
             int cameraSmallestHeight = (int)screenRecorderViewModel.CameraSmallestSize.Height;
-            if (CommonSettings.Instance.CameraShape != CameraShape.RECTANGLE)
+            if (CommonSettings.Instance.CameraShape != CameraShape.Original)
             {
                 cameraSmallestWidth = cameraSmallestHeight = Math.Min(cameraSmallestWidth, cameraSmallestHeight);
             }
-            double ratio = CommonSettings.Instance.CameraShape == CameraShape.RECTANGLE ? this.ratio : 1.0;
+            double ratio = CommonSettings.Instance.CameraShape == CameraShape.Original ? this.ratio : 1.0;
             System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromHandle(this.GetHandle());
             if (int.TryParse(SelectionHeight, out var height) && height > 0)
             {

@@ -50,24 +50,24 @@ namespace DorleRex.Dialog
             Owner = Application.Current.MainWindow;
             // Resource strings hold a literal backslash-n sequence, so it is turned into a real
             // line break before display.
-            Message = Resources.Strings.IDS_MOUSE_SETTING_NOT_COMPATIBLE.Replace("\\n", Environment.NewLine);
+            Message = DorleRex.Resources.Strings.IDS_MOUSE_SETTING_NOT_COMPATIBLE.Replace("\\n", Environment.NewLine);
             Reasons = new List<HintItem>
             {
-                new HintItem("•", Resources.Strings.IDS_POSSIBLE_REASON_1),
-                new HintItem("•", Resources.Strings.IDS_POSSIBLE_REASON_2),
-                new HintItem("•", Resources.Strings.IDS_POSSIBLE_REASON_3),
-                new HintItem("•", Resources.Strings.IDS_POSSIBLE_REASON_4),
-                new HintItem("•", Resources.Strings.IDS_POSSIBLE_REASON_5),
-                new HintItem("•", Resources.Strings.IDS_POSSIBLE_REASON_6)
+                new HintItem("•", DorleRex.Resources.Strings.IDS_POSSIBLE_REASON_1),
+                new HintItem("•", DorleRex.Resources.Strings.IDS_POSSIBLE_REASON_2),
+                new HintItem("•", DorleRex.Resources.Strings.IDS_POSSIBLE_REASON_3),
+                new HintItem("•", DorleRex.Resources.Strings.IDS_POSSIBLE_REASON_4),
+                new HintItem("•", DorleRex.Resources.Strings.IDS_POSSIBLE_REASON_5),
+                new HintItem("•", DorleRex.Resources.Strings.IDS_POSSIBLE_REASON_6)
             };
 
             Fixes = new List<HintItem>
             {
-                new HintItem("1.", Resources.Strings.IDS_HOW_TO_FIX_1),
-                new HintItem("2.", Resources.Strings.IDS_HOW_TO_FIX_2),
-                new HintItem("3.", Resources.Strings.IDS_HOW_TO_FIX_3),
-                new HintItem("4.", Resources.Strings.IDS_HOW_TO_FIX_4),
-                new HintItem("5.", Resources.Strings.IDS_HOW_TO_FIX_5)
+                new HintItem("1.", DorleRex.Resources.Strings.IDS_HOW_TO_FIX_1),
+                new HintItem("2.", DorleRex.Resources.Strings.IDS_HOW_TO_FIX_2),
+                new HintItem("3.", DorleRex.Resources.Strings.IDS_HOW_TO_FIX_3),
+                new HintItem("4.", DorleRex.Resources.Strings.IDS_HOW_TO_FIX_4),
+                new HintItem("5.", DorleRex.Resources.Strings.IDS_HOW_TO_FIX_5)
             };
 
             // Message, Reasons and Fixes are set before InitializeComponent so they already hold

@@ -19,7 +19,7 @@ namespace DorleRex.Dialog
             // The bar starts at zero and the text has no percentage until the first SetProgress
             // call.
             progressbar.Value = 0;
-            progressText.Text = Resources.Strings.IDS_PERFORMANCE_TEST_PROGRESS;
+            progressText.Text = DorleRex.Resources.Strings.IDS_PERFORMANCE_TEST_PROGRESS;
         }
 
         private void Move_MouseMove(object sender, MouseEventArgs e)
@@ -45,7 +45,7 @@ namespace DorleRex.Dialog
         {
             // The value is a fraction: 0.4567 rounds to 0.46 and shows as 46%.
             progressbar.Value = Math.Round(value, 2) * 100;
-            progressText.Text = Resources.Strings.IDS_PERFORMANCE_TEST_PROGRESS + " " + progressbar.Value.ToString() + "%";
+            progressText.Text = DorleRex.Resources.Strings.IDS_PERFORMANCE_TEST_PROGRESS + " " + progressbar.Value.ToString() + "%";
         }
 
         private void cancelBtn_Click(object sender, RoutedEventArgs e)

@@ -3,6 +3,7 @@ using DorleRex;
 using DorleRex.Helper;
 using DorleRex.Resources;
 using DorleRex.Timeline;
+using DorleRex.Timeline.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Windows;

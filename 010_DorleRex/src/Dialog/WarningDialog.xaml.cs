@@ -42,10 +42,10 @@ namespace DorleRex.Dialog
             this.DataContext = this;
 
             NeedExtension = Visibility.Visible;
-            _errorMsg = Resources.Strings.IDS_CODEC_NOT_SUPPORTED;
+            _errorMsg = DorleRex.Resources.Strings.IDS_CODEC_NOT_SUPPORTED;
             // This resource is used as a format string, and each codec case fills its placeholder
             // with the codec name shown on the link.
-            ExtensionUri = Resources.Strings.IDS_VIDEO_EXTENSION;
+            ExtensionUri = DorleRex.Resources.Strings.IDS_VIDEO_EXTENSION;
 
             switch (errCode)
             {
@@ -68,7 +68,7 @@ namespace DorleRex.Dialog
                 // _extensionID stays empty here, so the store button must remain collapsed for
                 // these errors.
                 default:
-                    _errorMsg = Resources.Strings.IDS_IOERROR_READ_FILEDAMAGED;
+                    _errorMsg = DorleRex.Resources.Strings.IDS_IOERROR_READ_FILEDAMAGED;
                     NeedExtension = Visibility.Collapsed;
                     break;
             }

@@ -5,6 +5,7 @@ namespace DorleRex.Helper
     /// </summary>
     public enum DragStatus
     {
+        None,
         NotAllowed,
         Move,
         Add,

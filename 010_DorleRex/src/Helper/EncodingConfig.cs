@@ -1,4 +1,5 @@
 using MFEditing;
+using SelleVan.Common;
 using System;
 using System.Collections;
 using System.Collections.Generic;

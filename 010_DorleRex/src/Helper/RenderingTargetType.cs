@@ -8,6 +8,7 @@ namespace DorleRex.Helper
     {
         D3DImage,
         WinHandle,
-        Windowless
+        Windowless,
+        Direct3D11
     }
 }

@@ -4132,16 +4132,16 @@ namespace DorleRex.Playback
                 PlaybackError exitCode = PlaybackError.PlaybackRunningFileCorrupt;
                 switch (ErrorCode)
                 {
-                    case MFEditingErrorCode.TL_ERROR_CODE_UNSUPPORTED_VIDEO_FORMAT_MPEG2:
+                    case MFEditingErrorCode.MPEG2VideoExtensionNotFound:
                         exitCode = PlaybackError.MPEG2VideoExtensionNotFound;
                         break;
-                    case MFEditingErrorCode.TL_ERROR_CODE_VIDEO_FORMAT_NOT_HEVC:
+                    case MFEditingErrorCode.HEVCVideoExtensionNotFound:
                         exitCode = PlaybackError.HEVCVideoExtensionNotFound;
                         break;
-                    case MFEditingErrorCode.TL_ERROR_CODE_UNSUPPORTED_VIDEO_FORMAT_VP9:
+                    case MFEditingErrorCode.VP9VideoExtensionNotFound:
                         exitCode = PlaybackError.VP9VideoExtensionNotFound;
                         break;
-                    case MFEditingErrorCode.TL_ERROR_CODE_UNSUPPORTED_VIDEO_FORMAT_AV1:
+                    case MFEditingErrorCode.AV1VideoExtensionNotFound:
                         exitCode = PlaybackError.AV1VideoExtensionNotFound;
                         break;
                     default:

@@ -12,6 +12,7 @@ namespace DorleRex.Playback
         Error,
         Unknown,
         Irrelevant,
-        Terminate
+        Terminate,
+        Close
     }
 }

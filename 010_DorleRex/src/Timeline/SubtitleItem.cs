@@ -15,7 +15,7 @@ using DorleRex.Playback;
 using DorleRex.Timeline.Helper;
 using DorleRex.Timeline.ViewModels;
 using NEEPro;
-using DorleRex.Subtitle;
+using UndoAction = DorleRex.Timeline.ViewModels.UndoAction;
 using System.Xml.Linq;
 
 namespace DorleRex.Timeline
@@ -81,11 +81,11 @@ namespace DorleRex.Timeline
         private uint textColor = Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.White);
         public bool isSelected = false;
         private bool isTextColorEnabled = true;
-        private uint outlineColor = DorleRex.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.Black);
+        private uint outlineColor = (uint)DorleRex.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.Black);
         private bool isOutlineColorEnabled = true;
-        private uint shadowColor = DorleRex.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Color.FromArgb(0x80, 0x00, 0x00, 0x00));
+        private uint shadowColor = (uint)DorleRex.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Color.FromArgb(0x80, 0x00, 0x00, 0x00));
         private bool isShadowColorEnabled = true;
-        private uint backgroundColor = DorleRex.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.Transparent);
+        private uint backgroundColor = (uint)DorleRex.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.Transparent);
         private bool isBackgroundColorEnabled = false;
 
         private double _outlineThickness = 1;

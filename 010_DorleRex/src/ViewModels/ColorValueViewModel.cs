@@ -1,6 +1,7 @@
 namespace DorleRex.ViewModels
 {
     using DorleRex.Helper;
+    using DorleRex.Timeline.ViewModels;
     using System.Collections.Generic;
     using System.Windows.Input;
     using System.Windows.Media;

@@ -69,7 +69,7 @@ namespace DorleRex.control
                 animation = template.Clone();
                 
                 animation.Duration = this.Duration;
-                foreach (Timeline timeline in animation.Children)
+                foreach (System.Windows.Media.Animation.Timeline timeline in animation.Children)
                 {
                     timeline.BeginTime = this.BeginTime;
                 }

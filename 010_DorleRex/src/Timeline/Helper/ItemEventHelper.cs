@@ -281,7 +281,7 @@ namespace DorleRex.Timeline.Helper
         private void UpdateAllowDropStatus(DragEventArgs e)
         {
             // Get the current position of the mouse
-            MouseUtilities.GetMousePosition(_view);
+            SelleVan.Common.MouseUtilities.GetMousePosition(_view);
 
             e.Data.GetData(typeof(MoveItem));
         }

@@ -17,7 +17,6 @@ using DorleRex.Resources.I18N;
 using DorleRex.Timeline.Helper;
 using DorleRex.Timeline.ViewModels;
 using DorleRex.UserControls.TabSubtitleRelated;
-using Stream = MFEditing.Stream;
 using MessageBox = System.Windows.MessageBox;
 using Point = System.Windows.Point;
 

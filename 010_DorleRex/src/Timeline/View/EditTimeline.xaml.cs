@@ -8,10 +8,12 @@ using System.Windows.Input;
 using DorleRex.Helper;
 using DorleRex.Timeline.Control;
 using DorleRex.Timeline.View;
+using DorleRex.Timeline.Helper;
 using DorleRex.Timeline.ViewModels;
 
 namespace DorleRex.Timeline.View
 {
+    using Helper = DorleRex.Helper;
     /// <summary>
     /// Interaction logic for EditTimeline.xaml
     /// </summary>

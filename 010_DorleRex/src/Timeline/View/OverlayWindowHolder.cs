@@ -8,7 +8,7 @@ namespace DorleRex.Timeline.View
     /// Keeps a separate owned window laid over this control's screen area, following the playback
     /// window as it moves or resizes.
     /// </summary>
-    public abstract class OverlayWindowHolder : Control
+    public abstract class OverlayWindowHolder : System.Windows.Controls.Control
     {
         public OverlayWindowHolder()
         {

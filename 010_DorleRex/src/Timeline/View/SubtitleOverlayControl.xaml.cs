@@ -125,8 +125,8 @@ namespace DorleRex.Timeline.View
                 if (list.Count > 0)
                 {
                     List<EffectProperty> properties = new List<EffectProperty>();
-                    properties.Add(EffectProperty.OffsetX);
-                    properties.Add(EffectProperty.OffsetY);
+                    properties.Add(Playback.EffectProperty.OffsetX);
+                    properties.Add(Playback.EffectProperty.OffsetY);
                     // The effect update covers every selected item, but history keeps only the
                     // changed ones.
                     track.UpdateEffect(item.PropertyViewModel.Items.OfType<VisualItem>().ToList(), properties);
@@ -288,7 +288,7 @@ namespace DorleRex.Timeline.View
             }
             if (list.Count > 0)
             {
-                track.UpdateEffect(item.PropertyViewModel.Items.OfType<VisualItem>().ToList(), EffectProperty.Scale);
+                track.UpdateEffect(item.PropertyViewModel.Items.OfType<VisualItem>().ToList(), Playback.EffectProperty.Scale);
                 VideoEditHistory.AddHistory(new UndoRedoOperation(list.OfType<VisualItem>().ToList()));
             }
         }

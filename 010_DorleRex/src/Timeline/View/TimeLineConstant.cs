@@ -1,6 +1,6 @@
 using System;
 
-namespace DorleRex.Timeline.View
+namespace DorleRex.Timeline.Helper
 {
     public static class TimeLineConstant
     {

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using DorleRex.Helper;
+using DorleRex.Timeline.Helper;
 
 namespace DorleRex.Timeline.View
 {

@@ -2,7 +2,6 @@ using Microsoft.Toolkit.Uwp.Notifications;
 using DorleRex;
 using DorleRex.Helper;
 using DorleRex.Subtitle.ViewModels;
-using DorleRex.Timeline.Resources;
 using ScreenToGif.Util;
 using System;
 using System.Collections.Generic;
@@ -64,9 +63,9 @@ namespace DorleRex.Timeline.ViewModels
         /// <inheritdoc />
         public SubtitleTrack()
         { }
-        public SubtitleTrack(Helper.FilePlaybackController playbackController, TimelineViewModel timelineViewModel) : base(playbackController, timelineViewModel)
+        public SubtitleTrack(DorleRex.Helper.FilePlaybackController playbackController, TimelineViewModel timelineViewModel) : base(playbackController, timelineViewModel)
         {
-            subtitlePropertyViewModel = new SubtitlePropertyViewModel(this);
+            subtitlePropertyViewModel = new SubtitlePropertyViewModel(this, false);
             translatePropertyViewModel = new SubtitlePropertyViewModel(this, true);
 
             IsSupportMultiSelect = true;

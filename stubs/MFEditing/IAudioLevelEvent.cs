@@ -1,0 +1,7 @@
+// Stand-in for MFEditing.IAudioLevelEvent of the maker's editing engine (COM interop): the callback through which the player reports audio levels.
+namespace MFEditing
+{
+    public interface IAudioLevelEvent
+    {
+    }
+}

@@ -1,0 +1,49 @@
+// Stand-in for MFEditing.ITimelineExporter of the maker's editing engine (COM interop): the exporter that encodes a timeline into a file.
+using System;
+using NEEPro;
+
+namespace MFEditing
+{
+    public interface ITimelineExporter
+    {
+        void SetTimeline(ITimeline timeline);
+
+        void SetEventObject(INeMFTimelineExporterEvent eventObject);
+
+        uint GetGPUDeviceCount();
+
+        string GetGPUName(uint index);
+
+        ulong GetGPULUID(uint index);
+
+        void SetGPUDevice(uint index);
+
+        void EnableHardwareEncoding(int enable);
+
+        Guid GetCodecID(string codecName);
+
+        void CheckAllEncLimits(Guid codecID);
+
+        EncLimits GetEncLimits(ulong luid, Guid codecID, int index);
+
+        uint GetAVCSuggectedBitrate(ref VideoProfile profile);
+
+        uint EnumAudioProfile(Guid codecID);
+
+        AudioProfile GetAudioProfile(Guid codecID, uint index);
+
+        void SetTranscodePreviewSettings(int enable, int interval);
+
+        void AddVideoStream(uint index, VideoProfile profile);
+
+        void AddAudioStream(uint index, AudioProfile profile);
+
+        void Create(string file);
+
+        void Start();
+
+        void Stop();
+
+        double GetProgressPercentage();
+    }
+}
