@@ -13,5 +13,10 @@ namespace NMTTranscoderLib
         INMTranscoderItemConfigurator GetChildItemConfigurator(string itemId);
 
         INMMetaInformation GetItemMetaInformation();
+
+        /// <summary>
+        /// The source configurator of the given id (files, a video DVD); null when the item has none.
+        /// </summary>
+        object GetSourceConfigurator(string configuratorId);
     }
 }

@@ -8,8 +8,11 @@ namespace NMTTranscoderLib
 {
     internal class NMTranscoderItem : INMTranscoderItemConfigurator, INMTranscoderOptions,
         INMTranscoderOptionSetOutputFileName, INMTranscoderOptionUseItem, INMMetaInformation,
-        INMTranscoderOptionRange
+        INMTranscoderOptionRange, INMTranscoderConfiguratorSourceFile
     {
+        internal const string SourceFileConfigurator = "NMT.Configurator.Source.File";
+        internal const string ItemTypeKey = "NMT.MetaData.Item.Type";
+
         internal const string UseItemOption = "NMT.Option.UseItem..{CC15DC07-B626-4ee8-892C-9B5819C304DA}";
         internal const string OutputFileNameOption = "NMT.Option.SetOutputFileName..{9A3EF1F8-2EE8-4217-A8F4-DF89A4F4D26A}";
         internal const string RangeOption = "NMT.Option.Range..{90A21290-3F23-4786-A246-3D4C8E64AB30}";
@@ -124,6 +127,52 @@ namespace NMTTranscoderLib
             }
             RangeStart = start;
             RangeEnd = end;
+        }
+
+        /// <summary>
+        /// Only the file source is known here: a video DVD has no stand-in drive.
+        /// </summary>
+        public object GetSourceConfigurator(string configuratorId)
+        {
+            return configuratorId == SourceFileConfigurator ? this : null;
+        }
+
+        /// <summary>
+        /// The file becomes a child item; its streams are its children, as far as the file tells
+        /// them: a RIFF/WAVE file has one audio stream, any other file one video and one audio stream.
+        /// </summary>
+        public void AddSourceFile(string path)
+        {
+            var file = new NMTranscoderItem("File" + _children.Count, path);
+            bool isWave = false;
+            if (System.IO.File.Exists(path))
+            {
+                using (var stream = System.IO.File.OpenRead(path))
+                {
+                    var header = new byte[12];
+                    isWave = stream.Read(header, 0, 12) == 12 && System.Text.Encoding.ASCII.GetString(header, 0, 4) == "RIFF"
+                             && System.Text.Encoding.ASCII.GetString(header, 8, 4) == "WAVE";
+                }
+            }
+            if (!isWave)
+            {
+                file.AddStream("VIDEO");
+            }
+            file.AddStream("AUDIO");
+            _children.Add(file);
+        }
+
+        public void SetSourcePath(string path)
+        {
+            _children.Clear();
+            AddSourceFile(path);
+        }
+
+        private void AddStream(string type)
+        {
+            var stream = new NMTranscoderItem(Id + ".Stream" + _children.Count, null);
+            stream.MetaInformation[ItemTypeKey] = type;
+            _children.Add(stream);
         }
 
         public INMMetaInformation GetItemMetaInformation()

@@ -2,7 +2,7 @@ using System;
 
 namespace Ellemex.Recode.CommonContracts
 {
-    public interface IDvdMediaSource
+    public interface IDvdMediaSource : IMediaSource
     {
     }
 }

@@ -348,7 +348,7 @@ namespace Ellemex.Recode.Encoding
 
             // Print message box if user job is set 
             if (Locator.Instance.MasterVM.JobStack != null &&
-                Locator.Instance.MasterVM.JobStack.CurrentMode == JobMode.User &&
+                Locator.Instance.MasterVM.JobStack.CurrentMode != JobStackMode.Terminating &&
                 unsupportedAudioIds.Length > 0
                 && !RecodeMessageBox.ShowOkCancel(StringLoader.Load("idsAbortWithUnknownAudio")
                                           .Replace("[FILE_NAME]",SourcePath)

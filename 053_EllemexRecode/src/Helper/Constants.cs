@@ -75,6 +75,7 @@ namespace Ellemex.Recode.Helper
         public static class Configurator
         {
             public const string SourceDvd = "NMT.Configurator.Source.VideoDvd..{CF02FBBE-4D0C-49D1-B0F6-63B54D4CA390}";
+            public const string SourceFile = "NMT.Configurator.Source.File";
         }
 
         public static class TranscoderID

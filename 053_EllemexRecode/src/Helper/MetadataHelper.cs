@@ -1,14 +1,135 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using Ellemex.Framework.SmmBasics;
+using Ellemex.Framework.SmmContracts;
 using NMTTranscoderLib;
 
 namespace Ellemex.Recode.Helper
 {
     /// <summary>
-    /// Reads an item's meta information from the transcoder as text or numbers.
+    /// Reads an item's meta information from the transcoder as text or numbers, and a file's
+    /// metadata: its streams and their properties.
     /// </summary>
     public static class MetadataHelper
     {
+        /// <summary>
+        /// The groups of properties a file's metadata is read with.
+        /// </summary>
+        public enum PropertySets
+        {
+            All
+        }
+
+        private static readonly Dictionary<string, IObjectMetadata> _storedMetaData = new Dictionary<string, IObjectMetadata>(StringComparer.InvariantCultureIgnoreCase);
+
+        /// <summary>
+        /// The metadata of a file: the metadata stored for it when there is some, else what can be
+        /// read from the file itself. A RIFF/WAVE file has one PCM audio stream (channels, sampling
+        /// rate, bits per sample from its format chunk); any other file is taken as one video and
+        /// one audio stream whose codecs are unknown. Null when the file does not exist. There is
+        /// no thumbnail.
+        /// </summary>
+        public static IObjectMetadata GetFileMetaDataAndThumbnail(string path, PropertySets propertySets, out System.Drawing.Bitmap thumbnail)
+        {
+            thumbnail = null;
+            IObjectMetadata stored;
+            lock (_storedMetaData)
+            {
+                if (path != null && _storedMetaData.TryGetValue(path, out stored))
+                {
+                    return stored;
+                }
+            }
+            if (string.IsNullOrEmpty(path) || !File.Exists(path))
+            {
+                return null;
+            }
+            var metaData = new ObjectMetadata();
+            metaData.GeneralMetadata.SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.Title), Path.GetFileNameWithoutExtension(path));
+            if (!ReadWave(path, metaData))
+            {
+                metaData.AddStream().SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.ObjectMetadataStreamType), "VIDEO");
+                metaData.AddStream().SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.ObjectMetadataStreamType), "AUDIO");
+            }
+            return metaData;
+        }
+
+        /// <summary>
+        /// Keeps the metadata of a source for a file made from it; later reads of the file give it.
+        /// </summary>
+        public static void StoreFileMetaData(string path, IObjectMetadata metaData)
+        {
+            if (string.IsNullOrEmpty(path) || metaData == null)
+            {
+                return;
+            }
+            lock (_storedMetaData)
+            {
+                _storedMetaData[path] = metaData;
+            }
+        }
+
+        private static bool ReadWave(string path, ObjectMetadata metaData)
+        {
+            using (var reader = new BinaryReader(File.OpenRead(path)))
+            {
+                if (reader.BaseStream.Length < 12 || new string(reader.ReadChars(4)) != "RIFF")
+                {
+                    return false;
+                }
+                reader.ReadInt32();
+                if (new string(reader.ReadChars(4)) != "WAVE")
+                {
+                    return false;
+                }
+                int channels = 0, samplingRate = 0, bitsPerSample = 0;
+                long dataSize = -1;
+                while (reader.BaseStream.Length - reader.BaseStream.Position >= 8)
+                {
+                    string chunk = new string(reader.ReadChars(4));
+                    long size = reader.ReadUInt32();
+                    long next = reader.BaseStream.Position + size + (size & 1);
+                    if (chunk == "fmt " && size >= 16)
+                    {
+                        reader.ReadInt16();
+                        channels = reader.ReadInt16();
+                        samplingRate = reader.ReadInt32();
+                        reader.ReadInt32();
+                        reader.ReadInt16();
+                        bitsPerSample = reader.ReadInt16();
+                    }
+                    else if (chunk == "data")
+                    {
+                        dataSize = Math.Min(size, reader.BaseStream.Length - reader.BaseStream.Position);
+                    }
+                    if (next > reader.BaseStream.Length)
+                    {
+                        break;
+                    }
+                    reader.BaseStream.Position = next;
+                }
+                if (channels <= 0 || samplingRate <= 0 || bitsPerSample <= 0)
+                {
+                    return false;
+                }
+                var stream = metaData.AddStream();
+                stream.SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.ObjectMetadataStreamType), "AUDIO");
+                stream.SetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.AudioMetadataBitsPerSample), bitsPerSample);
+                stream.SetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.AudioChannelCount), channels);
+                stream.SetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.SamplingRate), samplingRate);
+                if (dataSize >= 0)
+                {
+                    // Duration in 100 ns units: bytes / (bytes per second).
+                    long duration = (long)(dataSize * 10000000.0 / (samplingRate * channels * (bitsPerSample / 8.0)));
+                    stream.SetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.Duration), duration);
+                    metaData.GeneralMetadata.SetDouble(PropertyKeyFactory.Create(PredefinedPropertyKey.Duration), duration);
+                }
+                return true;
+            }
+        }
+
         public static string GetMetaInfoStringValue(this INMTranscoderItemConfigurator configurator, string key)
         {
             return Convert.ToString(configurator.GetItemMetaInformation().GetValue(key), CultureInfo.InvariantCulture);

@@ -155,6 +155,22 @@ namespace Ellemex.Recode.Helper
         }
 
         /// <summary>
+        /// Adds a file to the files the transcoder reads.
+        /// </summary>
+        public static void AddSourceFile(INMTranscoder transcoder, string path)
+        {
+            ((INMTranscoderConfiguratorSourceFile)transcoder.GetTranscoderSource().GetSourceConfigurator(Constants.Configurator.SourceFile)).AddSourceFile(path);
+        }
+
+        /// <summary>
+        /// Makes the file or folder the transcoder's only source.
+        /// </summary>
+        public static void SetSourcePath(INMTranscoder transcoder, string path)
+        {
+            ((INMTranscoderConfiguratorSourceFile)transcoder.GetTranscoderSource().GetSourceConfigurator(Constants.Configurator.SourceFile)).SetSourcePath(path);
+        }
+
+        /// <summary>
         /// Returns null when creating either the factory or the profile throws.
         /// </summary>
         public static INMTranscoderProfileGeneric CreateProfileNG(string type)

@@ -9,9 +9,10 @@ namespace Ellemex.Recode.ViewModels
     /// </summary>
     public class RipDvdJobVM : MediaContentJobVM
     {
-        public RipDvdJobVM(RecodeJob job)
+        public RipDvdJobVM(RecodeJob job, RecodeJobType jobType = RecodeJobType.DiscRippingJob)
             : base(job)
         {
+            JobType = jobType;
         }
 
         public override MasterPlaybackVM PlaybackVM

@@ -15,8 +15,6 @@ namespace Ellemex.Recode.ViewModels
             JobType = jobType;
         }
 
-        public RecodeJobType JobType { get; private set; }
-
         public override MasterPlaybackVM PlaybackVM
         {
             get { return Locator.Instance.VideoPlaybackVM; }
