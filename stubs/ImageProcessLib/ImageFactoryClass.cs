@@ -7,13 +7,32 @@ using System.Runtime.InteropServices.ComTypes;
 
 namespace ImageProcessLib
 {
-    public class ImageFactoryClass : INMImageFactory2
+    public class ImageFactoryClass : INMImageFactory2, INMImageFactory, INMImageProcessingConfig
     {
+        public int BehaviorFlags { get; set; }
+
+        public long MaxImageResolutionForFullProcessing { get; set; }
+
+        /// <summary>The software name written into exported images.</summary>
+        public string SoftwareMetadata { get; private set; }
+
+        public void SetSoftwareMetadata(string software)
+        {
+            SoftwareMetadata = software;
+        }
+
         public void OpenImage(string path, IStream stream, int flags, out int errorId, out INMImageManager imageManager)
         {
             byte[] data = stream != null ? ReadAll(stream) : File.ReadAllBytes(path);
             imageManager = new ImageManagerClass(new MemoryStream(data));
             errorId = 0;
+        }
+
+        public INMImageManager OpenJPEGImage(IStream stream, bool readMetadata)
+        {
+            if (stream == null)
+                throw new ArgumentNullException("stream");
+            return new ImageManagerClass(new MemoryStream(ReadAll(stream)));
         }
 
         internal static byte[] ReadAll(IStream stream)

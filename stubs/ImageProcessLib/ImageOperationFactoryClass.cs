@@ -4,7 +4,7 @@ using System;
 
 namespace ImageProcessLib
 {
-    public class ImageOperationFactoryClass : ImageOperationFactory
+    public class ImageOperationFactoryClass : ImageOperationFactory, INMImageOperationFactory
     {
         public object CreateOperation(string operationId)
         {
@@ -17,6 +17,14 @@ namespace ImageProcessLib
                 return new OrientationOperation();
             if (operationId.StartsWith("Image.Operation.Rotate.Flip.", StringComparison.Ordinal))
                 return new RotateFlipOperation();
+            if (operationId.StartsWith("Image.Operation.Crop.Extend.", StringComparison.Ordinal))
+                return new CropExtendOperation();
+            if (operationId.StartsWith("Image.Operation.Crop.", StringComparison.Ordinal))
+                return new CropOperation();
+            if (operationId.StartsWith("Image.Operation.Combination.", StringComparison.Ordinal))
+                return new CombinationOperation();
+            if (operationId.StartsWith("Image.Operation.Selection.", StringComparison.Ordinal))
+                return new SelectionOperation();
 
             throw new ArgumentException("Unknown image operation: " + operationId, "operationId");
         }

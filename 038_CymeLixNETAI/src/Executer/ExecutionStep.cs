@@ -29,5 +29,9 @@ namespace CymeLix.NET.AI.Executer
         /// All steps have completed.
         /// </summary>
         Completed,
+
+        // The names the photo editor (065) reads the same steps by.
+        Uploading = Upload,
+        Downloading = Download,
     }
 }

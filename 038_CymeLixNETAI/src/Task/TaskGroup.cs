@@ -24,5 +24,13 @@ namespace CymeLix.NET.AI.Task
         /// Audio-to-subtitle tasks.
         /// </summary>
         Subtitle,
+
+        // The names the photo editor (065) groups its AI tasks by: the same groups.
+        Enhance = General,
+        IMAGE_DENOISE = General,
+        Editing = RemoveBackground,
+        BG_REMOVAL = RemoveBackground,
+        Repair = Restoration,
+        IMAGE_FIX = Restoration,
     }
 }

@@ -18,6 +18,7 @@ using CalmeVan.Resources;
 using CalmeVan.ToolControl;
 using CalmeVan.UIControl;
 using CalmeVan.ViewModel;
+using CalmeVan.MKL;
 using AlmeLin;
 using System;
 using System.ComponentModel;

@@ -31,6 +31,12 @@ namespace CalmeVan.ViewModels
             this.NewValue = newValue;
             this.LayerIndex = layerIndex;
         }
+
+        // Callers that record a change before it is made give the old value alone.
+        public UndoProperty(UndoType type, string propertyName, object oldValue)
+            : this(type, propertyName, oldValue, null)
+        {
+        }
     }
 
     /// <summary>

@@ -1,0 +1,11 @@
+using System;
+
+namespace CalmeVan.DTTextEdit
+{
+    /// <summary>
+    /// Raised by a DTTextBox whenever its text changes.
+    /// </summary>
+    public class DocumentUpdateEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace CalmeVan.DTTextEdit
+{
+    public delegate void DocumentUpdateEventHandler(object sender, DocumentUpdateEventArgs e);
+}
