@@ -20,7 +20,7 @@ namespace BIUCore
         private readonly JobLoader loader = new JobLoader();
         private readonly string jobsFolder;
         private readonly List<Job> jobs = new List<Job>();
-        private readonly Dictionary<Job, RestoreRunner> runners = new Dictionary<Job, RestoreRunner>();
+        private readonly Dictionary<Job, IJobRunner> runners = new Dictionary<Job, IJobRunner>();
         private readonly List<Job> queuedJobs = new List<Job>();
 
         public UIJobManager(string jobsFolder)
@@ -45,10 +45,69 @@ namespace BIUCore
             get { lock (jobs) return jobs.Where(j => j.Type == JobType.Mobile).ToList(); }
         }
 
-        /// <summary>The backup job the program keeps by itself (the automatic one); null when there is none.</summary>
+        /// <summary>
+        /// The default backup job: the one the user set (its id stored in the jobs folder's
+        /// DefaultJob file), else the one the program keeps by itself (the automatic one); null
+        /// when there is none.
+        /// </summary>
         public BackupJob DefaultBackupJob
         {
-            get { lock (jobs) return jobs.OfType<BackupJob>().FirstOrDefault(j => j.Type == JobType.LiveAutomation); }
+            get
+            {
+                string id = null;
+                string path = Path.Combine(jobsFolder, DefaultJobFileName);
+                if (File.Exists(path))
+                    id = File.ReadAllText(path).Trim();
+                lock (jobs)
+                {
+                    return jobs.OfType<BackupJob>().FirstOrDefault(j => string.Equals(j.JobID, id, StringComparison.OrdinalIgnoreCase))
+                        ?? jobs.OfType<BackupJob>().FirstOrDefault(j => j.Type == JobType.LiveAutomation);
+                }
+            }
+        }
+
+        private const string DefaultJobFileName = "DefaultJob";
+
+        /// <summary>Makes the job the default backup job; null leaves none set by the user.</summary>
+        public void SetDefaultBackupJob(BackupJob job)
+        {
+            string path = Path.Combine(jobsFolder, DefaultJobFileName);
+            if (job == null)
+            {
+                if (File.Exists(path))
+                    File.Delete(path);
+                return;
+            }
+            Directory.CreateDirectory(jobsFolder);
+            File.WriteAllText(path, job.JobID);
+        }
+
+        /// <summary>Deletes the backup jobs to the WebDAV service's account of this user at this server.</summary>
+        public void DeleteAllWebDavOnlineJobs(OnlineTarget target, string host, string userName)
+        {
+            foreach (BackupJob job in BackupJobList.Where(j => j.ExtendJobTarget != null && j.ExtendJobTarget.OnlineTarget == target &&
+                j.ExtendJobTarget.OnlineServiceInfo != null &&
+                string.Equals(j.ExtendJobTarget.OnlineServiceInfo.Host, host, StringComparison.OrdinalIgnoreCase) &&
+                string.Equals(j.ExtendJobTarget.OnlineServiceInfo.UserName, userName, StringComparison.OrdinalIgnoreCase)))
+            {
+                ForceStop(job);
+                DeleteJob(job, true);
+            }
+        }
+
+        /// <summary>
+        /// Deletes the backup jobs to the service's account of this e-mail. A job that runs now is
+        /// stopped and deleted when stopRunning is set, else it is kept.
+        /// </summary>
+        public void DeleteAllOnlineJobs(OnlineTarget target, string email, bool stopRunning = true)
+        {
+            foreach (BackupJob job in BackupJobList.Where(j => j.ExtendJobTarget != null && j.ExtendJobTarget.OnlineTarget == target &&
+                j.Option != null && string.Equals(j.Option.OnlineUserEmail, email, StringComparison.OrdinalIgnoreCase)))
+            {
+                if (stopRunning)
+                    ForceStop(job);
+                DeleteJob(job, stopRunning);
+            }
         }
 
         /// <summary>Raised when a job is added to the list or removed from it.</summary>
@@ -149,12 +208,17 @@ namespace BIUCore
             return DeleteJob(job);
         }
 
-        /// <summary>Removes the job and its settings file; a job that runs is not deleted.</summary>
         private ErrorCode DeleteJob(Job job)
+        {
+            return DeleteJob(job, false);
+        }
+
+        /// <summary>Removes the job and its settings file; a job that runs is not deleted unless asked.</summary>
+        private ErrorCode DeleteJob(Job job, bool evenRunning)
         {
             if (job == null)
                 return ErrorCode.E_FAIL;
-            if (RunningJob != null && string.Equals(RunningJob.JobID, job.JobID, StringComparison.OrdinalIgnoreCase))
+            if (!evenRunning && RunningJob != null && string.Equals(RunningJob.JobID, job.JobID, StringComparison.OrdinalIgnoreCase))
                 return ErrorCode.E_FAIL;
             lock (jobs)
                 jobs.RemoveAll(j => string.Equals(j.JobID, job.JobID, StringComparison.OrdinalIgnoreCase));
@@ -237,7 +301,9 @@ namespace BIUCore
             if (job == null)
                 throw new ArgumentNullException("job");
             var restoreJob = job as RestoreJob;
-            RestoreRunner runner = restoreJob != null ? new RestoreRunner(restoreJob) : null;
+            var backupJob = job as BackupJob;
+            IJobRunner runner = restoreJob != null ? new RestoreRunner(restoreJob)
+                : BackupRunner.CanRun(backupJob) ? new BackupRunner(backupJob) : (IJobRunner)null;
             lock (runners)
                 runners[job] = runner;
             var thread = new Thread(() =>
@@ -283,7 +349,7 @@ namespace BIUCore
         /// <summary>Stops the job's run if it runs, then calls the callback.</summary>
         public void ForceStop(Job job, Action callback)
         {
-            RestoreRunner runner;
+            IJobRunner runner;
             lock (runners)
                 runners.TryGetValue(job, out runner);
             if (runner != null)

@@ -110,7 +110,7 @@ namespace BackItUp.Modules.Backup
                         ContextOperationLevelTwo,
                         ContextOperationLevelThree,
                         ContextOperationLevelFour,
-                        ContextScreen);
+                        ContextScreen, ContextError);
                 }
             }
         }
@@ -743,7 +743,7 @@ namespace BackItUp.Modules.Backup
             {
                 FileStat.Dispose();
                 Logger?.Debug("BackupNaviInfo is NULL, go to home page");
-                ViewController.Instance.GotoHomeView();
+                ViewController.Instance.GotoHomeView(null);
                 return;
             }
 
@@ -758,7 +758,7 @@ namespace BackItUp.Modules.Backup
             {
                 FileStat.Dispose();
                 //edit backup job, go back to home page
-                ViewController.Instance.GotoHomeView();
+                ViewController.Instance.GotoHomeView(null);
                 return;
             }
 
@@ -804,7 +804,7 @@ namespace BackItUp.Modules.Backup
                 if (paths.IsNullOrEmpty())
                 {
                     TaskDialogHelper.ShowTaskDialog("Ellemex BackItUp", ResourceProvider.LoadString("IDS_FILES_SEL_ERR"),
-                        ResourceProvider.LoadString("IDS_OK")
+                        ResourceProvider.LoadString("IDS_OK"), null, null
                         );
 
                     return;

@@ -540,20 +540,20 @@ namespace BackItUp.Modules.Backup
                         if (job != null && job.JobTarget == JobTarget.OnlineStorage)
                         {
                             AnalyticsHelper.TrackEvent("FileBackupJob",
-                                AnalyticsHelper.Events.GetSelectOnlineStorageCopyJob(job.ExtendJobTarget.OnlineTarget.OnlineTargetToGAEventName()));
+                                AnalyticsHelper.Events.GetSelectOnlineStorageCopyJob(OnlineStorageUtility.OnlineTargetToGAEventName(job.ExtendJobTarget.OnlineTarget)));
                         }
                     }
                     break;
 
                 case JobTask.JobTaskType.Sync:
-                    ViewController.Instance.GotoSyncFolderSelectView();
+                    ViewController.Instance.GotoSyncFolderSelectView(null);
                     break;
             }
         }
 
         private void OnGoBack(object obj)
         {
-            ViewController.Instance.GotoHomeView();
+            ViewController.Instance.GotoHomeView(null);
         }
 
         private void OnOpenDetails(object obj)

@@ -416,7 +416,7 @@ namespace BackItUp.Modules.Backup
 			isKeepBackups = true;
 			if(dialogFlag != 0 && !needShowCheckBox)
 			{
-				actionResult = BackItUp.Theme.TaskDialogHelper.ShowTaskDialog(title, message, btnNameYes, btnNameNo, string.Empty, verifyBtnTag, true, ref isKeepBackups);
+				actionResult = BackItUp.Theme.TaskDialogHelper.ShowTaskDialog(title, message, btnNameYes, btnNameNo, string.Empty, verifyBtnTag, true, out isKeepBackups);
 			}
 			else
 			{

@@ -23,6 +23,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
+using Utilities;
 using Utilities.Common;
 
 namespace BackItUp.Modules.Backup
@@ -621,7 +622,7 @@ namespace BackItUp.Modules.Backup
             // dialog returns exactly true. Closing the dialog gives a non-true result and cancels.
             var r = TaskDialogHelper.ShowTaskDialog(title, message,
                 trueButton,
-                falseButton);
+                falseButton, null);
             if (true != r)
             {
                 return;

@@ -26,6 +26,19 @@ namespace BIUCore.Cloud
             get { lock (cloudList) return cloudList.ToList(); }
         }
 
+        /// <summary>Drops the account from the list and tells the listeners.</summary>
+        public void RemoveCloud(IMyCloud cloud)
+        {
+            if (cloud == null)
+                return;
+            bool removed;
+            lock (cloudList)
+                removed = cloudList.Remove(cloud);
+            var handler = CloudListChanged;
+            if (removed && handler != null)
+                handler(this, new CloudManagerListChangedEventArgs(CloudManagerListChangedEventArgs.ListChangedType.Deleted, cloud));
+        }
+
         /// <summary>The account with this e-mail at the target's service; null when it is not signed in here.</summary>
         public IMyCloud FindCloudByEmail(OnlineTarget target, string email)
         {

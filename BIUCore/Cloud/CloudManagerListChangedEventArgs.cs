@@ -10,7 +10,8 @@ namespace BIUCore.Cloud
         public enum ListChangedType
         {
             Added,
-            Deleted
+            Deleted,
+            DELETE = Deleted
         }
 
         public CloudManagerListChangedEventArgs(ListChangedType type, ICloud cloud)
@@ -22,5 +23,17 @@ namespace BIUCore.Cloud
         public ListChangedType Type { get; private set; }
 
         public ICloud Cloud { get; private set; }
+
+        /// <summary>The service of the account.</summary>
+        public BackItUp.OnlineService.CloudStorageProvider Provider
+        {
+            get { return Cloud == null ? BackItUp.OnlineService.CloudStorageProvider.Unknown : Cloud.CloudProvider; }
+        }
+
+        /// <summary>The account's e-mail (its identification at the service).</summary>
+        public string Email
+        {
+            get { return Cloud == null ? null : Cloud.GetAccountIdentification(false); }
+        }
     }
 }

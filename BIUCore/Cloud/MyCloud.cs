@@ -10,6 +10,20 @@ namespace BIUCore.Cloud
     /// </summary>
     public class MyCloud : IMyCloud
     {
+        private readonly CloudStorageProvider provider = CloudStorageProvider.Unknown;
+
+        public MyCloud()
+        {
+        }
+
+        /// <summary>An account at the provider's service, for the e-mail given (none when empty).</summary>
+        public MyCloud(CloudStorageProvider provider, string email)
+        {
+            this.provider = provider;
+            if (!string.IsNullOrEmpty(email))
+                CachedUser = new CloudUser { Email = email };
+        }
+
         public event CloudNotifyEventHandler Notify;
 
         public bool IsSignedIn
@@ -70,7 +84,7 @@ namespace BIUCore.Cloud
 
         public CloudStorageProvider CloudProvider
         {
-            get { return CloudStorageProvider.Unknown; }
+            get { return provider; }
         }
 
         public string GetEmail()

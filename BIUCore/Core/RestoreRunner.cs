@@ -15,7 +15,7 @@ namespace BIUCore.Core
     /// (keeping their stored paths below it) or, where TargetPath is empty, back to their original
     /// paths, and reports the counts, sizes, current item and progress on the job's status.
     /// </summary>
-    internal class RestoreRunner
+    internal class RestoreRunner : IJobRunner
     {
         private readonly RestoreJob job;
         private volatile bool stopped;

@@ -14,6 +14,7 @@ namespace BIUCore.Error
         None = E_SUCCESS,
         ERR_OK = E_SUCCESS,
         Success = E_SUCCESS,
+        ERR_SUCCESS = E_SUCCESS,
         JobInstall,
         ERR_USER_ABORT,
         Cancelled = ERR_USER_ABORT,
@@ -29,6 +30,7 @@ namespace BIUCore.Error
         E_CatalogLoad_BadFormat,
         Backup_Tape_CatalogLoad_NotSupport,
         PartialSuccess,
+        NetworkNotConnected,
         E_FAIL
     }
 }

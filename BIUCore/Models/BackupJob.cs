@@ -86,6 +86,93 @@ namespace BIUCore.Models
             return false;
         }
 
+        /// <summary>The volume the job's target path lies on (its serial number), as it was last seen.</summary>
+        public BackupSource TargetPathInfo { get; set; }
+
+        /// <summary>
+        /// Whether the job keeps its backups as versions (a snapshot of its sources), rather than as
+        /// a plain copy of the files.
+        /// </summary>
+        [XmlIgnore]
+        public bool IsSnapshotBackup
+        {
+            get { return ExtendJobTarget == null || !ExtendJobTarget.IsCopyBackup; }
+        }
+
+        /// <summary>The account data of the job's online target; null when it has none.</summary>
+        public OnlineServiceInfo GetOnlineServiceInfo()
+        {
+            return ExtendJobTarget == null ? null : ExtendJobTarget.OnlineServiceInfo;
+        }
+
+        /// <summary>A copy of the job that shares nothing with it.</summary>
+        public BackupJob DeepCopy()
+        {
+            return Utilities.Common.Utility.DeepCopy(this);
+        }
+
+        /// <summary>The job's settings as lines of text for the log (no password).</summary>
+        public string GetInformation()
+        {
+            var text = new System.Text.StringBuilder();
+            text.AppendLine("JobID: " + JobID);
+            text.AppendLine("JobName: " + JobName);
+            text.AppendLine("Type: " + Type);
+            text.AppendLine("JobTarget: " + JobTarget);
+            text.AppendLine("TargetPath: " + TargetPath);
+            if (JobScheduleOption != null)
+                text.AppendLine("Schedule: " + JobScheduleOption.ScheduleType);
+            if (Option != null)
+                text.AppendLine("CompressLevel: " + Option.CompressLevel + ", IsArchive: " + Option.IsArchive + ", IsNeedPassword: " + Option.IsNeedPassword);
+            if (SourceList != null)
+            {
+                foreach (BackupSource source in SourceList)
+                    text.AppendLine("Source: " + source.SourcePath);
+            }
+            return text.ToString();
+        }
+
+        /// <summary>The serial number of the listed disk (by lower-cased drive root) that the path lies on; null when none.</summary>
+        private static string GetVolumeSerialNumber(string path, Dictionary<string, Dictionary<string, string>> disks)
+        {
+            if (string.IsNullOrEmpty(path) || disks == null)
+                return null;
+            string root;
+            try
+            {
+                root = (Path.GetPathRoot(path) ?? string.Empty).ToLowerInvariant();
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
+            Dictionary<string, string> disk;
+            string serial;
+            if (!disks.TryGetValue(root, out disk) || !disk.TryGetValue(DeviceManage.Helper.LogicalDiskHelper.PROPERTY_VOLUMESERIALNUMBER, out serial))
+                return null;
+            return serial;
+        }
+
+        /// <summary>Notes for each source the volume it lies on, from the system's disks.</summary>
+        public static void FillSourceFileLogicalDiskInfo(BackupJob job, Dictionary<string, Dictionary<string, string>> disks)
+        {
+            if (job == null || job.SourceList == null)
+                return;
+            foreach (BackupSource source in job.SourceList)
+                source.SerialNumber = GetVolumeSerialNumber(source.SourcePath, disks);
+        }
+
+        /// <summary>Notes the volume of the job's target path from the system's disks; a path on no listed disk leaves it unset.</summary>
+        public static void FillTargetPathLogicalDiskInfo(BackupJob job, Dictionary<string, Dictionary<string, string>> disks)
+        {
+            if (job == null)
+                return;
+            string serial = GetVolumeSerialNumber(job.TargetPath, disks);
+            if (serial == null)
+                return;
+            job.TargetPathInfo = new BackupSource { SourcePath = job.TargetPath, SerialNumber = serial };
+        }
+
         public BackupOption Option { get; set; }
 
         public List<BackupSource> SourceList { get; set; }

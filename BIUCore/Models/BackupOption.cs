@@ -15,6 +15,9 @@ namespace BIUCore.Models
         public string OnlineUserEmail { get; set; }
 
         /// <summary>The compression the user chose; UNSPECIFIED until the user chooses.</summary>
-        public CompressLevel UICompressLevel { get; set; }
+        public CompressLevel? UICompressLevel { get; set; } = CompressLevel.UNSPECIFIED;
+
+        /// <summary>Whether the backup is written as an archive (compressed or encrypted) rather than as plain files.</summary>
+        public bool IsArchive { get; set; }
     }
 }

@@ -6,5 +6,11 @@ namespace BIUCore.Models
     public class BackupSource
     {
         public string SourcePath { get; set; }
+
+        /// <summary>The serial number of the volume the path lies on, as it was last seen.</summary>
+        public string SerialNumber { get; set; }
+
+        /// <summary>The kinds of files taken from the path.</summary>
+        public MediaType SourceFilter { get; set; }
     }
 }

@@ -25,6 +25,7 @@ namespace BIUCore.Models
         private int burningPhaseProgress;
         private long indexedFiles;
         private bool isIndexing;
+        private long remainingTime;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -122,6 +123,13 @@ namespace BIUCore.Models
         {
             get { return isIndexing; }
             set { isIndexing = value; OnPropertyChanged("IsIndexing"); }
+        }
+
+        /// <summary>The seconds the run is expected to take still, from its pace so far.</summary>
+        public long RemainingTime
+        {
+            get { return remainingTime; }
+            set { remainingTime = value; OnPropertyChanged("RemainingTime"); }
         }
 
         /// <summary>When the remaining time shown was last renewed, and the text shown then.</summary>

@@ -55,6 +55,7 @@ namespace BIUCore.Models
         Target_ExternalHardDisk,
         Target_Network,
         Target_WeOnline,
-        Target_Disc
+        Target_Disc,
+        TOCLOUD = Cloud
     }
 }

@@ -6,6 +6,8 @@ namespace BIUCore.Models
     public enum MonthlyMode
     {
         NthDayOfMonth,
-        NthWeekOfMonth
+        NthWeekOfMonth,
+        DAY_OF_MONTH = NthDayOfMonth,
+        DAY_OF_WEEK = NthWeekOfMonth
     }
 }

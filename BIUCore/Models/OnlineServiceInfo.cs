@@ -23,6 +23,19 @@ namespace BIUCore.Models
 
         public string WebDavCustomTypeName { get; set; }
 
+        /// <summary>Forgets the account data.</summary>
+        public void Clear()
+        {
+            UserName = null;
+            Host = null;
+            Password = null;
+            RootDirectory = null;
+            BaseAddressAbsoluteUri = null;
+            UsedSpace = 0;
+            TotalSpace = 0;
+            WebDavCustomTypeName = null;
+        }
+
         /// <summary>The kind of WebDAV server by its stored name; null when the name is none of them.</summary>
         public WebDavCustomType? ToWebDavCustomTypeEnum()
         {

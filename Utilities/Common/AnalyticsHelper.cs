@@ -36,6 +36,21 @@ namespace Utilities.Common
             LogHelper.DefaultLogger.DebugFormat("Analytics event {0}/{1}", category, action);
         }
 
+        /// <summary>The actions of the events, by what they report.</summary>
+        public static class Events
+        {
+            /// <summary>A copy job to the named online storage was chosen.</summary>
+            public static string GetSelectOnlineStorageCopyJob(string onlineStorageName)
+            {
+                return "Select " + onlineStorageName + " Copy Job";
+            }
+        }
+
+        public static void TrackEvent(string category, string action, string label)
+        {
+            LogHelper.DefaultLogger.DebugFormat("Analytics event {0}/{1}/{2}", category, action, label);
+        }
+
         public static void TrackEvent(string category, string action, string label, int value)
         {
             LogHelper.DefaultLogger.DebugFormat("Analytics event {0}/{1}/{2}: {3}", category, action, label, value);

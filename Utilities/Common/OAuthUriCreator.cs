@@ -18,6 +18,12 @@ namespace Utilities.Common
                 "&redirect_uri=" + Uri.EscapeDataString(redirectUri) + "&client_id=" + Uri.EscapeDataString(clientId);
         }
 
+        /// <summary>The Google request with a state value that the redirect must carry back.</summary>
+        public static string CreateGoogleOAuthUri(string authUri, string redirectUri, string clientId, string state)
+        {
+            return CreateGoogleOAuthUri(authUri, redirectUri, clientId) + "&state=" + Uri.EscapeDataString(state);
+        }
+
         public static string CreateAmazonOAuthUri(string redirectUri, string clientId)
         {
             return AmazonAuthUri + "?client_id=" + Uri.EscapeDataString(clientId) + "&scope=" + Uri.EscapeDataString("clouddrive:read_all clouddrive:write") +

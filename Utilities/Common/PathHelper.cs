@@ -39,6 +39,12 @@ namespace Utilities.Common
             return sub.Length > parent.Length && sub.StartsWith(parent, StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>Whether the path is a folder that exists (not a file).</summary>
+        public static bool IsDirectoryPath(string path)
+        {
+            return !string.IsNullOrEmpty(path) && Directory.Exists(path);
+        }
+
         private static string Normalize(string dir)
         {
             return dir.Replace(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar).Replace('\\', Path.DirectorySeparatorChar)

@@ -176,6 +176,7 @@ namespace BackItUp.Infrastructure.CommonUtility
 		{
 			//the process is OK
 			ErrorOK = 0,
+			NoError = ErrorOK,
 
 			// the user cancels login
 			ErrorCancel = 1,

@@ -11,7 +11,8 @@ namespace BackItUp.Infrastructure.Models
 			OK,
 			Cancelled,
 			Yes,
-			No
+			No,
+			Cancel = Cancelled
 		}
 	}
 }

@@ -13,6 +13,7 @@ namespace BackItUp.Infrastructure.Models
             OK,
             SpaceNotSufficient,
             QuotaLimit = SpaceNotSufficient,
+            ONLINESTORAGE = SpaceNotSufficient,
         }
         public enum JobCreator
         {
@@ -25,6 +26,7 @@ namespace BackItUp.Infrastructure.Models
             Syncronizer = Sync,
             Schedule = Sync,
             NEW = Backup,
+            NEW_JOB = Backup,
             FileBackup = Backup,
             NBIU = Backup,
         }

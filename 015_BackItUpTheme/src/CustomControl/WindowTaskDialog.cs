@@ -59,6 +59,12 @@ namespace BackItUp.Theme.CustomControl
         public TaskDialogButton PressedButtonId { get; private set; }
 
         /// <summary>Shows the dialog; isHandleCloseButton tells afterwards whether it was closed without a button.</summary>
+        /// <summary>Closes the dialog (from any thread) with no button pressed.</summary>
+        public void CloseDialog()
+        {
+            Dispatcher.Invoke(new System.Action(Close));
+        }
+
         public bool? ShowDialogHandleCloseButton(ref bool? isHandleCloseButton)
         {
             bool? result = ShowDialog();

@@ -91,7 +91,7 @@ namespace BackItUp.Modules.Backup.Controls
         /// </summary>
         private void CancelBackupProgress(Job job)
         {
-            var ellemexGuideOperation = CommonUtility.JobUtility.JobTypeToEllemexGuideCancelOperation(job.Type);
+            var ellemexGuideOperation = BackItUp.Infrastructure.CommonUtility.JobUtility.JobTypeToEllemexGuideCancelOperation(job.Type);
             // The tracking event is built from the job type before the stop is requested, then
             // sent from the callback that ForceStop is given.
             EllemexGuideTracking ellemexGuideTracking = new EllemexGuideTracking(ellemexGuideOperation.Item1, ellemexGuideOperation.Item2, ellemexGuideOperation.Item3, ellemexGuideOperation.Item4, 0, 0, string.Empty, string.Empty);

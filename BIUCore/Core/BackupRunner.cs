@@ -1,0 +1,155 @@
+// Stands in for the native backup engine's backup to a folder. The stand-in engine writes a backup
+// set in the layout RestoreRunner reads: the files uncompressed in the set's data folder
+// <TargetPath>\<JobName>, each under its original path with the drive colon and leading separators
+// dropped (C:\Docs\a.txt is stored as <data folder>\C\Docs\a.txt), and the job's settings beside
+// them as the set's index (<JobName>.nji, the current job format). A run writes over the set of
+// the run before.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using BIUCore.Error;
+using BIUCore.Models;
+
+namespace BIUCore.Core
+{
+    /// <summary>
+    /// Copies the files and folders of a backup job's sources into its backup set and reports the
+    /// counts, sizes, current item, progress and remaining time on the job's status.
+    /// </summary>
+    internal class BackupRunner : IJobRunner
+    {
+        private readonly BackupJob job;
+        private volatile bool stopped;
+
+        public BackupRunner(BackupJob job)
+        {
+            this.job = job;
+            FailedFiles = new List<FailedFile>();
+        }
+
+        public List<FailedFile> FailedFiles { get; private set; }
+
+        /// <summary>Whether the job writes to a folder (a disk or a network share): not to a disc nor to an online service.</summary>
+        public static bool CanRun(BackupJob job)
+        {
+            if (job == null || job.Type == JobType.ODDBackupJob || string.IsNullOrEmpty(job.TargetPath) || string.IsNullOrEmpty(job.JobName))
+                return false;
+            try
+            {
+                return Path.IsPathRooted(job.TargetPath);
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>The data folder of the job's backup set.</summary>
+        public static string DataFolder(BackupJob job)
+        {
+            return Path.Combine(job.TargetPath, job.JobName);
+        }
+
+        public void Stop()
+        {
+            stopped = true;
+        }
+
+        public ErrorCode Run()
+        {
+            JobStatus status = job.JobStatus;
+            string dataFolder = DataFolder(job);
+
+            // Each file to back up, with the place it goes to.
+            var items = new List<KeyValuePair<string, string>>();
+            if (job.SourceList != null)
+            {
+                foreach (BackupSource source in job.SourceList)
+                {
+                    if (string.IsNullOrEmpty(source.SourcePath))
+                        continue;
+                    if (File.Exists(source.SourcePath))
+                    {
+                        items.Add(new KeyValuePair<string, string>(source.SourcePath, RestoreRunner.StoredPath(dataFolder, source.SourcePath)));
+                    }
+                    else if (Directory.Exists(source.SourcePath))
+                    {
+                        foreach (string file in Directory.GetFiles(source.SourcePath, "*", SearchOption.AllDirectories))
+                            items.Add(new KeyValuePair<string, string>(file, RestoreRunner.StoredPath(dataFolder, file)));
+                    }
+                    else
+                    {
+                        FailedFiles.Add(new FailedFile { FilePath = source.SourcePath, Message = "Not found" });
+                    }
+                }
+            }
+            if (items.Count == 0)
+                return ErrorCode.SourceFolderNotFound;
+
+            try
+            {
+                Directory.CreateDirectory(dataFolder);
+            }
+            catch (Exception ex)
+            {
+                BackItUp.NLogger.LogHelper.DefaultLogger.Error("Backup set " + dataFolder + " cannot be made", ex);
+                return ErrorCode.TargetFolderNotFound;
+            }
+
+            long totalSize = 0;
+            foreach (var item in items)
+                totalSize += new FileInfo(item.Key).Length;
+            status.TotalCount = items.Count;
+            status.TotalSize = totalSize;
+
+            var clock = Stopwatch.StartNew();
+            long doneSize = 0;
+            for (int i = 0; i < items.Count; i++)
+            {
+                if (stopped)
+                    return ErrorCode.ERR_USER_ABORT;
+                string source = items[i].Key;
+                string target = items[i].Value;
+                status.CurrentItem = source;
+                long size = new FileInfo(source).Length;
+                try
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(source, target, true);
+                    status.SucceededCount = status.SucceededCount + 1;
+                    status.SucceededSize = status.SucceededSize + size;
+                }
+                catch (Exception ex)
+                {
+                    BackItUp.NLogger.LogHelper.DefaultLogger.Error("Backup of " + source + " failed", ex);
+                    FailedFiles.Add(new FailedFile { FilePath = source, Message = ex.Message });
+                }
+                doneSize += size;
+                status.FinishedCount = i + 1;
+                status.Progress = (int)(totalSize > 0 ? doneSize * 100 / totalSize : (i + 1) * 100L / items.Count);
+                status.RemainingTime = doneSize > 0 ? (long)(clock.Elapsed.TotalSeconds * (totalSize - doneSize) / doneSize) : 0;
+            }
+
+            // The set's index: the job's settings, as the restore reads a backup set of the current format.
+            string jobFilePath = job.JobFilePath;
+            try
+            {
+                new JobLoader().Save(job, Path.Combine(dataFolder, job.JobName + ".nji"));
+            }
+            catch (Exception ex)
+            {
+                BackItUp.NLogger.LogHelper.DefaultLogger.Error("Index of backup set " + dataFolder + " cannot be written", ex);
+                FailedFiles.Add(new FailedFile { FilePath = Path.Combine(dataFolder, job.JobName + ".nji"), Message = ex.Message });
+            }
+            finally
+            {
+                job.JobFilePath = jobFilePath;
+            }
+
+            if (FailedFiles.Count == 0)
+                return ErrorCode.E_SUCCESS;
+            return status.SucceededCount > 0 ? ErrorCode.PartialSuccess : ErrorCode.ExceptionHasHappeneed;
+        }
+    }
+}
