@@ -1,8 +1,8 @@
-// Stand-in for an app entry of a Store package (Windows Runtime AppListEntry) that can be
+// Stand-in for an app entry of a Store package (Windows Runtime Windows.ApplicationModel.Core.AppListEntry) that can be
 // launched. With no Store on this machine it can't start anything and answers false.
 using System.Threading.Tasks;
 
-namespace Windows.ApplicationModel
+namespace Windows.ApplicationModel.Core
 {
     public class AppListEntry
     {

@@ -1,6 +1,7 @@
 // Stand-in for Windows.ApplicationModel.Package: an installed Store package and its app entries.
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Windows.ApplicationModel.Core;
 
 namespace Windows.ApplicationModel
 {

@@ -84,9 +84,12 @@ namespace Duplicate.Tests
             Assert.Empty(Scan(image: false, audio: false).Files);
             Assert.Single(Scan(image: false, audio: true).Files);
 
-            // Temp is on the black list, so the copy in it is not seen.
+            // Temp is on the black list, so the copy in it is not seen; only the folder's own name
+            // counts, so the scan root may itself lie under a temp folder named Temp (as on Windows).
+            string blackListed = Path.Combine(root, "Temp") + Path.DirectorySeparatorChar;
             var images = Scan();
-            Assert.DoesNotContain(images.Files, g => g.Any(p => p.Contains("Temp")));
+            Assert.DoesNotContain(images.Files, g => g.Any(p => p.StartsWith(blackListed, StringComparison.OrdinalIgnoreCase)));
+            Assert.Single(images.Files);
 
             // The setting is in KB: 1 leaves out files under 1024 bytes.
             Ellemex.Duplicate.Properties.Settings.Default.IsIgnoreImages = true;

@@ -365,8 +365,8 @@ namespace Ellemex.Duplicate
 							// The checkbox is inverted: ticking "never show again" turns the
 							// setting off.
 							var checkbox = new NeverShowAgain(
-							getter:()=>(!Settings.Default.IsShowAllFileRemoveMessageDialog),
-							setter:(bool value) => 
+							getValue:()=>(!Settings.Default.IsShowAllFileRemoveMessageDialog),
+							setValue:(bool value) => 
 								Settings.Default.IsShowAllFileRemoveMessageDialog = !value);
 							var test_message = Strings.IDS_ALL_MARKED_FOLDER_REMOVE_MESSAGE1;
 							MessageBoxResult result = UXMessageBox.Show(checkbox, mainWindow, test_message, MessageBoxButton.YesNo);
@@ -459,7 +459,7 @@ namespace Ellemex.Duplicate
 					}
 					else if (FileExtensions.IsImageFile(fileItemForPreview.Path))
 					{
-						Locator.setMainView(new ImagePreviewView(fileItemForPreview, itemList.CreateView(), DupItem));
+						Locator.setMainView(new ImagePreviewView(fileItemForPreview, Controls.CollectionViewExtensions.CreateView(itemList), DupItem));
 					}
 					else
 					{
@@ -532,8 +532,8 @@ namespace Ellemex.Duplicate
 							if (mainWindow != null)
 							{
 								var checkbox = new NeverShowAgain(
-								getter: () => (!Settings.Default.IsShowAllFileRemoveMessageDialog),
-								setter: (bool value) =>
+								getValue: () => (!Settings.Default.IsShowAllFileRemoveMessageDialog),
+								setValue: (bool value) =>
 									Settings.Default.IsShowAllFileRemoveMessageDialog = !value);
 								var test_message = Strings.IDS_ALL_MARKED_FILE_REMOVE_MESSAGE1;
 								MessageBoxResult result = UXMessageBox.Show(checkbox, mainWindow, test_message, MessageBoxButton.YesNo);

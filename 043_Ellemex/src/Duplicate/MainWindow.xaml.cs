@@ -898,7 +898,7 @@ namespace Ellemex.Duplicate
                                    noWarning = true;
                                    MessageBoxResult boxResult = MessageBoxResult.None;
                                    var str = string.Format(Strings.IDS_DUP_HANDOVER_FOLDERS_BE_LOST, sourceApp);
-                                   boxResult = UXMessageBox.Show(null, str, MessageBoxButton.YesNo);
+                                   boxResult = UXMessageBox.Show((NeverShowAgain)null, str, MessageBoxButton.YesNo);
 
                                    if (boxResult == MessageBoxResult.No)
                                    {
@@ -1009,7 +1009,7 @@ namespace Ellemex.Duplicate
                         if (!noWarning)
                         {
                             var str = string.Format(Strings.IDS_DUP_HANDOVER_FOLDERS_BE_LOST, sourceApp);
-                            var result = UXMessageBox.Show(null, str, MessageBoxButton.YesNo);
+                            var result = UXMessageBox.Show((NeverShowAgain)null, str, MessageBoxButton.YesNo);
                             if (result == MessageBoxResult.No)
                             {
                                 return;

@@ -57,7 +57,7 @@ namespace Ellemex.Duplicate.Helper
                             }
                             var picItem = item as FileItem;
 
-                            if (picItem != null && picItem.Type == ItemType.PIC)
+                            if (picItem != null && picItem.Type == FileType.Image)
                             {
                                 picItem.GetImageMetaData(false);
                                 var date = picItem.TakenTime;
@@ -90,7 +90,7 @@ namespace Ellemex.Duplicate.Helper
                     if ((Locator.GetCurrentView() as Ellemex.Duplicate.Views.IViewCommon).CurrentViewType
                          == Ellemex.Duplicate.Views.ViewType.SimilarView)
                     {
-                        var similarView = Locator.GetCurrentView() as Ellemex.Duplicate.Views.SimilarView;
+                        var similarView = Locator.GetCurrentView() as Ellemex.Duplicate.SimilarView;
                         if (similarView != null)
                         {
                             similarView.UpdateView(earlist, latest);
