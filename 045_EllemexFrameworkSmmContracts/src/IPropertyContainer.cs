@@ -20,6 +20,12 @@ namespace Ellemex.Framework.SmmContracts
 
         DateTime GetTimestamp(IPropertyKey key);
 
+        int GetInt32(IPropertyKey key);
+
+        double GetDouble(IPropertyKey key);
+
+        Dimension GetDimension(IPropertyKey key);
+
         void SetDouble(IPropertyKey key, double value);
 
         void SetBytes(IPropertyKey key, byte[] value);

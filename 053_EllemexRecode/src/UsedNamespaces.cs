@@ -8,7 +8,6 @@ namespace Ellemex.Binky.Core { }
 namespace Ellemex.Binky.Core.MediaSource { }
 namespace Ellemex.Binky.Core.Metadata { }
 namespace Ellemex.Framework.GlobalThumbnailProvider { }
-namespace Ellemex.Framework.UXLibrary.MessageBox { }
 namespace Ellemex.MediaContent { }
 namespace Ellemex.Nfx { }
 namespace Ellemex.Nfx.Toolkit.FileTransaction { }

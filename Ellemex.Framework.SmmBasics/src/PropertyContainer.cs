@@ -60,6 +60,52 @@ namespace Ellemex.Framework.SmmBasics
             return text != null && DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out parsed) ? parsed : DateTime.MinValue;
         }
 
+        /// <summary>
+        /// The value as an int (numbers and text in the invariant culture); 0 when not held or no number.
+        /// </summary>
+        public int GetInt32(IPropertyKey key)
+        {
+            return (int)GetDouble(key);
+        }
+
+        /// <summary>
+        /// The value as a double (numbers and text in the invariant culture); 0 when not held or no number.
+        /// </summary>
+        public double GetDouble(IPropertyKey key)
+        {
+            object value = TryGetObject(key);
+            if (value == null || value is DateTime || value is byte[] || value is Dimension)
+            {
+                return 0;
+            }
+            double result;
+            return double.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : 0;
+        }
+
+        /// <summary>
+        /// The value as a width and height; a text "W x H" (or "W:H") is read too. Empty when not held.
+        /// </summary>
+        public Dimension GetDimension(IPropertyKey key)
+        {
+            object value = TryGetObject(key);
+            if (value is Dimension)
+            {
+                return (Dimension)value;
+            }
+            var text = value as string;
+            if (text != null)
+            {
+                string[] parts = text.Split('x', 'X', ':');
+                int width, height;
+                if (parts.Length == 2 && int.TryParse(parts[0].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out width)
+                    && int.TryParse(parts[1].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out height))
+                {
+                    return new Dimension { Width = width, Height = height };
+                }
+            }
+            return new Dimension();
+        }
+
         public void SetDouble(IPropertyKey key, double value)
         {
             values[Checked(key)] = value;

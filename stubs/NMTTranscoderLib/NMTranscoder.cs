@@ -9,7 +9,7 @@ using System.Threading;
 
 namespace NMTTranscoderLib
 {
-    internal class NMTranscoder : INMTranscoder
+    internal class NMTranscoder : INMTranscoder, INMTranscoderOptionTargetFolder
     {
         private readonly NMTranscoderItem _root;
         private readonly NMTranscoderProgress _progress = new NMTranscoderProgress();
@@ -24,6 +24,13 @@ namespace NMTTranscoderLib
         }
 
         public string TranscoderId { get; private set; }
+
+        public string TargetFolder { get; private set; }
+
+        public void SetTargetFolder(string folder)
+        {
+            TargetFolder = folder;
+        }
 
         internal NMTranscoderItem Root
         {
@@ -112,7 +119,7 @@ namespace NMTTranscoderLib
                     var child = _progress.Children[i];
                     child.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_RUNNING;
                     using (var input = File.OpenRead(jobs[i].SourcePath))
-                    using (var output = File.Create(jobs[i].OutputFileName))
+                    using (var output = File.Create(TargetFolder == null ? jobs[i].OutputFileName : Path.Combine(TargetFolder, jobs[i].OutputFileName)))
                     {
                         int read;
                         while ((read = input.Read(buffer, 0, buffer.Length)) > 0)

@@ -3,12 +3,13 @@
 // output goes.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace NMTTranscoderLib
 {
     internal class NMTranscoderItem : INMTranscoderItemConfigurator, INMTranscoderOptions,
         INMTranscoderOptionSetOutputFileName, INMTranscoderOptionUseItem, INMMetaInformation,
-        INMTranscoderOptionRange, INMTranscoderConfiguratorSourceFile
+        INMTranscoderOptionRange, INMTranscoderConfiguratorSourceFile, INMTranscoderOptionEstimatedSize
     {
         internal const string SourceFileConfigurator = "NMT.Configurator.Source.File";
         internal const string ItemTypeKey = "NMT.MetaData.Item.Type";
@@ -16,6 +17,7 @@ namespace NMTTranscoderLib
         internal const string UseItemOption = "NMT.Option.UseItem..{CC15DC07-B626-4ee8-892C-9B5819C304DA}";
         internal const string OutputFileNameOption = "NMT.Option.SetOutputFileName..{9A3EF1F8-2EE8-4217-A8F4-DF89A4F4D26A}";
         internal const string RangeOption = "NMT.Option.Range..{90A21290-3F23-4786-A246-3D4C8E64AB30}";
+        internal const string EstimatedSizeOption = "NMT.Option.EstimatedSize";
 
         private readonly List<NMTranscoderItem> _children = new List<NMTranscoderItem>();
         private readonly Dictionary<string, object> _metaInformation = new Dictionary<string, object>();
@@ -65,7 +67,7 @@ namespace NMTTranscoderLib
 
         public bool IsOptionSupported(string optionId)
         {
-            return optionId == UseItemOption || ((optionId == OutputFileNameOption || optionId == RangeOption) && SourcePath != null);
+            return optionId == UseItemOption || optionId == EstimatedSizeOption || ((optionId == OutputFileNameOption || optionId == RangeOption) && SourcePath != null);
         }
 
         public object GetOption(string optionId)
@@ -75,12 +77,29 @@ namespace NMTTranscoderLib
 
         public int GetOptionCount()
         {
-            return SourcePath != null ? 3 : 1;
+            return SourcePath != null ? 4 : 2;
         }
 
         public string GetOptionId(int index)
         {
-            return index == 0 ? UseItemOption : index == 1 ? OutputFileNameOption : RangeOption;
+            return index == 0 ? UseItemOption : index == 1 ? EstimatedSizeOption : index == 2 ? OutputFileNameOption : RangeOption;
+        }
+
+        /// <summary>
+        /// Nothing is re-encoded, so an item's output is as large as the used source files under it.
+        /// </summary>
+        public long GetEstimatedSize()
+        {
+            if (!IsUsed)
+            {
+                return 0;
+            }
+            long size = SourcePath != null && File.Exists(SourcePath) ? new FileInfo(SourcePath).Length : 0;
+            foreach (var child in _children)
+            {
+                size += child.GetEstimatedSize();
+            }
+            return size;
         }
 
         public void SetFileName(string fileName, bool autoExtend)

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 namespace NMTTranscoderLib
 {
-    internal class NMTranscoderProgress : INMTranscoderProgress
+    internal class NMTranscoderProgress : INMTranscoderProgress, INMTranscoderOptions, INMTranscoderOptionErrorCode
     {
-        private readonly NMTranscoderItem _options = new NMTranscoderItem("progress", null);
+        internal const string ErrorCodeOption = "NMT.Option.ErrorCode";
 
         public NMTranscoderProgress()
         {
@@ -55,7 +55,32 @@ namespace NMTTranscoderLib
 
         public INMTranscoderOptions GetProgressOptions()
         {
-            return _options;
+            return this;
+        }
+
+        public bool IsOptionSupported(string optionId)
+        {
+            return optionId == ErrorCodeOption;
+        }
+
+        public object GetOption(string optionId)
+        {
+            return IsOptionSupported(optionId) ? this : null;
+        }
+
+        public int GetOptionCount()
+        {
+            return 1;
+        }
+
+        public string GetOptionId(int index)
+        {
+            return ErrorCodeOption;
+        }
+
+        public NMT_ErrorCode GetErrorCode()
+        {
+            return ErrorCode;
         }
     }
 }

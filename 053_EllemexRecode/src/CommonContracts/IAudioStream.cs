@@ -14,5 +14,7 @@ namespace Ellemex.Recode.CommonContracts
         AudioEncoding Format { get; }
 
         int InternalIndex { get; }
+
+        long Duration { get; }
     }
 }

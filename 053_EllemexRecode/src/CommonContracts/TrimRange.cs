@@ -18,11 +18,11 @@ namespace Ellemex.Recode.CommonContracts
         }
 
         /// <summary>
-        /// The length that remains of an item of the given duration (in ticks) after trimming.
+        /// The length that remains of an item of the given duration (in milliseconds, as items hold it) after trimming.
         /// </summary>
         public TimeSpan GetTrimmedDuration(long duration)
         {
-            var full = TimeSpan.FromTicks(duration);
+            var full = TimeSpan.FromMilliseconds(duration);
             var end = (End == TimeSpan.Zero || End > full) ? full : End;
             return end > Start ? end - Start : TimeSpan.Zero;
         }

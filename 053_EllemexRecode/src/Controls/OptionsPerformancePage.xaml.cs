@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
-using Ellemex.Framework.UXLibrary.Dialogs;
+using Ellemex.Framework.UXLibrary.Controls;
 using Ellemex.License;
 using Ellemex.Recode.Dialogs;
 using Ellemex.Recode.Encoding.PTT.Helpers;

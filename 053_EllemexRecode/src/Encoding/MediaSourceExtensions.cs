@@ -15,7 +15,7 @@ namespace Ellemex.Recode.Encoding
         /// The titles (stream containers) of the source, in tree order; disabled ones only with
         /// <paramref name="includeDisabled"/>.
         /// </summary>
-        public static IEnumerable<IItem> MediaTitles(this IMediaSource mediaSource, bool includeDisabled)
+        public static IEnumerable<IItem> MediaTitles(this IMediaSource mediaSource, bool includeDisabled = false)
         {
             return mediaSource.Descendants().Where(item => item is IStreamContainer && (includeDisabled || item.Enabled));
         }
@@ -23,7 +23,7 @@ namespace Ellemex.Recode.Encoding
         /// <summary>
         /// Numbers the streams of each kind among the items from 0, in order.
         /// </summary>
-        public static void ReindexStreams(IEnumerable<IItem> items)
+        public static void ReindexStreams(this IEnumerable<IItem> items)
         {
             int video = 0, audio = 0, subtitle = 0;
             foreach (IItem item in items.ToList())

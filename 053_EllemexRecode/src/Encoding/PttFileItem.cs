@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using Ellemex.Framework.SmmBasics;
 using Ellemex.Framework.SmmContracts;
+using Ellemex.Recode.CommonContracts;
 using NMTTranscoderLib;
 
 namespace Ellemex.Recode.Encoding
@@ -14,8 +17,37 @@ namespace Ellemex.Recode.Encoding
         {
             Metadata = metadata;
             Name = name;
+            // The item's place in the source by the names it was built with, the same each time
+            // the file is read.
+            UniqueId = parent == null ? name : parent.UniqueId + "/" + name;
+            if (metadata != null)
+            {
+                Duration = GetDuration(metadata);
+                string type = metadata.GetString(PropertyKeyFactory.Create(PredefinedPropertyKey.ObjectMetadataStreamType));
+                StreamType = type == null ? null : type.ToLowerInvariant();
+            }
         }
 
         public IPropertyContainer Metadata { get; private set; }
+
+        /// <summary>
+        /// The items below this one, depth first.
+        /// </summary>
+        public IEnumerable<IItem> Descendants()
+        {
+            return ItemExtensions.Descendants(this);
+        }
+
+        /// <summary>
+        /// The duration in milliseconds (the metadata holds it in 100 ns units); 0 when unknown.
+        /// </summary>
+        public static long GetDuration(IPropertyContainer metadata)
+        {
+            if (metadata == null)
+            {
+                return 0;
+            }
+            return (long)(metadata.GetDouble(PropertyKeyFactory.Create(PredefinedPropertyKey.Duration)) / TimeSpan.TicksPerMillisecond);
+        }
     }
 }

@@ -16,7 +16,7 @@ using Ellemex.Recode.Helper.JobProcessing;
 using NMTTranscoderLib;
 using Ellemex.Recode.ViewModels;
 using Ellemex.Recode.Resources;
-using Ellemex.Framework.UXLibrary.Dialogs;
+using Ellemex.Framework.UXLibrary.Controls;
 
 namespace Ellemex.Recode.Encoding
 {
@@ -52,7 +52,7 @@ namespace Ellemex.Recode.Encoding
             {
                 // Saved job settings are read into the new tree before the encoder is updated, so
                 // the encoder sees the restored state.
-                Serializer.MediaSourceItemSerializer.Read(result, masterVideoJob.Job);
+                Helper.Serializer.MediaSourceItemSerializer.Read(result, masterVideoJob.Job);
                 masterVideoJob.UpdateEncoder(result);
 
                 // The AI tags are written last, after deserialization, so values read back from

@@ -32,6 +32,8 @@ namespace Ellemex.Recode.Helper
         private const string NMT_OPTION_SET_ORDER = "NMT.Option.SetOrder..{06AE771C-C052-47F4-A437-2A2BF92359DA}";
         private const string NMT_OPTION_WATERMARK = "NMT.Option.Watermark..{C6D06343-CA24-4817-A7F5-B688CCBC4A5F}";
         private const string NMT_OPTION_CROP = "NMT.Option.Crop..{7CC64DC8-AA47-4825-9231-72CAD6B82E2A}";
+        private const string NMT_OPTION_ERROR_CODE = "NMT.Option.ErrorCode";
+        private const string NMT_OPTION_ESTIMATED_SIZE = "NMT.Option.EstimatedSize";
         private const string NMT_OPTION_XMP_METADATA = "NMT.Option.XMPMetaData..{831EC07E-6BB1-45C5-B11B-1A67C7512F39}";
 
         /// <summary>
@@ -73,6 +75,44 @@ namespace Ellemex.Recode.Helper
                 option.Profile = profile;
                 Marshal.ReleaseComObject(option);
             }
+        }
+
+        /// <summary>
+        /// The bytes the item's output will take; 0 when the engine can't tell.
+        /// </summary>
+        public static long GetEstimatedSize(this INMTranscoderOptions options)
+        {
+            long size = 0;
+            var option = options.GetSafeOption<INMTranscoderOptionEstimatedSize>(NMT_OPTION_ESTIMATED_SIZE);
+            if (option != null)
+            {
+                size = option.GetEstimatedSize();
+                Marshal.ReleaseComObject(option);
+            }
+            return size;
+        }
+
+        /// <summary>
+        /// Why the transcode of a progress failed; NMT_ERROR_NONE when the engine tells nothing.
+        /// </summary>
+        public static NMT_ErrorCode GetErrorCode(this INMTranscoderOptions options)
+        {
+            NMT_ErrorCode code = NMT_ErrorCode.NMT_ERROR_NONE;
+            var option = options.GetSafeOption<INMTranscoderOptionErrorCode>(NMT_OPTION_ERROR_CODE);
+            if (option != null)
+            {
+                code = option.GetErrorCode();
+                Marshal.ReleaseComObject(option);
+            }
+            return code;
+        }
+
+        /// <summary>
+        /// The name is taken as given (the engine adds no extension).
+        /// </summary>
+        public static void SetOutputFileName(this INMTranscoderOptions options, string fileName)
+        {
+            options.SetOutputFileName(fileName, false);
         }
 
         public static void SetOutputFileName(this INMTranscoderOptions options, string fileName, bool bAutoExtend)

@@ -163,6 +163,18 @@ namespace Ellemex.Recode.Helper
         }
 
         /// <summary>
+        /// The folder where the transcoder writes outputs whose names hold no folder.
+        /// </summary>
+        public static void SetTargetFolder(INMTranscoder transcoder, string folder)
+        {
+            var option = transcoder as INMTranscoderOptionTargetFolder;
+            if (option != null)
+            {
+                option.SetTargetFolder(folder);
+            }
+        }
+
+        /// <summary>
         /// Makes the file or folder the transcoder's only source.
         /// </summary>
         public static void SetSourcePath(INMTranscoder transcoder, string path)

@@ -20,6 +20,12 @@ namespace Ellemex.Recode.JobManager
         /// </summary>
         public int SubtitleOutputMode { get; set; }
 
+        public bool Enabled { get; set; }
+
+        public string Name { get; set; }
+
+        public int Index { get; set; }
+
         public JobMediaSourceItem Clone()
         {
             return (JobMediaSourceItem)MemberwiseClone();

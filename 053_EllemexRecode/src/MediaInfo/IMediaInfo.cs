@@ -37,6 +37,8 @@ namespace Ellemex.Recode.MediaInfo
         /// </summary>
         Int64 FileSize { get; }
 
+        TimeSpan Duration { get; }
+
         System.DateTime LastModified { get; }
     }
 }

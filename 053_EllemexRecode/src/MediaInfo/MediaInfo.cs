@@ -49,7 +49,7 @@ namespace Ellemex.Recode.MediaInfo
         {
             Title = string.IsNullOrEmpty(MediaSource.Name) ? FileName : MediaSource.Name;
             if (MediaSource.MainTitle != null)
-                Duration = MediaSource.MainTitle.Duration;
+                Duration = TimeSpan.FromMilliseconds(MediaSource.MainTitle.Duration);
         }
     }
 }

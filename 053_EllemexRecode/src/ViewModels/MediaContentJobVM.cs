@@ -218,7 +218,7 @@ namespace Ellemex.Recode.ViewModels
                     // Turning more than one subtitle into the forced page asks first, unless
                     // SwitchEncoderConfirmed was set beforehand. Answering No leaves everything
                     // unchanged.
-                    if (!_switchEncoderConfirmed && !RecodeMessageBox.ShowYesNo(StringLoader.Load("idsSwitchSubtitleConfirm"), "Ellemex Recode", Ellemex.Framework.UXLibrary.Dialogs.PredefinedButtonId.No))
+                    if (!_switchEncoderConfirmed && !RecodeMessageBox.ShowYesNo(StringLoader.Load("idsSwitchSubtitleConfirm"), "Ellemex Recode", Ellemex.Framework.UXLibrary.Controls.PredefinedButtonId.No))
                         return;
 
                     _switchEncoderConfirmed = false; // restore it

@@ -99,7 +99,7 @@ namespace Ellemex.Recode.ViewModels
 			return ProfileInfo;
 		}
 
-		public ProfilePresenter(RecodeBaseProfile profileInfo, RecodeBaseProfile masterProfileInfo, bool customMode)
+		public ProfilePresenter(RecodeBaseProfile profileInfo, RecodeBaseProfile masterProfileInfo, bool customMode = false)
 		{
 			ProfileInfo = profileInfo;
 			CustomMode = customMode;

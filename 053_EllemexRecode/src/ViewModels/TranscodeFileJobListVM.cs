@@ -9,7 +9,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Input;
 using Ellemex.Framework.UXLibrary;
-using Ellemex.Framework.UXLibrary.Dialogs;
+using Ellemex.Framework.UXLibrary.Controls;
 using Ellemex.License;
 using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.CommonContracts.Services;

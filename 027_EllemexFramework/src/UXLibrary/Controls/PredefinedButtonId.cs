@@ -37,5 +37,17 @@ namespace Ellemex.Framework.UXLibrary.Controls
         /// Button to continue an operation.
         /// </summary>
         Continue = 7,
+        /// <summary>
+        /// The Ok button, under the name some callers use.
+        /// </summary>
+        OkId = Ok,
+        /// <summary>
+        /// The Cancel button, under the name some callers use.
+        /// </summary>
+        CancelButton = Cancel,
+        /// <summary>
+        /// The No button, under the name some callers use.
+        /// </summary>
+        No_2 = No,
     }
 }

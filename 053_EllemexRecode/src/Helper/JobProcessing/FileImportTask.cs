@@ -101,6 +101,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
             {
                 JobViewModel.Job.UniqueMediaID = JobViewModel.Job.MediaSourcePath;
                 JobViewModel.MediaSource = source;
+                JobViewModel.MediaInfo = new MediaInfo.MediaInfoFile(source);
                 // Audio streams of the file that the source left out could not be converted.
                 TaskState = CountAudioStreams(source.RetrievedMetaData) > source.Descendants().OfType<IAudioStream>().Count()
                     ? TaskState.DoneWithUnsupportAudioFormat

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Ellemex.Recode.CommonContracts;
+using Ellemex.Recode.Encoding;
 using Ellemex.Recode.JobManager;
 using Ellemex.Recode.Utilities;
 using Ellemex.Recode.ViewModels;
@@ -31,6 +32,50 @@ namespace Ellemex.Recode.Helper.JobProcessing
             ActiveJobs = new EditableJobs();
             Items = new ObservableCollection<IRunnableJobContainer>();
             CurrentMode = JobStackMode.Idle;
+            // A container put on a running stack waits for its turn in the job loop.
+            Items.CollectionChanged += (sender, e) => StartNextJob();
+        }
+
+        /// <summary>
+        /// The task of the job that runs or ran last (null before the first job).
+        /// </summary>
+        public RecodeTask CurrentTask { get; private set; }
+
+        /// <summary>
+        /// The job loop: while the stack runs and no task runs, the first job that waits (pending,
+        /// or marked running by its list) gets its task and is started: a file job is transcoded, a
+        /// DVD job ripped. When the task ends, its job leaves the stack and the next one starts.
+        /// </summary>
+        public RecodeTask StartNextJob()
+        {
+            lock (Items)
+            {
+                if (CurrentMode != JobStackMode.Running || (CurrentTask != null && IsActive(CurrentTask.TaskState)))
+                {
+                    return null;
+                }
+                foreach (var jobVM in Items.ToArray().SelectMany(container => container.Jobs).OfType<MediaContentJobVM>()
+                                           .Where(job => job.State == RecodeJobState.Pending || job.State == RecodeJobState.Running))
+                {
+                    RecodeTask task = CreateTask(jobVM);
+                    if (task == null)
+                    {
+                        continue;
+                    }
+                    CurrentTask = task;
+                    jobVM.State = RecodeJobState.Running;
+                    task.PropertyChanged += (sender, e) =>
+                    {
+                        if (e.PropertyName == "TaskState" && !IsActive(task.TaskState))
+                        {
+                            OnTaskEnded(jobVM);
+                        }
+                    };
+                    task.Start();
+                    return task;
+                }
+                return null;
+            }
         }
 
         public string FilePath { get; private set; }
@@ -154,6 +199,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
                 }
             }
             CurrentMode = JobStackMode.Running;
+            StartNextJob();
         }
 
         /// <summary>
@@ -173,6 +219,38 @@ namespace Ellemex.Recode.Helper.JobProcessing
                         new XAttribute("ProfileGUID", jobVM.Job.BaseProfile.GUID ?? ""))))));
             Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
             root.Save(FilePath);
+        }
+
+        private static bool IsActive(TaskState state)
+        {
+            return state == TaskState.Idle || state == TaskState.Running || state == TaskState.Paused;
+        }
+
+        /// <summary>
+        /// The task for a job: its media must be imported (a file job's source a file, a DVD job's
+        /// a DVD); null when it can't run.
+        /// </summary>
+        private static RecodeTask CreateTask(MediaContentJobVM jobVM)
+        {
+            if ((jobVM.JobType == RecodeJobType.VideoFileTranscodingJob || jobVM.JobType == RecodeJobType.AudioFileTranscodingJob)
+                && jobVM.MediaSource is PttFileMediaSource)
+            {
+                return new FileTranscodingTask(1.0, jobVM);
+            }
+            if (jobVM.JobType == RecodeJobType.DiscRippingJob && jobVM.MediaSource is PttDvdMediaSource)
+            {
+                return new DVDRipTask(1.0, jobVM);
+            }
+            return null;
+        }
+
+        private void OnTaskEnded(MediaContentJobVM jobVM)
+        {
+            lock (Items)
+            {
+                DeleteStackItem(jobVM, false);
+            }
+            StartNextJob();
         }
 
         public void RemoveContainer(IRunnableJobContainer container, bool dispose)

@@ -23,6 +23,7 @@ namespace Ellemex.Recode.Helper.SubOptions
             DiscRipping = new RecodeOptionsDiscRipping();
             Playback = new RecodeOptionsPlayback();
             DevicesAndProfilesOptions = new RecodeOptionsDevicesAndProfiles();
+            DeviceProfileManager = new RecodeDeviceProfileManager();
             FilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Ellemex", "Recode", "Options.xml");
         }
 
@@ -39,6 +40,7 @@ namespace Ellemex.Recode.Helper.SubOptions
         public RecodeOptionsDiscRipping DiscRipping { get; private set; }
         public RecodeOptionsPlayback Playback { get; private set; }
         public RecodeOptionsDevicesAndProfiles DevicesAndProfilesOptions { get; private set; }
+        public RecodeDeviceProfileManager DeviceProfileManager { get; private set; }
 
         /// <summary>
         /// Reads the options file; false (and the defaults kept) when there is none or it can't be read.
@@ -69,6 +71,7 @@ namespace Ellemex.Recode.Helper.SubOptions
             DiscRipping.XmlDeserialize(root.Element("DiscRipping"));
             Playback.XmlDeserialize(root.Element("Playback"));
             DevicesAndProfilesOptions.XmlDeserialize(root.Element("DevicesAndProfiles"));
+            DeviceProfileManager.XmlDeserialize(root.Element("DeviceProfileManager"));
             return true;
         }
 
@@ -85,7 +88,8 @@ namespace Ellemex.Recode.Helper.SubOptions
                                     Warnings.XmlSerialize("Warnings"),
                                     DiscRipping.XmlSerialize("DiscRipping"),
                                     Playback.XmlSerialize("Playback"),
-                                    DevicesAndProfilesOptions.XmlSerialize("DevicesAndProfiles"));
+                                    DevicesAndProfilesOptions.XmlSerialize("DevicesAndProfiles"),
+                                    DeviceProfileManager.XmlSerialize("DeviceProfileManager"));
             Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
             root.Save(FilePath);
         }

@@ -9,10 +9,10 @@ namespace Ellemex.Recode.Helper.SubOptions
     /// </summary>
     public class RecodeOptionsWarnings
     {
-        public bool DoNotOptimizeAgain { get; set; }
-        public bool QuietDiscardJob { get; set; }
-        public bool QuietIncompatibleSettings { get; set; }
-        public bool QuietRemoveExtraStreams { get; set; }
+        public bool DoNotOptimizeAgain;
+        public bool QuietDiscardJob;
+        public bool QuietIncompatibleSettings;
+        public bool QuietRemoveExtraStreams;
 
         public XElement XmlSerialize(string name)
         {
