@@ -18,7 +18,6 @@ namespace CalmeVan.License { }
 namespace CalmeVan.Models { }
 namespace CalmeVan.PresetManagment { }
 namespace CalmeVan.Properties { }
-namespace CalmeVan.Settings { }
 namespace CalmeVan.ToolControl { }
 namespace CalmeVan.UIControl.CollageControl { }
 namespace CalmeVan.UIControl.CollageControl.Control { }
@@ -28,7 +27,6 @@ namespace CalmeVan.Util { }
 namespace CalmeVan.Util.PlatformTest { }
 namespace CalmeVan.UtilHelpers { }
 namespace CalmeVan.Utilities { }
-namespace CalmeVan.Utility { }
 namespace CalmeVan.ViewModel { }
 namespace CalmeVan.helper { }
 namespace CalmeVan.uicontrol { }
@@ -41,7 +39,6 @@ namespace EllemexAGE.GraphicsEngine.Common { }
 namespace EllemexUtil { }
 namespace EllemexUtilHelpers { }
 namespace EllemexWebEngine { }
-namespace EllemexWebEngine.NET { }
 namespace FileOp { }
 namespace ImageProcess { }
 namespace ImageProcessLib.MetaData { }

@@ -10,6 +10,10 @@ namespace CymeLix.NET.AI.Executer
         Completed,
         Failed,
         Canceled,
+        // Some of a task's outputs were downloaded and some failed; this library's download step
+        // reports such a run as Failed.
+        PartSuccess,
+        Success = Completed,
     }
 
     /// <summary>

@@ -285,7 +285,7 @@ namespace CalmeVan
                     ,
                     editType = ImageEditType.None
                 };
-                this.ImageEditHelper.AddEditOperation(operation);
+                ImageEditHelper.AddEditOperation(operation);
             }
             else
             {

@@ -15,5 +15,8 @@ namespace CalmeVan
     {
         OneImage,
         TwoImage,
+        SingleImage = OneImage,
+        NormalSize = OneImage,
+        Compare = TwoImage,
     }
 }

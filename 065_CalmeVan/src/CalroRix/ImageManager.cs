@@ -3,7 +3,7 @@ using System.IO;
 using System.Windows;
 using System.Runtime.InteropServices;
 using CalmeVan;
-using CalmeVan.Utility;
+using static CalmeVan.Utility;
 using ImageProcessLib;
 using CalmeVan.Resources;
 using IStream = System.Runtime.InteropServices.ComTypes.IStream;

@@ -5,7 +5,7 @@ using System.Web.Script.Serialization;
 using Newtonsoft.Json;
 using CalmeVan.Communication;
 using CalmeVan.Resources;
-using CalmeVan.Utility;
+using static CalmeVan.Utility;
 
 namespace SASLicenseCheck
 {

@@ -20,5 +20,8 @@ namespace CymeLix.NET.AI.Task.TaskStatus
         Failed,
         Canceled,
         Done,
+        // The service's own names for the two open states.
+        PENDING = Pending,
+        PROCESSING = Running,
     }
 }

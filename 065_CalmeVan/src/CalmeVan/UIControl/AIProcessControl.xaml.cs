@@ -4,7 +4,7 @@ using CalmeVan.Dialog;
 using CalmeVan.helper;
 using CalmeVan.Models;
 using CalmeVan.Resources;
-using CalmeVan.Settings;
+using static CalmeVan.Settings;
 using CalmeVan.UIControl;
 using CalmeVan.uicontrol;
 using CalmeVan.ViewModels;

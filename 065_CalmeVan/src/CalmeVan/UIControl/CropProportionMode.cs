@@ -13,6 +13,7 @@ namespace CalmeVan.UIControl
         [LocalizableDescription(StringId.IDS_CROP_PROPORTION_MODE_CUSTOM)]
         [CropProportion(0)]
         Custom=0,
+        Free = Custom,
         /// <summary>
         /// the original proportion of current image
         /// </summary>

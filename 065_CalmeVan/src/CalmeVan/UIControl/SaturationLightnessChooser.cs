@@ -1,3 +1,4 @@
+using SelleVan.Common;
 namespace CalmeVan.UIControl
 {
     using System.Windows;

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using SelleVan.Common;
 
 namespace CalmeVan.UIControl
 {

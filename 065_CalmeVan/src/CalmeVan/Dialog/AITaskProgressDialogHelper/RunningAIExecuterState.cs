@@ -12,6 +12,7 @@ using CymeLix.NET.AI.Task;
 using CymeLix.NET.AI.Task.Generator;
 using CymeLix.NET.NativeLayer;
 using CymeLix.NET.Utils;
+using UIError = CymeLix.NET.UIError;
 using CalmeVan.Resources;
 
 namespace CalmeVan.Dialog.AITaskProgressDialogHelper

@@ -1,0 +1,25 @@
+using System.Windows;
+using CalmeVan.helper;
+
+namespace CalmeVan
+{
+    /// <summary>
+    /// The program's start: logging and the AI layer are set up before the main window opens and
+    /// the AI layer is released at exit.
+    /// </summary>
+    public partial class App : Application
+    {
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            LogHelper.Init();
+            AITaskManager.Instance.Init();
+            base.OnStartup(e);
+        }
+
+        protected override void OnExit(ExitEventArgs e)
+        {
+            AITaskManager.Instance.Uninit();
+            base.OnExit(e);
+        }
+    }
+}
