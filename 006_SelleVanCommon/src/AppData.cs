@@ -221,6 +221,14 @@ namespace SelleVan.Common
             get { return _appDataCacheFolder; }
         }
 
+        /// <summary>
+        /// Gets the default cache folder of the segmentation (VOS) masks, under the cache folder.
+        /// </summary>
+        public static string AppVOSCacheFoloer
+        {
+            get { return Path.Combine(_appDataCacheFolder, "VOS"); }
+        }
+
 		/// <summary>
 		/// Gets the Ellemex ApplicationData cache folder path.
 		/// </summary>

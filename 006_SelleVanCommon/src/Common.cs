@@ -136,6 +136,23 @@ namespace SelleVan.Common
                 return userDataConfig;
             }
         }
+
+        private static EncodingConfig encodingConfig;
+
+        /// <summary>
+        /// Gets the encoder limits (loaded from EncConfig.xml on first access).
+        /// </summary>
+        public static EncodingConfig EncodingConfig
+        {
+            get
+            {
+                if (encodingConfig == null)
+                {
+                    encodingConfig = new EncodingConfig();
+                }
+                return encodingConfig;
+            }
+        }
         #endregion
 
         #region method
@@ -268,6 +285,19 @@ namespace SelleVan.Common
             {
                 NVTrace.ExceptionOutput(ex);
             }
+        }
+
+        public void TrackEvent(string category, string action)
+        {
+            TrackEvent(category, action, string.Empty);
+        }
+
+        /// <summary>
+        /// Tracks a named value (sent as custom data "name=value").
+        /// </summary>
+        public void TrackParameter(string name, string value)
+        {
+            TrackCustomData(name + "=" + value);
         }
 
         public void TrackEvent(string category, string action, string label)

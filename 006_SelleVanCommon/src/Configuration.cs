@@ -218,6 +218,10 @@ namespace SelleVan.Common
         public double SceneDetectionSensitivity = 0.6;
         public string ExportMusicDirectory = string.Empty;
         public bool IsSubtitleGuideShown = false;
+        public bool IsEnableHWA = false;
+        public string CPUInfo = string.Empty;
+        public string GPUInfo = string.Empty;
+        public string MemoryInfo = string.Empty;
     }
 
     public class EffectSection
@@ -493,6 +497,8 @@ namespace SelleVan.Common
         public ExportSection Export = new ExportSection();
 
         public CustomSettingsSection CustomSettings = new CustomSettingsSection();
+
+        public SegmentSection Segment = new SegmentSection();
         
         /// <summary>
         /// Any failure while reading, fixing or first saving is traced, and fresh defaults are

@@ -250,6 +250,14 @@ namespace SelleVan.Common
         AR_221x100 = 3,
         AR_9_16 = 6,
         Custom = 4,
+        AspectRatio_Unknown = Unknown,
+        Zero = Unknown,
+        NotSupported = Unknown,
+        Ratio_4To3 = AR_4_3,
+        Ratio_16To9 = AR_16_9,
+        IsAspectRatio4X3 = AR_4_3,
+        IsAspectRatio16X9 = AR_16_9,
+        IsAspectRatio9X16 = AR_9_16,
     }
     #endregion
 
@@ -275,6 +283,15 @@ namespace SelleVan.Common
         /// format for vertical video
         /// </summary>
         PAL_9X16_HD,
+        NTSCWith16X9MenuParameters,
+        PALWith16X9MenuParameters,
+        None = Unknown,
+        NTSC = NTSC_4X3,
+        PAL = PAL_4X3,
+        NTSCWith16X9 = NTSC_16X9_SD,
+        PALWith16X9 = PAL_16X9_SD,
+        NTSCWith16X9IntendedForHDMenu = NTSC_16X9_HD,
+        PALWith16X9IntendedForHDMenu = PAL_16X9_HD,
     }
 
     /// <summary>
@@ -293,6 +310,16 @@ namespace SelleVan.Common
         IsNTSC = 0x0004,
         Is4X3 = 0x0008,
         Is9X16 = 0x0010,
+        Is16X9 = 0x0020,
+        Resolution = 0x0040,
+        HD = 0x0080,
+        VideoMode = 0x0100,
+        Pal = 0x0200,
+        AR = 0x0400,
+        SD = IsSD,
+        Ntsc = IsNTSC,
+        FourToThree = Is4X3,
+        SixteenToNine = Is16X9,
     }
     #endregion
 

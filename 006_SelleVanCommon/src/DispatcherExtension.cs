@@ -18,5 +18,36 @@ namespace SelleVan.Common
 
             return dispatcher.Invoke(method);
         }
+
+        /// <summary>
+        /// Runs the method at once on the dispatcher's thread, or waits for it there at the priority.
+        /// </summary>
+        public static object TryInvoke(this Dispatcher dispatcher, DispatcherPriority priority, Delegate method)
+        {
+            if (dispatcher.CheckAccess())
+            {
+                return method.DynamicInvoke();
+            }
+
+            return dispatcher.Invoke(method, priority);
+        }
+
+        /// <summary>
+        /// Queues the method on the dispatcher unless its thread has shut down (then nothing runs).
+        /// </summary>
+        public static DispatcherOperation TryBeginInvoke(this Dispatcher dispatcher, DispatcherPriority priority, Delegate method)
+        {
+            if (dispatcher == null || dispatcher.HasShutdownStarted || dispatcher.HasShutdownFinished)
+            {
+                return null;
+            }
+
+            return dispatcher.BeginInvoke(method, priority);
+        }
+
+        public static DispatcherOperation TryBeginInvoke(this Dispatcher dispatcher, Delegate method)
+        {
+            return TryBeginInvoke(dispatcher, DispatcherPriority.Normal, method);
+        }
     }
 }

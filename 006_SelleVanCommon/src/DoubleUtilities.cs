@@ -21,7 +21,7 @@ namespace SelleVan.Common
             return (-eps < delta) && (eps > delta);
         }
 
-        public static bool AreMoreClose(double value1, double value2)
+        public static bool AreMoreClose(this double value1, double value2)
         {
             return Math.Abs(value1 - value2) < 1e-5;
         }

@@ -643,6 +643,18 @@ namespace SelleVan.Common
         }
         #endregion
 
+        #region Product state
+        private static readonly LicenseState _state = new LicenseState();
+
+        /// <summary>
+        /// The state of the program's licence, for the editor.
+        /// </summary>
+        public static LicenseState Instance
+        {
+            get { return _state; }
+        }
+        #endregion
+
         #region Check trial version
         public static bool IsTrialVersion()
         {

@@ -23,6 +23,9 @@ namespace SelleVan.Common
         TLGeometry_UNKNOWN = 0,
         TLGeometry_RECTANGLE,
         TLGeometry_ELLIPSE,
+        FullSize = TLGeometry_UNKNOWN,
+        Rectangle = TLGeometry_RECTANGLE,
+        Ellipse = TLGeometry_ELLIPSE,
     }
     #endregion
 

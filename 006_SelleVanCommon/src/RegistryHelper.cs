@@ -136,6 +136,29 @@ namespace SelleVan.Common
         }
 
         /// <summary>
+        /// The language (LCID) the user chose for the program, or the Windows display language
+        /// when none is stored.
+        /// </summary>
+        public static uint GetEllemexLanguageCode()
+        {
+            try
+            {
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(KEY_SETTINGS))
+                {
+                    object value = key.GetValue("Language");
+                    if (value is int)
+                    {
+                        return (uint)(int)value;
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+            return (uint)System.Globalization.CultureInfo.CurrentUICulture.LCID;
+        }
+
+        /// <summary>
         /// LastLiveGuideAppVersion
         /// </summary>
         public static string GetLastLiveGuideAppVersion()

@@ -12,6 +12,12 @@ namespace SelleVan.Common
 		Unknown,
 		Segment,
 		Zone,
-		Face
+		Face,
+		HD,
+		NA = Unknown,
+		VOS = Segment,
+		VOSTracking = Segment,
+		FaceTracking = Face,
+		SmoothTracking = Zone,
 	}
 }

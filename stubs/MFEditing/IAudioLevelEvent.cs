@@ -3,5 +3,6 @@ namespace MFEditing
 {
     public interface IAudioLevelEvent
     {
+        void OnAudioLevel(long pts, uint channelCount, float peakLeft, float peakRight, float rmsLeft, float rmsRight);
     }
 }

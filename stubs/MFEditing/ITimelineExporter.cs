@@ -8,6 +8,22 @@ namespace MFEditing
     {
         void SetTimeline(ITimeline timeline);
 
+        void SetTimeline(ITimeline timeline, int sourceType);
+
+        void EnableHardwareDecoding(int enable);
+
+        bool EncodeCapsCheck(uint index, ref VideoProfile profile);
+
+        void GetDefaultProfileBitrate(ref VideoProfile profile, ref uint min, ref uint max);
+
+        int SetTranscodeContainer(TranscodeContainerType containerType);
+
+        void SetAudioVADCut(bool enable, int seconds);
+
+        void AddVideoStream(uint index, ref VideoProfile profile);
+
+        void AddAudioStream(uint index, ref AudioProfile profile);
+
         void SetEventObject(INeMFTimelineExporterEvent eventObject);
 
         uint GetGPUDeviceCount();

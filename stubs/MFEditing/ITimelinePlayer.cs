@@ -40,5 +40,11 @@ namespace MFEditing
         void SetPlayerMode(PlayerMode playerMode);
 
         void SetVosPlayResolution(VosPlayResolution playResolution);
+
+        void SetThumbnailTimeline(ITimeline timeline);
+
+        byte[] GetVideoSample(long position, ref uint width, ref uint height);
+
+        void SetAudioLevelEvent(IAudioLevelEvent audioLevelEvent);
     }
 }

@@ -32,6 +32,62 @@ namespace MFEditing
             this.timeline = timeline;
         }
 
+        public void SetTimeline(ITimeline timeline, int sourceType)
+        {
+            if (sourceType != (int)TranscodeSourceType.TS_TYPE_TIMELINE)
+            {
+                throw new ArgumentOutOfRangeException("sourceType");
+            }
+            this.timeline = timeline;
+        }
+
+        public bool HardwareDecoding { get; private set; }
+
+        public void EnableHardwareDecoding(int enable)
+        {
+            HardwareDecoding = enable != 0;
+        }
+
+        /// <summary>There is no hardware encoder here: no profile can be hardware-encoded.</summary>
+        public bool EncodeCapsCheck(uint index, ref VideoProfile profile)
+        {
+            return false;
+        }
+
+        /// <summary>The stand-in's range around its suggested rate: half of it to twice it.</summary>
+        public void GetDefaultProfileBitrate(ref VideoProfile profile, ref uint min, ref uint max)
+        {
+            uint suggested = GetAVCSuggectedBitrate(ref profile);
+            min = suggested / 2;
+            max = suggested * 2;
+        }
+
+        public TranscodeContainerType? Container { get; private set; }
+
+        /// <summary>Both containers are written; a non-zero answer means the container is taken.</summary>
+        public int SetTranscodeContainer(TranscodeContainerType containerType)
+        {
+            Container = containerType;
+            return 1;
+        }
+
+        public int AudioVADCutSeconds { get; private set; }
+
+        public void SetAudioVADCut(bool enable, int seconds)
+        {
+            AudioVADCutSeconds = enable ? seconds : 0;
+        }
+
+        public void AddVideoStream(uint index, ref VideoProfile profile)
+        {
+            videoStreams[index] = profile;
+        }
+
+        public void AddAudioStream(uint index, ref AudioProfile profile)
+        {
+            audioStreams[index] = profile;
+        }
+
         public void SetEventObject(INeMFTimelineExporterEvent eventObject)
         {
             this.eventObject = eventObject;

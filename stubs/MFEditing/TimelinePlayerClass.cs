@@ -127,6 +127,29 @@ namespace MFEditing
             this.playResolution = playResolution;
         }
 
+        private ITimeline thumbnailTimeline;
+        private IAudioLevelEvent audioLevelEvent;
+
+        public void SetThumbnailTimeline(ITimeline timeline)
+        {
+            thumbnailTimeline = timeline;
+        }
+
+        // No frame is decoded here: there is no sample to hand back.
+        public byte[] GetVideoSample(long position, ref uint width, ref uint height)
+        {
+            CheckInitialized();
+            width = 0;
+            height = 0;
+            return null;
+        }
+
+        // Nothing is played, so no audio level is ever reported.
+        public void SetAudioLevelEvent(IAudioLevelEvent audioLevelEvent)
+        {
+            this.audioLevelEvent = audioLevelEvent;
+        }
+
         private void CheckInitialized()
         {
             if (timeline == null || playerEvent == null)

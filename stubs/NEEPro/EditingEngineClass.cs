@@ -1,6 +1,7 @@
 // Stand-in for NEEPro.EditingEngineClass, the maker's editing engine (COM). Nothing is decoded or rendered: it builds timelines in memory (streams, tracks, clips, effect tracks and effects), cuts export timelines from them, saves and loads a timeline as an XML project file with the application and version that saved it, reads image sizes, and starts the segmentation engine.
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -56,6 +57,29 @@ namespace NEEPro
 
         public void SaveTimeline2(TLAppType appType, string url, string version, ITimeline timeline)
         {
+            new XDocument(Build(appType, version, timeline)).Save(url);
+        }
+
+        /// <summary>The timeline as the bytes of the same XML document a project file holds.</summary>
+        public byte[] SaveTimelineToSerializedStream(ITimeline timeline)
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                new XDocument(Build(default(TLAppType), string.Empty, timeline)).Save(stream);
+                return stream.ToArray();
+            }
+        }
+
+        public ITimeline LoadTimelineSerializedStream(byte[] data)
+        {
+            using (MemoryStream stream = new MemoryStream(data))
+            {
+                return Read(XDocument.Load(stream).Root);
+            }
+        }
+
+        private static XElement Build(TLAppType appType, string version, ITimeline timeline)
+        {
             TimelineClass source = (TimelineClass)timeline;
             TLFormat format = source.Format;
             XElement root = new XElement("NEEProject",
@@ -71,7 +95,7 @@ namespace NEEPro
                     Attr("samplingRate", format.audioFmt.samplingRate), Attr("channels", format.audioFmt.channels),
                     SaveComposition(timeline.GetAudioStream().GetComposition())),
                 new XElement("Mark", Attr("start", timeline.MarkRange.start), Attr("end", timeline.MarkRange.end)));
-            new XDocument(root).Save(url);
+            return root;
         }
 
         private static XAttribute Attr(string name, object value)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace NEEPro
 {
-    public class EffectParts : IClipArt, IMaskedEffect, ITextEffect, IUrlSetter, IVideoEffect, IROISelector
+    public class EffectParts : IClipArt, IMaskedEffect, ITextEffect, IUrlSetter, IVideoEffect, IROISelector, IMouseCursor, IPreviewControl
     {
         private string imagePath = string.Empty;
         private string text = string.Empty;
@@ -54,6 +54,18 @@ namespace NEEPro
 
         public void SetFont(string fontFamily) { font = fontFamily ?? string.Empty; }
 
+        public bool AutoWrap { get; private set; }
+
+        public void SetAutoWrap(bool autoWrap) { AutoWrap = autoWrap; }
+
+        // No text is laid out here (there is no text renderer), so there is no character layout to hand back.
+        public System.IntPtr GetCharacterLayout(ref int dataSize, ref int count)
+        {
+            dataSize = 0;
+            count = 0;
+            return System.IntPtr.Zero;
+        }
+
         public void SetUrl(uint index, string url, bool isText)
         {
             urls[index] = url;
@@ -75,10 +87,21 @@ namespace NEEPro
 
         public IROISelector GetROISelector() { return this; }
 
-        public int GetEffectScope() { return tracker == null ? 0 : 1; }
+        // The area the effect covers: the tracked box it follows, else its region of interest.
+        public TLRect GetEffectScope() { return tracker != null ? tracker.ROI : Value; }
 
         public TLRect Value { get; set; }
 
         public BorderType BorderType { get; set; }
+
+        public byte[] MouseRecordInfo { get; private set; }
+
+        public void SetMouseRecordInfo(byte[] recordInfo) { MouseRecordInfo = recordInfo; }
+
+        // Nothing is rendered, so no zoom is applied: the whole frame, in source pixels, is shown.
+        public TLRect GetDisplayArea(uint width, uint height, double timePoint)
+        {
+            return new TLRect { x = 0, y = 0, width = width, height = height };
+        }
     }
 }

@@ -9,6 +9,10 @@ namespace NEEPro
 
         ITimeline LoadTimeline(string url);
 
+        byte[] SaveTimelineToSerializedStream(ITimeline timeline);
+
+        ITimeline LoadTimelineSerializedStream(byte[] data);
+
         ProjectInfo LoadTimeline2(string url);
 
         void SaveTimeline2(TLAppType appType, string url, string version, ITimeline timeline);

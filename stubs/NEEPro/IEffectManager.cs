@@ -12,5 +12,9 @@ namespace NEEPro
         IEffectCategory GetCategory(uint index);
 
         string GetTranslateString(string textId);
+
+        uint GetFontFamilySize();
+
+        string GetFontNameByIndex(uint index);
     }
 }

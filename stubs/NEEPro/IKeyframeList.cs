@@ -16,5 +16,9 @@ namespace NEEPro
         IKeyframeList RemoveSegment(double startPos, double endPos);
 
         void AddSegment(IKeyframeList segment);
+
+        void Clear();
+
+        void SetInterpolate(TLInterpolateMode mode);
     }
 }

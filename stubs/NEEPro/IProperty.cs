@@ -14,5 +14,7 @@ namespace NEEPro
         TLVariant Max { get; }
 
         TLVariant Step { get; }
+
+        IKeyframeList GetKeyframeList();
     }
 }

@@ -12,5 +12,11 @@ namespace NEEPro
         string GetFont();
 
         void SetFont(string fontFamily);
+
+        void SetAutoWrap(bool autoWrap);
+
+        void SetSourceSize(uint width, uint height);
+
+        System.IntPtr GetCharacterLayout(ref int dataSize, ref int count);
     }
 }

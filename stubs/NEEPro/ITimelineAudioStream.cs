@@ -4,5 +4,9 @@ namespace NEEPro
     public interface ITimelineAudioStream
     {
         ITimelineComposition GetComposition();
+
+        TLAudioFormat GetMediaType();
+
+        void SetMediaType(TLAudioFormat format);
     }
 }

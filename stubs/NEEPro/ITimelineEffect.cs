@@ -28,5 +28,9 @@ namespace NEEPro
         IUrlSetter AsUrlSetter();
 
         IVideoEffect AsVideoEffect();
+
+        IMouseCursor AsMouseCursor();
+
+        IPreviewControl AsPreviewContorl();
     }
 }

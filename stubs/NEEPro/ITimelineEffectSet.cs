@@ -13,6 +13,8 @@ namespace NEEPro
 
         void Remove(ITimelineEffectTrack track);
 
+        void Clear();
+
         void ResumeInsert(ITimelineEffectTrack track, int index);
 
         void MoveBelow(ITimelineEffectTrack source, ITimelineEffectTrack target);

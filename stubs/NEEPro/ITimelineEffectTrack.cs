@@ -14,5 +14,13 @@ namespace NEEPro
         ITimelineEffect GetEffect(uint index);
 
         ITimelineEffect AddEffect(TLTimeSpan span, string effectGuid);
+
+        void DeleteEffect(ITimelineEffect effect);
+
+        void Detach(ITimelineEffect effect);
+
+        void Insert(ITimelineEffect effect, TLTimeSpan span);
+
+        void Clear();
     }
 }

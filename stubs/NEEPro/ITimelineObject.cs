@@ -10,5 +10,7 @@ namespace NEEPro
         ulong Duration { get; }
 
         TLObjectProperty Property { get; }
+
+        uint SrcStreamIndex { get; set; }
     }
 }

@@ -7,6 +7,10 @@ namespace NEEPro
 
         ITimelineObject Add(uint index, ref TLObjectProperty property, string path);
 
+        ITimelineObject Add(ulong start, ref TLObjectProperty property, string path);
+
+        void Delete(ITimelineObject item);
+
         ITimelineObject GetObject(uint index);
 
         ITimelineEffectSet GetEffectSet();

@@ -11,6 +11,6 @@ namespace NEEPro
 
         IROISelector GetROISelector();
 
-        int GetEffectScope();
+        TLRect GetEffectScope();
     }
 }

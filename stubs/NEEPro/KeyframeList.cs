@@ -61,6 +61,18 @@ namespace NEEPro
             return removed;
         }
 
+        public TLInterpolateMode Interpolate { get; private set; }
+
+        public void SetInterpolate(TLInterpolateMode mode)
+        {
+            Interpolate = mode;
+        }
+
+        public void Clear()
+        {
+            keyframes.Clear();
+        }
+
         public void AddSegment(IKeyframeList segment)
         {
             for (IKeyframe keyframe = segment == null ? null : segment.Head; keyframe != null; keyframe = keyframe.Next)

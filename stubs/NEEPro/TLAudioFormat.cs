@@ -5,5 +5,6 @@ namespace NEEPro
     {
         public uint samplingRate;
         public uint channels;
+        public uint avgBytesPreSec;
     }
 }

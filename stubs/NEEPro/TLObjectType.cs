@@ -5,5 +5,7 @@ namespace NEEPro
     {
         TL_OBJECT_VIDEO,
         TL_OBJECT_AUDIO,
+        TL_VIDEO_STREAM_OBJECT,
+        TL_AUDIO_STREAM_OBJECT,
     }
 }

@@ -24,5 +24,8 @@ namespace NEEPro
         public double ShadowX;
         public double ShadowY;
         public double ShadowBlur;
+        public uint BackgroundColor;
+        public int LetterSpacing;
+        public int RowSpacing;
     }
 }

@@ -12,6 +12,16 @@ namespace NEEPro
 
         public TLAudioFormat Format { get; private set; }
 
+        public TLAudioFormat GetMediaType()
+        {
+            return Format;
+        }
+
+        public void SetMediaType(TLAudioFormat format)
+        {
+            Format = format;
+        }
+
         public ITimelineComposition GetComposition()
         {
             return composition;

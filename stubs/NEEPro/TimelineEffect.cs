@@ -47,6 +47,10 @@ namespace NEEPro
 
         public IVideoEffect AsVideoEffect() { return Parts; }
 
+        public IMouseCursor AsMouseCursor() { return Parts; }
+
+        public IPreviewControl AsPreviewContorl() { return Parts; }
+
         public IMotionTracker AsMotionTracker()
         {
             return motionTracker ?? (motionTracker = new MotionTracker());

@@ -41,6 +41,11 @@ namespace NEEPro
             tracks.Remove(track);
         }
 
+        public void Clear()
+        {
+            tracks.Clear();
+        }
+
         public void ResumeInsert(ITimelineEffectTrack track, int index)
         {
             tracks.Remove(track);

@@ -40,5 +40,28 @@ namespace NEEPro
             effects.Add(effect);
             return effect;
         }
+
+        public void DeleteEffect(ITimelineEffect effect)
+        {
+            effects.Remove(effect);
+        }
+
+        /// <summary>Takes the effect off the track, keeping its settings, so it can be inserted again at another span.</summary>
+        public void Detach(ITimelineEffect effect)
+        {
+            effects.Remove(effect);
+        }
+
+        public void Insert(ITimelineEffect effect, TLTimeSpan span)
+        {
+            effect.TimeSpan = span;
+            effects.Remove(effect);
+            effects.Add(effect);
+        }
+
+        public void Clear()
+        {
+            effects.Clear();
+        }
     }
 }

@@ -11,6 +11,8 @@ namespace NEEPro
 
         public string Path { get; set; }
 
+        public uint SrcStreamIndex { get; set; }
+
         public TLObjectProperty Property { get; private set; }
 
         public ulong StartTime

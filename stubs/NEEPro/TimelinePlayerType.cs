@@ -5,5 +5,6 @@ namespace NEEPro
     {
         TIMELINE_PLAYER_TYPE_DX11,
         TIMELINE_PLAYER_TYPE_DX11_VOS,
+        TIMELINE_PLAYER_VIDEO,
     }
 }

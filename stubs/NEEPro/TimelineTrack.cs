@@ -40,6 +40,26 @@ namespace NEEPro
             return item;
         }
 
+        /// <summary>Places the clip at a time on the track: after the clips that end by then.</summary>
+        public ITimelineObject Add(ulong start, ref TLObjectProperty property, string path)
+        {
+            TimelineObject item = new TimelineObject(property, path);
+            int index = 0;
+            ulong end = 0;
+            while (index < objects.Count && end + objects[index].Duration <= start)
+            {
+                end += objects[index].Duration;
+                index++;
+            }
+            objects.Insert(index, item);
+            return item;
+        }
+
+        public void Delete(ITimelineObject item)
+        {
+            objects.Remove(item as TimelineObject);
+        }
+
         public ITimelineObject GetObject(uint index)
         {
             return index < objects.Count ? objects[(int)index] : null;

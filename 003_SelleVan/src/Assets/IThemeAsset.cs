@@ -1,6 +1,4 @@
 using System;
-using Ellemex.Studio.Core;
-using Ellemex.Studio.Core.Assets;
 
 namespace SelleVan.Assets
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using SelleVan.Assets.Interface;
 using SelleVan.Common;
-using Ellemex.Common;
 
 namespace SelleVan.AssetsManager
 {

@@ -15,6 +15,7 @@ namespace SelleVan.AssetsManager
     public enum MediaTypes
     {
         None = 0,
+        Undefine = None,
         Video = 1,
         Image = 2,
         Audio = 4,

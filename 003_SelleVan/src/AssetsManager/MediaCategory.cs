@@ -12,7 +12,6 @@ using SelleVan.Common;
 using SelleVan.Editing;
 using SelleVan.Editing.Interface;
 using SelleVan.Utilities.UndoRedo;
-using SelleVan.Common.Report;
 
 namespace SelleVan.AssetsManager
 {
@@ -396,7 +395,7 @@ namespace SelleVan.AssetsManager
 
         public List<AssetsManager.Serialization.Group> SerializeMediaFiles()
         {
-            List<AssetsManager.Serialization.Group> groups = new List<Vision.AssetsManager.Serialization.Group>();
+            List<AssetsManager.Serialization.Group> groups = new List<AssetsManager.Serialization.Group>();
 
             foreach (StaticGroup staticGroup in Groups)
             {
@@ -406,7 +405,7 @@ namespace SelleVan.AssetsManager
                 {
                     AssetsManager.Serialization.Group group = new AssetsManager.Serialization.Group();
                     group.Type = staticGroup.Type;
-                    group.Assets = new List<Vision.AssetsManager.Serialization.MediaFile>();
+                    group.Assets = new List<AssetsManager.Serialization.MediaFile>();
                     groups.Add(group);
 
                     foreach (Asset asset in staticGroup.Assets)

@@ -113,6 +113,7 @@ namespace SelleVan.AssetsManager
         private bool _hasApplied = false;
         private BackgroundWorker _worker = new BackgroundWorker();
         private object _stateLocker = new object();
+        internal static List<FileAsset> UsedSampleFiles = new List<FileAsset>();
 
         /// <summary>
         /// Initializes a new instance of the VideoFormatAdapter class.

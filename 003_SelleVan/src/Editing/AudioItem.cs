@@ -8,6 +8,8 @@ namespace SelleVan.Editing
     /// </summary>
     public class AudioItem : AVFileItem
     {
+        private readonly BeatMarkerManager _beatMarkerManager = new BeatMarkerManager();
+
         public AudioItem(AssetId assetID, long startTime, double frameRate, long leftOffset, long rightOffset)
             : base(assetID, startTime, StreamFrames(assetID, frameRate), frameRate, leftOffset, rightOffset)
         {
@@ -27,6 +29,10 @@ namespace SelleVan.Editing
         protected AudioItem(AudioItem item)
             : base(item)
         {
+            foreach (Marker marker in item._beatMarkerManager.ReadOnlyMarkers)
+            {
+                _beatMarkerManager.Add(new Marker(marker.Position));
+            }
         }
 
         public override ItemType ItemType
@@ -47,6 +53,29 @@ namespace SelleVan.Editing
         public override object Clone()
         {
             return new AudioItem(this);
+        }
+
+        public BeatMarkerManager BeatMarkerManager
+        {
+            get { return _beatMarkerManager; }
+        }
+
+        /// <summary>
+        /// Turns the clip's level (its audio level effect) down to silence.
+        /// </summary>
+        public void MuteAudio()
+        {
+            foreach (EffectItem effect in BasicEffects)
+            {
+                if (effect.EffectType == EffectType.AudioLevel && effect.EffectProperty != null && effect.EffectProperty.Properties.Count > 0)
+                {
+                    FXPropertyDouble level = effect.EffectProperty.Properties[0] as FXPropertyDouble;
+                    if (level != null)
+                    {
+                        level.Value = 0;
+                    }
+                }
+            }
         }
 
         private static long StreamFrames(AssetId assetID, double frameRate)

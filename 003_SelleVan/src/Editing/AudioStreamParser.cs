@@ -4,7 +4,6 @@ using System.Threading;
 using System.Windows.Threading;
 using SelleVan.AssetsManager;
 using SelleVan.Common;
-using SelleVan.EllemexNative;
 
 namespace SelleVan.Editing
 {

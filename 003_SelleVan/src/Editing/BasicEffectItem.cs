@@ -7,11 +7,7 @@ using SelleVan.AssetsManager;
 using SelleVan.Common;
 using SelleVan.Editing.Internal;
 using SelleVan.Editing.Interface;
-using SelleVan.Editing.Properties;
-using SelleVan.Imaging.Internal;
-using SelleVan.Interop;
 using SelleVan.Movie.Interface;
-using SelleVan.Runtime.NEService;
 using DataModel = SelleVan.Common.DataModel;
 
 namespace SelleVan.Editing

@@ -14,7 +14,6 @@ using SelleVan.Editing.Serialization;
 using SelleVan.Movie.Interface;
 using SelleVan.MovieOption;
 using SelleVan.MovieOption.Interface;
-using SelleVan.Themes.Interface;
 using SelleVan.Utilities.UndoRedo;
 
 namespace SelleVan.Editing

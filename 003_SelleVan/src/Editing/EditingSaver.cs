@@ -12,7 +12,6 @@ using SelleVan.Common;
 using SelleVan.MovieOption.Interface;
 using SelleVan.Editing.Interface;
 using SelleVan.MovieOption;
-using SelleVan.Common.Serialization;
 using SelleVan.Editing.Serialization;
 using System.Diagnostics;
 using System.Collections.Generic;

@@ -12,10 +12,7 @@ namespace SelleVan.Editing
     using SelleVan.Common;
     using SelleVan.Editing.Interface;
     using SelleVan.Editing.Serialization;
-    using SelleVan.MvcFramework;
-    using SelleVan.MvcFramework.Interface;
     using SelleVan.Movie.Interface;
-    using SelleVan.Resource;
     using SelleVan.Utilities.UndoRedo;
 
     using NEEPro;

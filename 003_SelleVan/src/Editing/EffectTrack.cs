@@ -7,10 +7,7 @@ using NEEPro;
 using SelleVan.Assets.Interface;
 using SelleVan.AssetsManager;
 using SelleVan.Common;
-using SelleVan.Imaging.Filters.StillSlideshow.Internal;
-using SelleVan.Interop;
 using SelleVan.Movie.Interface;
-using SelleVan.Runtime.NEService;
 using SelleVan.Utilities.UndoRedo;
 
 namespace SelleVan.Editing

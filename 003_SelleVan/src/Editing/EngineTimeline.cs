@@ -661,11 +661,11 @@ namespace SelleVan.Editing
                 }
 
                 // When no hardware encoder matched, the limit is looked up again with
-                // isHardwareEnc set to true, and only the frame rate and codec are corrected from
+                // forceSoftware set to true (the software encoder's limit), and only the frame rate and codec are corrected from
                 // it. The resolution already set is kept.
                 if (gpuDeviceName == "" && isHardwareEnc == 0)
                 {
-                    limit = EditingSolution.EncodingConfig.GetProperExportLimit(srcvFormat.width, srcvFormat.height, srcvFormat.frameRateNumerator, srcvFormat.frameRateDenominator, isHardwareEnc:true);
+                    limit = EditingSolution.EncodingConfig.GetProperExportLimit(srcvFormat.width, srcvFormat.height, srcvFormat.frameRateNumerator, srcvFormat.frameRateDenominator, forceSoftware:true);
                     maxLimitFrameRate = limit.MaxFrameRateNumerator * 1.0 / limit.MaxFrameRateDemomerator;
                     if (srcvFormat.frameRateNumerator * 1.0 / srcvFormat.frameRateDenominator - maxLimitFrameRate > 0.00001)
                     {

@@ -1,7 +1,6 @@
 using SelleVan.Common;
 using NEEPro;
 using SelleVan.Editing.Serialization;
-using SelleVan.Services.Logging.LogEvent;
 using SelleVan.Utilities.UndoRedo;
 
 namespace SelleVan.Editing

@@ -5,12 +5,7 @@ using SelleVan.Assets.Interface;
 using SelleVan.AssetsManager;
 using SelleVan.Common;
 using SelleVan.Editing.Internal;
-using SelleVan.Imaging;
-using SelleVan.Imaging.Filters;
-using SelleVan.Imaging.Internal;
 using SelleVan.Movie.Interface;
-using SelleVan.Rendering;
-using SelleVan.Runtime.NEService;
 using DataModel=SelleVan.Common.DataModel;
 
 namespace SelleVan.Editing

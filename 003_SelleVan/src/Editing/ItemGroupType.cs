@@ -9,5 +9,6 @@ namespace SelleVan.Editing
         PiP,
         MovieWizard,
         Custom,
+        BuiltInTheme,
     }
 }

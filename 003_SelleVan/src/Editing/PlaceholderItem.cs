@@ -5,10 +5,9 @@ using MotionTracker.MTResources;
 using SelleVan.Assets.Interface;
 using SelleVan.AssetsManager;
 using SelleVan.Common;
+using SelleVan.Editing.Interface;
 using SelleVan.Editing.Internal;
-using SelleVan.Imaging;
 using SelleVan.Movie.Interface;
-using SelleVan.Utilities.Log;
 using SelleVan.Utilities.UndoRedo;
 
 namespace SelleVan.Editing

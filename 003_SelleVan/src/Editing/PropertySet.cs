@@ -6,7 +6,6 @@ using SelleVan.Utilities.UndoRedo;
 using System.ComponentModel;
 using SelleVan.Editing.Serialization;
 using SelleVan.AssetsManager;
-using SelleVan.EllemexNative;
 
 namespace SelleVan.Editing
 {

@@ -8,6 +8,7 @@ namespace SelleVan.Editing
         /// <summary>
         /// Original is 0 and so the default; the other values pick a segment treatment.
         /// </summary>
+        SegmentEffectNone = -1,
         Original = 0,
         Blur = 1,
         Mosaic = 2,

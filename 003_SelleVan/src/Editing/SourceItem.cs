@@ -66,7 +66,7 @@ namespace SelleVan.Editing
             get { return AssetID != null ? AssetID.MediaAsset : null; }
         }
 
-        public virtual FrameSource ThumbnailSource
+        public override FrameSource ThumbnailSource
         {
             get { return MediaAsset != null ? MediaAsset.ThumbnailSource : null; }
         }

@@ -1,5 +1,4 @@
 using SelleVan.Common;
-using SelleVan.Effects;
 using SelleVan.Movie.Interface;
 
 namespace SelleVan.Editing

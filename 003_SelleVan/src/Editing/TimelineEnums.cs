@@ -6,7 +6,9 @@ namespace SelleVan.Editing
     public enum TrackStep
     {
         ObjectStep,
-        EffectStep
+        EffectStep,
+        MotiongTracking = ObjectStep,
+        SegmentStep = ObjectStep,
     }
 
     /// <summary>

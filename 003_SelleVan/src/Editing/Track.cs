@@ -448,7 +448,7 @@ namespace SelleVan.Editing
         /// Remove the specified item from this track, no effect for input item not in this track.
         /// </summary>
         /// <param name="item">Item to remove.</param>
-        public bool Remove(VisualItem item, TrackOperateMode mode)
+        public bool Remove(VisualItem item, TrackOperateMode mode = TrackOperateMode.None)
         {
             List<VisualItem> itemList = new List<VisualItem>(1);
             itemList.Add(item);
@@ -916,7 +916,7 @@ namespace SelleVan.Editing
         /// </summary>
         /// <param name="item">Item to inert</param>
         /// <param name="mode">Insert mode for processing overlapped items</param>
-        protected virtual int InsertItem(VisualItem item, TrackOperateMode mode)
+        protected virtual int InsertItem(VisualItem item, TrackOperateMode mode = TrackOperateMode.InsertWithoutOverlap)
         {
             // Video tracks refuse the insert when the timeline does not allow it. The flag lets
             // the public Insert report the limit once afterwards. The call returns -1 in that

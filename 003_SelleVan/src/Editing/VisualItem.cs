@@ -36,6 +36,8 @@ namespace SelleVan.Editing
         protected long _rightOffset1X;
         protected double _zoomRatio = 1.0;
         protected double _frameRate = 29.97;
+        protected FrameSource _thumbnailSource;
+        private readonly System.Collections.ObjectModel.ObservableCollection<Marker> _clipMarkers = new System.Collections.ObjectModel.ObservableCollection<Marker>();
         protected bool _isZoomRatioChanging;
 
         public event DurationChangedEventHandler DurationChanged;
@@ -74,6 +76,10 @@ namespace SelleVan.Editing
             _groupType = item._groupType;
             _groupID = item._groupID;
             _isRidBlackEdge = item._isRidBlackEdge;
+            foreach (Marker marker in item._clipMarkers)
+            {
+                _clipMarkers.Add(new Marker(marker.Position, marker.MarkerType));
+            }
         }
 
         public ItemId ItemID
@@ -95,6 +101,72 @@ namespace SelleVan.Editing
         {
             get { return _assetID; }
             protected set { _assetID = value; }
+        }
+
+        /// <summary>
+        /// The item's asset as an effect, text or transition; null for media items.
+        /// </summary>
+        public IEffectAsset EffectAsset
+        {
+            get { return _assetID != null ? _assetID.EffectAsset : null; }
+        }
+
+        /// <summary>
+        /// The picture the item shows in the timeline.
+        /// </summary>
+        public virtual FrameSource ThumbnailSource
+        {
+            get { return _thumbnailSource; }
+            set
+            {
+                if (_thumbnailSource != value)
+                {
+                    _thumbnailSource = value;
+                    NotifyPropertyChanged("ThumbnailSource");
+                }
+            }
+        }
+
+        /// <summary>
+        /// The markers set on the clip, at positions in frames from its start.
+        /// </summary>
+        public System.Collections.ObjectModel.ObservableCollection<Marker> ClipMarkers
+        {
+            get { return _clipMarkers; }
+        }
+
+        /// <summary>
+        /// Moves the clip markers with a change of the clip's speed: positions are multiplied by
+        /// the factor (the new zoom ratio over the old).
+        /// </summary>
+        protected void ZoomClipMarkers(double factor)
+        {
+            foreach (Marker marker in _clipMarkers)
+            {
+                marker.Position = (long)Math.Round(marker.Position * factor);
+            }
+        }
+
+        /// <summary>
+        /// Sets the stored state of an item read from a project file, before it is put on a
+        /// track (nothing is recorded for undo). The native length follows from the stored length,
+        /// trims and zoom ratio.
+        /// </summary>
+        internal void RestoreState(AssetId assetID, string name, long startTime, long duration, long leftOffset, long rightOffset,
+            double zoomRatio, ItemGroupType groupType, Guid groupID)
+        {
+            _assetID = assetID;
+            _name = name;
+            _startTime = startTime;
+            _zoomRatio = zoomRatio > 0 ? zoomRatio : 1.0;
+            _leftOffset = leftOffset;
+            _rightOffset = rightOffset;
+            _leftOffset1X = (long)Math.Ceiling(leftOffset / _zoomRatio);
+            _rightOffset1X = (long)Math.Ceiling(rightOffset / _zoomRatio);
+            _totalFrameDuration = duration + leftOffset + rightOffset;
+            _nativeMediaDuration = (long)Math.Round(_totalFrameDuration / _zoomRatio);
+            _groupType = groupType;
+            _groupID = groupID;
         }
 
         public virtual AssetType AssetType

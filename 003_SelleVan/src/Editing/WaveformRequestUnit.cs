@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using SelleVan.AssetsManager;
 using SelleVan.Common;
-using SelleVan.EllemexNative;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;

@@ -1,6 +1,5 @@
 using System;
 using SelleVan.AssetsManager;
-using SelleVan.EllemexNative;
 
 namespace SelleVan.Editing
 {

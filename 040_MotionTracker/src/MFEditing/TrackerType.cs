@@ -17,5 +17,6 @@ namespace MFEditing
         SingleStepReverseTracker    = 4,
         FaceTracker                 = 5,
         FaceTrackerMultiThreadV1    = 6,
+        FaceTrack                   = FaceTracker,
     }
 }

@@ -17,7 +17,7 @@ namespace SelleVan.Assets.Interface
         /// <summary>
         /// Gets the Library asset id by specified NEE guid and index.
         /// </summary>
-        public static AssetId GetEffectAssetId(System.Guid neeGuid, int subId)
+        public static AssetId GetEffectAssetId(System.Guid neeGuid, int subId = -1)
         {
             // Returns null when no effect matches the guid and sub-index.
             var asset = MFC.Instance.GetEffectByID(neeGuid, subId);

@@ -11,7 +11,6 @@ using SelleVan.Assets.Interface;
 using SelleVan.Common;
 using NEEPro;
 using MotionTracker.MTResources;
-using SelleVan.DirectShow;
 using System.Windows;
 using System.Windows.Threading;
 using System.Windows.Media.Imaging;

@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using MFEditing;
 using Microsoft.Win32;
 using SelleVan.Common;
-using SelleVan.DirectShow;
 using SelleVan.Editing;
 using SelleVan.Editing.Interface;
 

@@ -2,9 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Threading;
-using SelleVan.AssetsManager.AssetsLoader.Acm;
 using SelleVan.Common;
-using SelleVan.DirectShow;
 
 namespace SelleVan.AssetsManager.AssetsLoader
 {

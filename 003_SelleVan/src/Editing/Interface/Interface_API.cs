@@ -6,13 +6,9 @@ using SelleVan.Utilities.UndoRedo;
 using MFEditing;
 using NEEPro;
 using SelleVan.EffectProperties;
-using SelleVan.Editing.EditToolImpl;
 using SelleVan.AssetsManager;
-using SelleVan.Effects;
 using SelleVan.Common;
 using SelleVan.Assets;
-using SelleVan.PlayerEngine;
-using SelleVan.Editing.Unity;
 using SelleVan.Movie;
 using System.Windows.Media.Animation;
 

@@ -3,15 +3,11 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Windows;
 
-using NeMF64;
 using SelleVan.Assets;
 using SelleVan.Assets.Interface;
 using SelleVan.AssetsManager;
-using SelleVan.AssetsManager.Create;
 using SelleVan.Common;
-using SelleVan.Editing.FXEffect;
 using SelleVan.Movie.Interface;
-using SelleVan.Movie.Visual;
 using System.Linq;
 using SelleVan.Editing.UndoRedo;
 

@@ -23,6 +23,11 @@ namespace SelleVan.Editing.Serialization
         public Timeline ExpressTimeline;
 
         public Timeline Timeline;
+
+        /// <summary>
+        /// The media library of a project before version 2, which held one timeline.
+        /// </summary>
+        public List<SelleVan.AssetsManager.Serialization.Group> MediaData;
     }
 
     /// <summary>
@@ -37,6 +42,12 @@ namespace SelleVan.Editing.Serialization
         public Track[] Tracks;
 
         public List<SelleVan.AssetsManager.Serialization.Group> MediaData;
+
+        public string Name;
+
+        public TimelineVideoFormat VideoFormat;
+
+        public TimelineAudioFormat AudioFormat;
 
         public Timeline()
         {

@@ -67,6 +67,7 @@ namespace SelleVan.Editing.Serialization
     /// <summary>
     /// Defines a visual item.
     /// </summary>
+    [XmlInclude(typeof(TransitionItem)), XmlInclude(typeof(EffectItem)), XmlInclude(typeof(TextItem)), XmlInclude(typeof(SceneItem)), XmlInclude(typeof(PlaceholderItem)), XmlInclude(typeof(ImageItem)), XmlInclude(typeof(AudioItem)), XmlInclude(typeof(VideoItem)), XmlInclude(typeof(CompositeItem))]
     public abstract class VisualItem : SerializableObject
     {
         /// <summary>

@@ -1,7 +1,6 @@
 using System.Windows.Media.Animation;
 
 using SelleVan.Editing.Interface;
-using SelleVan.Effects.Undo;
 
 namespace SelleVan.Movie.Interface
 {

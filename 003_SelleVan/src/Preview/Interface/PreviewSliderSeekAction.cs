@@ -2,7 +2,6 @@ using System.Windows.Media.Animation;
 using System.Windows;
 using SelleVan.Editing.Interface;
 using SelleVan.AssetsManager;
-using SelleVan.Effects;
 using SelleVan.Editing;
 using SelleVan.Common;
 using SelleVan.Utilities.UndoRedo;

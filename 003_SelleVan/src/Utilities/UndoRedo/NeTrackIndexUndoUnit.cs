@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Linq;
-using SelleVan.Editing.MotionTracking;
 
 namespace SelleVan.Utilities.UndoRedo
 {

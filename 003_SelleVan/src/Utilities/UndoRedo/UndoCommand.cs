@@ -7,7 +7,7 @@ namespace SelleVan.Utilities.UndoRedo
     /// One recorded edit: the units added while the history was started, undone in reverse order
     /// and redone in order. The post-action runs after both; the pre-action runs before both.
     /// </summary>
-    public class UndoCommand : IUndoCommand
+    public class UndoCommand : IUndoCommand, IEnumerable<IUndoUnit>
     {
         private readonly string _name;
         private readonly bool _isOptimize;
@@ -114,6 +114,16 @@ namespace SelleVan.Utilities.UndoRedo
             StringBuilder sb = new StringBuilder(_name ?? string.Empty);
             sb.Append(" (").Append(_units.Count).Append(" units)");
             return sb.ToString();
+        }
+
+        public IEnumerator<IUndoUnit> GetEnumerator()
+        {
+            return _units.GetEnumerator();
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
     }
 }

@@ -2,12 +2,9 @@ using SelleVan.Utilities.UndoRedo;
 
 using MFEditing;
 using SelleVan.EffectProperties;
-using SelleVan.Editing.EditToolImpl;
 using SelleVan.AssetsManager;
-using SelleVan.Effects;
 using SelleVan.Common;
 using SelleVan.Assets;
-using SelleVan.PlayerEngine;
 
 namespace SelleVan.Utilities.UndoRedo
 {
@@ -16,6 +13,7 @@ namespace SelleVan.Utilities.UndoRedo
     /// </summary>
     public enum UndoNeTrackIndexChangeType
     {
+        Invalid = -1,
         Move = 0,
         MoveUpAllAttached,
         MoveDownAllAttached,

@@ -1,6 +1,5 @@
 using MFEditing;
 using SelleVan.Common;
-using SelleVan.Editing.MotionTracking;
 using System;
 
 namespace SelleVan.Utilities.UndoRedo

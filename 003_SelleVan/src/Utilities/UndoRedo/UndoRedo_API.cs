@@ -54,6 +54,7 @@ namespace SelleVan.Utilities.UndoRedo
 
     public enum UndoTrackedDataChangeType
     {
+        Invalid = -1,
         NewTracking = 0,
         Remove = 1,
         Add = 2,

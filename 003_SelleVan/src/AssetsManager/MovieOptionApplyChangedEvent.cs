@@ -1,0 +1,6 @@
+using SelleVan.Common;
+
+namespace SelleVan.AssetsManager
+{
+    public class MovieOptionApplyChangedEvent : CompositeWpfEvent<MovieOptionApplyChangedEventArgs> { }
+}

@@ -1,0 +1,8 @@
+namespace SelleVan.Common
+{
+    public enum MediaSortDirection
+    {
+        Ascending,
+        Descending,
+    }
+}
