@@ -5,6 +5,7 @@ namespace BurnAPILib
     public enum BurnAPILib_BurnError
     {
         BURNAPILIB_NOERROR,
-        BURNAPILIB_USER_ABORT
+        BURNAPILIB_USER_ABORT,
+        BURNAPILIB_WRITE_ERROR
     }
 }

@@ -4,6 +4,7 @@ namespace BurnAPILib
 {
     public enum BurnAPILib_BurnPhase
     {
-        BURNAPILIB_PHASE_BURNING
+        BURNAPILIB_PHASE_BURNING,
+        BURNAPILIB_PHASE_FINISHED
     }
 }

@@ -4,6 +4,7 @@ namespace BurnAPILib
 {
     public enum BurnAPIMediaType
     {
+        BURNAPI_MEDIA_DVD_R,
         BURNAPI_MEDIA_RW,
         BURNAPI_MEDIA_RAM,
         BURNAPI_MEDIA_PLUS_RW,

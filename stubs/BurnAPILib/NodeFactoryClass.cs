@@ -5,5 +5,10 @@ namespace BurnAPILib
 {
     public class NodeFactoryClass
     {
+        /// <summary>Starts reading the tree under path; the result is ready once WaitForThreadEnd returns true.</summary>
+        public IDataImport CreateTreeFromPath(string path)
+        {
+            return new DataImport(path);
+        }
     }
 }

@@ -1,8 +1,7 @@
 // Stand-in for the NMT transcoder COM library: the meta information of an item (key -> value).
 namespace NMTTranscoderLib
 {
-    public interface INMMetaInformation
+    public interface INMMetaInformation : NMCoFoundationLib.INMCFConstStringVariantDictionary
     {
-        object GetValue(string key);
     }
 }

@@ -5,5 +5,9 @@ namespace NMTTranscoderLib
 {
     public interface NMTVideoDvd
     {
+        /// <summary>Opens the DVD in a drive or folder (the folder holding VIDEO_TS, or VIDEO_TS itself).</summary>
+        void OpenVideoDvd(string path);
+        /// <summary>The folder holding VIDEO_TS of the DVD opened.</summary>
+        string VideoDvdPath { get; }
     }
 }

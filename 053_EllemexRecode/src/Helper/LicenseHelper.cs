@@ -325,6 +325,16 @@ namespace Ellemex.Recode.Helper
       return 0;
     }
 
+    /// <summary>
+    /// Reads the limitation on the given licence instance, so that an advertising session open on
+    /// it collects the limitation. The licence engine gives the program one licence object; the
+    /// transcoding session's instance is that object.
+    /// </summary>
+    public static int GetLimitation(LicenseLimitationId id, LicenseInstanceType instance)
+    {
+      return GetLimitation(id, (int)GetLimitation_Flag.GLF_READ);
+    }
+
     public static string GetProductName()
     {
       IApplicationLicense license = App.Current.License;

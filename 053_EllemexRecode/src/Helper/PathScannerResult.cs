@@ -1,6 +1,6 @@
 namespace Ellemex.Recode.Helper
 {
-    internal enum PathScannerResult
+    public enum PathScannerResult
     {
         Ok,
         /// <summary>

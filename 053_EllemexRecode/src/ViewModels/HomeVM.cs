@@ -185,7 +185,7 @@ namespace Ellemex.Recode.ViewModels
 
 		private void OnImportScanFinished( object sender, PathScanFinishedArgs e )
 		{
-			if ( e.ScanResult == PathScanResult.Ok )
+			if ( e.ScanResult == PathScannerResult.Ok )
 			{
 				this.Dispatcher.BeginInvoke( new NoArgDelegate( delegate
 					{

@@ -143,8 +143,18 @@ namespace Ellemex.Recode.ViewModels
             return true;
         }
 
+        /// <summary>
+        /// Raised when the job's profile has changed.
+        /// </summary>
+        public event Action ProfileHasChanged;
+
         protected virtual void OnCurrentProfileHasChanged()
         {
+            var handler = ProfileHasChanged;
+            if (handler != null)
+            {
+                handler();
+            }
         }
 
         #region IRunnableJobContainer

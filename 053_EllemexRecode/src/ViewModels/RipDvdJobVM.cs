@@ -1,4 +1,8 @@
 using System;
+using Ellemex.License;
+using Ellemex.Recode.CommonContracts.Encoding;
+using Ellemex.Recode.Encoding;
+using Ellemex.Recode.Encoding.PTT.MediaSource;
 using Ellemex.Recode.Helper;
 using Ellemex.Recode.JobManager;
 
@@ -13,6 +17,50 @@ namespace Ellemex.Recode.ViewModels
             : base(job)
         {
             JobType = jobType;
+        }
+
+        /// <summary>
+        /// Raised when the job asks the view to show the advanced quality settings (a custom
+        /// quality was chosen).
+        /// </summary>
+        public event EventHandler ExpandAdvancedQualitySettings;
+
+        public void FireExpandAdvancedQualitySettingsEvent()
+        {
+            var handler = ExpandAdvancedQualitySettings;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>The DVD read for ripping to files.</summary>
+        public PttDvdMediaSource RippingMediaSource { get; set; }
+
+        /// <summary>The DVD read for copying onto a DVD.</summary>
+        public PttDvdShrinkingMediaSource ShrinkingMediaSource { get; set; }
+
+        /// <summary>The target the job writes to (kept in the job's profile).</summary>
+        public TargetType CurrentTargetID
+        {
+            get { return Job.BaseProfile.TargetTypeID.ID; }
+            set
+            {
+                Job.BaseProfile.TargetTypeID.ID = value;
+                ReportPropertyChanged("CurrentTargetID");
+            }
+        }
+
+        /// <summary>The licence allows burning DVD-Video.</summary>
+        public bool IsBurnToDiscAvailable
+        {
+            get { return LicenseHelper.CheckLimitation(LicenseLimitationId.DVDVideoBurning); }
+        }
+
+        /// <summary>The job's recorder is there.</summary>
+        public bool IsRecorderAvailable
+        {
+            get { return BurnHelper.GetRecorder(Job.RecoderID) != null; }
         }
 
         public override MasterPlaybackVM PlaybackVM

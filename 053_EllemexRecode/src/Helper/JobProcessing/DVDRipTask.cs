@@ -24,6 +24,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 
         public PttDvdMediaSource TranscodeMediaSource { get; private set; }
         public int NewCreateNMDllHostId { get; private set; }
+        private bool _isDisposed;
 
         #endregion
 

@@ -16,6 +16,10 @@ namespace Ellemex.Recode.Helper.JobProcessing
         /// <summary>
         /// The disc is usable, but it already holds data and allows random-access writing.
         /// </summary>
-        eDiscOkRandomAccessNonEmpty
+        eDiscOkRandomAccessNonEmpty,
+        /// <summary>
+        /// A blank disc large enough whose session is still open for appending.
+        /// </summary>
+        eDiscAppendable
     }
 }
