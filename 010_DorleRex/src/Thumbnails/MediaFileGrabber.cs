@@ -9,6 +9,7 @@ namespace DorleRex.Thumbnails
     using System.Windows.Media;
     using System.Windows.Media.Imaging;
     using MFEditing;
+    using NEEPro;
 
     /// <summary>
     /// Create bitmaps from video file.
