@@ -13,8 +13,6 @@ namespace Ellemex.Framework.UXLibrary.Controls.SourceTree { }
 namespace Ellemex.MediaHub.Enums { }
 namespace Ellemex.MediaHub.Ex { }
 namespace Ellemex.MediaHub.Sdk { }
-namespace Ellemex.MediaLibrary.Extensions.Framework { }
-namespace Ellemex.MediaLibrary.PathResolvers { }
 namespace Ellemex.MediaLibrary.QueryEngines { }
 namespace Ellemex.MediaLibrary.Slideshows { }
 namespace Ellemex.Medialib { }
@@ -26,6 +24,7 @@ namespace Elnolin.EllemexLib.Playback { }
 namespace Elnolin.EllemexLocalize { }
 namespace Elnolin.Native.UserInterface { }
 namespace Elnolin.Sdk.Controls.Helpers { }
+namespace Ellemex.Oops { }
 namespace Elnolin.Sdk.Extensions { }
 namespace Elnolin.Sdk.List.Events { }
 namespace Elnolin.Sdk.Model { }

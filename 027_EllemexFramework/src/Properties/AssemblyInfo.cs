@@ -5,3 +5,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("MediaHome.Wpf.Tests")]
 // The duplicate finder registers its BBCode colour handler (TagHandlers.RegisterDefaultHandler).
 [assembly: InternalsVisibleTo("Duplicate")]
+// The video editor registers its BBCode handler the same way, and its main window uses the internal ResizeBorder.
+[assembly: InternalsVisibleTo("SelleVan")]

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Ellemex.Library;
 using Elnolin.Sdk.Helper;
-
+using MediaLibraryBrowsing = Elnolin.Sdk.Helper.MediaLibraryBrowsing;
 namespace Elnolin.Sdk.Controls
 {
     /// <summary>

@@ -72,8 +72,8 @@ namespace Elnolin.Sdk.ExternalPlaylist
                 {
                     this.Uri = value.StartsWith(PseudoUriPrefix, StringComparison.OrdinalIgnoreCase)
                         ? new Uri(
-                            CustomExtensions.TryUnescapeDataString(value.Substring(PseudoUriPrefix.Length)))
-                        : new Uri(CustomExtensions.TryUnescapeDataString(value));
+                            StringExtensions.TryUnescapeDataString(value.Substring(PseudoUriPrefix.Length)))
+                        : new Uri(StringExtensions.TryUnescapeDataString(value));
 
                     this.FileName = System.IO.Path.GetFileNameWithoutExtension(this.Uri.LocalPath);
                     this.Extension = System.IO.Path.GetExtension(this.Uri.LocalPath);

@@ -40,8 +40,8 @@ namespace Elnolin.Sdk.ExternalPlaylist
                 if (location != null)
                 {
                     Uri uri = location.StartsWith(PseudoUriPrefix, StringComparison.OrdinalIgnoreCase) // on X both Windows paths and UNIX paths are possible 
-                                ? new Uri(CustomExtensions.TryUnescapeDataString(location.Substring(PseudoUriPrefix.Length)))
-                                : new Uri(CustomExtensions.TryUnescapeDataString(location));
+                                ? new Uri(StringExtensions.TryUnescapeDataString(location.Substring(PseudoUriPrefix.Length)))
+                                : new Uri(StringExtensions.TryUnescapeDataString(location));
                     Uri = uri;
                 }
             }

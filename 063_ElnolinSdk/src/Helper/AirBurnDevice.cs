@@ -14,7 +14,7 @@ namespace Elnolin.Sdk.Helper
     using Ellemex.Library;
     using Ellemex.Library.Extensions;
     using Ellemex.MediaLibrary;
-    using Ellemex.MediaLibrary.PathResolvers;
+    using Ellemex.Framework.MediaLibrary.Helper;
     using File = Ellemex.Framework.MediaLibrary.File;
 
     public class AirBurnDevice

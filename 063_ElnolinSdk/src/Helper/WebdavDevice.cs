@@ -12,6 +12,7 @@ using Ellemex.Framework.MediaLibrary;
 using Ellemex.Framework.SmmContracts;
 using Ellemex.Library;
 using Ellemex.MediaLibrary;
+using Ellemex.Framework.MediaLibrary.Helper;
 
 namespace Elnolin.Sdk.Helper
 {

@@ -7,7 +7,7 @@ using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Ellemex.Library;
 using Ellemex.Library.Extensions;
 using Ellemex.MediaLibrary;
-using Ellemex.MediaLibrary.Extensions.Framework;
+using Ellemex.Framework.MediaLibrary.Helper;
 using Elnolin.Sdk.Resources;
 
 namespace Elnolin.Sdk.ViewModels

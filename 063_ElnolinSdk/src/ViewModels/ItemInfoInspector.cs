@@ -16,6 +16,16 @@ namespace Elnolin.Sdk.ViewModels
         /// </summary>
         public event EventHandler<ItemInfoChangedEventArgs> ItemInfoChanged;
 
+        private readonly List<KeyValuePair<string, string>> itemsInfo = new List<KeyValuePair<string, string>>();
+
+        /// <summary>
+        /// The rows the last inspection found: label and value (a null value is a label only).
+        /// </summary>
+        public List<KeyValuePair<string, string>> ItemsInfo
+        {
+            get { return itemsInfo; }
+        }
+
         public virtual bool IsSpecifiedInspector => false;
 
         public virtual bool IsPreferentialInspector => false;
@@ -53,6 +63,22 @@ namespace Elnolin.Sdk.ViewModels
         /// </summary>
         public virtual void GetExtraDataFromViewModel()
         {
+        }
+
+        /// <summary>
+        /// Adds a row; a row without a value is added only when <paramref name="addIfEmpty"/> is set.
+        /// </summary>
+        protected static void AddItemInfo(IList<KeyValuePair<string, string>> itemsInfo, string label, string value, bool addIfEmpty = false)
+        {
+            if (itemsInfo == null)
+            {
+                throw new ArgumentNullException("itemsInfo");
+            }
+
+            if (addIfEmpty || !string.IsNullOrEmpty(value))
+            {
+                itemsInfo.Add(new KeyValuePair<string, string>(label, value));
+            }
         }
 
         protected void ReportItemInfoChanged(ItemInfoChangedEventArgs e)

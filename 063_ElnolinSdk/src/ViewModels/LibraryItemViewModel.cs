@@ -78,7 +78,7 @@ namespace Elnolin.Sdk.ViewModels
             Copyright = file.Copyright;
             Creator = file.Creator;
             FileAttributes = file.FileAttributes;
-            isHidden = file.IsHidden;
+            isHidden = file.IsHidden ?? false;
             isMarked = file.IsEdited != 0;
             postProcessingRotation = file.PostProcessingRotation;
             IsFileRemoved = file.IsRemoved;
@@ -87,6 +87,7 @@ namespace Elnolin.Sdk.ViewModels
             if (folder != null && folder.Drive != null)
             {
                 RawDriveName = folder.Drive.DriveName;
+                RawFolderName = folder.FolderName;
             }
             Uri = file.Uri;
         }
@@ -105,6 +106,7 @@ namespace Elnolin.Sdk.ViewModels
             personString = source.personString;
             RawFileName = source.RawFileName;
             RawDriveName = source.RawDriveName;
+            RawFolderName = source.RawFolderName;
             Extension = source.Extension;
             FileSize = source.FileSize;
             FileCreationTime = source.FileCreationTime;
@@ -160,6 +162,20 @@ namespace Elnolin.Sdk.ViewModels
         /// The name of the drive the file's folder is on, as the library stores it (a URI).
         /// </summary>
         public string RawDriveName { get; set; }
+
+        /// <summary>
+        /// The folder column of the file (a query fills it with the drive name).
+        /// </summary>
+        public string RawFolderName { get; set; }
+
+        /// <summary>
+        /// The duration column (ticks), for queries.
+        /// </summary>
+        public long RawDuration
+        {
+            get { return Duration.Ticks; }
+            set { Duration = TimeSpan.FromTicks(value); }
+        }
 
         public string MediaKindString { get; set; }
 
@@ -299,7 +315,28 @@ namespace Elnolin.Sdk.ViewModels
             }
         }
 
-        public Uri Uri { get; set; }
+        /// <summary>
+        /// The file's location; when not given, built from the drive, folder and file name columns.
+        /// </summary>
+        public Uri Uri
+        {
+            get
+            {
+                if (uri == null && RawDriveName != null && RawFileName != null)
+                {
+                    uri = Ellemex.Framework.MediaLibrary.Helper.LibraryPathHelper.BuildUri(RawDriveName, RawFolderName, RawFileName + Extension);
+                }
+
+                return uri;
+            }
+
+            set
+            {
+                uri = value;
+            }
+        }
+
+        private Uri uri;
 
         #endregion
 
@@ -370,6 +407,7 @@ namespace Elnolin.Sdk.ViewModels
         public bool IsHidden
         {
             get { return isHidden; }
+            internal set { isHidden = value; }
         }
 
         public bool IsInLibrary
@@ -380,6 +418,14 @@ namespace Elnolin.Sdk.ViewModels
         public bool IsMarked
         {
             get { return isMarked; }
+            set
+            {
+                if (isMarked != value)
+                {
+                    isMarked = value;
+                    ReportPropertyChanged("IsMarked");
+                }
+            }
         }
 
         public DateTime ItemCreationTime { get; set; }
@@ -395,6 +441,7 @@ namespace Elnolin.Sdk.ViewModels
         public int PostProcessingRotation
         {
             get { return postProcessingRotation; }
+            internal set { postProcessingRotation = value; }
         }
 
         public int ProductionYear { get; set; }

@@ -45,6 +45,42 @@ namespace Elnolin.Sdk.ViewModels
             }
         }
 
+        /// <summary>
+        /// True while the view model is the current one (between Activate and Deactivate).
+        /// </summary>
+        public bool IsActive => IsCurrent;
+
+        /// <summary>
+        /// True while the view model reads its items.
+        /// </summary>
+        public bool IsLoading
+        {
+            get { return isLoading; }
+            set
+            {
+                if (isLoading != value)
+                {
+                    isLoading = value;
+                    ReportPropertyChanged(nameof(IsLoading));
+                }
+            }
+        }
+
+        private bool isLoading;
+
+        /// <summary>
+        /// The text being searched for; empty when no search runs.
+        /// </summary>
+        protected string SearchQuery => searchString ?? string.Empty;
+
+        /// <summary>
+        /// Runs the action later on the view model's (UI) thread.
+        /// </summary>
+        protected void BeginInvoke(Action action)
+        {
+            Dispatcher.BeginInvoke(action);
+        }
+
         public virtual string Title => string.Empty;
 
         public virtual string Subtitle => string.Empty;

@@ -15,7 +15,7 @@ using Ellemex.Framework.SmmBasics;
 using Elnolin.Sdk.Dialogs;
 using Elnolin.Sdk.Helper;
 using Ellemex.MediaLibrary;
-
+using MediaLibraryBrowsing = Elnolin.Sdk.Helper.MediaLibraryBrowsing;
 namespace Elnolin.Sdk.ViewModels
 {
 	/// <summary>

@@ -183,6 +183,67 @@ namespace Elnolin.Sdk.ViewModels
             ReportPropertyChanged("ItemsCount");
         }
 
+        /// <summary>
+        /// The library's files as item view models, one per file, with the columns that filters,
+        /// sorting and the views read (location from the file's folder and drive). The library has
+        /// no album results to put in place of their files, so
+        /// <paramref name="replaceFileWithAlbumResult"/> changes nothing.
+        /// </summary>
+        protected static IQueryable<LibraryItemViewModel> BaseQuery(Entities entities, bool replaceFileWithAlbumResult = false)
+        {
+            if (entities == null)
+                throw new ArgumentNullException("entities");
+
+            return from file in entities.File
+                   join folder in entities.Folder on file.FKFolder equals folder.PKFolder
+                   join drive in entities.Drive on folder.FKDrive equals drive.PKDrive
+                   select new LibraryItemViewModel
+                   {
+                       FileKey = file.PKFile,
+                       RawFileName = file.FileName,
+                       RawFolderName = folder.FolderName,
+                       RawDriveName = drive.DriveName,
+                       Extension = file.Extension,
+                       FileSize = file.FileSize,
+                       FileCreationTime = file.FileCreationTime,
+                       FileModificationTime = file.FileModificationTime,
+                       MediaKindString = file.MediaKindString,
+                       MimeType = file.MimeType,
+                       EventName = file.EventName,
+                       ItemImportTime = file.ItemImportTime,
+                       ItemCreationTime = file.ItemCreationTime,
+                       Title = file.Title,
+                       Album = file.Album,
+                       Artist = file.Artist,
+                       AlbumArtist = file.AlbumArtist,
+                       Genre = file.Genre,
+                       Comment = file.Comment,
+                       Rating = file.Rating,
+                       TrackNumber = file.TrackNumber,
+                       DiskNumber = file.DiskNumber,
+                       ProductionYear = file.ProductionYear,
+                       RawDuration = file.Duration,
+                       Width = file.Width,
+                       Height = file.Height,
+                       AspectRatio = (float)file.AspectRatio,
+                       Latitude = file.Latitude ?? double.MinValue,
+                       Longitude = file.Longitude ?? double.MinValue,
+                       City = file.City,
+                       Country = file.Country,
+                       CountryCode = file.CountryCode,
+                       Copyright = file.Copyright,
+                       Creator = file.Creator,
+                       FileAttributes = file.FileAttributes,
+                       IsFileOffline = (file.FileAttributes & (int)System.IO.FileAttributes.Offline) != 0,
+                       IsFileRemoved = ((file.StateInternal ?? 0) & (int)FileStates.IsRemoved) != 0,
+                       IsHidden = file.IsHidden ?? false,
+                       IsMarked = file.IsEdited != 0,
+                       PostProcessingRotation = file.PostProcessingRotation,
+                       ThumbnailState = (ThumbnailState)file.ThumbnailStateInternal,
+                       LastPlayedTime = file.LastPlayedTime,
+                   };
+        }
+
         protected IQueryable<LibraryItemViewModel> ApplyFilters(MediaLibrary mediaLibrary, IQueryable<LibraryItemViewModel> items)
         {
             if (mediaLibrary == null)

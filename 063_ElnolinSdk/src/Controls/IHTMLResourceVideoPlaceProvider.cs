@@ -1,0 +1,10 @@
+namespace Elnolin.Sdk.Controls
+{
+    /// <summary>
+    /// The map's HTML resources (thumbnails and images) for the places of videos; exported into the
+    /// SDK's container.
+    /// </summary>
+    public interface IHTMLResourceVideoPlaceProvider : IHTMLResourceProvider
+    {
+    }
+}
