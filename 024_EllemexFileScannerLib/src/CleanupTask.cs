@@ -23,7 +23,7 @@ namespace Ellemex.FileScannerLib
     public class CleanupTask : Ellemex.Framework.SmmBasics.Task
     {
         private static readonly QueryAdapter0<Entities, IQueryable<string>> CleanUpQuery =
-            new QueryAdapter0<Entities, IQueryable<string>>(entities => entities.File.Select(file => file.Guid));
+            new QueryAdapter0<Entities, IQueryable<string>>(entities => entities.File.Select(file => file.UniqueId));
         private readonly LibraryAdapter libraryAdapter;
         private HashSet<string> guidLookUp;
         /// <summary>

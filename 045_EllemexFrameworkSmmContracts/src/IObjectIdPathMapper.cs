@@ -14,6 +14,11 @@ namespace Ellemex.Framework.SmmContracts
         /// </summary>
         MediaObjectId GetObjectIdFromBaseName(long folderId, string baseName, bool isNewWifiDevice);
 
+        /// <summary>
+        /// The id of the object of the file name (as Windows writes it, not escaped) in the folder.
+        /// </summary>
+        MediaObjectId GetObjectIdFromWindowsBaseName(long folderId, string windowsBaseName);
+
         IEnumerable<MediaObjectId> GetObjectIds(IEnumerable<IMediaPath> paths);
 
         IMediaPath GetPathToObject(MediaObjectId objectId);

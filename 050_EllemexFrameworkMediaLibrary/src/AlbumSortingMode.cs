@@ -28,6 +28,8 @@ namespace Ellemex.Framework.MediaLibrary
         /// <summary>
         /// album file name
         /// </summary>
-        FileName
+        FileName,
+
+        ByAge = Date
     }
 }

@@ -54,7 +54,7 @@ namespace Ellemex.Framework.MediaLibrary
             // Files alone get the reportImmediately switch and a report callback that also takes
             // the library update time.
             CreateAndAdd(out fileMods, stateEntriesByType, reportImmediately, mediaLibrary.ReportFilesChanged,
-                         ModificationType.All);
+                         ModificationType.AllWithModifications);
 
             CreateAndAdd(out folderMods, stateEntriesByType, mediaLibrary.ReportFolderChanges);
 

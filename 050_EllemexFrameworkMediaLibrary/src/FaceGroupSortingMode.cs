@@ -23,6 +23,16 @@ namespace Ellemex.Framework.MediaLibrary
         /// <summary>
         /// Face Group sorting mode is Place
         /// </summary>
-        Place
+        Place,
+
+        /// <summary>
+        /// Place groups sorted by city.
+        /// </summary>
+        City,
+
+        /// <summary>
+        /// Place groups sorted by country.
+        /// </summary>
+        Country
     }
 }

@@ -43,6 +43,42 @@ namespace Ellemex.Framework.MediaLibrary
         /// <summary>
         /// Confirmed
         /// </summary>
-        Confirmed = 6
+        Confirmed = 6,
+
+        /// <summary>
+        /// An unnamed face that the user confirmed as a face of its own.
+        /// </summary>
+        ConfirmedUnnamedFace = 7,
+
+        /// <summary>
+        /// A face whose place another face of the same person took.
+        /// </summary>
+        ReplacedFace = 8,
+
+        /// <summary>
+        /// A face that came with a share.
+        /// </summary>
+        FromShareFace = 9,
+
+        /// <summary>
+        /// A confirmed face no longer linked to its person.
+        /// </summary>
+        Face_ConfirmUnlinked = 10,
+
+        // The names the face views use for the states above.
+        Face = Confirmed,
+        Face_Confirm = Confirmed,
+        Named = Confirmed,
+        NamePerson = Confirmed,
+        CandidateFace = Suggested,
+        FaceCandidate = Suggested,
+        Face_Suggest = Suggested,
+        SuggestedPerson = Suggested,
+        UnnamedPerson = Unnamed,
+        UnnamedFace = Unnamed,
+        Face_Any = Unnamed,
+        NoMatch = Ignored,
+        NoFace = Undefined,
+        Removed = Deleted
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.Entity.Core.Objects.DataClasses;
 using System.Globalization;
 using System.IO;
@@ -680,7 +681,7 @@ namespace Ellemex.Framework.MediaLibrary
 
         [EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [DataMemberAttribute()]
-        public int StateInternal
+        public int? StateInternal
         {
             get
             {
@@ -693,7 +694,7 @@ namespace Ellemex.Framework.MediaLibrary
                 this.ReportPropertyChanged("StateInternal");
             }
         }
-        private int _StateInternal;
+        private int? _StateInternal;
 
         [EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [DataMemberAttribute()]
@@ -714,7 +715,7 @@ namespace Ellemex.Framework.MediaLibrary
 
         [EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [DataMemberAttribute()]
-        public bool IsHidden
+        public bool? IsHidden
         {
             get
             {
@@ -727,7 +728,7 @@ namespace Ellemex.Framework.MediaLibrary
                 this.ReportPropertyChanged("IsHidden");
             }
         }
-        private bool _IsHidden;
+        private bool? _IsHidden;
 
         [EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [DataMemberAttribute()]
@@ -814,6 +815,23 @@ namespace Ellemex.Framework.MediaLibrary
         }
         private DateTime? _RecordUpdatedTime;
 
+        [EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [DataMemberAttribute()]
+        public int FileState
+        {
+            get
+            {
+                return _FileState;
+            }
+            set
+            {
+                this.ReportPropertyChanging("FileState");
+                _FileState = StructuralObject.SetValidValue(value, "FileState");
+                this.ReportPropertyChanged("FileState");
+            }
+        }
+        private int _FileState;
+
         #endregion
 
         #region Typed views of the columns
@@ -833,7 +851,7 @@ namespace Ellemex.Framework.MediaLibrary
 
         public FileStates State
         {
-            get { return (FileStates)StateInternal; }
+            get { return (FileStates)(StateInternal ?? 0); }
             set { StateInternal = (int)value; }
         }
 
@@ -871,6 +889,128 @@ namespace Ellemex.Framework.MediaLibrary
         {
             get { return HasState(FileStates.IsRemoved); }
             set { SetState(FileStates.IsRemoved, value); }
+        }
+
+        public bool IsMovieTVShowAnalyzed
+        {
+            get { return HasState(FileStates.IsMovieTVShowAnalyzed); }
+            set { SetState(FileStates.IsMovieTVShowAnalyzed, value); }
+        }
+
+        public bool IsPlaceAnalyzed
+        {
+            get { return HasState(FileStates.PlaceAnalyzed); }
+            set { SetState(FileStates.PlaceAnalyzed, value); }
+        }
+
+        public bool IsTagNeedParse
+        {
+            get { return HasState(FileStates.IsTagNeedParse); }
+            set { SetState(FileStates.IsTagNeedParse, value); }
+        }
+
+        public bool IsIPTCInfoUpgraded
+        {
+            get { return HasState(FileStates.IPTCUpgraded); }
+            set { SetState(FileStates.IPTCUpgraded, value); }
+        }
+
+        public bool IsOneDriveFileDownloading
+        {
+            get { return HasState(FileStates.OneDriveFileDownloading); }
+            set { SetState(FileStates.OneDriveFileDownloading, value); }
+        }
+
+        /// <summary>
+        /// The error found when the file was last read (stored in <see cref="FileState"/>); a file
+        /// with an error also carries <see cref="StateValues.HasErrors"/> in its state.
+        /// </summary>
+        public Ellemex.Framework.MediaLibrary.FileState ErrorState
+        {
+            get { return (Ellemex.Framework.MediaLibrary.FileState)FileState; }
+            set
+            {
+                FileState = (int)value;
+                int state = StateInternal ?? 0;
+                int newState = value == Ellemex.Framework.MediaLibrary.FileState.NoError ? state & ~(int)StateValues.HasErrors : state | (int)StateValues.HasErrors;
+                if (newState != state)
+                {
+                    StateInternal = newState;
+                }
+            }
+        }
+
+        /// <summary>
+        /// True between <see cref="SourceUpdating"/> and <see cref="SourceUpdated"/>: the file
+        /// changed on disk and its entry is being brought up to date.
+        /// </summary>
+        public bool IsSourceUpdating { get; private set; }
+
+        public void SourceUpdating()
+        {
+            IsSourceUpdating = true;
+        }
+
+        /// <summary>
+        /// Ends an update of the file's content: the thumbnail kept for the old content is dropped,
+        /// so the entry asks for a new one.
+        /// </summary>
+        public void SourceUpdated(MediaLibrary mediaLibrary, SourceUpdatedOptions options, IMediaObjectId oldMediaObjectId)
+        {
+            try
+            {
+                var thumbnailProvider = MediaLibrary.GlobalThumbnailProvider;
+                if (oldMediaObjectId != null && thumbnailProvider != null)
+                {
+                    thumbnailProvider.Delete(oldMediaObjectId);
+                }
+            }
+            finally
+            {
+                ThumbnailState = ThumbnailState.None;
+                IsSourceUpdating = false;
+            }
+        }
+
+        /// <summary>
+        /// Has the global thumbnail provider make (or find) the file's thumbnail; the new thumbnail
+        /// state of the entry.
+        /// </summary>
+        public ThumbnailState UpdateThumbnail(IMediaObjectId mediaObjectId, ThumbnailExtraction extractionMode)
+        {
+            if (mediaObjectId == null) throw new ArgumentNullException("mediaObjectId");
+            var thumbnailProvider = MediaLibrary.GlobalThumbnailProvider;
+            if (thumbnailProvider == null)
+            {
+                return ThumbnailState.ExtractionFailed;
+            }
+            var query = new ThumbnailQuery(mediaObjectId, FileModificationTime.ToUniversalTime(), ThumbnailSize.Large, GmdsUpdate.Lazy, extractionMode);
+            using (var stream = thumbnailProvider.GetThumbnailStream(query))
+            {
+                return stream != null ? ThumbnailState.Valid : ThumbnailState.NoThumbnail;
+            }
+        }
+
+        /// <summary>
+        /// The names of the columns whose change the last report of the file (FilesChanged) holds.
+        /// </summary>
+        public ICollection<string> ChangedProperties
+        {
+            get { return changedProperties ?? (changedProperties = new List<string>()); }
+        }
+        private ICollection<string> changedProperties;
+
+        /// <summary>
+        /// True when the last reported change set or cleared the removed mark.
+        /// </summary>
+        public bool IsRemovedChanged { get; private set; }
+
+        internal void SetReportedChanges(IDictionary<string, Modification> modifications)
+        {
+            changedProperties = modifications != null ? new List<string>(modifications.Keys) : new List<string>();
+            Modification stateChange;
+            IsRemovedChanged = modifications != null && modifications.TryGetValue("StateInternal", out stateChange) &&
+                (((stateChange.OldValue as int? ?? 0) ^ (stateChange.NewValue as int? ?? 0)) & (int)FileStates.IsRemoved) != 0;
         }
 
         bool HasState(FileStates flag)

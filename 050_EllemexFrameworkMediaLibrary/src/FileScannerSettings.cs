@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+
 namespace Ellemex.Framework.MediaLibrary
 {
     /// <summary>
@@ -15,6 +18,21 @@ namespace Ellemex.Framework.MediaLibrary
         }
 
         public int SmallImageSize { get; private set; }
+
+        /// <summary>
+        /// The files of the library that the settings leave out: images, music and videos smaller
+        /// than their thresholds (in KB).
+        /// </summary>
+        public IQueryable<File> GetExcludedFiles(MediaLibrary mediaLibrary)
+        {
+            if (mediaLibrary == null) throw new ArgumentNullException("mediaLibrary");
+            long image = SmallImageSize * 1024L, music = SmallMusicSize * 1024L, video = SmallVideoSize * 1024L;
+            string imageKind = MediaLibrary.MediaKindPictureString, musicKind = MediaLibrary.MediaKindMusicString, videoKind = MediaLibrary.MediaKindVideoString;
+            return mediaLibrary.Entities.File.Where(file =>
+                (file.MediaKindString == imageKind && file.FileSize < image) ||
+                (file.MediaKindString == musicKind && file.FileSize < music) ||
+                (file.MediaKindString == videoKind && file.FileSize < video));
+        }
 
         public int SmallMusicSize { get; private set; }
 

@@ -97,6 +97,11 @@ namespace Ellemex.Framework.MediaLibrary
         /// If the file is analyzed for IPTC based tags by Desktop Media OSM.
         /// </summary>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1709:IdentifiersShouldBeCasedCorrectly", MessageId = "IPTC")]
-        IPTCAnalyzed = 0x10000
+        IPTCAnalyzed = 0x10000,
+
+        /// <summary>
+        /// The OneDrive file is being downloaded.
+        /// </summary>
+        OneDriveFileDownloading = 0x20000
     }
 }

@@ -21,6 +21,14 @@ namespace Ellemex.Framework.MediaLibrary
   [SuppressMessage("Microsoft.Design", "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable", Justification = "Close is more appropriate.")]
   public abstract class LibraryAdapter
   {
+    /// <summary>
+    /// A library that shares no indexed folders with other programs (a device library).
+    /// </summary>
+    protected LibraryAdapter(string fileNamePrefix, bool isReadOnly, LibraryFeatures supportedFeatures, ISimpleIpc ipc, IGlobalMetadataProvider globalMetadataProvider, IGlobalStreamThumbnailProvider thumbnailProvider, IObjectIdPathMapper objectIdPathMapper)
+      : this(fileNamePrefix, isReadOnly, supportedFeatures, ipc, globalMetadataProvider, thumbnailProvider, objectIdPathMapper, null)
+    {
+    }
+
     //使用线程的ApartmentState.MTA  
     protected LibraryAdapter(string fileNamePrefix, bool isReadOnly, LibraryFeatures supportedFeatures, ISimpleIpc ipc, IGlobalMetadataProvider globalMetadataProvider, IGlobalStreamThumbnailProvider thumbnailProvider, IObjectIdPathMapper objectIdPathMapper, ISharedIndexedFolderSettings sharedIndexerSettings)
     {
@@ -796,6 +804,25 @@ namespace Ellemex.Framework.MediaLibrary
     public string GetFileStorageRootFolder(string key)
     {
       return this.MediaLibrary.BuildFileStorageRootFolder(key);
+    }
+
+    /// <summary>
+    /// Where the library kept the thumbnail of a size for the file of a guid (before the thumbnails
+    /// moved to the global thumbnail provider): the "Thumbnails" storage, one folder per size.
+    /// </summary>
+    public string GetThumbnailPath(string guid, ThumbnailSize size)
+    {
+      if (string.IsNullOrEmpty(guid)) throw new ArgumentException("A file guid is required.", "guid");
+      return System.IO.Path.Combine(this.MediaLibrary.BuildFileStorageRootFolder("Thumbnails"),
+        ((int)size).ToString(System.Globalization.CultureInfo.InvariantCulture), guid + ".jpg");
+    }
+
+    /// <summary>
+    /// The folder of the library's file storage that holds the face images.
+    /// </summary>
+    public string GetFaceRootFolder()
+    {
+      return this.MediaLibrary.BuildFileStorageRootFolder("Faces");
     }
 
     public string GetFileStorageItemPath(string storageKey, string itemGuid, string extension)

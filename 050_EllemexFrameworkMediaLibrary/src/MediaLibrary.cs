@@ -355,6 +355,16 @@ namespace Ellemex.Framework.MediaLibrary
             entities.Save(forceSave);
         }
 
+        /// <summary>
+        /// Saves the pending changes and reports them; with <paramref name="performUnconditionally"/>
+        /// false the changes are saved without a report.
+        /// </summary>
+        public void Save(bool performUnconditionally, StartWriteBack startWriteBack = StartWriteBack.No)
+        {
+            VerifyAccess();
+            entities.Save(performUnconditionally, startWriteBack);
+        }
+
         public void SaveNotReport()
         {
             Save(false);
@@ -514,6 +524,7 @@ namespace Ellemex.Framework.MediaLibrary
                     Raise(DeviceChanged, new MediaLibraryDeviceChangedEventArgs(drive, connected));
                 }
             }
+            IsDriveStateUpdated = true;
             if (changed && !IsReadOnly)
             {
                 Save(true);
@@ -693,6 +704,14 @@ namespace Ellemex.Framework.MediaLibrary
         internal void ReportFilesChanged(Modifications<File> mods, DateTime timestamp)
         {
             if (IsEmpty(mods)) return;
+            foreach (var file in mods.Modified)
+            {
+                file.SetReportedChanges(null);
+            }
+            foreach (var modified in mods.ModifiedWModifications)
+            {
+                modified.Entity.SetReportedChanges(modified.Modifications);
+            }
             Raise(FilesChanged, new MediaLibraryFilesChangedEventArgs(mods.Added, mods.Modified.Union(mods.ModifiedWModifications.Select(m => m.Entity)), mods.Deleted, timestamp));
             foreach (var file in mods.Modified.Union(mods.ModifiedWModifications.Select(m => m.Entity)))
             {
@@ -869,6 +888,205 @@ namespace Ellemex.Framework.MediaLibrary
             {
                 sink.ReceiveWeakEvent(typeof(MediaLibrary), file, EventArgs.Empty);
             }
+        }
+
+        #endregion
+
+        /// <summary>
+        /// True once the connection state of the drives was checked (UpdateNetworkDrives ran).
+        /// </summary>
+        public bool IsDriveStateUpdated { get; private set; }
+
+        /// <summary>
+        /// The person of the key, or null.
+        /// </summary>
+        public Person2 GetPerson(long personKey)
+        {
+            VerifyAccess();
+            return Person2.GetPerson(entities, personKey);
+        }
+
+        /// <summary>
+        /// Runs the SQL commands on the database, in order, in one transaction.
+        /// </summary>
+        public void RunSqlCommand(IEnumerable<string> sqlCommands)
+        {
+            if (sqlCommands == null) throw new ArgumentNullException("sqlCommands");
+            VerifyAccess();
+            var connection = ((EntityConnection)entities.Connection).StoreConnection;
+            bool opened = OpenStoreConnection(connection);
+            try
+            {
+                using (var transaction = connection.BeginTransaction())
+                {
+                    foreach (var sql in sqlCommands)
+                    {
+                        using (var command = connection.CreateCommand())
+                        {
+                            command.Transaction = transaction;
+                            command.CommandText = sql;
+                            command.ExecuteNonQuery();
+                        }
+                    }
+                    transaction.Commit();
+                }
+            }
+            finally
+            {
+                if (opened) connection.Close();
+            }
+        }
+
+        /// <summary>
+        /// Runs the SQL queries; each row of their results is one text, its columns joined by '|'.
+        /// </summary>
+        public IList<string> QuerySqlCommand(IEnumerable<string> sqlQueries)
+        {
+            if (sqlQueries == null) throw new ArgumentNullException("sqlQueries");
+            VerifyAccess();
+            var rows = new List<string>();
+            var connection = ((EntityConnection)entities.Connection).StoreConnection;
+            bool opened = OpenStoreConnection(connection);
+            try
+            {
+                foreach (var sql in sqlQueries)
+                {
+                    using (var command = connection.CreateCommand())
+                    {
+                        command.CommandText = sql;
+                        using (var reader = command.ExecuteReader())
+                        {
+                            while (reader.Read())
+                            {
+                                var values = new string[reader.FieldCount];
+                                for (int i = 0; i < reader.FieldCount; i++)
+                                {
+                                    values[i] = reader.IsDBNull(i) ? string.Empty : Convert.ToString(reader.GetValue(i), CultureInfo.InvariantCulture);
+                                }
+                                rows.Add(string.Join("|", values));
+                            }
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                if (opened) connection.Close();
+            }
+            return rows;
+        }
+
+        static bool OpenStoreConnection(System.Data.Common.DbConnection connection)
+        {
+            if (connection.State == System.Data.ConnectionState.Open) return false;
+            connection.Open();
+            return true;
+        }
+
+        #region Watched folders and tags of scanned files
+
+        /// <summary>
+        /// The watched folder that holds the path: the innermost indexed folder of the drive's
+        /// volume, or the whole drive for a device; null when no watched folder holds it.
+        /// </summary>
+        public IIndexedFolder TryGetWatchedFolder(IMediaPath mediaPath, Drive drive)
+        {
+            if (mediaPath == null) throw new ArgumentNullException("mediaPath");
+            VerifyAccess();
+            if (drive != null && !drive.IsLocalDrive && !drive.DriveName.StartsWith(@"\\", StringComparison.Ordinal))
+            {
+                return new DeviceIndexedFolder(drive);
+            }
+            return IndexedFolders
+                .Where(folder => !folder.IsHidden && folder.HoldsPath(mediaPath))
+                .OrderByDescending(folder => folder.FolderPath.Length)
+                .FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Tags newly scanned files with the tags read from their metadata and with the name of
+        /// their folder.
+        /// </summary>
+        public void AddTagsToFiles(IEnumerable<KeyValuePair<File, MetadataProvider>> filesWithMetadata)
+        {
+            if (filesWithMetadata == null) throw new ArgumentNullException("filesWithMetadata");
+            VerifyAccess();
+            var items = filesWithMetadata.Where(item => item.Key != null).ToList();
+            foreach (var item in items)
+            {
+                AddUserTags(item.Key, item.Value != null ? item.Value.Tags : null);
+            }
+            AddFolderTagToFiles(items.Select(item => item.Key));
+        }
+
+        /// <summary>
+        /// Tags the files with the tags stored in their metadata.
+        /// </summary>
+        public void AddUserMetaTagsToFiles(IEnumerable<KeyValuePair<File, IObjectMetadata>> filesWithMetadata)
+        {
+            if (filesWithMetadata == null) throw new ArgumentNullException("filesWithMetadata");
+            VerifyAccess();
+            var tagsKey = PropertyKeyFactory.Create(PredefinedPropertyKey.Tags);
+            foreach (var item in filesWithMetadata.Where(item => item.Key != null && item.Value != null && item.Value.GeneralMetadata != null))
+            {
+                var tagNames = new TagNamesConvert().Convert(item.Value.GeneralMetadata.TryGetObject(tagsKey)) as IEnumerable<string>;
+                AddUserTags(item.Key, tagNames);
+            }
+        }
+
+        /// <summary>
+        /// Tags each file with the name of its folder ("Trips" for "\Media\Trips\").
+        /// </summary>
+        public void AddFolderTagToFiles(IEnumerable<File> files)
+        {
+            if (files == null) throw new ArgumentNullException("files");
+            VerifyAccess();
+            foreach (var group in files.Where(file => file != null && file.Folder != null)
+                                       .GroupBy(file => new { Name = GetFolderTagName(file.Folder.FolderName), Type = GetFolderTagType(file) })
+                                       .Where(group => !string.IsNullOrEmpty(group.Key.Name)))
+            {
+                Tag.AddTagsToFiles(this, group.ToList(), new[] { group.Key.Name }, group.Key.Type);
+            }
+        }
+
+        /// <summary>
+        /// Takes the folder tags of the given names from the files.
+        /// </summary>
+        public void DeleteFilesFolderTag(IEnumerable<File> files, IEnumerable<string> folderTagNames)
+        {
+            if (files == null) throw new ArgumentNullException("files");
+            if (folderTagNames == null) throw new ArgumentNullException("folderTagNames");
+            VerifyAccess();
+            var names = folderTagNames.ToList();
+            var folderTypes = new[] { (long)TagTypeValue.FolderTag, (long)TagTypeValue.PhotoFolderTag, (long)TagTypeValue.VideoFolderTag };
+            var tags = entities.Tag.Where(tag => names.Contains(tag.TagName) && folderTypes.Contains(tag.TagType)).ToList();
+            if (tags.Count > 0)
+            {
+                Tag.DeleteTagsFromFiles(this, files.ToList(), tags);
+            }
+        }
+
+        void AddUserTags(File file, IEnumerable<string> tagNames)
+        {
+            var names = tagNames == null ? new List<string>() : tagNames.Where(Tag.IsTagNameValid).ToList();
+            if (names.Count > 0)
+            {
+                var type = file.MediaKind == MediaKind.Photo ? TagTypeValue.UserPhotoTag : TagTypeValue.UserVideoTag;
+                Tag.AddTagsToFiles(this, new[] { file }, names, type);
+            }
+        }
+
+        internal static TagTypeValue GetFolderTagType(File file)
+        {
+            return file.MediaKind == MediaKind.Photo ? TagTypeValue.PhotoFolderTag : TagTypeValue.VideoFolderTag;
+        }
+
+        internal static string GetFolderTagName(string folderName)
+        {
+            if (string.IsNullOrEmpty(folderName)) return null;
+            var trimmed = folderName.TrimEnd('\\', '/');
+            var index = trimmed.LastIndexOfAny(new[] { '\\', '/' });
+            return index >= 0 ? trimmed.Substring(index + 1) : trimmed;
         }
 
         #endregion

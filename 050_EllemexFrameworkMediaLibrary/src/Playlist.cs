@@ -131,6 +131,22 @@ namespace Ellemex.Framework.MediaLibrary
             }
         }
 
+        /// <summary>
+        /// Takes a file out of its list.
+        /// </summary>
+        public static void RemoveFile(PlaylistFile playlistFile)
+        {
+            PlaylistFile.Delete(playlistFile);
+        }
+
+        /// <summary>
+        /// Changes the kind of the list (by its number) without saving.
+        /// </summary>
+        public void SetPlaylistType(int playlistType)
+        {
+            TypeAsNumber = playlistType;
+        }
+
         public override string ToString()
         {
             return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} PKPlaylist:{1} Type:{2}",

@@ -63,6 +63,66 @@ namespace Ellemex.Framework.MediaLibrary
         /// <summary>
         /// Music Imported list.
         /// </summary>
-        MusicImportedList = 11
+        MusicImportedList = 11,
+
+        /// <summary>
+        /// An album of photos and videos (the old photo albums are upgraded to it).
+        /// </summary>
+        AllPhotosAndVideos = 12,
+
+        /// <summary>
+        /// The pictures of an upgraded album, as a slide show.
+        /// </summary>
+        AllPicturesandPhotosSlideShow = 13,
+
+        /// <summary>
+        /// An upgraded video album that holds photos too.
+        /// </summary>
+        VideosAndPhotosSlideShow = 14,
+
+        /// <summary>
+        /// The videos of an upgraded album with pictures.
+        /// </summary>
+        AllVideosandPicturesSlideShow = 15,
+
+        // The names the scanner tasks use for the lists above.
+        AlbumPhotos = PhotoAlbumList,
+        AlbumVideos = VideoAlbumList,
+        MovieIntelligence = MovieAlbumList,
+
+        // The names the album views use.
+        MusicPlaylist = NormalList,
+        PhotoAlbum = PhotoAlbumList,
+        VideoAlbum = VideoAlbumList,
+        SimplePhoto = PhotoAlbumList,
+        SimpleVideo = VideoAlbumList,
+        Automatic = AlbumMarkedList,
+        MarkPhoto = PhotoMarkedList,
+        MarkVideo = VideoMarkedList,
+
+        /// <summary>
+        /// A smart (rule-filled) album of photos.
+        /// </summary>
+        SmartPhotoAlbum = 16,
+
+        /// <summary>
+        /// A smart album of videos.
+        /// </summary>
+        SmartVideoAlbum = 17,
+
+        /// <summary>
+        /// A smart playlist of music.
+        /// </summary>
+        SmartMusicPlaylist = 18,
+
+        /// <summary>
+        /// A smart album of photos and videos.
+        /// </summary>
+        SmartPhotoVideoAlbum = 19,
+
+        /// <summary>
+        /// A smart album of photos and videos that a background task fills.
+        /// </summary>
+        SmartPhotoVideoAlbumBackgroundTask = 20
     }
 }

@@ -54,7 +54,7 @@ namespace Ellemex.Framework.MediaLibrary
         private long _FKTagorPerson;
         private string _TagName;
         private int _TagType = 0;
-        private int _Subtype = 0;
+        private long _Subtype = 0;
         private byte _TagState = 0;
 
         public SmartAlbumTag()
@@ -111,7 +111,7 @@ namespace Ellemex.Framework.MediaLibrary
 
         public static SmartAlbumTag CreateNewSmartAlbumTag(Entities context,
             long smartAlbumKey, long tagKey, SmartAlbumTagType tagType,
-            string tagName, int subtype,
+            string tagName, long subtype,
             SmartAlbumTagState tagState)
         {
             if (context == null) throw new ArgumentNullException(nameof(context));
@@ -258,7 +258,7 @@ namespace Ellemex.Framework.MediaLibrary
 
         [EdmScalarProperty(EntityKeyProperty = false, IsNullable = false)]
         [DataMember]
-        public int Subtype
+        public long Subtype
         {
             get { return _Subtype; }
             set

@@ -53,6 +53,9 @@ namespace Ellemex.Framework.MediaLibrary
         /// <summary>
         /// empty album
         /// </summary>
-        Empty = 9
+        Empty = 9,
+
+        Added = RecentlyAdded,
+        Modified = RecentlyModified
     }
 }

@@ -40,7 +40,7 @@ namespace Ellemex.Framework.MediaLibrary {
         private string _TagName;
         private long _TagOccurrence = 0L;
 
-        private int _TagType = 0;
+        private long _TagType = 0;
         #region Public Methods
         
         public static IEnumerable<Tag> AddTagsToMediaLibrary(MediaLibrary mediaLibrary, IEnumerable<string> tagNames, TagTypeValue tagType)
@@ -888,7 +888,7 @@ namespace Ellemex.Framework.MediaLibrary {
 
         [EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [DataMemberAttribute()]
-        public int TagType
+        public long TagType
         {
             get
             {

@@ -54,6 +54,23 @@ namespace Ellemex.Framework.MediaLibrary
         /// <summary>
         /// SMM thumbnail extraction failed because cannot find URI.
         /// </summary>
-        ExtractionFailedCannotFindUri = 11
+        ExtractionFailedCannotFindUri = 11,
+
+        /// <summary>
+        /// The user chose the thumbnail (a video frame); it is not extracted again.
+        /// </summary>
+        UserSelected = 12,
+
+        // The names the scanner tasks use for the states above.
+        None = ExtractAsynchronously,
+        Unknown = ExtractAsynchronously,
+        Default = HasThumbnailInOldMediaLib,
+        Updated = HasThumbnailInSmm,
+        Valid = HasThumbnailInSmm,
+        CoverArtFound = HasThumbnailInSmm,
+        Invalid = ExtractionFailed,
+        Unsupported = ExtractionFailedCannotFindUri,
+        UserValidated = ExtractAsynchronouslyLevel2,
+        DefaultThumbnailPrefetched = ExtractAsynchronouslyLevel3
     }
 }

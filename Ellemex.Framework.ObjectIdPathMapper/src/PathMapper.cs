@@ -118,6 +118,15 @@ namespace Ellemex.Framework.ObjectIdPathMapper
             return new MediaObjectId(folderId, baseName, isNewWifiDevice);
         }
 
+        public MediaObjectId GetObjectIdFromWindowsBaseName(long folderId, string windowsBaseName)
+        {
+            if (windowsBaseName == null)
+            {
+                throw new ArgumentNullException("windowsBaseName");
+            }
+            return GetObjectIdFromBaseName(folderId, MediaPath.EscapePath(windowsBaseName), false);
+        }
+
         public IEnumerable<MediaObjectId> GetObjectIds(IEnumerable<IMediaPath> paths)
         {
             if (paths == null)

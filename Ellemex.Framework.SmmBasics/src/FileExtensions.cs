@@ -28,6 +28,14 @@ namespace Ellemex.Framework.SmmBasics
             return extension != null && kinds.TryGetValue(extension, out kind) ? kind : MediaKind.None;
         }
 
+        /// <summary>
+        /// True for a path or an extension (with its dot) of a media kind the library holds.
+        /// </summary>
+        public static bool IsSupported(string pathOrExtension)
+        {
+            return GuessMediaKindByExtension(pathOrExtension) != MediaKind.None;
+        }
+
         private static Dictionary<string, MediaKind> Build()
         {
             var result = new Dictionary<string, MediaKind>(StringComparer.OrdinalIgnoreCase);

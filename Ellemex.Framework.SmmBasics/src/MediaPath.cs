@@ -41,6 +41,14 @@ namespace Ellemex.Framework.SmmBasics
         }
 
         /// <summary>
+        /// The path of a file URI; a URI ending in a separator names a directory.
+        /// </summary>
+        public MediaPath(Uri uri)
+            : this(uri, uri != null && (uri.OriginalString.EndsWith("/", StringComparison.Ordinal) || uri.OriginalString.EndsWith("\\", StringComparison.Ordinal)))
+        {
+        }
+
+        /// <summary>
         /// The path of a full file system path.
         /// </summary>
         public MediaPath(string path, bool isDirectory)

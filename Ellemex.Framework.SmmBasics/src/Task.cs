@@ -18,7 +18,17 @@ namespace Ellemex.Framework.SmmBasics
             Priority = priority;
         }
 
-        public TaskPriority Priority { get; private set; }
+        public TaskPriority Priority { get; set; }
+
+        /// <summary>
+        /// The scheduler the task is queued on (set when it is added).
+        /// </summary>
+        public TaskScheduler Owner { get; internal set; }
+
+        /// <summary>
+        /// The kind of task, for those that look for it among the active ones.
+        /// </summary>
+        public virtual TaskId TaskId { get { return TaskId.None; } }
 
         /// <summary>
         /// True once the first chunk ran.

@@ -113,6 +113,7 @@ namespace Ellemex.Framework.SmmBasics
                     index++;
                 }
                 tasks.Insert(index, task);
+                task.Owner = this;
                 if (thread == null)
                 {
                     thread = new Thread(Run) { IsBackground = true, Name = name };

@@ -42,7 +42,6 @@ namespace Ellemex.Framework.SmmContracts.MediaLibrary
         DateTime ItemImportTime { get; }
         double Latitude { get; }
         double Longitude { get; }
-        string MediaKindString { get; }
         string MimeType { get; }
         int PostProcessingRotation { get; }
         int ProductionYear { get; }

@@ -4,9 +4,10 @@ namespace Ellemex.Framework.MediaLibrary.Extensions
 
     /// <summary>
     /// Reads an enumerator in portions: each enumeration of a portion continues where the
-    /// enumerator stands.
+    /// enumerator stands. Internal: the callers outside this assembly import Ellemex.Library.Extensions
+    /// or Ellemex.Framework.SmmBasics.Extensions beside this namespace, whose Take returns a list.
     /// </summary>
-    public static class EnumeratorExtensions
+    internal static class EnumeratorExtensions
     {
         /// <summary>
         /// The next at most <paramref name="count"/> elements of <paramref name="enumerator"/>,

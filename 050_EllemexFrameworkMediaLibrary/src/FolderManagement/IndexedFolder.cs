@@ -554,6 +554,16 @@ namespace Ellemex.Framework.MediaLibrary.FolderManagement
             FolderPath = FolderConfiguration.Path;
         }
 
+        /// <summary>
+        /// True when the path is this folder or lies below it.
+        /// </summary>
+        internal bool HoldsPath(IMediaPath path)
+        {
+            var folderPath = MediaPath;
+            return folderPath != null && path != null &&
+                ((folderPath.Volume.CompareTo(path.Volume) > 0 && folderPath.PathOnVolume.Equals(path.PathOnVolume, StringComparison.OrdinalIgnoreCase)) || folderPath.IsAncestorOf(path));
+        }
+
         public bool IsSubfolderOf(IndexedFolder folder)
         {
             if (folder == null)

@@ -35,6 +35,20 @@ namespace Ellemex.Framework.MediaLibrary.FolderManagement
             Add(new IndexedFolder(mediaPath, null));
         }
 
+        /// <summary>
+        /// Removes the watched folder of the drive at the local path; false when there is none.
+        /// </summary>
+        public bool Remove(Drive drive, string localPath)
+        {
+            if (drive == null) throw new ArgumentNullException("drive");
+            if (string.IsNullOrEmpty(localPath)) return false;
+            var path = localPath.TrimEnd('\\', '/');
+            var folder = this.FirstOrDefault(item => item.EqualsDrive(drive) &&
+                (string.Equals(item.LocalPath.TrimEnd('\\', '/'), path, StringComparison.OrdinalIgnoreCase) ||
+                 string.Equals(item.FolderPath.TrimEnd('\\', '/'), path, StringComparison.OrdinalIgnoreCase)));
+            return folder != null && Remove(folder);
+        }
+
         protected override void InsertItem(int index, IndexedFolder item)
         {
             if (item == null) throw new ArgumentNullException("item");

@@ -26,6 +26,28 @@ namespace Ellemex.Framework.MediaLibrary.Helper
             return GetLocalFolderNamePart(path.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal) ? path : Path.GetDirectoryName(path));
         }
 
+        /// <summary>
+        /// The folder name ("\Photos\2020\") of a folder location on a drive: the path after the
+        /// drive name (for a drive that stands for a device or share, its root URI or path).
+        /// </summary>
+        public static string GetFolderNamePart(string driveName, Uri uri)
+        {
+            if (uri == null) throw new ArgumentNullException("uri");
+            var path = uri.IsFile ? uri.LocalPath : Uri.UnescapeDataString(uri.AbsoluteUri);
+            string rest;
+            if (!string.IsNullOrEmpty(driveName) && path.StartsWith(driveName, StringComparison.OrdinalIgnoreCase))
+            {
+                rest = path.Substring(driveName.Length);
+            }
+            else
+            {
+                rest = path.Substring(GetLocalDriveNamePart(path).Length);
+            }
+            var folder = rest.Replace(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar).Trim(Separators);
+            var separator = Path.DirectorySeparatorChar.ToString();
+            return folder.Length == 0 ? separator : separator + folder + separator;
+        }
+
         public static string GetFileNamePart(Uri uri)
         {
             if (uri == null) throw new ArgumentNullException("uri");

@@ -14,7 +14,7 @@ namespace Ellemex.Framework.MediaLibrary.Helper
     /// <summary>
     /// Contains helper functions for shell operations.
     /// </summary>
-    internal static class ShellHelper
+    public static class ShellHelper
     {
         #region Members
         /// <summary>

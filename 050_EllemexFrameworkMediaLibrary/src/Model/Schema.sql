@@ -106,14 +106,15 @@ CREATE TABLE "File" (
   "Copyright" TEXT,
   "Creator" TEXT,
   "FileAttributes" INTEGER NOT NULL DEFAULT 0,
-  "StateInternal" INTEGER NOT NULL DEFAULT 0,
+  "StateInternal" INTEGER DEFAULT 0,
   "ThumbnailStateInternal" INTEGER NOT NULL DEFAULT 0,
-  "IsHidden" BIT NOT NULL DEFAULT 0,
+  "IsHidden" BIT DEFAULT 0,
   "IsEdited" INTEGER NOT NULL DEFAULT 0,
   "PostProcessingRotation" INTEGER NOT NULL DEFAULT 0,
   "HashValueAtImport" TEXT,
   "LastPlayedTime" DATETIME,
-  "RecordUpdatedTime" DATETIME
+  "RecordUpdatedTime" DATETIME,
+  "FileState" INTEGER NOT NULL DEFAULT 0
 );
 CREATE TABLE "FileTag" (
   "PKFileTag" INTEGER PRIMARY KEY AUTOINCREMENT,

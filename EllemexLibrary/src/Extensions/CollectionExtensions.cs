@@ -38,5 +38,42 @@ namespace Ellemex.Library.Extensions
             }
             return !source.GetEnumerator().MoveNext();
         }
+
+        /// <summary>
+        /// Reads the next at most <paramref name="count"/> elements of the enumerator into a list;
+        /// the enumerator stands after the last one read.
+        /// </summary>
+        public static IList<T> Take<T>(this IEnumerator<T> enumerator, int count)
+        {
+            var result = new List<T>();
+            while (result.Count < count && enumerator.MoveNext())
+            {
+                result.Add(enumerator.Current);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Runs the action on each element of the sequence, in order.
+        /// </summary>
+        public static void ForEach<T>(this IEnumerable<T> source, System.Action<T> action)
+        {
+            if (source == null) throw new System.ArgumentNullException("source");
+            if (action == null) throw new System.ArgumentNullException("action");
+            foreach (var item in source)
+            {
+                action(item);
+            }
+        }
+
+        /// <summary>
+        /// A new collection view over the items (sorting and filtering it leaves the items as they are).
+        /// </summary>
+        public static System.ComponentModel.ICollectionView CreateView<T>(this IEnumerable<T> source)
+        {
+            if (source == null) throw new System.ArgumentNullException("source");
+            var list = source as IList;
+            return list != null ? new System.Windows.Data.ListCollectionView(list) : new System.Windows.Data.CollectionView(source);
+        }
     }
 }

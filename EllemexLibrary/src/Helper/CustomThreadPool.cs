@@ -27,11 +27,6 @@ namespace Ellemex.Library.Helper
             QueueUserWorkItem(state => action(), null);
         }
 
-        public static void QueueUserWorkItem(WaitCallback callback)
-        {
-            QueueUserWorkItem(callback, null);
-        }
-
         public static void QueueUserWorkItem(WaitCallback callback, object state)
         {
             if (callback == null)
