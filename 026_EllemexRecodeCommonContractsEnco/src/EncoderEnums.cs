@@ -216,6 +216,8 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         [LocalizableDescription("idsCustom")]
         Custom = 1,
 
+        USER_DEFINIED = Custom,
+
         [Description("176 x 144")]
         Res_176x144 = (176 * 10000 + 144),
 

@@ -1,15 +1,19 @@
 // Stand-in for the data-services object behind a URI. Only local files can be reached here. A
 // thumbnail of an image is the image scaled down; other media can't be decoded here, so their
 // thumbnail is a plain tile whose colour is computed from the file's bytes. The basic entry
-// information (size, attributes, times) is read from the file system.
+// information (size, attributes, times) is read from the file system; a folder lists its entries by
+// name and reports the changes below it (see FolderEventSubscription).
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
+using NMCoFoundationLib;
 
 namespace NMDataServicesLib
 {
-    public class DataServiceObjectClass : INMDSCreateStream, INMDSGetObjectThumbnail2, INMDSDirEntryBasicInfo
+    public class DataServiceObjectClass : INMDSCreateStream, INMDSGetObjectThumbnail2, INMDSDirEntryBasicInfo,
+        INMDSDirectory, INMDSDirEntrySourceInfo, INMDSSubscribeEvents
     {
         private readonly Uri uri;
 
@@ -30,11 +34,32 @@ namespace NMDataServicesLib
             }
         }
 
-        public NMDS_DIR_ENTRY_ATTRS GetAttributes()
+        public int GetAttributes()
         {
-            return (File.GetAttributes(LocalPath) & FileAttributes.Directory) != 0
-                ? NMDS_DIR_ENTRY_ATTRS.NMDS_DIR_ENTRY_ATTRS_DIRECTORY
-                : NMDS_DIR_ENTRY_ATTRS.NMDS_DIR_ENTRY_ATTRS_NONE;
+            FileAttributes attributes = File.GetAttributes(LocalPath);
+            int result = 0;
+            if ((attributes & FileAttributes.Directory) != 0)
+                result |= (int)EnumNMDSDirEntryAttr.nmdsDERA_Directory;
+            if ((attributes & FileAttributes.Hidden) != 0)
+                result |= (int)EnumNMDSDirEntryAttr.nmdsDERA_Hidden;
+            if ((attributes & FileAttributes.System) != 0)
+                result |= (int)EnumNMDSDirEntryAttr.nmdsDERA_System;
+            return result;
+        }
+
+        public INMCFStringEnumerator EnumChildrenIds(int flags)
+        {
+            return new StringEnumerator(Directory.EnumerateFileSystemEntries(LocalPath).Select(Path.GetFileName));
+        }
+
+        public string GetUri()
+        {
+            return uri.AbsoluteUri;
+        }
+
+        public INMCFEventSubscription SubscribeEvents(INMCFEventQueue queue, object context, SUBSCRIBE_EVENT_FLAGS flags)
+        {
+            return new FolderEventSubscription(queue, uri, (flags & SUBSCRIBE_EVENT_FLAGS.SUBSCRIBE_EVENT_FLAG_INCLUDE_SUBTREE) != 0);
         }
 
         public NMDSInt64 GetFileSize()

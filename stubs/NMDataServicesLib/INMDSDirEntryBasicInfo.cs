@@ -4,7 +4,8 @@ namespace NMDataServicesLib
 {
     public interface INMDSDirEntryBasicInfo
     {
-        NMDS_DIR_ENTRY_ATTRS GetAttributes();
+        /// <summary>The entry's EnumNMDSDirEntryAttr bits.</summary>
+        int GetAttributes();
 
         NMDSInt64 GetFileSize();
 

@@ -5,5 +5,12 @@ namespace NMTTranscoderLib
 {
     public interface INMTranscoderOptionVideoAnalysisResult
     {
+        bool IsInterlaced { get; }
+        bool IsTelecined { get; }
+        bool IsTopFieldFirst { get; }
+        int CropLeft { get; }
+        int CropTop { get; }
+        int CropRight { get; }
+        int CropBottom { get; }
     }
 }

@@ -515,11 +515,12 @@ namespace Ellemex.License
         eBrWizard = 688,
         kEllemexLimitation_ForSystemSettingInspectorOnly = 689,
         license_limitation_turn_on_UPnP = 690,
+        EXPORTINTEROP = 691,
         #endregion
 
         /// <summary>
         /// Sentinel one past the last real id; keep it last and bump it when an id is added.
         /// </summary>
-        LicenseLim_Max = 691
+        LicenseLim_Max = 692
     }
 }

@@ -9,6 +9,22 @@ namespace Ellemex.Recode.CommonContracts
     public static class ItemExtensions
     {
         /// <summary>
+        /// The number of the item's audio streams that are selected (enabled) for the output.
+        /// </summary>
+        public static int SelectedAudioTracks(this IItem item)
+        {
+            int count = 0;
+            foreach (IItem descendant in item.Descendants())
+            {
+                if (descendant is IAudioStream && descendant.Enabled)
+                {
+                    count++;
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
         /// The item's children, first to last.
         /// </summary>
         public static IEnumerable<IItem> ImmediateChildren(this IItem item)

@@ -7,6 +7,7 @@ namespace Ellemex.Recode.Dialogs
     using Ellemex.Recode.CommonContracts.Encoding;
     using Ellemex.Recode.Helper;
     using Ellemex.Recode.JobManager;
+    using Ellemex.Recode.ViewModels;
 
     /// <summary>
     /// Edits the settings of a job's base profile. The profile can be kept as it is edited (OK) or
@@ -27,6 +28,7 @@ namespace Ellemex.Recode.Dialogs
             this.Encoder = encoder;
             this.MediaType = mediaType;
             this.MediaItem = mediaItem;
+            this.DataContext = new EditProfileVM(baseProfile);
             this.txtProfileName.Text = baseProfile.ProfileName;
             this.btnSaveAsNew.IsEnabled = canCreateProfile && device != null;
         }

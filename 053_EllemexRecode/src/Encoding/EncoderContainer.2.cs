@@ -111,7 +111,7 @@ namespace Ellemex.Recode.Encoding
             {
                 // Resolution and frame rate force a separate encoder only when the profile marks
                 // them Custom; for fixed values the default applies to every title.
-                if (_baseProfile.ResolutionID.ID == Resolution.Custom)
+                if (_baseProfile.ResolutionID.ID == CommonContracts.Encoding.Resolution.Custom)
                 {
                     if (vidStream.VideoResolution.Horizontal != Default.Video.Width.Value || vidStream.VideoResolution.Vertical != Default.Video.Height.Value)
                     { return true; }

@@ -13,5 +13,10 @@ namespace Ellemex.Recode.Encoding
         {
             InternalIndex = internalIndex;
         }
+
+        /// <summary>
+        /// The number of the title (or angle) on the disc, as the Blu-ray engine counts them.
+        /// </summary>
+        public int InternalIndex { get; private set; }
     }
 }

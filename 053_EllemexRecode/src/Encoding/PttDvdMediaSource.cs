@@ -47,6 +47,14 @@ namespace Ellemex.Recode.Encoding
 		
 		public NMTVideoDvd VideoDvd { get; private set; }
 
+		/// <summary>
+		/// The titles of the disc as transcoder items (see <see cref="MediaSourceExtensions.MediaTitles"/>).
+		/// </summary>
+		public IEnumerable<PttItem> MediaTitles(bool includeDisabled = false)
+		{
+			return MediaSourceExtensions.MediaTitles(this, includeDisabled).OfType<PttItem>();
+		}
+
 
 		public virtual void SetEncoderProfile(IEncoderContainer encoderContainer)
 		{

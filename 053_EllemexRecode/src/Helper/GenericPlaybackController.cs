@@ -53,7 +53,7 @@ namespace Ellemex.Recode.Helper
         /// <summary>
         /// The item the player has open.
         /// </summary>
-        public IMediaSource CurrentItem { get; private set; }
+        public IMediaSource CurrentItem { get; set; }
 
         /// <summary>
         /// Whether the next playback starts paused at its first frame.

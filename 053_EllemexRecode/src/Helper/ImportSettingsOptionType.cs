@@ -7,6 +7,12 @@ namespace Ellemex.Recode.Helper
          /// </summary>
          Ask,
          Import,
-         NotImport
+         NotImport,
+         // Other names the callers use: the bounds of the valid range (lowest and highest member)
+         // and the prompt.
+         Never = Ask,
+         Always = NotImport,
+         AskEveryTime = Ask,
+         AskBeforeImport = Ask
     }
 }

@@ -1,5 +1,6 @@
 using Ellemex.Framework.SmmBasics;
 using Ellemex.Framework.SmmContracts;
+using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Ellemex.Recode.MediaLibraryProvider;
 using Ellemex.Recode.Utilities;
 using System;
@@ -18,7 +19,7 @@ namespace Ellemex.Recode.Helper
       {
         ISharedIndexedFolderSettings folderSetting = SmmHelper.GetInstance().SharedIndexedFolderSettings;
         IMediaPath fileperspath = new MediaPath(path, true);
-        IMediaObjectId id = SmmHelper.GetInstance().PathMapper.GetObjectId(fileperspath);
+        MediaObjectId id = SmmHelper.GetInstance().PathMapper.GetObjectId(fileperspath);
         folderSetting.AddFolder(id);
       }
       catch (Exception)

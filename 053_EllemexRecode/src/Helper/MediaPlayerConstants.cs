@@ -163,6 +163,11 @@ namespace Ellemex.Recode.Helper
         Blu_ray = 8,
 
         [Description("Edit And Export")]
-        EditAndExport = 9
+        EditAndExport = 9,
+
+        /// <summary>
+        /// Both the video and the audio of the media (the media as it is).
+        /// </summary>
+        VideoAndAudio = 10
     }
 }

@@ -383,7 +383,7 @@ namespace Ellemex.Recode.Helper
             {
                 // The stream is handed to StreamAdapter and is not disposed here.
                 MemoryStream ms = new MemoryStream();
-                Bitmap origBitmap = Resources.BackgroundImage;
+                Bitmap origBitmap = Properties.Resources.BackgroundImage;
                 origBitmap.MakeTransparent(Color.Black);
                 origBitmap.Save(ms, ImageFormat.Bmp);
                 ms.Position = 0;

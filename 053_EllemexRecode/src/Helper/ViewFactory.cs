@@ -24,7 +24,7 @@ namespace Ellemex.Recode.Helper
         /// A view of the values the attribute allows (ProfileAttributeItem&lt;T&gt;), in the
         /// attribute's order or sorted by the values' numbers.
         /// </summary>
-        public static ICollectionView EncoderIndependantView<T>(ProfileEnumAttribute<T> attribute, ViewSortingMode sortingMode = ViewSortingMode.None) where T : struct
+        public static ICollectionView EncoderIndependantView<T>(ProfileAttribute<T> attribute, ViewSortingMode sortingMode = ViewSortingMode.None) where T : struct
         {
             var items = attribute.SupportedItems;
             if (sortingMode == ViewSortingMode.Ascending)

@@ -15,7 +15,7 @@ namespace Ellemex.Recode.JobManager
             AudioChannelID = new ProfileEnumAttribute<AudioChannel>();
             AudioBitRateID = new ProfileEnumAttribute<AudioBitRate>();
             AudioBitRateModeID = new ProfileAttribute<BitrateMode>();
-            AudioSamplingRateID = new ProfileEnumAttribute<int>();
+            AudioSamplingRateID = new ProfileEnumAttribute<AudioSamplingRate>();
             BitsPerSample = new ProfileAttribute<int?>();
         }
 
@@ -32,7 +32,7 @@ namespace Ellemex.Recode.JobManager
         /// <summary>
         /// The sampling rate in Hz; 0 keeps the source's.
         /// </summary>
-        public ProfileEnumAttribute<int> AudioSamplingRateID { get; private set; }
+        public ProfileEnumAttribute<AudioSamplingRate> AudioSamplingRateID { get; private set; }
 
         public ProfileAttribute<int?> BitsPerSample { get; private set; }
 

@@ -81,6 +81,11 @@ namespace Ellemex.Recode.JobManager
         public bool IsNew { get; set; }
 
         /// <summary>
+        /// The submenus the profile is listed under in the profile menu ("A->B"); empty for the top.
+        /// </summary>
+        public string MenuItemPath { get; set; }
+
+        /// <summary>
         /// Whether the profile suits every device (listed under the universal profiles).
         /// </summary>
         public bool IsUniversal { get; set; }
@@ -249,6 +254,7 @@ namespace Ellemex.Recode.JobManager
                 ProfileName = source.ProfileName;
                 IsAvailable = source.IsAvailable;
                 IsNew = source.IsNew;
+                MenuItemPath = source.MenuItemPath;
                 IsUniversal = source.IsUniversal;
             }
             if (withLimits)

@@ -52,6 +52,7 @@ namespace Ellemex.Recode.JobManager
             profile.GUID = element.GetAttribute("GUID", "");
             profile.DeviceGUID = deviceGuid;
             profile.ProfileName = element.GetAttribute("ProfileName", "");
+            profile.MenuItemPath = element.GetAttribute("MenuItemPath", "");
             profile.IsUniversal = element.GetBoolAttribute("IsUniversal", false);
             profile.ContainerID.ID = element.GetEnumAttribute("ContainerID", ContainerFormats.Undefined);
             profile.VideoFormatID.ID = element.GetEnumAttribute("VideoFormatID", VideoEncoding.Unknown);
@@ -61,7 +62,7 @@ namespace Ellemex.Recode.JobManager
             profile.ResolutionY = element.GetIntAttribute("ResolutionY", 0);
             profile.Audio.AudioFormatID.ID = element.GetEnumAttribute("AudioFormatID", AudioEncoding.Undefined);
             profile.Audio.AudioChannelID.ID = element.GetEnumAttribute("AudioChannelID", AudioChannel.Default);
-            profile.Audio.AudioSamplingRateID.ID = element.GetIntAttribute("AudioSamplingRateID", 0);
+            profile.Audio.AudioSamplingRateID.ID = (AudioSamplingRate)element.GetIntAttribute("AudioSamplingRateID", 0);
             return profile;
         }
 

@@ -1,6 +1,7 @@
 using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.Encoding;
 using Ellemex.Recode.Helper;
+using Ellemex.Recode.MediaPlaybackControllers;
 using Ellemex.Recode.JobManager;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

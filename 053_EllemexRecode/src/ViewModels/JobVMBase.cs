@@ -232,8 +232,11 @@ namespace Ellemex.Recode.ViewModels
             GC.SuppressFinalize(this);
         }
 
+        protected bool IsDisposed { get; private set; }
+
         protected virtual void Dispose(bool releaseManagedResources)
         {
+            IsDisposed = true;
         }
     }
 }

@@ -10,6 +10,8 @@ using Ellemex.License;
 using Ellemex.Recode.Helper;
 using Ellemex.Recode.Helper.GoogleAnalytics;
 using Ellemex.Recode.Helper.JobProcessing;
+using Ellemex.Recode.Helper.SubOptions;
+using SubOptions = Ellemex.Recode.Helper.SubOptions;
 using Ellemex.Recode.JobManager;
 using Ellemex.Recode.Resources;
 using Ellemex.Recode.Utilities;

@@ -2241,7 +2241,7 @@ namespace Ellemex.Recode.ViewModels
             {
                 foreach (AudioEncoding enc in audioEncodings)
                 {
-                    if (EncoderLicenseHandling.GetAudioEncoderLicenseState((enc), chn, showUpgradeDialog) != Recode.CommonContracts.RecodeLimitationState.Allowed)
+                    if (EncoderLicenseHandling.GetAudioEncoderLicenseState((enc), chn, showUpgradeDialog) != RecodeLimitationState.Allowed)
                     {
                         return false;
                     }

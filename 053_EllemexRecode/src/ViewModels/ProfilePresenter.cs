@@ -74,9 +74,9 @@ namespace Ellemex.Recode.ViewModels
 				// call; audio is checked only when video is not licence limited.
 				dispatcher.BeginInvoke((Action)delegate
 				{
-					if (EncoderLicenseHandling.GetVideoEncoderLicenseState(_allowedVideoCodec, validateLicense: true) != Ellemex.Recode.CommonContracts.RecodeLimitationState.LicenseLimited)
+					if (EncoderLicenseHandling.GetVideoEncoderLicenseState(_allowedVideoCodec, showUpgradeDialog: true) != RecodeLimitationState.LicenseLimited)
 					{
-						EncoderLicenseHandling.GetAudioEncoderLicenseState(_allowedAudioCodec, 0, validateLicense: true);
+						EncoderLicenseHandling.GetAudioEncoderLicenseState(_allowedAudioCodec, 0, showUpgradeDialog: true);
 					}
 				});
 			}
@@ -116,7 +116,7 @@ namespace Ellemex.Recode.ViewModels
 			bool flag = true;
 			if (profileInfo != null && (profileInfo.GUID == "EA102BFF-9CA7-4734-BCA9-AB2E4806674F" || profileInfo.ParentGUID == "EA102BFF-9CA7-4734-BCA9-AB2E4806674F" || profileInfo.GUID == "DC16A67C-854A-4E33-970F-57CB6AF2796B" || profileInfo.ParentGUID == "DC16A67C-854A-4E33-970F-57CB6AF2796B" || profileInfo.GUID == "F963C1B0-0158-4E71-BC58-E5CF01FF78E0" || profileInfo.ParentGUID == "F963C1B0-0158-4E71-BC58-E5CF01FF78E0"))
 			{
-				flag = LicenseHelper.CheckLimitation(License.LicenseLimitationId.EXPORTINTEROP, forceAcknowledge: true);
+				flag = LicenseHelper.CheckLimitation(License.LicenseLimitationId.EXPORTINTEROP, useCache: false);
 			}
 			return !flag;
 		}
@@ -139,7 +139,7 @@ namespace Ellemex.Recode.ViewModels
 				// as not allowed and IsVisible stays false.
 				return false;
 			}
-			bool flag = EncoderLicenseHandling.GetVideoEncoderLicenseState(_allowedVideoCodec, validateLicense: false) != 0;
+			bool flag = EncoderLicenseHandling.GetVideoEncoderLicenseState(_allowedVideoCodec, showUpgradeDialog: false) != 0;
 			IsVisible = flag;
 			if (!flag)
 			{
@@ -156,7 +156,7 @@ namespace Ellemex.Recode.ViewModels
 					}
 				}
 			}
-			bool flag2 = EncoderLicenseHandling.GetAudioEncoderLicenseState(_allowedAudioCodec, 0, validateLicense: false) != 0;
+			bool flag2 = EncoderLicenseHandling.GetAudioEncoderLicenseState(_allowedAudioCodec, 0, showUpgradeDialog: false) != 0;
 			bool audioVisible = flag2;
 			if (!flag2)
 			{

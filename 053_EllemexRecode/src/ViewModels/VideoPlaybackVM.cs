@@ -3,6 +3,7 @@ using System.Linq;
 using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.Encoding;
 using Ellemex.Recode.Helper;
+using Ellemex.Recode.MediaPlaybackControllers;
 
 namespace Ellemex.Recode.ViewModels
 {

@@ -25,6 +25,14 @@ namespace Ellemex.Recode.Helper.JobProcessing
 
         public RipDvdJobVM JobViewModel { get; private set; }
 
+        /// <summary>
+        /// The disc or folder the task imports.
+        /// </summary>
+        public string SourcePath
+        {
+            get { return JobViewModel.Job.MediaSourcePath; }
+        }
+
         public bool IsAnalysisRunning
         {
             get { return _isAnalysisRunning; }

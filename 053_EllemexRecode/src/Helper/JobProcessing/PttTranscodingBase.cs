@@ -356,7 +356,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 				_jobViewModel.Job.CleanUpTargetPath = string.Empty;
 				// Codecs the licence does not allow fail the task before any file is named or
 				// created.
-				if (!_jobViewModel.CodecsAcceptedByLicense())
+				if (!_jobViewModel.CodecsAcceptedByLicense(false))
 				{
 					Locator.Instance.SimpleLogger.WriteLine("== Target video or audio is not allowed by license!", true);
 					this.ErrorMessage = StringLoader.Load("idsUnsupportedCodec");

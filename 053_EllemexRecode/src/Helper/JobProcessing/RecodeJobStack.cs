@@ -62,16 +62,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
                     {
                         continue;
                     }
-                    CurrentTask = task;
                     jobVM.State = RecodeJobState.Running;
-                    task.PropertyChanged += (sender, e) =>
-                    {
-                        if (e.PropertyName == "TaskState" && !IsActive(task.TaskState))
-                        {
-                            OnTaskEnded(jobVM);
-                        }
-                    };
-                    task.Start();
+                    StartTask(task, jobVM);
                     return task;
                 }
                 return null;
@@ -242,6 +234,52 @@ namespace Ellemex.Recode.Helper.JobProcessing
                 return new DVDRipTask(1.0, jobVM);
             }
             return null;
+        }
+
+        /// <summary>
+        /// Runs a task of the job. When it ends, a DVD rip that succeeded and whose target is the
+        /// disc goes on with the burn of what it wrote; otherwise the job is done.
+        /// </summary>
+        private void StartTask(RecodeTask task, MediaContentJobVM jobVM)
+        {
+            CurrentTask = task;
+            task.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == "TaskState" && !IsActive(task.TaskState))
+                {
+                    RecodeTask burnTask = task is DVDRipTask && task.TaskState == TaskState.Done ? CreateBurnTask(jobVM) : null;
+                    if (burnTask != null)
+                    {
+                        StartTask(burnTask, jobVM);
+                    }
+                    else
+                    {
+                        OnTaskEnded(jobVM);
+                    }
+                }
+            };
+            task.Start();
+        }
+
+        /// <summary>
+        /// The burn of a ripped job whose target is the disc: the folder the rip wrote (the DVD
+        /// structure's root when the files lie in VIDEO_TS), the job's copies on its recorder;
+        /// null for any other target or when the rip produced nothing.
+        /// </summary>
+        internal static RecodeTask CreateBurnTask(MediaContentJobVM jobVM)
+        {
+            var job = jobVM.Job;
+            if (job.BaseProfile.TargetTypeID.ID != CommonContracts.Encoding.TargetType.BurnToDisc
+                || job.ProducedFiles == null || job.ProducedFiles.Length == 0)
+            {
+                return null;
+            }
+            string folder = Path.GetDirectoryName(job.ProducedFiles[0]);
+            if (string.Equals(Path.GetFileName(folder), "VIDEO_TS", StringComparison.OrdinalIgnoreCase))
+            {
+                folder = Path.GetDirectoryName(folder);
+            }
+            return new DVDBurnTask(jobVM, 1.0, folder, job.Copies, job);
         }
 
         private void OnTaskEnded(MediaContentJobVM jobVM)

@@ -1,5 +1,6 @@
 namespace Ellemex.Recode.Encoding.PTT.Helpers
 {
+    using Ellemex.Recode.Helper;
     using NMTTranscoderLib;
     using System;
     using System.Collections.Generic;

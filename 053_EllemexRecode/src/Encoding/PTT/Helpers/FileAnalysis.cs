@@ -1,6 +1,7 @@
 namespace Ellemex.Recode.Encoding.PTT.Helpers
 {
     using global::CommonContracts;
+    using Ellemex.Recode.Helper;
     using NMTTranscoderLib;
     using System;
     using System.Collections.Generic;

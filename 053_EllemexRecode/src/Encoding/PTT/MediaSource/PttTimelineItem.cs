@@ -1,4 +1,5 @@
 using System;
+using Ellemex.Recode.Encoding.PTT;
 using NMTTranscoderLib;
 
 namespace Ellemex.Recode.Encoding.PTT.MediaSource
@@ -12,6 +13,18 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
             : base(configurator, parent, previous)
         {
             Name = name;
+        }
+
+        /// <summary>
+        /// Applies the encoder's profile to this item; without an encoder or a profile the item
+        /// keeps its own.
+        /// </summary>
+        public void SetEncoderProfile(PttEncoder encoder)
+        {
+            if (encoder != null && encoder.Profile != null)
+            {
+                SetProfile(encoder.Profile);
+            }
         }
     }
 }
