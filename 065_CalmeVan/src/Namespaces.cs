@@ -9,12 +9,9 @@ namespace CalmeVan.Communication { }
 namespace CalmeVan.Config { }
 namespace CalmeVan.DTTextEdit { }
 namespace CalmeVan.Enhancement { }
-namespace CalmeVan.Extensions { }
 namespace CalmeVan.Factory { }
 namespace CalmeVan.FeedbackAndLog { }
-namespace CalmeVan.Generation { }
 namespace CalmeVan.ImageCropping.Controls { }
-namespace CalmeVan.License { }
 namespace CalmeVan.Models { }
 namespace CalmeVan.PresetManagment { }
 namespace CalmeVan.Properties { }
@@ -32,7 +29,6 @@ namespace CalmeVan.helper { }
 namespace CalmeVan.uicontrol { }
 namespace CommonUtil { }
 namespace DesignCommon.Util { }
-namespace Ellemex.GA { }
 namespace Ellemex.GA.Download { }
 namespace Ellemex.Windows.Controls.Primitives { }
 namespace EllemexAGE.GraphicsEngine.Common { }
@@ -40,7 +36,6 @@ namespace EllemexUtil { }
 namespace EllemexUtilHelpers { }
 namespace EllemexWebEngine { }
 namespace FileOp { }
-namespace ImageProcess { }
 namespace ImageProcessLib.MetaData { }
 namespace NMF.NET { }
 namespace RegOpt { }

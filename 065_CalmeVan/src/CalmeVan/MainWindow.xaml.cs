@@ -42,7 +42,6 @@ namespace CalmeVan
     using MKL;
     using TorsaLia;
     using ViewModels;
-    using MessageBox = CalmeVan.MessageBox;
     using static CalmeVan.Resources.ResourceHelper;
     using System.Windows.Markup;
     using System.Windows.Media.TextFormatting;

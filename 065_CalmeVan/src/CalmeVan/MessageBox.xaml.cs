@@ -23,6 +23,14 @@ namespace CalmeVan
 		private bool yesNo;
 
 		/// <summary>
+		/// Shows the message with an OK button.
+		/// </summary>
+		public static void Show(string message)
+		{
+			Show(message, 1);
+		}
+
+		/// <summary>
 		/// Shows the dialog modally with the application title; the result is not returned to the
 		/// caller.
 		/// </summary>
