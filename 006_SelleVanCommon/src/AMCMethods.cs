@@ -65,6 +65,22 @@ namespace SelleVan.Common
         [DllImport("ExpressUI.dll")]
         public static extern Boolean CheckAIOptimizeAvaiable();
 
+        /// <summary>
+        /// A page command with no arguments.
+        /// </summary>
+        public static int PageHandler(AMCPageCmdId cmd)
+        {
+            return PageHandler(cmd, IntPtr.Zero, IntPtr.Zero);
+        }
+
+        /// <summary>
+        /// A command with no arguments.
+        /// </summary>
+        public static Boolean CommandHandler(AMCCommandId cmd)
+        {
+            return CommandHandler(cmd, IntPtr.Zero, IntPtr.Zero);
+        }
+
         public static IExpressFunctions ExpressFunc
         {
             get;

@@ -71,6 +71,78 @@ namespace SelleVan.Common
         PageSwitched,
         RefreshExportTitle,
         Export_SetSubtitleAttachment,
+
+        // The names the video editor's pages use for the commands above.
+        CmdId_StartProject = StartProject,
+        CmdId_SaveProject = SaveProject,
+        CmdId_SaveAsProject = SaveAsProject,
+        CmdId_CaptureToHardDisk = CaptureToHardDisk,
+        CmdId_BurnAgain = BurnAgain,
+        CmdId_ModifyAuthoringProject = ModifyAuthoringProject,
+        CmdId_StartNewProject = StartNewProject,
+        CmdId_EditCurrentDisc = EditCurrentDisc,
+        CmdId_CaptureToDiscAgain = CaptureToDiscAgain,
+        CmdId_ImportWindowsLiveMovieMakerProject = OpenProject_WLMM,
+        Save = SaveProject,
+        SaveAs = SaveAsProject,
+        EId_ProgressDlg_AutoSaveProject = AutoSaveProject,
+        EId_ChooseDiscType_SwitchDiscFormat = SwitchDiscFormat,
+        AMC_CMD_CHANGE_EXPORT_TYPE = Export_SelectExportTypeChanged,
+        AMC_CMD_SELECT_FORMAT = Export_SelectFormatChanged,
+        AMC_CMD_SELECT_PROFILE = Export_SelectProfileChanged,
+        AMC_CMD_TRANS_PRIORITY_CHANGED = Export_SelectPriorityChanged,
+        AMC_CMD_OPEN_PROMPT_VSR = Export_PromptVSR,
+        AMC_CMD_CONFIGURE_PROFILE_RES = Export_ConfigureProfileDone,
+        OutputBrowse = Export_BrowseOutputFile,
+
+        // Commands of the video editor's pages that have no number above.
+        AMC_PROFILE_Command = Export_SetSubtitleAttachment + 1,
+        AMC_CMD_ADD_EXPORTED_SUBTITLE_API_INFO,
+        AMC_CMD_COMMIT_CURRENT_SUBTITLE_EDIT,
+        AddMediaFileInDrag,
+        ApplyOtherPage,
+        ApplyPage,
+        CanExecuteQueryWithCurrentTimeline,
+        ChangeGroupType,
+        ClearAllCommands,
+        CloseApplication,
+        CmdId_EditProject,
+        CmdId_Export,
+        CmdId_GetIAMSolution,
+        CmdId_ImportProject,
+        CmdId_QueryModifyAuthoringProject,
+        CmdId_RecordDirectlyToDisc,
+        CmdId_WriteToEditableDVD,
+        ConfigureExport,
+        CreateChaptersRedo,
+        CreateChaptersUndo,
+        CreateControl,
+        CreateMediaRedo,
+        CreateMediaUndo,
+        CreatePageExport,
+        DestroyControl,
+        DirectionFlag,
+        DoCopyData,
+        EId_ChooseDiscType_CreateBurnProject,
+        EId_ChooseDiscType_SelectBurnDevice,
+        EId_ChooseDiscType_SwitchTo,
+        EId_MainMenu_GetProjectAutoSaveState,
+        ExecEllemexScript,
+        ExecuteCancel,
+        FileRename,
+        FileSave,
+        FinalizeToExit,
+        GetPageManager,
+        JumpExportPage,
+        MainOpenMtProject,
+        MainSaveConfiguration,
+        NTV_WM_Create_Project_Complete,
+        NextPageToShowExecuteTargetDiskSpace,
+        RestorePathToMakeMovieBDNTSC,
+        RestorePathToMakeMovieBDPAL,
+        RestorePathToMakeMovieDVDNTSC,
+        RestorePathToMakeMovieDVDPAL,
+        UpdateNEADV_XMLData,
     }
 
     /// <summary>
@@ -89,6 +161,7 @@ namespace SelleVan.Common
         AppSettingDlg,
         RecordingFormatDlg,
         KwikMediaDlg,
+        TitleWizardDialog,
     }
 
     /// <summary>
@@ -104,12 +177,15 @@ namespace SelleVan.Common
         NextPage,
         PreviousPage,
         GetStartPageType,
+        SwitchPage,
+        GetOriginalStartPageType,
     }
 
     public enum CmdType
     {
         UnknownCmd = 0,
         ServerCmd,
+        Server = ServerCmd,
     }
     #endregion AMCCommands
 
@@ -122,6 +198,20 @@ namespace SelleVan.Common
         AVCHDMM_WriteToMemoryStick,
         AVCHDMM_WriteToSDCard,
         AVCHDMM_WriteToUSBStick,
+
+        // The names the video editor's pages use for the same values.
+        AVCHDMedium_Mode_Invalid = -1,
+        AVCHDMedium_Mode_Disc = AVCHDMM_WriteToDisc,
+        AVCHDMedium_Mode_Hd = AVCHDMM_WriteToFolder,
+        AVCHDMedium_Mode_Memory_Stick = AVCHDMM_WriteToMemoryStick,
+        AVCHDMedium_Mode_SD_Card = AVCHDMM_WriteToSDCard,
+        AVCHDMedium_Mode_USB_Stick = AVCHDMM_WriteToUSBStick,
+        OnDVD = AVCHDMM_WriteToDisc,
+        OnDiscDrive = AVCHDMM_WriteToDisc,
+        OnHardDrive = AVCHDMM_WriteToFolder,
+        OnMemoryStick = AVCHDMM_WriteToMemoryStick,
+        OnSDCard = AVCHDMM_WriteToSDCard,
+        OnUSBStick = AVCHDMM_WriteToUSBStick,
     }
     #endregion AVCHDMedium_Mode
 
@@ -175,6 +265,10 @@ namespace SelleVan.Common
         OneClickVideoStory,
         Editing,
         Authoring,
+        Slideshow,
+        CaptureToHD,
+        OneClick = OneClickVideoStory,
+        MovieStudio = Editing,
     }
     #endregion DropZoneProjectType
 
@@ -361,6 +455,9 @@ namespace SelleVan.Common
         Import = 0,
         VR,
         Capture,
+        Device_Recorder,
+        Device_CD_DVD_Reader,
+        EnDeviceType_Burn = Device_Recorder,
     }
     #endregion ExEllemexDevice
 

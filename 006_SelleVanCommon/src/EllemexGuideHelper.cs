@@ -118,7 +118,32 @@ namespace SelleVan.Common
             Level3,
             Level4,
             ScreenValue,
-            ErrorValue
+            ErrorValue,
+            Level5,
+            Level6,
+            level1 = Level1,
+            level2 = Level2,
+            level3 = Level3,
+            level4 = Level4,
+            level5 = Level5,
+            level6 = Level6
+        }
+
+        /// <summary>
+        /// The guide's sections (first level of Select).
+        /// </summary>
+        public enum GuideSection : int
+        {
+            StartPage = 1
+        }
+
+        /// <summary>
+        /// The start page's screen states (context screen of Select).
+        /// </summary>
+        public enum StartPageScreenGuideState : int
+        {
+            ViewStartPage = 1,
+            ViewEditContinueWithProject
         }
 
         LiveGuide mLiveGuide;

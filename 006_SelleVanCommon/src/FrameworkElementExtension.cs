@@ -33,5 +33,32 @@ namespace SelleVan.Common
 
             return null;
         }
+
+        /// <summary>
+        /// Depth-first in child order: the first element of the type (or a type derived from it)
+        /// wins.
+        /// </summary>
+        public static FrameworkElement FindChildByType(this FrameworkElement obj, System.Type type)
+        {
+            if (obj == null)
+                return null;
+
+            int count = VisualTreeHelper.GetChildrenCount(obj);
+            for (int i = 0; i < count; i++)
+            {
+                FrameworkElement element = VisualTreeHelper.GetChild(obj, i) as FrameworkElement;
+                if (element == null)
+                    continue;
+
+                if (type.IsInstanceOfType(element))
+                    return element;
+
+                FrameworkElement child = FindChildByType(element, type);
+                if (child != null)
+                    return child;
+            }
+
+            return null;
+        }
     }
 }

@@ -7,7 +7,11 @@ namespace SelleVan.Common
         Free,
         Trial,
         Basic,
-        Pro
+        Pro,
+        // 040's spellings of the same values.
+        FREE = Free,
+        TRIAL = Trial,
+        PRO = Pro
     }
     /// <summary>
     /// Attribute names used in the hardware-encoder capability XML; the string values must match

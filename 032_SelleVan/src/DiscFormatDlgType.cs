@@ -6,6 +6,7 @@ namespace SelleVan
     public enum DiscFormatDlgType
     {
         NewProject = 0,
-        SwitchDiscFormat = 1
+        SwitchDiscFormat = 1,
+        BurnDisc = 2
     }
 }

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Ellemex.Framework.UXLibrary.Controls;
 using SelleVan.Common;
 using SelleVan;
-using NVResources;
 
 namespace SelleVan
 {

@@ -27,7 +27,6 @@ using SelleVan.EditingUI;
 using SelleVan.NVResources;
 using SelleVan.NVResources.TagStrings;
 using Ellemex.Framework.Wpf.UI;
-using Nfx.Toolkit;
 using SolutionExplorerCLI;
 using Application = System.Windows.Application;
 using Cursors = System.Windows.Input.Cursors;
@@ -38,6 +37,7 @@ using MessageBoxImage = System.Windows.MessageBoxImage;
 
 using SearchOption = System.IO.SearchOption;
 using Ellemex.Framework.UXLibrary.Helper.Bbcode;
+using Ellemex.Framework.UXLibrary.Helper.Bbcode.Tags;
 
 namespace SelleVan
 {
@@ -844,7 +844,7 @@ namespace SelleVan
                 case 0x0219: // WM_DEVICECHANGE
                 case WM_NEROAPIINITED:
                     {
-                        if (GetCurrPage() == Vision.PageId.StartPage)
+                        if (GetCurrPage() == PageId.StartPage)
                         {
                             if (((msg == 0x0219)
                                     && ((wParam == (IntPtr)DBT_DEVICEARRIVAL) || (wParam == (IntPtr)DBT_DEVICEREMOVECOMPLETE)))

@@ -334,14 +334,14 @@ namespace SelleVan
                                 // Cleared only after a successful rename, so a failed rename keeps
                                 // the project marked as a template and the next Save tries again.
                                 EditingSolution.Manager.IsTemplateProject = "";
-                                this.PageToolBar.UpdateToolBarButton(ToolBarButtonId.Save, true, !EditingMethods.Instance.IsEmpty && EditingMethods.Instance.IsChanged(false));
+                                PageToolBar.UpdateToolBarButton(ToolBarButtonId.Save, true, !EditingMethods.Instance.IsEmpty && EditingMethods.Instance.IsChanged(false));
                             }
                         }
                         else
                         {
                             if (AMCMethods.CommandHandler(AMCCommandId.FileSave, IntPtr.Zero, IntPtr.Zero))
                             {
-                                this.PageToolBar.UpdateToolBarButton(ToolBarButtonId.Save, true, !EditingMethods.Instance.IsEmpty && EditingMethods.Instance.IsChanged(false));
+                                PageToolBar.UpdateToolBarButton(ToolBarButtonId.Save, true, !EditingMethods.Instance.IsEmpty && EditingMethods.Instance.IsChanged(false));
                             }
                         }
                     }
@@ -355,7 +355,7 @@ namespace SelleVan
 
                         if (AMCMethods.CommandHandler(AMCCommandId.FileRename, IntPtr.Zero, IntPtr.Zero))
                         {
-                            this.PageToolBar.UpdateToolBarButton(ToolBarButtonId.Save, true, !EditingMethods.Instance.IsEmpty && EditingMethods.Instance.IsChanged(false));
+                            PageToolBar.UpdateToolBarButton(ToolBarButtonId.Save, true, !EditingMethods.Instance.IsEmpty && EditingMethods.Instance.IsChanged(false));
                         }
                     }
                     break;
@@ -463,19 +463,19 @@ namespace SelleVan
 
             if (EditingViewSolution.Current == null || EditingViewSolution.Current.History == null)
             {
-                this.PageToolBar.UpdateToolBarButton(ToolBarButtonId.Undo, true, false);
-                this.PageToolBar.UpdateToolBarButton(ToolBarButtonId.Redo, true, false);
-                this.PageToolBar.UpdateToolBarButton(ToolBarButtonId.Save, true, false);
-                this.PageToolBar.UpdateToolBarButton(ToolBarButtonId.Export, true, false);
-                this.PageToolBar.UpdateToolBarButton(ToolBarButtonId.MultiExport, false, false);
+                PageToolBar.UpdateToolBarButton(ToolBarButtonId.Undo, true, false);
+                PageToolBar.UpdateToolBarButton(ToolBarButtonId.Redo, true, false);
+                PageToolBar.UpdateToolBarButton(ToolBarButtonId.Save, true, false);
+                PageToolBar.UpdateToolBarButton(ToolBarButtonId.Export, true, false);
+                PageToolBar.UpdateToolBarButton(ToolBarButtonId.MultiExport, false, false);
             }
             else
             {
-                this.PageToolBar.UpdateToolBarButton(ToolBarButtonId.Undo, true, EditingViewSolution.Current.History.CanUndo);
-                this.PageToolBar.UpdateToolBarButton(ToolBarButtonId.Redo, true, EditingViewSolution.Current.History.CanRedo);
-                this.PageToolBar.UpdateToolBarButton(ToolBarButtonId.Save, true, !EditingMethods.Instance.IsEmpty && EditingMethods.Instance.IsChanged(false));
-                this.PageToolBar.UpdateToolBarButton(ToolBarButtonId.Export, true, !EditingMethods.Instance.IsEmpty);
-                this.PageToolBar.UpdateToolBarButton(ToolBarButtonId.MultiExport, EditingSolution.Manager.CurrentTitle.ActiveMode == MovieMode.DraftIntelligent, !EditingMethods.Instance.IsEmpty && EditingMethods.Instance.HasMainVideoItem());
+                PageToolBar.UpdateToolBarButton(ToolBarButtonId.Undo, true, EditingViewSolution.Current.History.CanUndo);
+                PageToolBar.UpdateToolBarButton(ToolBarButtonId.Redo, true, EditingViewSolution.Current.History.CanRedo);
+                PageToolBar.UpdateToolBarButton(ToolBarButtonId.Save, true, !EditingMethods.Instance.IsEmpty && EditingMethods.Instance.IsChanged(false));
+                PageToolBar.UpdateToolBarButton(ToolBarButtonId.Export, true, !EditingMethods.Instance.IsEmpty);
+                PageToolBar.UpdateToolBarButton(ToolBarButtonId.MultiExport, EditingSolution.Manager.CurrentTitle.ActiveMode == MovieMode.DraftIntelligent, !EditingMethods.Instance.IsEmpty && EditingMethods.Instance.HasMainVideoItem());
             }
 
         }

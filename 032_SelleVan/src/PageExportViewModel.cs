@@ -881,7 +881,6 @@ namespace SelleVan
                 // treated as a failure below.
                 EditingSolution.Manager.Saver.SaveTitle(EditingSolution.Manager.CurrentTitleId,
                                                        ref exportTitleInfo,
-                                                       false,
                                                        false);
             }
             catch (System.Exception)
@@ -1035,7 +1034,7 @@ namespace SelleVan
 
         private static void ShowSubtitleExportFailedMessage()
         {
-            MessageBox.Show(Strings.GetString("EditingUI.SubtitleExportFailed"),
+            System.Windows.MessageBox.Show(Strings.GetString("EditingUI.SubtitleExportFailed"),
                             string.Empty,
                             MessageBoxButton.OK,
                             MessageBoxImage.Warning);

@@ -1,5 +1,4 @@
 using Ellemex.License;
-using Ellemex.Proxy;
 using SelleVan.Common;
 using SelleVan.Editing;
 using SelleVan.EditingUI;

@@ -9,6 +9,10 @@ namespace SelleVan
         CaptureToHardDiscContinueMenu = 1,
         EditContinueMenu = 2,
         BurnContinueMenu = 3,
-        RecordToDiscContinueMenu = 4
+        RecordToDiscContinueMenu = 4,
+        EditNewMenu = 5,
+        EditCaptureNewMenu = 6,
+        EditExplorerMenu = 7,
+        EditShootingNewMenu = 8
     }
 }

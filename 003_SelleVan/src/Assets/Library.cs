@@ -92,6 +92,11 @@ namespace SelleVan.Assets
             return id;
         }
 
+        public void AddFavoriteFiles()
+        {
+            _category.AddFavoriteFiles();
+        }
+
         public List<Group> Serialize()
         {
             return _category.SerializeMediaFiles();

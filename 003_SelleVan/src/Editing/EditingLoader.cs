@@ -36,6 +36,26 @@ namespace SelleVan.Editing
         }
 
         /// <summary>
+        /// The host's title: its options, and its saved project (NVStream), which LoadAsync then
+        /// loads. Then the title is built as by PreLoad().
+        /// </summary>
+        public void PreLoad(TitleLoadInfo info)
+        {
+            if (info != null)
+            {
+                if (info.Options != null)
+                {
+                    this.projectOption = info.Options;
+                }
+                if (!string.IsNullOrEmpty(info.NVStream))
+                {
+                    this.editingProject = GetEditingProject(info.NVStream);
+                }
+            }
+            PreLoad();
+        }
+
+        /// <summary>
         /// Builds a fresh advanced-mode title with a 50-step undo history. Settings come from the
         /// tracker's video when it has a path, otherwise from the preset.
         /// </summary>

@@ -96,6 +96,17 @@ namespace SelleVan.Editing
 
         private readonly List<EditTitle> movieTitles = new List<EditTitle>();
         private EditTitle currentTitle;
+
+        /// <summary>
+        /// The path of the template the project was opened from; empty when it wasn't.
+        /// </summary>
+        public string IsTemplateProject
+        {
+            get { return isTemplateProject; }
+            set { isTemplateProject = value ?? string.Empty; }
+        }
+
+        private string isTemplateProject = string.Empty;
         private EditingStatus editingStatus = EditingStatus.IsOutEditing;
         public EditTitle CurrentTitle
         {

@@ -108,6 +108,15 @@ namespace SelleVan.Editing
             get { return AppSolution.Configuration; }
         }
 
+        /// <summary>
+        /// The movie wizard's theme (configuration).
+        /// </summary>
+        public static System.Guid ConfigurationThemeGuid
+        {
+            get { return Configuration.MovieWizard.ThemeGuid; }
+            set { Configuration.MovieWizard.ThemeGuid = value; }
+        }
+
         public static EncodingConfig EncodingConfig
         {
             get

@@ -12,6 +12,36 @@ namespace SelleVan.Editing
     {
         private readonly HashSet<string> _removedFromLibrary = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
+        /// <summary>
+        /// Set while the packed project is being saved.
+        /// </summary>
+        public bool IsPackaging { get; set; }
+
+        /// <summary>
+        /// The files being packed: each original is replaced by its copy in the package, so the
+        /// originals are marked.
+        /// </summary>
+        public void Init(IEnumerable<UsingFilesInfo> files)
+        {
+            lock (_removedFromLibrary)
+            {
+                _removedFromLibrary.Clear();
+                foreach (var file in files)
+                {
+                    if (file != null && !string.IsNullOrEmpty(file.OriFilePath))
+                        _removedFromLibrary.Add(file.OriFilePath);
+                }
+            }
+        }
+
+        public void Clear()
+        {
+            lock (_removedFromLibrary)
+            {
+                _removedFromLibrary.Clear();
+            }
+        }
+
         public bool IsNeedRemoveFromMediaLibrary(string fullName)
         {
             lock (_removedFromLibrary)

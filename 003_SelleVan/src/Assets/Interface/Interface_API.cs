@@ -36,6 +36,8 @@ namespace SelleVan.Assets.Interface
         LimitationActiveRequired,
         NoAudioSupport,
         UnknowAudioFormat,
+        AddAssetOpenFailed,
+        AssetAddErrCode_CanNotCreateFolder,
     }
 
     /// <summary>
@@ -68,6 +70,18 @@ namespace SelleVan.Assets.Interface
         /// composites are outside it too and need testing separately.
         /// </summary>
         All = Video | Image | Audio | Graphics | Music | VideoEffect | AudioEffect | Text, //don't contain video group and audio group
+        // 040's names of the same kinds.
+        AudioFile = Audio,
+        MusicBackground = Music,
+        EffectVideo = VideoEffect,
+        EffectAudio = AudioEffect,
+        CompositEffect = CompositeObject,
+        // Kinds 040 tests for that no asset of this model has (no MediaTypes counterpart).
+        ColorBoard = 131072,
+        HeadPortrait = 262144,
+        MultiImage = 524288,
+        MovieCompilationEffect = 1048576,
+        TextAudio = 2097152,
     }
 
     /// <summary>
@@ -193,6 +207,11 @@ namespace SelleVan.Assets.Interface
         /// This returns a Guid rather than the added assets.
         /// </summary>
         Guid AddMediaAssetAsync(IList<string> filePaths, bool canUndo);
+
+        /// <summary>
+        /// Adds the user's favourite files to the library.
+        /// </summary>
+        void AddFavoriteFiles();
         List<Group> Serialize();
         Guid DeserializeAsync(IList<Group> mediaFileGroups);
         void CopyMediaAssets(ILibrary sourceLibrary);

@@ -9,6 +9,9 @@ namespace SelleVan.Editing.Extensions
         SelectedToAll,
         SelectedToEmpty,
         RandomToAll,
-        RandomToEmpty
+        RandomToEmpty,
+        // 040's names: the given transition to every touching pair, or to its own place only.
+        SetAll = SelectedToAll,
+        SetOnlyThis
     }
 }

@@ -197,8 +197,9 @@ namespace SelleVan.Editing.Internal
         /// </summary>
         private static void ApplyCrossTransitions(Track track, ApplyTransitionType type, TransitionItem transitionItem, bool isVideo)
         {
-            if (track == null || transitionItem == null)
+            if (track == null || transitionItem == null || type == ApplyTransitionType.SetOnlyThis)
             {
+                // SetOnlyThis: the transition already stands at its own clip; no other pair changes.
                 return;
             }
             bool onlyEmpty = type == ApplyTransitionType.SelectedToEmpty || type == ApplyTransitionType.RandomToEmpty;

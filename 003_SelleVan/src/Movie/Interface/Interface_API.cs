@@ -52,6 +52,7 @@ namespace SelleVan.Movie.Interface
         /// Numbering starts at 1, so default(MovieMode), 0, matches no member.
         /// </summary>
         ExpressMode = 1,
-        AdvancedMode = 2
+        AdvancedMode = 2,
+        DraftIntelligent = 3
     }
 }

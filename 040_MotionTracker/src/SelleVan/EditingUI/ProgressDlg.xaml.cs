@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using MotionTracker.MTResources;
 using SelleVan.Common;
-using SelleVan.ISO;
 
 using Point = System.Windows.Point;
 
@@ -35,6 +34,17 @@ namespace SelleVan.EditingUI
             Owner = AppSolution.MainWindow;
         }
 
+
+        /// <summary>
+        /// The video editor's form: no cancel button; the dialog sits over the given owner, or over
+        /// the main window when none is given.
+        /// </summary>
+        public ProgressDlg(Window owner)
+            : this(false)
+        {
+            if (owner != null)
+                Owner = owner;
+        }
 
         public bool IsFinished { get; set; }
         public bool IsCancelEnabled { get; set; }

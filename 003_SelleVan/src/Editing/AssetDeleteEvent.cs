@@ -1,0 +1,7 @@
+using SelleVan.Assets.Interface;
+using SelleVan.Common;
+
+namespace SelleVan.Editing
+{
+    public class AssetDeleteEvent : CompositeWpfEvent<AssetDeleteEventArgs> { }
+}

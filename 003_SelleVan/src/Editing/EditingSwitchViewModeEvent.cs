@@ -1,0 +1,7 @@
+using SelleVan.Common;
+using System;
+
+namespace SelleVan.Editing
+{
+    public class EditingSwitchViewModeEvent : CompositeWpfEvent<EventArgs> { }
+}

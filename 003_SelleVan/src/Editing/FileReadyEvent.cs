@@ -1,0 +1,6 @@
+using SelleVan.Common;
+
+namespace SelleVan.Editing
+{
+    public class FileReadyEvent : CompositeWpfEvent<FileReadyEventArgs> { }
+}

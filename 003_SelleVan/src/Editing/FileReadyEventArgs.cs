@@ -1,0 +1,11 @@
+using System;
+
+namespace SelleVan.Editing
+{
+    /// <summary>
+    /// The imported file is ready on the timeline.
+    /// </summary>
+    public class FileReadyEventArgs : EventArgs
+    {
+    }
+}

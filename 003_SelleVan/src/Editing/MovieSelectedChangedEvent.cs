@@ -1,0 +1,7 @@
+using SelleVan.Common;
+using SelleVan.Movie.Interface;
+
+namespace SelleVan.Editing
+{
+    public class MovieSelectedChangedEvent : CompositeWpfEvent<MovieSelectedChangedEventArgs> { }
+}

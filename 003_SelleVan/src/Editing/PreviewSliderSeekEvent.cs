@@ -1,0 +1,7 @@
+using SelleVan.Common;
+using SelleVan.Preview.Interface;
+
+namespace SelleVan.Editing
+{
+    public class PreviewSliderSeekEvent : CompositeWpfEvent<PreviewSliderSeekEventArgs> { }
+}

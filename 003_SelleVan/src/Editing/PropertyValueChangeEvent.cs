@@ -1,0 +1,7 @@
+using SelleVan.Common;
+using SelleVan.EffectProperties.Interface;
+
+namespace SelleVan.Editing
+{
+    public class PropertyValueChangeEvent : CompositeWpfEvent<PropertyValueChangeEventArgs> { }
+}
