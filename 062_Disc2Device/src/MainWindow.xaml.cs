@@ -1,6 +1,7 @@
 using Disc2Device.Controls;
 using Disc2Device.Helper;
 using D2DCOM;
+using Ellemex.Framework.UXLibrary.Controls;
 using Ellemex.Framework.UXLibrary.Dialogs;
 using Ellemex.Framework.Wpf.UI;
 using Ellemex.License;
@@ -510,7 +511,7 @@ namespace Disc2Device
                 _InvalidMessageBox.Close();
                 _InvalidMessageBox = null;
             }
-            if (_disc2DeviceVM.CurrentStep == DiscToDeviceStep.WaitForSourceOrTarget)
+            if (_disc2DeviceVM.CurrentStep == DiscToDeviceStep.WaitForSource)
             {
                 _disc2DeviceVM.NotifySourceArrival();
             }
