@@ -9,5 +9,11 @@ namespace Ellemex.Framework.SmmContracts
         /// The number of the predefined or extended key (0 for a custom key).
         /// </summary>
         int Key { get; }
+
+        /// <summary>
+        /// The key's name: the name of its predefined or extended key (e.g. "IPTCCopyright"), or
+        /// the name of a custom key.
+        /// </summary>
+        string PropertyName { get; }
     }
 }

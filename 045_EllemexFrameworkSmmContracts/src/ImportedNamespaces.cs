@@ -25,14 +25,6 @@ namespace Ellemex.Framework.SmmContracts.VideoAnalysis
     }
 }
 
-namespace Ellemex.Framework.SmmContracts.Enums
-{
-    // Imported by 020 FacesBrowsingViewModel.2.cs.
-    internal static class NamespaceDoc
-    {
-    }
-}
-
 namespace Ellemex.Framework.SmmContracts.FileDeletion
 {
     // Imported by 033 InputTagViewModel.cs.

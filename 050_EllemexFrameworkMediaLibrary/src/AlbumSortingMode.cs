@@ -30,6 +30,13 @@ namespace Ellemex.Framework.MediaLibrary
         /// </summary>
         FileName,
 
-        ByAge = Date
+        ByAge = Date,
+
+        // The names the playlist views use for the modes above.
+        PlaylistSortManually = Manually,
+        PlaylistDateDescending = Date,
+        PlaylistTypeAscending = Type,
+        PlaylistTitleAscending = Name,
+        PlaylistFilenameAscending = FileName
     }
 }

@@ -13,6 +13,17 @@ namespace Ellemex.Framework.MediaLibrary
     [Serializable()]
     public class Face : EntityBase
     {
+        /// <summary>
+        /// What the face detection of a photo was done with: not yet (Emtpy) or an older detector
+        /// (OldVersion); photos in either state are detected (again).
+        /// </summary>
+        public static class FaceDetectId
+        {
+            public const int Emtpy = 0;
+
+            public const int OldVersion = 1;
+        }
+
         #region Queries
         private static QueryAdapter1<Entities, long, Face> FaceKeyQuery = new QueryAdapter1<Entities, long, Face>((entities, key) => entities.Face.Where(item => item.PKFace == key).FirstOrDefault());
 

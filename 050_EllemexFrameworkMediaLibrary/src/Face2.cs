@@ -266,6 +266,46 @@ namespace Ellemex.Framework.MediaLibrary
 			}
 		}
 		private Nullable<int> _UpgradeState = 0;
+
+		/// <summary>
+		/// Where the face comes from (a FaceSrcType value, e.g. a registered face).
+		/// </summary>
+		[EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+		[DataMemberAttribute()]
+		public int SrcType
+		{
+			get
+			{
+				return _SrcType;
+			}
+			set
+			{
+				ReportPropertyChanging("SrcType");
+				_SrcType = StructuralObject.SetValidValue(value, "SrcType");
+				ReportPropertyChanged("SrcType");
+			}
+		}
+		private int _SrcType;
+
+		/// <summary>
+		/// The face's quality grade, which the face view can filter on.
+		/// </summary>
+		[EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+		[DataMemberAttribute()]
+		public int Grade
+		{
+			get
+			{
+				return _Grade;
+			}
+			set
+			{
+				ReportPropertyChanging("Grade");
+				_Grade = StructuralObject.SetValidValue(value, "Grade");
+				ReportPropertyChanged("Grade");
+			}
+		}
+		private int _Grade;
 		#endregion
 
 		#region State

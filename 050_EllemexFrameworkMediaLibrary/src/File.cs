@@ -271,6 +271,27 @@ namespace Ellemex.Framework.MediaLibrary
         }
         private DateTime _ItemImportTime;
 
+        /// <summary>
+        /// When the record was added to the library: the database computes it from the import
+        /// time, so queries can filter on it.
+        /// </summary>
+        [EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [DataMemberAttribute()]
+        public DateTime RecordAddedTime
+        {
+            get
+            {
+                return _RecordAddedTime;
+            }
+            set
+            {
+                this.ReportPropertyChanging("RecordAddedTime");
+                _RecordAddedTime = StructuralObject.SetValidValue(value, "RecordAddedTime");
+                this.ReportPropertyChanged("RecordAddedTime");
+            }
+        }
+        private DateTime _RecordAddedTime;
+
         [EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [DataMemberAttribute()]
         public DateTime ItemCreationTime

@@ -34,6 +34,32 @@ namespace Ellemex.Framework.MediaLibrary
                 (file.MediaKindString == videoKind && file.FileSize < video));
         }
 
+        /// <summary>
+        /// Whether a file of this size (bytes) and kind ("picture"/"Image", "music"/"Audio",
+        /// "video"/"Video") is below its kind's threshold, so the library leaves it out.
+        /// </summary>
+        public bool IsTooSmall(long size, string mediaKind)
+        {
+            int threshold;
+            if (string.Equals(mediaKind, "picture", StringComparison.OrdinalIgnoreCase) || string.Equals(mediaKind, MediaLibrary.MediaKindPictureString, StringComparison.OrdinalIgnoreCase))
+            {
+                threshold = SmallImageSize;
+            }
+            else if (string.Equals(mediaKind, "music", StringComparison.OrdinalIgnoreCase) || string.Equals(mediaKind, MediaLibrary.MediaKindMusicString, StringComparison.OrdinalIgnoreCase))
+            {
+                threshold = SmallMusicSize;
+            }
+            else if (string.Equals(mediaKind, MediaLibrary.MediaKindVideoString, StringComparison.OrdinalIgnoreCase))
+            {
+                threshold = SmallVideoSize;
+            }
+            else
+            {
+                return false;
+            }
+            return size < threshold * 1024L;
+        }
+
         public int SmallMusicSize { get; private set; }
 
         public int SmallVideoSize { get; private set; }

@@ -15,5 +15,14 @@ namespace Ellemex.Framework.MediaLibrary
         }
         public Drive Drive { get; private set; }
         public bool UpdateThumbnail { get; set; }
+
+        /// <summary>
+        /// The drive's root folder (null when the library holds none). It is looked up on the
+        /// library's thread, where the handlers that read it run their queries.
+        /// </summary>
+        public Folder Entity
+        {
+            get { return Drive == null ? null : Drive.GetFolder(System.IO.Path.DirectorySeparatorChar.ToString()); }
+        }
     }
 }

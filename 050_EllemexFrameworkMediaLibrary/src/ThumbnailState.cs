@@ -61,6 +61,16 @@ namespace Ellemex.Framework.MediaLibrary
         /// </summary>
         UserSelected = 12,
 
+        /// <summary>
+        /// A cloud file's thumbnail, kept locally in encrypted form.
+        /// </summary>
+        EncryptedLocalThumbnail = 13,
+
+        /// <summary>
+        /// A cloud file whose metadata names no thumbnail.
+        /// </summary>
+        MetadataNotFound = 14,
+
         // The names the scanner tasks use for the states above.
         None = ExtractAsynchronously,
         Unknown = ExtractAsynchronously,
@@ -71,6 +81,14 @@ namespace Ellemex.Framework.MediaLibrary
         Invalid = ExtractionFailed,
         Unsupported = ExtractionFailedCannotFindUri,
         UserValidated = ExtractAsynchronouslyLevel2,
-        DefaultThumbnailPrefetched = ExtractAsynchronouslyLevel3
+        DefaultThumbnailPrefetched = ExtractAsynchronouslyLevel3,
+
+        // The names the device and view code uses for the states above.
+        Failed = ExtractionFailed,
+        Succeeded = HasThumbnailInSmm,
+        Generated = HasThumbnailInSmm,
+        Ok = HasThumbnailInSmm,
+        Completed = HasThumbnailInSmm,
+        NoMediaItem = NoThumbnail
     }
 }

@@ -10,6 +10,18 @@ namespace Ellemex.Framework.SmmBasics
     /// </summary>
     public static class FileExtensions
     {
+        /// <summary>
+        /// Whether the system is Windows 7 (NT 6.1) or later, which has the shell's libraries.
+        /// </summary>
+        public static bool IsAtLeastWin7
+        {
+            get
+            {
+                var os = Environment.OSVersion;
+                return os.Platform == PlatformID.Win32NT && os.Version >= new Version(6, 1);
+            }
+        }
+
         private static readonly Dictionary<string, MediaKind> kinds = Build();
 
         /// <summary>

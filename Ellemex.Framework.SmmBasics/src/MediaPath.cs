@@ -30,7 +30,7 @@ namespace Ellemex.Framework.SmmBasics
             Uri fileUri = VolumeIdPathMapper.TranslateToFileUri(uri);
             if (fileUri == null)
             {
-                throw new ArgumentException("The URI names no drive: " + uri, "uri");
+                throw new MediaPathException("The URI names no drive: " + uri);
             }
 
             string localPath = fileUri.LocalPath;

@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using Ellemex.Framework.SmmContracts;
 
 namespace Ellemex.Framework.SmmBasics
@@ -26,6 +28,23 @@ namespace Ellemex.Framework.SmmBasics
         public int Key
         {
             get { return Id; }
+        }
+
+        public string PropertyName
+        {
+            get
+            {
+                if (CustomName != null)
+                {
+                    return CustomName;
+                }
+                // The first name declared for the number: the enums add alias names after it.
+                Type keys = Enum.IsDefined(typeof(ExtendedPropertyKey), Id) ? typeof(ExtendedPropertyKey) : typeof(PredefinedPropertyKey);
+                FieldInfo field = keys.GetFields(BindingFlags.Public | BindingFlags.Static)
+                    .OrderBy(item => item.MetadataToken)
+                    .FirstOrDefault(item => Convert.ToInt32(item.GetRawConstantValue(), CultureInfo.InvariantCulture) == Id);
+                return field != null ? field.Name : ToString();
+            }
         }
 
         public bool Equals(PropertyKey other)

@@ -21,5 +21,30 @@ namespace Ellemex.Framework.SmmBasics
             }
             return accessor;
         }
+
+        /// <summary>
+        /// Opens the entry <paramref name="id"/> of the directory behind <paramref name="accessor"/>
+        /// (any of its data-services interfaces) as <typeparamref name="T"/>; a null id opens the
+        /// directory itself.
+        /// </summary>
+        public static T GetAccessorForId<T>(object accessor, string id) where T : class
+        {
+            var source = accessor as NMDataServicesLib.INMDSDirEntrySourceInfo;
+            if (source == null)
+            {
+                throw new ArgumentException("The accessor is no data-services object.", "accessor");
+            }
+            Uri directoryUri = new Uri(source.GetUri());
+            if (id == null)
+            {
+                return OpenUriAs<T>(directoryUri);
+            }
+            string directory = directoryUri.AbsoluteUri;
+            if (!directory.EndsWith("/", StringComparison.Ordinal))
+            {
+                directory += "/";
+            }
+            return OpenUriAs<T>(new Uri(new Uri(directory), Uri.EscapeDataString(id)));
+        }
     }
 }

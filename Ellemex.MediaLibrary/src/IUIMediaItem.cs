@@ -27,7 +27,5 @@ namespace Ellemex.MediaLibrary
         /// Null means protection has not been determined; it is not the same as false.
         /// </summary>
         bool? IsProtectedContent { get; }
-
-        MediaObjectId ObjectId { get; }
     }
 }

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Windows.Threading;
 
 namespace Ellemex.Library
 {
@@ -8,7 +9,18 @@ namespace Ellemex.Library
     /// </summary>
     public class NotifyPropertyChangedImplementation : INotifyPropertyChanged
     {
+        private readonly Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+
         public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// The dispatcher of the thread that created the object (for a view model, the UI thread),
+        /// to hand work back to it.
+        /// </summary>
+        public Dispatcher Dispatcher
+        {
+            get { return dispatcher; }
+        }
 
         public void ReportPropertyChanged(params string[] propertyNames)
         {

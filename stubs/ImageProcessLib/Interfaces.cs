@@ -31,10 +31,17 @@ namespace ImageProcessLib
     public enum ImageProcess_ImageFormat
     {
         ImageProcess_ImageFormat_JPEG = 0,
+        ImageProcess_ImageFormat_JPG = 0,
+        JPEG_ImageFormat = 0,
+        IPFORMAT_JPEG = 0,
+        IJF_JPEG = 0,
         JPEG = 0,
         IMG_FORMAT_JPEG = 0,
         ImageProcess_ImageFormatJPEG = 0,
         ImageProcess_ImageFormat_PNG = 1,
+        ImageProcess_PNG = 1,
+        IMAGEPROCESS_IMAGEFORMAT_PNG = 1,
+        IF_PNG = 1,
         ImageProcess_ImageFormat_Png = 1,
         FORMAT_PNG = 1,
         IMG_FORMAT_PNG = 1,

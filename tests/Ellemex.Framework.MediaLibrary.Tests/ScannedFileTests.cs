@@ -46,5 +46,20 @@ namespace Ellemex.Framework.MediaLibrary.Tests
                 Assert.False(modified.Single().IsRemovedChanged);
             }
         }
+
+        [Fact]
+        public void RecentlyAddedQuery_FindsFilesImportedSinceTheCutoff_AndNoOlderOnes()
+        {
+            using (var temp = new TestLibrary())
+            using (var library = temp.Open())
+            {
+                var file = TestLibrary.AddPhoto(library, "a");
+                var before = file.ItemImportTime.AddMinutes(-1);
+                var after = file.ItemImportTime.AddMinutes(1);
+
+                Assert.Equal(1, library.Entities.File.Count(f => f.RecordAddedTime >= before));
+                Assert.Equal(0, library.Entities.File.Count(f => f.RecordAddedTime >= after));
+            }
+        }
     }
 }

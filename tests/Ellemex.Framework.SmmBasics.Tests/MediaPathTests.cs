@@ -51,6 +51,27 @@ namespace Ellemex.Framework.SmmBasics.Tests
         }
 
         [Fact]
+        public void AccessorForAnEntryId_OpensTheEntryOfThatNameInTheDirectory_AndNoIdTheDirectory()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "uaf-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                System.IO.File.WriteAllBytes(Path.Combine(folder, "a #1%.jpg"), new byte[7]);
+                var directory = UriAccessFactory.OpenUriAs<NMDataServicesLib.INMDSDirectory>(new Uri(folder));
+
+                var entry = UriAccessFactory.GetAccessorForId<NMDataServicesLib.INMDSDirEntryBasicInfo>(directory, "a #1%.jpg");
+                Assert.Equal(7, entry.GetFileSize().lLow);
+                var self = UriAccessFactory.GetAccessorForId<NMDataServicesLib.INMDSDirEntrySourceInfo>(directory, null);
+                Assert.Equal(new Uri(folder), new Uri(self.GetUri()));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void IsAncestorOf_HoldsForPathsBelowTheFolderOnTheSameVolumeOnly()
         {
             var parent = new MediaPath(new Uri(folder), true);

@@ -134,5 +134,13 @@ namespace Ellemex.Framework.SmmBasics.Tests
             Assert.Equal(DateTime.MinValue, path.SafeGetLastWriteTimeUtc());
             path.SafeSetLastWriteTimeUtc(DateTime.UtcNow);
         }
+
+        [Fact]
+        public void PropertyKey_IsNamedByItsFirstName_NotByAnAliasOfTheSameNumber()
+        {
+            Assert.Equal("IPTCCopyright", PropertyKeyFactory.Create(Ellemex.Framework.SmmContracts.ExtendedPropertyKey.Copyright).PropertyName);
+            Assert.Equal("ItemCreationDate", PropertyKeyFactory.Create(Ellemex.Framework.SmmContracts.PredefinedPropertyKey.ItemCreationDate).PropertyName);
+            Assert.Equal("rating2", PropertyKeyFactory.CreateFromCustomKey("rating2").PropertyName);
+        }
     }
 }

@@ -11,6 +11,11 @@ namespace Ellemex.Framework.SmmContracts.MediaLibrary
     public interface IMediaItem : IMediaItemBase, INotifyPropertyChanged
     {
         string Album { get; }
+
+        /// <summary>
+        /// The item's id in the shared metadata and thumbnail stores.
+        /// </summary>
+        MediaObjectId ObjectId { get; }
         string AlbumArtist { get; }
         string Artist { get; }
         float AspectRatio { get; }

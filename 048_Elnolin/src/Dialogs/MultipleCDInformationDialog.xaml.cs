@@ -29,7 +29,7 @@ namespace Elnolin.Dialogs
 
 				if (disc.Cover is System.Runtime.InteropServices.ComTypes.IStream data)
 				{
-					using (var stream = new Ellemex.Library.ComStreamAdapter(data))
+					using (var stream = new Ellemex.MediaLibrary.ComStreamAdapter(data))
 					{
 						imageSource = Ellemex.MediaLibrary.ImageProvider.CreateImageSource(stream);
 					}

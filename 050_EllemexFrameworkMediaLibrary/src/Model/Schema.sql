@@ -44,7 +44,9 @@ CREATE TABLE "Face2" (
   "FKMatchingFace" INTEGER NOT NULL DEFAULT 0,
   "MatchingScore" REAL NOT NULL DEFAULT 0,
   "FKOldFace" INTEGER,
-  "UpgradeState" INTEGER
+  "UpgradeState" INTEGER,
+  "SrcType" INTEGER NOT NULL DEFAULT 0,
+  "Grade" INTEGER NOT NULL DEFAULT 0
 );
 CREATE TABLE "FaceGroup" (
   "PKGroup" INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -114,7 +116,8 @@ CREATE TABLE "File" (
   "HashValueAtImport" TEXT,
   "LastPlayedTime" DATETIME,
   "RecordUpdatedTime" DATETIME,
-  "FileState" INTEGER NOT NULL DEFAULT 0
+  "FileState" INTEGER NOT NULL DEFAULT 0,
+  "RecordAddedTime" DATETIME GENERATED ALWAYS AS ("ItemImportTime") VIRTUAL
 );
 CREATE TABLE "FileTag" (
   "PKFileTag" INTEGER PRIMARY KEY AUTOINCREMENT,

@@ -529,7 +529,7 @@ namespace Elnolin.Plugin.FaceScannerLib.FrSDKWrapper
                     };
 
                     // Both streams are disposed as soon as AddFaceStream returns.
-                    using (ComStreamAdapter sr = new ComStreamAdapter(faceStream))
+                    using (Ellemex.MediaLibrary.ComStreamAdapter sr = new Ellemex.MediaLibrary.ComStreamAdapter(faceStream))
                     {
                         using (MemoryStream mr = new MemoryStream(pFaceFIR))
                         {

@@ -42,5 +42,13 @@ namespace Ellemex.Library.Extensions
             Window window = FindActiveWindow(application);
             return window == null ? IntPtr.Zero : new WindowInteropHelper(window).Handle;
         }
+
+        /// <summary>
+        /// Whether the application runs in a designer (no resources or services are at hand then).
+        /// </summary>
+        public static bool IsInDesignMode(this Application application)
+        {
+            return System.ComponentModel.DesignerProperties.GetIsInDesignMode(new DependencyObject());
+        }
     }
 }

@@ -69,11 +69,39 @@ namespace Ellemex.Library.Extensions
         /// <summary>
         /// A new collection view over the items (sorting and filtering it leaves the items as they are).
         /// </summary>
-        public static System.ComponentModel.ICollectionView CreateView<T>(this IEnumerable<T> source)
+        public static System.ComponentModel.ICollectionView CreateView(this IEnumerable source)
         {
             if (source == null) throw new System.ArgumentNullException("source");
             var list = source as IList;
             return list != null ? new System.Windows.Data.ListCollectionView(list) : new System.Windows.Data.CollectionView(source);
+        }
+
+        /// <summary>
+        /// The position of the first element equal to the item; -1 when there is none.
+        /// </summary>
+        public static int IndexOf<T>(this IEnumerable<T> source, T item)
+        {
+            var comparer = EqualityComparer<T>.Default;
+            return FindIndex(source, element => comparer.Equals(element, item));
+        }
+
+        /// <summary>
+        /// The position of the first element that matches; -1 when none does.
+        /// </summary>
+        public static int FindIndex<T>(this IEnumerable<T> source, System.Predicate<T> match)
+        {
+            if (source == null) throw new System.ArgumentNullException("source");
+            if (match == null) throw new System.ArgumentNullException("match");
+            int index = 0;
+            foreach (var element in source)
+            {
+                if (match(element))
+                {
+                    return index;
+                }
+                index++;
+            }
+            return -1;
         }
     }
 }
