@@ -352,9 +352,8 @@ namespace BRWizard.Helper
                     this.ReportPropertyChanged("CanCancel");
 
                     string appDataFolder = DefaultSettings.BaseDirectoryForAppData;
-                    // The last five characters are cut off the app data base directory so that its
-                    // parent folder is copied.
-                    appDataFolder = appDataFolder.Substring(0, appDataFolder.Length - 5);
+                    // The parent folder of the app data base directory is copied.
+                    appDataFolder = Path.GetDirectoryName(appDataFolder);
                     if (IsFullBackup)
                     {
                         // A full backup picks a user data folder name that does not clash with any
@@ -779,10 +778,10 @@ namespace BRWizard.Helper
 
                         BackupTrace.Instance.TraceInformation("Copy from " + file.OriginalFilePath + "to " + file.NewFilePath);
 
-                        string[] folders = configurationFolder.FullPath.TrimEnd('\\').Split('\\');
-                        if (folders.Length != 0)
+                        string[] folderParts = configurationFolder.FullPath.TrimEnd('\\').Split('\\');
+                        if (folderParts.Length != 0)
                         {
-                            string folderName = folders[folders.Length - 1].TrimEnd(':');
+                            string folderName = folderParts[folderParts.Length - 1].TrimEnd(':');
                             CurrentCopyFolderName = folderName;
                         }
 

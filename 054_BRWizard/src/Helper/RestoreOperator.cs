@@ -18,7 +18,7 @@ namespace BRWizard.Helper
     using System.Security;
     using System.Windows.Threading;
     using System.Xml;
-    using BRWizard.UI.Controls;
+    using File = System.IO.File;
     using Ellemex.Framework.SmmContracts;
 
     /// <summary>
@@ -481,10 +481,8 @@ namespace BRWizard.Helper
                 this.ReportPropertyChanged("CanCancel");
 
                 string localAppPath = DefaultSettings.BaseDirectoryForAppData;
-                // Drops the last five characters of the app-data base directory so user data is
-                // restored to its parent; this assumes that path always ends in a five-character
-                // segment, and a shorter path would throw here.
-                this.targetUserDataPath = localAppPath.Substring(0, localAppPath.Length - 5);
+                // User data is restored to the parent of the app-data base directory.
+                this.targetUserDataPath = Path.GetDirectoryName(localAppPath);
 
                 // Shuts down the SMM components and closes the stack-trace log before user data is
                 // overwritten, so that no running component keeps the library or log files open
