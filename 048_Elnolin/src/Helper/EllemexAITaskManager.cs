@@ -13,7 +13,7 @@ using Ellemex.Framework.MediaLibrary.Helper;
 using CymeLix.NET.AI;
 using CymeLix.NET.AI.Executer;
 using CymeLix.NET.NativeLayer;
-using CymeLix.NET.NativeLayer.AINativeWrapper;
+using static CymeLix.NET.NativeLayer.AINativeWrapper;
 using Elnolin.Properties;
 using Elnolin.AIHelper;
 using SASLicenseCheck;

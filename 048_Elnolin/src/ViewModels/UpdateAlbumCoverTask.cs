@@ -7,7 +7,7 @@ using Elnolin.Sdk.Resources;
 using Ellemex.Framework.SmmBasics;
 using Ellemex.Framework.SmmContracts;
 using Ellemex.Framework.SmmContracts.MediaLibrary;
-using Ellemex.MediaLibrary.SmmComponents;
+using static Ellemex.MediaLibrary.SmmComponents;
 
 namespace Elnolin.ViewModels
 {

@@ -1,6 +1,6 @@
 using Elnolin.Resources;
 using Elnolin.Sdk.Attributes;
-using Elnolin.Sdk.CompositionHelper;
+using static Elnolin.Sdk.CompositionHelper;
 
 namespace Elnolin.ViewModels
 {

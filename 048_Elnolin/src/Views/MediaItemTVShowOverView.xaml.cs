@@ -14,7 +14,7 @@ namespace Elnolin.Views
 {
     using Elnolin.Helper;
     using Elnolin.Sdk;
-    using Elnolin.Sdk.DataTemplate;
+
     using Elnolin.Sdk.List;
     using Elnolin.ViewModels;
     using Elnolin.Sdk.ViewModels;
