@@ -209,7 +209,7 @@ namespace Elnolin.Plugin.FaceScannerLib
         /// <summary>
         /// Occurs when upgrade faces task has changed state.
         /// </summary>
-        public event EventHandler<TaskStateChangedEventArgs> UpgradeTaskStateChanged;
+        public event EventHandler<Ellemex.Framework.SmmBasics.TaskStateChangedEventArgs> UpgradeTaskStateChanged;
 
         /// <summary>
         /// Gets a value indicating whether face scanner is stopped.
@@ -528,7 +528,7 @@ namespace Elnolin.Plugin.FaceScannerLib
             return result;
         }
 
-        private void Task_StateChanged(object sender, TaskStateChangedEventArgs e)
+        private void Task_StateChanged(object sender, Ellemex.Framework.SmmBasics.TaskStateChangedEventArgs e)
         {
             var taskStateChanged = UpgradeTaskStateChanged;
             if (taskStateChanged != null)

@@ -595,7 +595,7 @@ namespace Elnolin.Plugin.FaceScannerLib
             this.Abort();
         }
 
-        private void self_StateChanged(object sender, TaskStateChangedEventArgs e)
+        private void self_StateChanged(object sender, Ellemex.Framework.SmmBasics.TaskStateChangedEventArgs e)
         {
             var set = this.multicoreWorkerSet;
             if (set != null)
