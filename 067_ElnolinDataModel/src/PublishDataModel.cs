@@ -14,7 +14,7 @@ using Ellemex.FileScannerLib;
 using Ellemex.Framework.MediaLibrary.Helper;
 using Ellemex.Framework.SmmBasics;
 using Ellemex.Framework.SmmContracts;
-using Ellemex.MediaLibrary.SmmComponents;
+using static Ellemex.MediaLibrary.SmmComponents;
 using Ellemex.MovieWizardLibrary;
 using NeTargetSettingsLib;
 using Elnolin.Sdk.ViewModels;

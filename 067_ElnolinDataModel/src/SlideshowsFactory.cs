@@ -5,7 +5,7 @@ namespace Elnolin.DataModel
     using Ellemex.Framework.SmmContracts;
     using Ellemex.Framework.SmmContracts.MediaLibrary;
     using Ellemex.MediaLibrary;
-    using Ellemex.MediaLibrary.SmmComponents;
+    using static Ellemex.MediaLibrary.SmmComponents;
     using EllemexMovieWizard;
     using NEE;
     using Elnolin.Sdk.ViewModels;

@@ -4,5 +4,7 @@ namespace NEE
     public interface INeTimeline
     {
         long Duration { get; }
+
+        void AddGroup(INeTimelineGroup group);
     }
 }

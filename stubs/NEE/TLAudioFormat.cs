@@ -4,7 +4,7 @@ namespace NEE
     public struct TLAudioFormat
     {
         public int BitsPerSample;
-        public int Channels;
+        public TLAudioChannels Channels;
         public int SamplesPerSecond;
     }
 }

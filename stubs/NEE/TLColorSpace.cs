@@ -6,5 +6,6 @@ namespace NEE
         ColorSpace_YUY2,
         ColorSpace_24_RGB,
         ColorSpace_32_ARGB,
+        TL_COLOR_UNKNOWN,
     }
 }

@@ -5,5 +5,7 @@ namespace NEE
     {
         TLGT_VIDEO,
         TLGT_AUDIO,
+        VIDEO = TLGT_VIDEO,
+        AUDIO = TLGT_AUDIO,
     }
 }

@@ -3,6 +3,7 @@ namespace NEE
 {
     public struct TLOutputFormat
     {
+        public TLGroupType Type;
         public TLVideoFormat VideoFormat;
         public TLAudioFormat AudioFormat;
     }

@@ -1,0 +1,9 @@
+// Stand-in for NeTargetSettingsLib.ELLEMEX_TV_FORMAT of the maker's target-settings engine (COM interop): the TV standard of a project.
+namespace NeTargetSettingsLib
+{
+    public enum ELLEMEX_TV_FORMAT
+    {
+        cEllemexTvFormatNTSC,
+        cEllemexTvFormatPAL,
+    }
+}
