@@ -23,7 +23,7 @@ namespace Elnolin.ViewModels
   using Elnolin.Sdk.Interfaces;
   using Elnolin.Sdk.ViewModels;
 
-  public class ImageVideoPlacesViewModel : MainViewModelBase, IPlacesTabViewModel, IDropTargetExtension, IItemInfoSupportingViewModel, ISelectionProvider, IBrowsingExtension
+  public partial class ImageVideoPlacesViewModel : MainViewModelBase, IPlacesTabViewModel, IDropTargetExtension, IItemInfoSupportingViewModel, ISelectionProvider, IBrowsingExtension
   {
     private bool isItemInfoVisible;
 
@@ -45,43 +45,7 @@ namespace Elnolin.ViewModels
         return CurrentMainView != null && (CurrentMainView is ImageDetailView || CurrentMainView is VideoDetailView);
       }
     }
-    public bool HasUnassignedItems
-    {
-      get
-      {
-        return itemsCollection != null && itemsCollection.Any();
-      }
-    }
-
-    private IEnumerable<PlaceGroupItemViewModel> PlaceGroups
-    {
-      get
-      {
-        return groupCollection;
-      }
-    }
     #region IPlacesTabViewModel members
-    protected override string ContentType { get { return "ContentType.Image;ContentType.Video"; } }
-    public bool IsFolderBrowsingMode { get; set; }
-    public IEnumerable<PlaceGroupItemViewModel> SelectedGroups
-    {
-      get
-      {
-        return selectedGroups;
-      }
-      set
-      {
-        if (selectedGroups != value)
-        {
-          selectedGroups = value;
-          if (selectedGroups != null)
-          {
-            BeginLoadGroup(selectedGroups.ToList());
-          }
-          ReportPropertyChanged("SelectedGroups");
-        }
-      }
-    }
     #endregion
     /// <summary>
     /// drop item to place(s)
