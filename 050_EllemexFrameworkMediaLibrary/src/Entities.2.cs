@@ -15,7 +15,7 @@ using System.Data.SQLite;
 namespace Ellemex.Framework.MediaLibrary
 {
 	[System.CodeDom.Compiler.GeneratedCode("EdmxTool", "1.0.0.0")]
-	public class Entities : ObjectContext
+	public partial class Entities : ObjectContext
 	{
 		#region Fields
 

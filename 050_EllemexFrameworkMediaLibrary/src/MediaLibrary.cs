@@ -110,6 +110,7 @@ namespace Ellemex.Framework.MediaLibrary
         private IndexedFolderCollection indexedFolders;
         private FileScannerSettings fileScannerSettings;
         private FileEraser fileEraser;
+        private MediaLibraryTracks tracks;
         private SharedIndexerSettingsSync sharedIndexerSettingsSync;
         private ChangeIndexSet changeIndexes;
         private int pendingAsyncInvokes;
@@ -180,6 +181,18 @@ namespace Ellemex.Framework.MediaLibrary
         public FileEraser FileEraser
         {
             get { return fileEraser ?? (fileEraser = new FileEraser(LibraryAdapter)); }
+        }
+
+        /// <summary>
+        /// Queries over the tracks of the library's playlists.
+        /// </summary>
+        public MediaLibraryTracks Tracks
+        {
+            get
+            {
+                VerifyAccess();
+                return tracks ?? (tracks = new MediaLibraryTracks(this));
+            }
         }
 
         /// <summary>

@@ -15,6 +15,12 @@ namespace Ellemex.Framework.MediaLibrary
     [EdmEntityTypeAttribute(NamespaceName="Model", Name="Playlist")]
     public class Playlist : EntityBase
     {
+        /// <summary>
+        /// Stands for the marked list of the media kinds a query is asked for (each kind has its
+        /// own marked list); no stored playlist has this key.
+        /// </summary>
+        public const long MarkedPlaylistId = -1;
+
         #region Factory
 
         /// <summary>

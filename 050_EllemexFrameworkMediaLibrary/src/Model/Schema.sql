@@ -314,6 +314,17 @@ CREATE TABLE "Tag" (
   "TagOccurrence" INTEGER NOT NULL DEFAULT 0,
   "TagType" INTEGER NOT NULL DEFAULT 0
 );
+CREATE TABLE "Clusters" (
+  "Key" INTEGER PRIMARY KEY AUTOINCREMENT,
+  "PictureKey" INTEGER NOT NULL DEFAULT 0,
+  "GroupKey" INTEGER NOT NULL DEFAULT 0
+);
+CREATE TABLE "Pictures" (
+  "Key" INTEGER PRIMARY KEY AUTOINCREMENT
+);
+CREATE TABLE "ClusterUhrs_FaceDet" (
+  "ClusterKey" INTEGER PRIMARY KEY
+);
 CREATE UNIQUE INDEX "IX_Configuration_Key" ON "Configuration" ("Key");
 CREATE INDEX "IX_Folder_FKDrive" ON "Folder" ("FKDrive");
 CREATE INDEX "IX_File_FKFolder" ON "File" ("FKFolder", "FileName", "Extension");
