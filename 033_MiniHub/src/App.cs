@@ -7,7 +7,7 @@ using System.Diagnostics.CodeAnalysis;
 using Microsoft.Win32;
 using Ellemex.Foundation;
 using FileScanner = Ellemex.FileScannerLib;
-using EventId = Ellemex.Medialib.EventId;
+
 using Ellemex.Medialib;
 using System.Windows.Threading;
 using System.ComponentModel.Composition.Hosting;

@@ -14,7 +14,7 @@ using Elnolin.Sdk.ViewModels;
 using MiniHub.Utilities;
 using MiniHub.MediaHubIntegration;
 using Ellemex.Framework.Logging;
-using Logger = Ellemex.Framework.Medialibrary.Logging.Logger;
+
 using Ellemex.Framework.SmmContracts.MediaLibrary;
 using System.Windows.Threading;
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using MediaLibrary;
+
 using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Ellemex.MediaLibrary;
 using Elnolin.Sdk.Attributes;

@@ -19,7 +19,7 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using iApp = MiniHub.Contracts.IApplication;
+
 using MiniHub.Albums;
 using System.ComponentModel;
 using MiniHub.Filtering.SortHandling;

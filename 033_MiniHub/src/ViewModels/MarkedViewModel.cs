@@ -21,7 +21,7 @@ using Ellemex.MediaLibrary;
 using Elnolin.Sdk.Services;
 using Elnolin.Sdk.Resources;
 using Ellemex.Exceptions;
-using NmbEventSequence = Ellemex.Logging.EventSequence;
+
 using Ellemex.Messaging;
 using Ellemex.Logging;
 using Ellemex.Library.Extensions;
