@@ -604,7 +604,7 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
                 var groupPersonKeyFaces = (from cluster in mediaLibrary.Entities.Clusters
                                            join pic in mediaLibrary.Entities.Pictures on cluster.PictureKey equals pic.Key
                                            where cluster.GroupKey == groupKey && !mediaLibrary.Entities.ClusterUhrs_FaceDet.Any(item => item.ClusterKey == cluster.Key)
-                                           select new FaceItemViewModel(pic, new FaceTag(cluster))).ToList();
+                                           select new { pic, cluster }).AsEnumerable().Select(item => new FaceItemViewModel(item.pic, new FaceTag(item.cluster))).ToList();
                         
                 // Invoke is synchronous, so the library thread waits until the UI-bound collection
                 // has been replaced.
