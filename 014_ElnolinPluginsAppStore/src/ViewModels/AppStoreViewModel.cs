@@ -27,6 +27,7 @@ namespace Elnolin.Plugins.AppStore.ViewModels
     using Elnolin.Plugins.AppStore.Dialogs;
     using Elnolin.Plugins.AppStore.Properties;
     using Elnolin.Plugins.AppStore.Resources;
+    using File = System.IO.File;
 
     [Export(typeof(IAppStore))]
     [ExportViewModel(AppStoreViewModel.ContractName)]

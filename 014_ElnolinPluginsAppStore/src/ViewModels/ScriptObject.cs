@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
 using Ellemex.License;
+using Elnolin.Sdk;
 using Elnolin.Sdk.Helper;
 using Elnolin.Sdk.ViewModels;
 

@@ -1,0 +1,12 @@
+namespace Elnolin.Plugins.AppStore.Dialogs
+{
+    /// <summary>
+    /// The user's answer to the not-enough-space warning.
+    /// </summary>
+    public enum NotEnoughSpaceWarningDialogReturnValue
+    {
+        Cancel,
+        Browsing,
+        TryAgain,
+    }
+}
