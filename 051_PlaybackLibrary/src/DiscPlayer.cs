@@ -1038,7 +1038,7 @@ namespace PlaybackLibrary
 
             // A missing file is a silent no-op. A file that exists but is corrupt surfaces as an
             // exception, which ResumeBookmark traces.
-            if (File.Exists(bookmarkPath))
+            if (System.IO.File.Exists(bookmarkPath))
             {
                 using (FileStream fs = new FileStream(bookmarkPath, FileMode.Open))
                 {

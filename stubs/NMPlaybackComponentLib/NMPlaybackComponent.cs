@@ -2,9 +2,16 @@
 // rendered: a source opens when its file or folder exists; the position runs with the clock while
 // playing and stops at the duration, which is unknown (zero) without a decoder, so a playback with
 // no duration runs until it is paused or stopped. Audio and subtitle selection is kept.
+// A DVD (a VIDEO_TS folder, or VIDEO_TS.IFO) or a Blu-ray (a BDMV folder) is navigated over its
+// files: DVD titles are the title sets VTS_nn_0.IFO with one chapter per VTS_nn_k.VOB, the region
+// mask is read from VIDEO_TS.IFO; Blu-ray titles are BDMV/STREAM/*.m2ts with one chapter each.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace NMPlaybackComponentLib
 {
@@ -15,8 +22,46 @@ namespace NMPlaybackComponentLib
         Paused = 2
     }
 
+    public enum NMPC_Event
+    {
+        TitleChanged,
+        ChapterStart,
+        MenuChanged,
+        RegionChanged,
+        Ejected
+    }
+
+    public enum NMPC_Menu
+    {
+        Root,
+        Title
+    }
+
+    public class NMPC_EventArgs : EventArgs
+    {
+        public NMPC_EventArgs(NMPC_Event code)
+        {
+            Code = code;
+        }
+
+        public NMPC_Event Code { get; private set; }
+    }
+
     public class NMPlaybackComponent : INMPCBDItemSelector
     {
+        // The drive's region setting (0: not set yet) and the changes it still allows, as an RPC-2
+        // drive keeps them.
+        private static int _driveRegion;
+        private static int _driveRegionChangesLeft = 5;
+
+        private readonly List<int> _chapterCounts = new List<int>();
+        private readonly List<int> _discRegions = new List<int>();
+        private TimeSpan _menuReturnPosition;
+        private int _menuReturnTitle = -1;
+        private int _menuReturnChapter = -1;
+
+        public event EventHandler<NMPC_EventArgs> NavigationEvent;
+
         private readonly Stopwatch _clock = new Stopwatch();
         private TimeSpan _startPosition;
 
@@ -70,12 +115,284 @@ namespace NMPlaybackComponentLib
             SourceType = sourceType;
             Duration = TimeSpan.Zero;
             Position = TimeSpan.Zero;
+            ScanDisc(path);
+        }
+
+        /// <summary>The disc's folder (VIDEO_TS or BDMV) when the source is a disc, else null.</summary>
+        public string DiscFolder { get; private set; }
+
+        public bool IsBluRay { get; private set; }
+
+        public int TitleCount
+        {
+            get { return _chapterCounts.Count; }
+        }
+
+        public int CurrentTitle { get; private set; }
+
+        public int CurrentChapter { get; private set; }
+
+        public bool IsMenuActive { get; private set; }
+
+        public bool HasRootMenu { get; private set; }
+
+        public bool HasTitleMenu { get; private set; }
+
+        /// <summary>Number of angles of the current title; the files hold no multi-angle blocks, so 1.</summary>
+        public int AngleCount
+        {
+            get { return CurrentTitle >= 0 ? 1 : 0; }
+        }
+
+        /// <summary>The regions the disc allows (1-8); empty for a disc without region mask.</summary>
+        public IList<int> DiscRegions
+        {
+            get { return _discRegions.AsReadOnly(); }
+        }
+
+        public int DriveRegion
+        {
+            get { return _driveRegion; }
+        }
+
+        public int DriveRegionChangesLeft
+        {
+            get { return _driveRegionChangesLeft; }
+        }
+
+        /// <summary>0: none, 2: AACS (the disc holds an AACS folder).</summary>
+        public int ProtectionType { get; private set; }
+
+        /// <summary>An identity of the disc computed from its navigation files' names and sizes.</summary>
+        public string MediaId { get; private set; }
+
+        public int GetChapterCount(int title)
+        {
+            return title >= 0 && title < _chapterCounts.Count ? _chapterCounts[title] : 0;
+        }
+
+        /// <summary>Starts the title at the chapter (or at the position when the chapter is -1).</summary>
+        public void PlayTitle(int title, int chapter, TimeSpan position)
+        {
+            if (title < 0 || title >= _chapterCounts.Count)
+                throw new ArgumentOutOfRangeException("title");
+            if (chapter >= _chapterCounts[title])
+                throw new ArgumentOutOfRangeException("chapter");
+            bool titleChanged = title != CurrentTitle;
+            bool menuLeft = IsMenuActive;
+            CurrentTitle = title;
+            CurrentChapter = chapter < 0 ? 0 : chapter;
+            IsMenuActive = false;
+            Position = position < TimeSpan.Zero ? TimeSpan.Zero : position;
+            if (menuLeft)
+                Raise(NMPC_Event.MenuChanged);
+            if (titleChanged)
+                Raise(NMPC_Event.TitleChanged);
+            Raise(NMPC_Event.ChapterStart);
+            Play();
+        }
+
+        /// <summary>Goes to the next chapter, or the first chapter of the next title.</summary>
+        public bool NextChapter()
+        {
+            if (CurrentTitle < 0 || IsMenuActive)
+                return false;
+            if (CurrentChapter + 1 < _chapterCounts[CurrentTitle])
+            {
+                PlayTitle(CurrentTitle, CurrentChapter + 1, TimeSpan.Zero);
+                return true;
+            }
+            if (CurrentTitle + 1 < _chapterCounts.Count)
+            {
+                PlayTitle(CurrentTitle + 1, 0, TimeSpan.Zero);
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>Goes to the previous chapter, or the last chapter of the previous title.</summary>
+        public bool PreviousChapter()
+        {
+            if (CurrentTitle < 0 || IsMenuActive)
+                return false;
+            if (CurrentChapter > 0)
+            {
+                PlayTitle(CurrentTitle, CurrentChapter - 1, TimeSpan.Zero);
+                return true;
+            }
+            if (CurrentTitle > 0)
+            {
+                PlayTitle(CurrentTitle - 1, _chapterCounts[CurrentTitle - 1] - 1, TimeSpan.Zero);
+                return true;
+            }
+            return false;
+        }
+
+        public void ShowMenu(NMPC_Menu menu)
+        {
+            if (!(menu == NMPC_Menu.Root ? HasRootMenu : HasTitleMenu))
+                throw new InvalidOperationException("The disc has no such menu.");
+            if (!IsMenuActive && CurrentTitle >= 0)
+            {
+                _menuReturnTitle = CurrentTitle;
+                _menuReturnChapter = CurrentChapter;
+                _menuReturnPosition = Position;
+            }
+            IsMenuActive = true;
+            bool titleChanged = CurrentTitle != -1;
+            CurrentTitle = -1;
+            CurrentChapter = -1;
+            Position = TimeSpan.Zero;
+            Raise(NMPC_Event.MenuChanged);
+            if (titleChanged)
+                Raise(NMPC_Event.TitleChanged);
+        }
+
+        /// <summary>True when a menu was entered from a title, which Resume goes back to.</summary>
+        public bool CanResumeFromMenu
+        {
+            get { return IsMenuActive && _menuReturnTitle >= 0; }
+        }
+
+        public void ResumeFromMenu()
+        {
+            if (!CanResumeFromMenu)
+                throw new InvalidOperationException("There is nothing to resume.");
+            PlayTitle(_menuReturnTitle, _menuReturnChapter, _menuReturnPosition);
+        }
+
+        /// <summary>Ends a still (a menu waiting on a picture): the first title starts.</summary>
+        public void StillOff()
+        {
+            if (IsMenuActive && _chapterCounts.Count > 0)
+                PlayTitle(0, 0, TimeSpan.Zero);
+        }
+
+        public void ChangeDriveRegion(int oldRegion, int newRegion)
+        {
+            if (oldRegion != _driveRegion)
+                throw new ArgumentException("The drive is not set to that region.", "oldRegion");
+            if (newRegion < 1 || newRegion > 8)
+                throw new ArgumentOutOfRangeException("newRegion");
+            if (_driveRegionChangesLeft == 0)
+                throw new InvalidOperationException("The drive allows no more region changes.");
+            if (newRegion == _driveRegion)
+                return;
+            _driveRegion = newRegion;
+            _driveRegionChangesLeft--;
+            Raise(NMPC_Event.RegionChanged);
+        }
+
+        /// <summary>The source goes away as when the disc is ejected.</summary>
+        public void Eject()
+        {
+            Close();
+            Raise(NMPC_Event.Ejected);
+        }
+
+        private void ScanDisc(string path)
+        {
+            _chapterCounts.Clear();
+            _discRegions.Clear();
+            CurrentTitle = -1;
+            CurrentChapter = -1;
+            IsMenuActive = false;
+            HasRootMenu = false;
+            HasTitleMenu = false;
+            ProtectionType = 0;
+            _menuReturnTitle = -1;
+            DiscFolder = FindDiscFolder(path, "VIDEO_TS");
+            IsBluRay = false;
+            if (DiscFolder != null)
+            {
+                foreach (string ifo in Directory.GetFiles(DiscFolder, "VTS_??_0.IFO").OrderBy(f => f, StringComparer.OrdinalIgnoreCase))
+                {
+                    string set = Path.GetFileName(ifo).Substring(0, 7);
+                    int vobs = Directory.GetFiles(DiscFolder, set + "?.VOB").Count(f => !f.EndsWith("_0.VOB", StringComparison.OrdinalIgnoreCase));
+                    _chapterCounts.Add(Math.Max(1, vobs));
+                    if (File.Exists(Path.Combine(DiscFolder, set + "0.VOB")))
+                        HasRootMenu = true;
+                }
+                HasTitleMenu = File.Exists(Path.Combine(DiscFolder, "VIDEO_TS.VOB"));
+                ReadRegionMask(Path.Combine(DiscFolder, "VIDEO_TS.IFO"));
+            }
+            else
+            {
+                DiscFolder = FindDiscFolder(path, "BDMV");
+                if (DiscFolder != null)
+                {
+                    IsBluRay = true;
+                    string streams = Path.Combine(DiscFolder, "STREAM");
+                    if (Directory.Exists(streams))
+                        _chapterCounts.AddRange(Directory.GetFiles(streams, "*.m2ts").Select(f => 1));
+                    HasTitleMenu = HasRootMenu = File.Exists(Path.Combine(DiscFolder, "index.bdmv"));
+                    if (Directory.Exists(Path.Combine(Path.GetDirectoryName(DiscFolder), "AACS")))
+                        ProtectionType = 2;
+                }
+            }
+            MediaId = DiscFolder == null ? null : ComputeMediaId(DiscFolder);
+        }
+
+        private static string FindDiscFolder(string path, string name)
+        {
+            if (File.Exists(path))
+                path = Path.GetDirectoryName(path);
+            if (string.Equals(Path.GetFileName(path.TrimEnd('\\', '/')), name, StringComparison.OrdinalIgnoreCase))
+                return path;
+            string inner = Path.Combine(path, name);
+            return Directory.Exists(inner) ? inner : null;
+        }
+
+        // VIDEO_TS.IFO: the VMG category at 0x22; its byte 0x23 is the region mask, a set bit
+        // forbidding the region (bit 0: region 1).
+        private void ReadRegionMask(string vmgIfo)
+        {
+            if (!File.Exists(vmgIfo))
+                return;
+            byte[] header = new byte[0x24];
+            using (FileStream fs = File.OpenRead(vmgIfo))
+            {
+                if (fs.Read(header, 0, header.Length) < header.Length)
+                    return;
+            }
+            for (int region = 1; region <= 8; region++)
+            {
+                if ((header[0x23] & (1 << (region - 1))) == 0)
+                    _discRegions.Add(region);
+            }
+        }
+
+        private static string ComputeMediaId(string discFolder)
+        {
+            var text = new StringBuilder();
+            foreach (string file in Directory.GetFiles(discFolder, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.OrdinalIgnoreCase))
+            {
+                text.Append(file.Substring(discFolder.Length).ToUpperInvariant()).Append(':').Append(new FileInfo(file).Length).Append(';');
+            }
+            using (SHA1 sha = SHA1.Create())
+            {
+                byte[] hash = sha.ComputeHash(Encoding.UTF8.GetBytes(text.ToString()));
+                return BitConverter.ToString(hash, 0, 8).Replace("-", "");
+            }
+        }
+
+        private void Raise(NMPC_Event code)
+        {
+            var handler = NavigationEvent;
+            if (handler != null)
+                handler(this, new NMPC_EventArgs(code));
         }
 
         public void Play()
         {
             if (SourcePath == null)
                 throw new InvalidOperationException("No source is open.");
+            if (CurrentTitle < 0 && !IsMenuActive && _chapterCounts.Count > 0)
+            {
+                // A disc starts at its first title.
+                PlayTitle(0, 0, TimeSpan.Zero);
+                return;
+            }
             _clock.Start();
             SetState(NMPC_PlaybackState.Playing);
         }
