@@ -62,5 +62,126 @@ namespace MotionTracker.MTResources
         public static string Fixed => GetString("Fixed");
 
         public static string Tracker => GetString("Tracker");
+    
+
+        public static string EditingAudio => GetString("EditingAudio");
+
+        public static string EditingUIAddFixedArea => GetString("EditingUIAddFixedArea");
+
+        public static string EditingUIAddTrack => GetString("EditingUIAddTrack");
+
+        public static string EditingUIApplyToNewlyAddedClips => GetString("EditingUIApplyToNewlyAddedClips");
+
+        public static string EditingUIClipMenuAdSpotter => GetString("EditingUIClipMenuAdSpotter");
+
+        public static string EditingUIClipMenuAudioStream => GetString("EditingUIClipMenuAudioStream");
+
+        public static string EditingUIClipMenuCopy => GetString("EditingUIClipMenuCopy");
+
+        public static string EditingUIClipMenuCut => GetString("EditingUIClipMenuCut");
+
+        public static string EditingUIClipMenuDelete => GetString("EditingUIClipMenuDelete");
+
+        public static string EditingUIClipMenuDeleteAllEffects => GetString("EditingUIClipMenuDeleteAllEffects");
+
+        public static string EditingUIClipMenuDeleteAllKeyframes => GetString("EditingUIClipMenuDeleteAllKeyframes");
+
+        public static string EditingUIClipMenuDeleteAndCloseGap => GetString("EditingUIClipMenuDeleteAndCloseGap");
+
+        public static string EditingUIClipMenuDeleteKeyframe => GetString("EditingUIClipMenuDeleteKeyframe");
+
+        public static string EditingUIClipMenuDetect => GetString("EditingUIClipMenuDetect");
+
+        public static string EditingUIClipMenuFade => GetString("EditingUIClipMenuFade");
+
+        public static string EditingUIClipMenuFadeIn => GetString("EditingUIClipMenuFadeIn");
+
+        public static string EditingUIClipMenuFadeOut => GetString("EditingUIClipMenuFadeOut");
+
+        public static string EditingUIClipMenuGoNextKeyframe => GetString("EditingUIClipMenuGoNextKeyframe");
+
+        public static string EditingUIClipMenuGoPreviousKeyframe => GetString("EditingUIClipMenuGoPreviousKeyframe");
+
+        public static string EditingUIClipMenuHideEffectTracks => GetString("EditingUIClipMenuHideEffectTracks");
+
+        public static string EditingUIClipMenuHideWaveform => GetString("EditingUIClipMenuHideWaveform");
+
+        public static string EditingUIClipMenuKeyframes => GetString("EditingUIClipMenuKeyframes");
+
+        public static string EditingUIClipMenuLabel => GetString("EditingUIClipMenuLabel");
+
+        public static string EditingUIClipMenuMusicGrabber => GetString("EditingUIClipMenuMusicGrabber");
+
+        public static string EditingUIClipMenuPaste => GetString("EditingUIClipMenuPaste");
+
+        public static string EditingUIClipMenuScene => GetString("EditingUIClipMenuScene");
+
+        public static string EditingUIClipMenuSelectAllKeyframes => GetString("EditingUIClipMenuSelectAllKeyframes");
+
+        public static string EditingUIClipMenuSelectKeyframe => GetString("EditingUIClipMenuSelectKeyframe");
+
+        public static string EditingUIClipMenuSetDuration => GetString("EditingUIClipMenuSetDuration");
+
+        public static string EditingUIClipMenuSetKeyframe => GetString("EditingUIClipMenuSetKeyframe");
+
+        public static string EditingUIClipMenuSetTransition => GetString("EditingUIClipMenuSetTransition");
+
+        public static string EditingUIClipMenuShowEffectTracks => GetString("EditingUIClipMenuShowEffectTracks");
+
+        public static string EditingUIClipMenuShowWaveform => GetString("EditingUIClipMenuShowWaveform");
+
+        public static string EditingUIClipMenuUnlink => GetString("EditingUIClipMenuUnlink");
+
+        public static string EditingUIClipMenuTimeStretch => GetString("EditingUIClipMenuTimeStretch");
+
+        public static string EditingUIDetectMenuBeatDetection => GetString("EditingUIDetectMenuBeatDetection");
+
+        public static string EditingUIEditPageFileBrowserFilter => GetString("EditingUIEditPageFileBrowserFilter");
+
+        public static string EditingUIHideTrack => GetString("EditingUIHideTrack");
+
+        public static string EditingUIMenuAddToFavorites => GetString("EditingUIMenuAddToFavorites");
+
+        public static string EditingUIMenuClipMarker => GetString("EditingUIMenuClipMarker");
+
+        public static string EditingUIMenuDeleteAllBeatMarker => GetString("EditingUIMenuDeleteAllBeatMarker");
+
+        public static string EditingUIMenuDeleteAllClipMarker => GetString("EditingUIMenuDeleteAllClipMarker");
+
+        public static string EditingUIMenuDeleteClipMarker => GetString("EditingUIMenuDeleteClipMarker");
+
+        public static string EditingUIMenuNextClipMarker => GetString("EditingUIMenuNextClipMarker");
+
+        public static string EditingUIMenuPreviousClipMarker => GetString("EditingUIMenuPreviousClipMarker");
+
+        public static string EditingUIMenuSetBeatMarker => GetString("EditingUIMenuSetBeatMarker");
+
+        public static string EditingUIMenuSetClipMarker => GetString("EditingUIMenuSetClipMarker");
+
+        public static string EditingUIProcessing => GetString("EditingUIProcessing");
+
+        public static string EditingUIRemoveAllTrackers => GetString("EditingUIRemoveAllTrackers");
+
+        public static string EditingUIRemoveFromAllClips => GetString("EditingUIRemoveFromAllClips");
+
+        public static string EditingUIRemoveFromThisClipOnly => GetString("EditingUIRemoveFromThisClipOnly");
+
+        public static string EditingUIRemoveOtherTrackers => GetString("EditingUIRemoveOtherTrackers");
+
+        public static string EditingUIRemoveTrack => GetString("EditingUIRemoveTrack");
+
+        public static string EditingUIRenameTrack => GetString("EditingUIRenameTrack");
+
+        public static string EditingUIRidBlackBars => GetString("EditingUIRidBlackBars");
+
+        public static string EditingUIShowTrack => GetString("EditingUIShowTrack");
+
+        public static string EditingUISnapshotFileName => GetString("EditingUISnapshotFileName");
+
+        public static string EditingUIUndoRidBlackBars => GetString("EditingUIUndoRidBlackBars");
+
+        public static string MetaData => GetString("MetaData");
+
+        public static string Trim => GetString("Trim");
     }
 }

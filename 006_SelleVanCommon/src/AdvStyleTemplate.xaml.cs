@@ -11,5 +11,6 @@ namespace SelleVan.Common
         UnKnown = 0,
         RGB,
         HSL,
+        RGBA,
     }
 }

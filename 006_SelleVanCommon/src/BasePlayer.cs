@@ -202,6 +202,17 @@ namespace SelleVan.Common
             _builder.Stop();
         }
 
+        /// <summary>
+        /// A DirectShow player has no motion tracker: nothing is tracked.
+        /// </summary>
+        public virtual void StartTracking(long pos, MFEditing.TrackerType trackerType)
+        {
+        }
+
+        public virtual void StopMotionTracking()
+        {
+        }
+
         public virtual void Refresh()
         {
             if (!_isloaded||_builder == null) 

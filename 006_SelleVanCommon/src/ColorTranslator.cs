@@ -18,6 +18,20 @@ namespace SelleVan.Common
             return System.Drawing.ColorTranslator.ToWin32(DColor.FromArgb(mediaColor.A, mediaColor.R, mediaColor.G, mediaColor.B));
         }
 
+        /// <summary>
+        /// An RGBA Win32 colour is a COLORREF with the alpha in its top byte: 0xAABBGGRR.
+        /// </summary>
+        public static int TranslateMediaColorToRGBAWin32Color(Color mediaColor)
+        {
+            return (mediaColor.A << 24) | (mediaColor.B << 16) | (mediaColor.G << 8) | mediaColor.R;
+        }
+
+        public static Color TranslateRGBAWin32ColorToMediaColor(int rgbaWin32Color)
+        {
+            return Color.FromArgb((byte)((rgbaWin32Color >> 24) & 0xFF), (byte)(rgbaWin32Color & 0xFF),
+                (byte)((rgbaWin32Color >> 8) & 0xFF), (byte)((rgbaWin32Color >> 16) & 0xFF));
+        }
+
         public static Color TranslateWin32ColorToMediaColor(int win32Color)
         {
             DColor dColor = System.Drawing.ColorTranslator.FromWin32(win32Color);

@@ -272,6 +272,41 @@ namespace SelleVan.Common
             }
         }
 
+        /// <summary>
+        /// The Motion Tracker's form (040): the program's own application id and its UI language;
+        /// the version reported is the running program's.
+        /// </summary>
+        public void StartGATrack(string appId, string appName, string language)
+        {
+            try
+            {
+                if (!CanCollectData)
+                    return;
+
+                System.Drawing.Rectangle resolution = System.Windows.Forms.Screen.PrimaryScreen.Bounds;
+                System.Reflection.Assembly program = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetExecutingAssembly();
+
+                NeGA.StartupInfo startInfo = new NeGA.StartupInfo
+                {
+                    TrackingId = "UA-XXXXXXXX-X",
+                    ClientId = EllemexVideoTrack.GetClientId(),
+                    Domain = "www.vendor.example",
+                    AppName = appName,
+                    AppVersion = program.GetName().Version.ToString(),
+                    AppID = appId,
+                    OneSessionCount = EllemexVideoTrack.GetSessionCount(),
+                    Solution = string.Format(CultureInfo.CurrentCulture, "{0}x{1}", resolution.Width, resolution.Height),
+                    ProductName = LicenseHelper.GetProductName(),
+                    Language = language
+                };
+                trackerManager.StartAnalyticsTrack(startInfo);
+            }
+            catch (Exception ex)
+            {
+                NVTrace.ExceptionOutput(ex);
+            }
+        }
+
         public void StopGATrack()
         {
             try

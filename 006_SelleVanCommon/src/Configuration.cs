@@ -222,6 +222,19 @@ namespace SelleVan.Common
         public string CPUInfo = string.Empty;
         public string GPUInfo = string.Empty;
         public string MemoryInfo = string.Empty;
+        // The Motion Tracker's (040) settings.
+        public TrackingMethod TrackingMethod = TrackingMethod.Segment;
+        public string OpenVideoInitialDirectory = string.Empty;
+        public string OpenProjectInitialDirectory = string.Empty;
+        public string ImageEffectDirectory = string.Empty;
+        public string OSName = string.Empty;
+        public bool IsFaceTrackingAutoStarted = false;
+        public bool IsSwitchModeTipShowed = false;
+        public int MinFaceTrackingBox = 5;
+        public bool SurveyDisabled = false;
+        public bool SurveyFirstShown = false;
+        public bool SurveySecondShown = false;
+        public int SurveyExportCounter = 0;
     }
 
     public class EffectSection
@@ -325,6 +338,10 @@ namespace SelleVan.Common
         /// Holds the last answer from the change-video-mode dialog as an integer.
         /// </summary>
         public int LastChangeVideModeRet = 0;
+        // The Motion Tracker's (040) "don't show again" answers.
+        public bool SaveSegmentProject = false;
+        public bool FinishEditing = false;
+        public bool AddEffect = false;
     }
 
     public class MovieWizardSection
@@ -477,6 +494,15 @@ namespace SelleVan.Common
         public TimelineSetion Timeline = new TimelineSetion();
         
         public ConfirmDialogSection ConfirmDialog = new ConfirmDialogSection();
+
+        /// <summary>
+        /// The same section under 040's name; it is written once, as ConfirmDialog.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public ConfirmDialogSection Comfirm
+        {
+            get { return ConfirmDialog; }
+        }
         
         public MovieWizardSection MovieWizard = new MovieWizardSection();
         

@@ -255,6 +255,16 @@ namespace SelleVan.Common
         Add,
         ReplacePlaceholder,
         Replace,
+        // 040's names of the same states.
+        None = NotAllowed,
+        AddNew = Add,
+        NewFile = Add,
+        Moveing = Move,
+        // 040's other states of a drag.
+        Start = 5,
+        Over = 6,
+        Leave = 7,
+        CurrentFiles = 8,
     }
     #endregion DragStatus
 
@@ -352,6 +362,22 @@ namespace SelleVan.Common
         IsAspectRatio4X3 = AR_4_3,
         IsAspectRatio16X9 = AR_16_9,
         IsAspectRatio9X16 = AR_9_16,
+        // 040's names of the same ratios.
+        ASPECT_4_3 = AR_4_3,
+        _4_3 = AR_4_3,
+        FourThree = AR_4_3,
+        ASPECT_16_9 = AR_16_9,
+        _16_9 = AR_16_9,
+        SixteenNine = AR_16_9,
+        ASPECT_2_1 = AR_2_1,
+        _2_1 = AR_2_1,
+        TwoOne = AR_2_1,
+        _2_21To1 = AR_221x100,
+        _9_16 = AR_9_16,
+        // The ratio of the source video itself (040).
+        Source = 7,
+        ASPECT_CURRENT = Source,
+        AR16_9 = AR_16_9,
     }
     #endregion
 

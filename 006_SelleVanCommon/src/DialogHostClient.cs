@@ -81,7 +81,13 @@ namespace SelleVan.Common
         {
             Open = 0,
             Save = 1,
-            Folder = 2
+            Folder = 2,
+            // 040's names of the same modes.
+            FILE_OPEN = Open,
+            FileOpen = Open,
+            PickFile = Open,
+            FileSave = Save,
+            PickFolder = Folder,
         }
 
         public sealed class DialogRequest

@@ -24,6 +24,22 @@ namespace SelleVan.Common
                 _layer.Add(this);
         }
 
+        /// <summary>
+        /// Shows a picture of the given element (its size, at the given opacity) instead of the
+        /// plain rectangle (040's drag sources).
+        /// </summary>
+        public DragAdorner(UIElement adornedElement, UIElement content, AdornerLayer layer, double opacity)
+            : this(adornedElement, layer)
+        {
+            if (content != null)
+            {
+                _adornRect.Width = content.RenderSize.Width;
+                _adornRect.Height = content.RenderSize.Height;
+                _adornRect.Fill = new VisualBrush(content);
+            }
+            _adornRect.Opacity = opacity;
+        }
+
         public void Detach()
         {
             if (_layer != null)

@@ -9,6 +9,12 @@ namespace SelleVan.Common
 		Bold = 1,
 		Italic = 2,
 		Underline = 4,
-		Strikeout = 8
+		Strikeout = 8,
+		// 040's names of the same styles.
+		NORMAL = Regular,
+		BOLD = Bold,
+		ITALIC = Italic,
+		UNDERLINE = Underline,
+		STRIKEOUT = Strikeout,
 	}
 }

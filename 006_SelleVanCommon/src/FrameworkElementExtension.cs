@@ -60,5 +60,44 @@ namespace SelleVan.Common
 
             return null;
         }
+    
+
+        /// <summary>
+        /// The same search as FindChildByName, with the name first.
+        /// </summary>
+        public static FrameworkElement FindChildFromName(string name, FrameworkElement obj)
+        {
+            return FindChildByName(obj, name);
+        }
+
+        /// <summary>
+        /// Up the visual tree (the logical parent where an element has no visual one): the nearest
+        /// ancestor with the name wins; the starting element is not tested.
+        /// </summary>
+        public static FrameworkElement FindParentByName(this FrameworkElement obj, string name)
+        {
+            DependencyObject current = obj;
+            while (current != null)
+            {
+                DependencyObject parent = (current is Visual || current is System.Windows.Media.Media3D.Visual3D)
+                    ? VisualTreeHelper.GetParent(current)
+                    : null;
+                if (parent == null && current is FrameworkElement)
+                    parent = ((FrameworkElement)current).Parent;
+                current = parent;
+                FrameworkElement element = current as FrameworkElement;
+                if (element != null && element.Name == name)
+                    return element;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The same search as FindParentByName, with the name first.
+        /// </summary>
+        public static FrameworkElement FindParentFromName(string name, FrameworkElement obj)
+        {
+            return FindParentByName(obj, name);
+        }
     }
 }

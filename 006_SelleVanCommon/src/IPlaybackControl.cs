@@ -38,6 +38,13 @@ namespace SelleVan.Common
 
         void Refresh();
 
+        /// <summary>
+        /// Starts motion tracking from the position (players with a tracker only).
+        /// </summary>
+        void StartTracking(long pos, MFEditing.TrackerType trackerType);
+
+        void StopMotionTracking();
+
         void Seek(long position, bool async);
 
         void Close();

@@ -13,7 +13,7 @@ namespace SelleVan.Common
     /// <summary>
     /// Ellemex License helper class
     /// </summary>
-    public static class LicenseHelper
+    public static partial class LicenseHelper
     {
         #region Class members
         /// <summary>

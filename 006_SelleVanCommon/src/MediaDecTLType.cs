@@ -26,6 +26,10 @@ namespace SelleVan.Common
         FullSize = TLGeometry_UNKNOWN,
         Rectangle = TLGeometry_RECTANGLE,
         Ellipse = TLGeometry_ELLIPSE,
+        // 040's names of the same geometries.
+        TLGO_RECT = TLGeometry_RECTANGLE,
+        Circle = TLGeometry_ELLIPSE,
+        Infinit = TLGeometry_UNKNOWN,
     }
     #endregion
 

@@ -18,6 +18,14 @@ namespace SelleVan.Common
         {
         }
 
+        /// <summary>
+        /// A header only: the item that opens its sub-items.
+        /// </summary>
+        public MenuItemSource(object header)
+        {
+            Header = header;
+        }
+
         public MenuItemSource(object header, ICommand command)
         {
             Header = header;

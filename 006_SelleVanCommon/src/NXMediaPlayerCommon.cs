@@ -9,7 +9,14 @@ namespace SelleVan.Common
 		RectangleShape,
 		CircleShape,
 		Rectangle = RectangleShape,
-		Ellipse = CircleShape
+		Ellipse = CircleShape,
+		// 040's names of the same shapes; FreeForm is a shape of its own.
+		NONE = None,
+		none = None,
+		RECTANGLE = RectangleShape,
+		Circle = CircleShape,
+		ELLIPSE = CircleShape,
+		FreeForm,
 	}
   	/// <summary>
   	/// Values are ordinal from 0, so the order must stay stable wherever they are stored or passed

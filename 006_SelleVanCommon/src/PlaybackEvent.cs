@@ -18,6 +18,16 @@ namespace SelleVan.Common
         ImageUpdated,
         OutOfMemory,
         NotEnoughPhysicalMemory,
-        BGRenderingState
+        BGRenderingState,
+        // 040's names of the same events.
+        Closed = MediaClosed,
+        PlayFinished = 16,
+        Error = MediaFailed,
+        Error_Unknown = Unknown,
+        TimeChanged = PositionChanged,
+        DurationChanged = MediaUpdated,
+        // 040's other events.
+        ExportFinished = 14,
+        StartTracking = 15,
     }
 }

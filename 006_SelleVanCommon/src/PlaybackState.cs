@@ -8,6 +8,7 @@ namespace SelleVan.Common
         Closed,
         Stopped,
         Paused,
-        Running
+        Running,
+        Playing = Running,
     }
 }

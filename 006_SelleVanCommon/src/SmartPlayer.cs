@@ -130,6 +130,16 @@ namespace SelleVan.Common
 	    /// <summary>
 	    /// Refresh is forwarded as is, with no state check here.
 	    /// </summary>
+	    public void StartTracking(long pos, MFEditing.TrackerType trackerType)
+	    {
+	        _player.StartTracking(pos, trackerType);
+	    }
+
+	    public void StopMotionTracking()
+	    {
+	        _player.StopMotionTracking();
+	    }
+
 	    public void Refresh()
 	    {
 	        _player.Refresh();

@@ -16,7 +16,9 @@ namespace SelleVan.Common
 		None = -1,
 		Left,
 		Center,
-		Right
+		Right,
+		// The alignment not set: the engine's own.
+		Default = None,
 	}
 	/// <summary>
 	/// Selects how text is filled: a solid colour, a gradient or a texture.

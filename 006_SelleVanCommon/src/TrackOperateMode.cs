@@ -19,6 +19,15 @@ namespace SelleVan.Common
         Gap,
         GapTime,
         Ripple,
-        RedistributeTimeAfterRemove
+        RedistributeTimeAfterRemove,
+        // 040's names of the same modes.
+        NONE = None,
+        Overlay = Overwrite,
+        Shift = InsertWithShift,
+        DeleteAndCloseGap = Ripple,
+        // 040's other modes.
+        Normal = 15,
+        Drop = 16,
+        Swap = 17,
     }
 }

@@ -19,5 +19,22 @@ namespace SelleVan.Common
 		VOSTracking = Segment,
 		FaceTracking = Face,
 		SmoothTracking = Zone,
+		// 040's names of the same methods: segment (AI/VOS object segmentation), zone, face.
+		None = Unknown,
+		Segement = Segment,
+		SegmentTracking = Segment,
+		SegmentMotion = Segment,
+		VOSTracker = Segment,
+		AITrack = Segment,
+		Clip = Segment,
+		ClipArt = Segment,
+		ZoneTracking = Zone,
+		VideoZone = Zone,
+		AreaManualMode = Zone,
+		FaceMotion = Face,
+		Auto = Face,
+		// 040's names: ROI (region of interest) is the zone method; Command is a method of its own, with no page.
+		ROI = Zone,
+		Command = 5,
 	}
 }

@@ -21,6 +21,13 @@ namespace SelleVan.Common
         public static readonly RoutedEvent ValueTextInputEvent = EventManager.RegisterRoutedEvent(
             "ValueTextInput", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(ValueEditor));
 
+        // 040: an edit of the value begins; a drag of the value begins and ends.
+        public static readonly RoutedEvent ValueEditStartEvent = EventManager.RegisterRoutedEvent(
+            "ValueEditStart", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(ValueEditor));
+        public static readonly RoutedEvent ValueDragStartedEvent = EventManager.RegisterRoutedEvent(
+            "ValueDragStarted", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(ValueEditor));
+        public static readonly RoutedEvent ValueDragCompletedEvent = EventManager.RegisterRoutedEvent(
+            "ValueDragCompleted", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(ValueEditor));
         private Point _dragStart;
         private double _dragStartValue;
 
@@ -42,6 +49,24 @@ namespace SelleVan.Common
         {
             add { AddHandler(ValueTextInputEvent, value); }
             remove { RemoveHandler(ValueTextInputEvent, value); }
+        }
+
+        public event RoutedEventHandler ValueEditStart
+        {
+            add { AddHandler(ValueEditStartEvent, value); }
+            remove { RemoveHandler(ValueEditStartEvent, value); }
+        }
+
+        public event RoutedEventHandler ValueDragStarted
+        {
+            add { AddHandler(ValueDragStartedEvent, value); }
+            remove { RemoveHandler(ValueDragStartedEvent, value); }
+        }
+
+        public event RoutedEventHandler ValueDragCompleted
+        {
+            add { AddHandler(ValueDragCompletedEvent, value); }
+            remove { RemoveHandler(ValueDragCompletedEvent, value); }
         }
 
         /// <summary>
@@ -78,7 +103,9 @@ namespace SelleVan.Common
             base.OnMouseLeftButtonDown(e);
             _dragStart = e.GetPosition(this);
             _dragStartValue = Value;
-            CaptureMouse();
+            RaiseEvent(new RoutedEventArgs(ValueEditStartEvent, this));
+            if (CaptureMouse())
+                RaiseEvent(new RoutedEventArgs(ValueDragStartedEvent, this));
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
@@ -92,7 +119,10 @@ namespace SelleVan.Common
         {
             base.OnMouseLeftButtonUp(e);
             if (IsMouseCaptured)
+            {
                 ReleaseMouseCapture();
+                RaiseEvent(new RoutedEventArgs(ValueDragCompletedEvent, this));
+            }
         }
     }
 }

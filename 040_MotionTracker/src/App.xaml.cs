@@ -1,9 +1,7 @@
-using Editing;
 using Microsoft.VisualBasic.Logging;
 using MotionTracker.MTResources;
 using SelleVan.Common;
 using SelleVan.Editing;
-using Nfx.UXLibrary;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

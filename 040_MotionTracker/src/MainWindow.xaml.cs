@@ -22,13 +22,11 @@ using NEEPro;
 using Screen = System.Windows.Forms.Screen;
 using SelleVan.AssetsManager;
 using SelleVan.Common;
-using SelleVan.AssetViewModel;
 using SelleVan.Editing;
 using SelleVan.Editing.Interface;
 using SelleVan.Movie.Interface;
 using MotionTracker.MTResources;
 using MotionTracker.EditingUI;
-using MotionTracker.Common;
 using MotionTracker.EditingView;
 using TorsaLia;
 #endregion
@@ -1216,7 +1214,7 @@ namespace MotionTracker
 			if (IntPtr.Zero != hSnapWnd)
 			{
 				NativeMethods.RECT desktopRectOfSnapWnd = new NativeMethods.RECT();
-				NativeMethods.GetWindowRect(hSnapWnd, ref desktopRectOfSnapWnd);
+				NativeMethods.GetWindowRect(hSnapWnd, out desktopRectOfSnapWnd);
 				var maxPoint = mmi.ptMaxPosition;
 				// The bar's rectangle is in virtual-screen coordinates, so the max position is
 				// shifted there for comparison and shifted back afterwards.

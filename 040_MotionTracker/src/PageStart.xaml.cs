@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using SelleVan.Common;
-using MotionTracker.Logging;
 using SelleVan.Editing;
 using WpfAnimatedGif;
 using MotionTracker.EditingView;

@@ -5,9 +5,6 @@ using System.Windows.Input;
 using System.Windows;
 using SelleVan.Editing;
 using SelleVan.Common;
-using SelleVan.Media.Midia;
-using SelleVan.Media.Format;
-using MotionTracker.Logging;
 
 namespace MotionTracker
 {

@@ -58,6 +58,9 @@ namespace MFEditing
 
         void Start();
 
+        /// <summary>Exports only the part of the timeline from start to end (100 ns units).</summary>
+        void SetTrim(long start, long end);
+
         void Stop();
 
         double GetProgressPercentage();

@@ -3,5 +3,6 @@ namespace MFEditing
 {
     public interface IVosTrackerEvent
     {
+        void OnError(VosTrackerError error);
     }
 }

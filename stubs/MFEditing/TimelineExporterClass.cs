@@ -1,4 +1,4 @@
-// Stand-in for MFEditing.TimelineExporterClass, the maker's exporter (COM). There is no encoder here and no GPU: it offers the software device only, no hardware encoder limits, codec ids made from the codec's name and the usual AAC profiles. Create makes the output file; Start writes one record per second of the timeline (the streams' settings and the span it stands for), reporting progress from the timeline's duration, then reports the end of the transcode; Stop ends it early with E_ABORT.
+// Stand-in for MFEditing.TimelineExporterClass, the maker's exporter (COM). There is no encoder here and no GPU: it offers the software device only, no hardware encoder limits, codec ids made from the codec's name and the usual AAC profiles. Create makes the output file; Start writes one record per second of the timeline, or of the part SetTrim names (the streams' settings and the span it stands for), reporting progress from the timeline's duration, then reports the end of the transcode; Stop ends it early with E_ABORT.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +23,8 @@ namespace MFEditing
         private string outputFile;
         private volatile bool stopRequested;
         private double progress;
+        private long trimStart;
+        private long trimEnd;
         private Thread worker;
 
         public bool HardwareEncoding { get; private set; }
@@ -227,6 +229,13 @@ namespace MFEditing
             worker.Start();
         }
 
+        /// <summary>Exports only start..end of the timeline; an end not after the start exports all of it.</summary>
+        public void SetTrim(long start, long end)
+        {
+            trimStart = Math.Max(0, start);
+            trimEnd = end;
+        }
+
         public void Stop()
         {
             stopRequested = true;
@@ -261,7 +270,13 @@ namespace MFEditing
                     {
                         writer.WriteLine("audio {0}: {1} ch {2} Hz, {3} bit/s", audio.Key, audio.Value.channel, audio.Value.samplesPerSec, audio.Value.avgBitrate);
                     }
-                    for (ulong position = 0; position < duration; position += second)
+                    ulong first = 0;
+                    if (trimEnd > trimStart)
+                    {
+                        first = Math.Min((ulong)trimStart, duration);
+                        duration = Math.Min((ulong)trimEnd, duration);
+                    }
+                    for (ulong position = first; position < duration; position += second)
                     {
                         if (stopRequested)
                         {
@@ -270,7 +285,7 @@ namespace MFEditing
                         }
                         ulong end = Math.Min(position + second, duration);
                         writer.WriteLine("{0}-{1}", position, end);
-                        progress = end * 100.0 / duration;
+                        progress = (end - first) * 100.0 / (duration - first);
                     }
                 }
                 if (hr == 0)

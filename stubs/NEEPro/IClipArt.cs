@@ -8,5 +8,7 @@ namespace NEEPro
         void SetImagePath(string path);
 
         void SetImageSize(uint width, uint height);
+
+        TLRect GetEffectScope();
     }
 }

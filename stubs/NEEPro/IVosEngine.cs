@@ -1,7 +1,7 @@
-// Stand-in for NEEPro.IVosEngine of the maker's editing engine (COM interop): the shared segmentation engine that creates the inference object.
+// Stand-in for NEEPro.IVosEngine of the maker's editing engine (COM interop): the shared segmentation engine that creates the inference object (and checks the GPUs).
 namespace NEEPro
 {
-    public interface IVosEngine
+    public interface IVosEngine : IGPUChecker
     {
         void CreateVosInfer(TLVOSConfig config, IVosLoadEvent loadEvent);
 

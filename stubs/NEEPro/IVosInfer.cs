@@ -3,5 +3,10 @@ namespace NEEPro
 {
     public interface IVosInfer
     {
+        TLVOSConfig Config { get; }
+
+        VosTrackerMemUsage GetMemUsage();
+
+        void ChangeMemoryLimit(uint gpuLim, uint cpuLim, uint diskLim);
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the engine's motion tracker (COM) behind NEEPro.IMotionTracker. Nothing is tracked here (no frames are decoded): the tracker keeps its region, settings and the boxes that the program adds.
 namespace NEEPro
 {
-    public class MotionTracker : IMotionTracker
+    public class MotionTrackerClass : IMotionTracker
     {
         private readonly KeyframeList trackedBox = new KeyframeList();
 

@@ -4,7 +4,7 @@ namespace NEEPro
     public class TimelineEffect : ITimelineEffect
     {
         private readonly PropertySet propertySet = new PropertySet();
-        private MotionTracker motionTracker;
+        private MotionTrackerClass motionTracker;
         private FaceTracker faceTracker;
         private VOSTracker vosTracker;
         private EffectParts parts;
@@ -53,7 +53,7 @@ namespace NEEPro
 
         public IMotionTracker AsMotionTracker()
         {
-            return motionTracker ?? (motionTracker = new MotionTracker());
+            return motionTracker ?? (motionTracker = new MotionTrackerClass());
         }
 
         public IFaceTracker AsFaceTracker()

@@ -14,5 +14,6 @@ namespace NeGA
         public string ProductName { get; set; }
         public int IntervalInMilliseconds { get; set; }
         public int ProductNameCdIndex { get; set; }
+        public string Language { get; set; }
     }
 }

@@ -21,6 +21,14 @@ namespace SelleVan.Assets
             _editId = editId;
         }
 
+        /// <summary>
+        /// The library's media category (made by Initialize).
+        /// </summary>
+        public MediaCategory MediaCategory
+        {
+            get { return _category; }
+        }
+
         public LibraryId ID
         {
             get { return _id; }

@@ -45,6 +45,11 @@ namespace SelleVan.AssetsManager
             }
         }
 
+        /// <summary>
+        /// The undo history the asset's changes go to (set by the library that holds it).
+        /// </summary>
+        public SelleVan.Utilities.UndoRedo.History UndoHistory { get; set; }
+
         public virtual string Name
         {
             get { return _name; }

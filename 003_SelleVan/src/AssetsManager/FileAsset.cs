@@ -242,8 +242,6 @@ namespace SelleVan.AssetsManager
 
         public double Rotation { get; internal set; }
 
-        public History UndoHistory { get; set; }
-
         /// <summary>
         /// Loads the thumbnail from the file when it is a picture; other files keep theirs.
         /// </summary>

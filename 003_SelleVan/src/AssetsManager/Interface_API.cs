@@ -38,6 +38,11 @@ namespace SelleVan.AssetsManager
         /// outside it as well.
         /// </summary>
         All = Video | Image | Audio | Graphics | Music | VideoEffect | AudioEffect | Text, //don't contain movie wizards
+        // 040's other kinds (no AssetType counterpart).
+        GraphEffect = 131072,
+        GraphPlusEffect = 262144,
+        Title = 524288,
+        Transition = 1048576,
     }
 
     /// <summary>
@@ -59,6 +64,13 @@ namespace SelleVan.AssetsManager
         GraphicObject = 0x0A,
         PictureInPictureTemplate = 0x0B,
         Background = 0x0C,
+        // 040's names of the same categories.
+        ClipArt = Graphics,
+        Effect = VideoEffect,
+        Theme = MovieWizardTemplate,
+        // 040's other categories: recently opened files; property templates.
+        RecentlyFiles = 0x0D,
+        Property = 0x0E,
     }
 
     /// <summary>

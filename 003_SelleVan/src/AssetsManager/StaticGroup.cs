@@ -11,6 +11,7 @@ namespace SelleVan.AssetsManager
     public class StaticGroup : DataModel
     {
         private readonly ObservableCollection<Asset> _assets = new ObservableCollection<Asset>();
+        private ReadOnlyObservableCollection<Asset> _readOnlyAssets;
         private string _name;
         private bool _hasSubGroup;
 
@@ -54,6 +55,14 @@ namespace SelleVan.AssetsManager
         public ObservableCollection<Asset> Assets
         {
             get { return _assets; }
+        }
+
+        /// <summary>
+        /// The group's assets, read only.
+        /// </summary>
+        public ReadOnlyObservableCollection<Asset> ReadOnlyAssets
+        {
+            get { return _readOnlyAssets ?? (_readOnlyAssets = new ReadOnlyObservableCollection<Asset>(_assets)); }
         }
 
         public int Count

@@ -37,6 +37,22 @@ namespace SelleVan.AssetsManager
 
         public VideoFormat VideoFormat { get; internal set; }
 
+        /// <summary>
+        /// The frame width of the video (0 while its format is unknown).
+        /// </summary>
+        public int Width
+        {
+            get { return VideoFormat != null ? VideoFormat.Width : 0; }
+        }
+
+        /// <summary>
+        /// The frame height of the video (0 while its format is unknown).
+        /// </summary>
+        public int Height
+        {
+            get { return VideoFormat != null ? VideoFormat.Height : 0; }
+        }
+
         public override long VideoStreamDuration
         {
             get { return _videoStreamDuration; }

@@ -14,7 +14,7 @@ namespace SelleVan.Editing
         /// searched. A non-video track gives an empty list.
         /// </summary>
         public static List<AudioItem> GetAudioItemsWithBeats(Timeline timeline, Track targetTrack,
-                long startFrameTime, long endFrameTime)
+                long startFrameTime, long endFrameTime = long.MaxValue)
         {
             List<AudioItem> audioItemsWithBeats = new List<AudioItem>();
             if (targetTrack == null)

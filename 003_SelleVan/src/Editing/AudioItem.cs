@@ -9,6 +9,7 @@ namespace SelleVan.Editing
     public class AudioItem : AVFileItem
     {
         private readonly BeatMarkerManager _beatMarkerManager = new BeatMarkerManager();
+        private bool _isWaveFormVisible;
 
         public AudioItem(AssetId assetID, long startTime, double frameRate, long leftOffset, long rightOffset)
             : base(assetID, startTime, StreamFrames(assetID, frameRate), frameRate, leftOffset, rightOffset)
@@ -53,6 +54,38 @@ namespace SelleVan.Editing
         public override object Clone()
         {
             return new AudioItem(this);
+        }
+
+        /// <summary>
+        /// The length of the asset's audio stream (0 without an asset).
+        /// </summary>
+        public long AudioStreamDuration
+        {
+            get { return MediaAsset != null ? MediaAsset.AudioStreamDuration : 0; }
+        }
+
+        /// <summary>
+        /// Plays the asset's audio stream with the given index from now on.
+        /// </summary>
+        public void ChangeAudioStreamIndex(int streamIndex)
+        {
+            StreamIndex = streamIndex;
+        }
+
+        /// <summary>
+        /// Whether the clip shows its waveform on the timeline.
+        /// </summary>
+        public bool IsWaveFormVisible
+        {
+            get { return _isWaveFormVisible; }
+            set
+            {
+                if (_isWaveFormVisible != value)
+                {
+                    _isWaveFormVisible = value;
+                    NotifyPropertyChanged("IsWaveFormVisible");
+                }
+            }
         }
 
         public BeatMarkerManager BeatMarkerManager

@@ -1,4 +1,5 @@
 using SelleVan.Assets.Interface;
+using SelleVan.Utilities.UndoRedo;
 
 namespace SelleVan.Editing
 {
@@ -7,9 +8,28 @@ namespace SelleVan.Editing
     /// </summary>
     public class AudioTrack : Track
     {
+        private TrackAudioViewMode _viewMode;
+
         public AudioTrack(string name)
             : base(name)
         {
+        }
+
+        /// <summary>
+        /// How the track shows its items: nothing, the waveform or the volume envelope.
+        /// </summary>
+        public TrackAudioViewMode ViewMode
+        {
+            get { return _viewMode; }
+            set
+            {
+                if (_viewMode != value)
+                {
+                    ObjectUndoUnit.SetProperty(this, "ViewMode", _viewMode, value);
+                    _viewMode = value;
+                    NotifyPropertyChanged("ViewMode");
+                }
+            }
         }
 
         public override TrackType Type

@@ -21,6 +21,14 @@ namespace SelleVan.Editing
             get { return _readOnlyMarkers; }
         }
 
+        /// <summary>
+        /// Whether there is a marker to remove.
+        /// </summary>
+        public bool CanRemoveAll()
+        {
+            return ReadOnlyMarkers.Count > 0;
+        }
+
         public void Add(Marker marker)
         {
             if (marker == null)

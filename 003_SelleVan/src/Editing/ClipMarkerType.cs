@@ -15,5 +15,7 @@ namespace SelleVan.Editing
         Marker5 = 5,
         Marker6 = 6,
         Marker7 = 7,
+        // A beat marker (040), not one of the numbered clip markers.
+        Marker = 8,
     }
 }

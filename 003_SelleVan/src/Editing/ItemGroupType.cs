@@ -10,5 +10,13 @@ namespace SelleVan.Editing
         MovieWizard,
         Custom,
         BuiltInTheme,
+        // 040's names of the same groups.
+        NONE = None,
+        PicInPic = PiP,
+        // 040's other groups.
+        Locked = 5,
+        Overlay = 6,
+        CommonMask = 7,
+        VideoDeflicker = 8,
     }
 }

@@ -12,6 +12,9 @@ namespace SelleVan.Editing
 	{
 		Show,
         Hide,
+        // 040's other actions on the info field.
+        Set,
+        Modify,
 	}
 
     public enum InfoFieldType
@@ -20,5 +23,9 @@ namespace SelleVan.Editing
         TimelinePaste,
         BackgroundRendering,
         EasymodeMusic,
+        // 040's other kinds of message.
+        Null,
+        Information,
+        OPERATION_TYPE,
     }
 }

@@ -15,5 +15,10 @@ namespace SelleVan.Editing
         Image = 3,
         Color = 4,
         Desaturation = 5,
+        // 040's other segment effect kind.
+        BvCancel = 6,
+        Pixilation = 7,
+        Mask = 8,
+        Blank = 9,
     }
 }

@@ -12,5 +12,6 @@ namespace SelleVan.Editing
         Pure = 0,
         Gradient = 1,
         Texture = 2,
+        FillColor = Pure,
     }
 }

@@ -2684,7 +2684,7 @@ namespace SelleVan.Editing
             }
         }
 
-        public bool IsChanged(bool bClear)
+        public bool IsChanged(bool bClear = false)
         {
             bool bRet = this.IsModified;
             if (UndoHistory != null)

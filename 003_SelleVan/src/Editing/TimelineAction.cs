@@ -22,6 +22,16 @@ namespace SelleVan.Editing
         SetDurationForAllInTrack,
         NotifyDrawWaveform,
         UnGroupPiP,
+        // 040's names of the same actions.
+        ApplyTransitionForAll = ApplySelectedTransitionToAllClipsInTrack,
+        SetAllImageDuration = SetDurationForAllInTrack,
+        UpdateWaveform = NotifyDrawWaveform,
+        Select = UpdateSelectItem,
+        // 040's other actions.
+        Add = 11,
+        ApplyTransition = 12,
+        PlayPositionChanged = 13,
+        SelectSubItem = 14,
     }
     
 }

@@ -22,5 +22,9 @@ namespace SelleVan.Editing
         RemoveEffectItem,
         EffectItemProperty,
         EffectItemPropertyWithNewKeyframe,
+        // 040's name of the same change.
+        EffectChanged = EffectItemProperty,
+        // 040's other change: the stabilizer settings.
+        SetStabilizerConfig = 11,
     }
 }

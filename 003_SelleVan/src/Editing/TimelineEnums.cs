@@ -9,6 +9,12 @@ namespace SelleVan.Editing
         EffectStep,
         MotiongTracking = ObjectStep,
         SegmentStep = ObjectStep,
+        // 040's names of the same steps.
+        Segement = ObjectStep,
+        Effects = EffectStep,
+        // 040's other step.
+        FillinZoom = 2,
+        Normal = 3,
     }
 
     /// <summary>
@@ -22,7 +28,17 @@ namespace SelleVan.Editing
         /// <summary>
         /// Custom falls outside the Small, Medium and Large presets.
         /// </summary>
-        Custom
+        Custom,
+        // 040's name of the same value.
+        User = Custom,
+        Middle = Medium,
+        // 040's other heights.
+        Min = 4,
+        ExtraSmall = 5,
+        CollapsedHeight = 6,
+        Mute = 7,
+        None = 8,
+        Auto = 9,
     }
 
     /// <summary>
@@ -36,7 +52,12 @@ namespace SelleVan.Editing
         ThumbnailsNone,
         ThumbnailsBegining,
         ThumbnailsBoth,
-        ThumbnailsFilmstrip
+        ThumbnailsFilmstrip,
+        // 040's names of the same modes.
+        None = ThumbnailsNone,
+        Beginning = ThumbnailsBegining,
+        BeginningEnd = ThumbnailsBoth,
+        FilmStrip = ThumbnailsFilmstrip,
     }
 
     /// <summary>
@@ -49,6 +70,10 @@ namespace SelleVan.Editing
         /// </summary>
         ShowNothing,
         ShowWaveform,
-        ShowEnvelope
+        ShowEnvelope,
+        // 040's names of the same modes.
+        Nothing = ShowNothing,
+        Waveform = ShowWaveform,
+        Envelope = ShowEnvelope,
     }
 }

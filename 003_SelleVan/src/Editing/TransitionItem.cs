@@ -14,6 +14,7 @@ namespace SelleVan.Editing
         private TransitionType _transitionType = TransitionType.UnSet;
         private TransitionAlignment _alignment = TransitionAlignment.CutCenter;
         private SourceItem _crossItem;
+        private bool _isPropertyExpanded;
 
         public TransitionItem(AssetId assetID, long startTime, long duration, double frameRate)
             : base(assetID, startTime, duration, frameRate)
@@ -93,6 +94,34 @@ namespace SelleVan.Editing
                     _crossItem = value;
                     NotifyPropertyChanged("CrossItem");
                 }
+            }
+        }
+
+        /// <summary>
+        /// Whether the transition's properties are shown opened in the property panel.
+        /// </summary>
+        public bool IsPropertyExpanded
+        {
+            get { return _isPropertyExpanded; }
+            set
+            {
+                if (_isPropertyExpanded != value)
+                {
+                    _isPropertyExpanded = value;
+                    NotifyPropertyChanged("IsPropertyExpanded");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the transition comes from one of the user's own (custom) effects.
+        /// </summary>
+        public bool IsCustom
+        {
+            get
+            {
+                SelleVan.AssetsManager.EffectAsset asset = EffectAsset as SelleVan.AssetsManager.EffectAsset;
+                return asset != null && asset.IsCustom;
             }
         }
 

@@ -9,5 +9,12 @@ namespace SelleVan.Editing
         FadeIn,
         FadeOut,
         Cross,
+        CrossFade = Cross,
+        // A fade that is neither only in nor only out (040).
+        Fade = 4,
+        // 040's names of the same kinds.
+        FadeInTransition = FadeIn,
+        FadeOutTransition = FadeOut,
+        CrossTransition = Cross,
     }
 }

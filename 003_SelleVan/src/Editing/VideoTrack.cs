@@ -12,6 +12,15 @@ namespace SelleVan.Editing
     {
         private readonly AudioTrack _audioTrack;
         private int _index;
+        private TrackVideoViewMode _viewMode;
+
+        /// <summary>
+        /// A video track with no name yet (040 makes one to move items to).
+        /// </summary>
+        public VideoTrack()
+            : this(string.Empty)
+        {
+        }
 
         public VideoTrack(string name)
             : base(name)
@@ -36,6 +45,23 @@ namespace SelleVan.Editing
         public AudioTrack AudioTrack
         {
             get { return _audioTrack; }
+        }
+
+        /// <summary>
+        /// How the track shows its items: which thumbnails a clip shows.
+        /// </summary>
+        public TrackVideoViewMode ViewMode
+        {
+            get { return _viewMode; }
+            set
+            {
+                if (_viewMode != value)
+                {
+                    ObjectUndoUnit.SetProperty(this, "ViewMode", _viewMode, value);
+                    _viewMode = value;
+                    NotifyPropertyChanged("ViewMode");
+                }
+            }
         }
 
         public override TrackType Type

@@ -33,6 +33,7 @@ namespace SelleVan.Editing
         protected long _leftOffset;
         protected long _rightOffset;
         protected long _leftOffset1X;
+        private string _description;
         protected long _rightOffset1X;
         protected double _zoomRatio = 1.0;
         protected double _frameRate = 29.97;
@@ -63,6 +64,7 @@ namespace SelleVan.Editing
         {
             _assetID = item._assetID;
             _name = item._name;
+            _description = item._description;
             _startTime = item._startTime;
             _nativeMediaDuration = item._nativeMediaDuration;
             _totalFrameDuration = item._totalFrameDuration;
@@ -431,6 +433,45 @@ namespace SelleVan.Editing
                     NotifyPropertyChanged("IsSelected");
                 }
             }
+        }
+
+        /// <summary>
+        /// The item's description (shown as its tool tip on the timeline).
+        /// </summary>
+        public string Description
+        {
+            get { return _description; }
+            set
+            {
+                if (_description != value)
+                {
+                    ObjectUndoUnit.SetProperty(this, "Description", _description, value);
+                    _description = value;
+                    NotifyPropertyChanged("Description");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Slips the media under the item: the part shown moves by offset (earlier media for a
+        /// positive offset, later for a negative one) while the item keeps its place and length;
+        /// the move stops at the ends of the media.
+        /// </summary>
+        public void Slip(long offset)
+        {
+            long delta = Math.Max(-_rightOffset, Math.Min(_leftOffset, offset));
+            if (delta == 0)
+            {
+                return;
+            }
+            ObjectUndoUnit.SetProperty(this, "LeftOffset", _leftOffset, _leftOffset - delta);
+            ObjectUndoUnit.SetProperty(this, "RightOffset", _rightOffset, _rightOffset + delta);
+            _leftOffset -= delta;
+            _rightOffset += delta;
+            LeftOffset1X = (long)Math.Ceiling(_leftOffset / _zoomRatio);
+            RightOffset1X = (long)Math.Ceiling(_rightOffset / _zoomRatio);
+            NotifyPropertyChanged("LeftOffset");
+            NotifyPropertyChanged("RightOffset");
         }
 
         public bool IsRidBlackEdge

@@ -25,6 +25,8 @@ namespace SASLicenseCheck
             LicenseState_NoInternet = 4,
             LicenseState_GetLicenseInfoFailed = 5,
             LicenseState_UnknownError = 99,
+            // The account's licence has run out (040).
+            Expired = 6,
         }
 
         [DllImport("SasRender.dll", CharSet = CharSet.Unicode)]

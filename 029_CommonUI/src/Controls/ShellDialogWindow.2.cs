@@ -34,7 +34,13 @@ namespace CommonUI.Controls
 
         Standard,
 
-        Min
+        Min,
+
+        // 040's MessageDialog names: the frame with the "don't show again" header row takes the
+        // standard width, the bare message the smallest.
+        Header = Standard,
+
+        ContentOnly = Min
     }
 
     internal enum ShellDialogWidthProfile

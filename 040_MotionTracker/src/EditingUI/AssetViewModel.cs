@@ -96,7 +96,7 @@ namespace MotionTracker.EditingUI
             get { return _model.MediaType; }
         }
 
-        protected Vision.Utilities.UndoRedo.History History
+        protected SelleVan.Utilities.UndoRedo.History History
         {
             get { return _model.UndoHistory; }
         }
@@ -444,7 +444,7 @@ namespace MotionTracker.EditingUI
         private Category _model;
         private bool _isInited = false;
 
-        public CategoryViewModel(Category category, TreeViewItemViewModel parent)
+        public CategoryViewModel(Category category, TreeViewItemViewModel parent = null)
             : base(parent)
         {
             InitCategory(category);
@@ -473,7 +473,7 @@ namespace MotionTracker.EditingUI
             }
         }
 
-        public Vision.Utilities.UndoRedo.History UndoHistory
+        public SelleVan.Utilities.UndoRedo.History UndoHistory
         {
             get
             {
@@ -531,7 +531,7 @@ namespace MotionTracker.EditingUI
 
             // Subscribe only after the existing groups are mirrored, so later adds and removes
             // line up with Children by index.
-            _model.ReadOnlyGroups.CollectionChanged += CategoryViewModel_CollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)_model.ReadOnlyGroups).CollectionChanged += CategoryViewModel_CollectionChanged;
             // Marks that a handler is attached and children exist, so ResetCategory knows it must
             // unhook and dispose before rebuilding.
             _isInited = true;
@@ -547,7 +547,7 @@ namespace MotionTracker.EditingUI
             {
                 // Unhook from the old model first, or its group changes would keep editing
                 // Children after the rebuild.
-                _model.ReadOnlyGroups.CollectionChanged -= CategoryViewModel_CollectionChanged;
+                ((System.Collections.Specialized.INotifyCollectionChanged)_model.ReadOnlyGroups).CollectionChanged -= CategoryViewModel_CollectionChanged;
                 if (this.Children != null)
                 {
                     foreach (StaticGroupViewModel item in this.Children)
@@ -632,7 +632,7 @@ namespace MotionTracker.EditingUI
         {
             if (disposing)
             {
-                _model.ReadOnlyGroups.CollectionChanged -= CategoryViewModel_CollectionChanged;
+                ((System.Collections.Specialized.INotifyCollectionChanged)_model.ReadOnlyGroups).CollectionChanged -= CategoryViewModel_CollectionChanged;
                 if (this.Children != null)
                 {
                     foreach (StaticGroupViewModel item in this.Children)

@@ -13,7 +13,6 @@ using SelleVan.AssetsManager;
 
 using MotionTracker.MTResources;
 using MotionTracker.EditingView;
-using MotionTracker.EditingUI.SceneComposeBase;
 
 namespace MotionTracker.EditingUI
 {
@@ -38,7 +37,7 @@ namespace MotionTracker.EditingUI
             : base(item, parent)
         {
             // beat marker
-            item.BeatMarkerManager.ReadOnlyMarkers.CollectionChanged += BeatMarker_CollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)item.BeatMarkerManager.ReadOnlyMarkers).CollectionChanged += BeatMarker_CollectionChanged;
         }
 
         public long AudioStreamDuration
@@ -269,7 +268,7 @@ namespace MotionTracker.EditingUI
         {
             if (this.IsCanDoFadeIn())
             {
-                TransitionItem fadeInTransitionItem = TimelineHelper.CreateFadeInTransition(this.DataModel.FrameRate);
+                TransitionItem fadeInTransitionItem = SelleVan.Editing.TimelineHelper.CreateFadeInTransition(this.DataModel.FrameRate);
                 // The length of the new fade is used as the limit when deciding which existing
                 // transitions would overlap it.
                 long maxTransitionTimeDur = fadeInTransitionItem.Duration;
@@ -313,7 +312,7 @@ namespace MotionTracker.EditingUI
         {
             if (this.IsCanDoFadeOut())
             {
-                TransitionItem fadeOutTransitionItem = TimelineHelper.CreateFadeOutTransition(this.DataModel.FrameRate);
+                TransitionItem fadeOutTransitionItem = SelleVan.Editing.TimelineHelper.CreateFadeOutTransition(this.DataModel.FrameRate);
                 long maxTransitionTimeDur = fadeOutTransitionItem.Duration;
                 if (this.FadeOutTransition != null)
                     this.RemoveTransition(this.FadeOutTransition);
@@ -612,7 +611,7 @@ namespace MotionTracker.EditingUI
 
             // The model may not be an AudioItem, so the type is checked before unsubscribing.
             if (_model != null && (_model is AudioItem))
-                (_model as AudioItem).BeatMarkerManager.ReadOnlyMarkers.CollectionChanged -= BeatMarker_CollectionChanged;
+                ((System.Collections.Specialized.INotifyCollectionChanged)(_model as AudioItem).BeatMarkerManager.ReadOnlyMarkers).CollectionChanged -= BeatMarker_CollectionChanged;
         }
     }
 }

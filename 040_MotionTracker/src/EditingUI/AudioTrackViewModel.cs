@@ -10,7 +10,6 @@ using SelleVan.Editing;
 using SelleVan.AssetsManager;
 
 using MotionTracker.EditingView;
-using MotionTracker.EditingUI.SceneComposeBase;
 
 namespace MotionTracker.EditingUI
 {

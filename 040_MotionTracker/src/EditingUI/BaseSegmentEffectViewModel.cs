@@ -2,13 +2,11 @@ using System;
 using System.Windows;
 using SelleVan.Common;
 using SelleVan.Editing;
-using EllemexFx;
 using System.Windows.Input;
 using SelleVan.Utilities.UndoRedo;
 using SelleVan.AssetsManager;
 using MotionTracker.EditingView;
 using MotionTracker.MTResources;
-using Windows.Storage;
 using System.Windows.Threading;
 
 namespace MotionTracker.EditingUI

@@ -5,7 +5,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using EllemexFx;
 using System.Windows.Threading;
 
 namespace MotionTracker.EditingUI

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using SelleVan.Common;
 using System.Windows.Input;
 using System.Windows.Media;
-using EllemexFx;
 using SelleVan.Editing;
 using MotionTracker.EditingView;
 using MotionTracker.MTResources;
 
 using SelleVan.Utilities.UndoRedo;
-using Windows.Storage;
 
 namespace MotionTracker.EditingUI
 {	

@@ -1,9 +1,6 @@
 using MotionTracker.EditingView;
 using SelleVan.Assets;
 using SelleVan.Assets.Interface;
-using SelleVan.UI.Editor;
-using SelleVan.UI.Editing;
-using SelleVan.UI.Editing.Timeline;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using SelleVan.Editing;
 using MotionTracker.EditingView;
-using EllemexLib.Vision.AssetsManager.Utilities;
 
 namespace MotionTracker.EditingUI
 {

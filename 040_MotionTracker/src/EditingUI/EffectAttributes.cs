@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Media;
-using SelleVan.Rendering;
 using SelleVan.Common;
 using MotionTracker.EditingView;
 using SelleVan.Editing;

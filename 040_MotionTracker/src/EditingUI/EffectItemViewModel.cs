@@ -11,16 +11,7 @@ using SelleVan.Movie.Interface;
 using SelleVan.AssetsManager;
 using SelleVan.EffectProperties.Interface;
 using MotionTracker.EditingView;
-using DalvadexEditing;
-using SelleVan.Interface;
-using MotionTracker.EditingUI.Rendering;
-using SelleVan.UserConfig;
-using SelleVan.Profiler;
 using System.Windows.Controls;
-using MotionTracker.EditingUI.Commands;
-using SelleVan.Files;
-using SelleVan.FileCommonUI;
-using SelleVan.EditingUI.Commands;
 
 namespace MotionTracker.EditingUI
 {

@@ -10,10 +10,6 @@ using SelleVan.Editing;
 using SelleVan.Movie.Interface;
 using MotionTracker.EditingView;
 using System.Reflection;
-using SelleVan.MFEditing;
-using SelleVan.Interface;
-using NEEPro64.interop;
-using SelleVan.UserConfig;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
 

@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using MotionTracker.EditingUI.Dialogs;
 using MotionTracker.EditingView;
 using MotionTracker.MTResources;
 using MotionTracker.Preview;
@@ -7,10 +6,6 @@ using MotionTracker.Preview.Views;
 using SelleVan.Assets.Interface;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.Editing.BgTracking;
-using SelleVan.Editing.VideoZoneTrack;
-using SelleVan.Utilities.ExportBase.IO;
-using SelleVan.Utilities.FileXmlIO;
 using SelleVan.Utilities.UndoRedo;
 using System;
 using System.ComponentModel;

@@ -13,6 +13,15 @@ namespace MotionTracker.EditingUI
     /// </summary>
     public class GetProHelper
     {
+        /// <summary>
+        /// The Pro features whose licence limitation (by name) the helper checks.
+        /// </summary>
+        public enum Limitations
+        {
+            AddPostEffects,
+            RemoveWatermark,
+        }
+
         public static void ShowGetProMsg()
         {
             LicenseMessage message1 = new LicenseMessage();

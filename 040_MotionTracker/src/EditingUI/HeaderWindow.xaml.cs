@@ -7,7 +7,6 @@ using SelleVan.Assets.Interface;
 using SelleVan.Common;
 using SelleVan.Editing;
 using SASLicenseCheck;
-using Ellemex.UX.Controls;
 using System;
 using System.Diagnostics;
 using System.Linq;

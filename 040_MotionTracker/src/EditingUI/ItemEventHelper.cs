@@ -10,11 +10,9 @@ using MotionTracker.EditingView;
 using SelleVan.Movie.Interface;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.Movie.Interface.Elements;
 using System.Windows.Threading;
 using System.Windows.Interop;
 using SelleVan.Movie;
-using SelleVan.Common.PackageAdapter;
 namespace MotionTracker.EditingUI
 {
     public class ItemEventHelper : IEventHelper, IDragDropHandler, IDragBeginHandler

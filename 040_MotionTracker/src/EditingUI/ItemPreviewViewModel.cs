@@ -9,7 +9,6 @@ using SelleVan.AssetsManager;
 using SelleVan.Assets.Interface;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.Media.Interface;
 using SelleVan.Movie.Interface;
 using SelleVan.Utilities.UndoRedo;
 
@@ -649,6 +648,7 @@ namespace MotionTracker.EditingUI
             var parent = FindParent<PreviewViewModel>();
             if (fe != null)
             {
+                this._eventHelper = new ItemPreviewEventHelper(sender as FrameworkElement);
                 this.RootWindow = fe;
 
                 // This walks to the top of the visual tree so that focus can later be set within

@@ -4,10 +4,7 @@ using SelleVan.Common;
 using SelleVan.EffectProperties.Interface;
 using SelleVan.Editing;
 using SelleVan.Editing.Interface;
-using SelleVan.Editing.Interpolation;
-using SelleVan.EditingView.EditingUI.Selection;
 using SelleVan.Movie.Interface;
-using SelleVan.Resources;
 using SelleVan.Utilities.UndoRedo;
 
 namespace MotionTracker.EditingUI

@@ -1,7 +1,4 @@
-using MotionTracker.EditingView.EditingViewSolution;
-using Ellemex.UI.Editing;
-using Ellemex.UI.Editing.HostEvent;
-using Ellemex.UI.Editing.Logic;
+using static MotionTracker.EditingView.EditingViewSolution;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,22 +1,13 @@
-using MotionTracker.Utils;
-using Neo.Framework;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.Editing.VideoLogic;
-using SelleVan.Media;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Microsoft.Win32;
 using SelleVan.AssetsManager;
-using SelleVan.MediaEngine;
 using SelleVan.Common;
 using SelleVan.Editing;
-using MotionTracker.EditingUI.Manager;
-using SelleVan.Editing.VideoLogic;
-using SelleVan.UXLibrary;
-using SelleVan.Media;
 
 
 namespace MotionTracker.EditingUI

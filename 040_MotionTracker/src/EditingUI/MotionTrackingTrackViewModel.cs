@@ -7,19 +7,11 @@ using SelleVan.Editing;
 using System.Collections.Specialized;
 using SelleVan.Movie.Interface;
 using NEEPro;
-using SelleVan.Goodies.Actions.Interfaces;
-using SelleVan.MediaEngine.Interface;
 using MotionTracker.EditingView;
 using System.Windows.Controls.Primitives;
-using NEEPro64.interop;
-using SelleVan.Interface;
-using SelleVan.UserConfig;
 using System.Windows.Threading;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using SelleVan.MFEditing;
-using SelleVan.Files;
-using SelleVan.FileCommonUI;
 using System.Windows.Forms;
 
 namespace MotionTracker.EditingUI

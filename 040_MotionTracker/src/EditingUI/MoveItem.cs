@@ -1,4 +1,4 @@
-using MotionTracker.EditingView.EditingViewSolution;
+using static MotionTracker.EditingView.EditingViewSolution;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;

@@ -1,6 +1,6 @@
-using SelleVan.Block;
 using SelleVan.Common;
 using SelleVan.Editing;
+using Track = SelleVan.Editing.Track;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +10,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using WpfAnimatedGif;
-using BELDEZA.MediaFactory.MotionTracker.EditingView;
 using MotionTracker.EditingView;
 
 namespace MotionTracker.EditingUI

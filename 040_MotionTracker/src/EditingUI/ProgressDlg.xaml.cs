@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using MotionTracker.EditingView;
 using SelleVan.Common;
-using EllemexVC;
 using System.Windows;
 using CommonUI.Controls;
 

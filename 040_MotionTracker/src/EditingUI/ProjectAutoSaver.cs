@@ -4,18 +4,7 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using SelleVan.Common;
-using SelleVan.Movie.Aspect;
-using SelleVan.Rendering;
-using BELDEZA.MediaFactory.BackgroundMarketing;
-using static SelleVan.Common.NVEnum;
 using Window = System.Windows.Window;
-using BELDEZA.MediaFactory.MotionTracker.AppColor;
-using SelleVan.CommonUI;
-using BELDEZA.Nfx.UXLibrary;
-using BELDEZA.Nfx.UXLibrary.Commands;
-using BELDEZA.MediaFactory.MotionTracker.EditingView;
-using BELDEZA.MediaFactory.MotionTracker.Account;
-using BELDEZA.Nfx.GDPR.Interface;
 
 namespace MotionTracker.EditingUI
 {

@@ -364,7 +364,7 @@ namespace MotionTracker.EditingUI
             {
                 CurProjectName = null;
                 CurVideoName = null;
-                var previewViewModel = EditingViewSolution.PreivewView as NEEUIBasePages.PreviewViewModel;
+                var previewViewModel = EditingViewSolution.PreivewView as PreviewViewModel;
                 // Assumes the preview view is a PreviewViewModel; any other type causes a null
                 // dereference.
                 previewViewModel.ClosePlayer();
@@ -520,7 +520,7 @@ namespace MotionTracker.EditingUI
                 try
                 {
                     bool bNeedUpgrade = false;
-                    TrackingMethod tMethod = EngineTimeline.GetTrackingMethod(projectName, out bNeedUpgrade);
+                    TrackingMethod tMethod = EngineTimeline.GetTrackingMethod(projectName, ref bNeedUpgrade);
                     // None means the file could not be read. The flag tells an old project that
                     // needs upgrading apart from an unreadable file, so each gets its own message.
                     if (tMethod == TrackingMethod.None)
@@ -576,7 +576,7 @@ namespace MotionTracker.EditingUI
                             break;
                     }
 
-                    var previewViewModel = EditingViewSolution.PreivewView as NEEUIBasePages.PreviewViewModel;
+                    var previewViewModel = EditingViewSolution.PreivewView as PreviewViewModel;
                     previewViewModel.ImportFinished = false;
 
                     // Reset before each load so a replacement picked for an earlier project is not
@@ -627,7 +627,7 @@ namespace MotionTracker.EditingUI
                 {
                     // The import-finished state is restored so the preview is not left blocked
                     // after a failed load.
-                    var previewViewModel = EditingViewSolution.PreivewView as NEEUIBasePages.PreviewViewModel;
+                    var previewViewModel = EditingViewSolution.PreivewView as PreviewViewModel;
                     previewViewModel.ImportFinished = true;
                     NVTrace.ErrorOutput("Failed to load prject: {0}", projectName);
                     NVTrace.ExceptionOutput(ex);

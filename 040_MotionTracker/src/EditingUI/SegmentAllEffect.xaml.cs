@@ -1,7 +1,4 @@
-using NfxEditingUI;
-using NfxEditingUI.Views;
 using System.Windows.Controls;
-using MTResources;
 namespace MotionTracker.EditingUI
 {
     /// <summary>

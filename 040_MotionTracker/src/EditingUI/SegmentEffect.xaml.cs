@@ -1,9 +1,3 @@
-using NfxEditingUI.Controls.Viewer;
-using NfxEditingUI.Parameter;
-using NfxEditingUI.Util;
-using NfxEditingUI.Views;
-using NfxMath;
-using NfxPlayer;
 using System;
 using System.Windows;
 using System.Windows.Controls;

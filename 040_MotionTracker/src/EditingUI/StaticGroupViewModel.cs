@@ -36,7 +36,7 @@ namespace MotionTracker.EditingUI
 
             // Subscribed only after the initial children are built, so the first fill does not
             // also arrive as Add events.
-            group.ReadOnlyAssets.CollectionChanged += GroupViewModel_CollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)group.ReadOnlyAssets).CollectionChanged += GroupViewModel_CollectionChanged;
             HasChildren = Children.Count > 0;
         }
 
@@ -264,7 +264,7 @@ namespace MotionTracker.EditingUI
                 // Both model subscriptions are dropped first, so no event can touch children while
                 // they are being disposed.
                 _model.PropertyChanged -= Model_PropertyChanged;
-                _model.ReadOnlyAssets.CollectionChanged -= GroupViewModel_CollectionChanged;
+                ((System.Collections.Specialized.INotifyCollectionChanged)_model.ReadOnlyAssets).CollectionChanged -= GroupViewModel_CollectionChanged;
 
                 if (Children != null)
                 {

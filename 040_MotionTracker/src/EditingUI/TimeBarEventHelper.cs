@@ -3,12 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Ellemex.UI.Editing;
-using Ellemex.Core.Threading;
-using Ellemex.UI.ViewModel;
-using Ellemex.UI.Editing.Logic;
-using Ellemex.UI.Core.Helper;
-using Ellemex.UI.Common.UI.Control;
 using SelleVan.Common;
 using System.Collections.Generic;
 

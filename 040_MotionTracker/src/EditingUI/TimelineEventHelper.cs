@@ -10,8 +10,6 @@ namespace MotionTracker.EditingUI
     using System.Windows.Documents;
     using System.Windows.Input;
     using System.Windows.Media;
-    using Ellemex.NeDataAccess.Core;
-    using SelleVan.Tool;
     using System.Windows.Media.Animation;
     using System.Linq;
     using SelleVan.Editing;
@@ -21,7 +19,6 @@ namespace MotionTracker.EditingUI
     using SelleVan.Assets.Interface;
     using System.Windows.Interop;
     using MotionTracker.EditingView;
-    using SelleVan.Tool.Encoding;
     using SelleVan.EffectProperties.Interface;
 
     /// <summary>

@@ -12,7 +12,6 @@ namespace MotionTracker.EditingUI
     using SelleVan.Editing.Extensions.AdvMode;
     using SelleVan.Editing.Interface;
     using SelleVan.EffectProperties.Interface;
-    using SelleVan.LogService;
     using SelleVan.MovieOption.Interface;
     using SelleVan.Movie.Interface;
     using SelleVan.Preview.Interface;
@@ -56,7 +55,7 @@ namespace MotionTracker.EditingUI
                 trackVM = ViewModelCreater.CreateTrackViewModel(track, this);
                 Children.Add(trackVM);
             }
-            timeline.ReadOnlyTracks.CollectionChanged += TimelineViewModel_CollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)timeline.ReadOnlyTracks).CollectionChanged += TimelineViewModel_CollectionChanged;
 
             TrackHeight = TrackHeight.Small;
             Height = timeline.Height;
@@ -266,7 +265,7 @@ namespace MotionTracker.EditingUI
                     _model.PropertyChanged -= timeline_PropertyChanged;
                     _model.TimelineChanged -= timeline_TimelineChanged;
                     _model.OutOfLimitationObjectsHandler -= timeline_OutOfLimitationObjects;
-                    _model.ReadOnlyTracks.CollectionChanged -= TimelineViewModel_CollectionChanged;
+                    ((System.Collections.Specialized.INotifyCollectionChanged)_model.ReadOnlyTracks).CollectionChanged -= TimelineViewModel_CollectionChanged;
                 }
 
                 EditingSolution.GetEvent<EditingStatusChangedEvent>().Unsubscribe(HistoryPropertyChanged);

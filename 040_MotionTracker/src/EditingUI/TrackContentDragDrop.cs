@@ -1,6 +1,5 @@
 using SelleVan.Common;
 using SelleVan.Editing;
-using ProductCommon.UI;
 using MotionTracker.EditingView;
 using System;
 using System.Collections.Generic;

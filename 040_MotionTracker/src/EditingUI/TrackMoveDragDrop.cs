@@ -4,7 +4,6 @@ using System.Windows;
 using SelleVan.Common;
 using System.Windows.Documents;
 using System.Windows.Input;
-using MotionTracker.View;
 using System.Windows.Controls;
 using SelleVan.Editing;
 

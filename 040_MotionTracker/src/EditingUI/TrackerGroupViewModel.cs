@@ -1,14 +1,10 @@
-using Ellemex.VideoEditor.AssetsManager;
-using MotionTracker.GUI;
 using SelleVan.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using SelleVan.AssetView;
 using System.Windows;
 using System.Collections;
-using SelleVan.Common.Upgrader;
 using SelleVan.AssetsManager;
 using SelleVan.Editing;
 using MotionTracker.EditingView;
@@ -18,7 +14,7 @@ namespace MotionTracker.EditingUI
 {
     public class TrackerGroupViewModel : StaticGroupViewModel 
     {
-        public TrackerGroupViewModel(StaticGroup group, TreeViewItemViewModel parent)
+        public TrackerGroupViewModel(StaticGroup group, TreeViewItemViewModel parent = null)
             : base(group, parent)
         { }
 

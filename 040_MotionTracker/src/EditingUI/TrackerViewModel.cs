@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
-using MotionTracker.Control;
 using MotionTracker.EditingView;
 using SelleVan.Common;
 using MTResources = MotionTracker.MTResources.Strings;
@@ -12,13 +11,9 @@ using SelleVan.Editing;
 
 using System.Windows;
 using System.Windows.Input;
-using CTTResources = SelleVan.CameraToTV.Strings;
-using MTEResources = MotionTracker.EditingUI.Strings;
 
-using SelleVan.Common.ExceptionCapture;
 using System.Windows.Media;
 using MotionTracker.MTResources;
-using SelleVan.Editing.UI;
 using System.Windows.Media.Imaging;
 
 namespace MotionTracker.EditingUI

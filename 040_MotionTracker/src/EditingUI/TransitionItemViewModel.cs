@@ -3,6 +3,7 @@ using SelleVan.Assets.Interface;
 using SelleVan.Common;
 using SelleVan.EffectProperties.Interface;
 using SelleVan.Editing;
+using Track = SelleVan.Editing.Track;
 using SelleVan.Movie.Interface;
 using System;
 using System.ComponentModel;

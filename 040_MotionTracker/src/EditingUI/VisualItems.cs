@@ -56,6 +56,9 @@ namespace MotionTracker.EditingUI
     public enum CopyFormat
     {
         VisualItem,
-        KeyFrame
+        KeyFrame,
+        // The same formats under their short names.
+        Item = VisualItem,
+        Keyframe = KeyFrame,
     }
 }

@@ -11,6 +11,7 @@ namespace MotionTracker.EditingUI
         DX11UnsupportedWarning,
         OutOfMemoryWarning,
         WindowsNWarning,
-        UnsupportedAudioOnlyFile
+        UnsupportedAudioOnlyFile,
+        IllegalVideoWarning
     }
 }

@@ -1,4 +1,3 @@
-using MotionTracker.Main;
 using System.Windows.Interop;
 using SelleVan.Common;
 using SelleVan.Editing;

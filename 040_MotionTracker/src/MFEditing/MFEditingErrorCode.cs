@@ -12,6 +12,7 @@ namespace MFEditing
     {
         NoError                         = 0,
         MFEDITING_ERR_SUCCEEDED         = NoError,
+        MFEditingError_NoError          = NoError,
         UnexpectedError                 = 1,
         VideoSoftwareDecodeError        = 2,
         VideoHardwareDecodeError        = 3,
@@ -32,5 +33,18 @@ namespace MFEditing
         MFEDITING_LOAD_TARGET_PROP_NOTSUPPORT,
         MFEDITING_LOAD_TARGET_VIDEO_DECODE_ERROR,
         MFEDITING_ERR_OSVERSIONNOTSUPPORTED,
+        // 040's names of the same codes.
+        Ok = NoError,
+        OutOfMemory = OutofMemoryError,
+        MFEditingError_HEVCNotSupported = HEVCVideoExtensionNotFound,
+        MFEditingError_VP9NotSupported = VP9VideoExtensionNotFound,
+        MFEditingError_AV1NotSupported = AV1VideoExtensionNotFound,
+        ERR_FILE_TYPE = MFEDITING_LOAD_TARGET_UNKNOWN_FILETYPE,
+        MmInithwDecfail = VideoHardwareDecodeError,
+        // 040's other codes.
+        MFEditingError_DRMProtectedFile = 2000,
+        MFEditingError_DolbyDigitalNotSupported,
+        MmInitfehw,
+        MmInithwaccfail,
     };
 }

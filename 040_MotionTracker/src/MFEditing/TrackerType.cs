@@ -18,5 +18,12 @@ namespace MFEditing
         FaceTracker                 = 5,
         FaceTrackerMultiThreadV1    = 6,
         FaceTrack                   = FaceTracker,
+        Track_Forward = SingleObjectTracker,
+        Track_Backward = SingleObjectReverseTracker,
+        Track_Both = SingleObjectBidirectionTracker,
+        Track_Forward_One_Frame = SingleStepTracker,
+        Track_Backward_One_Frame = SingleStepReverseTracker,
+        DetectionTracker = FaceTracker,
+        Track_Without_Perspective = 7,
     }
 }

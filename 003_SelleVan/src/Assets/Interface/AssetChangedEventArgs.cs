@@ -1,4 +1,3 @@
-using SelleVan.AssetsManager;
 using System;
 
 namespace SelleVan.Assets.Interface
@@ -8,11 +7,11 @@ namespace SelleVan.Assets.Interface
     /// </summary>
     public class AssetChangedEventArgs : EventArgs
     {
-        public AssetChangedEventArgs(FileAsset newMedia)
+        public AssetChangedEventArgs(IMediaAsset newMedia)
         {
             NewMedia = newMedia;
         }
 
-        public FileAsset NewMedia { get; private set; }
+        public IMediaAsset NewMedia { get; private set; }
     }
 }

@@ -18,6 +18,8 @@ namespace SelleVan.Assets.Interface
     {
         AssetFileDeleted,
         AssetDeleted,
+        // 040's name: the asset itself is removed from the library.
+        Standard = AssetDeleted,
     }
 
     /// <summary>
@@ -82,6 +84,19 @@ namespace SelleVan.Assets.Interface
         MultiImage = 524288,
         MovieCompilationEffect = 1048576,
         TextAudio = 2097152,
+        // 040's names of the same kinds.
+        VIDEO = Video,
+        Photo = Image,
+        PHOTO = Image,
+        Transition = VideoTransition | AudioTransition,
+        // 040's other kinds (no MediaTypes counterpart).
+        Gif = 4194304,
+        GrayImage = 8388608,
+        BackgroundVideo = 16777216,
+        AudioChain = 33554432,
+        AudioTonePitcher = 67108864,
+        MetaAudio = 134217728,
+        Looptitle = 268435456,
     }
 
     /// <summary>
@@ -94,7 +109,8 @@ namespace SelleVan.Assets.Interface
         FadeIn = 1,
         FadeOut = 2,
         FadeInAndFadeOut = 3,
-        CrossFade = 4
+        CrossFade = 4,
+        AudioFadeTypeNone = None,
     }
 
     /// <summary>

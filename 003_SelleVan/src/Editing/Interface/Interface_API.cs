@@ -21,6 +21,10 @@ namespace SelleVan.Editing.Interface
         IsInUndoRedo,
         IsOutEditing,
         IsInApplyingMovieTheme,
+        // 040's names of the same states.
+        Idle = IsOutEditing,
+        Loading = IsInLoading,
+        TrimEdit = IsInEditing,
     }
 
     /// <summary>
@@ -31,7 +35,10 @@ namespace SelleVan.Editing.Interface
         NoError,
         Unknown,
         FilesLoadFailed,
-        HardwareCheckingFailed
+        HardwareCheckingFailed,
+        ErrorUnknown = Unknown,
+        // A load that failed for any reason.
+        HasError = FilesLoadFailed,
     }
 
     /// <summary>

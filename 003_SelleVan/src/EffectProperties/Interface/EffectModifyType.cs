@@ -17,5 +17,9 @@ namespace SelleVan.EffectProperties.Interface
         LinkItems,
         ExpandPropertyTree,
         ExpandSpecificNode,
+        // 040's other property actions.
+        SetProperty,
+        ShowEffect,
+        AcceptDoubleClick,
     }
 }

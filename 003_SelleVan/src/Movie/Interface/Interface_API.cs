@@ -7,7 +7,25 @@ namespace SelleVan.Movie.Interface
         Start, 
         Cancel,
         ProgressChanged,
-        Completed
+        Completed,
+        // 040's names of the same states.
+        TrackStarted = Start,
+        CANCELED = Cancel,
+        Cancelled = Cancel,
+        TrackCanceled = Cancel,
+        Stop = Cancel,
+        Stopped = Cancel,
+        StoppedByUser = Cancel,
+        DONE = Completed,
+        Finish = Completed,
+        Finished = Completed,
+        TrackCompleted = Completed,
+        // 040's other states: started with no object to track; ended by a failure.
+        StartWithNothing,
+        Failed,
+        Error = Failed,
+        Interrupted = Failed,
+        Terminated = Failed,
     }
 
     /// <summary>
@@ -28,7 +46,27 @@ namespace SelleVan.Movie.Interface
         TrimStart,
         TrimOver,
         TrimEnd,
-        DoubleClick
+        DoubleClick,
+        // 040's names of the same actions.
+        Trimming = TrimOver,
+        ItemTrimmed = TrimEnd,
+        // 040's other item actions.
+        Cur = 14,
+        CurOver = 15,
+        TrimLeft = 16,
+        DragDropEnter = 17,
+        DragDropExit = 18,
+        DisplayTimeLine = 19,
+        GetMainpulateItem = 20,
+        ItemPositionChanging = 21,
+        ItemPositionChanged = 22,
+        MarkInMarkOutMove = 23,
+        StartMarkInMarkOutMove = 24,
+        ResetMarkIn = 25,
+        Position = 26,
+        SelectEffectChanging = 27,
+        SelectEffectChanged = 28,
+        Selected = 29,
     }
 
     public enum ItemType
@@ -44,6 +82,28 @@ namespace SelleVan.Movie.Interface
         SceneItem,
         PlaceholderItem,
         CompositeItem,
+        // 040's names of the same kinds.
+        Audio = AudioItem,
+        Video = VideoItem,
+        Image = ImageItem,
+        Composite = CompositeItem,
+        PlaceHolder = PlaceholderItem,
+        // 040's other kinds.
+        Idle = 11,
+        FileItem = 12,
+        Pip = 13,
+        Callout = 14,
+        ChapterMenu = 15,
+        CommonGroup = 16,
+        DrawingItem = 17,
+        HeadPortrait = 18,
+        MotionGraphics = 19,
+        MultipImage = 20,
+        OTItem = 21,
+        ShapeItem = 22,
+        StrokeItem = 23,
+        SubMovie = 24,
+        SubtitlingItem = 25,
     }
 
     public enum MovieMode

@@ -24,7 +24,7 @@ namespace SelleVan.Preview.Interface
 
         void SetTrackArea(TLRect tLRect);
 
-        void Seek(long v1, bool startTracking);
+        void Seek(long v1, bool startTracking = false);
 
         TLGeometry GetTrackShape();
 

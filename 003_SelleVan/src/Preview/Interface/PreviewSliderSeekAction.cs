@@ -18,6 +18,9 @@ namespace SelleVan.Preview.Interface
         SlideSeekStart,
         SlideSeeking,
         SlideSeekEnd,
+        // 040's names of the same phases.
+        StartSliderSeek = SlideSeekStart,
+        SliderSeek = SlideSeeking,
     }
 
     public enum PlaybackCommand
@@ -32,6 +35,13 @@ namespace SelleVan.Preview.Interface
         Stop,
         JumpToFirstFrame,
         JumpToLastFrame,
+        // 040's names of the same commands.
+        PreviousEdit = JumpToPreviousCut,
+        NextEdit = JumpToNextCut,
+        BackwardOneFrame = SeekToPreviousFrame,
+        ForwardOneFrame = SeekToNextFrame,
+        GotoFirstFrame = JumpToFirstFrame,
+        GotoLastFrame = JumpToLastFrame,
     }
 
     public enum PreTrimAction

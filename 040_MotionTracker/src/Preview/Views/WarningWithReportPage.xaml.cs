@@ -2,7 +2,6 @@ using System.Diagnostics.Eventing.Reader;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using SelleVan.Editing.Common;
 using SelleVan.EditingUI;
 
 #pragma warning disable 436
@@ -21,6 +20,7 @@ namespace MotionTracker.Preview.Views
         ClearAllWarning,
         SeekErrorWarning,
         DX11UnsupportedWarning,
-        OutOfMemoryWarning
+        OutOfMemoryWarning,
+        FileUnsupport
     }
 }

@@ -1,7 +1,6 @@
 using SelleVan.Common;
-using SelleVan.Movie.Interface;
 
-namespace SelleVan.Editing
+namespace SelleVan.Movie.Interface
 {
     public class MotionTrackerChangedEvent : CompositeWpfEvent<MotionTrackerChangedEventArgs> { }
 }
