@@ -127,7 +127,7 @@ namespace Elnolin.Sdk
         protected override void OnMediaLibraryLoaded(MediaLibrary value)
         {
             base.OnMediaLibraryLoaded(value);
-            Helper.FolderDeletionHelper.Initialize();
+            Elnolin.Helper.FolderDeletionHelper.Initialize();
 
             if (value != null && value.FileScannerSettings.IncludeWindowsLibrary == true)
             {

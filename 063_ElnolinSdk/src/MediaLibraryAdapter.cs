@@ -61,6 +61,22 @@ namespace Elnolin.Sdk
             }
         }
 
+        /// <summary>
+        /// The folder of the library's file storage that keeps the edit history of pictures.
+        /// </summary>
+        public string GetHistoryRootFolder()
+        {
+            return this.GetFileStorageRootFolder("History");
+        }
+
+        /// <summary>
+        /// The folder of the library's file storage that keeps the thumbnails.
+        /// </summary>
+        public string GetThumbnailRootFolder()
+        {
+            return this.GetFileStorageRootFolder("Thumbnails");
+        }
+
         public static string DataStoreFilePath
         {
             get
@@ -107,7 +123,7 @@ namespace Elnolin.Sdk
         protected override void OnMediaLibraryLoaded(MediaLibrary value)
         {
             base.OnMediaLibraryLoaded(value);
-            Helper.FolderDeletionHelper.Initialize();
+            Elnolin.Helper.FolderDeletionHelper.Initialize();
 
             // The settings are replaced as a new object rather than edited in place. This turns
             // off Windows library inclusion while keeping the three size settings.

@@ -35,3 +35,6 @@ namespace Nfx.SmmBasics { }
 namespace SdkConstHelper.SdkEnum { }
 namespace DeleteLib { }
 namespace EllemexPlaylist.Interop { }
+namespace Elnolin.Sdk.Configurations { }
+namespace Elnolin.Sdk.LibraryWizard { }
+namespace Elnolin.Sdk.Tool { }

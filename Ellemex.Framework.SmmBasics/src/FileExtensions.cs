@@ -43,7 +43,7 @@ namespace Ellemex.Framework.SmmBasics
         /// <summary>
         /// True for a path or an extension (with its dot) of a media kind the library holds.
         /// </summary>
-        public static bool IsSupported(string pathOrExtension)
+        public static bool IsSupported(this string pathOrExtension)
         {
             return GuessMediaKindByExtension(pathOrExtension) != MediaKind.None;
         }

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 
 namespace Ellemex.MediaLibrary
 {
@@ -14,6 +16,15 @@ namespace Ellemex.MediaLibrary
         public static bool IsMediaItemInLibrary(this IUIMediaItem item)
         {
             return item != null && item.IsInLibrary;
+        }
+
+        /// <summary>
+        /// Whether a selection can only be used in part: some of its items are offline (their files
+        /// can't be reached now), so the actions that need the files are not offered for it.
+        /// </summary>
+        public static bool IsLimitedFunctionality(this IEnumerable<IUIMediaItem> items)
+        {
+            return items != null && items.Any(item => item != null && item.IsFileOffline);
         }
 
         /// <summary>

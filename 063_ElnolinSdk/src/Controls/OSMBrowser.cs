@@ -149,7 +149,7 @@ namespace Elnolin.Sdk.Controls
                 MainViewModelBase viewModel = this.mainViewModel.CurrentContentViewModel;
                 if (viewModel != null)
                 {
-                    if (viewModel.CurrentContentType == ContentType.Image)
+                    if (viewModel.CurrentContentType == ContentTypeIdentifier.Image)
                     {
                         return this.thumbnailImagePlaceProvider;
                     }

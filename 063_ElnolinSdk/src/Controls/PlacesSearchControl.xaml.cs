@@ -46,11 +46,11 @@ namespace Elnolin.Sdk.Controls
                 return;
             }
 
-            if (viewModel.CurrentContentType == ContentType.Image)
+            if (viewModel.CurrentContentType == ContentTypeIdentifier.Image)
             {
                 this.DataContext = Locator.Instance.ViewModels[Id.MainViewMode.ImagePlacesBrowsing];
             }
-            else if (viewModel.CurrentContentType == ContentType.Video)
+            else if (viewModel.CurrentContentType == ContentTypeIdentifier.Video)
             {
                 this.DataContext = Locator.Instance.ViewModels[Id.MainViewMode.VideoPlacesBrowsing];
             }

@@ -90,12 +90,12 @@ namespace Elnolin.Sdk.Controls
             MainViewModelBase viewModel = this.mainViewModel.CurrentContentViewModel;
             if (viewModel != null)
             {
-                if (viewModel.CurrentContentType == Model.ContentType.Image)
+                if (viewModel.CurrentContentType == ContentTypeIdentifier.Image)
                 {
                     circledPlacesTabViewModel = Locator.Instance.ViewModels[Id.MainViewMode.VideoPlacesBrowsing] as IPlacesTabViewModel;
                     newDataContext = Locator.Instance.ViewModels[Id.MainViewMode.ImagePlacesBrowsing] as IPlacesTabViewModel;
                 }
-                else if (viewModel.CurrentContentType == Model.ContentType.Video)
+                else if (viewModel.CurrentContentType == ContentTypeIdentifier.Video)
                 {
                     circledPlacesTabViewModel = Locator.Instance.ViewModels[Id.MainViewMode.ImagePlacesBrowsing] as IPlacesTabViewModel;
                     newDataContext = Locator.Instance.ViewModels[Id.MainViewMode.VideoPlacesBrowsing] as IPlacesTabViewModel;

@@ -87,7 +87,7 @@ namespace Elnolin.Sdk.Dialogs
 									select item;
 									foreach (var libraryItemViewModel in enumerable.ToList<LibraryItemViewModel>())
 									{
-										BackItUp.CallManager.Instance.FileManager.UploadFile(libraryItemViewModel.Uri.OriginalString, libraryItemViewModel.MimeType, libraryItemViewModel.FileSize, libraryItemViewModel.FileModificationTime);
+										CallManager.Instance.FileManager.UploadFile(libraryItemViewModel.Uri.OriginalString, libraryItemViewModel.MimeType, libraryItemViewModel.FileSize, libraryItemViewModel.FileModificationTime);
 									}
 									bool flag6 = this.transcode != null;
 									if (flag6)

@@ -36,7 +36,7 @@ namespace Elnolin.Sdk.Dialogs
             {
                 // Count() walks the sequence once here and the loop below walks it again, so a
                 // lazily built sequence is enumerated twice.
-                Summary = string.Format(CultureInfo.CurrentCulture, Resources.IDS_SEND_IT_EMPTY_PROCESS_FAILURES_DESCRIPTION1, failedFiles.Count());
+                Summary = string.Format(CultureInfo.CurrentCulture, Sdk.Resources.Strings.IDS_SEND_IT_EMPTY_PROCESS_FAILURES_DESCRIPTION1, failedFiles.Count());
 
                 var index = 0;
                 foreach (var filename in failedFiles)

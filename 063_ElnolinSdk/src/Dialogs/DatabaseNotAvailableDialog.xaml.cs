@@ -22,8 +22,8 @@ namespace Elnolin.Sdk.Dialogs
         {
             InitializeComponent();
             // Two resource strings are joined with a single space into one paragraph.
-            Content_2.Text = Resources.IDS_DATABASE_NOT_AVAILABLE_DESCRIPTION3 + " " +
-                             Resources.IDS_DATABASE_NOT_AVAILABLE_DESCRIPTION4;
+            Content_2.Text = Sdk.Resources.Strings.IDS_DATABASE_NOT_AVAILABLE_DESCRIPTION3 + " " +
+                             Sdk.Resources.Strings.IDS_DATABASE_NOT_AVAILABLE_DESCRIPTION4;
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)

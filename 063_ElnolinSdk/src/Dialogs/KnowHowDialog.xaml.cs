@@ -34,7 +34,7 @@ namespace Elnolin.Sdk.Dialogs
 
         public string LinkText
         {
-            get { return Resources.IDS_KNOW_HOW_LINK; }
+            get { return Sdk.Resources.Strings.IDS_KNOW_HOW_LINK; }
         }
 
         private void Windows_Click(object sender, RoutedEventArgs e)

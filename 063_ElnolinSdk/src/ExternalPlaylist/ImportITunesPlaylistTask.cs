@@ -54,7 +54,7 @@ namespace Elnolin.Sdk.ExternalPlaylist
             {
                 // The tracks are copied into a list so the enumerator can be reset and walked
                 // again to release them on completion.
-                foreach (object item in iTunesCOMPlaylist.Tracks)
+                foreach (object item in (System.Collections.IEnumerable)iTunesCOMPlaylist.Tracks)
                 {
                     tracks.Add(item);
                 }

@@ -28,7 +28,7 @@ namespace Elnolin.Sdk.GroupingList
             {
                 // Files prefer the item creation time and fall back to the file creation time when
                 // it has no value.
-                this.ItemCreationTime = libraryFile.ItemCreationTime ?? libraryFile.FileCreationTime;
+                this.ItemCreationTime = libraryFile.ItemCreationTime != default(DateTime) ? libraryFile.ItemCreationTime : libraryFile.FileCreationTime;
                 this.FileName = libraryFile.FileName;
                 this.hashCode = libraryFile.GetHashCode();
             }

@@ -20,10 +20,27 @@ namespace Elnolin.Sdk.GroupingList {
       this.MoveNext();
     }
 
+    /// <summary>
+    /// Over an untyped sequence (e.g. a query), each element taken as a T.
+    /// </summary>
+    public PreviewEnumerator(IEnumerable source)
+      : this(CastSource(source)) {
+    }
+
     public T Current { get; private set; }
 
     object IEnumerator.Current {
       get { return this.Current; }
+    }
+
+    private static IEnumerable<T> CastSource(IEnumerable source) {
+      if (source == null) {
+        throw new ArgumentNullException("source");
+      }
+
+      foreach (var item in source) {
+        yield return (T)item;
+      }
     }
 
     public bool MoveNext() {

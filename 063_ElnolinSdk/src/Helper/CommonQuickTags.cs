@@ -8,6 +8,16 @@ namespace Elnolin.Sdk.Helper
 {
 	public static class CommonQuickTags
 	{
+		private static readonly QuickTags instance = new QuickTags();
+
+		/// <summary>
+		/// The quick tags that all quick-tag bars show.
+		/// </summary>
+		public static QuickTags Instance
+		{
+			get { return instance; }
+		}
+
 		public static void ApplyQuickTagToTargetItem(IEnumerable<IDragSourceTag> tags, IEnumerable items)
 		{
 			if (tags != null && !items.IsNullOrEmpty())

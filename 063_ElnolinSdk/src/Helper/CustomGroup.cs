@@ -26,6 +26,14 @@ namespace Elnolin.Sdk.Helper
         public abstract void AddItem(object newItem);
         public abstract void RemoveItem(object oldItem);
         public abstract IEnumerable<object> RemoveUpdatedItems(IEnumerable<object> items);
+
+        /// <summary>
+        /// Takes one updated item out of the group; true when the group held it.
+        /// </summary>
+        public bool RemoveUpdatedItem(object item)
+        {
+            return RemoveUpdatedItems(new[] { item }).Any();
+        }
         public abstract void AddItems(IEnumerable<object> items, IComparer sort);
 
         protected CustomGroup(object name)

@@ -419,6 +419,45 @@ namespace Elnolin.Sdk.Helper
         }
 
         /// <summary>
+        /// Reads the named public property of both items; true when both values are of type T.
+        /// </summary>
+        protected static bool TryGetPropertyValue<T>(object x, object y, string propertyName, ref T leftValue, ref T rightValue)
+        {
+            var leftProperty = x == null ? null : x.GetType().GetProperty(propertyName);
+            var rightProperty = y == null ? null : y.GetType().GetProperty(propertyName);
+            if (leftProperty == null || rightProperty == null)
+            {
+                return false;
+            }
+
+            object left = leftProperty.GetValue(x, null);
+            object right = rightProperty.GetValue(y, null);
+            if (!(left is T) || !(right is T))
+            {
+                return false;
+            }
+
+            leftValue = (T)left;
+            rightValue = (T)right;
+            return true;
+        }
+
+        /// <summary>
+        /// Orders by the named date property, the newest first; 0 when a date can't be read.
+        /// </summary>
+        protected static int CompareDate(object x, object y, string propertyName)
+        {
+            DateTime leftValue = DateTime.MinValue;
+            DateTime rightValue = DateTime.MinValue;
+            if (!TryGetPropertyValue(x, y, propertyName, ref leftValue, ref rightValue))
+            {
+                return 0;
+            }
+
+            return rightValue.CompareTo(leftValue);
+        }
+
+        /// <summary>
         /// Values that are not IComparable, null included, sort after comparable ones when
         /// ascending and before them when descending. Two such values compare equal.
         /// </summary>

@@ -121,12 +121,12 @@ namespace Elnolin.Sdk.Helper
         {
             // The current user's key wins. The machine-wide key is consulted only when the user
             // path is null, absent, or holds no value of type T.
-            if (hkcu != null && ReadFromRegistry(Registry.CurrentUser, hkcu, attr, out value))
+            if (hkcu != null && ReadFromRegistry(Microsoft.Win32.Registry.CurrentUser, hkcu, attr, out value))
             {
                 return;
             }
 
-            if (hklm != null && ReadFromRegistry(Registry.LocalMachine, hklm, attr, out value))
+            if (hklm != null && ReadFromRegistry(Microsoft.Win32.Registry.LocalMachine, hklm, attr, out value))
             {
                 return;
             }

@@ -199,7 +199,7 @@ namespace Elnolin.Sdk.Helper
             var folderScannerPath = Path.Combine(DefaultSettings.BaseDirectoryForAppData, FolderScannerFileName);
             try
             {
-                if (File.Exists(folderScannerPath))
+                if (System.IO.File.Exists(folderScannerPath))
                 {
                     // The file is expected in UTF-16 little-endian (Encoding.Unicode).
                     using (var reader = new StreamReader(folderScannerPath, Encoding.Unicode))
@@ -246,7 +246,7 @@ namespace Elnolin.Sdk.Helper
                     }
 
                     // Remove file afterwards
-                    File.Delete(folderScannerPath);
+                    System.IO.File.Delete(folderScannerPath);
                 }
             }
             catch (Exception exc)

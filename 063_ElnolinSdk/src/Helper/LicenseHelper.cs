@@ -223,7 +223,7 @@ namespace Elnolin.Sdk.Helper
         /// <param name="id">The limitation to check for.</param>
         /// <param name="limitationOptions">The limitation options.</param>
         /// <returns>True, if the specified <paramref name="id"/> is allowed.</returns>
-        public static bool GetLimitation(LicenseLimitationId id, GetLimitation_Flag limitationOptions)
+        public static bool GetLimitation(LicenseLimitationId id, GetLimitation_Flag limitationOptions = GetLimitation_Flag.Default)
         {
             if (ApplicationLicense == null)
             {

@@ -18,6 +18,14 @@ namespace Elnolin.Sdk.Helper
 			this.automationType = automationType;
 		}
 
+		/// <summary>
+		/// For an owner given as an object; it must be a FrameworkElement.
+		/// </summary>
+		public CustomAutomationPeer(object owner, AutomationControlType automationType)
+			: this((FrameworkElement)owner, automationType)
+		{
+		}
+
 		protected override AutomationControlType GetAutomationControlTypeCore()
 		{
 			return this.automationType;

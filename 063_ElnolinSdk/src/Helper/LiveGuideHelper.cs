@@ -136,7 +136,7 @@ namespace Elnolin.Sdk.Helper
             started = false;
         }
 
-        public void Select(int levelOne, int levelTwo, int levelThree, int levelFour, int contextScreen, int contextError, string message, string error)
+        public void Select(int levelOne, int levelTwo, int levelThree, int levelFour, int contextScreen, int contextError = 0, string message = "", string error = "")
         {
             this.lastLevels.Clear();
             this.lastLevels.Add(levelOne);

@@ -36,7 +36,7 @@ namespace Elnolin.Sdk.Helper
                     {
                         // A single item that can be played as video (slides allowed) or music gets
                         // the play caption; anything else is treated as a photo.
-                        if (SdkBrowsingCommands.AllItemsFitForVideoPlayback(selectionProvider, allowSlide: true)
+                        if (SdkBrowsingCommands.AllItemsFitForVideoPlayback(selectionProvider, true)
                             || SdkBrowsingCommands.AllItemsFitForMusicPlayback(selectionProvider))
                         {
                             value = Strings.IDS_PLAY;

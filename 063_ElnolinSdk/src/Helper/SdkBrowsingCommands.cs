@@ -22,6 +22,7 @@ namespace Elnolin.Sdk.Helper
     using global::Ellemex.Framework.SmmContracts.PreviewTasks;
     using global::Ellemex.FileScannerLib;
     using global::Ellemex.Library;
+    using global::Ellemex.Library.Extensions;
     using global::Ellemex.License;
     using global::Ellemex.MediaLibrary;
     using global::Ellemex.MediaLibrary.QueryEngines;

@@ -82,16 +82,16 @@ namespace Elnolin.Sdk.Helper
         public static EllemexApplicationId CurrentAppId { get; set; }
 
         /// <summary>
-        /// The release year of the running application (e.g. "2019" for MediaHome 2019); empty when
-        /// its id names none.
+        /// The release year of the running application (e.g. 2019 for MediaHome 2019); 0 when its id
+        /// names none.
         /// </summary>
-        public static string GetCurrentGeneration
+        public static int GetCurrentGeneration
         {
             get
             {
                 var name = CurrentAppId.ToString();
                 var digits = new string(name.Reverse().SkipWhile(c => !char.IsDigit(c)).TakeWhile(char.IsDigit).Reverse().ToArray());
-                return digits.Length == 4 ? digits : string.Empty;
+                return digits.Length == 4 ? int.Parse(digits, System.Globalization.CultureInfo.InvariantCulture) : 0;
             }
         }
 

@@ -128,6 +128,39 @@ namespace Elnolin.Sdk.Panels
             InvalidateMeasure();
         }
 
+        /// <summary>
+        /// The group of the owner's grouped items that holds the item of the list index. Groups with
+        /// fewer than <paramref name="minItemsInGroup"/> items are passed over.
+        /// </summary>
+        protected ItemGroupInfo GetItemGroupInfo(int itemIndex, int minItemsInGroup)
+        {
+            var owner = ItemsOwner;
+            if (owner == null || owner.Items.Groups == null || itemIndex < 0)
+            {
+                return new ItemGroupInfo(-1, -1, 0, -1);
+            }
+
+            int first = 0;
+            for (int i = 0; i < owner.Items.Groups.Count; i++)
+            {
+                var group = owner.Items.Groups[i] as System.Windows.Data.CollectionViewGroup;
+                int count = group == null ? 0 : group.ItemCount;
+                if (count < minItemsInGroup)
+                {
+                    continue;
+                }
+
+                if (itemIndex < first + count)
+                {
+                    return new ItemGroupInfo(i, itemIndex - first, count, first);
+                }
+
+                first += count;
+            }
+
+            return new ItemGroupInfo(-1, -1, 0, -1);
+        }
+
         protected void InsertNewContainer(int childIndex, UIElement container)
         {
             if (childIndex >= InternalChildren.Count)

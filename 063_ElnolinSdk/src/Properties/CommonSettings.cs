@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
@@ -26,6 +27,9 @@ namespace Elnolin.Sdk.Properties
         private bool isGetMovieInformation = true;
         private string appFolderFiltering = string.Empty;
         private bool isAutoWatchFolder = true;
+        private int scanOneDriveOfflineFile;
+        private List<string> oneDriveOnlineScanTaskUnfinishedFolders = new List<string>();
+        private string oneDriveRefreshToken = string.Empty;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -88,6 +92,30 @@ namespace Elnolin.Sdk.Properties
         {
             get { return isAutoWatchFolder; }
             set { Set(ref isAutoWatchFolder, value, nameof(IsAutoWatchFolder)); }
+        }
+
+        /// <summary>
+        /// Whether the online-only files of OneDrive folders are scanned: 0 not asked yet, 1 yes, -1 no.
+        /// </summary>
+        public int ScanOneDriveOfflineFile
+        {
+            get { return scanOneDriveOfflineFile; }
+            set { Set(ref scanOneDriveOfflineFile, value, nameof(ScanOneDriveOfflineFile)); }
+        }
+
+        /// <summary>
+        /// The OneDrive folders whose online scan has not finished yet.
+        /// </summary>
+        public List<string> OneDriveOnlineScanTaskUnfinishedFolders
+        {
+            get { return oneDriveOnlineScanTaskUnfinishedFolders; }
+            set { Set(ref oneDriveOnlineScanTaskUnfinishedFolders, value ?? new List<string>(), nameof(OneDriveOnlineScanTaskUnfinishedFolders)); }
+        }
+
+        public string OneDriveRefreshToken
+        {
+            get { return oneDriveRefreshToken; }
+            set { Set(ref oneDriveRefreshToken, value, nameof(OneDriveRefreshToken)); }
         }
 
         public void Save()

@@ -126,5 +126,13 @@ namespace Elnolin.Sdk.Properties
             get { return (int)this["ExternalPlaylistChunkSize"]; }
             set { this["ExternalPlaylistChunkSize"] = value; }
         }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string BIUPermanentToken
+        {
+            get { return (string)this["BIUPermanentToken"]; }
+            set { this["BIUPermanentToken"] = value; }
+        }
     }
 }

@@ -999,5 +999,55 @@ namespace Elnolin.Sdk.Resources
         /// Gets string out of resource IDS_ZERO_SONGS
         /// </summary>
         public static string IDS_ZERO_SONGS => StringLoader.LoadString(@"IDS_ZERO_SONGS");
+
+        /// <summary>
+        /// Gets string out of resource IDS_ELLEMEX_RECODE_NOT_OPENED
+        /// </summary>
+        public static string IDS_ELLEMEX_RECODE_NOT_OPENED => StringLoader.LoadString(@"IDS_ELLEMEX_RECODE_NOT_OPENED");
+
+        /// <summary>
+        /// Gets string out of resource IDS_IOERROR_READ_FILEDAMAGED
+        /// </summary>
+        public static string IDS_IOERROR_READ_FILEDAMAGED => StringLoader.LoadString(@"IDS_IOERROR_READ_FILEDAMAGED");
+
+        /// <summary>
+        /// Gets string out of resource IDS_SHOW_ALL_FILES
+        /// </summary>
+        public static string IDS_SHOW_ALL_FILES => StringLoader.LoadString(@"IDS_SHOW_ALL_FILES");
+
+        /// <summary>
+        /// Gets string out of resource IDS_CPRM_NOT_SUPPORTED
+        /// </summary>
+        public static string IDS_CPRM_NOT_SUPPORTED => StringLoader.LoadString(@"IDS_CPRM_NOT_SUPPORTED");
+
+        /// <summary>
+        /// Gets string out of resource IDS_MY_PHOTOS
+        /// </summary>
+        public static string IDS_MY_PHOTOS => StringLoader.LoadString(@"IDS_MY_PHOTOS");
+
+        /// <summary>
+        /// Gets string out of resource IDS_PHOTOS
+        /// </summary>
+        public static string IDS_PHOTOS => StringLoader.LoadString(@"IDS_PHOTOS");
+
+        /// <summary>
+        /// Gets string out of resource IDS_MY_VIDEOS
+        /// </summary>
+        public static string IDS_MY_VIDEOS => StringLoader.LoadString(@"IDS_MY_VIDEOS");
+
+        /// <summary>
+        /// Gets string out of resource IDS_VIDEOS
+        /// </summary>
+        public static string IDS_VIDEOS => StringLoader.LoadString(@"IDS_VIDEOS");
+
+        /// <summary>
+        /// Gets string out of resource IDS_USER_DATA
+        /// </summary>
+        public static string IDS_USER_DATA => StringLoader.LoadString(@"IDS_USER_DATA");
+
+        /// <summary>
+        /// Gets string out of resource IDS_PROGRESSINFO_IMPORT
+        /// </summary>
+        public static string IDS_PROGRESSINFO_IMPORT => StringLoader.LoadString(@"IDS_PROGRESSINFO_IMPORT");
     }
 }

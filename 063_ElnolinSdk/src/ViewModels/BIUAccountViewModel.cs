@@ -339,7 +339,7 @@ namespace Elnolin.Sdk.ViewModels
                             {
                                 if (this.BIUShareEmail.Content.Equals(CallManager.Instance.Username, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    UXMessageBox.Show(null, string.Format(CultureInfo.CurrentCulture, Strings.IDS_SEND_IT_ALREADY_LOGIN, this.BIUShareEmail.Content), MessageBoxButton.OK);
+                                    UXMessageBox.Show((NeverShowAgain)null, string.Format(CultureInfo.CurrentCulture, Strings.IDS_SEND_IT_ALREADY_LOGIN, this.BIUShareEmail.Content), MessageBoxButton.OK);
                                 }
                                 else
                                 {

@@ -93,7 +93,7 @@ namespace Elnolin.Sdk.ViewModels
                 }
                 else if (IsConnected)
                 {
-                    return ShellHelper.GetLocalizedDisplayFolderName(folderPath);
+                    return ShellHelper.GetLocalizedFolderName(folderPath);
                 }
                 else
                 {

@@ -1,6 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using Ellemex.Framework.SmmBasics;
+using Ellemex.Framework.SmmContracts;
+using Ellemex.Framework.SmmContracts.MediaLibrary;
+using Ellemex.MediaLibrary;
 
 namespace Elnolin.Sdk.ViewModels
 {
@@ -79,6 +84,106 @@ namespace Elnolin.Sdk.ViewModels
             {
                 itemsInfo.Add(new KeyValuePair<string, string>(label, value));
             }
+        }
+
+        /// <summary>
+        /// The stream types of the metadata (the StreamType value of a stream).
+        /// </summary>
+        protected const string StreamTypeImage = "IMAGE";
+        protected const string StreamTypeVideo = "VIDEO";
+        protected const string StreamTypeAudio = "AUDIO";
+
+        private static readonly IPropertyKey StreamTypeKey = PropertyKeyFactory.Create(PredefinedPropertyKey.StreamType);
+
+        /// <summary>
+        /// Reads the keys of the item from the metadata provider: the general metadata, or with a
+        /// stream type, the first stream of that type. Null when there is no such metadata.
+        /// </summary>
+        protected static IPropertyContainer GetProperties(IMediaItem item, IPropertyKey[] keys, string streamType = null)
+        {
+            if (item == null || item.Uri == null || keys == null)
+            {
+                return null;
+            }
+
+            var provider = SmmComponents.GlobalMetadataProvider;
+            if (provider == null)
+            {
+                return null;
+            }
+
+            var keySet = string.IsNullOrEmpty(streamType) ? keys : keys.Concat(new[] { StreamTypeKey }).ToArray();
+            IObjectMetadata metadata;
+            try
+            {
+                metadata = provider.GetMetadata(new MediaPath(item.Uri), keySet, item.FileModificationTime);
+            }
+            catch (SmmException)
+            {
+                return null;
+            }
+
+            if (metadata == null)
+            {
+                return null;
+            }
+
+            if (string.IsNullOrEmpty(streamType))
+            {
+                return metadata.GeneralMetadata;
+            }
+
+            for (int index = 0; index < metadata.StreamCount; index++)
+            {
+                var stream = metadata.GetStreamMetadata(index);
+                var type = stream == null ? null : stream.TryGetObject(StreamTypeKey) as string;
+                if (string.Equals(type, streamType, StringComparison.OrdinalIgnoreCase))
+                {
+                    return stream;
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// One value per key, in the order of the keys: the value that all items share, or null
+        /// where an item lacks it or the items differ.
+        /// </summary>
+        protected static IList<object> GetEqualProperties(IEnumerable<IMediaItem> items, string streamType, IPropertyKey[] keys)
+        {
+            var values = new object[keys.Length];
+            var isFirst = true;
+            foreach (var item in items)
+            {
+                var properties = GetProperties(item, keys, streamType);
+                for (int index = 0; index < keys.Length; index++)
+                {
+                    var value = properties == null ? null : properties.TryGetObject(keys[index]);
+                    if (isFirst)
+                    {
+                        values[index] = value;
+                    }
+                    else if (values[index] != null && !values[index].Equals(value))
+                    {
+                        values[index] = null;
+                    }
+                }
+
+                isFirst = false;
+            }
+
+            return values;
+        }
+
+        /// <summary>
+        /// The location of an item on a device as the host describes it (device, volume, path); null
+        /// where there is none, and the item's URI is shown. The SDK knows no devices: the hub's
+        /// inspectors override it.
+        /// </summary>
+        protected virtual string AddDeviceRelatedInfo(IMediaItem item)
+        {
+            return null;
         }
 
         protected void ReportItemInfoChanged(ItemInfoChangedEventArgs e)

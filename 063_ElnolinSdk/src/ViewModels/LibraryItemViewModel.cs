@@ -184,6 +184,14 @@ namespace Elnolin.Sdk.ViewModels
         public DateTime? LastPlayedTime { get; set; }
 
         /// <summary>
+        /// The library that holds the item (the local library).
+        /// </summary>
+        protected LibraryAdapter LibraryAdapter
+        {
+            get { return MediaLibraries.LocalLibrary; }
+        }
+
+        /// <summary>
         /// The library's file entity of the item, read on the library thread. Where the library
         /// holds no file of this key, InvalidOperationException is thrown.
         /// </summary>
@@ -194,7 +202,7 @@ namespace Elnolin.Sdk.ViewModels
                 if (fileEntity == null)
                 {
                     long key = FileKey;
-                    fileEntity = MediaLibraries.LocalLibrary.Invoke(mediaLibrary => File.GetFile(mediaLibrary.Entities, key));
+                    fileEntity = LibraryAdapter.Invoke(mediaLibrary => File.GetFile(mediaLibrary.Entities, key));
                     if (fileEntity == null)
                     {
                         throw new InvalidOperationException("Need valid mapping");

@@ -19,6 +19,9 @@ namespace Elnolin.Sdk.ViewModels
         private bool isLoaded;
         private bool isCurrent;
         private string viewMode;
+        private bool isShowBalloonForImage;
+        private bool isExportImageBalloonTipVisible;
+        private Elnolin.Sdk.Helper.MediaItemDisplayMode mediaItemDisplayMode;
         private string contentViewMode;
         private MainViewModelBase contentViewModel;
         private bool isFolderBrowsing;
@@ -30,7 +33,74 @@ namespace Elnolin.Sdk.ViewModels
         /// <summary>
         /// The view mode under which the view model was last activated.
         /// </summary>
-        public string ViewMode => viewMode;
+        public string ViewMode
+        {
+            get { return viewMode; }
+            protected set { viewMode = value; }
+        }
+
+        /// <summary>
+        /// The text the view shows when a search finds nothing.
+        /// </summary>
+        public virtual string SearchEmptyText => string.Empty;
+
+        /// <summary>
+        /// Whether the view offers filtering its items by media kind.
+        /// </summary>
+        public virtual bool IsMediaFilterSupported => false;
+
+        /// <summary>
+        /// Whether the user closed the view's balloon (tip) window.
+        /// </summary>
+        public virtual bool IsBalloonWindowClosed { get; set; }
+
+        /// <summary>
+        /// Whether the view shows its balloon for images.
+        /// </summary>
+        public bool IsShowBalloonForImage
+        {
+            get { return isShowBalloonForImage; }
+            set
+            {
+                if (isShowBalloonForImage != value)
+                {
+                    isShowBalloonForImage = value;
+                    ReportPropertyChanged(nameof(IsShowBalloonForImage));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the balloon tip about exporting images is shown.
+        /// </summary>
+        public bool IsExportImageBalloonTipVisible
+        {
+            get { return isExportImageBalloonTipVisible; }
+            set
+            {
+                if (isExportImageBalloonTipVisible != value)
+                {
+                    isExportImageBalloonTipVisible = value;
+                    ReportPropertyChanged(nameof(IsExportImageBalloonTipVisible));
+                }
+            }
+        }
+
+        /// <summary>
+        /// How the view shows its items.
+        /// </summary>
+        public virtual Elnolin.Sdk.Helper.MediaItemDisplayMode MediaItemDisplayMode
+        {
+            get { return mediaItemDisplayMode; }
+            set
+            {
+                if (mediaItemDisplayMode != value)
+                {
+                    mediaItemDisplayMode = value;
+                    ReportPropertyChanged(nameof(MediaItemDisplayMode));
+                }
+            }
+        }
 
         public bool IsCurrent
         {
@@ -172,6 +242,12 @@ namespace Elnolin.Sdk.ViewModels
         }
 
         /// <summary>
+        /// The selected items by the folder name they go to when they are copied out (e.g.
+        /// "Photos", a person's name).
+        /// </summary>
+        public Dictionary<string, IList<IUIMediaItem>> SelectedFolderNameToFiles { get; set; }
+
+        /// <summary>
         /// What the view is showing inside its mode (an album, a folder, a person...).
         /// </summary>
         public object ItemContext
@@ -181,9 +257,10 @@ namespace Elnolin.Sdk.ViewModels
             {
                 if (!Equals(itemContext, value))
                 {
+                    var oldValue = itemContext;
                     itemContext = value;
                     ReportPropertyChanged(nameof(ItemContext));
-                    OnItemContextChanged();
+                    OnItemContextChanged(oldValue, value);
                 }
             }
         }
@@ -313,7 +390,7 @@ namespace Elnolin.Sdk.ViewModels
         {
         }
 
-        protected virtual void OnItemContextChanged()
+        protected virtual void OnItemContextChanged(object oldValue, object newValue)
         {
         }
 

@@ -206,7 +206,7 @@ namespace Elnolin.Sdk.ViewModels
                   // Suffixes pile up rather than replace each other: "cover" becomes "cover_1",
                   // then "cover_1_2". LocalPosterFolder is joined without a separator, so it must
                   // end with one.
-                  while (File.Exists(this.MovieItem.LocalPosterFolder + fileName + extension))
+                  while (System.IO.File.Exists(this.MovieItem.LocalPosterFolder + fileName + extension))
                   {
                     fileName = fileName + "_" + count.ToString(System.Globalization.CultureInfo.CurrentCulture);
                     count++;

@@ -39,6 +39,11 @@ namespace Elnolin.Sdk.ViewModels
     public string Name { get; set; }
     public int Count { get { return episodes.Count; } }
 
+    /// <summary>
+    /// The library key of the season (its TVShowSeason row).
+    /// </summary>
+    public long PKSeason { get { return (Metadata.Item as Ellemex.Framework.MediaLibrary.TVShowSeason).PKTVShowSeason; } }
+
     #endregion
 
 

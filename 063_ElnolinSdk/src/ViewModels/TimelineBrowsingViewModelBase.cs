@@ -409,7 +409,7 @@ namespace Elnolin.Sdk.ViewModels
                 // FileTag2.GetAllPrimaryKeyFromBinary can decode, so matching rows must be
                 // materialized before the keys are expanded. Rows with a null KeyList or a
                 // KeyNumber of zero are skipped.
-                return entities.FileTag2.Where(tf => tf.KeyType == (int)KeyType.TagKey && tagKeys.Contains(tf.PrimaryKey))
+                return entities.FileTag2.Where(tf => tf.KeyType == (int)FileTagType.Tag && tagKeys.Contains(tf.PrimaryKey))
                                         .ToList()
                                         .Where(tf => tf.KeyList != null && tf.KeyNumber > 0)
                                         .SelectMany(tf => FileTag2.GetAllPrimaryKeyFromBinary(tf.KeyList, tf.KeyNumber))
@@ -1050,7 +1050,7 @@ namespace Elnolin.Sdk.ViewModels
 
         public virtual int CanDrop(DragEventArgs e, int insertionIndex)
         {
-            return (int)DragResultFeedback.None;
+            return (int)DragDropEffects.None;
         }
 
         public virtual void Drop(DragEventArgs e, int insertionIndex, object targetItem)

@@ -37,6 +37,14 @@ namespace Elnolin.Sdk.ViewModels
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
+        /// The program's main view model, as the composition container exports it.
+        /// </summary>
+        protected IMainViewModel MainView
+        {
+            get { return CompositionHelper.Default.Container.GetExportedValue<IMainViewModel>(); }
+        }
+
+        /// <summary>
         /// Reports each named property, and every property that depends on it, as changed.
         /// </summary>
         public void ReportPropertyChanged(params string[] propertyNames)

@@ -15,6 +15,14 @@ namespace Ellemex.Library.Extensions
         }
 
         /// <summary>
+        /// The item itself when it is a T, else its nearest ancestor of type T, or null.
+        /// </summary>
+        public static T TryFindSelfOrAncestor<T>(this DependencyObject item) where T : DependencyObject
+        {
+            return item as T ?? item.TryFindAncestor<T>();
+        }
+
+        /// <summary>
         /// The nearest ancestor of type T that matches, or null.
         /// </summary>
         public static T TryFindAncestor<T>(this DependencyObject item, Predicate<T> match) where T : DependencyObject

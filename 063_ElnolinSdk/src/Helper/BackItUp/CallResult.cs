@@ -11,6 +11,7 @@ namespace Elnolin.Sdk.Helper.BackItUp
         /// Unknown = 0 is the default before any response is seen.
         /// </summary>
         Unknown = 0,
+        Continue = 100,
         Ok = 200,
         Created = 201,
         BadRequest = 400,

@@ -98,20 +98,6 @@ namespace Elnolin.Sdk.Helper.BackItUp
             }
         }
 
-        /// <summary>
-        /// Cancels the queued and running downloads.
-        /// </summary>
-        public void Cancel()
-        {
-            Dispatcher.BeginInvoke(new Action(() =>
-            {
-                foreach (var call in Queue.Union(ExecutingCalls))
-                {
-                    call.IsCanceled = true;
-                }
-            }));
-        }
-
         private static MediaKind GetMediaKind(File file)
         {
             var mimeType = file.MimeType ?? string.Empty;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Threading;
 
 namespace Elnolin.Sdk.Helper.BackItUp
@@ -64,6 +65,20 @@ namespace Elnolin.Sdk.Helper.BackItUp
                     handler(this, EventArgs.Empty);
                 }
             }
+        }
+
+        /// <summary>
+        /// Cancels the queued and running transfers.
+        /// </summary>
+        public void Cancel()
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                foreach (var call in Queue.Union(ExecutingCalls))
+                {
+                    call.IsCanceled = true;
+                }
+            }));
         }
 
         protected void OnProgressChanged(ProgressChangedEventArgs e)

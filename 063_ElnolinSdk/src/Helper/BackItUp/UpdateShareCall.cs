@@ -51,8 +51,8 @@ namespace Elnolin.Sdk.Helper.BackItUp
 						{ "shareid", shareId }
 					};
 				// Empty or null lists are left out of the body rather than sent empty.
-				if (!CollectionExtensions.IsNullOrEmpty(filesToAdd)) item["to_add"] = filesToAdd;
-				if (!CollectionExtensions.IsNullOrEmpty(filesToDelete)) item["to_delete"] = filesToDelete;
+				if (!Ellemex.Library.Extensions.CollectionExtensions.IsNullOrEmpty(filesToAdd)) item["to_add"] = filesToAdd;
+				if (!Ellemex.Library.Extensions.CollectionExtensions.IsNullOrEmpty(filesToDelete)) item["to_delete"] = filesToDelete;
 
 				SerializeJSObject(item, writer);
 			}
@@ -70,7 +70,7 @@ namespace Elnolin.Sdk.Helper.BackItUp
 
 					DeserializeJSObject(jsObject, reader);
 
-					if (CollectionExtensions.IsNullOrEmpty(jsObject))
+					if (Ellemex.Library.Extensions.CollectionExtensions.IsNullOrEmpty(jsObject))
 						continue;
 
 					if (jsObject.ContainsKey("details"))

@@ -12,6 +12,7 @@ namespace Elnolin.Sdk.Helper.MediaLibraryBrowsing
         // !!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!
 
         None = 0,
+        Default = None,
         /// <summary>
         /// Each value here is paired with a level-three action, so a new member also needs an entry
         /// in the index.

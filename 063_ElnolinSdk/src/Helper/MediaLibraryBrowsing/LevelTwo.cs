@@ -21,6 +21,7 @@ namespace Elnolin.Sdk.Helper.MediaLibraryBrowsing
         CreateNew = 3,
         AddTo = 4,
         MetadataManager = 5,
+        MetaData = MetadataManager,
         FileManager = 6,
         HandoverTo = 7,
         PhotoEdit = 8,
