@@ -751,6 +751,26 @@ namespace Ellemex.Framework.MediaLibrary
         }
         private bool? _IsHidden;
 
+        /// <summary>
+        /// The marked (favourite) flag of the file.
+        /// </summary>
+        [EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [DataMemberAttribute()]
+        public bool? IsFavorite
+        {
+            get
+            {
+                return _IsFavorite;
+            }
+            set
+            {
+                this.ReportPropertyChanging("IsFavorite");
+                _IsFavorite = StructuralObject.SetValidValue(value, "IsFavorite");
+                this.ReportPropertyChanged("IsFavorite");
+            }
+        }
+        private bool? _IsFavorite;
+
         [EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [DataMemberAttribute()]
         public long IsEdited

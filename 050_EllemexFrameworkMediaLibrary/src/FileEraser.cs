@@ -93,6 +93,36 @@ namespace Ellemex.Framework.MediaLibrary
             return result;
         }
 
+        /// <summary>
+        /// Erases the files last marked deleted (FileStates.IsFileDeleted) on the drive named
+        /// driveName (every drive when it is empty): after skipping skipCount of them, at most
+        /// maxCount (0: all), in key order. With byFolder each folder gets its own task. Returns
+        /// the task ids, none when no file is marked.
+        /// </summary>
+        [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "0")]
+        public IList<int> EraseLastDeleted(MediaLibrary mediaLibrary, int skipCount, int maxCount, string driveName, bool byFolder)
+        {
+            var query = mediaLibrary.Entities.File.Where(file => (file.StateInternal & (int)FileStates.IsFileDeleted) != 0);
+            if (!string.IsNullOrEmpty(driveName))
+            {
+                var entities = mediaLibrary.Entities;
+                query = from file in query
+                        join folder in entities.Folder on file.FKFolder equals folder.PKFolder
+                        join drive in entities.Drive on folder.FKDrive equals drive.PKDrive
+                        where drive.DriveName == driveName
+                        select file;
+            }
+            query = query.OrderBy(file => file.PKFile).Skip(Math.Max(skipCount, 0));
+            if (maxCount > 0)
+            {
+                query = query.Take(maxCount);
+            }
+
+            var files = query.ToList();
+            var groups = byFolder ? files.GroupBy(file => file.FKFolder).Select(group => group.ToList()) : new[] { files };
+            return groups.Where(group => group.Any()).Select(group => DeleteFiles(group)).ToList();
+        }
+
         internal int Erase(Folder folder, bool isMarkInDatabase)
         {
             int taskId = Interlocked.Increment(ref startId);

@@ -378,6 +378,14 @@ namespace Ellemex.Framework.MediaLibrary
             entities.Save(performUnconditionally, startWriteBack);
         }
 
+        /// <summary>
+        /// Saves the pending changes and reports them.
+        /// </summary>
+        public void Save()
+        {
+            Save(true);
+        }
+
         public void SaveNotReport()
         {
             Save(false);

@@ -111,6 +111,7 @@ CREATE TABLE "File" (
   "StateInternal" INTEGER DEFAULT 0,
   "ThumbnailStateInternal" INTEGER NOT NULL DEFAULT 0,
   "IsHidden" BIT DEFAULT 0,
+  "IsFavorite" BIT DEFAULT 0,
   "IsEdited" INTEGER NOT NULL DEFAULT 0,
   "PostProcessingRotation" INTEGER NOT NULL DEFAULT 0,
   "HashValueAtImport" TEXT,
