@@ -516,11 +516,12 @@ namespace Ellemex.License
         kEllemexLimitation_ForSystemSettingInspectorOnly = 689,
         license_limitation_turn_on_UPnP = 690,
         EXPORTINTEROP = 691,
+        DlnaModule = 692,
         #endregion
 
         /// <summary>
         /// Sentinel one past the last real id; keep it last and bump it when an id is added.
         /// </summary>
-        LicenseLim_Max = 692
+        LicenseLim_Max = 693
     }
 }
