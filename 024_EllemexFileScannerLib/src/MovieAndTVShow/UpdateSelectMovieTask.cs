@@ -62,7 +62,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
         private string CoverImageSaveFolderPathBase = DefaultSettings.BaseDirectoryForAppData + @"\movies" + @"\";
         private CancellationTokenSource cancelTokenSource = new CancellationTokenSource();
 
-        public UpdateSelectMovieTask(IDictionary<string, string> idsMap)
+        public UpdateSelectMovieTask(IDictionary<string, string> idsMap = null)
             : base(TaskPriority.Low)
         {
             // The TMDb id remap changes the entities in this sequence, so it has to be enumerated

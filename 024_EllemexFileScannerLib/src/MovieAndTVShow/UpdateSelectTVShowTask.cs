@@ -97,7 +97,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
         /// Initializes a new instance of the <see cref="UpdateSelectTVShowTask"/> class.
         /// </summary>
         /// <param name="idsMap">Map of the movies which using old TMDB id and should be updated with a new id</param>
-        public UpdateSelectTVShowTask(IDictionary<string, string> idsMap)
+        public UpdateSelectTVShowTask(IDictionary<string, string> idsMap = null)
             : base(Ellemex.Framework.SmmBasics.TaskPriority.Move2KOrMovie)
         {
             this.mediaItems = MovieAndTVShowDatabaseHelper.GetTVShowFromDatabaseNeedUpdate();

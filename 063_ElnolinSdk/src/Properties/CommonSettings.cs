@@ -5,6 +5,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Xml.Serialization;
 
+using Ellemex.FileScannerLib;
+
 namespace Elnolin.Sdk.Properties
 {
     /// <summary>
@@ -30,6 +32,9 @@ namespace Elnolin.Sdk.Properties
         private int scanOneDriveOfflineFile;
         private List<string> oneDriveOnlineScanTaskUnfinishedFolders = new List<string>();
         private string oneDriveRefreshToken = string.Empty;
+        private int libraryChunkSize = 64;
+        private bool isMulticoreSupport = true;
+        private PlaceMatchParameter placeMatchParameter = new PlaceMatchParameter();
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -116,6 +121,30 @@ namespace Elnolin.Sdk.Properties
         {
             get { return oneDriveRefreshToken; }
             set { Set(ref oneDriveRefreshToken, value, nameof(OneDriveRefreshToken)); }
+        }
+
+        /// <summary>
+        /// How many library items a thumbnail extraction task takes at a time.
+        /// </summary>
+        public int LibraryChunkSize
+        {
+            get { return libraryChunkSize; }
+            set { Set(ref libraryChunkSize, value, nameof(LibraryChunkSize)); }
+        }
+
+        public bool IsMulticoreSupport
+        {
+            get { return isMulticoreSupport; }
+            set { Set(ref isMulticoreSupport, value, nameof(IsMulticoreSupport)); }
+        }
+
+        /// <summary>
+        /// How close positions must be for the place analysis to count them as one place.
+        /// </summary>
+        public PlaceMatchParameter PlaceMatchParameter
+        {
+            get { return placeMatchParameter; }
+            set { Set(ref placeMatchParameter, value ?? new PlaceMatchParameter(), nameof(PlaceMatchParameter)); }
         }
 
         public void Save()
