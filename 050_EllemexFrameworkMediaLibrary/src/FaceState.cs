@@ -79,6 +79,12 @@ namespace Ellemex.Framework.MediaLibrary
         Face_Any = Unnamed,
         NoMatch = Ignored,
         NoFace = Undefined,
+        // The names the face scanner uses: a new face row (state 0) waits for recognition.
+        None = Undefined,
+        Pending = Undefined,
+        PendingRecognition = Undefined,
+        PendingFaceCreation = Undefined,
+        PendingUpgradeToFaceCreation = Undefined,
         Removed = Deleted
     }
 }

@@ -902,6 +902,12 @@ namespace Ellemex.Framework.MediaLibrary
             set { ThumbnailStateInternal = (int)value; }
         }
 
+        public bool IsFaceDetected
+        {
+            get { return HasState(FileStates.FaceDetected); }
+            set { SetState(FileStates.FaceDetected, value); }
+        }
+
         public bool IsMetadataNeededWriteBack
         {
             get { return HasState(FileStates.MetadataNeedWriteBack); }

@@ -105,8 +105,8 @@ namespace Elnolin.Plugin.FaceScannerLib
                 mediaLibrary => 
                 {
                     var originalPhoto = e.BasePhoto.PhotoEntity;
-                    photoWidth = originalPhoto.Width.GetValueOrDefault();
-                    photoHeight = originalPhoto.Height.GetValueOrDefault();
+                    photoWidth = originalPhoto.Width;
+                    photoHeight = originalPhoto.Height;
                     // Only automatic faces of this photo in one of the four pending states are
                     // candidates for matching; manual faces are loaded separately below.
                     existFaces = mediaLibrary.Entities.Face2

@@ -449,7 +449,7 @@ namespace Elnolin.Plugin.FaceScannerLib
                     var modificationTime = photo.ModificationTime;
                     // A photo with no path, a missing file or no modification time is reported as
                     // canceled with no faces and is not sent to the detector.
-                    if (!string.IsNullOrEmpty(photoPath) && File.Exists(photoPath) && modificationTime != DateTime.MinValue)
+                    if (!string.IsNullOrEmpty(photoPath) && System.IO.File.Exists(photoPath) && modificationTime != DateTime.MinValue)
                     {
                         try
                         {

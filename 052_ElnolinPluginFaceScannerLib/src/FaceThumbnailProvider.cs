@@ -141,7 +141,7 @@ namespace Elnolin.Plugin.FaceScannerLib
         /// not touched. If the thumbnail fails, the template stays updated. Null streams and
         /// missing catalogs count as success. The change flag is raised only when nothing failed.
         /// </summary>
-        public bool AddFaceStream(string faceName, Stream faceThumbnailStream, Stream faceFirStream)
+        public bool AddFaceStream(string faceName, Stream faceThumbnailStream, Stream faceFirStream = null)
         {
             if (faceFirStream != null)
             {

@@ -173,7 +173,7 @@ namespace Elnolin.Plugin.FaceScannerLib
             {
                 try
                 {
-                    File.Delete(file);
+                    System.IO.File.Delete(file);
                 }
                 catch (Exception exception)
                 {

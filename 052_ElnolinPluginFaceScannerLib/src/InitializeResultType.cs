@@ -8,5 +8,6 @@ namespace Elnolin.Plugin.FaceScannerLib
         Undefined = 0,
         Success = 1,
         Error = 2,
+        Failure = Error,
     }
 }

@@ -17,6 +17,14 @@ namespace Ellemex.Framework.SmmBasics
         }
 
         /// <summary>
+        /// Asks whether the work is to stop (the callback handed to the constructor).
+        /// </summary>
+        protected Func<bool> StopCallback
+        {
+            get { return stopCallback; }
+        }
+
+        /// <summary>
         /// True once the worker ended.
         /// </summary>
         public bool IsCompleted { get; private set; }

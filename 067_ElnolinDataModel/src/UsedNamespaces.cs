@@ -1,0 +1,2 @@
+// Namespaces the sources import that hold none of the types they use.
+namespace Medialib { }
