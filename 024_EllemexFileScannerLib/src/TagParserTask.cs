@@ -16,5 +16,7 @@ namespace Ellemex.FileScannerLib {
         TagUpgrade,
 
         UserTagParser,
+        UpgradeMetadataTags,
+        NewTagParserTask,
     }
 }
