@@ -145,6 +145,7 @@ namespace Elnolin
                 UICulture = culture.Name;
 
                 MediaLibraries.SetLocalLibrary(() => MediaLibraryAdapter.Instance);
+                MediaLibraries.SetDeviceLibrary(() => Elnolin.DataModel.DeviceMediaLibraryAdapter.Instance);
                 AppDomain.CurrentDomain.UnhandledException += UnhandledExceptionHandler;
             }
             catch (Exception ex)
