@@ -88,7 +88,7 @@ namespace CognitecConnector
                         var jpeg = new MemoryStream();
                         face.Save(jpeg, ImageFormat.Jpeg);
                         jpeg.Position = 0;
-                        faceDetectedCallback.OnFaceDetected(faceNameCallback.GetFaceName(), new ManagedIStream(jpeg), MakeTemplate(face), box.X, box.Y, box.Width, box.Height);
+                        faceDetectedCallback.OnFaceDetected(faceNameCallback.GetFaceName(), new NMDataServicesLib.ManagedIStream(jpeg), MakeTemplate(face), box.X, box.Y, box.Width, box.Height);
                     }
                 }
             }

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices.ComTypes;
 
 namespace NMDataServicesLib
 {
-    internal sealed class ManagedIStream : IStream
+    public sealed class ManagedIStream : IStream
     {
         private readonly Stream stream;
 
