@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 
 namespace SelleVan.Common
 {
@@ -12,6 +13,14 @@ namespace SelleVan.Common
         {
             int result = CompareAscending(first, second);
             return direction == MediaSortDirection.Descending ? -result : result;
+        }
+
+        /// <summary>
+        /// The same order for a list's sort direction; no direction sorts ascending.
+        /// </summary>
+        public static int Compare(string first, string second, ListSortDirection? direction)
+        {
+            return Compare(first, second, direction == ListSortDirection.Descending ? MediaSortDirection.Descending : MediaSortDirection.Ascending);
         }
 
         private static int CompareAscending(string first, string second)

@@ -503,6 +503,23 @@ namespace Ellemex.Framework.MediaLibrary
         }
 
         /// <summary>
+        /// The drive entry of a device's drive name, added (and saved) when there is none. The drive
+        /// of a device that is no local path (a phone, camera or Wi-Fi device) can't be found on the
+        /// file system: with isConnected the caller marks it connected; otherwise the file system
+        /// tells, as for a local drive.
+        /// </summary>
+        public Drive ForceDrive(string driveName, bool isConnected)
+        {
+            var drive = ForceDrive(driveName, (IVolumeDescriptor)null);
+            if (isConnected && !drive.IsConnected)
+            {
+                drive.IsConnected = true;
+                Save(true);
+            }
+            return drive;
+        }
+
+        /// <summary>
         /// The folder entry of a drive's folder, added (and saved) when there is none.
         /// </summary>
         public Folder ForceFolder(Drive drive, string folderName)

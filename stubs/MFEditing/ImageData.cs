@@ -1,6 +1,4 @@
-// Stand-in for MFEditing.ImageData of the maker's editing engine (COM interop): a picture handed back by the engine (pData points at height rows of stride bytes).
-using System;
-
+// Stand-in for MFEditing.ImageData of the maker's editing engine (COM interop): a picture handed back by the engine (pData holds height rows of stride bytes).
 namespace MFEditing
 {
     public struct ImageData
@@ -8,6 +6,6 @@ namespace MFEditing
         public int width;
         public int height;
         public int stride;
-        public IntPtr pData;
+        public byte[] pData;
     }
 }

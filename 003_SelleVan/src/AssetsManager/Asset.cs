@@ -65,6 +65,11 @@ namespace SelleVan.AssetsManager
 
         public MediaTypes MediaType { get; protected set; }
 
+        /// <summary>
+        /// What the content of the asset's file sums to; null for assets without a file.
+        /// </summary>
+        public virtual string CheckSum { get; internal set; }
+
         public virtual bool IsFavorite
         {
             get { return _isFavorite; }

@@ -67,6 +67,14 @@ namespace SelleVan.AssetsManager
 
         public bool CanUse { get; set; }
 
+        /// <summary>
+        /// False for the effects blocked in portrait (9:16) projects.
+        /// </summary>
+        public bool CanShowInPortraitMode
+        {
+            get { return !EffectGuids.IsBlockedInPortraitMode(ID); }
+        }
+
         public string TopCategoryName { get; set; }
 
         public string CategoryName { get; set; }

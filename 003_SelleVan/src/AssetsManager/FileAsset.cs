@@ -81,7 +81,7 @@ namespace SelleVan.AssetsManager
         /// <summary>
         /// Size, date and content of the file: two files with the same checksum are the same media.
         /// </summary>
-        public string CheckSum
+        public override string CheckSum
         {
             get
             {

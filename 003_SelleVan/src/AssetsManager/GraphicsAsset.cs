@@ -48,8 +48,6 @@ namespace SelleVan.AssetsManager
 
         public string ThumbnailPath { get; set; }
 
-        public string CheckSum { get; set; }
-
         public int Width { get; set; }
 
         public int Height { get; set; }

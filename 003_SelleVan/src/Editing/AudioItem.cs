@@ -30,6 +30,7 @@ namespace SelleVan.Editing
         protected AudioItem(AudioItem item)
             : base(item)
         {
+            IsSeamless = item.IsSeamless;
             foreach (Marker marker in item._beatMarkerManager.ReadOnlyMarkers)
             {
                 _beatMarkerManager.Add(new Marker(marker.Position));
@@ -87,6 +88,11 @@ namespace SelleVan.Editing
                 }
             }
         }
+
+        /// <summary>
+        /// A seamless music clip is made to any length: its trims are bounded by no media.
+        /// </summary>
+        public bool IsSeamless { get; set; }
 
         public BeatMarkerManager BeatMarkerManager
         {

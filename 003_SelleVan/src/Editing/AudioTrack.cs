@@ -1,3 +1,4 @@
+using System;
 using SelleVan.Assets.Interface;
 using SelleVan.Utilities.UndoRedo;
 
@@ -9,6 +10,7 @@ namespace SelleVan.Editing
     public class AudioTrack : Track
     {
         private TrackAudioViewMode _viewMode;
+        private EffectItem _audioLevel;
 
         public AudioTrack(string name)
             : base(name)
@@ -29,6 +31,24 @@ namespace SelleVan.Editing
                     _viewMode = value;
                     NotifyPropertyChanged("ViewMode");
                 }
+            }
+        }
+
+        /// <summary>
+        /// The level of the whole track: an audio level effect as each clip has, made on first use.
+        /// </summary>
+        public EffectItem AudioLevel
+        {
+            get
+            {
+                if (_audioLevel == null)
+                {
+                    Guid guid = SourceItem.BasicEffectGuid(EffectType.AudioLevel);
+                    AssetId assetID = LibraryHelper.CreateEffectAsset(EffectType.AudioLevel.ToString(), AssetType.AudioEffect, guid);
+                    _audioLevel = new BasicEffectItem(assetID, guid, 0, Duration, FrameRate, EffectType.AudioLevel.ToString(), EffectType.AudioLevel);
+                    _audioLevel.Parent = this;
+                }
+                return _audioLevel;
             }
         }
 

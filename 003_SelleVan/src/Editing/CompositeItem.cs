@@ -56,6 +56,11 @@ namespace SelleVan.Editing
             get { return AssetType.VideoEffect; }
         }
 
+        /// <summary>
+        /// Whether the composite is the content of a scene (a placeholder dropped into it is final).
+        /// </summary>
+        public bool IsSceneContent { get; set; }
+
         public bool UseAlphaColorSpace
         {
             get { return _useAlphaColorSpace; }

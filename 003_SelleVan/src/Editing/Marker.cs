@@ -16,6 +16,11 @@ namespace SelleVan.Editing
         {
         }
 
+        public Marker(ClipMarkerType markerType, long position)
+            : this(position, markerType)
+        {
+        }
+
         public Marker(long position, ClipMarkerType markerType)
         {
             _position = position;

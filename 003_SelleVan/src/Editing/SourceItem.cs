@@ -193,6 +193,24 @@ namespace SelleVan.Editing
             get { return _basicEffects; }
         }
 
+        /// <summary>
+        /// Whether one of the clip's own effects is the pillar-box filler (its black bars removed).
+        /// </summary>
+        public bool IsExistPillarBoxEffect
+        {
+            get
+            {
+                foreach (EffectItem effect in _customEffects)
+                {
+                    if (effect.NeeGuid == AssetsManager.EffectGuids.PillarBoxFiller)
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+        }
+
         public ObservableCollection<EffectItem> CustomEffects
         {
             get { return _customEffects; }
@@ -329,7 +347,7 @@ namespace SelleVan.Editing
         /// <summary>
         /// A fixed id per basic effect kind, so the same kind is the same hidden asset everywhere.
         /// </summary>
-        private static Guid BasicEffectGuid(EffectType type)
+        internal static Guid BasicEffectGuid(EffectType type)
         {
             byte[] bytes = new byte[16];
             bytes[0] = 0xBA;

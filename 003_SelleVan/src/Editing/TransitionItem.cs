@@ -98,6 +98,11 @@ namespace SelleVan.Editing
         }
 
         /// <summary>
+        /// The transition's settings as the property panel shows them (null until a set is given).
+        /// </summary>
+        public PropertySet TransitionProperty { get; set; }
+
+        /// <summary>
         /// Whether the transition's properties are shown opened in the property panel.
         /// </summary>
         public bool IsPropertyExpanded

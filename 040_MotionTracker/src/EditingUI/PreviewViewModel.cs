@@ -2365,7 +2365,7 @@ namespace MotionTracker.EditingUI
             (Action) (delegate {
                 if (arg.AddedItems != null && arg.AddedItems.Count > 0)
                 {
-                    VisualItem vs = arg.AddedItems[0].GetVirtualItem;
+                    VisualItem vs = arg.AddedItems[0].GetVirtualItem as VisualItem;
 
                 }
             }));

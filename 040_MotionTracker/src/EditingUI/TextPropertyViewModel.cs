@@ -248,20 +248,20 @@ namespace MotionTracker.EditingUI
             // text effect must be selected.
             this.UndoHistory.Start("apply font template", EditingViewSolution.OnTimelineChanged);
             PropertyText.FontStyle = (FXFontStyle)template.FontStyle;
-            PropertyText.Alignment = template.Alignment;
+            PropertyText.Alignment = (SelleVan.Editing.TextAlignment)template.Alignment;
             PropertyText.FontFamily = template.FontName;
             // Each colour is the template's RGB plus an alpha of 0xFF scaled by opacity and
             // truncated to uint. For example, opacity 0.5 gives an alpha of about 0x7F800000,
             // added to the RGB. This only lands in the top byte when the template colour has no
             // alpha bits set.
             PropertyText.TextColor = (uint)template.Color + (uint)(0xFF000000 * template.Opacity);
-            PropertyText.BodyFillMode = template.FillMode;
+            PropertyText.BodyFillMode = (TLTextFillMode)template.FillMode;
             PropertyText.BodyGradientColor = (uint)template.GradientColor + (uint)(0xFF000000 * template.Opacity);
             PropertyText.BodyGradientAngle = template.GradientAngle;
 
-            PropertyText.ShadowFillMode = template.ShadowFillMode;
+            PropertyText.ShadowFillMode = (TLTextFillMode)template.ShadowFillMode;
             
-            PropertyText.OutlineFillMode = template.OutlineFillMode;
+            PropertyText.OutlineFillMode = (TLTextFillMode)template.OutlineFillMode;
             PropertyText.OutlineGradientAngle = template.OutlineGradientAngle;
             PropertyText.OutlineGradientColor = (uint)template.OutlineGradientColor + (uint)(0xFF000000 * template.OutlineOpacity);
             PropertyText.ShadowGradientColor = (uint)template.ShadowGradientColor + (uint)(0xFF000000 * template.ShadowOpacity);
@@ -554,7 +554,7 @@ namespace MotionTracker.EditingUI
             {
                 if (PropertyText != null)
                 {
-                    return PropertyText.Alignment;
+                    return (TextAlignment)PropertyText.Alignment;
                 }
                 return _alignment;
             }
@@ -565,7 +565,7 @@ namespace MotionTracker.EditingUI
                     if (_neTextEffect != null && !_isInitProperty)
                     {
                         this.UndoHistory.Start("Set font alignment", EditingViewSolution.OnTimelineChanged);
-                        PropertyText.Alignment = value;
+                        PropertyText.Alignment = (SelleVan.Editing.TextAlignment)value;
                         this.UndoHistory.Commit();
                     }
                     _alignment = value;
@@ -922,7 +922,7 @@ namespace MotionTracker.EditingUI
                 // rules but skips the effect write while loading.
                 SelectedFontSize = Convert.ToString(PropertyText.FontSize);
                 SelectedFontStyle = PropertyText.FontStyle;
-                Alignment = PropertyText.Alignment;
+                Alignment = (TextAlignment)PropertyText.Alignment;
                 UpdateFontStyleState();
                 _isInitProperty = false;
                 _notifyPreviewUI = true;

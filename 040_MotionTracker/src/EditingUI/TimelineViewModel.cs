@@ -1654,7 +1654,7 @@ namespace MotionTracker.EditingUI
 
                     MotionTrackStartTime = CurrentTime;
                     _model.StartMotionTracking(track, area, moderate, condition, shape);
-                    EditingViewSolution.EditViewModel.TrackerViewModel.CurrentTrackerShape = _model.SelectEffectTrack.DefaultShape;
+                    EditingViewSolution.EditViewModel.TrackerViewModel.CurrentTrackerShape = (TrackerShape)_model.SelectEffectTrack.DefaultShape;
                     EditingViewSolution.PreivewView.MainPlayback.Enable(false);
                     EditingViewSolution.PreivewView.Seek(CurrentTime, true); // invoke "TimelineCurrentTime" and "TimelineTrackArea" event for OSD ruler
 
@@ -4217,7 +4217,7 @@ namespace MotionTracker.EditingUI
                 else
                 {
                     EditingViewSolution.PreivewView.SetTrackArea(_model.SelectEffectTrack.DefaultRect);
-                    EditingViewSolution.EditViewModel.TrackerViewModel.CurrentTrackerShape = _model.SelectEffectTrack.DefaultShape;
+                    EditingViewSolution.EditViewModel.TrackerViewModel.CurrentTrackerShape = (TrackerShape)_model.SelectEffectTrack.DefaultShape;
                 }
             }
         }

@@ -543,7 +543,7 @@ namespace MotionTracker.EditingUI
                     {
                         // Selecting a track makes its default shape the tracker's current shape.
                         // Deselecting it clears the highlight.
-                        EditingViewSolution.EditViewModel.TrackerViewModel.CurrentTrackerShape = _model.DefaultShape;
+                        EditingViewSolution.EditViewModel.TrackerViewModel.CurrentTrackerShape = (TrackerShape)_model.DefaultShape;
                     }
                     else
                     {
@@ -1246,7 +1246,7 @@ namespace MotionTracker.EditingUI
         /// </summary>
         /// <param name="items"></param>
         /// <param name="startPoint"></param>
-        public virtual void InsertItems(List<VisualItem> items, double offset, TrackOperateMode mode, DragStatus status)
+        public virtual void InsertItems(List<VisualItem> items, double offset, TrackOperateMode mode, DragStatus status = DragStatus.None)
         {
             if (AllowAction)
             {
@@ -1385,7 +1385,7 @@ namespace MotionTracker.EditingUI
             //for move to new Track
             for (int i = 0; i < emptyTrackNumber; i++)
             {
-                Timeline.AddTrack();
+                Timeline.AddTrack(true, true);
             }
 
             List<VisualItem> moveVItems = null;
@@ -1440,7 +1440,7 @@ namespace MotionTracker.EditingUI
                     (newVideoTrack as VideoTrack).AudioTrack.Insert(item, TrackOperateMode.Insert);
                 }
             }
-            Timeline.AddTrack(newVideoTrack);
+            Timeline.AddTrack(newVideoTrack as VideoTrack);
         }
 
         //move item from a track

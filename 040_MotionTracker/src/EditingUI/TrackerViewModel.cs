@@ -997,7 +997,7 @@ namespace MotionTracker.EditingUI
                                 OptionTitle = MTResources.Strings.GetString("EditingUI.AreaOption");
                                 IsFixedArea = true;
 
-                                CurrentTrackerShape = track.DataModel.DefaultShape;
+                                CurrentTrackerShape = (TrackerShape)track.DataModel.DefaultShape;
                                 if (track.Children.Count > 0)
                                 {
                                     EffectItemViewModel effectItem = track.Children[0] as EffectItemViewModel;

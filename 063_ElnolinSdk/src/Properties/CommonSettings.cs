@@ -33,6 +33,7 @@ namespace Elnolin.Sdk.Properties
         private List<string> oneDriveOnlineScanTaskUnfinishedFolders = new List<string>();
         private string oneDriveRefreshToken = string.Empty;
         private int libraryChunkSize = 64;
+        private int deviceChunkSize = 64;
         private bool isMulticoreSupport = true;
         private PlaceMatchParameter placeMatchParameter = new PlaceMatchParameter();
 
@@ -130,6 +131,15 @@ namespace Elnolin.Sdk.Properties
         {
             get { return libraryChunkSize; }
             set { Set(ref libraryChunkSize, value, nameof(LibraryChunkSize)); }
+        }
+
+        /// <summary>
+        /// How many items of a device a thumbnail extraction task takes at a time.
+        /// </summary>
+        public int DeviceChunkSize
+        {
+            get { return deviceChunkSize; }
+            set { Set(ref deviceChunkSize, value, nameof(DeviceChunkSize)); }
         }
 
         public bool IsMulticoreSupport

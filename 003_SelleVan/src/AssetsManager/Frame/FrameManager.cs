@@ -15,6 +15,7 @@ namespace SelleVan.AssetsManager.Frame
         private readonly Queue<KeyValuePair<FrameGrabber, AssetFrame>> _requests = new Queue<KeyValuePair<FrameGrabber, AssetFrame>>();
         private readonly object _locker = new object();
         private bool _busy;
+        private bool _paused;
         private Thread _worker;
 
         private FrameManager()
@@ -49,18 +50,31 @@ namespace SelleVan.AssetsManager.Frame
         }
 
         /// <summary>
-        /// Drops the frames not taken yet and waits for the one being taken, so the player can be
-        /// closed while nothing reads from it.
+        /// Drops the frames not taken yet, waits for the one being taken and takes no other until
+        /// StartWorkThreadForClosingPlayer, so the player can be closed while nothing reads from it.
         /// </summary>
         public void PauseWorkThreadForClosingPlayer()
         {
             lock (_locker)
             {
+                _paused = true;
                 _requests.Clear();
                 while (_busy)
                 {
                     Monitor.Wait(_locker);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Lets the worker take frames again once the player is closed.
+        /// </summary>
+        public void StartWorkThreadForClosingPlayer()
+        {
+            lock (_locker)
+            {
+                _paused = false;
+                Monitor.PulseAll(_locker);
             }
         }
 
@@ -71,7 +85,7 @@ namespace SelleVan.AssetsManager.Frame
                 KeyValuePair<FrameGrabber, AssetFrame> request;
                 lock (_locker)
                 {
-                    while (_requests.Count == 0)
+                    while (_requests.Count == 0 || _paused)
                     {
                         Monitor.Wait(_locker);
                     }

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using DeviceConnectorLib;
+using Ellemex.DeviceMonitorLib;
+using Ellemex.Framework.SmmContracts.MediaLibrary;
+using Xunit;
+
+namespace Ellemex.DeviceManagerLibrary.Tests
+{
+    /// <summary>
+    /// The connected devices as DeviceManager keeps them from the device watcher's events, and what
+    /// the device items do on their volumes.
+    /// </summary>
+    public class DeviceManagerTests
+    {
+        /// <summary>
+        /// Hands a device event to DeviceWatcher as its device monitors do (they are created by
+        /// StartMonitor only for the connector's subscriptions, which need a device).
+        /// </summary>
+        private static void RaiseDeviceEvent(NMDevS_EVENT_TYPE state, string deviceUri, string volumeUri = null, string id = null, string name = null)
+        {
+            // The manager listens to the watcher from its creation, as the hub creates it first.
+            GC.KeepAlive(DeviceManager.Instance);
+            MethodInfo handler = typeof(DeviceWatcher).GetMethod("deviceMonitor_DeviceChanged", BindingFlags.NonPublic | BindingFlags.Instance);
+            var args = new DeviceChangedEventArgs
+            {
+                DeviceState = state,
+                DeviceUri = new Uri(deviceUri),
+                DeviceVolumeUri = new Uri(volumeUri ?? deviceUri),
+                DeviceId = id,
+                DeviceName = name,
+            };
+            handler.Invoke(DeviceWatcher.Instance, new object[] { null, args });
+        }
+
+        [Fact]
+        public void DeviceChanged_ArrivalIsKeptBeforeHandlersRun_AndRemovalDropsTheDevice()
+        {
+            var seen = new List<DeviceItem>();
+            EventHandler<DeviceChangedEventArgs> handler = (s, e) => seen.Add(DeviceManager.Instance.GetConnectedDevice(e.DeviceUri));
+            DeviceManager.Instance.DeviceChanged += handler;
+            try
+            {
+                RaiseDeviceEvent(NMDevS_EVENT_TYPE.NMDevS_ARRIVAL, "usb://k/", "usb://k/", "SN7", "Stick");
+                RaiseDeviceEvent(NMDevS_EVENT_TYPE.DevicePlugged, "http://127.0.0.1:8989/", null, "PHONE1", "Phone");
+
+                // The handler already finds the arrived device; an item on its volume leads to it.
+                var stick = Assert.IsType<MoveitDeviceItem>(seen[0]);
+                Assert.Equal("SN7", stick.DeviceId);
+                Assert.Equal("Stick", stick.Name);
+                Assert.Equal(DeviceType.MassStorage, stick.DeviceType);
+                Assert.True(stick.IsUSBDevice);
+                Assert.Same(stick, DeviceManager.Instance.GetConnectedDevice(new Uri("usb://k/DCIM/100/a.jpg")));
+                var phone = Assert.IsType<WifiDeviceItem>(seen[1]);
+                Assert.Equal(DeviceType.WifiDevice, phone.DeviceType);
+                Assert.Equal(new Uri("http://127.0.0.1:8989/"), Assert.Single(phone.Volumes).Uri);
+
+                RaiseDeviceEvent(NMDevS_EVENT_TYPE.NMDevS_REMOVAL, "usb://k/");
+
+                Assert.Null(seen[2]);
+                Assert.Null(DeviceManager.Instance.GetConnectedDevice(new Uri("usb://k/DCIM/100/a.jpg")));
+                Assert.Same(phone, DeviceManager.Instance.GetConnectedDevice(new Uri("http://127.0.0.1:8989/")));
+            }
+            finally
+            {
+                DeviceManager.Instance.DeviceChanged -= handler;
+                RaiseDeviceEvent(NMDevS_EVENT_TYPE.DeviceRemoved, "http://127.0.0.1:8989/");
+            }
+        }
+
+        [Fact]
+        public void DeviceUnmounted_KeepsTheDeviceUntilItsLastVolumeGoes()
+        {
+            RaiseDeviceEvent(NMDevS_EVENT_TYPE.DeviceMounted, "wpd://player/", "wpd://player/Internal/");
+            RaiseDeviceEvent(NMDevS_EVENT_TYPE.DeviceMounted, "wpd://player/", "wpd://player/Card/");
+            DeviceItem player = DeviceManager.Instance.GetConnectedDevice(new Uri("wpd://player/"));
+            Assert.Equal(2, player.VolumeCount);
+
+            RaiseDeviceEvent(NMDevS_EVENT_TYPE.DeviceUnmounted, "wpd://player/", "wpd://player/Card/");
+            Assert.Same(player, DeviceManager.Instance.GetConnectedDevice(new Uri("wpd://player/Internal/Music/a.mp3")));
+            Assert.Equal(new Uri("wpd://player/Internal/"), Assert.Single(player.Volumes).Uri);
+
+            RaiseDeviceEvent(NMDevS_EVENT_TYPE.DeviceUnmounted, "wpd://player/", "wpd://player/Internal/");
+            Assert.Null(DeviceManager.Instance.GetConnectedDevice(new Uri("wpd://player/")));
+        }
+
+        [Fact]
+        public void GetTargetPath_OnAMountedVolume_CreatesTheSettingsMediaFolderAndEscapesTheName()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "dmtest-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            var volumeUri = new Uri(root + Path.DirectorySeparatorChar);
+            try
+            {
+                RaiseDeviceEvent(NMDevS_EVENT_TYPE.DevicePlugged, "usb://m/", volumeUri.AbsoluteUri);
+                DeviceItem device = DeviceManager.Instance.GetConnectedDevice(new Uri("usb://m/"));
+
+                string target = device.GetTargetPath("My Song", ".mp3", volumeUri, MediaKind.Audio);
+
+                Assert.Equal(volumeUri.AbsoluteUri + "Ellemex MediaHome/Music/My%20Song.mp3", target);
+                Assert.True(Directory.Exists(Path.Combine(root, "Ellemex MediaHome", "Music")));
+                Assert.Null(device.GetTargetPath("My Song", ".mp3", volumeUri, MediaKind.Unknown));
+            }
+            finally
+            {
+                RaiseDeviceEvent(NMDevS_EVENT_TYPE.DeviceUnplugged, "usb://m/");
+                Directory.Delete(root, true);
+            }
+        }
+    }
+}
