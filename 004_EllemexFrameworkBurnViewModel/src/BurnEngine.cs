@@ -67,7 +67,7 @@ namespace Ellemex.Framework.Burn.ViewModel
         /// </summary>
         /// <param name="filterMode">filter to match CD recording, DVD recording, BD recording, or all devices</param>
         /// <param name="withImageRecorder">Also include drives in the collection view which are able to create Images</param>
-        public ICollectionView OpticalDevicesViewFactory(DevicesFilterMode filterMode, bool withImageRecorder)
+        public ICollectionView OpticalDevicesViewFactory(DevicesFilterMode filterMode, bool withImageRecorder = false)
         {
             return _devicesView.CreateView(filterMode, withImageRecorder);
         }

@@ -403,7 +403,7 @@ namespace MiniHub
 			var assemblies = new[]
 			{
 				System.Reflection.Assembly.GetExecutingAssembly(),
-				typeof(MiniHub.ViewModels.MediaInfoViewModel).Assembly,
+				typeof(MiniHub.ViewModels.MainViewModel).Assembly,
 				typeof(Elnolin.Sdk.Helper.PhotoVideoInfoInspector).Assembly
 			};
 			// Distinct stops the same assembly from getting two catalogs when two of these types

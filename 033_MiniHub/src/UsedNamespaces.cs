@@ -1,7 +1,6 @@
 // Namespaces that files of MediaBrowser name in a using line and draw no type from: declared here so that
 // the using lines resolve.
 namespace Ellemex.Exceptions { }
-namespace Ellemex.Foundation { }
 namespace Ellemex.Framework.Extensions { }
 namespace Ellemex.Framework.LibracousticsContracts { }
 namespace Ellemex.Framework.Library { }
@@ -15,7 +14,9 @@ namespace Ellemex.Framework.Resources { }
 namespace Ellemex.Framework.ServiceLocation { }
 namespace Ellemex.Framework.Windows.Wpf { }
 namespace Ellemex.Logging { }
+namespace Ellemex.MediaHub.Sdk { }
 namespace Ellemex.MediaCapsule.Player.Sources { }
+namespace Ellemex.Medialib { }
 namespace Ellemex.Messaging { }
 namespace Ellemex.OnlineMovie { }
 namespace Ellemex.ViewModels { }
@@ -24,6 +25,7 @@ namespace Elnolin.Core.Defaults { }
 namespace Elnolin.Sdk.Common { }
 namespace Elnolin.Sdk.Data { }
 namespace Elnolin.Sdk.Events { }
+namespace Elnolin.Sdk.Extensions { }
 namespace Elnolin.Sdk.Providers { }
 namespace Elnolin.Sdk.Runtime { }
 namespace Elnolin.Sdk.Selecting { }
@@ -42,7 +44,6 @@ namespace MiniHome.Controls { }
 namespace MiniHome.Extensions { }
 namespace MiniHome.Threading { }
 namespace MiniHub.Albums { }
-namespace MiniHub.Configuration { }
 namespace MiniHub.Contracts { }
 namespace MiniHub.Contracts.AlbumView { }
 namespace MiniHub.Contracts.Filtering { }
@@ -57,6 +58,5 @@ namespace MiniHub.Presenter { }
 namespace MiniHub.PropertyGridEditor { }
 namespace MiniHub.Utilities { }
 namespace MiniHub.ViewModels.Command { }
-namespace MiniHub.ViewModels.Item { }
 namespace MiniHub.Views.AlbumView { }
 namespace Nfx.SmmContracts { }

@@ -31,6 +31,8 @@ namespace Ellemex.Framework.MediaLibrary
         FileName,
 
         ByAge = Date,
+        Manual = Manually,
+        Arbitrary = Manually,
 
         // The names the playlist views use for the modes above.
         PlaylistSortManually = Manually,

@@ -153,6 +153,37 @@ namespace Ellemex.Framework.MediaLibrary
             TypeAsNumber = playlistType;
         }
 
+        /// <summary>
+        /// Appends a file to the end of the list. A list that was just created is saved first,
+        /// because its entries refer to it by key.
+        /// </summary>
+        public PlaylistFile AddFile(long fileKey)
+        {
+            if (PKPlaylist == 0)
+            {
+                MediaLibrary.Save(true);
+            }
+
+            long key = PKPlaylist;
+            var positions = Context.PlaylistFile.Where(item => item.FKPlaylist == key).Select(item => item.Position).ToList();
+            positions.AddRange(Context.ObjectStateManager.GetObjectStateEntries(System.Data.Entity.EntityState.Added)
+                .Select(entry => entry.Entity).OfType<PlaylistFile>().Where(item => item.FKPlaylist == key).Select(item => item.Position));
+            int position = positions.Count == 0 ? 1 : positions.Max() + 1;
+            return PlaylistFile.CreateNewPlaylistFile(Context, this, fileKey, position);
+        }
+
+        /// <summary>
+        /// Appends the files to the end of the list, in the given order.
+        /// </summary>
+        public void AddFiles(System.Collections.Generic.IEnumerable<long> fileKeys)
+        {
+            if (fileKeys == null) throw new ArgumentNullException("fileKeys");
+            foreach (long fileKey in fileKeys)
+            {
+                AddFile(fileKey);
+            }
+        }
+
         public override string ToString()
         {
             return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} PKPlaylist:{1} Type:{2}",

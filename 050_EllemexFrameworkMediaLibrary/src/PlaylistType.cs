@@ -100,6 +100,18 @@ namespace Ellemex.Framework.MediaLibrary
         MarkPhoto = PhotoMarkedList,
         MarkVideo = VideoMarkedList,
 
+        // The names the hub's album, watchlist and import views use. The hub's photo album
+        // manager keeps its albums as photo album lists (adding a file to one tags it as in a
+        // user photo album); the device import lists these under Album and PictureAlbum and
+        // creates new ones through that manager.
+        Album = PhotoAlbumList,
+        PictureAlbum = PhotoAlbumList,
+        Playlist = NormalList,
+        MovieAlbum = MovieAlbumList,
+        TVShow = TVShowAlbumList,
+        WatchList = MovieAlbumList,
+        WatchedList = TVShowAlbumList,
+
         /// <summary>
         /// A smart (rule-filled) album of photos.
         /// </summary>

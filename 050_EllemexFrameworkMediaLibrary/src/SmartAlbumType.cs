@@ -56,6 +56,36 @@ namespace Ellemex.Framework.MediaLibrary
         Empty = 9,
 
         Added = RecentlyAdded,
-        Modified = RecentlyModified
+        // The names the browser's album list maps to its normal smart albums (a user's own album
+        // and a sub-album).
+        BookMark = Normal,
+        Child = Empty,
+        Modified = RecentlyModified,
+
+        // The names the hub's smart-album views use.
+        Recent_Added = RecentlyAdded,
+        Recent_Modified = RecentlyModified,
+
+        /// <summary>
+        /// rated items (any rating): the rating album, whose row the browser finds by AlbumType 3
+        /// </summary>
+        Rated = Rating1,
+
+        /// <summary>
+        /// items of a tag
+        /// </summary>
+        Tag = 11,
+
+        Tagged = Tag,
+
+        /// <summary>
+        /// disliked items
+        /// </summary>
+        DisLikes = 12,
+
+        /// <summary>
+        /// items of a genre
+        /// </summary>
+        Genres = 13
     }
 }

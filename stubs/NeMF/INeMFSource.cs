@@ -7,9 +7,9 @@ namespace NeMF
 
         object GetFileInfo(NeMFMediaInfoKey key);
 
-        object GetVideoStreamInfo(int streamIndex, NeMFMediaInfoKey key);
+        object GetVideoStreamInfo(uint streamIndex, NeMFMediaInfoKey key);
 
-        object GetAudioStreamInfo(int streamIndex, NeMFMediaInfoKey key);
+        object GetAudioStreamInfo(uint streamIndex, NeMFMediaInfoKey key);
 
         NeMFErrorCode VideoDecodeCheck(string url);
 

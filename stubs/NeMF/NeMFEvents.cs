@@ -4,11 +4,13 @@ namespace NeMF
 {
     public enum PlayerState
     {
-        Closed,
-        Ready,
-        Playing,
-        Paused,
-        Stopped
+        PS_NA,
+        PS_Opening,
+        PS_Ready,
+        PS_Playing,
+        PS_Paused,
+        PS_Stopped,
+        PS_Finished
     }
 
     public interface INeMFSourceGetThumbnailEvent

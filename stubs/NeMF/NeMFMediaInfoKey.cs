@@ -42,5 +42,10 @@ namespace NeMF
         MediaInfoKey_VideoStreamNumber,
         MediaInfoKey_Width,
         MediaInfoKey_Height,
+        FIK_Duration,
+        FIK_AudioStreamCount,
+        ASIK_Name,
+        ASIK_Language,
+        ASIK_LPECM,
     }
 }

@@ -23,13 +23,13 @@ namespace NeMF
             return 0;
         }
 
-        public object GetVideoStreamInfo(int streamIndex, NeMFMediaInfoKey key)
+        public object GetVideoStreamInfo(uint streamIndex, NeMFMediaInfoKey key)
         {
             CheckOpened();
             throw new ArgumentOutOfRangeException("streamIndex");
         }
 
-        public object GetAudioStreamInfo(int streamIndex, NeMFMediaInfoKey key)
+        public object GetAudioStreamInfo(uint streamIndex, NeMFMediaInfoKey key)
         {
             CheckOpened();
             throw new ArgumentOutOfRangeException("streamIndex");

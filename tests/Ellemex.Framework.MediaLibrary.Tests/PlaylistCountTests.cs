@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Linq.Expressions;
 using Ellemex.Framework.LibracousticsContracts;
 using Xunit;
@@ -34,6 +35,25 @@ namespace Ellemex.Framework.MediaLibrary.Tests
                 Assert.Equal(0, library.Tracks.CountPlaylistItem(Playlist.MarkedPlaylistId, new[] { "Video" }, null, flags));
                 Assert.Equal(1, library.Tracks.CountPlaylistItem(photoMarks.PKPlaylist, new[] { "Image", "Video" }, shown, flags));
                 Assert.Equal(0, library.Tracks.CountPlaylistItem(photoMarks.PKPlaylist, new[] { "Audio" }, null, flags));
+            }
+        }
+
+        [Fact]
+        public void AddFile_ToANewAlbum_SavesTheAlbumAndAppendsInOrder()
+        {
+            using (var temp = new TestLibrary())
+            using (var library = temp.Open())
+            {
+                var first = TestLibrary.AddPhoto(library, "a");
+                var second = TestLibrary.AddPhoto(library, "b");
+                library.Save(false);
+                var album = Playlist.CreateNewPlaylist(library.Entities, "album", PlaylistType.Album, AlbumSortingMode.Manual);
+                album.AddFiles(new[] { second.PKFile, first.PKFile });
+                library.Save(false);
+
+                Assert.NotEqual(0, album.PKPlaylist);
+                var entries = library.Entities.PlaylistFile.Where(item => item.FKPlaylist == album.PKPlaylist).OrderBy(item => item.Position).Select(item => item.FKFile).ToList();
+                Assert.Equal(new[] { second.PKFile, first.PKFile }, entries);
             }
         }
     }

@@ -32,7 +32,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
         /// oldFolders may be null or empty; when it has entries, files under those folder paths are
         /// reset before the first query.
         /// </summary>
-        public MovieAnalyzeTask(LibraryAdapter libraryAdapter, IEnumerable<IndexedFolder> oldFolders)
+        public MovieAnalyzeTask(LibraryAdapter libraryAdapter, IEnumerable<IndexedFolder> oldFolders = null)
             : base(TaskPriority.Lowest, libraryAdapter)
         {
             if (libraryAdapter == null)

@@ -18,6 +18,10 @@ namespace Ellemex.Framework.Toolkit
         /// <summary>Reserved</summary>
         Show,
         /// <summary>Reserved</summary>
-        Regular
+        Regular,
+
+        // The names the browser reads the flavour under.
+        kEssentials = Essentials,
+        kTrial = Trial
     }
 }

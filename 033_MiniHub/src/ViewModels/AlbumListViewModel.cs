@@ -178,14 +178,14 @@ namespace MiniHub.ViewModels
         {
             switch(albumType)
             {
-                case SmartAlbumType.RecentlyAdded:
+                case Ellemex.Framework.MediaLibrary.SmartAlbumType.RecentlyAdded:
                     return MiniHubSmartAlbumType.RecentlyAdded;
-                case SmartAlbumType.RecentlyModified:
+                case Ellemex.Framework.MediaLibrary.SmartAlbumType.RecentlyModified:
                     return MiniHubSmartAlbumType.RecentlyModified;
-                case SmartAlbumType.Rated:
+                case Ellemex.Framework.MediaLibrary.SmartAlbumType.Rated:
                     return MiniHubSmartAlbumType.Rated;
-                case SmartAlbumType.BookMark:
-                case SmartAlbumType.Child:
+                case Ellemex.Framework.MediaLibrary.SmartAlbumType.BookMark:
+                case Ellemex.Framework.MediaLibrary.SmartAlbumType.Child:
                     return MiniHubSmartAlbumType.Normal;
                 default:
                     return MiniHubSmartAlbumType.None;
@@ -197,13 +197,13 @@ namespace MiniHub.ViewModels
             switch (albumType)
             {
                 case MiniHubSmartAlbumType.RecentlyAdded:
-                    return SmartAlbumType.RecentlyAdded;
+                    return Ellemex.Framework.MediaLibrary.SmartAlbumType.RecentlyAdded;
                 case MiniHubSmartAlbumType.RecentlyModified:
-                    return SmartAlbumType.RecentlyModified;
+                    return Ellemex.Framework.MediaLibrary.SmartAlbumType.RecentlyModified;
                 case MiniHubSmartAlbumType.Rated:
-                    return SmartAlbumType.Rated;
+                    return Ellemex.Framework.MediaLibrary.SmartAlbumType.Rated;
                 case MiniHubSmartAlbumType.Normal:
-                    return SmartAlbumType.BookMark;
+                    return Ellemex.Framework.MediaLibrary.SmartAlbumType.BookMark;
                 default:
                     // None and any unlisted value give the enum's zero value.
                     return default(SmartAlbumType);

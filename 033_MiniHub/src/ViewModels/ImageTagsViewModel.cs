@@ -95,7 +95,7 @@ namespace MiniHub.ViewModels
             {
                 // Only places of type City are offered. Places are queried only when the OSM
                 // service is licensed.
-                var places = entities.Place.Where(place => place.PlaceType == (long)PlaceType.City).Select(place =>
+                var places = entities.Place.Where(place => place.PlaceType == (long)Ellemex.Framework.MediaLibrary.PlaceType.City).Select(place =>
                     new TagItemViewModel
                     {
                         Key = place.PKPlace,
@@ -126,7 +126,7 @@ namespace MiniHub.ViewModels
                 Name = _.tag.TagName,
                 Occurrence = 1,
                 Kind = (int)MediaTagType.UserTag,
-                SubKind = _.tag.TagType
+                SubKind = (int)_.tag.TagType
             });
 
 

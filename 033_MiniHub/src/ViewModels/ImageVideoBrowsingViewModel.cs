@@ -40,7 +40,7 @@ namespace MiniHub.ViewModels
         /// constructed without a collection view.
         /// </summary>
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-        protected ImageVideoBrowsingViewModel() : base(MiniHub.Properties.Settings.Default, MediaItemGroupingMode.Day)
+        protected ImageVideoBrowsingViewModel() : base(MiniHub.Properties.Settings.Default, new[] { MediaItemGroupingMode.Day })
         {
             try
             {
@@ -340,8 +340,8 @@ namespace MiniHub.ViewModels
         /// Sends deleted items to the recycle bin. PermanentDeleteItemCommand deletes them
         /// outright.
         /// </summary>
-        public System.Windows.Input.ICommand DeleteItemCommand => SdkBrowsingCommands.CreateDeleteItemCommand(this, toRecycleBin: true);
+        public System.Windows.Input.ICommand DeleteItemCommand => SdkBrowsingCommands.CreateDeleteItemCommand(this, toRecycle: true);
 
-        public System.Windows.Input.ICommand PermanentDeleteItemCommand => SdkBrowsingCommands.CreateDeleteItemCommand(this, toRecycleBin: false);
+        public System.Windows.Input.ICommand PermanentDeleteItemCommand => SdkBrowsingCommands.CreateDeleteItemCommand(this, toRecycle: false);
     }
 }

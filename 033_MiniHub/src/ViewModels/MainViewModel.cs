@@ -24,6 +24,8 @@ using Ellemex.Framework.SmmBasics;
 using Ellemex.Framework.MediaLibrary.Helper;
 using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Ellemex.Framework.Wpf.UI;
+using Ellemex.License;
+using Ellemex.Library.Extensions;
 using Ellemex.OnlineMovie;
 using Elnolin.Helper;
 using Elnolin.IndexingManager;
@@ -91,7 +93,7 @@ namespace MiniHub.ViewModels
         private static extern IntPtr FindExecutable(string lpFile, string lpDirectory, [Out] StringBuilder lpResult);
 
         public event EventHandler ViewModeChanged;
-        private ThumbnailSize autoThumbnailSize = ThumbnailSize.Medium;
+        private ThumbnailSize autoThumbnailSize = Ellemex.Framework.SmmContracts.ThumbnailSize.Medium;
         public event EventHandler<EventArgs> AutoThumbnailSizeChanged;
         public event EventHandler<CancelEventArgs> ClosingWithAutoRun;
 

@@ -33,7 +33,7 @@ namespace MiniHub.ViewModels
     [ExportViewModel("MainViewMode.VideoMarked")]
     [ExportViewModel("MainViewMode.ImageVideoMarked")]
     [ExportViewModel("MainViewMode.MusicMarked")]
-    public class MarkedViewModel : CommandsViewModelBase, IBrowsingViewModel, ISelectionProvider, ISelectedItemsProvider, IDragDataProvider, IItemInfoSupportingViewModel
+    public partial class MarkedViewModel : CommandsViewModelBase, IBrowsingViewModel, ISelectionProvider, ISelectedItemsProvider, IDragDataProvider, IItemInfoSupportingViewModel
     {
         private CoreSettingsWrapper coreSettings;
         private IList<IUIMediaItem> selectedItems = MainViewModelBase.EmptyItemsList;

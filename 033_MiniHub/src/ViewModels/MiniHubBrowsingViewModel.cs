@@ -204,7 +204,7 @@ namespace MiniHub.ViewModels
         {
             // A new command is built on each read, and this one deletes the file from disk, not
             // only from the library.
-            get { return SdkBrowsingCommands.CreateDeleteItemCommand(this, deleteFromDisk: true); }
+            get { return SdkBrowsingCommands.CreateDeleteItemCommand(this, toRecycle: true); }
         }
 
         public override ICommand ShowItemInfoCommand

@@ -500,7 +500,7 @@ namespace MiniHub.ViewModels
                 var itemGroups = MediaLibraries.LocalLibrary.Invoke(
                     mediaItem =>
                     MediaLibraryHelper.GetPhotoVideoAlbumItems(
-                        mediaItem.Entities, albumStub.Id, mediaItem, mediaKindStrings),
+                        mediaItem.Entities, albumStub.AlbumKey, mediaItem, mediaKindStrings),
                     System.Windows.Threading.DispatcherPriority.Normal);
 
                 foreach (var itemGroup in itemGroups)  // itemGroup is the ValueGroup<long, string>

@@ -5,6 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Ellemex.Framework.MediaLibrary;
 using MiniHub.Helper;
+using Ellemex.Library.Extensions;
 
 namespace MiniHub.ViewModels
 {

@@ -340,7 +340,7 @@ namespace MiniHub.ViewModels
         /// <summary>
         /// Category of tag
         /// </summary>
-        TagKind ITagItem.Kind => TagKind.Places;
+        Elnolin.Sdk.Composition.TagKind ITagItem.Kind => Elnolin.Sdk.Composition.TagKind.Places;
 
         /// <summary>
         /// Subkind of tag

@@ -333,11 +333,11 @@ namespace MiniHub.ViewModels
             }
         }
 
-        TagKind ITagItem.Kind
+        Elnolin.Sdk.Composition.TagKind ITagItem.Kind
         {
             get
             {
-                return TagKind.SceneTag;
+                return Elnolin.Sdk.Composition.TagKind.SceneTag;
             }
         }
 

@@ -77,14 +77,14 @@ namespace MiniHub.ViewModels
             var tagResults = from tag in entities.Tag
                              from file_tag in entities.FileTag2
                              where (file_tag.KeyType == 1) && (tag.PKTag == file_tag.PrimaryKey && tag.TagType != 8 && tag.TagType != 9)
-                             where supportedTags.Contains(tag.TagType)
+                             where supportedTags.Contains((int)tag.TagType)
                              select new TagItemViewModel
                              {
                                  Key = tag.PKTag,
                                  Name = tag.TagName,
                                  Occurrence = 1,
                                  Kind = 1,
-                                 SubKind = tag.TagType
+                                 SubKind = (int)tag.TagType
                              };
             
             if (result == null)

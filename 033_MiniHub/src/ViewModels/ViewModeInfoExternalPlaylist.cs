@@ -7,7 +7,7 @@ namespace MiniHub.ViewModels
     /// <summary>
     /// Wraps one external playlist so it can appear as a view mode entry.
     /// </summary>
-    public class ViewModeInfoExternalPlaylist : ViewModeInfo
+    public partial class ViewModeInfoExternalPlaylist : ViewModeInfo
     {
         private static long key;
         private ExternalPlaylistViewModel playlistItem;

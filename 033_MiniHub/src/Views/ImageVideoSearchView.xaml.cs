@@ -40,15 +40,6 @@ namespace MiniHub.Views
 {
   public partial class ImageVideoSearchView : ImageVideoViewBase
   {
-    [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-    internal Elnolin.Sdk.GroupingList.GroupingListBox GroupingListBox;
-
-    [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-    internal TimelineDirectScrollSlider directScrollBar;
-
-    [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-    internal ViewSlider dynamicSlider;
-
     /// <summary>
     /// Resolved once when the view is created, so the main view model must already be exported in
     /// the container by then.

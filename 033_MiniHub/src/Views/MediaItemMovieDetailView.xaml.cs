@@ -44,9 +44,6 @@ namespace MiniHub.Views
       InitializeComponent();
     }
 
-    [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-    internal Elnolin.Sdk.List.ListBox contentView;
-
     private void self_Loaded(object sender, RoutedEventArgs e)
     {
       contentView.SelectionChanged += contentView_SelectionChanged;

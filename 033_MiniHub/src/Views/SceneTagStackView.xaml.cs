@@ -67,7 +67,7 @@ namespace MiniHub.Views
             FrameworkElement clickedElement = e.OriginalSource as FrameworkElement;
             // Double-clicks on empty space or a scrollbar are ignored, so only a click inside an
             // item opens the detail view.
-            if (clickedElement == null || clickedElement.TryFindAncestor<ListBoxItem>() == null)
+            if (clickedElement == null || clickedElement.TryFindAncestor<System.Windows.Controls.ListBoxItem>() == null)
             {
                 return;
             }

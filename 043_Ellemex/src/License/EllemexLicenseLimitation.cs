@@ -517,11 +517,12 @@ namespace Ellemex.License
         license_limitation_turn_on_UPnP = 690,
         EXPORTINTEROP = 691,
         DlnaModule = 692,
+        NmbKnowHowManual_OpenKnowHow = 693,
         #endregion
 
         /// <summary>
         /// Sentinel one past the last real id; keep it last and bump it when an id is added.
         /// </summary>
-        LicenseLim_Max = 693
+        LicenseLim_Max = 694
     }
 }

@@ -23,6 +23,17 @@ namespace Elnolin.Sdk.Composition
 		/// <summary>
 		/// Tags that are used to tag places/locations/gps positions.
 		/// </summary>
-		PlaceTag
+		PlaceTag,
+
+		/// <summary>
+		/// Scene tags that the image analysis gives (MediaBrowser's scene tag groups).
+		/// </summary>
+		SceneTag,
+
+		// The names the tag items of the hub, the browser and the face plug-in use.
+		User = NormalTag,
+		Person = PersonTag,
+		Place = PlaceTag,
+		Places = PlaceTag
 	}
 }

@@ -15,10 +15,16 @@ namespace Elnolin.Sdk.Dialogs
     /// The SDK's message box, shown with the framework's message dialog over the active window: the
     /// text, the caption (the application title when none is given), an optional icon, the buttons
     /// of a MessageBoxButton and, for a <see cref="NeverShowAgain"/> flag, a check box. A suppressed
-    /// message is not shown and answers the default result (or OK/Yes).
+    /// message is not shown and answers the default result (or OK/Yes). An open box is a window of
+    /// this type, so callers find it among the application's windows by its title.
     /// </summary>
-    public static class UXMessageBox
+    public class UXMessageBox : MessageBoxDlg
     {
+        private UXMessageBox(string title, string message, PredefinedButtonId[] buttons, PredefinedButtonId defaultButton)
+            : base(title, message, buttons, defaultButton)
+        {
+        }
+
         public static MessageBoxResult Show(string messageBoxText)
         {
             return Show(null, null, messageBoxText, null, MessageBoxButton.OK, null, MessageBoxResult.None, null, false);
@@ -79,7 +85,7 @@ namespace Elnolin.Sdk.Dialogs
             }
 
             var buttons = ToButtons(button);
-            var dialog = new MessageBoxDlg(caption ?? Strings.IDS_APP_TITLE, messageBoxText, buttons, ToButtonId(defaultResult, buttons));
+            var dialog = new UXMessageBox(caption ?? Strings.IDS_APP_TITLE, messageBoxText, buttons, ToButtonId(defaultResult, buttons));
             dialog.MessageIcon = icon;
             if (okText != null)
             {

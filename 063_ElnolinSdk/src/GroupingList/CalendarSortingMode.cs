@@ -6,6 +6,11 @@ namespace Elnolin.Sdk.GroupingList
 	public enum CalendarSortingMode
 	{
 		Ascending = 0,
-		Descending = 1
+		Descending = 1,
+
+		// The names the browser's timelines use.
+		CreationTimeAscending = Ascending,
+		CreationTimeDescending = Descending,
+		Oldest = Ascending
 	}
 }

@@ -9,6 +9,15 @@ namespace Elnolin.Sdk.GroupingList
 		/// Only Day and Month grouping are built here; any other grouping mode throws, and a
 		/// non-Ascending sorting mode means descending.
 		/// </summary>
+		/// <summary>
+		/// The timeline's groups with the items in each ordered by date.
+		/// </summary>
+		public static DateBasedGroupDescription CreateGroupDescription(CalendarGroupingMode groupingMode,
+																	   CalendarSortingMode sortingMode)
+		{
+			return CreateGroupDescription(groupingMode, sortingMode, ItemSortMode.Date);
+		}
+
 		public static DateBasedGroupDescription CreateGroupDescription(CalendarGroupingMode groupingMode,
 																	   CalendarSortingMode sortingMode,
 																	   ItemSortMode itemSort)

@@ -6,6 +6,9 @@ namespace Elnolin.Sdk.Helper
     public enum MediaItemDisplayMode
     {
         Tile,
-        Detail
+        Detail,
+
+        // The name the browser's timeline uses for its thumbnails (large pictures or video posters).
+        LargeImageOrVideoPosterAndMetadata = Tile
     }
 }

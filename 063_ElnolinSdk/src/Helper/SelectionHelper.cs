@@ -54,7 +54,7 @@ namespace Elnolin.Sdk.Helper
 			return view;
 		}
 
-		public static IEnumerable GetSelectedItems(ISelectionProvider viewModel)
+		public static IEnumerable GetSelectedItems(this ISelectionProvider viewModel)
 		{
 			if (viewModel == null)
 			{

@@ -189,6 +189,50 @@ namespace Elnolin.Sdk.List
             OnSelectionChanged();
         }
 
+        /// <summary>
+        /// Selects the items of any sequence: the caller's list itself when it is a list, else a
+        /// copy.
+        /// </summary>
+        public void SetSelectedItemCollection(IEnumerable collection)
+        {
+            if (collection == null)
+            {
+                throw new ArgumentNullException("collection");
+            }
+
+            SetSelectedItemCollection(collection as IList ?? new ArrayList(collection.Cast<object>().ToList()));
+        }
+
+        /// <summary>
+        /// Scrolls so that the row of the item at <paramref name="index"/> is in view (rows of
+        /// ItemSize, as many items per row as the viewport's width holds).
+        /// </summary>
+        public void ScrollIndexIntoView(int index)
+        {
+            var panel = ItemsPanel;
+            if (panel == null || index < 0 || index >= Items.Count)
+            {
+                return;
+            }
+
+            var itemSize = panel.ItemSize;
+            if (itemSize.Width <= 0 || itemSize.Height <= 0)
+            {
+                return;
+            }
+
+            var itemsPerRow = Math.Max(1, (int)(panel.ViewportWidth / itemSize.Width));
+            var top = (index / itemsPerRow) * itemSize.Height;
+            if (top < panel.VerticalOffset)
+            {
+                panel.SetVerticalOffset(top);
+            }
+            else if (top + itemSize.Height > panel.VerticalOffset + panel.ViewportHeight)
+            {
+                panel.SetVerticalOffset(top + itemSize.Height - panel.ViewportHeight);
+            }
+        }
+
         public bool IsItemSelected(object item)
         {
             return selectedItems.Contains(item);

@@ -50,6 +50,11 @@ namespace Elnolin.Sdk.Localizations
         /// </summary>
         [LocalizableDescription("IDS_COMPILATION_TYPE_DATADISC")]
         [ImageUri("pack://application:,,,/MediaHub.Sdk;Component/Resources/Icons/icon_VideoDVD_16.png")]
-        DataDisc
+        DataDisc,
+
+        /// <summary>
+        /// A data compilation written to a DVD as an ISO file system.
+        /// </summary>
+        IsoDVD
     }
 }

@@ -33,8 +33,20 @@ namespace Elnolin.Sdk.Properties
         private List<string> oneDriveOnlineScanTaskUnfinishedFolders = new List<string>();
         private string oneDriveRefreshToken = string.Empty;
         private int libraryChunkSize = 64;
+        private bool isShowExternalPlaylists = true;
+        private bool isTimelineSortAscending;
+        private bool showStackTraceDialog;
         private int deviceChunkSize = 64;
         private bool isMulticoreSupport = true;
+        private int faceDetectProcessCount = 64;
+        private bool startFaceScan;
+        private bool stopFaceScan;
+        private bool sseCheck;
+        private bool sse4Support;
+        private double minMatchedScore = 0.8;
+        private double minMatchedScore2 = 0.85;
+        private double minConfirmedScore = 0.9;
+        private bool isFaceInstructionDisplayed;
         private PlaceMatchParameter placeMatchParameter = new PlaceMatchParameter();
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -101,6 +113,33 @@ namespace Elnolin.Sdk.Properties
         }
 
         /// <summary>
+        /// Whether the playlists of other players (Windows Media Player, iTunes) are listed.
+        /// </summary>
+        public bool IsShowExternalPlaylists
+        {
+            get { return isShowExternalPlaylists; }
+            set { Set(ref isShowExternalPlaylists, value, nameof(IsShowExternalPlaylists)); }
+        }
+
+        /// <summary>
+        /// Whether the timelines show the oldest items first.
+        /// </summary>
+        public bool IsTimelineSortAscending
+        {
+            get { return isTimelineSortAscending; }
+            set { Set(ref isTimelineSortAscending, value, nameof(IsTimelineSortAscending)); }
+        }
+
+        /// <summary>
+        /// Whether an unhandled error shows its stack trace in a dialog before the program ends.
+        /// </summary>
+        public bool ShowStackTraceDialog
+        {
+            get { return showStackTraceDialog; }
+            set { Set(ref showStackTraceDialog, value, nameof(ShowStackTraceDialog)); }
+        }
+
+        /// <summary>
         /// Whether the online-only files of OneDrive folders are scanned: 0 not asked yet, 1 yes, -1 no.
         /// </summary>
         public int ScanOneDriveOfflineFile
@@ -146,6 +185,73 @@ namespace Elnolin.Sdk.Properties
         {
             get { return isMulticoreSupport; }
             set { Set(ref isMulticoreSupport, value, nameof(IsMulticoreSupport)); }
+        }
+
+        /// <summary>
+        /// How many photos the face detection takes per pass.
+        /// </summary>
+        public int FaceDetectProcessCount
+        {
+            get { return faceDetectProcessCount; }
+            set { Set(ref faceDetectProcessCount, value, nameof(FaceDetectProcessCount)); }
+        }
+
+        /// <summary>
+        /// Set when a face scan starts; StopFaceScan is set when it has ended.
+        /// </summary>
+        public bool StartFaceScan
+        {
+            get { return startFaceScan; }
+            set { Set(ref startFaceScan, value, nameof(StartFaceScan)); }
+        }
+
+        public bool StopFaceScan
+        {
+            get { return stopFaceScan; }
+            set { Set(ref stopFaceScan, value, nameof(StopFaceScan)); }
+        }
+
+        /// <summary>
+        /// Whether the processor was checked for SSE4 (the face engine needs it); SSE4Support keeps the answer.
+        /// </summary>
+        public bool SSECheck
+        {
+            get { return sseCheck; }
+            set { Set(ref sseCheck, value, nameof(SSECheck)); }
+        }
+
+        public bool SSE4Support
+        {
+            get { return sse4Support; }
+            set { Set(ref sse4Support, value, nameof(SSE4Support)); }
+        }
+
+        /// <summary>
+        /// Face match scores (0 to 1): a face below MinMatchedScore matches no one, one at or above
+        /// MinMatchedScore2 is a suggested match and one at or above MinConfirmedScore is taken as the person.
+        /// </summary>
+        public double MinMatchedScore
+        {
+            get { return minMatchedScore; }
+            set { Set(ref minMatchedScore, value, nameof(MinMatchedScore)); }
+        }
+
+        public double MinMatchedScore2
+        {
+            get { return minMatchedScore2; }
+            set { Set(ref minMatchedScore2, value, nameof(MinMatchedScore2)); }
+        }
+
+        public double MinConfirmedScore
+        {
+            get { return minConfirmedScore; }
+            set { Set(ref minConfirmedScore, value, nameof(MinConfirmedScore)); }
+        }
+
+        public bool IsFaceInstructionDisplayed
+        {
+            get { return isFaceInstructionDisplayed; }
+            set { Set(ref isFaceInstructionDisplayed, value, nameof(IsFaceInstructionDisplayed)); }
         }
 
         /// <summary>

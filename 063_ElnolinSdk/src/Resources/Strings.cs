@@ -41,6 +41,11 @@ namespace Elnolin.Sdk.Resources
         public static string IDS_ACCOUNT_ERROR_PASSWORD_TOO_SHORT => StringLoader.LoadString(@"IDS_ACCOUNT_ERROR_PASSWORD_TOO_SHORT");
 
         /// <summary>
+        /// Gets string out of resource IDS_ADD
+        /// </summary>
+        public static string IDS_ADD => StringLoader.LoadString(@"IDS_ADD");
+
+        /// <summary>
         /// Gets string out of resource IDS_ADD_MANY_PHOTOS_MANY_VIDEOS
         /// </summary>
         public static string IDS_ADD_MANY_PHOTOS_MANY_VIDEOS => StringLoader.LoadString(@"IDS_ADD_MANY_PHOTOS_MANY_VIDEOS");
@@ -161,6 +166,11 @@ namespace Elnolin.Sdk.Resources
         public static string IDS_BRW_RESTORE => StringLoader.LoadString(@"IDS_BRW_RESTORE");
 
         /// <summary>
+        /// Gets string out of resource IDS_BURNING_ROM_APP_NOT_OPENED
+        /// </summary>
+        public static string IDS_BURNING_ROM_APP_NOT_OPENED => StringLoader.LoadString(@"IDS_BURNING_ROM_APP_NOT_OPENED");
+
+        /// <summary>
         /// Gets string out of resource IDS_BUTTON_CREATE_NEW
         /// </summary>
         public static string IDS_BUTTON_CREATE_NEW => StringLoader.LoadString(@"IDS_BUTTON_CREATE_NEW");
@@ -224,6 +234,11 @@ namespace Elnolin.Sdk.Resources
         /// Gets string out of resource IDS_DELETE_WATCHLIST
         /// </summary>
         public static string IDS_DELETE_WATCHLIST => StringLoader.LoadString(@"IDS_DELETE_WATCHLIST");
+
+        /// <summary>
+        /// Gets string out of resource IDS_DISCCOPYPLUGIN_ERROR_NO_ACCESS_TO_TEMP_IMAGE_FOLDER
+        /// </summary>
+        public static string IDS_DISCCOPYPLUGIN_ERROR_NO_ACCESS_TO_TEMP_IMAGE_FOLDER => StringLoader.LoadString(@"IDS_DISCCOPYPLUGIN_ERROR_NO_ACCESS_TO_TEMP_IMAGE_FOLDER");
 
         /// <summary>
         /// Gets string out of resource IDS_DLNA_CONNECTING_TO
@@ -589,6 +604,31 @@ namespace Elnolin.Sdk.Resources
         /// Gets string out of resource IDS_ONEDRIVE_CLIENT_NOT_RUNNING
         /// </summary>
         public static string IDS_ONEDRIVE_CLIENT_NOT_RUNNING => StringLoader.LoadString(@"IDS_ONEDRIVE_CLIENT_NOT_RUNNING");
+
+        /// <summary>
+        /// Gets string out of resource IDS_ONEDRIVE_ACCESS_ONLINE
+        /// </summary>
+        public static string IDS_ONEDRIVE_ACCESS_ONLINE => StringLoader.LoadString(@"IDS_ONEDRIVE_ACCESS_ONLINE");
+
+        /// <summary>
+        /// Gets string out of resource IDS_ONEDRIVE_REFRESH_ONLINE_TOOLTIP
+        /// </summary>
+        public static string IDS_ONEDRIVE_REFRESH_ONLINE_TOOLTIP => StringLoader.LoadString(@"IDS_ONEDRIVE_REFRESH_ONLINE_TOOLTIP");
+
+        /// <summary>
+        /// Gets string out of resource IDS_ONEDRIVE_NOT_ACCESS_ONLINE
+        /// </summary>
+        public static string IDS_ONEDRIVE_NOT_ACCESS_ONLINE => StringLoader.LoadString(@"IDS_ONEDRIVE_NOT_ACCESS_ONLINE");
+
+        /// <summary>
+        /// Gets string out of resource IDS_MAIL_NETWORK_NOT_AVAILABLE
+        /// </summary>
+        public static string IDS_MAIL_NETWORK_NOT_AVAILABLE => StringLoader.LoadString(@"IDS_MAIL_NETWORK_NOT_AVAILABLE");
+
+        /// <summary>
+        /// Gets string out of resource IDS_ONE_DRIVE_REMOVE_OFFLINE_ONLY
+        /// </summary>
+        public static string IDS_ONE_DRIVE_REMOVE_OFFLINE_ONLY => StringLoader.LoadString(@"IDS_ONE_DRIVE_REMOVE_OFFLINE_ONLY");
 
         /// <summary>
         /// Gets string out of resource IDS_ONE_DRIVE_LIST_OFFLINE_ONLY
@@ -1029,6 +1069,11 @@ namespace Elnolin.Sdk.Resources
         /// Gets string out of resource IDS_PHOTOS
         /// </summary>
         public static string IDS_PHOTOS => StringLoader.LoadString(@"IDS_PHOTOS");
+
+        /// <summary>
+        /// Gets string out of resource IDS_BROWSING_TITLE (a format: {0} is the media kind's name)
+        /// </summary>
+        public static string IDS_BROWSING_TITLE => StringLoader.LoadString(@"IDS_BROWSING_TITLE");
 
         /// <summary>
         /// Gets string out of resource IDS_MY_VIDEOS

@@ -13,6 +13,15 @@ namespace Elnolin.Sdk.ViewModels
     }
 
     /// <summary>
+    /// The episode of a library item (its columns copied).
+    /// </summary>
+    public EpisodeItemViewModel(LibraryItemViewModel source)
+      : base(source)
+    {
+      MediaKind = Ellemex.Framework.SmmContracts.MediaLibrary.MediaKind.eTVShow;
+    }
+
+    /// <summary>
     /// Empty when Episode is null or empty; otherwise the resource format with Episode as its
     /// argument, in the current culture.
     /// </summary>

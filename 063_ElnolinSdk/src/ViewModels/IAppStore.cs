@@ -23,7 +23,7 @@ namespace Elnolin.Sdk.ViewModels
 
         event EventHandler PhotobookCountryMismatch;
 
-        void NavigateTo(WebLinkId topicId, int generationId, string xmlSnip, StoreLinkType linkType, bool requiresRunningNumber);
+        void NavigateTo(WebLinkId topicId, int generationId, string xmlSnip, StoreLinkType linkType, bool requiresRunningNumber = false);
 
         void Load(WebLinkId topicId, int generationId, string xmlSnip);
 

@@ -42,7 +42,17 @@ namespace Elnolin.Sdk.ViewModels
         [SuppressMessage("Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", MessageId = "pkshow")]
         void CreateMetadata(long pkshow);
 
+        /// <summary>
+        /// Creates the metadata of every show held.
+        /// </summary>
+        void CreateMetadata();
+
         IEnumerable<IUIMediaItem> GetItems(IEnumerable<TVShowItemViewModel> shows);
+
+        /// <summary>
+        /// The episodes of every show held.
+        /// </summary>
+        IEnumerable<IUIMediaItem> GetItems();
 
         void AddEpisode(EpisodeItemViewModel episode);
 

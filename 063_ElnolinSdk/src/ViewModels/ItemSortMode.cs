@@ -42,5 +42,28 @@ namespace Elnolin.Sdk.ViewModels
         /// </summary>
         [LocalizableDescription("IDS_NAME")]
         FileName,
+
+        /// <summary>
+        /// By folder.
+        /// </summary>
+        Folder,
+
+        /// <summary>
+        /// By file size.
+        /// </summary>
+        Size,
+
+        // The names the browser's playlist, marked, place and scene tag views use.
+        Time = Date,
+        Timeline = Date,
+        Filetype = Type,
+        CreationTime = Date,
+        FileCreationTime = Date,
+        MimeType = Type,
+        FileType = Type,
+        Title = Name,
+        Filename = FileName,
+        Position = Manually,
+        PlaylistPosition = Manually,
     }
 }

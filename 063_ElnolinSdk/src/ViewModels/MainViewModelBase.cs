@@ -26,7 +26,6 @@ namespace Elnolin.Sdk.ViewModels
         private MainViewModelBase contentViewModel;
         private bool isFolderBrowsing;
         private int thumbnailSize;
-        private object itemContext;
         private string searchString;
         private LibraryAdapter observedLibrary;
 
@@ -45,14 +44,75 @@ namespace Elnolin.Sdk.ViewModels
         public virtual string SearchEmptyText => string.Empty;
 
         /// <summary>
+        /// The tip the search box shows for this view; none by default.
+        /// </summary>
+        public virtual string SearchBalloonTip => string.Empty;
+
+        /// <summary>
+        /// Leads from the view back to its overview; null where the view has none.
+        /// </summary>
+        public virtual System.Windows.Input.ICommand OverviewCommand => null;
+
+        /// <summary>
         /// Whether the view offers filtering its items by media kind.
         /// </summary>
         public virtual bool IsMediaFilterSupported => false;
 
         /// <summary>
+        /// Whether play-to devices are offered for the view's items; not by default.
+        /// </summary>
+        public virtual bool CanPlayTo => false;
+
+        /// <summary>
+        /// Whether the view offers searching its items.
+        /// </summary>
+        public virtual bool IsSearchSupported => false;
+
+        /// <summary>
+        /// Whether the view offers marking its items.
+        /// </summary>
+        public virtual bool IsMarkedSupported => false;
+
+        /// <summary>
+        /// Opens the selected items in the main view's image viewer; the parameter is the edit mode
+        /// (e.g. ImageEditMode.Normal).
+        /// </summary>
+        public virtual System.Windows.Input.ICommand DefaultActionCommand => MainView.EditImageCommand;
+
+        /// <summary>
+        /// Shows the selected image in the main view's image viewer.
+        /// </summary>
+        public virtual System.Windows.Input.ICommand ViewImageCommand => MainView.EditImageCommand;
+
+        /// <summary>
+        /// Set when the library changed outside this program (another Ellemex program wrote it);
+        /// a view that is not active reloads on its next activation and clears it.
+        /// </summary>
+        protected bool IsExternalMediaLibraryChanged { get; set; }
+
+        /// <summary>
         /// Whether the user closed the view's balloon (tip) window.
         /// </summary>
         public virtual bool IsBalloonWindowClosed { get; set; }
+
+        private bool isSearchBalloonTipVisible;
+
+        /// <summary>
+        /// Whether the view shows the tip of its search box (SearchBalloonTip), e.g. on the first
+        /// visit of a movie or TV show view.
+        /// </summary>
+        public bool IsSearchBalloonTipVisible
+        {
+            get { return isSearchBalloonTipVisible; }
+            set
+            {
+                if (isSearchBalloonTipVisible != value)
+                {
+                    isSearchBalloonTipVisible = value;
+                    ReportPropertyChanged(nameof(IsSearchBalloonTipVisible));
+                }
+            }
+        }
 
         /// <summary>
         /// Whether the view shows its balloon for images.
@@ -141,7 +201,36 @@ namespace Elnolin.Sdk.ViewModels
         /// <summary>
         /// The text being searched for; empty when no search runs.
         /// </summary>
-        protected string SearchQuery => searchString ?? string.Empty;
+        protected string SearchQuery
+        {
+            get { return searchString ?? string.Empty; }
+            // Set by a view that takes over another view's search: the text changes without
+            // starting or stopping a search (OnSearchStringChanged/OnSearchStopped are not called).
+            set
+            {
+                if (searchString != value)
+                {
+                    searchString = value;
+                    ReportPropertyChanged(nameof(SearchString));
+                }
+            }
+        }
+
+        /// <summary>
+        /// A query of the view's items starts (IsLoading); may be called on the library's thread.
+        /// </summary>
+        protected void QueryStarted()
+        {
+            IsLoading = true;
+        }
+
+        /// <summary>
+        /// The query that QueryStarted announced has ended.
+        /// </summary>
+        protected void QueryFinished()
+        {
+            IsLoading = false;
+        }
 
         /// <summary>
         /// Runs the action later on the view model's (UI) thread.
@@ -158,6 +247,11 @@ namespace Elnolin.Sdk.ViewModels
         public virtual string BackButtonText => string.Empty;
 
         public virtual bool CanGoBack => false;
+
+        /// <summary>
+        /// The view that going back returns to; null when there is none.
+        /// </summary>
+        public MainViewStatus PreviousView { get; set; }
 
         public virtual bool IsBackNavigationSupported => false;
 
@@ -197,9 +291,30 @@ namespace Elnolin.Sdk.ViewModels
                 {
                     contentViewMode = value;
                     ReportPropertyChanged(nameof(ContentViewMode));
+                    OnContentViewModeChanged();
                 }
             }
         }
+
+        /// <summary>
+        /// The folder the view is narrowed to (a FolderViewModel), or null for the whole library.
+        /// </summary>
+        public object CurrentFolder
+        {
+            get { return currentFolder; }
+            set
+            {
+                if (!Equals(currentFolder, value))
+                {
+                    var oldValue = currentFolder;
+                    currentFolder = value;
+                    ReportPropertyChanged(nameof(CurrentFolder));
+                    OnCurrentFolderChanged(oldValue, value);
+                }
+            }
+        }
+
+        private object currentFolder;
 
         public MainViewModelBase ContentViewModel
         {
@@ -248,21 +363,26 @@ namespace Elnolin.Sdk.ViewModels
         public Dictionary<string, IList<IUIMediaItem>> SelectedFolderNameToFiles { get; set; }
 
         /// <summary>
+        /// ItemContext as a dependency property, so that views can follow it
+        /// (DependencyPropertyDescriptor.AddValueChanged).
+        /// </summary>
+        public static readonly System.Windows.DependencyProperty ItemContextProperty = System.Windows.DependencyProperty.Register(
+            nameof(ItemContext), typeof(object), typeof(MainViewModelBase),
+            new System.Windows.PropertyMetadata(null, (d, e) => ((MainViewModelBase)d).ItemContextPropertyChanged(e.OldValue, e.NewValue)));
+
+        /// <summary>
         /// What the view is showing inside its mode (an album, a folder, a person...).
         /// </summary>
         public object ItemContext
         {
-            get { return itemContext; }
-            set
-            {
-                if (!Equals(itemContext, value))
-                {
-                    var oldValue = itemContext;
-                    itemContext = value;
-                    ReportPropertyChanged(nameof(ItemContext));
-                    OnItemContextChanged(oldValue, value);
-                }
-            }
+            get { return GetValue(ItemContextProperty); }
+            set { SetValue(ItemContextProperty, value); }
+        }
+
+        private void ItemContextPropertyChanged(object oldValue, object newValue)
+        {
+            ReportPropertyChanged(nameof(ItemContext));
+            OnItemContextChanged(oldValue, newValue);
         }
 
         public string SearchString
@@ -294,6 +414,7 @@ namespace Elnolin.Sdk.ViewModels
             if (!isLoaded)
             {
                 isLoaded = true;
+                SmmNotificationHandler.Instance.ExternalMediaLibraryUpdate += ExternalMediaLibrary_Updated;
                 OnLoaded();
             }
 
@@ -372,6 +493,11 @@ namespace Elnolin.Sdk.ViewModels
                 observedLibrary.FilesChanged -= Library_FilesChanged;
                 observedLibrary = null;
             }
+
+            if (disposing && isLoaded)
+            {
+                SmmNotificationHandler.Instance.ExternalMediaLibraryUpdate -= ExternalMediaLibrary_Updated;
+            }
         }
 
         protected virtual void OnLoaded()
@@ -394,6 +520,22 @@ namespace Elnolin.Sdk.ViewModels
         {
         }
 
+        protected virtual void OnContentViewModeChanged()
+        {
+        }
+
+        protected virtual void OnCurrentFolderChanged(object oldValue, object newValue)
+        {
+        }
+
+        /// <summary>
+        /// Called when another program changed the library; flags the change for the view.
+        /// </summary>
+        protected virtual void OnExternalMediaLibraryChanged(object sender, EventArgs e)
+        {
+            IsExternalMediaLibraryChanged = true;
+        }
+
         protected virtual void OnSearchStringChanged()
         {
         }
@@ -404,6 +546,11 @@ namespace Elnolin.Sdk.ViewModels
 
         protected virtual void OnFilesChanged(MediaLibrary sender, MediaLibraryFilesChangedEventArgs e)
         {
+        }
+
+        private void ExternalMediaLibrary_Updated(object sender, EventArgs e)
+        {
+            OnExternalMediaLibraryChanged(sender, e);
         }
 
         private void Library_FilesChanged(object sender, MediaLibraryFilesChangedEventArgs e)

@@ -758,6 +758,19 @@ namespace Elnolin.Sdk.ViewModels
 			});
 		}
 
+		/// <summary>
+		/// The movie of a library item (its columns copied), with the add-poster button.
+		/// </summary>
+		public MovieItemViewModel(LibraryItemViewModel source)
+			: base(source)
+		{
+			posters.Add(new PosterViewModel
+			{
+				MovieItem = this,
+				IsButton = true
+			});
+		}
+
 		#endregion
 
 		/// <summary>

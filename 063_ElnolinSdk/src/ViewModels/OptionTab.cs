@@ -9,5 +9,13 @@ namespace Elnolin.Sdk.ViewModels
     public class OptionTab : TabItem
     {
         public string OptionTabId { get; set; }
+
+        /// <summary>
+        /// Whether the options dialog opens on this tab (when no tab is asked for); no by default.
+        /// </summary>
+        public virtual bool IsDefaultSelected
+        {
+            get { return false; }
+        }
     }
 }

@@ -189,7 +189,7 @@ namespace Elnolin.Sdk.ViewModels
         /// no album results to put in place of their files, so
         /// <paramref name="replaceFileWithAlbumResult"/> changes nothing.
         /// </summary>
-        protected static IQueryable<LibraryItemViewModel> BaseQuery(Entities entities, bool replaceFileWithAlbumResult = false)
+        public static IQueryable<LibraryItemViewModel> BaseQuery(Entities entities, bool replaceFileWithAlbumResult = false)
         {
             if (entities == null)
                 throw new ArgumentNullException("entities");

@@ -39,7 +39,7 @@ namespace Elnolin.Sdk.ViewModels
         /// <summary>
         /// The program's main view model, as the composition container exports it.
         /// </summary>
-        protected IMainViewModel MainView
+        public IMainViewModel MainView
         {
             get { return CompositionHelper.Default.Container.GetExportedValue<IMainViewModel>(); }
         }

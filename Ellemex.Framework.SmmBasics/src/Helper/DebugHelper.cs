@@ -8,7 +8,7 @@ namespace Ellemex.Framework.SmmBasics.Helper
         /// <summary>
         /// Text of a value for debug output: "null" for null, otherwise its invariant text.
         /// </summary>
-        public static string DebugString(object value)
+        public static string DebugString(this object value)
         {
             if (value == null)
             {

@@ -1,10 +1,31 @@
 using System;
 using System.ComponentModel;
+using System.Windows.Data;
 
 namespace Ellemex.Library.Extensions
 {
     public static class CollectionViewExtensions
     {
+        /// <summary>
+        /// A view of the enum's values (choices such as filter or sort modes), positioned on the
+        /// first one.
+        /// </summary>
+        public static ICollectionView CreateViewFromEnum(this Type enumType)
+        {
+            if (enumType == null)
+            {
+                throw new ArgumentNullException("enumType");
+            }
+            if (!enumType.IsEnum)
+            {
+                throw new ArgumentException("Not an enum type.", "enumType");
+            }
+
+            ICollectionView view = new ListCollectionView(Enum.GetValues(enumType));
+            view.MoveCurrentToFirst();
+            return view;
+        }
+
         /// <summary>
         /// Makes the item the view's current item; the first item when the item is null or not in
         /// the view.
