@@ -166,6 +166,7 @@ namespace Elnolin
             }
 
             Resources["Ellemex.Global.ApplicationName"] = Elnolin.Sdk.Resources.Strings.IDS_APP_TITLE;
+            Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/MediaHub.Core;component/Resources/AppResources.xaml") });
 
             ComposeParts();
             PhotobookProcessor.Initialize();

@@ -54,7 +54,6 @@ namespace Ellemex.Shell { }
 namespace Ellemex.SmartMobileMediaLibrary { }
 namespace Ellemex.SmartMobileMediaLibrary.FileScanner { }
 namespace Ellemex.SmartMobileMediaLibrary.FileScanner.AutoAddWatch { }
-namespace Ellemex.Stub.Sdk { }
 namespace Ellemex.TM.Metadata { }
 namespace Ellemex.VidShared.Types { }
 namespace EllemexLib.OutputWindow { }
@@ -75,12 +74,10 @@ namespace Elnolin.Core.Api.Helper { }
 namespace Elnolin.Core.MediaLibrary { }
 namespace Elnolin.Core.Options { }
 namespace Elnolin.DataAccessLayer { }
-namespace Elnolin.DeviceOperations { }
 namespace Elnolin.Do.Contracts.Data { }
 namespace Elnolin.Event { }
 namespace Elnolin.Extensions { }
 namespace Elnolin.Features.Library { }
-namespace Elnolin.Features.Playback.MixerLibrary.CoreAudio { }
 namespace Elnolin.Features.Playback.PlayTo { }
 namespace Elnolin.Features.SortGroup { }
 namespace Elnolin.Features.SortGroup.SubCommands { }

@@ -23,6 +23,10 @@ namespace Ellemex.Framework.MediaLibrary
         /// <summary>
         /// sort by path
         /// </summary>
-        FileName = 3
+        FileName = 3,
+
+        // The names the hub's movie and TV show smart albums are created with.
+        SongsTitleSortOrder = Name,
+        AddedAscending = Date
     }
 }

@@ -24,6 +24,7 @@ namespace Ellemex.Library
         private IAdvertisingSessionProvider provider;
         private object sessionLock;
         private bool disposed;
+        private bool isMessageSuppressed;
 
         private AdvertisingSessionWrapper()
         {
@@ -73,6 +74,15 @@ namespace Ellemex.Library
             return this;
         }
 
+        /// <summary>
+        /// Called by the monitored check when the messages it raises are shown by its own later
+        /// monitoring (e.g. while playing): this Monitor then shows none and doesn't retry.
+        /// </summary>
+        public void SuppressMessageForMonitor()
+        {
+            this.isMessageSuppressed = true;
+        }
+
         public void Monitor(Action action)
         {
             if (action == null)
@@ -105,6 +115,11 @@ namespace Ellemex.Library
                 try
                 {
                     var result = func();
+                    if (this.isMessageSuppressed)
+                    {
+                        return result;
+                    }
+
                     DisplayMessages(ref messageResult, isCheckIds);
                     if (messageResult != DisplayMessagesResult.DisplayMessagesResult_Retry)
                     {

@@ -168,6 +168,17 @@ namespace Elnolin.Properties
             set { this["UpdateInstallAuthorizedOnceByUser"] = value; }
         }
 
+        /// <summary>
+        /// How long a song or video must play to count as played (PlaybackControllerWithPlayCount).
+        /// No value is written anywhere, so it has none (a zero span: an item counts once it plays).
+        /// </summary>
+        [UserScopedSetting]
+        public TimeSpan PlayCountThresholdForMusicAndVideos
+        {
+            get { return (TimeSpan)this["PlayCountThresholdForMusicAndVideos"]; }
+            set { this["PlayCountThresholdForMusicAndVideos"] = value; }
+        }
+
         [UserScopedSetting]
         public UpdateMode UpdateMode
         {

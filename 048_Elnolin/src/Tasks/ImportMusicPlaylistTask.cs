@@ -433,7 +433,7 @@ namespace Elnolin.Tasks
             }));
         }
 
-        private async Task LoadWPL(string filePath)
+        private async System.Threading.Tasks.Task LoadWPL(string filePath)
         {
             try
             {

@@ -66,7 +66,7 @@ namespace Elnolin.ViewModels
 			get { return true; }
 		}
 
-		protected override LibraryAdapter LibraryAdapter
+		protected override Ellemex.Framework.MediaLibrary.LibraryAdapter LibraryAdapter
 		{
 			get { return MediaLibraries.LocalLibrary; }
 		}

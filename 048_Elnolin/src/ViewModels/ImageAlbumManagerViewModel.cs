@@ -29,6 +29,7 @@ namespace Elnolin.ViewModels
     /// resolved by either.
     /// </summary>
     [Export]
+    [Export(typeof(AlbumManagerViewModel))]
     [ExportViewModel(ContractName)]
     [ExportViewModel("MainViewMode.ImageAlbumBrowsing")]
     public class ImageAlbumManagerViewModel : AlbumManagerViewModel, ILastViewSupport

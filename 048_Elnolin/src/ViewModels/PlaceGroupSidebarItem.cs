@@ -16,7 +16,7 @@ namespace Elnolin.ViewModels
         {
             // The menu id follows the concrete view model type: image places get the image menu,
             // anything else gets the video menu.
-            ContextMenu = new PlaceGroupSidebarContextMenu((imageVideoPlaces is ImagePlacesViewModel) ? Ellemex.Library.SidebarContextMenuId.ImageCreateNew : Ellemex.Library.SidebarContextMenuId.VideoCreateNew);
+            ContextMenu = new PlaceGroupSidebarContextMenu((imageVideoPlaces is ImagePlacesViewModel) ? Elnolin.Sdk.Composition.SidebarContextMenuId.ImageCreateNew : Elnolin.Sdk.Composition.SidebarContextMenuId.VideoCreateNew);
             this.SidebarTitle = sidebarTitle;
             this.imageVideoPlaces = imageVideoPlaces;
         }

@@ -1094,5 +1094,203 @@ namespace Elnolin.Sdk.Resources
         /// Gets string out of resource IDS_PROGRESSINFO_IMPORT
         /// </summary>
         public static string IDS_PROGRESSINFO_IMPORT => StringLoader.LoadString(@"IDS_PROGRESSINFO_IMPORT");
+    
+
+        // Read by the hub (MediaHub.Core).
+
+        /// <summary>
+        /// Gets string out of resource IDS_ACCOUNT_ERROR_PASSWORD_INVALID_CHARACTERS
+        /// </summary>
+        public static string IDS_ACCOUNT_ERROR_PASSWORD_INVALID_CHARACTERS => StringLoader.LoadString(@"IDS_ACCOUNT_ERROR_PASSWORD_INVALID_CHARACTERS");
+
+        /// <summary>
+        /// Gets string out of resource IDS_ARTISTS
+        /// </summary>
+        public static string IDS_ARTISTS => StringLoader.LoadString(@"IDS_ARTISTS");
+
+        /// <summary>
+        /// Gets string out of resource IDS_BRWIZARD_AFTER_START_APP
+        /// </summary>
+        public static string IDS_BRWIZARD_AFTER_START_APP => StringLoader.LoadString(@"IDS_BRWIZARD_AFTER_START_APP");
+
+        /// <summary>
+        /// Gets string out of resource IDS_BRWIZARD_START_CLOSE_APP
+        /// </summary>
+        public static string IDS_BRWIZARD_START_CLOSE_APP => StringLoader.LoadString(@"IDS_BRWIZARD_START_CLOSE_APP");
+
+        /// <summary>
+        /// Gets string out of resource IDS_COPY_TO
+        /// </summary>
+        public static string IDS_COPY_TO => StringLoader.LoadString(@"IDS_COPY_TO");
+
+        /// <summary>
+        /// Gets string out of resource IDS_DIRECTORYNAME_TOOLONG
+        /// </summary>
+        public static string IDS_DIRECTORYNAME_TOOLONG => StringLoader.LoadString(@"IDS_DIRECTORYNAME_TOOLONG");
+
+        /// <summary>
+        /// Gets string out of resource IDS_DLNA_PLAYTO
+        /// </summary>
+        public static string IDS_DLNA_PLAYTO => StringLoader.LoadString(@"IDS_DLNA_PLAYTO");
+
+        /// <summary>
+        /// Gets string out of resource IDS_FILES_ARE_PROTECTED
+        /// </summary>
+        public static string IDS_FILES_ARE_PROTECTED => StringLoader.LoadString(@"IDS_FILES_ARE_PROTECTED");
+
+        /// <summary>
+        /// Gets string out of resource IDS_GENRES
+        /// </summary>
+        public static string IDS_GENRES => StringLoader.LoadString(@"IDS_GENRES");
+
+        /// <summary>
+        /// Gets string out of resource IDS_GERNARALERROR_FAIL
+        /// </summary>
+        public static string IDS_GERNARALERROR_FAIL => StringLoader.LoadString(@"IDS_GERNARALERROR_FAIL");
+
+        /// <summary>
+        /// Gets string out of resource IDS_GERNARALERROR_SKIP
+        /// </summary>
+        public static string IDS_GERNARALERROR_SKIP => StringLoader.LoadString(@"IDS_GERNARALERROR_SKIP");
+
+        /// <summary>
+        /// Gets string out of resource IDS_GERNARALERROR_SUCCESS
+        /// </summary>
+        public static string IDS_GERNARALERROR_SUCCESS => StringLoader.LoadString(@"IDS_GERNARALERROR_SUCCESS");
+
+        /// <summary>
+        /// Gets string out of resource IDS_GET_MOVIE_INFORMATION
+        /// </summary>
+        public static string IDS_GET_MOVIE_INFORMATION => StringLoader.LoadString(@"IDS_GET_MOVIE_INFORMATION");
+
+        /// <summary>
+        /// Gets string out of resource IDS_GET_TVSHOW_INFORMATION
+        /// </summary>
+        public static string IDS_GET_TVSHOW_INFORMATION => StringLoader.LoadString(@"IDS_GET_TVSHOW_INFORMATION");
+
+        /// <summary>
+        /// Gets string out of resource IDS_GPS_INFO
+        /// </summary>
+        public static string IDS_GPS_INFO => StringLoader.LoadString(@"IDS_GPS_INFO");
+
+        /// <summary>
+        /// Gets string out of resource IDS_GPS_LATITUDE
+        /// </summary>
+        public static string IDS_GPS_LATITUDE => StringLoader.LoadString(@"IDS_GPS_LATITUDE");
+
+        /// <summary>
+        /// Gets string out of resource IDS_GPS_LONGITUDE
+        /// </summary>
+        public static string IDS_GPS_LONGITUDE => StringLoader.LoadString(@"IDS_GPS_LONGITUDE");
+
+        /// <summary>
+        /// Gets string out of resource IDS_IMAGE_SCENE_TAG_PROGRESS
+        /// </summary>
+        public static string IDS_IMAGE_SCENE_TAG_PROGRESS => StringLoader.LoadString(@"IDS_IMAGE_SCENE_TAG_PROGRESS");
+
+        /// <summary>
+        /// Gets string out of resource IDS_IPTC_INFO
+        /// </summary>
+        public static string IDS_IPTC_INFO => StringLoader.LoadString(@"IDS_IPTC_INFO");
+
+        /// <summary>
+        /// Gets string out of resource IDS_NEW_FEATURE_FOLDER_MESSAGE
+        /// </summary>
+        public static string IDS_NEW_FEATURE_FOLDER_MESSAGE => StringLoader.LoadString(@"IDS_NEW_FEATURE_FOLDER_MESSAGE");
+
+        /// <summary>
+        /// Gets string out of resource IDS_NO_MEDIA_ITEMS_FOUND_ON_DEVICE
+        /// </summary>
+        public static string IDS_NO_MEDIA_ITEMS_FOUND_ON_DEVICE => StringLoader.LoadString(@"IDS_NO_MEDIA_ITEMS_FOUND_ON_DEVICE");
+
+        /// <summary>
+        /// Gets string out of resource IDS_NO_MEDIA_ITEMS_FOUND_ON_DEVICE_FORBIDDEN
+        /// </summary>
+        public static string IDS_NO_MEDIA_ITEMS_FOUND_ON_DEVICE_FORBIDDEN => StringLoader.LoadString(@"IDS_NO_MEDIA_ITEMS_FOUND_ON_DEVICE_FORBIDDEN");
+
+        /// <summary>
+        /// Gets string out of resource IDS_PATHNAME_TOOLONG
+        /// </summary>
+        public static string IDS_PATHNAME_TOOLONG => StringLoader.LoadString(@"IDS_PATHNAME_TOOLONG");
+
+        /// <summary>
+        /// Gets string out of resource IDS_PHOTOS_AND_VIDEOS
+        /// </summary>
+        public static string IDS_PHOTOS_AND_VIDEOS => StringLoader.LoadString(@"IDS_PHOTOS_AND_VIDEOS");
+
+        /// <summary>
+        /// Gets string out of resource IDS_PROCESS_BACKUP_NOW
+        /// </summary>
+        public static string IDS_PROCESS_BACKUP_NOW => StringLoader.LoadString(@"IDS_PROCESS_BACKUP_NOW");
+
+        /// <summary>
+        /// Gets string out of resource IDS_PROCESS_RESTORE_NOW
+        /// </summary>
+        public static string IDS_PROCESS_RESTORE_NOW => StringLoader.LoadString(@"IDS_PROCESS_RESTORE_NOW");
+
+        /// <summary>
+        /// Gets string out of resource IDS_SELECTED_DIRECTORY_IS_INVALID
+        /// </summary>
+        public static string IDS_SELECTED_DIRECTORY_IS_INVALID => StringLoader.LoadString(@"IDS_SELECTED_DIRECTORY_IS_INVALID");
+
+        /// <summary>
+        /// Gets string out of resource IDS_SEND_IT_CREATED
+        /// </summary>
+        public static string IDS_SEND_IT_CREATED => StringLoader.LoadString(@"IDS_SEND_IT_CREATED");
+
+        /// <summary>
+        /// Gets string out of resource IDS_SHOW
+        /// </summary>
+        public static string IDS_SHOW => StringLoader.LoadString(@"IDS_SHOW");
+
+        /// <summary>
+        /// Gets string out of resource IDS_SORT_ITEMS
+        /// </summary>
+        public static string IDS_SORT_ITEMS => StringLoader.LoadString(@"IDS_SORT_ITEMS");
+
+        /// <summary>
+        /// Gets string out of resource IDS_TAGS_ALTERNATIVE
+        /// </summary>
+        public static string IDS_TAGS_ALTERNATIVE => StringLoader.LoadString(@"IDS_TAGS_ALTERNATIVE");
+
+        /// <summary>
+        /// Gets string out of resource IDS_TITLES
+        /// </summary>
+        public static string IDS_TITLES => StringLoader.LoadString(@"IDS_TITLES");
+
+        /// <summary>
+        /// Gets string out of resource IDS_TRANSCODING
+        /// </summary>
+        public static string IDS_TRANSCODING => StringLoader.LoadString(@"IDS_TRANSCODING");
+
+        /// <summary>
+        /// Gets string out of resource IDS_UNKNOWN_ALBUM
+        /// </summary>
+        public static string IDS_UNKNOWN_ALBUM => StringLoader.LoadString(@"IDS_UNKNOWN_ALBUM");
+
+        /// <summary>
+        /// Gets string out of resource IDS_UNKNOWN_ARTIST
+        /// </summary>
+        public static string IDS_UNKNOWN_ARTIST => StringLoader.LoadString(@"IDS_UNKNOWN_ARTIST");
+
+        /// <summary>
+        /// Gets string out of resource IDS_UNKNOWN_YEAR
+        /// </summary>
+        public static string IDS_UNKNOWN_YEAR => StringLoader.LoadString(@"IDS_UNKNOWN_YEAR");
+
+        /// <summary>
+        /// Gets string out of resource IDS_UPLOAD
+        /// </summary>
+        public static string IDS_UPLOAD => StringLoader.LoadString(@"IDS_UPLOAD");
+
+        /// <summary>
+        /// Gets string out of resource IDS_UPLOAD_FINISHED
+        /// </summary>
+        public static string IDS_UPLOAD_FINISHED => StringLoader.LoadString(@"IDS_UPLOAD_FINISHED");
+
+        /// <summary>
+        /// Gets string out of resource IDS_VARIOUS
+        /// </summary>
+        public static string IDS_VARIOUS => StringLoader.LoadString(@"IDS_VARIOUS");
     }
 }

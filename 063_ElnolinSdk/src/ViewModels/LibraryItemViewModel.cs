@@ -444,6 +444,15 @@ namespace Elnolin.Sdk.ViewModels
 
         public double Longitude { get; set; }
 
+        /// <summary>
+        /// True when the item has a place: a file without GPS data is read with both coordinates at
+        /// double.MinValue.
+        /// </summary>
+        public bool IsGPSInfoValid
+        {
+            get { return Latitude != double.MinValue && Longitude != double.MinValue; }
+        }
+
         public string MimeType { get; set; }
 
         public int PostProcessingRotation
@@ -498,6 +507,25 @@ namespace Elnolin.Sdk.ViewModels
                 isMarked = value;
                 ReportPropertyChanged("IsMarked");
             }
+        }
+
+        public void SetLastPlayedTime(DateTime value)
+        {
+            if (LastPlayedTime != value)
+            {
+                LastPlayedTime = value;
+                ReportPropertyChanged("LastPlayedTime");
+            }
+        }
+
+        /// <summary>
+        /// The file was changed (written at lastWriteTimeUtc): its cached thumbnails are dropped and
+        /// the thumbnails are reported anew.
+        /// </summary>
+        public void RefreshThumbnail(DateTime lastWriteTimeUtc)
+        {
+            SourceUpdating();
+            ReportPropertyChanged("Thumbnail", "SmallThumbnail", "RealThumbnail", "AutoSizeThumbnail");
         }
 
         public void SetPostProcessingRotation(int value)

@@ -64,6 +64,30 @@ namespace Elnolin.Sdk.ViewModels
         public virtual bool CanPlayTo => false;
 
         /// <summary>
+        /// Whether the view only plays (a playback screen rather than a browsing one); no by default.
+        /// </summary>
+        public virtual bool IsPurePlayingView => false;
+
+        private PlayToViewModel playToViewModel;
+
+        /// <summary>
+        /// The play-to devices of the view and the one chosen (made on first use). Its changes are
+        /// reported as a change of this property, so bindings that take the whole object update.
+        /// </summary>
+        public PlayToViewModel PlayToViewModel
+        {
+            get
+            {
+                if (playToViewModel == null)
+                {
+                    playToViewModel = new PlayToViewModel(this, (sender, e) => ReportPropertyChanged(nameof(PlayToViewModel)));
+                }
+
+                return playToViewModel;
+            }
+        }
+
+        /// <summary>
         /// Whether the view offers searching its items.
         /// </summary>
         public virtual bool IsSearchSupported => false;

@@ -1,10 +1,24 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Ellemex.Library.Extensions
 {
     public static class CollectionExtensions
     {
+        /// <summary>
+        /// True when both sequences hold equal elements in the same order (two nulls are equal).
+        /// </summary>
+        public static bool EqualAll<T>(this IEnumerable<T> source, IEnumerable<T> other)
+        {
+            if (source == null || other == null)
+            {
+                return source == null && other == null;
+            }
+
+            return source.SequenceEqual(other);
+        }
+
         /// <summary>
         /// True when the sequence is null or holds no element.
         /// </summary>

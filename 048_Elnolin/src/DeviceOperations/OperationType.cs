@@ -1,0 +1,10 @@
+namespace Elnolin.DeviceOperations
+{
+    /// <summary>
+    /// The kind of file transfer a device transaction tracks.
+    /// </summary>
+    public enum OperationType
+    {
+        Export
+    }
+}

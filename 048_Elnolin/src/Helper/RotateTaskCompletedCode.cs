@@ -1,0 +1,12 @@
+namespace Elnolin.Helper
+{
+    /// <summary>
+    /// How an ImageRotateTask run ended.
+    /// </summary>
+    public enum RotateTaskCompletedCode
+    {
+        Successful,
+        Failed,
+        Canceled
+    }
+}
