@@ -218,8 +218,9 @@ namespace Elnolin.Helper
                 throw new ArgumentNullException(nameof(item));
             }
 
+            // IsSwitching is set when the switch runs on the queue: commands queued before it still run
+            // on the current controller.
             this.SwitchingToItem = item;
-            this.IsSwitching = true;
             this.commandQueue.Enqueue(new SwitchToDeviceCommand(item));
         }
 

@@ -53,6 +53,11 @@ namespace Elnolin.ViewModels
             get { return Device.CanWrite; }
         }
 
+        public bool IsUSBDevice
+        {
+            get { return Device.IsUSBDevice; }
+        }
+
         public bool IsDigitalCameraDevice
         {
             get { return Device.DeviceType == DeviceType.DigitalCamera; }

@@ -227,30 +227,6 @@ namespace Elnolin.ViewModels
             }
         }
 
-        public ICommand NextCommand
-        {
-            get
-            {
-                return new GenericCommand
-                {
-                    CanExecuteCallback = parameter => items.CurrentPosition < items.Cast<object>().Count() - 1,
-                    ExecuteCallback = parameter => items.MoveCurrentToNext()
-                };
-            }
-        }
-
-        public ICommand PreviousCommand
-        {
-            get
-            {
-                return new GenericCommand
-                {
-                    CanExecuteCallback = parameter => items.CurrentPosition > 0,
-                    ExecuteCallback = parameter => items.MoveCurrentToPrevious()
-                };
-            }
-        }
-
         public virtual ICommand RotateRightCommand
         {
             get { return CreateEditCommand(new RotateRightOperation()); }
@@ -269,18 +245,6 @@ namespace Elnolin.ViewModels
         public virtual ICommand FlipVerticalCommand
         {
             get { return new FlipOperationCommand(this, new FlipVerticalOperation()); }
-        }
-
-        public ICommand QuickSlideshowCommand
-        {
-            get
-            {
-                return new GenericCommand
-                {
-                    CanExecuteCallback = parameter => CanPlayQuickSlideshow(),
-                    ExecuteCallback = parameter => MainView.TrySelectView("MainViewMode.FullScreenQuickSlideshowPlayback", items)
-                };
-            }
         }
 
         /// <summary>

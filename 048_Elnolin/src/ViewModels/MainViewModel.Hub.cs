@@ -145,6 +145,14 @@ namespace Elnolin.ViewModels
         }
 
         /// <summary>
+        /// The content view mode of the current view (e.g. its browsing mode); null without a current view.
+        /// </summary>
+        public string ContentViewMode
+        {
+            get { return CurrentViewModel == null ? null : CurrentViewModel.ContentViewMode; }
+        }
+
+        /// <summary>
         /// The last view that played media (its view mode and view model).
         /// </summary>
         public MainViewStatus ActivePlayerContext
@@ -744,14 +752,6 @@ namespace Elnolin.ViewModels
         public bool GetSystemStreamServerState
         {
             get { return isStreamServerEnabled; }
-        }
-
-        /// <summary>
-        /// Tells the tasks that hook ClosingWithAutoRun that the hub leaves its window while it goes on running.
-        /// </summary>
-        public void SendClosingWithAutoRunEvent()
-        {
-            ClosingWithAutoRun?.Invoke(this, new CancelEventArgs());
         }
 
         #endregion

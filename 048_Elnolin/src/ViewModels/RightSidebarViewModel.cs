@@ -91,7 +91,7 @@ namespace Elnolin.ViewModels
             IsViewMediaInfoEnabled = new PropertyBinding<bool>(
                 MainView,
                 nameof(MainViewModel.CurrentItemInfoSupportingViewModel) + "." +
-                nameof(IMainViewModel.IsItemInfoEnabled));
+                nameof(IItemInfoSupportingViewModel.IsItemInfoEnabled));
 
             IsViewMediaInfoEnabled.ValueChanged += IsViewMediaInfoEnabled_ValueChanged;
 
@@ -102,7 +102,7 @@ namespace Elnolin.ViewModels
                 IsViewMediaInfoVisibleProperty,
                 new Binding(
                     nameof(MainViewModel.CurrentItemInfoSupportingViewModel) + "." +
-                    nameof(IMainViewModel.IsItemInfoVisible))
+                    nameof(IItemInfoSupportingViewModel.IsItemInfoVisible))
                 {
                     Source = MainView,
                     Mode = BindingMode.TwoWay

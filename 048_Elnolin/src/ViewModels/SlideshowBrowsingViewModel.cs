@@ -31,11 +31,6 @@ namespace Elnolin.ViewModels
             get { return slideshows; }
         }
 
-        /// <summary>
-        /// Whether the slideshows have been read from the library.
-        /// </summary>
-        public bool IsSlideshowsLoaded { get; private set; }
-
         protected override string ContentType
         {
             get { return "ContentType.Slideshow"; }
@@ -124,7 +119,6 @@ namespace Elnolin.ViewModels
                 slideshows.Add(slideshow);
             }
 
-            IsSlideshowsLoaded = true;
             SlideshowsLoaded?.Invoke(this, EventArgs.Empty);
         }
     }

@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Data;
-using System.Windows.Media;
 using Ellemex.Framework.MediaLibrary;
 using Ellemex.MediaLibrary;
 using Elnolin.DataModel;
@@ -162,18 +161,6 @@ namespace Elnolin.ViewModels
         public IEnumerable<object> InternalItems
         {
             get { return items; }
-        }
-
-        /// <summary>
-        /// The picture of the first shown slide.
-        /// </summary>
-        public ImageSource Thumbnail
-        {
-            get
-            {
-                var first = items.FirstOrDefault(item => item.MediaKind != MediaKind.GeoPhoto);
-                return first == null ? null : first.Thumbnail;
-            }
         }
 
         public bool SkipIntro
@@ -412,7 +399,7 @@ namespace Elnolin.ViewModels
 
         private void ReportItemsChanged()
         {
-            ReportPropertyChanged(nameof(ItemsCount), nameof(VisualItemsCount), nameof(Thumbnail));
+            ReportPropertyChanged(nameof(ItemsCount), nameof(VisualItemsCount));
         }
 
         /// <summary>

@@ -13,10 +13,10 @@ namespace Elnolin.Sdk.Attributes
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class ExportItemInfoInspectorAttribute : ExportAttribute, IExportItemInfoInspectorMetadata
     {
-        public ExportItemInfoInspectorAttribute(string contractName, MediaKind mediaKind)
+        public ExportItemInfoInspectorAttribute(string contractName, MediaKind kind)
             : base(contractName, typeof (ItemInfoInspector))
         {
-            MediaKind = mediaKind;
+            MediaKind = kind;
         }
 
         public MediaKind MediaKind { get; private set; }

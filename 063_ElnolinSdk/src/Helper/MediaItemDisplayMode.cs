@@ -9,6 +9,12 @@ namespace Elnolin.Sdk.Helper
         Detail,
 
         // The name the browser's timeline uses for its thumbnails (large pictures or video posters).
-        LargeImageOrVideoPosterAndMetadata = Tile
+        LargeImageOrVideoPosterAndMetadata = Tile,
+
+        // The names the hub's movie album, movie smart album and places views use for their
+        // thumbnail layouts.
+        Thumbnail = Tile,
+        Fit = Tile,
+        AutoDisplays = Tile
     }
 }

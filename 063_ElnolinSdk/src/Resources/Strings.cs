@@ -1001,6 +1001,21 @@ namespace Elnolin.Sdk.Resources
         public static string IDS_VIEW_PHOTOS => StringLoader.LoadString(@"IDS_VIEW_PHOTOS");
 
         /// <summary>
+        /// Gets string out of resource IDS_RENAME_FILE
+        /// </summary>
+        public static string IDS_RENAME_FILE => StringLoader.LoadString(@"IDS_RENAME_FILE");
+
+        /// <summary>
+        /// Gets string out of resource IDS_RENAME_FILES
+        /// </summary>
+        public static string IDS_RENAME_FILES => StringLoader.LoadString(@"IDS_RENAME_FILES");
+
+        /// <summary>
+        /// Gets string out of resource IDS_REINSTALL_CALMEVAN
+        /// </summary>
+        public static string IDS_REINSTALL_CALMEVAN => StringLoader.LoadString(@"IDS_REINSTALL_CALMEVAN");
+
+        /// <summary>
         /// Gets string out of resource IDS_WANT_TO_CONTINUE
         /// </summary>
         public static string IDS_WANT_TO_CONTINUE => StringLoader.LoadString(@"IDS_WANT_TO_CONTINUE");

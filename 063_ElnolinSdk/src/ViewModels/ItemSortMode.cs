@@ -65,5 +65,27 @@ namespace Elnolin.Sdk.ViewModels
         Filename = FileName,
         Position = Manually,
         PlaylistPosition = Manually,
+
+        // The names the hub's tag, place, movie and TV views use for the same orders.
+        NameAscending = Name,
+        Alphabetical = Name,
+        Ratings = Rating,
+        CreationDateAndTime = Date,
+        DateCreated = Date,
+        DateReleased = Date,
+        File = FileName,
+        ObjectName = FileName,
+
+        // Orders of the hub's views that the modes above don't express: no mode chosen (the
+        // source order stays), by cast, by the time added to the album or library (ascending or
+        // newest first), the movie and TV views' own default orders, and by transfer date
+        // (newest first).
+        None = 100,
+        Cast,
+        DateAdded,
+        AddedDescending,
+        MovieDefaultSort,
+        OrganizingInformationWithDefaultSorted,
+        TransDateDesc,
     }
 }

@@ -54,6 +54,16 @@ namespace Elnolin.Sdk.ViewModels
         public virtual System.Windows.Input.ICommand OverviewCommand => null;
 
         /// <summary>
+        /// Opens the popup of a taskbar menu button (the MenuItem passed in); views override it to
+        /// allow only the popups that fit their state.
+        /// </summary>
+        public virtual System.Windows.Input.ICommand ShowTaskbarPopupWindowCommand => new Ellemex.Library.GenericCommand
+        {
+            CanExecuteCallback = param => param is System.Windows.Controls.MenuItem,
+            ExecuteCallback = param => ((System.Windows.Controls.MenuItem)param).IsSubmenuOpen = true
+        };
+
+        /// <summary>
         /// Whether the view offers filtering its items by media kind.
         /// </summary>
         public virtual bool IsMediaFilterSupported => false;
@@ -545,6 +555,13 @@ namespace Elnolin.Sdk.ViewModels
         }
 
         protected virtual void OnContentViewModeChanged()
+        {
+        }
+
+        /// <summary>
+        /// Called when the marks of the selection were completed (MarkOverlay.CompleteMarked).
+        /// </summary>
+        protected virtual void OnCompleteMarked()
         {
         }
 

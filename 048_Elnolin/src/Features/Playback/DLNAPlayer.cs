@@ -1477,7 +1477,7 @@ namespace Elnolin.Features.Playback
                 {
                     AspectRatio = TLAspectRatio.TLAspectRatio_16_9,
                     Resolution = new Size(1920, 1080),
-                    FrameDuration = FrameDuration.FrameDuration_23_976fps
+                    FrameDuration = FrameDuration.Fps23Point976
                 };
             }
         }

@@ -1,0 +1,9 @@
+namespace Elnolin.Views
+{
+    /// <summary>
+    /// The context menu of a smart album's items (the items exported for the view's mode).
+    /// </summary>
+    public class SmartAlbumBrowsingContextMenu : ViewModeContextMenu
+    {
+    }
+}
