@@ -1041,11 +1041,11 @@ namespace Ellemex.Framework.MediaLibrary
         /// <summary>
         /// The names of the columns whose change the last report of the file (FilesChanged) holds.
         /// </summary>
-        public ICollection<string> ChangedProperties
+        public string[] ChangedProperties
         {
-            get { return changedProperties ?? (changedProperties = new List<string>()); }
+            get { return changedProperties ?? (changedProperties = new string[0]); }
         }
-        private ICollection<string> changedProperties;
+        private string[] changedProperties;
 
         /// <summary>
         /// True when the last reported change set or cleared the removed mark.
@@ -1054,7 +1054,7 @@ namespace Ellemex.Framework.MediaLibrary
 
         internal void SetReportedChanges(IDictionary<string, Modification> modifications)
         {
-            changedProperties = modifications != null ? new List<string>(modifications.Keys) : new List<string>();
+            changedProperties = modifications != null ? modifications.Keys.ToArray() : new string[0];
             Modification stateChange;
             IsRemovedChanged = modifications != null && modifications.TryGetValue("StateInternal", out stateChange) &&
                 (((stateChange.OldValue as int? ?? 0) ^ (stateChange.NewValue as int? ?? 0)) & (int)FileStates.IsRemoved) != 0;

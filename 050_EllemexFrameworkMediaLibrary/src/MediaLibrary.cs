@@ -644,6 +644,11 @@ namespace Ellemex.Framework.MediaLibrary
             return dispatcher.BeginInvoke(DispatcherPriority.Normal, action);
         }
 
+        public DispatcherOperation BeginInvoke(DispatcherPriority priority, Action action)
+        {
+            return dispatcher.BeginInvoke(priority, action);
+        }
+
         public DispatcherOperation BeginInvoke(Action<MediaLibrary> action)
         {
             return dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => action(this)));

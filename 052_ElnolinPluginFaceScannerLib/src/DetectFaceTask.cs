@@ -128,7 +128,7 @@ namespace Elnolin.Plugin.FaceScannerLib
                         var undetectedImageList = from obj in Ellemex.Framework.MediaLibrary.Face.FaceDetectId.Emtpy.PhotoAndFileGUIDPhotoAndDetectFileInfoGUID()
                             let faceDetectId = obj.Select(o => o.FaceDetectId).FirstOrDefault()
                             where obj.Any(o => o.PhotoEntity != null) && (faceDetectId == Ellemex.Framework.MediaLibrary.Face.FaceDetectId.Emtpy || faceDetectId == Ellemex.Framework.MediaLibrary.Face.FaceDetectId.OldVersion)
-                                  && obj.Any(o => o.FirstOrDefault().DriveEntity.Status > 0)
+                                  && obj.Any(o => o.FirstOrDefault().DriveEntity.IsConnected)
                             select obj;
 
                         // The full count drives the progress report, but only
@@ -150,12 +150,11 @@ namespace Elnolin.Plugin.FaceScannerLib
                         heicPhotos = photoList.Where(IsHeic).ToList();
                         normalPhotos = photoList.Where(item => !IsHeic(item)).ToList();
                         var allFaces =
-                            FaceScanner.Instance.FaceEntityMetadata.CreateQuery<Ellemex.Framework.MediaLibrary.Face>(
-                                "SELECT VALUE t FROM FaceEntityPrimitive AS t ORDER BY t.DataRecordRowID");
+                            mediaLibrary.Entities.Face2.OrderBy(t => t.PKFace);
 
                         // Names of every face row still in the database, used below to find face
                         // streams whose rows are gone.
-                        allFaceNames = allFaces.Select(_ => _.Name).ToList();
+                        allFaceNames = allFaces.Select(_ => _.Guid).ToList();
                     })));
 
             // When the app is closing the lists may not be filled, so the task ends here without

@@ -25,7 +25,7 @@ using Elnolin.Sdk.Tool;
 
 namespace Elnolin.Plugin.FaceScannerLib
 {
-    internal class UpgradeFaceFIRTask : DetectTaskBase
+    internal partial class UpgradeFaceFIRTask : DetectTaskBase
     {
         private const int FILE_ATTRIBUTE_RECALL_ON_DATA_ACCESS = 0x400000;
 
@@ -85,12 +85,12 @@ namespace Elnolin.Plugin.FaceScannerLib
                     allFiles = QueryFileByCondition(
                         mediaLibrary: mediaLibrary,
                         fileCondition: (file => !string.IsNullOrEmpty(file.FileEntity.Meta) &&
-                                               file.FileEntity.FileSubtype == mediaKindString),
-                        faceCondition: (file => file.DriveEntity.IsAvailable &&
-                                                (file.FileEntity.MIMEType == "image/jpeg" ||
-                                                 file.FileEntity.MIMEType == "image/jpg" ||
-                                                 file.FileEntity.MIMEType == "image/heif" ||
-                                                 file.FileEntity.MIMEType == "image/x-jpeg")),
+                                               file.FileEntity.MediaKindString == mediaKindString),
+                        faceCondition: (file => file.DriveEntity.IsConnected &&
+                                                (file.FileEntity.MimeType == "image/jpeg" ||
+                                                 file.FileEntity.MimeType == "image/jpg" ||
+                                                 file.FileEntity.MimeType == "image/heif" ||
+                                                 file.FileEntity.MimeType == "image/x-jpeg")),
                         faceCountWhere: _ => true);
                     nextFiles = allFiles.ToList();
                 }

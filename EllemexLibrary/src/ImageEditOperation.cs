@@ -22,6 +22,42 @@ namespace Ellemex.Library
             get { return operationFactory ?? (operationFactory = new ImageOperationFactoryClass()); }
         }
 
+        [NonSerialized]
+        private static INMImageEffectFactory effectsFactory;
+
+        /// <summary>
+        /// Creates the engine's effects by their ids ("Image.Effect.Gray.Scale.{...}", ...).
+        /// </summary>
+        protected static INMImageEffectFactory EffectsFactory
+        {
+            get { return effectsFactory ?? (effectsFactory = new NMImageEffectsFactoryClass()); }
+        }
+
+        /// <summary>
+        /// Whether the edit changes the picture's size or orientation, so a zoomed view must be fitted anew.
+        /// </summary>
+        public virtual bool DoesAffectZoom
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Whether this edit is one the trial edition marks (an operation says so by overriding this; the
+        /// plain edits are not).
+        /// </summary>
+        public virtual bool IsTrial
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Two edits are the same when they are of one kind; an edit with settings compares them as well.
+        /// </summary>
+        public virtual bool Equals(ImageEditOperation other)
+        {
+            return other != null && GetType() == other.GetType();
+        }
+
         protected virtual INMImageOperation CreateOperation(INMImageManager image)
         {
             return null;

@@ -24,7 +24,7 @@ namespace Elnolin.Plugins.FaceRecognition.Helpers
     /// inside LibraryAdapter.Invoke or BeginInvoke, and changes are reported through the static
     /// FaceChanged and PersonChanged events.
     /// </summary>
-    public static class FaceOperations
+    public static partial class FaceOperations
     {
         public const string FaceImageExtension = "face";
 
@@ -928,8 +928,8 @@ namespace Elnolin.Plugins.FaceRecognition.Helpers
                     // Marks the photo as scanned before applying results, so it is not queued for
                     // detection again.
                     photo.IsFaceDetected = true;
-                    var photoWidth = photo.Width.GetValueOrDefault();
-                    var photoHeight = photo.Height.GetValueOrDefault();
+                    var photoWidth = photo.Width;
+                    var photoHeight = photo.Height;
 
                     // delete faces
                     if (!e.DeletedFaces.IsNullOrEmpty())

@@ -1,6 +1,7 @@
 using Ellemex;
 using Ellemex.FileScannerLib;
 using Ellemex.Framework.MediaLibrary;
+using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Ellemex.Framework.SmmBasics;
 using Ellemex.Library.Diagnostics;
 using Ellemex.Library.Helper;
@@ -182,7 +183,7 @@ namespace Elnolin.Plugins.FaceRecognition.Helpers
                     {
                         var modifiedPhotos = (from file in mediaLibrary.Entities.File
                                               where file.MediaKindString == mediaKindString
-                                              where file.StateInternal == null || (file.StateInternal & (int)PhotoState.IsFaceDetected) == 0
+                                              where file.StateInternal == null || (file.StateInternal & (int)FileStates.FaceDetected) == 0
                                               from folder in mediaLibrary.Entities.Folder
                                               where folder.PKFolder == file.FKFolder && folder.PKFolder == e.Entity.PKFolder
                                               select file.PKFile
@@ -207,7 +208,7 @@ namespace Elnolin.Plugins.FaceRecognition.Helpers
                     // Same filter as on a disconnected drive: undetected pictures directly in the
                     // renamed folder are canceled, and CancelDetectPhotos then restarts detection.
                     var values = mediaLibrary.Entities.File.Where(file => file.MediaKindString == mediaKindString)
-                    .Where(file => file.StateInternal == null || (file.StateInternal & (int)PhotoState.IsFaceDetected) == 0)
+                    .Where(file => file.StateInternal == null || (file.StateInternal & (int)FileStates.FaceDetected) == 0)
                     .SelectMany(file => mediaLibrary.Entities.Folder, (file, folder) => new { file, folder })
                     .Where(item => item.folder.PKFolder == item.file.FKFolder)
                     .Where(item => item.folder.PKFolder == e.Entity.PKFolder)
@@ -227,7 +228,7 @@ namespace Elnolin.Plugins.FaceRecognition.Helpers
         private void FaceOperations_FaceChanged(object sender, FaceDataChangedEventArgs e)
         {
             // Only inserted or updated faces start identification; other change types are ignored.
-            if (e.ChangedType != FaceChangedType.FaceUpdateOrInsert)
+            if (e.ChangedType != FaceDataChangedType.FaceUpdateOrInsert)
             {
                 return;
             }
@@ -568,7 +569,7 @@ namespace Elnolin.Plugins.FaceRecognition.Helpers
                     File file = File.GetFile(mediaLibrary.Entities, photoKey);
                     // A null StateInternal counts as not yet detected. Photos already carrying
                     // IsFaceDetected are skipped, and no Started event is raised for them.
-                    if (file != null && ((file.StateInternal == null) || ((file.StateInternal & (int)PhotoState.IsFaceDetected) == 0)))
+                    if (file != null && ((file.StateInternal == null) || ((file.StateInternal & (int)FileStates.FaceDetected) == 0)))
                     {
                         shouldForceDetect = true;
                     }

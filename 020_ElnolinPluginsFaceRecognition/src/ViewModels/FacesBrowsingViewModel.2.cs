@@ -165,7 +165,7 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
                     RemoveFaces(faceItems);
                     break;
                 case FaceAction.Ignored:
-                    this.IgnoreUnnamedFace(faceItem);
+                    IgnoreUnnamedFace(faceItem);
                     break;
             }
         }

@@ -864,7 +864,7 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
 
 							if (selectionView.Result == MessageBoxResult.OK && dialog.SelectedFace != null)
 							{
-								FaceOperations.MoveFaceToPerson(faceItem.FaceKey, dialog.SelectedFace.Person.PersonKey);
+								FaceOperations.ConfirmFace(faceItem.FaceKey, dialog.SelectedFace.Person.PersonKey);
                                 GAnalyticsHelper.TrackEvent(
                                     "Happend Screen",
                                     FaceGAEvents.CatogoryManagePhoto,
@@ -874,7 +874,7 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
 						}
 						else
 						{
-							FaceOperations.MoveFaceToPerson(((FaceItemViewModel)SelectedFaceItems.First()).FaceKey, (long)param);
+							FaceOperations.ConfirmFace(((FaceItemViewModel)SelectedFaceItems.First()).FaceKey, (long)param);
 						}
 					}
 				};

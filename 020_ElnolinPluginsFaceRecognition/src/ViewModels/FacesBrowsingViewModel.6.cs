@@ -4,6 +4,8 @@ using Ellemex.Library.Extensions;
 using Ellemex.Library.Helpers;
 using Ellemex.Library.RecycleBinAdapter;
 using Ellemex.Library.Services;
+using Ellemex.Framework.MediaLibrary;
+using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Ellemex.MediaLibrary;
 using Ellemex.PlayetteSdk.Themes;
 using Ellemex.PlayetteSdk.ViewModels.Backstage;

@@ -16,6 +16,7 @@ using Ellemex.Framework;
 using Ellemex.Framework.MediaLibrary;
 using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Ellemex.Library;
+using Ellemex.Library.Extensions;
 using Ellemex.MediaLibrary;
 using Elnolin.Plugins.FaceRecognition.Converters;
 using Elnolin.Plugins.FaceRecognition.Helpers;
@@ -2096,7 +2097,7 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
 
             if (firstItem != null)
             {
-                base.SetSelectedItems(new IUIMediaItem[] { firstItem });
+                SetSelectedItems(new IUIMediaItem[] { firstItem });
             }
 
             ReportPropertyChanged("Title");

@@ -241,7 +241,7 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
                              && face.FKPerson != -1
                              from person in entities.Person2
                              where person.PKPerson == face.FKPerson
-                             where face.StateInternal == (int)FaceStateInternal.Confirmed
+                             where face.StateInternal == (int)FaceState.Confirmed
                              where !string.IsNullOrEmpty(person.PersonName)
                              select person.PersonName).ToList();
 
@@ -261,7 +261,7 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
                 // This applies the same confirmed and named-person filter as InspectItem, but
                 // across a whole batch of files at once.
                 var result = (from face in entities.Face2
-                              where face.StateInternal == (int)FaceStateInternal.Confirmed
+                              where face.StateInternal == (int)FaceState.Confirmed
                               where (face.FKPerson != -1) && fileKeys.Contains(face.FKFile)
                               from person in entities.Person2
                               where (person.PKPerson == face.FKPerson) && (!string.IsNullOrEmpty(person.PersonName))

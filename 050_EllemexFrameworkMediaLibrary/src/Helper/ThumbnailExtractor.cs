@@ -11,6 +11,12 @@ namespace Ellemex.Framework.MediaLibrary.Helper
     public static class ThumbnailExtractor
     {
         /// <summary>
+        /// The folder that keeps thumbnails as files, when a library keeps them so; null while the
+        /// thumbnails live in the global thumbnail provider only (the provider's own store).
+        /// </summary>
+        public static ThumbnailFolder ThumbnailFolderPath { get; set; }
+
+        /// <summary>
         /// The thumbnail of the object in the size, made as the extraction mode allows; null when
         /// there is none (or no provider).
         /// </summary>

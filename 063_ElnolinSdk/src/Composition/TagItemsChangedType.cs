@@ -11,6 +11,18 @@ namespace Elnolin.Sdk.Composition
 		/// <summary>
 		/// The tag itself is unchanged, but the set of files related to it has changed.
 		/// </summary>
-		RelatedFilesChanged
+		RelatedFilesChanged,
+
+		// The names the person tags of the face plug-in use.
+		ItemAdded = Added,
+		ItemRemoved = Removed,
+		ItemRenamed = Renamed,
+		ItemModified = RelatedFilesChanged,
+
+		// The names the hub's place groups use (items added to an existing group change its files).
+		Add = Added,
+		Delete = Removed,
+		Update = RelatedFilesChanged,
+		Changed = RelatedFilesChanged
 	}
 }

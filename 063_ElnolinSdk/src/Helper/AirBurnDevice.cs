@@ -926,7 +926,7 @@ namespace Elnolin.Sdk.Helper
                                         {
                                             var pathMD5 = file.ToString();
 
-                                            var existedFile = mediaLibrary.Entities.File.FirstOrDefault(mFile => mFile.PersistentIDHash == pathMD5);
+                                            var existedFile = mediaLibrary.Entities.File.AsEnumerable().FirstOrDefault(mFile => mFile.PersistentIDHash == pathMD5);
                                             if (existedFile != null)
                                             {
                                                 mediaLibrary.Entities.File.DeleteObject(existedFile);
@@ -1167,7 +1167,7 @@ namespace Elnolin.Sdk.Helper
             {
                 MediaLibraries.DeviceLibrary.BeginInvoke((mediaLibrary) =>
                 {
-                    var deviceFileRelations = mediaLibrary.Entities.FileRelationGroups.Where(item => item.GroupType.Contains("WIFISYNC") && item.Files.Select(file => file.Entity as File).FirstOrDefault().ParentFolder.Entity.DriveName.StartsWith(this.DeviceUri.ToString(), StringComparison.CurrentCultureIgnoreCase) && item.Files.Any(file => file.Entity.MediaKind.ToString().ToLower(CultureInfo.CurrentCulture) == type)).ToList();
+                    var deviceFileRelations = mediaLibrary.Entities.FileRelationGroups.Where(item => item.GroupType.Contains("WIFISYNC") && item.Files.Select(file => file.Entity as File).FirstOrDefault().Drive.DriveName.StartsWith(this.DeviceUri.ToString(), StringComparison.CurrentCultureIgnoreCase) && item.Files.Any(file => file.Entity.MediaKind.ToString().ToLower(CultureInfo.CurrentCulture) == type)).ToList();
                     if (!deviceFileRelations.IsNullOrEmpty())
                     {
                         foreach (var item in deviceFileRelations)
@@ -1191,7 +1191,7 @@ namespace Elnolin.Sdk.Helper
                         }
                     }
 
-                    mediaLibrary.Entities.FileRelationGroups.Where(item => item.GroupType.Contains("WIFISYNC") && item.Files.Select(file => file.Entity as File).FirstOrDefault().ParentFolder.Entity.DriveName.StartsWith(this.DeviceUri.ToString(), StringComparison.CurrentCultureIgnoreCase) && item.Files.Any(file => file.Entity.MediaKind.ToString().ToLower(CultureInfo.CurrentCulture) == type)).ForEach(item => mediaLibrary.Entities.FileRelationGroups.DeleteObject(item));
+                    mediaLibrary.Entities.FileRelationGroups.Where(item => item.GroupType.Contains("WIFISYNC") && item.Files.Select(file => file.Entity as File).FirstOrDefault().Drive.DriveName.StartsWith(this.DeviceUri.ToString(), StringComparison.CurrentCultureIgnoreCase) && item.Files.Any(file => file.Entity.MediaKind.ToString().ToLower(CultureInfo.CurrentCulture) == type)).ForEach(item => mediaLibrary.Entities.FileRelationGroups.DeleteObject(item));
                     mediaLibrary.Save(true);
                 });
             }
@@ -1226,12 +1226,12 @@ namespace Elnolin.Sdk.Helper
                 {
                     var modifiedFilesSameKind = this.modifiedFiles.Where(item => item.Value.MediaKind == this.lastMediaKind && item.Value.File != null).Select(item => item.Value.File).ToList();
                     var lastKindFiles = mediaLibrary.Entities.File.AsEnumerable().Where(file => string.Compare(file.MediaKind.ToString(), this.lastMediaKind, StringComparison.OrdinalIgnoreCase) == 0).ToList().Where(file => !modifiedFilesSameKind.Any(item => item.Path == file.Path)).ToList();
-                    var deviceRelationGroup = mediaLibrary.Entities.FileRelationGroups.Where(item => item.GroupType == "WIFISYNC" && item.Files.Select(file => file.Entity as File).FirstOrDefault().ParentFolder.Entity.DriveName.StartsWith(this.DeviceUri.ToString(), StringComparison.CurrentCultureIgnoreCase) && item.Files.Any(file => file.Entity.MediaKind.ToString().ToLower(CultureInfo.CurrentCulture) == this.lastMediaKind.ToString().ToLower(CultureInfo.CurrentCulture))).ToList();
+                    var deviceRelationGroup = mediaLibrary.Entities.FileRelationGroups.Where(item => item.GroupType == "WIFISYNC" && item.Files.Select(file => file.Entity as File).FirstOrDefault().Drive.DriveName.StartsWith(this.DeviceUri.ToString(), StringComparison.CurrentCultureIgnoreCase) && item.Files.Any(file => file.Entity.MediaKind.ToString().ToLower(CultureInfo.CurrentCulture) == this.lastMediaKind.ToString().ToLower(CultureInfo.CurrentCulture))).ToList();
                     if (!lastKindFiles.IsNullOrEmpty() && !deviceRelationGroup.IsNullOrEmpty())
                     {
                         var filesRemoved = (from each1 in lastKindFiles
                                                 join each2 in filesToSave on each1.Path equals each2.Key
-                                                where each1.FileSize - each2.Value.File.FileSize != 0 || !each1.ItemModificationTime.Equals(each2.Value.File.FileModificationTime)
+                                                where each1.FileSize - each2.Value.File.FileSize != 0 || !each1.FileModificationTime.Equals(each2.Value.File.FileModificationTime)
                                                 select each1).ToList();
 
                         var jobs = DSQueueCreator.GetJobQueue(this.DeviceUri.ToString(), this.lastMediaKind, null, null, filesRemoved, modifiedFilesSameKind, null, false);
@@ -1254,12 +1254,12 @@ namespace Elnolin.Sdk.Helper
                     // Remove the File and its FileRelationGroup if the item is already exist.
                     var modifiedFilesSameKind = this.modifiedFiles.Where(item => item.Value.MediaKind == filesToSave.ElementAt(0).Value.MediaKind && item.Value.File != null).Select(item => item.Value.File).ToList();
                     var lastKindFiles = mediaLibrary.Entities.File.AsEnumerable().Where(file => string.Compare(file.MediaKind.ToString(), filesToSave.ElementAt(0).Value.MediaKind, StringComparison.OrdinalIgnoreCase) == 0).ToList().Where(file => !modifiedFilesSameKind.Any(item => item.Path == file.Path)).ToList();
-                    var deviceRelationGroup = mediaLibrary.Entities.FileRelationGroups.Where(item => item.GroupType == "WIFISYNC" && item.Files.Select(file => file.Entity as File).FirstOrDefault().ParentFolder.Entity.DriveName.StartsWith(this.DeviceUri.ToString(), StringComparison.CurrentCultureIgnoreCase) && item.Files.Any(file => file.Entity.MediaKind.ToString().ToLower(CultureInfo.CurrentCulture) == filesToSave.ElementAt(0).Value.MediaKind)).ToList();
+                    var deviceRelationGroup = mediaLibrary.Entities.FileRelationGroups.Where(item => item.GroupType == "WIFISYNC" && item.Files.Select(file => file.Entity as File).FirstOrDefault().Drive.DriveName.StartsWith(this.DeviceUri.ToString(), StringComparison.CurrentCultureIgnoreCase) && item.Files.Any(file => file.Entity.MediaKind.ToString().ToLower(CultureInfo.CurrentCulture) == filesToSave.ElementAt(0).Value.MediaKind)).ToList();
                     if (!lastKindFiles.IsNullOrEmpty() && !deviceRelationGroup.IsNullOrEmpty())
                     {
                         var filesRemoved = (from each1 in lastKindFiles
                                                 join each2 in filesToSave on each1.Path equals each2.Key
-                                                where each1.FileSize - each2.Value.File.FileSize != 0 || !each1.ItemModificationTime.Equals(each2.Value.File.FileModificationTime)
+                                                where each1.FileSize - each2.Value.File.FileSize != 0 || !each1.FileModificationTime.Equals(each2.Value.File.FileModificationTime)
                                                 select each1).ToList();
                         var jobs = DSQueueCreator.GetJobQueue(this.DeviceUri.ToString(), filesToSave.ElementAt(0).Value.MediaKind, filesToSave.Select(item => item.Value.File).ToList(), null, filesRemoved, modifiedFilesSameKind, null, false);
                         var job = jobs.FirstOrDefault();
@@ -1378,8 +1378,8 @@ namespace Elnolin.Sdk.Helper
             MediaLibraries.DeviceLibrary.Invoke((mediaLibrary) =>
             {
                 // Using entity to check current target its devices's file and device's parent folder
-                var fileExist = (from file in mediaLibrary.Entities.File
-                                 select new { DriveName = file.ParentFolder.Entity.DriveName, FolderName = file.ParentFolder.Entity.Path, FileName = file.Name, Extenstion = file.Extension }).ToList().FirstOrDefault(file => file.DriveName + file.FolderName + file.FileName + file.Extenstion == targetPath);
+                var fileExist = (from file in mediaLibrary.Entities.File.AsEnumerable()
+                                 select new { DriveName = file.Drive.DriveName, FolderName = file.Folder.FolderName, FileName = file.FileName, Extenstion = file.Extension }).ToList().FirstOrDefault(file => file.DriveName + file.FolderName + file.FileName + file.Extenstion == targetPath);
 
                 isExist = fileExist != null ? true : false;
             }, DispatcherPriority.Normal);

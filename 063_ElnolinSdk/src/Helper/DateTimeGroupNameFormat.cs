@@ -16,6 +16,10 @@ namespace Elnolin.Sdk.Helper
         /// <summary>
         /// Year format.
         /// </summary>
-        YearOnly
+        YearOnly,
+
+        // The names the face views use.
+        Year = YearOnly,
+        Month = MonthAndYear
     }
 }

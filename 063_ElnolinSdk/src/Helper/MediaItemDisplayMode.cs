@@ -15,6 +15,9 @@ namespace Elnolin.Sdk.Helper
         // thumbnail layouts.
         Thumbnail = Tile,
         Fit = Tile,
-        AutoDisplays = Tile
+        AutoDisplays = Tile,
+
+        // The name the face views use for their item layout.
+        MediaItem = Tile
     }
 }

@@ -49,5 +49,9 @@ namespace Elnolin.Sdk.Helper
         Genre = 14,
         [LocalizableDescription("IDS_MEDIAITEM_GROUPBY_PRODUCTION_YEAR")]
         ProductionYear = 15,
+        /// <summary>
+        /// The files of a device by their folder (the device views' one grouping).
+        /// </summary>
+        Files = Folder,
     }
 }

@@ -13,6 +13,8 @@ using Ellemex.Framework.SmmContracts;
 using Ellemex.Library;
 using Ellemex.MediaLibrary;
 using Ellemex.Framework.MediaLibrary.Helper;
+using Ellemex.Library.Extensions;
+using MediaKind = Ellemex.Framework.SmmContracts.MediaLibrary.MediaKind;
 
 namespace Elnolin.Sdk.Helper
 {
@@ -422,14 +424,14 @@ namespace Elnolin.Sdk.Helper
 			// Runs synchronously on the library dispatcher. The match is against the concatenation
 			// drive + folder + name + extension.
 			MediaLibraries.DeviceLibrary.Invoke(
-				mediaLibrary => isExist = mediaLibrary.Entities.File.Select(
+				mediaLibrary => isExist = mediaLibrary.Entities.File.AsEnumerable().Select(
 				                                              file =>
 				                                              new
 				                                              	{
 				                                              		file.Drive.DriveName,
 				                                              		file.Folder.FolderName,
 				                                              		file.FileName,
-				                                              		file.Extenstion
+				                                              		Extenstion = file.Extension
 				                                              	})
 				                                      .Any(
 				                                      	file =>
@@ -496,12 +498,12 @@ namespace Elnolin.Sdk.Helper
 							mediaKind = MediaKind.Picture.ToString();
 						}
 
-						files = mediaLibrary.Entities.File.Where(file
+						files = mediaLibrary.Entities.File.AsEnumerable().AsQueryable().Where(file
 							=> string.Compare(file.MediaKind.ToString(), mediaKind, StringComparison.OrdinalIgnoreCase) == 0);
 					}
 					else
 					{
-						files = mediaLibrary.Entities.File.Where(file => file.Drive.DriveName == driveName);
+						files = mediaLibrary.Entities.File.AsEnumerable().AsQueryable().Where(file => file.Drive.DriveName == driveName);
 					}
 
 					IList<Guid> smaFileIds = files.Select(file => file.SMAFileId).ToList();

@@ -6,7 +6,7 @@ namespace Elnolin.Sdk.Properties
     /// <summary>
     /// The SDK's user settings (map servers, dialogs not to show again, external playlists).
     /// </summary>
-    public sealed class Settings : ApplicationSettingsBase
+    internal sealed class Settings : ApplicationSettingsBase
     {
         private static readonly Settings defaultInstance = (Settings)Synchronized(new Settings());
 

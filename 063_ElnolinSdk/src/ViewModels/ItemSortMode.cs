@@ -66,6 +66,9 @@ namespace Elnolin.Sdk.ViewModels
         Position = Manually,
         PlaylistPosition = Manually,
 
+        // The name the face views use.
+        ItemCreationTime = Date,
+
         // The names the hub's tag, place, movie and TV views use for the same orders.
         NameAscending = Name,
         Alphabetical = Name,
@@ -75,6 +78,7 @@ namespace Elnolin.Sdk.ViewModels
         DateReleased = Date,
         File = FileName,
         ObjectName = FileName,
+        Format = Type,
 
         // Orders of the hub's views that the modes above don't express: no mode chosen (the
         // source order stays), by cast, by the time added to the album or library (ascending or

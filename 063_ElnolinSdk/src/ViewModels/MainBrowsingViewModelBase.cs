@@ -18,7 +18,7 @@ namespace Elnolin.Sdk.ViewModels
     /// (filtered by the search), the selection, and the commands on the selected items. The
     /// view's settings (ApplicationSettingsBase) are the ones the derived view passes in.
     /// </summary>
-    public abstract class MainBrowsingViewModelBase : MainViewModelBase, ISelectionProvider
+    public abstract partial class MainBrowsingViewModelBase : MainViewModelBase, ISelectionProvider
     {
         private readonly ObservableCollection<LibraryItemViewModel> items = new ObservableCollection<LibraryItemViewModel>();
         private IList<IUIMediaItem> selectedItems = EmptyItemsList;
@@ -33,13 +33,14 @@ namespace Elnolin.Sdk.ViewModels
 
         protected MainBrowsingViewModelBase(ApplicationSettingsBase settings)
         {
-            Settings = settings;
+            ViewSettings = settings;
         }
 
         /// <summary>
-        /// The settings of the derived view (null when it passed none).
+        /// The settings of the derived view (null when it passed none). Not named Settings: the derived
+        /// views name their own Properties.Settings class so.
         /// </summary>
-        protected ApplicationSettingsBase Settings { get; private set; }
+        protected ApplicationSettingsBase ViewSettings { get; private set; }
 
         /// <summary>
         /// How the items are shown (the view's item view mode name); OnMediaItemViewModeChanged
@@ -82,6 +83,12 @@ namespace Elnolin.Sdk.ViewModels
                 }
 
                 return currentDetailCollectionView;
+            }
+
+            protected set
+            {
+                currentDetailCollectionView = value;
+                ReportPropertyChanged(nameof(CurrentDetailCollectionView));
             }
         }
 
@@ -193,7 +200,7 @@ namespace Elnolin.Sdk.ViewModels
 
         public MediaItemGroupingMode MediaItemGroupingMode
         {
-            get { return mediaItemGroupingMode; }
+            get { return mediaItemGroupingMode == MediaItemGroupingMode.Undefined ? RawMediaItemGroupingModes.FirstOrDefault() : mediaItemGroupingMode; }
             set
             {
                 if (mediaItemGroupingMode != value)

@@ -60,8 +60,19 @@ namespace Elnolin.Sdk.ViewModels
         public virtual System.Windows.Input.ICommand ShowTaskbarPopupWindowCommand => new Ellemex.Library.GenericCommand
         {
             CanExecuteCallback = param => param is System.Windows.Controls.MenuItem,
-            ExecuteCallback = param => ((System.Windows.Controls.MenuItem)param).IsSubmenuOpen = true
+            ExecuteCallback = param => ShowTaskbarPopupWindow(param as System.Windows.Controls.MenuItem)
         };
+
+        /// <summary>
+        /// Opens the popup (submenu) of a taskbar menu button.
+        /// </summary>
+        protected virtual void ShowTaskbarPopupWindow(System.Windows.Controls.MenuItem menuItem)
+        {
+            if (menuItem != null)
+            {
+                menuItem.IsSubmenuOpen = true;
+            }
+        }
 
         /// <summary>
         /// Whether the view offers filtering its items by media kind.
@@ -563,6 +574,23 @@ namespace Elnolin.Sdk.ViewModels
         /// </summary>
         protected virtual void OnCompleteMarked()
         {
+        }
+
+        /// <summary>
+        /// Records this view (its ILastView) in the host's last-view context, so that it opens
+        /// again next time; nothing is recorded where the view or the host has none.
+        /// </summary>
+        protected void SaveAsLastView()
+        {
+            var lastView = (this as Elnolin.Sdk.Features.LastView.ILastViewSupport)?.LastView;
+            var container = CompositionHelper.Default.Container;
+            if (lastView == null || container == null)
+            {
+                return;
+            }
+
+            var context = container.GetExportedValueOrDefault<Elnolin.Sdk.Features.LastView.ILastViewContext>();
+            context?.Save(lastView.Name, lastView.NeededPlugins, lastView.Configuration);
         }
 
         protected virtual void OnCurrentFolderChanged(object oldValue, object newValue)

@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 
 namespace Ellemex.Library.Extensions
@@ -10,6 +11,17 @@ namespace Ellemex.Library.Extensions
         public static void ObjectNotDisposedError(this object instance)
         {
             Trace.TraceError("Object of type {0} was not disposed.", instance.GetType().FullName);
+        }
+
+        /// <summary>
+        /// Runs the action on the instance unless it is null.
+        /// </summary>
+        public static void IfNotNullDo<T>(this T instance, Action<T> action) where T : class
+        {
+            if (instance != null)
+            {
+                action(instance);
+            }
         }
     }
 }
