@@ -5,6 +5,9 @@ namespace Elnolin.DeviceOperations
     /// </summary>
     public enum OperationType
     {
-        Export
+        Export,
+        Import,
+        CopyToTemporary,
+        CopyToDevice,
     }
 }

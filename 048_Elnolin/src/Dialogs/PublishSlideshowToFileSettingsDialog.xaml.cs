@@ -205,7 +205,7 @@ namespace Elnolin.Dialogs
                                 this.txtName.Focus();
                                 break;
                             case ErrorCode.UnauthorizedAccess:
-                                UXMessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, Resources.Strings.IDS_PUBLISH_ERROR_FOLDER_PROBLEM));
+                                UXMessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, Elnolin.Resources.Strings.IDS_PUBLISH_ERROR_FOLDER_PROBLEM));
                                 this.txtOutputFolder.SelectAll();
                                 this.txtOutputFolder.Focus();
                                 break;

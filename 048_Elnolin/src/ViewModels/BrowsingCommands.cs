@@ -82,6 +82,23 @@ namespace Elnolin.ViewModels
         }
 
         /// <summary>
+        /// Shows the selected items as a quick slideshow on a full screen over the main window.
+        /// </summary>
+        public static ICommand CreateQuickSlideshowCommand(ISelectionProvider viewModel)
+        {
+            return new Ellemex.Library.GenericCommand
+            {
+                CanExecuteCallback = parameter => AnyItemsFitForQuickSlideshow(viewModel),
+                ExecuteCallback = parameter =>
+                {
+                    var items = viewModel.GetSelectedItems().OfType<IUIMediaItem>().ToList();
+                    CompositionHelper.Default.Container.GetExportedValue<QuickSlideshowViewModel>().PlayFullScreen(
+                        System.Windows.Data.CollectionViewSource.GetDefaultView(items), System.Windows.Application.Current.MainWindow);
+                }
+            };
+        }
+
+        /// <summary>
         /// Prints the selection through the main view (the photo book's print products).
         /// </summary>
         public static ICommand CreatePrintItemCommand(ISelectionProvider viewModel)

@@ -1125,7 +1125,7 @@ namespace Elnolin.ViewModels
                         if (hasVideos && hasImages)
                         {
                             var slideshowWindow = CompositionHelper.Default.Container.GetExportedValue<QuickSlideshowViewModel>();
-                            slideshowWindow.PlayFullScreen(CollectionViewSource.GetDefaultView(libItems), Application.Current.FindActiveWindow());
+                            slideshowWindow.PlayFullScreen(CollectionViewSource.GetDefaultView(libItems), Ellemex.Library.Extensions.ApplicationExtensions.FindActiveWindow(Application.Current));
                         }
                         else if (hasVideos)
                         {

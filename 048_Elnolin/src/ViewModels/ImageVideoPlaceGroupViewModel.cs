@@ -9,7 +9,7 @@ namespace Elnolin.ViewModels
     /// Base of the photo and video place group screens: the items of one place group, the user's
     /// selection among them, and opening the selection.
     /// </summary>
-    public abstract class ImageVideoPlaceGroupViewModel : MainViewModelBase
+    public abstract partial class ImageVideoPlaceGroupViewModel : MainViewModelBase
     {
         private IList<IUIMediaItem> selectedItems = EmptyItemsList;
 

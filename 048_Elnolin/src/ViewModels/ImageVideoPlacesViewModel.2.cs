@@ -173,7 +173,7 @@ namespace Elnolin.ViewModels
                     // The key list is built inside the Dispatcher callback, so it reads the event
                     // data at the time the callback runs.
                     List<long> fileKeysToAdd = e.Added.Select((File f) => f.PKFile).Concat(modifiedFiles2.Select((File f) => f.PKFile)).ToList();
-                    AddItemsToCollection(fileKeysToAdd, canBeNew: true);
+                    AddItemsToCollection(fileKeysToAdd, isFilesChanged: true);
                 });
             }
             // These are files whose removed flag flipped. Removed ones leave their groups, and

@@ -214,7 +214,7 @@ namespace Elnolin.ViewModels
                 thumbnailPath += firstItemKey.ToString() + version + (thumbnails.Count > 1 ? "s" : "") + ".png";
 
                 // An existing file is reused as is, without rendering again.
-                if (File.Exists(thumbnailPath)) // File exists
+                if (System.IO.File.Exists(thumbnailPath)) // File exists
                 {
                     return thumbnailPath;
                 }
@@ -307,7 +307,7 @@ namespace Elnolin.ViewModels
             string fileName = Path.GetFileName(path);
             imagePath += fileName;
 
-            if (File.Exists(imagePath)) // File exists
+            if (System.IO.File.Exists(imagePath)) // File exists
             {
                 // Forward slashes are returned in both paths so callers receive the same form
                 // whether or not the file was cached.

@@ -165,7 +165,7 @@ namespace Elnolin.ViewModels
             // The old collection is replaced by an empty one before the query starts; chunks fill
             // it later.
             this.itemsCollection = CreateCurrentCollectionView(null);
-            this.LibraryAdapter.BeginInvoke(AllFiles);
+            this.LibraryAdapter.BeginInvoke(InitializeFileCollectionForNoPlaceGroup);
         }
 
         /// <summary> Generates the next query id</summary>

@@ -4,6 +4,7 @@ using MediaHub.Messenger;
 using MediaHub.Messenger.Extension;
 using MediaHub.Sdk;
 using MediaHub.Sdk.Helper;
+using Elnolin.Sdk.Helper;
 using Ellemex.Entity;
 using Ellemex.Framework.GisSettingManagement;
 using Ellemex.Framework.MediaLibrary;
@@ -53,9 +54,9 @@ namespace Elnolin.ViewModels
                 // being added.
                 IList<long> fileKeyCollection = (from pf in mediaLiabrary.Entities.PlaceFile where pf != null select pf.FKFile).Distinct().ToList();
 
-                // Geocoding is allowed only on this query path; the cached path below passes
-                // false.
-                AddItemsInChunks(queryId, collection, fileKeyCollection, orderedFileCollection.GetEnumerator(), allowGeocoding: true);
+                // The no-place cache is filled only on this query path; the cached path below
+                // passes false.
+                AddItemsInChunks(queryId, collection, fileKeyCollection, orderedFileCollection.GetEnumerator(), isQueryAll: true);
             }
             else
             {
@@ -102,7 +103,7 @@ namespace Elnolin.ViewModels
                 CustomObservableCollection<LibraryItemViewModel> collection = itemsCollection;
                 IList<long> fileKeyCollection = (from pf in mediaLiabrary.Entities.PlaceFile where pf != null select pf.FKFile).Distinct().ToList();
 
-                AddItemsInChunks(queryId, collection, fileKeyCollection, files.GetEnumerator(), allowGeocoding: false);
+                AddItemsInChunks(queryId, collection, fileKeyCollection, files.GetEnumerator(), isQueryAll: false);
             }
         }
 

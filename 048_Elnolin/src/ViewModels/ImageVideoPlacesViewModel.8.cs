@@ -126,7 +126,7 @@ namespace Elnolin.ViewModels
                            }).ToList();
                 groups.ForEach(group => group.PlacesView = this);
 
-                var placesDictionary = mediaLibrary.Entities.PlaceFile.Select(pf => pf).GroupBy(pf => pf.FKPlace).ToDictionary(grp => grp.Key, grp => grp.Select(pf => pf.FilePKFile).ToList());
+                var placesDictionary = mediaLibrary.Entities.PlaceFile.Select(pf => pf).GroupBy(pf => pf.FKPlace).ToDictionary(grp => grp.Key, grp => grp.Select(pf => pf.FKFile).ToList());
                 // Sorted and distinct so Array.BinarySearch below works; e.g. keys {7, 3, 7}
                 // become [3, 7], and a file with key 5 gives a negative result.
                 var allFileKeysWithPlace = placesDictionary.Select(pair => pair.Value).SelectMany(x => x).Distinct().OrderBy(key => key).ToArray();

@@ -126,7 +126,7 @@ public abstract class MarkedViewModelBase : MainViewModelBase
         MediaLibraries.LocalLibrary.BeginInvoke(DispatcherPriority.Background, (Action<MediaLibrary>)InitializeItems);
     }
 
-    private void DeviceManager_DeviceChanged(object sender, DeviceChangedEventArgs e)
+    private void DeviceManager_DeviceChanged(object sender, Ellemex.DeviceMonitorLib.DeviceChangedEventArgs e)
     {
     }
 

@@ -45,7 +45,7 @@ namespace Elnolin.ViewModels
     /// movie watchlists in the sidebar.
     /// </summary>
     [Export(), ExportViewModel(MainViewMode.MovieAlbumBrowsing)]
-    public class MovieAlbumBrowsingViewModel : MainViewModelBase, IBrowsingExtension, IItemInfoSupportingViewModel, ISelectionProvider, ISearchResultViewModel, ILastViewSupport, IDropTargetExtension, IDropTarget, IHeaderBarControlsSupported
+    public partial class MovieAlbumBrowsingViewModel : MainViewModelBase, IBrowsingExtension, IItemInfoSupportingViewModel, ISelectionProvider, ISearchResultViewModel, ILastViewSupport, IDropTargetExtension, IDropTarget, IHeaderBarControlsSupported
     {
         private readonly Lazy<MainViewModel> lazyMainViewModel = CompositionHelper.Default.Container.GetExport<MainViewModel>();
 

@@ -35,7 +35,7 @@ namespace Elnolin.ViewModels
         /// Creates a new instance of <see cref="MovieAllSidebarItem"/>.
         /// </summary>
         public MovieAllSidebarItem()
-            : base(new ViewModelProxy(ViewMode.MovieBrowsing))
+            : base(new ViewModelProxy("MainViewMode.MovieBrowsing"))
         {
             SidebarTitle = Strings.IDS_ALL_MOVIES;
             ContextMenu = new ImageVideoAllSidebarItemContextMenu("SidebarContextMenuId.MovieCreateNew");
@@ -89,9 +89,9 @@ namespace Elnolin.ViewModels
         /// </summary>
         public override void OnClick()
         {
-            if (MainView.ViewMode != ViewMode.MovieBrowsing)
+            if (MainView.ViewMode != "MainViewMode.MovieBrowsing")
             {
-                MainView.TrySelectView(ViewMode.MovieBrowsing);
+                MainView.TrySelectView("MainViewMode.MovieBrowsing");
             }
         }
 

@@ -105,8 +105,8 @@ namespace Elnolin.ViewModels
         ICollectionView collectionView;
         public ICollectionView CollectionView { get { return collectionView; } }
 
-        CollectionSort collectionSort;
-        public CollectionSort CollectionSort { get { return collectionSort; } }
+        CollectionSortBase collectionSort;
+        public CollectionSortBase CollectionSort { get { return collectionSort; } }
 
         public double TotalProgress { get; set; }
 
@@ -229,7 +229,7 @@ namespace Elnolin.ViewModels
                             // If there is no saved sort setting, the exception is only traced and
                             // collectionSort keeps its old value, which may be null.
                             ViewSetting setting = KwikViewHelper.Value.GetSettingDefaultTile(ContractName);
-                            this.collectionSort = new CollectionSort(setting, this.collectionView, true);
+                            this.collectionSort = new CollectionSortBase(setting, this.collectionView, true);
                         }
                         catch (Exception exception)
                         {

@@ -34,7 +34,7 @@ namespace Elnolin.ViewModels
 {
     [Export]
     [ExportViewModel("MainViewMode.MovieSmartAlbumBrowsing")]
-    public class MovieSmartAlbumBrowsingViewModel : MainViewModelBase,
+    public partial class MovieSmartAlbumBrowsingViewModel : MainViewModelBase,
         IBrowsingExtension,
         IItemInfoSupportingViewModel,
         ISelectionProvider,

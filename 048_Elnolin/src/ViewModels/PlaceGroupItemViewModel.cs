@@ -26,7 +26,7 @@ namespace Elnolin.ViewModels
   /// Place group in the places view: one group per place, holding that place's photos or videos,
   /// and offered as a tag.
   /// </summary>
-  public class PlaceGroupItemViewModel : INotifyPropertyChanged, ICanMarkViewModel, ITagItem, IVirtualizingAware
+  public partial class PlaceGroupItemViewModel : INotifyPropertyChanged, ICanMarkViewModel, ITagItem, IVirtualizingAware
   {
     private FrameworkElement renderingContainer;
     private bool isEditingName;

@@ -17,6 +17,8 @@ using Elnolin.Sdk.Helper;
 using Elnolin.Sdk.Helper.BackItUp;
 using Elnolin.Sdk.Resources;
 using Elnolin.Sdk.ViewModels;
+using Directory = System.IO.Directory;
+using File = System.IO.File;
 
 namespace Elnolin.ViewModels
 {

@@ -19,9 +19,9 @@ namespace Elnolin.ViewModels
     /// from a selection (<see cref="SlideshowViewModel(string, IEnumerable{LibraryItemViewModel})"/>) is written when
     /// the slideshow browsing view adds it.
     /// </summary>
-    public class SlideshowViewModel : ViewModelBase, ISlideshow
+    public class SlideshowViewModel : SlideshowViewModelBase, ISlideshow
     {
-        private static readonly TimeSpan DefaultSlideDuration = TimeSpan.FromSeconds(5);
+        internal static readonly TimeSpan DefaultSlideDuration = TimeSpan.FromSeconds(5);
 
         private readonly ObservableCollection<ISlideshowItem> items = new ObservableCollection<ISlideshowItem>();
         private ICollectionView itemsView;

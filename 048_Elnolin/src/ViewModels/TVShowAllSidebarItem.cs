@@ -35,7 +35,7 @@ namespace Elnolin.ViewModels
         /// Creates a new instance of <see cref="TVShowAllSidebarItem"/>.
         /// </summary>
         public TVShowAllSidebarItem()
-            : base(new ViewModelProxy(ViewMode.TVShowBrowsing))
+            : base(new ViewModelProxy("MainViewMode.TVShowBrowsing"))
         {
             SidebarTitle = Strings.IDS_ALL_TV_SHOWS;
             ContextMenu = new ImageVideoAllSidebarItemContextMenu("SidebarContextMenuId.TVShowCreateNew");
@@ -82,9 +82,9 @@ namespace Elnolin.ViewModels
         /// </summary>
         public override void OnClick()
         {
-            if (MainView.ViewMode != ViewMode.TVShowBrowsing)
+            if (MainView.ViewMode != "MainViewMode.TVShowBrowsing")
             {
-                MainView.TrySelectView(ViewMode.TVShowBrowsing);
+                MainView.TrySelectView("MainViewMode.TVShowBrowsing");
             }
         }
 

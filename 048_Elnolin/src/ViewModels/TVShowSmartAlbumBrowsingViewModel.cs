@@ -28,7 +28,7 @@ namespace Elnolin.ViewModels
 {
 	[Export]
 	[ExportViewModel("MainViewMode.TVShowSmartAlbumBrowsing")]
-	public class TVShowSmartAlbumBrowsingViewModel : TVShowBrowsingViewModelBase, ILastViewSupport, IDragSource, IDropTargetExtension, IDropTarget
+	public partial class TVShowSmartAlbumBrowsingViewModel : TVShowBrowsingViewModelBase, ILastViewSupport, IDragSource, IDropTargetExtension, IDropTarget
 	{
 		private readonly Lazy<MainViewModel> lazyMainViewModel = CompositionHelper.Default.Container.GetExport<MainViewModel>();
 		private DispatcherTimer countTimer;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using System.ComponentModel.Composition;
+using Elnolin.Sdk;
 using Elnolin.Sdk.ViewModels;
 using Elnolin.Sdk.Attributes;
 using System.Globalization;

@@ -10,6 +10,22 @@ namespace Elnolin.Sdk.Dialogs
     public static class OptionDialog
     {
         /// <summary>
+        /// Lets the user pick a folder, starting at <paramref name="initialFolder"/>; null when the user cancels.
+        /// </summary>
+        public static string BrowseForFolder(string initialFolder)
+        {
+            using (var dialog = new FolderBrowserDialog())
+            {
+                if (!string.IsNullOrEmpty(initialFolder) && Directory.Exists(initialFolder))
+                {
+                    dialog.SelectedPath = initialFolder;
+                }
+
+                return dialog.ShowDialog() == DialogResult.OK && !string.IsNullOrEmpty(dialog.SelectedPath) ? dialog.SelectedPath : null;
+            }
+        }
+
+        /// <summary>
         /// Lets the user pick a folder to add to the library, starting at <paramref name="initialFolder"/>.
         /// Null when the user cancels; else the folder data that an IndexedFolder is made from:
         /// "path" and "localPath" (the folder), "mediatypestring" (the media kinds to scan, when given).

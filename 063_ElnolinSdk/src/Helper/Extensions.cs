@@ -4,7 +4,7 @@ using Elnolin.Sdk.ViewModels;
 
 namespace Elnolin.Sdk.Helper
 {
-    internal static class Extensions
+    public static class Extensions
     {
         /// <summary>
         /// Any error state rules the item out. An offline file plays only when OneDrive support is

@@ -72,6 +72,14 @@ namespace Elnolin.Sdk.ViewModels
             get { return CurrentCollectionView; }
         }
 
+        /// <summary>
+        /// Whether the items are being read.
+        /// </summary>
+        public bool IsQueryRunning
+        {
+            get { return IsLoading; }
+        }
+
         public IList<CollectionViewGroup> SelectedGroups
         {
             get { return selectedGroups; }

@@ -10,6 +10,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
+using TMDbAPILib.JsonObject.General;
 using TMDbAPILib.JsonObject.Movies;
 using TMDbAPILib.JsonObject.Search;
 using TMDbAPILib.JsonObject.TvShows;
@@ -28,6 +29,7 @@ namespace TMDbAPILib.Client
         private readonly string language;
         private readonly string apiKey;
         private readonly HttpClient httpClient = new HttpClient();
+        private TMDbConfig config;
 
         public TMDbClient(string language, string apiKey, bool useSsl, string baseUrl)
         {
@@ -57,6 +59,30 @@ namespace TMDbAPILib.Client
         public string PosterImageSize
         {
             get { return "w500"; }
+        }
+
+        /// <summary>
+        /// The API's configuration (image sizes), read from the server on first use.
+        /// </summary>
+        public TMDbConfig Config
+        {
+            get
+            {
+                if (config == null)
+                {
+                    config = GetAsync<TMDbConfig>("configuration", null).GetAwaiter().GetResult() ?? new TMDbConfig();
+                }
+
+                return config;
+            }
+        }
+
+        /// <summary>
+        /// Cancels the requests still running.
+        /// </summary>
+        public void ClearRequest()
+        {
+            httpClient.CancelPendingRequests();
         }
 
         public Task<SearchContainer<SearchMovie>> SearchMovieAsync(string query)

@@ -3,15 +3,12 @@ using System;
 
 namespace TMDbAPILib.JsonObject.Search
 {
-    public class SearchMovie
+    public class SearchMovie : SearchBase
     {
         public int Id { get; set; }
 
         public string Title { get; set; }
 
         public DateTime? ReleaseDate { get; set; }
-
-        /// <summary>The caller's ranking of this result (0 first); not part of the answer.</summary>
-        public int Priority { get; set; }
     }
 }

@@ -3,15 +3,12 @@ using System;
 
 namespace TMDbAPILib.JsonObject.Search
 {
-    public class SearchTv
+    public class SearchTv : SearchBase
     {
         public int Id { get; set; }
 
         public string Name { get; set; }
 
         public DateTime? FirstAirDate { get; set; }
-
-        /// <summary>The caller's ranking of this result (0 first); not part of the answer.</summary>
-        public int Priority { get; set; }
     }
 }

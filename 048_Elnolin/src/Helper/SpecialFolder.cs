@@ -1,0 +1,10 @@
+namespace Elnolin.Helper
+{
+    /// <summary>
+    /// The system's special folders by their shell (CSIDL) numbers.
+    /// </summary>
+    public enum SpecialFolder
+    {
+        CSIDL_MYVIDEO = 14,
+    }
+}
