@@ -114,6 +114,14 @@ namespace DorleRex
         }
 
         /// <summary>
+        /// The folder the log files are written to (created when missing).
+        /// </summary>
+        public string LogPath
+        {
+            get { return GetAppLogPath(); }
+        }
+
+        /// <summary>
         /// Creates each level of LocalApplicationData\Ellemex\DorleRex\Log as needed and returns
         /// the Log folder path.
         /// </summary>

@@ -13,7 +13,7 @@ namespace Ellemex.DeviceManagerLibrary
     /// itself; files are moved, deleted and measured through the Wi-Fi transfer service. The
     /// service has no request for folders, so folder operations are not supported.
     /// </summary>
-    public class WifiDeviceItem : DeviceItem
+    public partial class WifiDeviceItem : DeviceItem
     {
         /// <summary>
         /// The Wi-Fi transfer client.
@@ -32,6 +32,7 @@ namespace Ellemex.DeviceManagerLibrary
             this.UpdateDeviceCapabilities(deviceUri);
             this.volumes = new ReadOnlyCollection<VolumeInfo>(new[] { new VolumeInfo { Uri = deviceUri, VolumeName = deviceUri.AbsoluteUri, IsWritable = true } });
             this.EvaluateVolumeInfo();
+            this.StartSync();
         }
 
         public override int VolumeCount
@@ -149,6 +150,7 @@ namespace Ellemex.DeviceManagerLibrary
                     this.volumes[0].FreeSpace = storage.Free;
                     this.TotalSpace = storage.Capacity;
                     this.FreeSpace = storage.Free;
+                    this.OnDeviceInfo(name, webdavUrl, uuid, isVideoOnly, storage);
                 },
                 null);
         }

@@ -60,6 +60,22 @@ namespace Ellemex.Framework.MediaLibrary
             return size < threshold * 1024L;
         }
 
+        /// <summary>
+        /// Whether a media item's file is below its kind's threshold (images, music and videos;
+        /// items of other kinds never are).
+        /// </summary>
+        public bool IsTooSmall(Ellemex.Framework.SmmContracts.MediaLibrary.IMediaItem item)
+        {
+            if (item == null) throw new ArgumentNullException("item");
+            switch (item.MediaKind)
+            {
+                case Ellemex.Framework.SmmContracts.MediaLibrary.MediaKind.Image: return IsTooSmall(item.FileSize, MediaLibrary.MediaKindPictureString);
+                case Ellemex.Framework.SmmContracts.MediaLibrary.MediaKind.Audio: return IsTooSmall(item.FileSize, MediaLibrary.MediaKindMusicString);
+                case Ellemex.Framework.SmmContracts.MediaLibrary.MediaKind.Video: return IsTooSmall(item.FileSize, MediaLibrary.MediaKindVideoString);
+                default: return false;
+            }
+        }
+
         public int SmallMusicSize { get; private set; }
 
         public int SmallVideoSize { get; private set; }

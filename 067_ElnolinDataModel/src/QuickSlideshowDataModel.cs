@@ -4,11 +4,43 @@ using NEE;
 namespace Elnolin.DataModel
 {
     /// <summary>
-    /// Sets volume levels on a whole audio track by timeline time; each level is placed on the
-    /// sources that hold that time, at the matching position of their volume effect.
+    /// Makes the timeline of a quick slideshow (<see cref="Initialize"/>), and sets volume levels on a whole audio
+    /// track by timeline time; each level is placed on the sources that hold that time, at the matching position of
+    /// their volume effect.
     /// </summary>
     public class QuickSlideshowDataModel
     {
+        /// <summary>
+        /// The timeline of a quick slideshow: its slides one after the other on one video track, a photo for the slide
+        /// time of the settings, a video for its whole length (missing local files are left out).
+        /// </summary>
+        public INeTimeline Initialize(QuickSlideshowSettings settings, TimelineVideoFormat format)
+        {
+            if (settings == null)
+            {
+                throw new System.ArgumentNullException(nameof(settings));
+            }
+
+            if (format == null)
+            {
+                throw new System.ArgumentNullException(nameof(format));
+            }
+
+            var timeline = new NeTimelineClass();
+            var track = timeline.AppendNewVideoTrack(format);
+            var endTime = System.TimeSpan.Zero;
+            foreach (var slide in (settings.Slides ?? Enumerable.Empty<Ellemex.MediaLibrary.IUIMediaItem>())
+                .Where(item => item != null && item.Uri != null && (!item.Uri.IsFile || System.IO.File.Exists(item.Uri.LocalPath))))
+            {
+                var duration = slide.MediaKind == Ellemex.Framework.SmmContracts.MediaLibrary.MediaKind.Video ? slide.Duration : settings.SlideCoreDuration;
+                var startTime = endTime;
+                endTime = startTime + duration;
+                track.AddSource(0, slide, System.TimeSpan.Zero.ToReferenceTimeSpan(duration), startTime.ToReferenceTimeSpan(endTime), false, true);
+            }
+
+            return timeline;
+        }
+
         /// <summary>
         /// Sets the level at one timeline time on the source that holds it.
         /// </summary>

@@ -12,5 +12,22 @@ namespace Elnolin.DataModel
         public TimeSpan SlideCoreDuration { get; set; }
 
         public IEnumerable<IUIMediaItem> Slides { get; set; }
+
+        /// <summary>
+        /// The video format a quick slideshow is rendered in unless the caller sets its own: 16:9, 1920 x 1080,
+        /// 29.97 frames per second. A new instance on each read, so a caller may change it.
+        /// </summary>
+        public static TimelineVideoFormat DefaultFormat
+        {
+            get
+            {
+                return new TimelineVideoFormat
+                {
+                    AspectRatio = NEE.TLAspectRatio.TLAR_16_9,
+                    Resolution = new System.Windows.Size(1920, 1080),
+                    FrameDuration = FrameDuration.Fps29DPoint97
+                };
+            }
+        }
     }
 }

@@ -48,6 +48,14 @@ namespace Ellemex.Framework.SmmBasics
             return GuessMediaKindByExtension(pathOrExtension) != MediaKind.None;
         }
 
+        /// <summary>
+        /// True for a path or an extension (with its dot) of an audio file.
+        /// </summary>
+        public static bool IsAudio(this string pathOrExtension)
+        {
+            return GuessMediaKindByExtension(pathOrExtension) == MediaKind.Audio;
+        }
+
         private static Dictionary<string, MediaKind> Build()
         {
             var result = new Dictionary<string, MediaKind>(StringComparer.OrdinalIgnoreCase);

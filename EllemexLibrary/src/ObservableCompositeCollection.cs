@@ -22,6 +22,19 @@ namespace Ellemex.Library
             content.CollectionChanged += OnContentChanged;
         }
 
+        /// <summary>
+        /// Starts with the given sources in order: a list is a source list, any other item a list of
+        /// itself (a tree node heading the collection of its subtrees).
+        /// </summary>
+        public ObservableCompositeCollection(params object[] items)
+            : this()
+        {
+            foreach (var item in items ?? new object[0])
+            {
+                content.Add(item as IList ?? new List<T> { (T)item });
+            }
+        }
+
         public event NotifyCollectionChangedEventHandler CollectionChanged;
 
         /// <summary>

@@ -11,5 +11,6 @@ namespace NEE
         TL_AR_4_x_3 = TLAR_4_3,
         TL_AR_16_x_9 = TLAR_16_9,
         TLAspectRatio_16_9 = TLAR_16_9,
+        r_16_9 = TLAR_16_9,
     }
 }

@@ -6,5 +6,11 @@ namespace NMCoFoundationLib
     {
         /// <summary>The value of the named parameter; null when the event has none of that name.</summary>
         object GetParameter(string name);
+
+        /// <summary>Gives the event its name (the name an <see cref="INMCFNamedEvent"/> reports).</summary>
+        void SetEventName(string name);
+
+        /// <summary>Hands the event the subscriber's context.</summary>
+        void SetContext(INMCFEventContext context);
     }
 }

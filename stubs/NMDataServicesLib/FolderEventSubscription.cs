@@ -70,6 +70,16 @@ namespace NMDataServicesLib
                 object value;
                 return parameters.TryGetValue(name, out value) ? value : null;
             }
+
+            public void SetEventName(string name)
+            {
+                parameters["EventName"] = name;
+            }
+
+            public void SetContext(INMCFEventContext context)
+            {
+                parameters["Context"] = context;
+            }
         }
     }
 }

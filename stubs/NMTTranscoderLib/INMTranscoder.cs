@@ -20,5 +20,11 @@ namespace NMTTranscoderLib
         void ResumeTranscoder();
 
         bool CanPauseTranscoder();
+
+        /// <summary>
+        /// The queue gets the transcoder's named events ("NMT.Event.Started..", "NMT.Event.Completed..") with the
+        /// context, until the subscription is unsubscribed.
+        /// </summary>
+        NMCoFoundationLib.INMCFEventSubscription SubscribeForEvents(NMCoFoundationLib.INMCFEventQueue queue, NMCoFoundationLib.INMCFEventContext context);
     }
 }

@@ -23,6 +23,11 @@ namespace NMTTranscoderLib
         NMT_ERROR_NOT_VALID_SOURCE,
         NMT_ERROR_NOT_VALID_TARGET,
         NMT_ERROR_USER_ABORT,
-        NMT_ERROR_INSUFFICIENT_MEMORY
+        NMT_ERROR_INSUFFICIENT_MEMORY,
+        NMTEC_UnknownVideoFormat,
+        // Other callers' names of the same codes.
+        NMTEC_NoError = NMT_ERROR_NONE,
+        ERROR_NONE = NMT_ERROR_NONE,
+        ERROR_USER_ABORT = NMT_ERROR_USER_ABORT
     }
 }

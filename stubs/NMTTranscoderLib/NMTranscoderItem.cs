@@ -9,7 +9,8 @@ namespace NMTTranscoderLib
 {
     internal class NMTranscoderItem : INMTranscoderItemConfigurator, INMTranscoderOptions,
         INMTranscoderOptionSetOutputFileName, INMTranscoderOptionUseItem, INMMetaInformation,
-        INMTranscoderOptionRange, INMTranscoderConfiguratorSourceFile, INMTranscoderOptionEstimatedSize
+        INMTranscoderOptionRange, INMTranscoderConfiguratorSourceFile, INMTranscoderOptionEstimatedSize,
+        INMTranscoderOptionGenericProfile
     {
         internal const string SourceFileConfigurator = "NMT.Configurator.Source.File";
         internal const string ItemTypeKey = "NMT.MetaData.Item.Type";
@@ -18,6 +19,7 @@ namespace NMTTranscoderLib
         internal const string OutputFileNameOption = "NMT.Option.SetOutputFileName..{9A3EF1F8-2EE8-4217-A8F4-DF89A4F4D26A}";
         internal const string RangeOption = "NMT.Option.Range..{90A21290-3F23-4786-A246-3D4C8E64AB30}";
         internal const string EstimatedSizeOption = "NMT.Option.EstimatedSize";
+        internal const string GenericProfileOption = "NMT.Option.GenericProfile..{0C4FC8A3-7271-4791-99D7-197377058D9D}";
 
         private readonly List<NMTranscoderItem> _children = new List<NMTranscoderItem>();
         private readonly Dictionary<string, object> _metaInformation = new Dictionary<string, object>();
@@ -34,6 +36,21 @@ namespace NMTTranscoderLib
         public string SourcePath { get; private set; }
 
         public string OutputFileName { get; private set; }
+
+        /// <summary>
+        /// The media files of a timeline item, in their order (null for other items).
+        /// </summary>
+        public IList<string> TimelineSources { get; set; }
+
+        /// <summary>
+        /// The files the item is written from.
+        /// </summary>
+        public IList<string> Inputs
+        {
+            get { return SourcePath != null ? new[] { SourcePath } : TimelineSources; }
+        }
+
+        public INMTranscoderProfileGeneric Profile { get; set; }
 
         public bool IsUsed
         {
@@ -67,7 +84,8 @@ namespace NMTTranscoderLib
 
         public bool IsOptionSupported(string optionId)
         {
-            return optionId == UseItemOption || optionId == EstimatedSizeOption || ((optionId == OutputFileNameOption || optionId == RangeOption) && SourcePath != null);
+            return optionId == UseItemOption || optionId == EstimatedSizeOption || ((optionId == OutputFileNameOption || optionId == RangeOption) && SourcePath != null)
+                || ((optionId == OutputFileNameOption || optionId == GenericProfileOption) && TimelineSources != null);
         }
 
         public object GetOption(string optionId)

@@ -26,5 +26,13 @@ namespace Ellemex.DeviceMonitorLib.Tests
             object value;
             return parameters.TryGetValue(name, out value) ? value : null;
         }
+
+        public void SetEventName(string name)
+        {
+        }
+
+        public void SetContext(INMCFEventContext context)
+        {
+        }
     }
 }

@@ -14,6 +14,7 @@ namespace CymeLix.NET.AI.Executer
         // reports such a run as Failed.
         PartSuccess,
         Success = Completed,
+        Cancel = Canceled,
     }
 
     /// <summary>

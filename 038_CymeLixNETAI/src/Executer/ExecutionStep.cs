@@ -33,5 +33,7 @@ namespace CymeLix.NET.AI.Executer
         // The names the photo editor (065) reads the same steps by.
         Uploading = Upload,
         Downloading = Download,
+        // The hub's AI task manager (048) names the download step so.
+        DownloadResult = Download,
     }
 }

@@ -25,6 +25,8 @@ using System.Windows;
 using System.Windows.Threading;
 using Windows.Media.Playlists;
 using Windows.Storage;
+using File = System.IO.File;
+using Playlist = Windows.Media.Playlists.Playlist;
 
 namespace Elnolin.Tasks
 {

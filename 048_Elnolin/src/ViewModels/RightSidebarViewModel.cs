@@ -18,6 +18,7 @@ using LevelOne = Elnolin.Sdk.Helper.MediaLibraryBrowsing.LevelOne;
 using LevelThree = Elnolin.Sdk.Helper.MediaLibraryBrowsing.LevelThree;
 using LevelTwo = Elnolin.Sdk.Helper.MediaLibraryBrowsing.LevelTwo;
 using LicenseHelper = Elnolin.Sdk.Helper.LicenseHelper;
+using ContentType = Elnolin.Sdk.ViewModels.ContentTypeIdentifier;
 
 namespace Elnolin.ViewModels
 {

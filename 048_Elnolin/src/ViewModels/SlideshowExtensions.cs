@@ -29,7 +29,7 @@ namespace Elnolin.ViewModels
                 return;
             }
 
-            bool hasLicense = LicenseHelper.GetLimitationWithAdvertisingSession(LicenseLimitationId.AdvancedVideoEditing_RealTimePreview);
+            bool hasLicense = LicenseHelper.GetLimitationWithAdvertisingSession(LicenseLimitationId.AdvancedVideoEditing_RealTimePreview, GetLimitation_Flag.Default);
             if (!hasLicense)
             {
                 return;

@@ -26,6 +26,17 @@ namespace Elnolin.Sdk.Dialogs
         }
 
         /// <summary>
+        /// Lets the user pick a folder for saving (the output dialogs), starting at
+        /// <paramref name="initialFolder"/>; null when the user cancels. The system folder dialog
+        /// lists drives and folders alone, so no node kind other than None (what the callers pass)
+        /// changes what it shows.
+        /// </summary>
+        public static string BrowseForSelectFolder(string initialFolder, Ellemex.Framework.Toolkit.TreeProvider.NodeAttributes nodeAttributes)
+        {
+            return BrowseForFolder(initialFolder);
+        }
+
+        /// <summary>
         /// Lets the user pick a folder to add to the library, starting at <paramref name="initialFolder"/>.
         /// Null when the user cancels; else the folder data that an IndexedFolder is made from:
         /// "path" and "localPath" (the folder), "mediatypestring" (the media kinds to scan, when given).

@@ -30,5 +30,25 @@ namespace Elnolin.Sdk.Helper
 		IndexCards = 17,
 		IndexCalendars = 18,
 		Device = 19,
+
+		// The names the hub's statistics (UserDataHelper) report under.
+		ProductName = IndexProductType,
+		PhotoCount = IndexPhotos,
+		VideoCount = IndexVideos,
+		MusicCount = IndexMusicTrack,
+		PlaylistPersonalCount = IndexPhotoAlbum,
+		PeopleInAlbumCount = IndexNamePerson,
+		TagCount = IndexUserTag,
+		SlideShowCount = IndexSlideshow,
+		PlaylistCustomCount = IndexPlaylist,
+		CollageCount = IndexPhotoproduct,
+		VideoLengthlessTwoMinutes = DurationLessThanTwoMinutes,
+		VideoLengthTwoToFiveMinutes = DurationBetweenTwoAndFiveMinutes,
+		VideoLengthFiveToFifteenMinutes = DurationBetweenFiveAndFifteenMinutes,
+		VideoLengthFifteenToSixtyMinutes = DurationBetweenFifteenAndSixtyMinutes,
+		VideoLengthMoreSixtyMinutes = DurationMoreThanSixtyMinutes,
+		PhotoBookCount = IndexPhotobook,
+		GreetingCardCount = IndexCards,
+		CalendarCount = IndexCalendars,
 	};
 }

@@ -12,6 +12,7 @@ namespace Elnolin.Sdk.Helper
         private readonly string emptyValue;
         private string content = string.Empty;
         private bool hasError;
+        private bool isDestinationContentEmpty = true;
         private string errorString = string.Empty;
 
         public ValidationString(string emptyValue)
@@ -45,6 +46,26 @@ namespace Elnolin.Sdk.Helper
                     {
                         Validate(false);
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the input box holds no text (a password box reports it on every keystroke,
+        /// before its text reaches <see cref="Content"/>).
+        /// </summary>
+        public bool IsDestinationContentEmpty
+        {
+            get
+            {
+                return isDestinationContentEmpty;
+            }
+            set
+            {
+                if (isDestinationContentEmpty != value)
+                {
+                    isDestinationContentEmpty = value;
+                    OnPropertyChanged(nameof(IsDestinationContentEmpty));
                 }
             }
         }

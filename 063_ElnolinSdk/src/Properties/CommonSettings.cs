@@ -37,6 +37,8 @@ namespace Elnolin.Sdk.Properties
         private bool isTimelineSortAscending;
         private bool showStackTraceDialog;
         private int deviceChunkSize = 64;
+        private Elnolin.Sdk.ViewModels.DLNADeviceType dlnaCurrentDeviceType = Elnolin.Sdk.ViewModels.DLNADeviceType.Unknown;
+        private bool isM3UPlaylist;
         private bool isMulticoreSupport = true;
         private int faceDetectProcessCount = 64;
         private bool startFaceScan;
@@ -48,6 +50,10 @@ namespace Elnolin.Sdk.Properties
         private double minConfirmedScore = 0.9;
         private bool isFaceInstructionDisplayed;
         private PlaceMatchParameter placeMatchParameter = new PlaceMatchParameter();
+        private List<string> musicPlaylistFiles = new List<string>();
+        private int photobookCount;
+        private int calendarCount;
+        private int greetingCardCount;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -181,6 +187,24 @@ namespace Elnolin.Sdk.Properties
             set { Set(ref deviceChunkSize, value, nameof(DeviceChunkSize)); }
         }
 
+        /// <summary>
+        /// The kind of the play-to (DLNA) device chosen last; Unknown while none is.
+        /// </summary>
+        public Elnolin.Sdk.ViewModels.DLNADeviceType DLNACurrentDeviceType
+        {
+            get { return dlnaCurrentDeviceType; }
+            set { Set(ref dlnaCurrentDeviceType, value, nameof(DLNACurrentDeviceType)); }
+        }
+
+        /// <summary>
+        /// Whether media go to the play-to device as an M3U playlist.
+        /// </summary>
+        public bool IsM3UPlaylist
+        {
+            get { return isM3UPlaylist; }
+            set { Set(ref isM3UPlaylist, value, nameof(IsM3UPlaylist)); }
+        }
+
         public bool IsMulticoreSupport
         {
             get { return isMulticoreSupport; }
@@ -261,6 +285,38 @@ namespace Elnolin.Sdk.Properties
         {
             get { return placeMatchParameter; }
             set { Set(ref placeMatchParameter, value ?? new PlaceMatchParameter(), nameof(PlaceMatchParameter)); }
+        }
+
+        /// <summary>
+        /// Playlist files that were played without being imported (neither watched nor added to the
+        /// library); an import that adds one to the library takes it out again.
+        /// </summary>
+        public List<string> MusicPlaylistFiles
+        {
+            get { return musicPlaylistFiles; }
+            set { Set(ref musicPlaylistFiles, value ?? new List<string>(), nameof(MusicPlaylistFiles)); }
+        }
+
+        /// <summary>
+        /// How many photo books, calendars and greeting cards were made (the usage statistics
+        /// report them).
+        /// </summary>
+        public int PhotobookCount
+        {
+            get { return photobookCount; }
+            set { Set(ref photobookCount, value, nameof(PhotobookCount)); }
+        }
+
+        public int CalendarCount
+        {
+            get { return calendarCount; }
+            set { Set(ref calendarCount, value, nameof(CalendarCount)); }
+        }
+
+        public int GreetingCardCount
+        {
+            get { return greetingCardCount; }
+            set { Set(ref greetingCardCount, value, nameof(GreetingCardCount)); }
         }
 
         public void Save()

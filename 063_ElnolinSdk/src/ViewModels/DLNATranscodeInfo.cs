@@ -21,7 +21,9 @@ namespace Elnolin.Sdk.ViewModels
         [SuppressMessage("Microsoft.Naming", "CA1709:IdentifiersShouldBeCasedCorrectly", MessageId = "ISIO")]
         [SuppressMessage("Microsoft.Naming", "CA1707:IdentifiersShouldNotContainUnderscores")]
         Digit_ISIO_S2 = 6,
-        Unknown
+        Unknown,
+        // The hub's name for the Samsung TV receiver.
+        NMLSamsumTV = Samsung,
     }
 
     /// <summary>

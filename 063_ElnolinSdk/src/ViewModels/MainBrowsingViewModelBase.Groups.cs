@@ -242,12 +242,12 @@ namespace Elnolin.Sdk.ViewModels
         protected virtual IEnumerable<LibraryItemViewModel> GetEffectiveItems(Entities entities, IEnumerable<File> items)
         {
             var keys = (items ?? Enumerable.Empty<File>()).Select(file => file.PKFile).ToList();
-            if (keys.Count == 0)
+            var kinds = MediaKinds.ToList();
+            if (keys.Count == 0 || kinds.Count == 0)
             {
                 return Enumerable.Empty<LibraryItemViewModel>();
             }
 
-            var kinds = MediaKinds.ToList();
             return BaseQuery(entities).Where(item => keys.Contains(item.FileKey)).ToList().Where(item => kinds.Contains(item.MediaKind));
         }
 

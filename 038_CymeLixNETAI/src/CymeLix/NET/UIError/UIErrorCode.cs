@@ -16,5 +16,8 @@ namespace CymeLix.NET.UIError
         ServiceUnavailable = 5,           // Service is unavailable
         APIDeprecated = 6,                // API version is deprecated
         ServerBusyPaid = 7,               // Server busy for paid users
+        // The names the hub's AI task manager (048) reads the same codes by.
+        Deprecated = APIDeprecated,
+        ServerBusy = ServerBusyPaid,
     }
 }
