@@ -7,3 +7,4 @@ namespace Microsoft.Practices.Unity { }
 namespace pl.altador.behaviors { }
 namespace FileExtender { }
 namespace PBsoft.Wpf.WpfMap { }
+namespace ImageProcessLib.Interop { }

@@ -105,7 +105,6 @@ namespace Elnolin.ModelServices { }
 namespace Elnolin.Models { }
 namespace Elnolin.Models.Options { }
 namespace Elnolin.Navigator { }
-namespace Elnolin.Plugins.DLNA.Helper { }
 namespace Elnolin.Sdk.Animations { }
 namespace Elnolin.Sdk.Backup { }
 namespace Elnolin.Sdk.Base { }

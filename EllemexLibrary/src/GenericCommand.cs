@@ -23,6 +23,12 @@ namespace Ellemex.Library
         public Func<object, bool> CanExecuteCallback { get; set; }
 
         /// <summary>
+        /// The view model that plays what the command starts (a play command's player screen), when
+        /// the command has one; the play-to menu reads it.
+        /// </summary>
+        public Type PlayingViewModelType { get; set; }
+
+        /// <summary>
         /// Goes through CommandManager.RequerySuggested, so WPF asks again on its own requery events.
         /// </summary>
         public event EventHandler CanExecuteChanged

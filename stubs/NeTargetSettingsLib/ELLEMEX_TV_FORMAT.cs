@@ -5,5 +5,8 @@ namespace NeTargetSettingsLib
     {
         cEllemexTvFormatNTSC,
         cEllemexTvFormatPAL,
+        // The spellings the hub (PublishViewModelExtensions) uses.
+        ELLEMEX_TV_NTSC = cEllemexTvFormatNTSC,
+        ELLEMEX_TV_PAL = cEllemexTvFormatPAL,
     }
 }

@@ -22,7 +22,7 @@ using Elnolin.Dialogs;
 using Elnolin.Resources;
 using Elnolin.Sdk.Dialogs;
 using Elnolin.Sdk.ViewModels;
-using DataModelBase = Elnolin.Sdk.Helper.DataModelBase;
+using DataModelBase = Ellemex.Framework.Picker.DataModel.DataModelBase;
 using Ellemex.Library.Helper;
 using Elnolin.Sdk.Helper;
 using Ellemex.Library.Extensions;

@@ -9,6 +9,7 @@ using MediaController.PlayTo;
 using Ellemex.Framework.MediaLibrary.Extensions;
 using Ellemex.Library.Extensions;
 using Ellemex.MediaLibrary;
+using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Elnolin.Features.Playback;
 using Elnolin.Plugins.DLNA.Helper;
 using Elnolin.Sdk.ViewModels;

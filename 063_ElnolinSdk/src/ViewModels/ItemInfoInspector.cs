@@ -147,6 +147,15 @@ namespace Elnolin.Sdk.ViewModels
         }
 
         /// <summary>
+        /// The general metadata of each item, one container per item in the items' order (an empty
+        /// one where an item has no metadata), read for the keys.
+        /// </summary>
+        protected static IEnumerable<IPropertyContainer> GetManyProperties(IEnumerable<IMediaItem> items, IPropertyKey[] keys)
+        {
+            return items.Select(item => GetProperties(item, keys) ?? new PropertyContainer()).ToList();
+        }
+
+        /// <summary>
         /// One value per key, in the order of the keys: the value that all items share, or null
         /// where an item lacks it or the items differ.
         /// </summary>

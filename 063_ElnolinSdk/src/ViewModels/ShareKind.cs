@@ -7,6 +7,11 @@ namespace Elnolin.Sdk.ViewModels
     {
         Image,
         Music,
-        Slideshow
+        Slideshow,
+
+        // The names the hub's share views (BIUShareViewModelBase) use.
+        Medias = Image,
+        Musics = Music,
+        Slideshows = Slideshow
     }
 }

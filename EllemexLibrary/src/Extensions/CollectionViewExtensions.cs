@@ -1,5 +1,7 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
 using System.Windows.Data;
 
 namespace Ellemex.Library.Extensions
@@ -44,6 +46,20 @@ namespace Ellemex.Library.Extensions
             {
                 view.MoveCurrentToFirst();
             }
+        }
+
+        /// <summary>
+        /// The top-level group (by the view's first group description) that holds the item; null
+        /// for a null view or item.
+        /// </summary>
+        public static CollectionViewGroup GetGroupFromCurrentItem(this ICollectionView view, object currentItem)
+        {
+            if (view == null || currentItem == null)
+            {
+                return null;
+            }
+            object groupName = view.GroupDescriptions[0].GroupNameFromItem(currentItem, 0, CultureInfo.CurrentCulture);
+            return view.Groups.Cast<CollectionViewGroup>().FirstOrDefault(group => Equals(group.Name, groupName));
         }
     }
 }

@@ -415,7 +415,7 @@ namespace Elnolin.Plugins.DLNA.Views.CompositionItems
                 {
                     // Queued on the dual playback controller so the command runs only once the
                     // chosen device is ready, not immediately.
-                    Context.PlayToViewModel.DualPlaybackController.EnqueueCommand(new Helper.PlayTo.WaitForDeviceAndInvokeCommand(device, () => Command.Execute(parameter)));
+                    Context.PlayToViewModel.DualPlaybackController.EnqueueCommand(new Elnolin.Helper.PlayTo.WaitForDeviceAndInvokeCommand(device, () => Command.Execute(parameter), null));
                 }
             }  
         }
