@@ -8,3 +8,4 @@ namespace pl.altador.behaviors { }
 namespace FileExtender { }
 namespace PBsoft.Wpf.WpfMap { }
 namespace ImageProcessLib.Interop { }
+namespace EllemexWebEngine.NET.Web { }

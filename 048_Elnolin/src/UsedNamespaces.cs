@@ -146,7 +146,6 @@ namespace Elnolin.Sdk.Library { }
 namespace Elnolin.Sdk.LibraryView { }
 namespace Elnolin.Sdk.Liq { }
 namespace Elnolin.Sdk.Logging { }
-namespace Elnolin.Sdk.Logic { }
 namespace Elnolin.Sdk.MVCM { }
 namespace Elnolin.Sdk.Main { }
 namespace Elnolin.Sdk.MediaLibraries.Query { }

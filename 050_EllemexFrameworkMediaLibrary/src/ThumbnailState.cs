@@ -73,6 +73,7 @@ namespace Ellemex.Framework.MediaLibrary
 
         // The names the scanner tasks use for the states above.
         None = ExtractAsynchronously,
+        Thumbnail_NotStarted = ExtractAsynchronously,
         Unknown = ExtractAsynchronously,
         Default = HasThumbnailInOldMediaLib,
         Updated = HasThumbnailInSmm,

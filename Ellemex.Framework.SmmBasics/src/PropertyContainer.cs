@@ -111,6 +111,11 @@ namespace Ellemex.Framework.SmmBasics
             values[Checked(key)] = value;
         }
 
+        public void SetInt32(IPropertyKey key, int value)
+        {
+            values[Checked(key)] = value;
+        }
+
         public void SetBytes(IPropertyKey key, byte[] value)
         {
             values[Checked(key)] = value;

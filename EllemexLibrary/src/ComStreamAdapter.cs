@@ -9,7 +9,7 @@ namespace Ellemex.Library
     /// <summary>
     /// Hands a .NET stream to the image engine as a COM IStream.
     /// </summary>
-    internal sealed class ComStreamAdapter : IStream
+    public class ComStreamAdapter : IStream
     {
         private readonly Stream stream;
 

@@ -93,6 +93,23 @@ namespace Ellemex.Library
         }
 
         /// <summary>
+        /// Writes the edited image to the stream in the format; a JPEG gets the quality (0 to 1).
+        /// </summary>
+        public void ExportTo(Stream target, ImageProcess_ImageFormat format, double quality)
+        {
+            if (target == null)
+            {
+                throw new ArgumentNullException("target");
+            }
+            var options = NMImageManager as INMImageOption;
+            if (options != null)
+            {
+                options.JPEGQuality = quality;
+            }
+            NMImageManager.ExportTo(format, new ComStreamAdapter(target));
+        }
+
+        /// <summary>
         /// Writes a JPEG of the image scaled to fit a square of the size to the stream.
         /// </summary>
         public Stream CreateThumbnail(int size, Stream target)

@@ -25,6 +25,7 @@ namespace ImageProcessLib
         ImageProcess_ResizeMode_Stretch = 1,
         ImageProcess_ResizeMode_Pixel = 2,
         ImageProcess_ResizeMode_Bilinear = 3,
+        HighQuality = 3,
         Image_ProcessLib_UI_Resolution_BaseColor_WithBounds_WithoutAlpha = 4,
     }
 
@@ -44,6 +45,7 @@ namespace ImageProcessLib
         IF_PNG = 1,
         ImageProcess_ImageFormat_Png = 1,
         FORMAT_PNG = 1,
+        IJF_PNG = 1,
         IMG_FORMAT_PNG = 1,
         ImageProcess_ImageFormat_BMP = 2,
         BMP = 2,

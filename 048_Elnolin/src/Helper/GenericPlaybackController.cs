@@ -221,6 +221,11 @@ namespace Elnolin.Helper
             this.MediaPlayer.Seek(position);
         }
 
+        public override void OffsetSubtitle(int delayTime)
+        {
+            this.MediaPlayer.OffsetSubtitle(delayTime);
+        }
+
         protected override bool CanExecutePlay()
         {
             return this.MediaPlayer != null && !this.IsStarting && (!this.IsPlaying || this.IsPaused);

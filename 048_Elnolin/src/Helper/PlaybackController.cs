@@ -184,6 +184,14 @@ namespace Elnolin.Helper
 
         public abstract void SetMute(bool value);
 
+        /// <summary>
+        /// Delays the subtitles of the playing video by the time in milliseconds; a controller without a video player
+        /// has no subtitles.
+        /// </summary>
+        public virtual void OffsetSubtitle(int delayTime)
+        {
+        }
+
         #endregion
 
         #region Commands

@@ -40,7 +40,7 @@ namespace Elnolin.ViewModels
 
 		public BIUShareSlideshowViewModel()
         {
-            ThumbnailSize = (Int32)KwikViewHelper.Value.GetThumbnailSize("MainViewMode.BIUShareSlideshowBrowsing");
+            ThumbnailSize = (Int32)Elnolin.Sdk.Helper.KwikViewHelper.Value.GetThumbnailSize("MainViewMode.BIUShareSlideshowBrowsing");
         }
 
         #endregion Constructors

@@ -180,7 +180,7 @@ namespace Elnolin.ViewModels
         private void OnListShares(CloudCall call)
         {
             var sharesCall = call as ListSharesCall;
-            if (sharesCall == null || sharesCall.Result != CloudHttpResult.OK || onlineShares == null)
+            if (sharesCall == null || sharesCall.Result != CallResult.Ok || onlineShares == null)
             {
                 onlineShares = null;
                 return;

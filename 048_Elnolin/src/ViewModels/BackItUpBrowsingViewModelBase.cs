@@ -37,6 +37,7 @@ using Elnolin.Sdk.LibraryView;
 using Elnolin.Sdk.Playback;
 using Elnolin.Sdk.ViewModels;
 using Elnolin.Resources;
+using Directory = System.IO.Directory;
 
 namespace Elnolin.ViewModels
 {

@@ -105,8 +105,8 @@ namespace Elnolin.ViewModels
 
 		public BackItUpSidebarItem() :
 			base(
-				imageUriString: "pack://application:,,,/MediaHub.Core;Component/Resources/Icons/BackItUp_16.png",
-				viewModel: new ViewModelProxy(MainViewMode.BackItUpBrowsing, true))
+				icon: "pack://application:,,,/MediaHub.Core;Component/Resources/Icons/BackItUp_16.png",
+				viewModelProxy: new ViewModelProxy(MainViewMode.BackItUpBrowsing, true))
 		{
 			IsChildlessRoot = false;
 			SidebarTitle = Sdk.Resources.Strings.IDS_ELLEMEX_BACKITUP;

@@ -11,6 +11,7 @@ using Elnolin.Properties;
 using Elnolin.Sdk.Attributes;
 using Elnolin.Sdk.Helper.BackItUp;
 using Elnolin.Sdk.ViewModels;
+using File = Elnolin.Sdk.Helper.BackItUp.File;
 
 namespace Elnolin.ViewModels
 {

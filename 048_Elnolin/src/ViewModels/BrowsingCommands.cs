@@ -99,6 +99,63 @@ namespace Elnolin.ViewModels
         }
 
         /// <summary>
+        /// Plays the selected videos in the hub's video player.
+        /// </summary>
+        public static ICommand CreatePlayVideoCommand(ISelectionProvider viewModel)
+        {
+            return new Ellemex.Library.GenericCommand
+            {
+                CanExecuteCallback = parameter => AllItemsFitForVideoPlayback(viewModel),
+                ExecuteCallback = parameter => PlayVideos(viewModel.GetSelectedItems().OfType<IUIMediaItem>().ToList())
+            };
+        }
+
+        /// <summary>
+        /// Plays the selection, or all items when nothing is selected: with any photo among them as a full screen
+        /// quick slideshow, else in the video player. Offline items are left out.
+        /// </summary>
+        public static ICommand CreatePlayImageVideoCommand(ISelectionProvider viewModel)
+        {
+            Func<System.Collections.Generic.List<IUIMediaItem>> getItems = () =>
+            {
+                var items = viewModel.GetSelectedItems().OfType<IUIMediaItem>().ToList();
+                if (!items.Any() && viewModel.Items != null)
+                {
+                    items = viewModel.Items.OfType<IUIMediaItem>().ToList();
+                }
+
+                return items.Where(item => !item.IsFileOffline).ToList();
+            };
+
+            return new Ellemex.Library.GenericCommand
+            {
+                CanExecuteCallback = parameter => getItems().Any(),
+                ExecuteCallback = parameter =>
+                {
+                    var items = getItems();
+                    if (items.Any(item => item.MediaKind == Ellemex.Framework.SmmContracts.MediaLibrary.MediaKind.Image))
+                    {
+                        CompositionHelper.Default.Container.GetExportedValue<QuickSlideshowViewModel>().PlayFullScreen(
+                            System.Windows.Data.CollectionViewSource.GetDefaultView(items), System.Windows.Application.Current.MainWindow);
+                    }
+                    else
+                    {
+                        PlayVideos(items);
+                    }
+                }
+            };
+        }
+
+        private static void PlayVideos(System.Collections.Generic.IList<IUIMediaItem> items)
+        {
+            if (items.Any() && CompositionHelper.Default.Container.GetExportedValue<IMainViewModel>().TrySelectView("MainViewMode.VideoPlayback"))
+            {
+                CompositionHelper.Default.Container.GetExportedValue<VideoPlaybackViewModel>().Play(
+                    System.Windows.Data.CollectionViewSource.GetDefaultView(items));
+            }
+        }
+
+        /// <summary>
         /// Prints the selection through the main view (the photo book's print products).
         /// </summary>
         public static ICommand CreatePrintItemCommand(ISelectionProvider viewModel)

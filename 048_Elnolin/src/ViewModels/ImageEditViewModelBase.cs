@@ -17,7 +17,7 @@ namespace Elnolin.ViewModels
     /// shown (the current item of <see cref="Items"/>), stepping through them, and the edit commands that a viewer
     /// offers or refuses.
     /// </summary>
-    public abstract class ImageEditViewModelBase : MainViewModelBase, IItemInfoSupportingViewModel
+    public abstract partial class ImageEditViewModelBase : MainViewModelBase, IItemInfoSupportingViewModel
     {
         private static readonly ICollectionView EmptyItems = CollectionViewSource.GetDefaultView(new List<IUIMediaItem>());
 

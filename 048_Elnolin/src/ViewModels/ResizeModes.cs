@@ -11,5 +11,6 @@ namespace Elnolin.ViewModels
         Fit,
         [LocalizableDescription("IDS_RESIZE_TO_FILL")]
         Fill,
+        StretchToFit = Fit,
     }
 }

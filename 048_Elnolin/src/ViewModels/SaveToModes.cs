@@ -11,5 +11,6 @@ namespace Elnolin.ViewModels
         ChooseFolder,
         [LocalizableDescription("IDS_ORIGINAL_LOCATION")]
         OriginalLocation,
+        SaveTo = ChooseFolder,
     }
 }

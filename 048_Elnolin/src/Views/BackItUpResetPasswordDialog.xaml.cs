@@ -22,6 +22,7 @@ namespace Elnolin.Views
     using Ellemex.Library;
     using Elnolin.Sdk.Helper;
     using Elnolin.Sdk.Helper.BackItUp;
+    using CloudCallResult = Elnolin.Sdk.Helper.BackItUp.CallResult;
     using Elnolin.Sdk.Resources;
     using System.ComponentModel;
 

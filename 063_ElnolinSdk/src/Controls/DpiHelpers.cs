@@ -3,7 +3,7 @@ namespace Elnolin.Sdk.Controls
     /// <summary>
     /// Converts screen pixels to device independent units at the screen's logical DPI.
     /// </summary>
-    internal static class DpiHelpers
+    public static class DpiHelpers
     {
         private const int NormalDpi = 96;
         private const int LogPixelsX = 88;
@@ -35,7 +35,7 @@ namespace Elnolin.Sdk.Controls
             }
         }
 
-        public static double ConvertPixelToDIU(int pixels)
+        public static double ConvertPixelToDIU(this int pixels)
         {
             return pixels * (double)NormalDpi / Dpi;
         }

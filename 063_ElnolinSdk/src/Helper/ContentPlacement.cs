@@ -17,7 +17,11 @@ namespace Elnolin.Sdk.Helper
         /// <summary>
         /// Text left, image right.
         /// </summary>
-        TextLeftImageRight = 2
+        TextLeftImageRight = 2,
+        /// <summary>
+        /// Image below the text (the account pages' next button).
+        /// </summary>
+        ImageButtom = 3
     }
 #endregion
 }

@@ -61,6 +61,30 @@ namespace Elnolin.Sdk.Helper
             get { return Application.Current == null ? new Window[0] : Application.Current.Windows.OfType<Window>().ToArray(); }
         }
 
+        /// <summary>
+        /// A mouse move over the owner (a full screen view) shows the cursor again; the owner is let go when it
+        /// unloads.
+        /// </summary>
+        public static void AddOwner(FrameworkElement owner)
+        {
+            owner.PreviewMouseMove -= Owner_PreviewMouseMove;
+            owner.PreviewMouseMove += Owner_PreviewMouseMove;
+            owner.Unloaded -= Owner_Unloaded;
+            owner.Unloaded += Owner_Unloaded;
+        }
+
+        private static void Owner_PreviewMouseMove(object sender, MouseEventArgs e)
+        {
+            ShowCursor();
+        }
+
+        private static void Owner_Unloaded(object sender, RoutedEventArgs e)
+        {
+            var owner = (FrameworkElement)sender;
+            owner.PreviewMouseMove -= Owner_PreviewMouseMove;
+            owner.Unloaded -= Owner_Unloaded;
+        }
+
         private static void ShowCursor()
         {
             foreach (var window in Windows)

@@ -10,6 +10,14 @@ namespace Elnolin.Sdk.Helper
         ValidatedAutomatically,
         ValidatedLocally,
         ValidatingOnline,
-        ValidatedOnline
+        ValidatedOnline,
+        Failed,
+
+        // The names the account forms use for the online check: busy, passed, refused.
+        Busy = ValidatingOnline,
+        InProgress = ValidatingOnline,
+        Successed = ValidatedOnline,
+        Ok = ValidatedOnline,
+        Error = Failed
     }
 }

@@ -7,13 +7,15 @@ namespace Elnolin.Sdk.Helper
     /// text is checked, it is an error with the empty-value message. Validate returns true when
     /// there is an error.
     /// </summary>
-    public class ValidationString : INotifyPropertyChanged
+    public class ValidationString : INotifyPropertyChanged, IAcceptable
     {
         private readonly string emptyValue;
         private string content = string.Empty;
         private bool hasError;
         private bool isDestinationContentEmpty = true;
         private string errorString = string.Empty;
+        private string acceptedContent = string.Empty;
+        private ValidationState validationState;
 
         public ValidationString(string emptyValue)
         {
@@ -42,6 +44,7 @@ namespace Elnolin.Sdk.Helper
                 {
                     content = newContent;
                     OnPropertyChanged(nameof(Content));
+                    OnPropertyChanged(nameof(IsChanged));
                     if (ValidatingOnContentChanged)
                     {
                         Validate(false);
@@ -100,6 +103,41 @@ namespace Elnolin.Sdk.Helper
                     OnPropertyChanged(nameof(ErrorString));
                 }
             }
+        }
+
+        /// <summary>
+        /// Where the text stands in its check (a form sets it while the server checks it).
+        /// </summary>
+        public ValidationState ValidationState
+        {
+            get
+            {
+                return validationState;
+            }
+            set
+            {
+                if (validationState != value)
+                {
+                    validationState = value;
+                    OnPropertyChanged(nameof(ValidationState));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the text differs from the one last accepted.
+        /// </summary>
+        public bool IsChanged => content != acceptedContent;
+
+        /// <summary>
+        /// Takes the current text as the baseline: no change, no error, state Unchanged.
+        /// </summary>
+        public void AcceptChange()
+        {
+            acceptedContent = content;
+            ClearError();
+            ValidationState = ValidationState.Unchanged;
+            OnPropertyChanged(nameof(IsChanged));
         }
 
         protected string EmptyValue => emptyValue;

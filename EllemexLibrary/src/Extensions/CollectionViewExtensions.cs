@@ -23,7 +23,8 @@ namespace Ellemex.Library.Extensions
                 throw new ArgumentException("Not an enum type.", "enumType");
             }
 
-            ICollectionView view = new ListCollectionView(Enum.GetValues(enumType));
+            // An alias (a second name for a value) is one choice, listed once.
+            ICollectionView view = new ListCollectionView(Enum.GetValues(enumType).Cast<object>().Distinct().ToList());
             view.MoveCurrentToFirst();
             return view;
         }

@@ -13,6 +13,7 @@ namespace Elnolin.Sdk.Helper.BackItUp
         Unknown = 0,
         Continue = 100,
         Ok = 200,
+        Success = Ok,
         Created = 201,
         BadRequest = 400,
         Unauthorized = 401,
@@ -22,6 +23,8 @@ namespace Elnolin.Sdk.Helper.BackItUp
         /// <summary>
         /// A value outside the HTTP range marks a call that never reached the backend.
         /// </summary>
-        NoConnection = 1000 // This 1000 number is only used for this enum but not transferred by the backend protocol.
+        NoConnection = 1000, // This 1000 number is only used for this enum but not transferred by the backend protocol.
+        NetworkError = NoConnection,
+        InvalidConnection = NoConnection
     }
 }

@@ -47,7 +47,7 @@ namespace Elnolin.Sdk.Helper.BackItUp
         /// <summary>
         /// False when the only failures of the last transfer came from a lost connection.
         /// </summary>
-        public bool IsNeedShowResultDialog
+        public override bool IsNeedShowResultDialog
         {
             get { return hasFailedOtherwise || !hasFailedWithConnection; }
         }

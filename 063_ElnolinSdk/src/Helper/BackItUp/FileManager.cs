@@ -114,6 +114,7 @@ namespace Elnolin.Sdk.Helper.BackItUp
             {
                 if (this.ExecutingCalls.Count == 0 && this.Queue.Count == 0)
                 {
+                    this.ResetFailures();
                     this.IsTransfering = true;
                 }
 
@@ -502,6 +503,11 @@ namespace Elnolin.Sdk.Helper.BackItUp
             else
             {
                 error = call.Result != CallResult.Ok && call.Result != CallResult.Created;
+            }
+
+            if (error)
+            {
+                this.CountFailure(call.IsCanceled ? CallResult.Unknown : call.Result);
             }
 
             var filesUploadedEvent = this.FileUploaded;

@@ -15,6 +15,8 @@ namespace Elnolin.Sdk.Helper.BackItUp
         private readonly Queue<CloudCall> queue = new Queue<CloudCall>();
         private readonly List<CloudCall> executingCalls = new List<CloudCall>();
         private bool isTransfering;
+        private bool hasFailedWithConnection;
+        private bool hasFailedOtherwise;
 
         protected TransferManager(Dispatcher dispatcher)
         {
@@ -64,6 +66,39 @@ namespace Elnolin.Sdk.Helper.BackItUp
                 {
                     handler(this, EventArgs.Empty);
                 }
+            }
+        }
+
+        /// <summary>
+        /// False when the only failures of the last transfer came from a lost connection (the
+        /// result dialog is then left out).
+        /// </summary>
+        public virtual bool IsNeedShowResultDialog
+        {
+            get { return hasFailedOtherwise || !hasFailedWithConnection; }
+        }
+
+        /// <summary>
+        /// A new transfer starts with no failures counted.
+        /// </summary>
+        protected void ResetFailures()
+        {
+            hasFailedWithConnection = false;
+            hasFailedOtherwise = false;
+        }
+
+        /// <summary>
+        /// Counts a failed call by its result: a lost connection or another cause.
+        /// </summary>
+        protected void CountFailure(CallResult result)
+        {
+            if (result == CallResult.NoConnection)
+            {
+                hasFailedWithConnection = true;
+            }
+            else
+            {
+                hasFailedOtherwise = true;
             }
         }
 
