@@ -209,7 +209,6 @@ namespace MediaHub.Messenger { }
 namespace MediaHub.Messenger.Extension { }
 namespace MediaHub.Sdk { }
 namespace MediaHub.Sdk.Adapter { }
-namespace MediaHub.Sdk.Helper { }
 namespace MediaHub.Sdk.Views { }
 namespace MediaHub.UI.Helpers { }
 namespace MediaHub_Main_GUI.MediaCenterApp.ViewModel { }

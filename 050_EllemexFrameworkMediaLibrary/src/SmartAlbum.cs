@@ -62,6 +62,20 @@ namespace Ellemex.Framework.MediaLibrary
             return smartAlbum;
         }
 
+        /// <summary>
+        /// A smart album whose type is numbered by the caller's own kinds (the movie and TV show
+        /// smart albums store their MovieSmartAlbumType number, told apart by the media kind).
+        /// </summary>
+        public static SmartAlbum CreateNewSmartAlbum<TAlbumType>(Entities context,
+            string name, TAlbumType albumType,
+            SmartAlbumSortMode sortMode, SmartAlbumMediaKindType mediaKindType)
+            where TAlbumType : struct, IConvertible
+        {
+            return CreateNewSmartAlbum(context, name,
+                (SmartAlbumType)albumType.ToInt32(System.Globalization.CultureInfo.InvariantCulture),
+                sortMode, mediaKindType);
+        }
+
         public static SmartAlbum GetSmartAlbum(Entities entities, long primaryKey)
         {
             if (entities == null) throw new ArgumentNullException(nameof(entities));

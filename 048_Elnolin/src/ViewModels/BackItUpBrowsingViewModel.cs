@@ -1520,7 +1520,7 @@ namespace Elnolin.ViewModels
                 var expectSize = selectedItems.Sum(item => item.FileSize);
                 // A signed-in account or a stored permanent token allows uploading directly.
                 // Otherwise the account dialog is shown with the files and their total size.
-                if (BIUAccountViewModel.Instance.IsAuthenticated || !string.IsNullOrEmpty(Elnolin.Sdk.Properties.Settings.Default.BIUPermanentToken))
+                if (BIUAccountViewModel.Instance.IsAuthenticated || !string.IsNullOrEmpty(BIUPermanentToken))
                 {
                     // The total size of the dropped files is checked against the available space
                     // before any upload starts.

@@ -13,7 +13,7 @@ namespace Elnolin.ViewModels
     /// (SdkBrowsingCommands) are handed on to it; printing goes to the main view's print command;
     /// rotating and flipping queue the selection on the rotate and flip progress.
     /// </summary>
-    public static class BrowsingCommands
+    public static partial class BrowsingCommands
     {
         public static ICommand OpenFileDialogCommand(object viewModel)
         {

@@ -29,6 +29,7 @@ using Ellemex.Framework.SmmBasics;
 using System.Windows.Data;
 using Elnolin.Properties;
 using System.Windows.Threading;
+using MediaLibraryBrowsing = Elnolin.Sdk.Helper.MediaLibraryBrowsing;
 
 namespace Elnolin.ViewModels
 {

@@ -11,6 +11,9 @@ namespace Elnolin.Sdk.Helper
         Editing = 3,
         Burning = 4,
         Devices = 5,
-        Disc = 6
+        Disc = 6,
+        // The callers' names below, with numbers after the last (their original values are unknown).
+        TraditionalBrowsing = 7,
+        Movie = 8
     }
 }

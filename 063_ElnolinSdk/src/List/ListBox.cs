@@ -337,7 +337,7 @@ namespace Elnolin.Sdk.List
         /// <summary>
         /// The realized container of the item; null when the item has none.
         /// </summary>
-        public object ContainerFromItem(object item)
+        public ListBoxItem ContainerFromItem(object item)
         {
             var panel = ItemsPanel;
             return panel == null ? null : panel.GetItemContainerFromItem(item);

@@ -325,6 +325,12 @@ namespace Elnolin.Sdk.ViewModels
         protected virtual LibraryAdapter LibraryAdapter => MediaLibraries.LocalLibrary;
 
         /// <summary>
+        /// The online storage's permanent sign-in token that BIUAccountViewModel stored (empty when none);
+        /// the cloud views read it to tell a remembered account from none.
+        /// </summary>
+        protected static string BIUPermanentToken => Elnolin.Sdk.Properties.Settings.Default.BIUPermanentToken;
+
+        /// <summary>
         /// The view mode of the content shown inside this view (e.g. a browsing mode of an album).
         /// </summary>
         public string ContentViewMode

@@ -26,6 +26,25 @@ namespace Elnolin.Sdk.Helper.BackItUp
 
         public bool IsOverwrite { get; set; }
 
+        /// <summary>
+        /// The downloaded local file with its read metadata, as the library's scanner describes a file to add
+        /// (null until a listener that reads the file sets it).
+        /// </summary>
+        public Ellemex.FileScannerLib.FileUpdateInfo FileUpdateInfo { get; set; }
+
+        /// <summary>
+        /// The library drive that holds the downloaded file (set with FileUpdateInfo).
+        /// </summary>
+        public Ellemex.Framework.MediaLibrary.Drive Drive { get; set; }
+
+        /// <summary>
+        /// The online storage's id of the downloaded file.
+        /// </summary>
+        public string FileId
+        {
+            get { return this.File == null ? null : this.File.Id; }
+        }
+
         public FileDownloadedEventArgs(File file, string filePath, IEnumerable<int> albumOrPlaylists, bool isDownloadToTemporary)
         {
             this.File = file;

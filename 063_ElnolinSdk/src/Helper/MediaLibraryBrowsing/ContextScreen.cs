@@ -34,6 +34,8 @@ namespace Elnolin.Sdk.Helper.MediaLibraryBrowsing
         /// This was added after the playback screens with the next free value, so the numbering no
         /// longer follows screen grouping.
         /// </summary>
-        GetMusicInformationScreen = 14
+        GetMusicInformationScreen = 14,
+        // The callers' names below, with numbers after the last (their original values are unknown).
+        PubPlayer = 15
     }
 }

@@ -8,6 +8,8 @@ namespace Elnolin.Sdk.Helper.MediaLibraryBrowsing
     {
         None = 0,
         ObjectProperty = 2,
-        ActionTaken = 5
+        ActionTaken = 5,
+        // The callers' names below, with numbers after the last (their original values are unknown).
+        PlaybackWindow = 6
     }
 }

@@ -91,6 +91,26 @@ namespace Elnolin.Sdk.Helper.MediaLibraryBrowsing
         PlayVideosInThirdPartyPlayer = 38,
 
         // show music information
-        GetMusicInformation = 39
+        GetMusicInformation = 39,
+
+        // The callers' names below, with numbers after the last (their original values are unknown);
+        // the aliases are callers' names for the steps above.
+        Undefined = None,
+        EmptyValue = None,
+        Marked = ChangeToMarkedView,
+        Rated = ChangeToRatedView,
+        RecentlyAdded = ChangedToRecentlyAddedView,
+        RecentlyAdd = ChangedToRecentlyAddedView,
+        RecentlyReleased = ChangedToLatelyReleasedView,
+        RecentlyWatched = ChangedToRecentlyWatchedView,
+        RecentlyViewed = ChangedToRecentlyWatchedView,
+        RightSidebar_MediaInfo = ShowMediaInfo,
+        RightSidebar_Tags = ShowTags,
+        RightSidebar_Location = ShowLocation,
+        RightSidebar_TVShows = ShowMovieInfo,
+        Favorites = 40,
+        BrowsingAll = 41,
+        GA_PlacePubTo = 42,
+        GA_PlacePubToBackOff = 43
     }
 }

@@ -32,6 +32,10 @@ namespace Elnolin.Sdk.Helper.MediaLibraryBrowsing
         /// <summary>
         /// The last value is the current maximum.
         /// </summary>
-        Search = 13
+        Search = 13,
+        // The callers' names below, with numbers after the last (their original values are unknown).
+        TVShow = 14,
+        SmartALbum = 15,
+        RightSidebar = 16
     }
 }
