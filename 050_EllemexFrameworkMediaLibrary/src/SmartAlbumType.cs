@@ -60,6 +60,9 @@ namespace Ellemex.Framework.MediaLibrary
         // and a sub-album).
         BookMark = Normal,
         Child = Empty,
+        // The hub's TV show smart albums: a user's filtered album; the default albums lie below it
+        // (the movie view's bound 8).
+        Filter = Normal,
         Modified = RecentlyModified,
 
         // The names the hub's smart-album views use.

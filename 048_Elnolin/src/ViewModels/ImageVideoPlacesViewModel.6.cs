@@ -515,25 +515,7 @@ namespace Elnolin.ViewModels
             {
                 try
                 {
-                    IEnumerable<Place> places;
-                    var placeType = this.ContentType == "ContentType.Image" ? nameof(PlaceType.Photo) : nameof(PlaceType.Video);
-                    // While an event import runs, only places of that event are loaded; otherwise
-                    // all user places of this media kind, sorted by name.
-                    if (PlacesService.Instance.IsImportEvent && eventInternId.HasValue)
-                    {
-                        places = PlacesService.Instance.GetPlacesFromSubject(eventInternId.Value, placeType);
-                    }
-                    else
-                    {
-                        // ToList runs the database query first, so the sort by name happens in
-                        // memory.
-                        places = mediaLibrary.Entities.Place
-                            .Where(p => p.Type == placeType && p.SystemType == (Int16)Models.SystemTypeEnum.User)
-                            .ToList()
-                            .OrderBy(place => place.Name).ToList();
-                    }
-
-                    CreatePlaceGroups(places);
+                    QueryGroupItems(mediaLibrary, queryId);
                 }
                 catch (Exception exc)
                 {
@@ -616,11 +598,11 @@ namespace Elnolin.ViewModels
         {
             var placeType = this.ContentType == "ContentType.Image" ? PlaceType.Photo : PlaceType.Video;
 
-            // Places of another type are dropped even though the query already filtered by type.
-            var groups = places.Where(item => item.Type == placeType.ToString())
-                               .Select(item => new PlaceGroupItemViewModel(this, item.PKPlace, item.Name)).ToList();
+            // Places of another type are dropped (the places changed event reports both kinds).
+            var groups = places.Where(item => item.PlaceType == (long)placeType)
+                               .Select(item => new PlaceGroupItemViewModel(this, item.PKPlace, item.DisplayName)).ToList();
 
-            groups.ForEach(item => item.PlaceType = placeType);
+            groups.ForEach(item => item.PlaceType = (long)placeType);
 
             this.Dispatcher.BeginInvoke(new Action(() =>
             {

@@ -5,6 +5,14 @@ namespace Elnolin.ViewModels
 {
     public partial class ImageVideoPlacesViewModel
     {
+        /// <summary>
+        /// The size of the stacked thumbnail that stands for a place on the map. No file states it: the
+        /// smallest thumbnail size of the SDK.
+        /// </summary>
+        private const double HTMLThumbnailWidth = Elnolin.Sdk.Helper.ThumbnailHelper.MinThumbnailSize;
+
+        private const double HTMLThumbnailHeight = Elnolin.Sdk.Helper.ThumbnailHelper.MinThumbnailSize;
+
         public static readonly DependencyProperty PlaceGroupMaxHeightProperty =
             DependencyPropertyFactory.Register<ImageVideoPlacesViewModel, double>(o => o.PlaceGroupMaxHeight);
 

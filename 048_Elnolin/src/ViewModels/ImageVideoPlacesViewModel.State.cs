@@ -49,5 +49,19 @@ namespace Elnolin.ViewModels
         private readonly Dictionary<long, LibraryItemViewModel> allNoPlaceCache = new Dictionary<long, LibraryItemViewModel>();
         private readonly Dictionary<string, List<long>> _folderPlaceIndex = new Dictionary<string, List<long>>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, List<long>> _folderNoPlaceIndex = new Dictionary<string, List<long>>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// False after a load of the place groups failed (set by LoadPlaceGroups; nothing else reads it).
+        /// </summary>
+        public bool IsMediaIdle { get; set; } = true;
+
+        /// <summary>
+        /// After a database error while loading: drops what was read so far, so the next load (the screen's
+        /// next activation, IsInitialized being still false) reads the places from the library anew.
+        /// </summary>
+        private void RestartMedia()
+        {
+            ResetCache();
+        }
     }
 }

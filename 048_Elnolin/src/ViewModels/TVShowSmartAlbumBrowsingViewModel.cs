@@ -160,12 +160,12 @@ namespace Elnolin.ViewModels
 		{
 			LibraryAdapter.BeginInvoke(mediaLibrary =>
 			{
-				// Default albums are the video smart albums whose type lies strictly between None
+				// Default albums are the TV show smart albums whose type lies strictly between None
 				// and Filter; their types are read in ascending order.
 				var existDefaultAlbums = mediaLibrary.Entities.SmartAlbum.Where(
 					album =>
-						album.AlbumType > SmartAlbumType.None && album.AlbumType < SmartAlbumType.Filter &&
-						album.MediaKindType == SmartAlbumMediaKindType.Video)
+						album.AlbumType > (int)SmartAlbumType.None && album.AlbumType < (int)SmartAlbumType.Filter &&
+						album.MediaKindType == (long)SmartAlbumMediaKindType.TVShow)
 					.OrderBy(album => album.AlbumType)
 					.Select(album => album.AlbumType).ToList();
 				if (restore)
@@ -179,7 +179,7 @@ namespace Elnolin.ViewModels
 					var defaultSmartAlbums = this.DefaultSmartAlbums.Where(defaultAlbum => !existDefaultAlbums.Contains((int)defaultAlbum)).Select(defaultAlbum =>
 					   SmartAlbum.CreateNewSmartAlbum(mediaLibrary.Entities, GetDefaultAlbumTitleByType(defaultAlbum),
 								defaultAlbum, SmartAlbumSortMode.AddedAscending,
-								SmartAlbumMediaKindType.Video)).ToList();
+								SmartAlbumMediaKindType.TVShow)).ToList();
 
 					// From here the list holds only the newly created types, so the sidebar step
 					// below adds entries for those alone.
@@ -196,7 +196,7 @@ namespace Elnolin.ViewModels
 					{
 						var smAlbums = this.CustomItems.OfType<TVShowSmartAlbumSidebarItem>().ToArray();
 
-						if (existDefaultAlbums.Contains(SmartAlbumType.Marked))
+						if (existDefaultAlbums.Contains((int)MovieSmartAlbumType.Marked))
 						{
 							// Each sidebar entry is added only when no entry of that type is
 							// present yet, so repeated calls stay idempotent.
@@ -206,7 +206,7 @@ namespace Elnolin.ViewModels
 							}
 						}
 
-						if (existDefaultAlbums.Contains(SmartAlbumType.LastViewed))
+						if (existDefaultAlbums.Contains((int)MovieSmartAlbumType.RecentlyWatched))
 						{
 							if (
 								!smAlbums.Any(
@@ -221,7 +221,7 @@ namespace Elnolin.ViewModels
 							}
 						}
 
-						if (existDefaultAlbums.Contains(SmartAlbumType.LastAdded))
+						if (existDefaultAlbums.Contains((int)MovieSmartAlbumType.RecentlyAdded))
 						{
 							if (
 								!smAlbums.Any(
@@ -236,7 +236,7 @@ namespace Elnolin.ViewModels
 							}
 						}
 
-						if (existDefaultAlbums.Contains(SmartAlbumType.LastReleased))
+						if (existDefaultAlbums.Contains((int)MovieSmartAlbumType.RecentlyReleased))
 						{
 							if (
 								!smAlbums.Any(

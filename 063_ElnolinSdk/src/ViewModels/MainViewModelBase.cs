@@ -531,6 +531,25 @@ namespace Elnolin.Sdk.ViewModels
             }
         }
 
+        /// <summary>
+        /// Marks or unmarks the library's files of these keys (File.IsFavorite, as the mark overlay writes
+        /// it) on the library's thread, saves, then runs the action.
+        /// </summary>
+        protected void BeginSetMarked(IEnumerable<long> fileKeys, bool value, Action additionalActionAfterTask)
+        {
+            var keys = new List<long>(fileKeys);
+            LibraryAdapter.BeginInvoke(mediaLibrary =>
+            {
+                foreach (var file in System.Linq.Queryable.Where(mediaLibrary.Entities.File, file => keys.Contains(file.PKFile)))
+                {
+                    file.IsFavorite = value;
+                }
+
+                mediaLibrary.SaveAndStartWriteBack(StartWriteBack.StartAsync);
+                additionalActionAfterTask?.Invoke();
+            });
+        }
+
         public void Dispose()
         {
             Dispose(true);

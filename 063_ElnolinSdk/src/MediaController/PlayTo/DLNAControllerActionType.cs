@@ -35,6 +35,8 @@ namespace MediaController.PlayTo
         SelectedDeviceVanished = 23,
         Previous = 24,
         Next = 25,
-        SetPlayMode = 26
+        SetPlayMode = 26,
+        // The hub's player names it (an action that reports an error and ends no session): after the last.
+        Error = 27
     }
 }

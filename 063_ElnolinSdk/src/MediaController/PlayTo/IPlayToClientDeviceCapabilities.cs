@@ -186,6 +186,13 @@ namespace MediaController.PlayTo
         /// Purpose: Request device with this capability to poll for
         /// LastChange Events if the device does not support notification events
         /// </summary>
-        PollingLastChangeEvent = 1005
+        PollingLastChangeEvent = 1005,
+
+        /// <summary>
+        /// Scope: Global
+        /// Purpose: the device is a mobile one near the user (the hub's player waits for it as for a
+        /// mobile device). The player names it; its number follows the last.
+        /// </summary>
+        ProximityAware = 1006
     }
 }
