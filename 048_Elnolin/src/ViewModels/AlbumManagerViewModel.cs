@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
-using System.Windows.Input;
 using System.Windows.Threading;
 using Ellemex.Framework.MediaLibrary;
 using Elnolin.Sdk.ViewModels;
@@ -16,47 +14,13 @@ namespace Elnolin.ViewModels
     /// entries, creates and names albums, and knows the album being shown (the item context).
     /// Photo albums are kept as photo album lists, video albums as video album lists.
     /// </summary>
-    public abstract class AlbumManagerViewModel : MainViewModelBase
+    public abstract class AlbumManagerViewModel : AlbumSidebarViewModelBase
     {
-        private readonly ObservableCollection<SidebarItem> customItems = new ObservableCollection<SidebarItem>();
         private readonly NewGroupViewModel newAlbumViewModel = new NewGroupViewModel();
-        private bool albumsRequested;
-
-        /// <summary>
-        /// Raised on the UI thread once the albums of the library are in <see cref="CustomItems"/>.
-        /// </summary>
-        public event EventHandler AlbumsLoaded = delegate { };
-
-        protected AlbumManagerViewModel()
-        {
-            // The sidebar shows the albums before the screen is first opened.
-            if (LibraryAdapter != null)
-            {
-                LoadAlbums();
-            }
-        }
-
-        /// <summary>
-        /// The kind of the items the albums of this screen hold.
-        /// </summary>
-        public abstract MediaKind MediaKind { get; }
-
-        public virtual ICommand CreateVirtualAlbumCommand
-        {
-            get { return null; }
-        }
 
         public NewGroupViewModel NewAlbumViewModel
         {
             get { return newAlbumViewModel; }
-        }
-
-        /// <summary>
-        /// The sidebar entries of the albums, sorted by name.
-        /// </summary>
-        public ObservableCollection<SidebarItem> CustomItems
-        {
-            get { return customItems; }
         }
 
         /// <summary>
@@ -70,22 +34,6 @@ namespace Elnolin.ViewModels
         protected PlaylistType AlbumPlaylistType
         {
             get { return MediaKind == MediaKind.Video ? PlaylistType.VideoAlbumList : PlaylistType.PhotoAlbumList; }
-        }
-
-        protected override void OnLoaded()
-        {
-            base.OnLoaded();
-
-            if (!albumsRequested)
-            {
-                LoadAlbums();
-            }
-        }
-
-        protected override void OnItemContextChanged(object oldValue, object newValue)
-        {
-            base.OnItemContextChanged(oldValue, newValue);
-            ReportPropertyChanged("CurrentAlbum");
         }
 
         /// <summary>
@@ -171,43 +119,36 @@ namespace Elnolin.ViewModels
                 DispatcherPriority.Normal);
         }
 
-        private void LoadAlbums()
+        /// <summary>
+        /// Lists the albums of the screen's kind in name order.
+        /// </summary>
+        protected override void LoadAlbums()
         {
-            albumsRequested = true;
             int playlistType = (int)AlbumPlaylistType;
-            LibraryAdapter.BeginInvoke(mediaLibrary =>
-            {
-                var albums = mediaLibrary.Entities.Playlist
+            LoadAlbums(mediaLibrary => mediaLibrary.Entities.Playlist
                     .Where(item => item.TypeAsNumber == playlistType)
                     .OrderBy(item => item.Name)
-                    .ToList();
-
-                Dispatcher.BeginInvoke(new Action(() =>
+                    .ToList(),
+                album =>
                 {
-                    foreach (var album in albums)
+                    if (!CustomItems.Any(item => item.ItemContext is AlbumViewModel shown && shown.PlaylistKey == album.PKPlaylist))
                     {
-                        if (!customItems.Any(item => item.ItemContext is AlbumViewModel shown && shown.PlaylistKey == album.PKPlaylist))
-                        {
-                            AddSidebarItem(new AlbumViewModel(album));
-                        }
+                        AddSidebarItem(new AlbumViewModel(album));
                     }
-
-                    AlbumsLoaded(this, EventArgs.Empty);
-                }));
-            });
+                });
         }
 
         private void AddSidebarItem(AlbumViewModel album)
         {
             var item = new AlbumSidebarItem(album.AlbumName, ViewMode, album);
             int index = 0;
-            while (index < customItems.Count
-                   && string.Compare(customItems[index].SidebarTitle, album.AlbumName, StringComparison.CurrentCultureIgnoreCase) <= 0)
+            while (index < CustomItems.Count
+                   && string.Compare(CustomItems[index].SidebarTitle, album.AlbumName, StringComparison.CurrentCultureIgnoreCase) <= 0)
             {
                 index++;
             }
 
-            customItems.Insert(index, item);
+            CustomItems.Insert(index, item);
         }
     }
 }

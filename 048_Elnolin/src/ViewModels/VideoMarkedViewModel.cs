@@ -1,7 +1,4 @@
-using System.ComponentModel;
 using System.ComponentModel.Composition;
-using System.Linq;
-using System.Windows.Data;
 using Ellemex.Framework.MediaLibrary;
 using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Elnolin.Sdk.Attributes;
@@ -13,45 +10,11 @@ namespace Elnolin.ViewModels
     /// </summary>
     [Export]
     [ExportViewModel("MainViewMode.VideoMarked")]
-    public class VideoMarkedViewModel : MarkedViewModelBase
+    public class VideoMarkedViewModel : MarkedListViewModelBase
     {
-        private ICollectionView currentCollectionView;
-
         public VideoMarkedViewModel()
-            : base(MediaKind.Video)
+            : base(MediaKind.Video, "ContentType.Video", PlaylistType.VideoMarkedList)
         {
-        }
-
-        /// <summary>
-        /// The marked items in their positions.
-        /// </summary>
-        public override ICollectionView CurrentCollectionView
-        {
-            get { return currentCollectionView ?? (currentCollectionView = CollectionViewSource.GetDefaultView(MarkedItems)); }
-        }
-
-        public override string Title
-        {
-            get { return Elnolin.Resources.Strings.IDS_MAIN_VIEW_TITLE_IMAGE_VIDEO_MARKED; }
-        }
-
-        protected override string ContentType
-        {
-            get { return "ContentType.Video"; }
-        }
-
-        /// <summary>
-        /// The marked list for videos (the library's video marked list, else its shared one).
-        /// </summary>
-        protected override void InitPlaylist(MediaLibrary mediaLibrary)
-        {
-            if (Playlist == null)
-            {
-                Playlist = mediaLibrary.Entities.Playlist
-                    .Where(playlist => playlist.TypeAsNumber == (int)PlaylistType.VideoMarkedList || playlist.TypeAsNumber == (int)PlaylistType.AlbumMarkedList)
-                    .OrderBy(playlist => playlist.TypeAsNumber == (int)PlaylistType.AlbumMarkedList ? 1 : 0)
-                    .FirstOrDefault();
-            }
         }
     }
 }
