@@ -315,8 +315,8 @@ namespace BIUCore
                 job.JobStatus.RaiseJobStart(job);
                 try
                 {
-                    if (runner != null)
-                        result = runner.Run();
+                    // No engine here runs disc, online or sync jobs: they end as failed, not as done.
+                    result = runner != null ? runner.Run() : ErrorCode.E_FAIL;
                     job.LastRunTime = DateTime.Now;
                 }
                 catch (Exception ex)

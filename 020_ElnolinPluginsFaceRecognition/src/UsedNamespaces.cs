@@ -16,15 +16,9 @@ namespace Ellemex.PlayetteSdk.ViewModels.Backstage { }
 namespace Ellemex.UI.Library.Expression.ViewModels.Commands { }
 namespace Ellemex.Wpf.Elements.Media { }
 namespace Elnolin.Plugins.FaceRecognition.Config { }
-namespace Elnolin.Plugins.FaceRecognition.Converters { }
-namespace Elnolin.Plugins.FaceRecognition.Dialogs { }
 namespace Elnolin.Plugins.FaceRecognition.Factories { }
-namespace Elnolin.Plugins.FaceRecognition.Models { }
-namespace Elnolin.Plugins.FaceRecognition.Properties { }
-namespace Elnolin.Plugins.FaceRecognition.Resources { }
 namespace Elnolin.Plugins.FaceRecognition.Utilities { }
 namespace Elnolin.Plugins.FaceRecognition.ViewExtensions { }
-namespace Elnolin.Plugins.FaceRecognition.Views { }
 namespace Elnolin.Sdk.Attributes.UI.Ribbon { }
 namespace Elnolin.Sdk.ContextualData { }
 namespace Elnolin.Sdk.Entitlement { }

@@ -1,14 +1,6 @@
 // The namespaces below are imported by first-commit files (named beside each) that use no
 // type of them; each holds one internal marker so that the imports compile.
 
-namespace Ellemex.Framework.SmmContracts.Configuration
-{
-    // Imported by 050 Tag.cs.
-    internal static class NamespaceDoc
-    {
-    }
-}
-
 namespace Ellemex.Framework.SmmContracts.Configuration.SmmLibrary
 {
     // Imported by 050 Tag.cs.
@@ -68,22 +60,6 @@ namespace Ellemex.Framework.SmmContracts.Medialib
 namespace Ellemex.Framework.SmmContracts.MainApp
 {
     // Imported by 048 ImageAlbumManagerViewModel.cs, VideoAlbumManagerViewModel.cs.
-    internal static class NamespaceDoc
-    {
-    }
-}
-
-namespace Ellemex.Framework.SmmContracts.PreviewTasks
-{
-    // Imported by 063 SdkBrowsingCommands.cs.
-    internal static class NamespaceDoc
-    {
-    }
-}
-
-namespace Ellemex.Framework.SmmContracts.Player
-{
-    // Imported by 063 GenericLibraryPlaylistItemViewModel.cs, NewGroupViewModel.cs.
     internal static class NamespaceDoc
     {
     }

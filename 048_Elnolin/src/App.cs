@@ -350,10 +350,6 @@ namespace Elnolin
             return new List<LicenseLimitationId>();
         }
 
-        public void OnCustomAdvertising(IEnumerable<LimitationEvent> limitations, bool isExpired)
-        {
-        }
-
         public void OnLimitationActivated(LicenseLimitationId limitationId)
         {
         }

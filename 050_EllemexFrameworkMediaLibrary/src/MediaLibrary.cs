@@ -180,7 +180,15 @@ namespace Ellemex.Framework.MediaLibrary
 
         public FileEraser FileEraser
         {
-            get { return fileEraser ?? (fileEraser = new FileEraser(LibraryAdapter)); }
+            get
+            {
+                if (fileEraser == null)
+                {
+                    fileEraser = new FileEraser(LibraryAdapter);
+                    fileEraser.ErasingCompleted += (sender, e) => LibraryAdapter.Invoke(library => library.ReportErasingCompleted(e.TaskId));
+                }
+                return fileEraser;
+            }
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using Ellemex.Framework.UXLibrary.Dialogs;
 using Ellemex.Framework.Wpf.UI;
 using Ellemex.License;
 using Elnolin.ShadowWindow;
+using ShadowWindow = CommonUI.Controls.ShadowWindow;
 using System;
 using System.ComponentModel;
 using System.Linq;

@@ -35,11 +35,6 @@ namespace Ellemex.Framework.SmmBasics
 
         protected ISimpleIpc Ipc { get; private set; }
 
-        /// <summary>
-        /// True while this process holds the task's lock.
-        /// </summary>
-        public bool HasMutex { get { return owned; } }
-
         protected override void OnTaskStarted()
         {
             base.OnTaskStarted();

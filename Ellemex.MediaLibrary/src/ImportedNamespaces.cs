@@ -33,14 +33,6 @@ namespace Ellemex.MediaLibrary.TaskResource
     }
 }
 
-namespace Ellemex.MediaLibrary.Task.DataObjects
-{
-    // Imported by 052 UpgradeFaceFIRTask.cs.
-    internal static class NamespaceDoc
-    {
-    }
-}
-
 namespace Ellemex.MediaLibrary.Task.DataObjects.OrmCompare
 {
     // Imported by 052 UpgradeFaceFIRTask.cs.

@@ -113,14 +113,6 @@ namespace Ellemex.Library.Processor
     }
 }
 
-namespace Ellemex.Library.Threading
-{
-    // Imported by 033 ImageVideoSearchView.xaml.cs.
-    internal static class NamespaceDoc
-    {
-    }
-}
-
 namespace Ellemex.Library.Threading.Async
 {
     // Imported by 033 ImageVideoSearchView.xaml.cs.

@@ -1,6 +1,6 @@
 // Stand-in for CaptureScreenLib.AudioRecorder, the audio-only capture used for the level meters.
-// There is no audio device here: recording starts and stops, options are kept, and no frame
-// (level) is raised.
+// There is no audio device here: nothing is recorded, options are kept, and no frame (level) is
+// raised.
 using System;
 
 namespace CaptureScreenLib
@@ -23,8 +23,6 @@ namespace CaptureScreenLib
             return new AudioRecorder(options);
         }
 
-        public bool IsRecording { get; private set; }
-
         public void SetOptions(AudioOptions options) { this.options = options ?? new AudioOptions(); }
 
         public void SetDynamicAudioOptions(DynamicAudioOptions dynamicOptions)
@@ -40,10 +38,10 @@ namespace CaptureScreenLib
             if (dynamicOptions.OutputVolume.HasValue) target.OutputVolume = dynamicOptions.OutputVolume.Value;
         }
 
-        public void Record() { IsRecording = true; }
+        public void Record() { }
 
-        public void Stop() { IsRecording = false; }
+        public void Stop() { }
 
-        public void Dispose() { IsRecording = false; }
+        public void Dispose() { }
     }
 }

@@ -26,21 +26,16 @@ namespace CaptureScreenLib
 
     public class RecordingCompleteEventArgs : EventArgs
     {
-        public RecordingCompleteEventArgs(string filePath, TimeSpan duration) { FilePath = filePath; Duration = duration; }
+        public RecordingCompleteEventArgs(string filePath) { FilePath = filePath; }
         public string FilePath { get; private set; }
-        public TimeSpan Duration { get; private set; }
     }
 
     public class FrameRecordedEventArgs : EventArgs
     {
-        public FrameRecordedEventArgs(int frameNumber) { FrameNumber = frameNumber; }
-        public int FrameNumber { get; private set; }
     }
 
     public class SnapshotSavedEventArgs : EventArgs
     {
-        public SnapshotSavedEventArgs(string snapshotPath) { SnapshotPath = snapshotPath; }
-        public string SnapshotPath { get; private set; }
     }
 
     /// <summary>Peak level (0..1) of one captured audio frame.</summary>

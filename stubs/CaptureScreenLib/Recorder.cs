@@ -1,18 +1,14 @@
-// Stand-in for CaptureScreenLib.Recorder, the native screen recorder. No frame is captured: Record
-// creates the output file (an empty path only previews), the recorder moves through Recording,
-// Paused and Finishing as it is driven, and Stop completes with the file and the recorded time
-// (pauses excluded). A failure to create the file is reported through OnRecordingFailed.
+// Stand-in for CaptureScreenLib.Recorder, the native screen recorder. There is no capture engine
+// here: no frame is captured and no file or snapshot is written. A recording to a file fails at once
+// (OnRecordingFailed); a preview (export off or an empty path) moves through Recording, Paused and
+// Finishing as it is driven, and completes nothing.
 using System;
-using System.Diagnostics;
-using System.IO;
 
 namespace CaptureScreenLib
 {
     public class Recorder : IDisposable
     {
         private RecorderOptions options;
-        private readonly Stopwatch recorded = new Stopwatch();
-        private string outputPath;
         private int exportEnabled = 1;
 
         public event EventHandler<RecordingCompleteEventArgs> OnRecordingComplete;
@@ -53,20 +49,11 @@ namespace CaptureScreenLib
 
         public void Record(string path)
         {
-            outputPath = exportEnabled != 0 ? path : null;
-            if (!string.IsNullOrEmpty(outputPath))
+            if (exportEnabled != 0 && !string.IsNullOrEmpty(path))
             {
-                try
-                {
-                    File.WriteAllBytes(outputPath, new byte[0]);
-                }
-                catch (Exception ex)
-                {
-                    OnRecordingFailed?.Invoke(this, new RecordingFailedEventArgs(ex.Message, outputPath));
-                    return;
-                }
+                OnRecordingFailed?.Invoke(this, new RecordingFailedEventArgs("There is no screen capture engine here: nothing can be recorded.", path));
+                return;
             }
-            recorded.Restart();
             SetStatus(RecorderStatus.Recording);
         }
 
@@ -74,7 +61,6 @@ namespace CaptureScreenLib
         {
             if (Status != RecorderStatus.Recording)
                 return;
-            recorded.Stop();
             SetStatus(RecorderStatus.Paused);
         }
 
@@ -82,7 +68,6 @@ namespace CaptureScreenLib
         {
             if (Status != RecorderStatus.Paused)
                 return;
-            recorded.Start();
             SetStatus(RecorderStatus.Recording);
         }
 
@@ -90,13 +75,8 @@ namespace CaptureScreenLib
         {
             if (Status == RecorderStatus.Idle)
                 return;
-            recorded.Stop();
             SetStatus(RecorderStatus.Finishing);
             SetStatus(RecorderStatus.Idle);
-            if (!string.IsNullOrEmpty(outputPath))
-            {
-                OnRecordingComplete?.Invoke(this, new RecordingCompleteEventArgs(outputPath, recorded.Elapsed));
-            }
         }
 
         /// <summary>The recording's project data: none is kept, as no frame was captured.</summary>
@@ -119,9 +99,9 @@ namespace CaptureScreenLib
         {
         }
 
+        /// <summary>No frame is captured, so no snapshot is saved.</summary>
         public void TakeSnapShot(string fileName)
         {
-            OnSnapshotSaved?.Invoke(this, new SnapshotSavedEventArgs(fileName));
         }
 
         public static void SetExcludeFromCapture(IntPtr hwnd, bool isExcluded)
@@ -130,7 +110,6 @@ namespace CaptureScreenLib
 
         public void Dispose()
         {
-            recorded.Stop();
             Status = RecorderStatus.Idle;
         }
 

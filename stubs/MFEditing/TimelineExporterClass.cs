@@ -1,37 +1,22 @@
-// Stand-in for MFEditing.TimelineExporterClass, the maker's exporter (COM). There is no encoder here and no GPU: it offers the software device only, no hardware encoder limits, codec ids made from the codec's name and the usual AAC profiles. Create makes the output file; Start writes one record per second of the timeline, or of the part SetTrim names (the streams' settings and the span it stands for), reporting progress from the timeline's duration, then reports the end of the transcode; Stop ends it early with E_ABORT.
+// Stand-in for MFEditing.TimelineExporterClass, the maker's exporter (COM). There is no encoder here and no GPU: it offers the software device only, no hardware encoder limits, codec ids made from the codec's name and the usual AAC profiles. Nothing can be exported: Create reports E_FAIL with the reason, and Start refuses.
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
 using NEEPro;
 
 namespace MFEditing
 {
     public class TimelineExporterClass : ITimelineExporter
     {
-        private const int E_ABORT = unchecked((int)0x80004004);
         private const int E_FAIL = unchecked((int)0x80004005);
         private const string SoftwareDevice = "SOFTWARE";
+        private const string NoEncoder = "There is no video encoder here: nothing can be exported.";
         private static readonly uint[] AacRates = { 44100, 48000 };
 
-        private ITimeline timeline;
         private INeMFTimelineExporterEvent eventObject;
-        private readonly Dictionary<uint, VideoProfile> videoStreams = new Dictionary<uint, VideoProfile>();
-        private readonly Dictionary<uint, AudioProfile> audioStreams = new Dictionary<uint, AudioProfile>();
-        private string outputFile;
-        private volatile bool stopRequested;
-        private double progress;
-        private long trimStart;
-        private long trimEnd;
-        private Thread worker;
-
-        public bool HardwareEncoding { get; private set; }
 
         public void SetTimeline(ITimeline timeline)
         {
-            this.timeline = timeline;
         }
 
         public void SetTimeline(ITimeline timeline, int sourceType)
@@ -40,14 +25,10 @@ namespace MFEditing
             {
                 throw new ArgumentOutOfRangeException("sourceType");
             }
-            this.timeline = timeline;
         }
-
-        public bool HardwareDecoding { get; private set; }
 
         public void EnableHardwareDecoding(int enable)
         {
-            HardwareDecoding = enable != 0;
         }
 
         /// <summary>There is no hardware encoder here: no profile can be hardware-encoded.</summary>
@@ -64,30 +45,22 @@ namespace MFEditing
             max = suggested * 2;
         }
 
-        public TranscodeContainerType? Container { get; private set; }
-
-        /// <summary>Both containers are written; a non-zero answer means the container is taken.</summary>
+        /// <summary>Both containers are known; a non-zero answer means the container is taken.</summary>
         public int SetTranscodeContainer(TranscodeContainerType containerType)
         {
-            Container = containerType;
             return 1;
         }
 
-        public int AudioVADCutSeconds { get; private set; }
-
         public void SetAudioVADCut(bool enable, int seconds)
         {
-            AudioVADCutSeconds = enable ? seconds : 0;
         }
 
         public void AddVideoStream(uint index, ref VideoProfile profile)
         {
-            videoStreams[index] = profile;
         }
 
         public void AddAudioStream(uint index, ref AudioProfile profile)
         {
-            audioStreams[index] = profile;
         }
 
         public void SetEventObject(INeMFTimelineExporterEvent eventObject)
@@ -120,7 +93,6 @@ namespace MFEditing
 
         public void EnableHardwareEncoding(int enable)
         {
-            HardwareEncoding = enable != 0;
         }
 
         /// <summary>A fixed id per codec name (case-insensitive), made from the name.</summary>
@@ -182,126 +154,38 @@ namespace MFEditing
 
         public void AddVideoStream(uint index, VideoProfile profile)
         {
-            videoStreams[index] = profile;
         }
 
         public void AddAudioStream(uint index, AudioProfile profile)
         {
-            audioStreams[index] = profile;
         }
 
-        /// <summary>Makes the output file and reports the result (E_FAIL with the reason when it can't be made).</summary>
+        /// <summary>There is no video encoder here: the create fails (E_FAIL) and says so.</summary>
         public void Create(string file)
         {
-            int hr = 0;
-            string message = string.Empty;
-            try
-            {
-                if (timeline == null)
-                {
-                    throw new InvalidOperationException("No timeline is set.");
-                }
-                using (File.Create(file))
-                {
-                }
-                outputFile = file;
-            }
-            catch (Exception ex)
-            {
-                hr = E_FAIL;
-                message = ex.Message;
-            }
             if (eventObject != null)
             {
-                eventObject.OnCreateFinished(hr, message);
+                eventObject.OnCreateFinished(E_FAIL, NoEncoder);
             }
         }
 
         public void Start()
         {
-            if (outputFile == null)
-            {
-                throw new InvalidOperationException("Create has not made the output file.");
-            }
-            stopRequested = false;
-            progress = 0;
-            worker = new Thread(Transcode) { IsBackground = true, Name = "TimelineExporter" };
-            worker.Start();
+            throw new InvalidOperationException(NoEncoder);
         }
 
-        /// <summary>Exports only start..end of the timeline; an end not after the start exports all of it.</summary>
+        /// <summary>Nothing is exported, so there is nothing to trim.</summary>
         public void SetTrim(long start, long end)
         {
-            trimStart = Math.Max(0, start);
-            trimEnd = end;
         }
 
         public void Stop()
         {
-            stopRequested = true;
-            Thread running = worker;
-            if (running != null && running != Thread.CurrentThread)
-            {
-                running.Join();
-            }
         }
 
         public double GetProgressPercentage()
         {
-            return progress;
-        }
-
-        private void Transcode()
-        {
-            int hr = 0;
-            string message = string.Empty;
-            try
-            {
-                const ulong second = 10000000;
-                ulong duration = timeline.GetVideoStream().GetDuration();
-                using (StreamWriter writer = new StreamWriter(outputFile, false, Encoding.UTF8))
-                {
-                    foreach (KeyValuePair<uint, VideoProfile> video in videoStreams)
-                    {
-                        writer.WriteLine("video {0}: {1}x{2} {3}/{4} fps, {5} bit/s", video.Key, video.Value.width, video.Value.height,
-                            video.Value.frameRate_numerator, video.Value.frameRate_denomerator, video.Value.averageBitrate);
-                    }
-                    foreach (KeyValuePair<uint, AudioProfile> audio in audioStreams)
-                    {
-                        writer.WriteLine("audio {0}: {1} ch {2} Hz, {3} bit/s", audio.Key, audio.Value.channel, audio.Value.samplesPerSec, audio.Value.avgBitrate);
-                    }
-                    ulong first = 0;
-                    if (trimEnd > trimStart)
-                    {
-                        first = Math.Min((ulong)trimStart, duration);
-                        duration = Math.Min((ulong)trimEnd, duration);
-                    }
-                    for (ulong position = first; position < duration; position += second)
-                    {
-                        if (stopRequested)
-                        {
-                            hr = E_ABORT;
-                            break;
-                        }
-                        ulong end = Math.Min(position + second, duration);
-                        writer.WriteLine("{0}-{1}", position, end);
-                        progress = (end - first) * 100.0 / (duration - first);
-                    }
-                }
-                if (hr == 0)
-                {
-                    progress = 100;
-                }
-            }
-            catch (Exception ex)
-            {
-                hr = E_FAIL;
-                message = ex.Message;
-            }
-            if (eventObject != null)
-            {
-                eventObject.OnTranscodeFinished(hr, message);
-            }
+            return 0;
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for Microsoft Graph's GraphServiceClient (request-builder API) reduced to the signed-in
 // user's drive. Calls go to the server the setting names: MICROSOFT_GRAPH_BASE_ADDRESS (environment)
 // or appSettings "GraphBaseAddress", else the loopback default http://127.0.0.1:18091/v1.0. The
-// address a caller hands to the constructor is kept but never called.
+// address a caller hands to the constructor is not called.
 using System;
 using System.Configuration;
 using System.Net.Http;
@@ -16,12 +16,8 @@ namespace Microsoft.Graph
 
         public GraphServiceClient(string baseUrl, IAuthenticationProvider authenticationProvider)
         {
-            BaseUrl = baseUrl;
             AuthenticationProvider = authenticationProvider;
         }
-
-        /// <summary>The address the caller named; not called (see <see cref="ServerAddress"/>).</summary>
-        public string BaseUrl { get; private set; }
 
         public IAuthenticationProvider AuthenticationProvider { get; private set; }
 

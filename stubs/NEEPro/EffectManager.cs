@@ -10,11 +10,8 @@ namespace NEEPro
             get { return 0; }
         }
 
-        public string PluginFolder { get; private set; }
-
         public void LoadPlugins(string folder)
         {
-            PluginFolder = folder;
         }
 
         public IEffectCategory GetCategory(uint index)

@@ -54,9 +54,7 @@ namespace NEEPro
 
         public void SetFont(string fontFamily) { font = fontFamily ?? string.Empty; }
 
-        public bool AutoWrap { get; private set; }
-
-        public void SetAutoWrap(bool autoWrap) { AutoWrap = autoWrap; }
+        public void SetAutoWrap(bool autoWrap) { }
 
         // No text is laid out here (there is no text renderer), so there is no character layout to hand back.
         public System.IntPtr GetCharacterLayout(ref int dataSize, ref int count)

@@ -10,23 +10,15 @@ namespace NEEPro
         private readonly Dictionary<uint, List<KeyValuePair<TLPoint2D, int>>> points = new Dictionary<uint, List<KeyValuePair<TLPoint2D, int>>>();
         private readonly HashSet<uint> masks = new HashSet<uint>();
 
-        public IVosInfer Infer { get; private set; }
-
-        public double ScoreThreshold { get; private set; }
-
-        public bool TrackingEnabled { get; private set; }
-
-        public bool Editing { get; private set; }
-
         public int GetID() { return id; }
 
-        public void SetInfer(IVosInfer infer) { Infer = infer; }
+        public void SetInfer(IVosInfer infer) { }
 
-        public void SetScoreThreshold(double score) { ScoreThreshold = score; }
+        public void SetScoreThreshold(double score) { }
 
-        public void SetEnableTracking(int enable) { TrackingEnabled = enable != 0; }
+        public void SetEnableTracking(int enable) { }
 
-        public void ActiveEditing(int active) { Editing = active != 0; }
+        public void ActiveEditing(int active) { }
 
         public void AddPoints(TLPoint2D point, int positive, uint framePos)
         {

@@ -44,7 +44,8 @@ namespace BIUCore.Tests
 
             Assert.True(secondDone.WaitOne(5000));
             Assert.Equal(new[] { "second queued while First runs", "first ended", "second started" }, order);
-            Assert.Equal(UIJobState.Success, second.JobStatus.UIState);
+            // No engine runs a job without a target folder: it ends as failed.
+            Assert.Equal(UIJobState.Failed, second.JobStatus.UIState);
         }
 
         [Fact]

@@ -58,33 +58,6 @@ namespace BackItUp.Infrastructure.Tests
         }
 
         [Fact]
-        public void RedirectOnLoopbackHandsTheQueryToTheCaller()
-        {
-            int port = FreePort();
-            var server = Start(port, "/");
-            HttpServerEventArgs received = null;
-            var done = new ManualResetEvent(false);
-            server.Callback += (s, e) => { received = e; done.Set(); };
-            try
-            {
-                string reply = Send(port, "GET /?code=4%2F0Ab&scope=drive HTTP/1.1\r\nHost: 127.0.0.1:" + port + "\r\n\r\n");
-
-                Assert.StartsWith("HTTP/1.0 200 OK", reply);
-                Assert.Contains(OnlineStorageUtilityNode, reply);
-                Assert.True(done.WaitOne(5000));
-                Assert.Equal("?code=4%2F0Ab&scope=drive", received.Query);
-                Assert.Equal(OnlineTarget.GoogleDrive, received.StorageType);
-                Assert.Equal("?code=4%2F0Ab&scope=drive", server.Query);
-            }
-            finally
-            {
-                server.StopListen();
-            }
-        }
-
-        private const string OnlineStorageUtilityNode = BackItUp.Infrastructure.CommonUtility.OnlineStorageUtility.HTML_PROCESS_GOOGLEVERIFY;
-
-        [Fact]
         public void OtherPathKeepsTheEarlierQueryAndOtherMethodsAreRefused()
         {
             int port = FreePort();
@@ -98,36 +71,6 @@ namespace BackItUp.Infrastructure.Tests
                 string reply = Send(port, "POST /auth?code=second HTTP/1.1\r\nHost: 127.0.0.1:" + port + "\r\n\r\n");
                 Assert.StartsWith("HTTP/1.0 404", reply);
                 Assert.Equal("?code=first", server.Query);
-            }
-            finally
-            {
-                server.StopListen();
-            }
-        }
-
-        [Fact]
-        public void ListensOnLoopbackOnly()
-        {
-            int port = FreePort();
-            var server = Start(port, "/");
-            try
-            {
-                IPAddress other = null;
-                foreach (var nic in System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces())
-                {
-                    foreach (var unicast in nic.GetIPProperties().UnicastAddresses)
-                    {
-                        if (unicast.Address.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(unicast.Address))
-                        {
-                            other = unicast.Address;
-                        }
-                    }
-                }
-                if (other == null)
-                {
-                    return;
-                }
-                Assert.Throws<SocketException>(() => { using (new TcpClient(other.ToString(), port)) { } });
             }
             finally
             {

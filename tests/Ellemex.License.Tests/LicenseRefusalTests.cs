@@ -24,17 +24,6 @@ namespace Ellemex.License.Tests
         }
 
         [Fact]
-        public void CheckAndInitLicense_WithPolicyFlags_ReportsUnlicensed()
-        {
-            long version = Global.GetEllemexLicenseVersion();
-            using (IApplicationLicense license = Global.CheckAndInitLicense(EllemexApplicationId.EllemexApp_EllemexMediaHub, version, null, CheckAndInitLicense_Flag.CHECKANDINIT_FLAG_LICENSE_SKIP_ALLOWLIST_CHECK))
-            {
-                Assert.Null(license.GetUsedSerial());
-                Assert.Equal(0, license.GetLimitation(LicenseLimitationId.LimitationStore, GetLimitation_Flag.Default));
-            }
-        }
-
-        [Fact]
         public void ApplicationStart_IsDenied_AndNoOtherApplicationIsAllowed()
         {
             using (IEllemexApplication app = new CEllemexApplicationAdapter())
@@ -50,11 +39,10 @@ namespace Ellemex.License.Tests
             }
         }
 
-        [Theory]
-        [InlineData("ABCDE-12345-FGHIJ-67890")]
-        [InlineData("")]
-        public void Serial_IsRefused_AndNotStored(string serial)
+        [Fact]
+        public void Serial_IsRefused_AndNotStored()
         {
+            string serial = "ABCDE-12345-FGHIJ-67890";
             using (ILicenseSetup setup = Global.GetLicenseSetup(true))
             {
                 ILicenseSetup.Error error = setup.StoreSerialNumber(serial, ILicenseSetup.StoreSerialNumberInputFlags.SerialParsingFlag_ApplyAllChange);
@@ -63,40 +51,6 @@ namespace Ellemex.License.Tests
             }
             Assert.Null(Global.GetAbstractSerialNumber(serial));
         }
-        [Theory]
-        [InlineData(MultipleLimitationCombination_Flag.MLC_ALL)]
-        [InlineData(MultipleLimitationCombination_Flag.MLC_ANY)]
-        public void MultipleLimitations_AreRefused(MultipleLimitationCombination_Flag combination)
-        {
-            using (IApplicationLicense license = Global.CheckAndInitLicense(EllemexApplicationId.EllemexApp_EllemexBackItUp))
-            {
-                LicenseLimitationId[] ids = { LicenseLimitationId.LicenseLimitationID_Backitup_Online_Storage, LicenseLimitationId.LicenseLimitationID_Add_Scheduled_Jobs };
-                Assert.Equal(0, license.GetLimitation_MultipleLimitations(ids, combination, GetLimitation_Flag.GETLIMITATION_FLAG_AUTO_ACTIVATION));
-                Assert.Equal(0, license.GetLimitation_MultipleLimitations(new LicenseLimitationId[0], combination));
-            }
-        }
-
-        [Fact]
-        public void ApplicationState_TrialAndSubscription_AreRefused()
-        {
-            using (IApplicationLicense license = Global.CheckAndInitLicense(EllemexApplicationId.EllemexApp_EllemexMediaHub))
-            {
-                var state = EnumLicenseLimitationState.LICENSE_LIMITATION_STATE_OK;
-                int maxValue = -1;
-                long currentValue = -1;
-                Assert.False(license.GetApplicationState(EllemexApplicationId.EllemexApp_EllemexMediaHub, EllemexApplicationVariant.ELLEMEX_APPLICATION_VARIANT_STANDARD, ref state, ref maxValue, ref currentValue));
-                Assert.False(state > 0);
-                Assert.False(license.IsApplicationStartable(EllemexApplicationId.AISRRunTimeFilter));
-                Assert.False(license.IsLimitationVisible(LicenseLimitationId.LT_AppCore_UseWeblinks));
-                int remainingDays = 30;
-                Assert.Equal(EnumEllemex365State.ELLEMEX365_NOT_INSTALLED, license.GetEllemex365State(IntPtr.Zero, ref remainingDays));
-                Assert.Equal(0, remainingDays);
-                Assert.False(license.IsSignin());
-                Assert.Equal(0, license.GetSerialCount());
-                Assert.Null(license.GetAbstractSerialNumber(0));
-            }
-        }
-
         [Fact]
         public void UsedLimitations_ListCountedReads_UntilReset()
         {

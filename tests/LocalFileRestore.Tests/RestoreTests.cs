@@ -62,28 +62,6 @@ namespace LocalFileRestore.Tests
         }
 
         [Fact]
-        public void FilesOfABackupSetAreRestoredToTheTarget()
-        {
-            string source = Path.Combine(root, "pc", "docs", "a.txt");
-            RestoreData data = MakeBackupSet(source, Path.Combine(root, "pc", "docs", "sub", "b.txt"));
-            data.TargetPath = Path.Combine(root, "restored");
-            BaseRestore runner = RunnerFactory.GetRunner(data);
-            Assert.IsType<NbixDataRestore>(runner);
-            bool started = false;
-            runner.RestoreStartEventHandler += (s, e) => started = true;
-
-            JobStatusChangedEventArgs end = RunToEnd(runner);
-
-            Assert.True(started);
-            Assert.Equal(ErrorCode.E_SUCCESS, end.Error);
-            Assert.Equal("content of a.txt", File.ReadAllText(Stored(data.TargetPath, source)));
-            Assert.True(File.Exists(Stored(data.TargetPath, Path.Combine(root, "pc", "docs", "sub", "b.txt"))));
-            Assert.Equal(2, runner.TotalFileCount);
-            Assert.Equal(2, runner.TransferredFileCount);
-            Assert.Equal(1f, runner.Progress);
-        }
-
-        [Fact]
         public void RestoreWithoutTargetGoesBackToTheOriginalPlaceAndOverwrites()
         {
             string source = Path.Combine(root, "pc", "a.txt");

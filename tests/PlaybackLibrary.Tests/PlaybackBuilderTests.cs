@@ -4,6 +4,7 @@ using System.IO;
 using System.Runtime.InteropServices.ComTypes;
 using System.Threading;
 using Elnolin.Features.Playback;
+using Ellemex.Library;
 using PlaybackLibrary;
 using Xunit;
 

@@ -101,16 +101,6 @@ namespace SelleVan.AssetsManager
             }
         }
 
-        internal void SetStreams(long videoStreamDuration, long audioStreamDuration, bool isSlideShow, Collection<SlideshowSegment> slides)
-        {
-            _videoStreamDuration = videoStreamDuration;
-            _audioStreamDuration = audioStreamDuration;
-            _isSlideShow = isSlideShow;
-            SlideArray = slides;
-            NotifyPropertyChanged("MediaDuration");
-            NotifyPropertyChanged("Duration");
-        }
-
         public override object Clone()
         {
             return new VideoFile(this);

@@ -25,7 +25,6 @@ namespace BackItUp.Infrastructure.Models
             Default = Backup,
             Syncronizer = Sync,
             Schedule = Sync,
-            NEW = Backup,
             NEW_JOB = Backup,
             FileBackup = Backup,
             NBIU = Backup,

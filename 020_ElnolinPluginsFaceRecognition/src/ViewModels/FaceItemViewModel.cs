@@ -255,14 +255,6 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
             }
         }
 
-        /// <summary>
-        /// The user did something with the face: the views are told through FaceChanged.
-        /// </summary>
-        public void ReportFaceAction(FaceAction action)
-        {
-            FaceChanged?.Invoke(this, new FaceActionEventArgs(action));
-        }
-
         public override void RenderingStarted(FrameworkElement itemContainer)
         {
             base.RenderingStarted(itemContainer);

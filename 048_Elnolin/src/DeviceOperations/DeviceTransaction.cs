@@ -2,7 +2,6 @@ namespace Elnolin.DeviceOperations
 {
     using System;
     using System.Collections.Generic;
-    using System.Linq;
     using Elnolin.Dialogs;
     using Elnolin.Sdk.Dialogs;
 
@@ -55,17 +54,6 @@ namespace Elnolin.DeviceOperations
                 lock (this.pendingItems)
                 {
                     return this.processedItems.Count;
-                }
-            }
-        }
-
-        public IEnumerable<IOperatingMediaItem> ProcessedItems
-        {
-            get
-            {
-                lock (this.pendingItems)
-                {
-                    return this.processedItems.ToList();
                 }
             }
         }

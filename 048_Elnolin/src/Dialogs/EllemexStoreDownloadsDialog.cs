@@ -12,24 +12,18 @@ namespace Elnolin.Dialogs
     /// </summary>
     public class EllemexStoreDownloadsDialog : ToolWindow
     {
-        public EllemexStoreDownloadsDialog(string credentialToken)
+        public EllemexStoreDownloadsDialog()
         {
-            this.CredentialToken = credentialToken;
             this.DataContext = new EllemexStoreDownloadsViewModel();
             this.SizeToContent = SizeToContent.WidthAndHeight;
         }
-
-        /// <summary>
-        /// The account's token that the store would be asked with.
-        /// </summary>
-        public string CredentialToken { get; private set; }
 
         /// <summary>
         /// Shows the store downloads of the account as a dialog over the active window.
         /// </summary>
         public static void ShowEllemexStoreDownloads(string credentialToken)
         {
-            var dialog = new EllemexStoreDownloadsDialog(credentialToken);
+            var dialog = new EllemexStoreDownloadsDialog();
             dialog.Owner = Application.Current.FindActiveWindow();
             dialog.ShowDialog();
         }

@@ -30,14 +30,6 @@ namespace Elnolin.Helper
         /// </summary>
         public IUIMediaItem MediaItem { get; set; }
 
-        /// <summary>
-        /// The edits added and not yet applied.
-        /// </summary>
-        public IList<ImageEditOperation> Operations
-        {
-            get { return operations.AsReadOnly(); }
-        }
-
         public void Add(ImageEditOperation operation)
         {
             if (operation == null)

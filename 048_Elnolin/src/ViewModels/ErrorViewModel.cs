@@ -1,4 +1,3 @@
-using Elnolin.Features.Playback;
 using Elnolin.Sdk.ViewModels;
 
 namespace Elnolin.ViewModels
@@ -8,17 +7,5 @@ namespace Elnolin.ViewModels
     /// </summary>
     public class ErrorViewModel : ViewModelBase
     {
-        public ErrorViewModel(PlaybackFailedEventArgs error)
-        {
-            Error = error.PlaybackError;
-            FileName = error.FileName;
-        }
-
-        public PlaybackError Error { get; private set; }
-
-        /// <summary>
-        /// The file that failed; empty when the error concerns the current item.
-        /// </summary>
-        public string FileName { get; private set; }
     }
 }

@@ -105,7 +105,7 @@ namespace Elnolin.ViewModels
             CurrentGroup = placeGroup;
             detailCollection = new CustomObservableCollection<LibraryItemViewModel>(SortingMediaItems(placeGroup.Items.ToList()) ?? Enumerable.Empty<LibraryItemViewModel>());
             DetailCollectionView = CollectionViewSource.GetDefaultView(detailCollection);
-            CurrentMainView = ContentType == "ContentType.Image" ? (object)new ImageDetailView(placeGroup) : new VideoDetailView(placeGroup);
+            CurrentMainView = ContentType == "ContentType.Image" ? (object)new ImageDetailView() : new VideoDetailView();
             SetSelectedItems(EmptyItemsList);
         }
 
@@ -229,12 +229,6 @@ namespace Elnolin.ViewModels
     /// </summary>
     public sealed class ImageDetailView
     {
-        public ImageDetailView(PlaceGroupItemViewModel group)
-        {
-            Group = group;
-        }
-
-        public PlaceGroupItemViewModel Group { get; private set; }
     }
 
     /// <summary>
@@ -242,11 +236,5 @@ namespace Elnolin.ViewModels
     /// </summary>
     public sealed class VideoDetailView
     {
-        public VideoDetailView(PlaceGroupItemViewModel group)
-        {
-            Group = group;
-        }
-
-        public PlaceGroupItemViewModel Group { get; private set; }
     }
 }

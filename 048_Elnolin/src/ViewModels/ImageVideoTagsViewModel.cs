@@ -14,7 +14,7 @@ namespace Elnolin.ViewModels
     /// <summary>
     /// The tag view of the photo or video library: the tags (faces, scene tags, places, user tags) that
     /// the library's files of the view's media kinds carry, in groups, each with the number of those files,
-    /// within the chosen folder while the library browses a folder. Selected tags are kept in SelectedTags.
+    /// within the chosen folder while the library browses a folder.
     /// </summary>
     public abstract class ImageVideoTagsViewModel : MainViewModelBase
     {
@@ -49,16 +49,6 @@ namespace Elnolin.ViewModels
         /// The order of the tags in each group (by name, otherwise the most frequent first).
         /// </summary>
         protected abstract ItemSortMode ItemSortMode { get; set; }
-
-        public ObservableCollection<TagGroupViewModel> TagGroups
-        {
-            get { return tagGroups; }
-        }
-
-        public ObservableCollection<TagItemViewModel> SelectedTags
-        {
-            get { return selectedTags; }
-        }
 
         /// <summary>
         /// Set when the tags being read are no longer wanted (the folder changed meanwhile); a load

@@ -26,22 +26,6 @@ namespace Elnolin.ViewModels
 
         private string playlistPath;
 
-        /// <summary>
-        /// The items of the presented playlist file.
-        /// </summary>
-        public ObservableCollection<IUIMediaItem> PresentedItems
-        {
-            get { return this.presentedItems; }
-        }
-
-        /// <summary>
-        /// The playlist file the presented items come from.
-        /// </summary>
-        public string PlaylistPath
-        {
-            get { return this.playlistPath; }
-        }
-
         public override string Title
         {
             get { return string.IsNullOrEmpty(this.playlistPath) ? string.Empty : Path.GetFileNameWithoutExtension(this.playlistPath); }
@@ -59,7 +43,6 @@ namespace Elnolin.ViewModels
             }
 
             this.playlistPath = playlistPath;
-            this.ReportPropertyChanged(nameof(this.PlaylistPath));
             this.ReportPropertyChanged(nameof(this.Title));
             this.ReportPropertyChanged(nameof(this.IsAddToLibraryAvailable));
 

@@ -271,7 +271,7 @@ namespace Elnolin.ViewModels
 
         private void Controller_PlaybackFailed(object sender, PlaybackFailedEventArgs e)
         {
-            PlaybackController.InvokeInUIThread(() => LastError = new ErrorViewModel(e));
+            PlaybackController.InvokeInUIThread(() => LastError = new ErrorViewModel());
         }
 
         private void PlaybackController_CurrentItemChanged(object sender, EventArgs e)

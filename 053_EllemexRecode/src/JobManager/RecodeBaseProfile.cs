@@ -209,14 +209,6 @@ namespace Ellemex.Recode.JobManager
 
         public ProfileAudioAttributes Audio { get; private set; }
 
-        /// <summary>
-        /// Sets the lowest and highest video bitrate (bit/s) the profile allows for a codec.
-        /// </summary>
-        public void SetBitrateLimitation(VideoEncoding encoding, int minimum, int maximum)
-        {
-            _bitrateLimitations[encoding] = Tuple.Create(minimum, maximum);
-        }
-
         public bool HasBitrateLimitation(VideoEncoding encoding)
         {
             return _bitrateLimitations.ContainsKey(encoding);

@@ -35,16 +35,6 @@ namespace Elnolin.Sdk.Helper
             return (ContextMenu)target.GetValue(ItemContextMenuProperty);
         }
 
-        public static void SetItemContextMenu(DependencyObject target, ContextMenu value)
-        {
-            target.SetValue(ItemContextMenuProperty, value);
-        }
-
-        public static int GetPriority(DependencyObject target)
-        {
-            return (int)target.GetValue(PriorityProperty);
-        }
-
         public static void SetPriority(DependencyObject target, int value)
         {
             target.SetValue(PriorityProperty, value);

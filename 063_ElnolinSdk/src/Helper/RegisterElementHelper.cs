@@ -15,11 +15,6 @@ namespace Elnolin.Sdk.Helper
         public static readonly DependencyProperty RegisterElementNameProperty =
             DependencyProperty.RegisterAttached("RegisterElementName", typeof(string), typeof(RegisterElementHelper), new FrameworkPropertyMetadata(null, OnRegisterElementNameChanged));
 
-        public static string GetRegisterElementName(DependencyObject element)
-        {
-            return (string)element.GetValue(RegisterElementNameProperty);
-        }
-
         public static void SetRegisterElementName(DependencyObject element, string value)
         {
             element.SetValue(RegisterElementNameProperty, value);

@@ -123,16 +123,6 @@ namespace Elnolin.Sdk.List
             set { SetValue(SelectionModeProperty, value); }
         }
 
-        public static int GetAlternationIndex(DependencyObject element)
-        {
-            if (element == null)
-            {
-                throw new ArgumentNullException("element");
-            }
-
-            return (int)element.GetValue(AlternationIndexProperty);
-        }
-
         public static void SetAlternationIndex(DependencyObject element, int value)
         {
             if (element == null)

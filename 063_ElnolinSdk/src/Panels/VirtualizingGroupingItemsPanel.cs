@@ -28,19 +28,9 @@ namespace Elnolin.Sdk.Panels
             return (Size)element.GetValue(ItemSizeProperty);
         }
 
-        public static void SetItemSize(DependencyObject element, Size value)
-        {
-            element.SetValue(ItemSizeProperty, value);
-        }
-
         public static Thickness GetItemMargin(DependencyObject element)
         {
             return (Thickness)element.GetValue(ItemMarginProperty);
-        }
-
-        public static void SetItemMargin(DependencyObject element, Thickness value)
-        {
-            element.SetValue(ItemMarginProperty, value);
         }
 
         /// <summary>

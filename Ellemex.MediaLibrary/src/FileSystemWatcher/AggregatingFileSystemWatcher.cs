@@ -7,7 +7,7 @@ namespace Ellemex.MediaLibrary.FileSystemWatcher
 {
     /// <summary>
     /// Watches folders and their subfolders, and hands the changes on in batches: the changes that
-    /// arrive until no change came for <see cref="QuietPeriod"/> are raised together as one
+    /// arrive until no change came for two seconds are raised together as one
     /// <see cref="ItemsChanged"/> on the given dispatcher. A watcher that fails (its drive was
     /// removed or its share went away) is dropped and <see cref="DrivesDisconnected"/> is raised.
     /// </summary>
@@ -34,12 +34,6 @@ namespace Ellemex.MediaLibrary.FileSystemWatcher
         public event EventHandler<AggregatedFileSystemEventArgs> ItemsChanged;
 
         public event EventHandler DrivesDisconnected;
-
-        public TimeSpan QuietPeriod
-        {
-            get { return timer.Interval; }
-            set { timer.Interval = value; }
-        }
 
         /// <summary>
         /// Starts watching the folder; a folder already watched or missing is left as it is.

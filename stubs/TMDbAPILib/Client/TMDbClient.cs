@@ -1,7 +1,7 @@
 // Stand-in for TMDbAPILib's client of The Movie Database web API (version 3). It sends each call as
 // an HTTP GET to the server the setting names: TMDB_BASE_ADDRESS (environment) or appSettings
 // "TMDbBaseAddress", else the loopback default http://127.0.0.1:18090/. The host that a caller
-// hands to the constructor is kept but never called. API calls go to "<base>3/...", images are
+// hands to the constructor is not called. API calls go to "<base>3/...", images are
 // served from "<base>t/p/<size><path>".
 using System;
 using System.Configuration;
@@ -36,11 +36,7 @@ namespace TMDbAPILib.Client
             this.language = language;
             this.apiKey = apiKey;
             UseSsl = useSsl;
-            BaseUrl = baseUrl;
         }
-
-        /// <summary>The host the caller named; not called (see <see cref="BaseAddress"/>).</summary>
-        public string BaseUrl { get; private set; }
 
         public bool UseSsl { get; private set; }
 

@@ -13,8 +13,6 @@ namespace Elnolin.Features.Playback
     {
         bool IsRepeatActive { get; set; }
 
-        PlaybackThreadEvents EventsLog { get; }
-
         /// <summary>
         /// Makes the player the owner; call it on the playback thread, before Setup and Run.
         /// </summary>
@@ -40,48 +38,17 @@ namespace Elnolin.Features.Playback
 
         void BeginSetSpeed(double speed);
 
-        void IncreasePositionBy(TimeSpan delta);
-
-        void BeginCancelFrameStepping();
-
-        void BeginFrameStepGoForward();
-
-        void BeginFrameStepGoBackward();
-
-        void BeginRotateVideo(bool clockwise);
-
-        void BeginSetAutoColor(bool enabled);
-
-        void BeginSetHighDefinitionUpscale(bool enabled);
-
         void SelectVideoLanguage(int index);
-
-        void SelectSubtitle(int index);
 
         void OffsetSubtitle(int delayTime);
 
-        void SetReferenceResolution(Size size);
-
         void SetDisplayArea(Size size);
-
-        void SetRenderingMode(string mode);
 
         void SetVolume(double volume);
 
         void SetMute(bool mute);
 
-        void SetDynamicRangeControl(string mode, int compressionLevel);
-
         void SetAudioOutputMode(AudioOutputMode mode);
 
-        void SetAudioPostProcessing(bool isDisabled);
-
-        void SetAudioNormalize(bool isNormalize);
-
-        void SetVideoRenderer(string renderer);
-
-        void SetHardwareAcceleration(bool mode);
-
-        void SetDeinterlacing(string mode);
     }
 }

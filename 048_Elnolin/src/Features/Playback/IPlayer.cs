@@ -20,9 +20,7 @@ namespace Elnolin.Features.Playback
     /// </summary>
     public interface IPlayer : IDisposable
     {
-        #region Speeds and frame stepping
-
-        bool ShallUsePlayerSpeedsAsSpeedCycle { get; }
+        #region Speeds
 
         IEnumerable<double> AvailableSpeeds { get; }
 
@@ -32,37 +30,15 @@ namespace Elnolin.Features.Playback
 
         void RequestSpeed(double newSpeed);
 
-        void CancelFrameStepping();
-
-        bool CanFrameStepBackward { get; }
-
-        bool CanFrameStepForward { get; }
-
-        void FrameStepBackward();
-
-        void FrameStepForward();
-
         #endregion
 
         #region Capabilities and media information
 
-        bool CanRotateVideo { get; }
-
-        bool IsVideoRotated { get; }
-
         bool CanSeek { get; }
-
-        bool CanPauseForSeeking { get; }
 
         bool IsBusy { get; }
 
-        int CurrentTrack { get; }
-
-        Size DisplayArea { get; set; }
-
         TimeSpan Duration { get; }
-
-        double FrameRate { get; }
 
         TimeSpan Position { get; }
 
@@ -83,8 +59,6 @@ namespace Elnolin.Features.Playback
         ObservableCollection<PlayerSettingViewModel> VideoLanguages { get; }
 
         bool IsRepeatActive { get; set; }
-
-        bool IsSuperResolutionSupported { get; }
 
         #endregion
 
@@ -127,12 +101,6 @@ namespace Elnolin.Features.Playback
 
         void SetPlaylist(IEnumerable<IUIMediaItem> mediaItems, int index);
 
-        void PlayTimeline();
-
-        void PlayTimeline(TimeSpan startPosition);
-
-        void UpdateTimeline();
-
         void Pause();
 
         EventWaitHandle Stop();
@@ -143,13 +111,7 @@ namespace Elnolin.Features.Playback
 
         void SetPlayMode(string playMode);
 
-        void IncreasePositionBy(TimeSpan time);
-
         void Seek(TimeSpan newPosition);
-
-        void SelectTrack(int index);
-
-        void RotateVideo(bool clockwise);
 
         #endregion
 
@@ -157,33 +119,7 @@ namespace Elnolin.Features.Playback
 
         void SetAudioOutputMode(AudioOutputMode mode);
 
-        void SetAudioPostProcessing(bool isDisabled);
-
-        void SetAutoColor(bool enabled);
-
-        void SetDeinterlacingMode(string mode);
-
-        void SetDynamicRangeControl(string mode, int level);
-
-        void SetHardwareAcceleration(bool mode);
-
-        void SetHighDefinitionUpscale(bool enabled);
-
-        void SetSuperResolution(bool isEnable);
-
-        void SetAudioNormalize(bool isNormalize);
-
-        void SetVideoRenderer(string renderer);
-
-        void SetReferenceResolution(Size size);
-
-        void SetRenderingMode(string mode);
-
-        void SetSelectedSubtitle(int index);
-
         void OffsetSubtitle(int delayTime);
-
-        bool HasExternalSubtitles();
 
         #endregion
 

@@ -47,19 +47,12 @@ namespace Elnolin.Features.Playback
         private bool canSeek;
         private int currentTrack;
         private bool isRepeatActive;
-        private bool isVideoRotated;
         private Size displayArea;
         private IntPtr targetWindow;
         private ImageSource renderingSurfaceSource;
         private double volume = Elnolin.Properties.Settings.Default.Volume;
         private bool mute = Elnolin.Properties.Settings.Default.Mute;
         private AudioOutputMode audioOutputMode;
-        private bool isAudioPostProcessingDisabled;
-        private bool hardwareAcceleration;
-        private string deinterlacingMode;
-        private string videoRenderer;
-        private string dynamicRangeControl;
-        private int compressionLevel;
         private Uri sourceUri;
         private IList<IUIMediaItem> playlist = new List<IUIMediaItem>();
         private int playlistIndex = -1;
@@ -97,11 +90,6 @@ namespace Elnolin.Features.Playback
 
         #region Properties
 
-        public bool ShallUsePlayerSpeedsAsSpeedCycle
-        {
-            get { return true; }
-        }
-
         public IEnumerable<double> AvailableSpeeds
         {
             get { return this.availableSpeeds; }
@@ -117,32 +105,7 @@ namespace Elnolin.Features.Playback
             get { return this.speed; }
         }
 
-        public bool CanFrameStepBackward
-        {
-            get { return this.canSeek && this.state == MediaPlayerState.Paused; }
-        }
-
-        public bool CanFrameStepForward
-        {
-            get { return this.canSeek && this.state == MediaPlayerState.Paused; }
-        }
-
-        public bool CanRotateVideo
-        {
-            get { return this.playbackThread != null; }
-        }
-
-        public bool IsVideoRotated
-        {
-            get { return this.isVideoRotated; }
-        }
-
         public bool CanSeek
-        {
-            get { return this.canSeek; }
-        }
-
-        public bool CanPauseForSeeking
         {
             get { return this.canSeek; }
         }
@@ -150,11 +113,6 @@ namespace Elnolin.Features.Playback
         public bool IsBusy
         {
             get { return false; }
-        }
-
-        public int CurrentTrack
-        {
-            get { return this.currentTrack; }
         }
 
         public Size DisplayArea
@@ -177,11 +135,6 @@ namespace Elnolin.Features.Playback
         public TimeSpan Duration
         {
             get { return this.duration; }
-        }
-
-        public double FrameRate
-        {
-            get { return 0; }
         }
 
         public TimeSpan Position
@@ -274,11 +227,6 @@ namespace Elnolin.Features.Playback
 
                 this.ReportPropertyChanged(nameof(IsRepeatActive));
             }
-        }
-
-        public bool IsSuperResolutionSupported
-        {
-            get { return false; }
         }
 
         public double Volume
@@ -377,21 +325,6 @@ namespace Elnolin.Features.Playback
             this.playlistIndex = index;
         }
 
-        /// <summary>
-        /// Timelines are rendered by play-to devices; the local player plays files only.
-        /// </summary>
-        public void PlayTimeline()
-        {
-        }
-
-        public void PlayTimeline(TimeSpan startPosition)
-        {
-        }
-
-        public void UpdateTimeline()
-        {
-        }
-
         public void Pause()
         {
             var thread = this.playbackThread;
@@ -428,15 +361,6 @@ namespace Elnolin.Features.Playback
         {
         }
 
-        public void IncreasePositionBy(TimeSpan time)
-        {
-            var thread = this.playbackThread;
-            if (thread != null)
-            {
-                thread.IncreasePositionBy(time);
-            }
-        }
-
         public void Seek(TimeSpan newPosition)
         {
             var thread = this.playbackThread;
@@ -455,18 +379,6 @@ namespace Elnolin.Features.Playback
             }
 
             this.currentTrack = index;
-            this.ReportPropertyChanged(nameof(CurrentTrack));
-        }
-
-        public void RotateVideo(bool clockwise)
-        {
-            var thread = this.playbackThread;
-            if (thread != null)
-            {
-                thread.BeginRotateVideo(clockwise);
-                this.isVideoRotated = !this.isVideoRotated;
-                this.ReportPropertyChanged(nameof(IsVideoRotated));
-            }
         }
 
         public void RequestSpeed(double newSpeed)
@@ -478,21 +390,6 @@ namespace Elnolin.Features.Playback
             {
                 thread.BeginSetSpeed(newSpeed);
             }
-        }
-
-        public void CancelFrameStepping()
-        {
-            this.WithThread(thread => thread.BeginCancelFrameStepping());
-        }
-
-        public void FrameStepBackward()
-        {
-            this.WithThread(thread => thread.BeginFrameStepGoBackward());
-        }
-
-        public void FrameStepForward()
-        {
-            this.WithThread(thread => thread.BeginFrameStepGoForward());
         }
 
         #endregion
@@ -519,76 +416,6 @@ namespace Elnolin.Features.Playback
             this.WithThread(thread => thread.SetAudioOutputMode(mode));
         }
 
-        public void SetAudioPostProcessing(bool isDisabled)
-        {
-            this.isAudioPostProcessingDisabled = isDisabled;
-            this.WithThread(thread => thread.SetAudioPostProcessing(isDisabled));
-        }
-
-        public void SetAutoColor(bool enabled)
-        {
-            this.WithThread(thread => thread.BeginSetAutoColor(enabled));
-        }
-
-        public void SetDeinterlacingMode(string mode)
-        {
-            this.deinterlacingMode = mode;
-            this.WithThread(thread => thread.SetDeinterlacing(mode));
-        }
-
-        public void SetDynamicRangeControl(string mode, int level)
-        {
-            this.dynamicRangeControl = mode;
-            this.compressionLevel = level;
-            this.WithThread(thread => thread.SetDynamicRangeControl(mode, level));
-        }
-
-        public void SetHardwareAcceleration(bool mode)
-        {
-            this.hardwareAcceleration = mode;
-            this.WithThread(thread => thread.SetHardwareAcceleration(mode));
-        }
-
-        public void SetHighDefinitionUpscale(bool enabled)
-        {
-            this.WithThread(thread => thread.BeginSetHighDefinitionUpscale(enabled));
-        }
-
-        /// <summary>
-        /// The local player has no super resolution (IsSuperResolutionSupported is false).
-        /// </summary>
-        public void SetSuperResolution(bool isEnable)
-        {
-        }
-
-        public void SetAudioNormalize(bool isNormalize)
-        {
-            this.WithThread(thread => thread.SetAudioNormalize(isNormalize));
-        }
-
-        public void SetVideoRenderer(string renderer)
-        {
-            this.videoRenderer = renderer;
-            this.WithThread(thread => thread.SetVideoRenderer(renderer));
-        }
-
-        public void SetReferenceResolution(Size size)
-        {
-            this.WithThread(thread => thread.SetReferenceResolution(size));
-        }
-
-        public void SetRenderingMode(string mode)
-        {
-            this.renderingMode = mode;
-            this.WithThread(thread => thread.SetRenderingMode(mode));
-            this.ReportPropertyChanged(nameof(RenderingMode));
-        }
-
-        public void SetSelectedSubtitle(int index)
-        {
-            this.WithThread(thread => thread.SelectSubtitle(index));
-        }
-
         public void OffsetSubtitle(int delayTime)
         {
             this.WithThread(thread => thread.OffsetSubtitle(delayTime));
@@ -596,11 +423,6 @@ namespace Elnolin.Features.Playback
             {
                 this.OffsetSubtitleEvent(this, EventArgs.Empty);
             }
-        }
-
-        public bool HasExternalSubtitles()
-        {
-            return false;
         }
 
         #endregion
@@ -677,7 +499,7 @@ namespace Elnolin.Features.Playback
             if (sender == this.playbackThread && this.canSeek != value)
             {
                 this.canSeek = value;
-                this.ReportPropertyChanged(nameof(CanSeek), nameof(CanPauseForSeeking));
+                this.ReportPropertyChanged(nameof(CanSeek));
             }
         }
 
@@ -775,13 +597,7 @@ namespace Elnolin.Features.Playback
                 StartPosition = startPosition,
                 IsPaused = isPaused,
                 RenderingMode = this.renderingMode,
-                DynamicRangeControl = this.dynamicRangeControl,
-                CompressionLevel = this.compressionLevel,
                 AudioOutputMode = this.audioOutputMode,
-                IsAudioPostProcessingDisabled = this.isAudioPostProcessingDisabled,
-                VideoRenderer = this.videoRenderer,
-                HardwareAcceleration = this.hardwareAcceleration,
-                DeinterlacingMode = this.deinterlacingMode,
                 Mute = this.mute,
                 Volume = this.volume,
                 VideoRotation = videoRotation,
@@ -901,7 +717,7 @@ namespace Elnolin.Features.Playback
             if (this.state != value)
             {
                 this.state = value;
-                this.ReportPropertyChanged(nameof(State), nameof(CanFrameStepForward), nameof(CanFrameStepBackward));
+                this.ReportPropertyChanged(nameof(State));
             }
         }
 

@@ -5,8 +5,6 @@ namespace TMDbAPILib.JsonObject.General
 {
     public class ConfigImageTypes
     {
-        public string BaseUrl { get; set; }
-
         public List<string> LogoSizes { get; set; } = new List<string>();
 
         public List<string> PosterSizes { get; set; } = new List<string>();

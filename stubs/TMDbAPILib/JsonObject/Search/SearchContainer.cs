@@ -5,10 +5,6 @@ namespace TMDbAPILib.JsonObject.Search
 {
     public class SearchContainer<T>
     {
-        public int Page { get; set; }
-
         public List<T> Results { get; set; } = new List<T>();
-
-        public int TotalResults { get; set; }
     }
 }
