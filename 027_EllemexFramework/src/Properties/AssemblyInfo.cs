@@ -1,4 +1,8 @@
 using System.Runtime.CompilerServices;
+using System.Windows;
+
+// The default style of ToolWindow lives in Themes/Generic.xaml of this assembly.
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
 
 // The framework's internal BBCode types are used by the WPF UI library (once merged into one assembly).
 [assembly: InternalsVisibleTo("Elterix.Wpf.UI")]
