@@ -17,8 +17,8 @@ namespace Ellemex.Framework.Wpf
     /// Base of the framework's WPF applications. At start-up it initializes the licence policy,
     /// runs the start-up chain of the loaded framework libraries (<see cref="IEllemexWpfInitializer"/>),
     /// sets the UI culture the policy chooses and reports the first shown and last closed window
-    /// to the policy. A start that the licence refuses ends in <see cref="OnStartupFailed"/>, or at
-    /// once when the licence demands it (<see cref="ImmediateExitException"/>).
+    /// to the policy. A start that the licence refuses ends in <see cref="OnStartupFailed"/> and shuts
+    /// down, or at once when the licence demands it (<see cref="ImmediateExitException"/>).
     /// </summary>
     public class EllemexApplication : EllemexApplicationEssential, ILicensedApplication
     {
@@ -95,11 +95,13 @@ namespace Ellemex.Framework.Wpf
             catch (FrameworkException ex)
             {
                 OnStartupFailed(ex);
+                Shutdown();
             }
         }
 
         /// <summary>
-        /// Called when the start-up fails, e.g. when the licence refuses the start.
+        /// Called when the start-up fails, e.g. when the licence refuses the start; the application
+        /// shuts down once it returns, so a subclass may still show a dialog here.
         /// </summary>
         protected virtual void OnStartupFailed(FrameworkException ex)
         {
@@ -141,10 +143,21 @@ namespace Ellemex.Framework.Wpf
         }
 
         /// <summary>
-        /// Collects the start-up steps of the loaded assemblies, each after its parents and once.
+        /// Collects the start-up steps of the loaded assemblies and of those the application
+        /// references, each after its parents and once.
         /// </summary>
         private void CreateInitializers()
         {
+            foreach (var name in GetType().Assembly.GetReferencedAssemblies())
+            {
+                try
+                {
+                    Assembly.Load(name);
+                }
+                catch (Exception)
+                {
+                }
+            }
             var types = AppDomain.CurrentDomain.GetAssemblies()
                 .Where(assembly => !assembly.IsDynamic)
                 .SelectMany(GetLoadableTypes)
