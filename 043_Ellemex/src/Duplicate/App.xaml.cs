@@ -304,7 +304,7 @@ namespace Ellemex.Duplicate
             // Load flavour from resources
             var flavours = new ResourceDictionary()
             {
-                Source = new Uri("pack://application:,,,/Duplicate.Wpf;Component/Wpf/UI/Flavours.xaml")
+                Source = new Uri("pack://application:,,,/MediaHome.Wpf;Component/Wpf/UI/Flavours.xaml")
             };
 
             // Check the branding encoded in the license
