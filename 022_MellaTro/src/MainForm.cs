@@ -56,7 +56,8 @@ namespace MellaTro
             if (text == null)
             {
                 MiniLogger.Instance.Log("Nothing to show");
-                Application.Exit();
+                // Posted: the form is still being created here, and ending the loop now would dispose it midway.
+                BeginInvoke(new Action(Application.Exit));
                 return;
             }
 
