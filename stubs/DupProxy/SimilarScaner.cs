@@ -27,7 +27,7 @@ namespace DupProxy
 
         // Used when the caller gives no threshold (0 or less); thresholds are in percent.
         private const double DefaultSimilarity = 90;
-        // Pictures this close count as the same picture (formats, sizes).
+        // Pictures this close count as the same picture (formats; sizes on the mean hash alone).
         private const double SamePicture = 97;
         // Shots within this distance count as taken at the same place.
         private const double SamePlaceMeters = 100;
@@ -118,7 +118,8 @@ namespace DupProxy
 
             var left = new List<Picture>(read);
             Take(Formats, left, (a, b) => Similarity(a, b) >= SamePicture && !SameExtension(a, b));
-            Take(Resized, left, (a, b) => Similarity(a, b) >= SamePicture && (a.Width != b.Width || a.Height != b.Height));
+            // Scaling changes the difference hash of smooth areas, so a copy at another size is matched on the mean hash (the layout).
+            Take(Resized, left, (a, b) => 100.0 * (64 - DifferentBits(a.MeanHash, b.MeanHash)) / 64 >= SamePicture && (a.Width != b.Width || a.Height != b.Height));
             if (timeInterval > 0)
             {
                 Take(SeriesImage, left, (a, b) => a.Taken.HasValue && b.Taken.HasValue
@@ -281,8 +282,19 @@ namespace DupProxy
             }
         }
 
+        /// <summary>
+        /// Halves the picture step by step before the last reduction, so that each cell averages its whole area and a
+        /// copy at another size gets the same cells (one reduction straight to a few pixels only samples a few).
+        /// </summary>
         private static Bitmap Shrink(Image image, int width, int height)
         {
+            if (image.Width >= 4 * width && image.Height >= 4 * height)
+            {
+                using (var half = Shrink(image, image.Width / 2, image.Height / 2))
+                {
+                    return Shrink(half, width, height);
+                }
+            }
             var small = new Bitmap(width, height, PixelFormat.Format24bppRgb);
             using (var g = Graphics.FromImage(small))
             {
