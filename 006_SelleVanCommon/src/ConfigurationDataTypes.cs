@@ -162,6 +162,9 @@ namespace SelleVan.Common
         RecordingFormatDlg,
         KwikMediaDlg,
         TitleWizardDialog,
+
+        // The video editor's header names this dialog; it has no number above.
+        BurnDiscImageDlg,
     }
 
     /// <summary>

@@ -343,6 +343,7 @@ namespace SelleVan
                 _startupPassed.Set();
                 return;
             }
+            AMCMethods.ExpressFunc = new ExpressUI.ExpressFunctions();
 
             SingletonObject<MTProjectManager>.Instance.ClearAll();
 

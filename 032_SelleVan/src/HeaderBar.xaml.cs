@@ -8,9 +8,9 @@ using SelleVan.Common;
 namespace SelleVan
 {
     /// <summary>
-    /// The main window's header (the window has no system frame): home button, the Tools, Options
-    /// and key-shortcut entries bound to HeaderBarCommands (pages register their handlers; the
-    /// dialog entries are registered here), and the window buttons. The empty part
+    /// The main window's header (the window has no system frame): home button (back to the start
+    /// page), the Tools, Options and key-shortcut entries bound to HeaderBarCommands (each opens the
+    /// host's dialog of the same name), and the window buttons. The empty part
     /// of the header drags the window (MainWindow's hit test asks IsMouseOverWindowHeader).
     /// </summary>
     public partial class HeaderBar : UserControl
@@ -22,12 +22,18 @@ namespace SelleVan
         {
             InitializeComponent();
 
+            HeaderBarCommands.HomeButtonCommand.RegisterCommand(GetHashCode(), new DelegateCommand<object>(delegate (object param)
+            {
+                MainWindow.SwitchPage(PageId.StartPage);
+            }));
+
             // The tools, options and key-shortcut entries open the host's dialog of the same name.
             RegisterDialog(HeaderBarCommands.ToolsEraseDiscCommand, AMCDialogId.EraseDiscDlg);
             RegisterDialog(HeaderBarCommands.ToolsDiscInfoCommand, AMCDialogId.DiscInfoDlg);
             RegisterDialog(HeaderBarCommands.ToolsFinalizeDiscCommand, AMCDialogId.FinalizeDiscDlg);
             RegisterDialog(HeaderBarCommands.ToolsMakeCoverCommand, AMCDialogId.MakeCoverDlg);
             RegisterDialog(HeaderBarCommands.ToolsKwikMediaCommand, AMCDialogId.KwikMediaDlg);
+            RegisterDialog(HeaderBarCommands.ToolsBurnDiscImageCommand, AMCDialogId.BurnDiscImageDlg);
             RegisterDialog(HeaderBarCommands.OptionsAppSettingsCommand, AMCDialogId.AppSettingDlg);
             RegisterDialog(HeaderBarCommands.OptionsRecordingFormatCommand, AMCDialogId.RecordingFormatDlg);
             RegisterDialog(HeaderBarCommands.DisplayKeyShortcutsCommand, AMCDialogId.KeysDlg);
@@ -78,8 +84,7 @@ namespace SelleVan
         }
 
         /// <summary>
-        /// The pages register their handlers with HeaderBarCommands; the entries ask again whether
-        /// they can run.
+        /// The entries ask again whether their commands can run.
         /// </summary>
         public void UpdateHeaderBarCommands()
         {

@@ -1345,6 +1345,7 @@ namespace SelleVan
 
                 SetMenuStatus(menuStatus.ID, menuStatus.Show, menuStatus.Enable);
             }
+            OnPropertyChanged(string.Empty);
         }
 
         public void SetMenuStatus(MenuItemID id, bool show, bool enable)
