@@ -205,7 +205,7 @@ namespace MotionTracker
                         var path = arg.Substring(opentrackerArg.Length);
                         if (File.Exists(path))
                         {
-                            EditingSolution.MTProjectPath = path;
+                            EditingSolution.InitPath = path;
                         }
                         else
                         {
