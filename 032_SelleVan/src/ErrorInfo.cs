@@ -3,20 +3,17 @@ using SelleVan.Assets.Interface;
 namespace SelleVan
 {
     /// <summary>
-    /// One failed file in FailedMessagesDlg: its path, a detail, and why it failed.
+    /// One failed file in FailedMessagesDlg: its path and why it failed (the detail is not shown).
     /// </summary>
     public class ErrorInfo
     {
         public ErrorInfo(string path, string detail, AssetAddErrCode errorCode)
         {
             Path = path;
-            Detail = detail;
             ErrorCode = errorCode;
         }
 
         public string Path { get; private set; }
-
-        public string Detail { get; private set; }
 
         public AssetAddErrCode ErrorCode { get; private set; }
 
