@@ -116,7 +116,7 @@ namespace Ellemex.FileScannerLib
     {
       var entities = mediaLibrary.Entities;
       long placeType = (long)PlaceType;
-      var kinds = new[] { "Image", "Photo", "Picture", "Video" };
+      var kinds = new[] { Ellemex.Framework.MediaLibrary.MediaLibrary.MediaKindPictureString, Ellemex.Framework.MediaLibrary.MediaLibrary.MediaKindVideoString };
       var placedFiles = from placeFile in entities.PlaceFile
                         join place in entities.Place on placeFile.FKPlace equals place.PKPlace
                         where place.PlaceType == placeType

@@ -349,13 +349,13 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
                 return null;
             }
             string fileName = fileUri.AbsoluteUri;
-            MediaKind mediaKind = MediaKind.Undefined;
+            MediaKind mediaKind = MediaKind.None;
 			if (metadata.GeneralMetadata.HasProperty(upnpMediaClassKey))
             {
 				mediaKind = UPnPMediaClassToMediaKindConverter.Convert(metadata.GeneralMetadata.GetString(upnpMediaClassKey));
                 switch (mediaKind)
                 {
-                    case MediaKind.Undefined:
+                    case MediaKind.None:
                         course |= GtnpCourse.MediaKindUndefined;
                         break;
                     case MediaKind.Picture:

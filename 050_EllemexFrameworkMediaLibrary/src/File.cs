@@ -882,7 +882,7 @@ namespace Ellemex.Framework.MediaLibrary
             get
             {
                 MediaKind kind;
-                return !string.IsNullOrEmpty(MediaKindString) && Enum.TryParse(MediaKindString, true, out kind) ? kind : MediaKind.Unknown;
+                return !string.IsNullOrEmpty(MediaKindString) && Enum.TryParse(MediaKindString, true, out kind) ? kind : MediaKind.None;
             }
             set
             {

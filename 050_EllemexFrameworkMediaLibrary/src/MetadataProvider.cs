@@ -38,7 +38,7 @@ namespace Ellemex.Framework.MediaLibrary
 		{
 			if (isFileScan == false)
 			{
-				this.MediaKind = MediaKind.Unknown;
+				this.MediaKind = MediaKind.None;
 			}
 			this.Latitude = Double.NaN;
 			this.Longitude = Double.NaN;

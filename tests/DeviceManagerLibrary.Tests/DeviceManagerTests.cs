@@ -101,7 +101,7 @@ namespace Ellemex.DeviceManagerLibrary.Tests
 
                 Assert.Equal(volumeUri.AbsoluteUri + "Ellemex MediaHome/Music/My%20Song.mp3", target);
                 Assert.True(Directory.Exists(Path.Combine(root, "Ellemex MediaHome", "Music")));
-                Assert.Null(device.GetTargetPath("My Song", ".mp3", volumeUri, MediaKind.Unknown));
+                Assert.Null(device.GetTargetPath("My Song", ".mp3", volumeUri, MediaKind.None));
             }
             finally
             {

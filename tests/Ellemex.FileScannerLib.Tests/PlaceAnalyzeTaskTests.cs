@@ -207,7 +207,8 @@ namespace Ellemex.FileScannerLib.Tests
                 }
 
                 var now = DateTime.UtcNow;
-                var file = File.CreateFile(0, library.Entities.Folder.First().PKFolder, name, ".jpg", 10, now, now, "Image", null, null, now);
+                var file = File.CreateFile(0, library.Entities.Folder.First().PKFolder, name, ".jpg", 10, now, now, null, null, null, now);
+                file.MediaKind = Ellemex.Framework.SmmContracts.MediaLibrary.MediaKind.Image;
                 file.Latitude = latitude;
                 file.Longitude = longitude;
                 library.Entities.AddToFile(file);

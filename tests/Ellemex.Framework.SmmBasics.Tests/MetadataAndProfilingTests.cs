@@ -35,12 +35,12 @@ namespace Ellemex.Framework.SmmBasics.Tests
             Assert.Equal(MediaKind.Image, UPnPMediaClassToMediaKindConverter.Convert("object.item.imageItem.photo"));
             Assert.Equal(MediaKind.Audio, UPnPMediaClassToMediaKindConverter.Convert("object.item.audioItem"));
             Assert.Equal(MediaKind.Video, UPnPMediaClassToMediaKindConverter.Convert("object.item.videoItem.movie"));
-            Assert.Equal(MediaKind.Undefined, UPnPMediaClassToMediaKindConverter.Convert("object.item.imageItemX"));
-            Assert.Equal(MediaKind.Undefined, UPnPMediaClassToMediaKindConverter.Convert(null));
+            Assert.Equal(MediaKind.None, UPnPMediaClassToMediaKindConverter.Convert("object.item.imageItemX"));
+            Assert.Equal(MediaKind.None, UPnPMediaClassToMediaKindConverter.Convert(null));
             // As a metadata value converter it takes the stored value as an object.
             IMetadataValueConverter converter = new UPnPMediaClassToMediaKindConverter();
             Assert.Equal(MediaKind.Audio, converter.Convert("object.item.audioItem.musicTrack"));
-            Assert.Equal(MediaKind.Undefined, converter.Convert(42));
+            Assert.Equal(MediaKind.None, converter.Convert(42));
         }
 
         [Fact]

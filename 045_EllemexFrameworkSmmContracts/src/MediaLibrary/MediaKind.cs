@@ -10,8 +10,6 @@ namespace Ellemex.Framework.SmmContracts.MediaLibrary
     public enum MediaKind
     {
         None = 0x0,
-        Unknown = None,
-        Undefined = None,
         Image = 0x1,
         Photo = Image,
         Picture = Image,

@@ -465,7 +465,7 @@ namespace Elnolin.ViewModels
                 {
                     // Drop accepts cloud items of undefined kind as well as movies, while CanDrop
                     // checks for movies only.
-                    if (items.OfType<CloudItemViewModel>().Any(item => item.MediaKind == MediaKind.Movie || item.MediaKind == MediaKind.Undefined))
+                    if (items.OfType<CloudItemViewModel>().Any(item => item.MediaKind == MediaKind.Movie || item.MediaKind == MediaKind.None))
                     {
                         // The download category encodes the album: 10000 plus the playlist key.
                         // Example: key 42 gives 10042, which BIUDownloadHelper_AddDownloadedFile

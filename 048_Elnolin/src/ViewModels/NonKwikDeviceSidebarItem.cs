@@ -194,7 +194,7 @@ namespace Elnolin.ViewModels
                 }
 
                 if (items.IsNullOrEmpty()
-                    || (CurrentDeviceItemViewModel.DeviceType == DeviceType.WP8 && items.All(item => item.MediaKind == MediaKind.Undefined))
+                    || (CurrentDeviceItemViewModel.DeviceType == DeviceType.WP8 && items.All(item => item.MediaKind == MediaKind.None))
                     || (CurrentDeviceItemViewModel.DeviceType == DeviceType.WP8 && !AppleDeviceHelper.IsITunesAvailable))
                 {
                     return 0;

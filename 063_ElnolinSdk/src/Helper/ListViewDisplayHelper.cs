@@ -109,7 +109,7 @@ namespace Elnolin.Sdk.Helper
             {
                 if (tagInspector != null)
                 {
-                    mediaItemsTagInspectors.Add(new KeyValuePair<MediaKind, ItemInfoInspector>(MediaKind.Undefined, tagInspector));
+                    mediaItemsTagInspectors.Add(new KeyValuePair<MediaKind, ItemInfoInspector>(MediaKind.None, tagInspector));
                     tagInspector.ItemInfoChanged += tagInspector_ItemInfoChanged;
                 }
             }
@@ -676,7 +676,7 @@ namespace Elnolin.Sdk.Helper
 
             foreach (var tagInspector in inspectors)
             {
-                if (tagInspector.Key == MediaKind.Undefined)
+                if (tagInspector.Key == MediaKind.None)
                 {
                     UpdateTagInternal(items, tagInspector.Value);
                 }

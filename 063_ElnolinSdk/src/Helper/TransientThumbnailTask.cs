@@ -36,7 +36,7 @@ namespace Elnolin.Sdk.Helper
         /// </summary>
         public static TransientThumbnailTask Create(Uri uri, MediaKind mediaKind, int priority)
         {
-            if (uri == null || !uri.IsAbsoluteUri || !uri.IsFile || mediaKind == MediaKind.Unknown)
+            if (uri == null || !uri.IsAbsoluteUri || !uri.IsFile || mediaKind == MediaKind.None)
             {
                 return null;
             }

@@ -356,7 +356,7 @@ namespace Elnolin.Sdk.ViewModels
         /// The media kind of the object.
         public virtual MediaKind MediaKind
         {
-            get { return Ellemex.Framework.SmmContracts.MediaLibrary.MediaKind.Unknown; }
+            get { return Ellemex.Framework.SmmContracts.MediaLibrary.MediaKind.None; }
         }
 
         /// The local path of the file.

@@ -315,7 +315,7 @@ namespace Elnolin.Sdk.ViewModels
             get
             {
                 MediaKind kind;
-                return !string.IsNullOrEmpty(MediaKindString) && Enum.TryParse(MediaKindString, true, out kind) ? kind : MediaKind.Unknown;
+                return !string.IsNullOrEmpty(MediaKindString) && Enum.TryParse(MediaKindString, true, out kind) ? kind : MediaKind.None;
             }
             set
             {

@@ -398,10 +398,10 @@ namespace Elnolin.Sdk.ViewModels
                 // list. Their order must match the cases in OpenUrl.
                 if (newList.Count <= 2)
                 {
-                    PlayToDeviceItem dummyItem1 = new PlayToDeviceItem(Strings.IDS_IN_SAME_NETWORK, "", Strings.IDS_CANNOT_FIND_DEVICE, "", "", false, false, new List<MediaKind> { MediaKind.Unknown }, false, false, false);
-                    PlayToDeviceItem dummyItem2 = new PlayToDeviceItem(Strings.IDS_INSTALL_RECEIVER_ON_SMART_TV, "", Strings.IDS_CANNOT_FIND_DEVICE, "", "", false, false, new List<MediaKind> { MediaKind.Unknown }, false, false, false);
-                    PlayToDeviceItem dummyItem3 = new PlayToDeviceItem(Strings.IDS_INSTALL_RECEIVER_ON_APPLE_TV, "", Strings.IDS_CANNOT_FIND_DEVICE, "", "", false, false, new List<MediaKind> { MediaKind.Unknown }, false, false, false);
-                    PlayToDeviceItem dummyItem4 = new PlayToDeviceItem(Strings.IDS_TRY_ELLEMEX_STREAMING_HARDWARE, "", Strings.IDS_CANNOT_FIND_DEVICE, "", "", false, false, new List<MediaKind> { MediaKind.Unknown }, false, false, false);
+                    PlayToDeviceItem dummyItem1 = new PlayToDeviceItem(Strings.IDS_IN_SAME_NETWORK, "", Strings.IDS_CANNOT_FIND_DEVICE, "", "", false, false, new List<MediaKind> { MediaKind.None }, false, false, false);
+                    PlayToDeviceItem dummyItem2 = new PlayToDeviceItem(Strings.IDS_INSTALL_RECEIVER_ON_SMART_TV, "", Strings.IDS_CANNOT_FIND_DEVICE, "", "", false, false, new List<MediaKind> { MediaKind.None }, false, false, false);
+                    PlayToDeviceItem dummyItem3 = new PlayToDeviceItem(Strings.IDS_INSTALL_RECEIVER_ON_APPLE_TV, "", Strings.IDS_CANNOT_FIND_DEVICE, "", "", false, false, new List<MediaKind> { MediaKind.None }, false, false, false);
+                    PlayToDeviceItem dummyItem4 = new PlayToDeviceItem(Strings.IDS_TRY_ELLEMEX_STREAMING_HARDWARE, "", Strings.IDS_CANNOT_FIND_DEVICE, "", "", false, false, new List<MediaKind> { MediaKind.None }, false, false, false);
                     newList.Add(dummyItem1);
                     newList.Add(dummyItem2);
                     newList.Add(dummyItem3);

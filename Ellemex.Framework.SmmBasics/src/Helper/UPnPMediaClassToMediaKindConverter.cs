@@ -5,7 +5,7 @@ namespace Ellemex.Framework.SmmBasics.Helper
 {
     /// <summary>
     /// Turns a UPnP media class ("object.item.imageItem.photo", "object.item.audioItem.musicTrack",
-    /// "object.item.videoItem.movie", ...) into the media kind. Any other class is Undefined.
+    /// "object.item.videoItem.movie", ...) into the media kind. Any other class is None.
     /// </summary>
     public class UPnPMediaClassToMediaKindConverter : IMetadataValueConverter
     {
@@ -22,7 +22,7 @@ namespace Ellemex.Framework.SmmBasics.Helper
         {
             if (string.IsNullOrEmpty(upnpMediaClass))
             {
-                return MediaKind.Undefined;
+                return MediaKind.None;
             }
             if (IsClass(upnpMediaClass, ImageItem))
             {
@@ -36,7 +36,7 @@ namespace Ellemex.Framework.SmmBasics.Helper
             {
                 return MediaKind.Video;
             }
-            return MediaKind.Undefined;
+            return MediaKind.None;
         }
 
         // The class itself or one derived from it ("object.item.imageItem.photo").
