@@ -21,7 +21,8 @@ namespace Ellemex.FileScannerLib
     /// </summary>
     public class FileScannerProcessDirectories : IDisposable
     {
-        private readonly LibraryAdapter libraryAdapter;
+        private readonly Action<Action<Ellemex.Framework.MediaLibrary.MediaLibrary>> invoke;
+        private readonly Action forceGmdsUpdate;
         private readonly IIndexedFolder indexedFolder;
         private readonly IFileSystem fileSystem;
         private readonly FileScannerSettings settings;
@@ -34,18 +35,27 @@ namespace Ellemex.FileScannerLib
         public static event EventHandler<EventArgs> FileScannerProgressChanged;
 
         public FileScannerProcessDirectories(LibraryAdapter libraryAdapter, IIndexedFolder indexedFolder, IFileSystem fileSystem, FileScannerSettings settings, IList<DirectoryScanInfo> directories)
+            : this(action => libraryAdapter.Invoke(action), () => MetadataProvider.ForceGmdsUpdate(libraryAdapter), indexedFolder, fileSystem, settings, directories)
         {
             if (libraryAdapter == null)
             {
                 throw new ArgumentNullException("libraryAdapter");
             }
+        }
 
+        /// <summary>
+        /// Reaches the library through <paramref name="invoke"/>, on the thread that owns it, and
+        /// completes the metadata read in the background through <paramref name="forceGmdsUpdate"/>.
+        /// </summary>
+        internal FileScannerProcessDirectories(Action<Action<Ellemex.Framework.MediaLibrary.MediaLibrary>> invoke, Action forceGmdsUpdate, IIndexedFolder indexedFolder, IFileSystem fileSystem, FileScannerSettings settings, IList<DirectoryScanInfo> directories)
+        {
             if (directories == null)
             {
                 throw new ArgumentNullException("directories");
             }
 
-            this.libraryAdapter = libraryAdapter;
+            this.invoke = invoke;
+            this.forceGmdsUpdate = forceGmdsUpdate;
             this.indexedFolder = indexedFolder;
             this.fileSystem = fileSystem;
             this.settings = settings;
@@ -137,10 +147,11 @@ namespace Ellemex.FileScannerLib
 
             // Which files are new or changed is decided against the entries the folder holds, as
             // UpdateFilesTask decides it: same size and same modification time is unchanged.
-            var entries = this.libraryAdapter.Invoke(mediaLibrary =>
+            Dictionary<string, TFile> entries = null;
+            this.invoke(mediaLibrary =>
             {
                 var folder = this.FindFolder(mediaLibrary, directory.Directory.Uri, folderName);
-                return folder == null
+                entries = folder == null
                     ? new Dictionary<string, TFile>(StringComparer.OrdinalIgnoreCase)
                     : folder.Files.ToList().ToDictionary(file => file.FileName + file.Extension, StringComparer.OrdinalIgnoreCase);
             });
@@ -176,10 +187,10 @@ namespace Ellemex.FileScannerLib
                 }
             }
 
-            MetadataProvider.ForceGmdsUpdate(this.libraryAdapter);
+            this.forceGmdsUpdate();
 
             var presentNames = new HashSet<string>(directory.Files.Select(file => file.Name), StringComparer.OrdinalIgnoreCase);
-            this.libraryAdapter.Invoke(mediaLibrary =>
+            this.invoke(mediaLibrary =>
             {
                 if (mediaLibrary.IsReadOnly)
                 {

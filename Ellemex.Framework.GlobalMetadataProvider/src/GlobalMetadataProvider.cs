@@ -7,6 +7,7 @@ using System.Reflection;
 using Ellemex.Framework.ObjectIdPathMapper;
 using Ellemex.Framework.SmmBasics;
 using Ellemex.Framework.SmmContracts;
+using Ellemex.Framework.SmmContracts.MediaLibrary;
 
 namespace Ellemex.Framework.GlobalMetadataProvider
 {
@@ -16,12 +17,20 @@ namespace Ellemex.Framework.GlobalMetadataProvider
     /// marked with <see cref="MetadataIdentifierAttribute"/>. The change index of each store is
     /// collected until the library takes them (GetChangeIndexes, ClearChangeIndexes). There is no
     /// metadata extractor here: what the store does not hold for a file version is not read from
-    /// the file, whatever the update mode.
+    /// the file, whatever the update mode; only the media class of a picture, video or music file
+    /// is then taken from its extension.
     /// </summary>
     [Export(typeof(IGlobalMetadataProvider))]
     public class GlobalMetadataProvider : IGlobalMetadataProvider
     {
         private const BindingFlags MemberFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        private static readonly IPropertyKey MediaClassKey = PropertyKeyFactory.Create(PredefinedPropertyKey.UPnPMetadataClass);
+        private static readonly Dictionary<MediaKind, string> MediaClasses = new Dictionary<MediaKind, string>
+        {
+            { MediaKind.Image, "object.item.imageItem" },
+            { MediaKind.Video, "object.item.videoItem" },
+            { MediaKind.Audio, "object.item.audioItem" },
+        };
 
         private readonly object sync = new object();
         private readonly IGlobalMetadataStore store;
@@ -105,6 +114,14 @@ namespace Ellemex.Framework.GlobalMetadataProvider
                 throw new ArgumentNullException("dataReceiver");
             }
             IObjectMetadata metadata = GetMetadata(mediaPath, GetRequiredMetadata(dataReceiver.GetType()), lastChangeTime, mode);
+            // With no extractor, the media class that the store lacks comes from the file's extension.
+            string mediaClass;
+            if (MediaClasses.TryGetValue(FileExtensions.GuessMediaKindByExtension(mediaPath.PathOnVolume), out mediaClass)
+                && (metadata == null || !metadata.GeneralMetadata.HasProperty(MediaClassKey)))
+            {
+                metadata = metadata ?? store.CreateEmptyObjectMetadata();
+                ((PropertyContainer)metadata.GeneralMetadata).SetString(MediaClassKey, mediaClass);
+            }
             if (metadata != null)
             {
                 AssignMetadata(metadata, dataReceiver);

@@ -5,7 +5,9 @@ using System.Linq;
 using Ellemex.Framework.GlobalMetadataStore;
 using Ellemex.Framework.ObjectIdPathMapper;
 using Ellemex.Framework.SmmBasics;
+using Ellemex.Framework.SmmBasics.Helper;
 using Ellemex.Framework.SmmContracts;
+using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Xunit;
 
 namespace Ellemex.Framework.GlobalMetadataProvider.Tests
@@ -62,6 +64,9 @@ namespace Ellemex.Framework.GlobalMetadataProvider.Tests
 
             [MetadataIdentifier(PredefinedPropertyKey.StreamFormat, Source = MetadataSource.Av)]
             public void AddStream(IPropertyKey key, string format) { Formats.Add(format); }
+
+            [MetadataIdentifier(PredefinedPropertyKey.UPnPMetadataClass, ConverterType = typeof(UPnPMediaClassToMediaKindConverter))]
+            public MediaKind Kind { get; private set; }
         }
 
         private static IPropertyKey Key(PredefinedPropertyKey key)
@@ -103,13 +108,22 @@ namespace Ellemex.Framework.GlobalMetadataProvider.Tests
         }
 
         [Fact]
-        public void AFileVersionWithNothingStored_LeavesTheReceiverAlone()
+        public void AFileVersionWithNothingStored_GetsOnlyTheMediaClassOfAMediaExtension()
         {
-            var path = new MediaPath(Path.Combine(folder, "new.jpg"), false);
             var receiver = new Receiver();
+            Assert.Null(provider.AdvancedGetMetadata(new MediaPath(Path.Combine(folder, "notes.txt"), false), receiver, Modified));
 
-            Assert.Null(provider.AdvancedGetMetadata(path, receiver, Modified));
+            Assert.NotNull(provider.AdvancedGetMetadata(new MediaPath(Path.Combine(folder, "new.jpg"), false), receiver, Modified));
+            Assert.Equal(MediaKind.Image, receiver.Kind);
             Assert.Null(receiver.Title);
+
+            // A stored media class is kept whatever the extension.
+            var song = new MediaPath(Path.Combine(folder, "song.jpg"), false);
+            var properties = new PropertyContainer();
+            properties.SetString(Key(PredefinedPropertyKey.UPnPMetadataClass), "object.item.audioItem.musicTrack");
+            provider.StoreMetadata(song, properties, Modified);
+            provider.AdvancedGetMetadata(song, receiver, Modified);
+            Assert.Equal(MediaKind.Audio, receiver.Kind);
         }
 
         [Fact]

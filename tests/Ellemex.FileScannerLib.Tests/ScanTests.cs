@@ -1,0 +1,67 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Ellemex.Framework.GlobalMetadataStore;
+using Ellemex.Framework.MediaLibrary;
+using Ellemex.Framework.MediaLibrary.FolderManagement;
+using Ellemex.Framework.ObjectIdPathMapper;
+using Ellemex.Framework.SmmBasics;
+using Elnolin.IndexingManager;
+using Xunit;
+
+namespace Ellemex.FileScannerLib.Tests
+{
+    using MediaLibrary = Ellemex.Framework.MediaLibrary.MediaLibrary;
+
+    public class ScanTests
+    {
+        /// <summary>
+        /// The library is opened on the test's thread over the components that its adapter hands
+        /// it, made here in the test's folder (the adapter's database thread and the composition of
+        /// the program's WPF assemblies do not run under Mono); the scan reaches it as through the
+        /// adapter. The folder is read by the program's local file system (which skips the temp
+        /// folder) and named by its generic one (the local one asks the Windows shell).
+        /// </summary>
+        [Fact]
+        public void ScanningAFolder_AddsEachPictureAndVideoOnce_WithTheKindsThatThePlaceAnalysisQueries()
+        {
+            var root = Path.Combine(Path.GetDirectoryName(typeof(ScanTests).Assembly.Location), "scantest-" + Guid.NewGuid().ToString("N"));
+            var media = Directory.CreateDirectory(Path.Combine(root, "Holiday")).FullName;
+            System.IO.File.WriteAllBytes(Path.Combine(media, "beach.jpg"), new byte[2048]);
+            System.IO.File.WriteAllBytes(Path.Combine(media, "clip.mp4"), new byte[4096]);
+            System.IO.File.WriteAllText(Path.Combine(media, "notes.txt"), "not a medium");
+            try
+            {
+                using (var ipc = new SimpleIpc(Guid.NewGuid(), Process.GetCurrentProcess().Id))
+                using (var store = new GlobalMetadataStoreCore(Path.Combine(root, "smm_gmds.db"), ipc))
+                using (var mapper = new PathMapper(Path.Combine(root, "PathMapper.db"), ipc))
+                using (var library = new MediaLibrary(Directory.CreateDirectory(Path.Combine(root, "db")).FullName, "ScanTest", false, LibraryFeatures.None,
+                    ipc, new Ellemex.Framework.GlobalMetadataProvider.GlobalMetadataProvider(store, mapper), null, mapper, null, null, null, true, false))
+                {
+                    library.IndexedFolders.Add(new IndexedFolder(media));
+                    library.IndexedFolders.SaveChanges();
+
+                    for (int scan = 0; scan < 2; scan++)
+                    {
+                        var directory = LocalFileSystem.Instance.GetDirectoriesRecursive(new Uri(media)).Single();
+                        var directories = new[] { new DirectoryScanInfo(null, directory, directory.GetFiles().ToList()) };
+                        var task = new FileScannerProcessDirectories(action => action(library), () => { }, library.IndexedFolders.Single(), GenericFileSystem.Instance, library.FileScannerSettings, directories);
+                        while (task.ProcessChunk())
+                        {
+                        }
+                    }
+
+                    var files = library.Entities.File.OrderBy(file => file.FileName).ToList();
+                    Assert.Equal(new[] { "beach", "clip" }, files.Select(file => file.FileName));
+                    Assert.Equal(new[] { MediaLibrary.MediaKindPictureString, MediaLibrary.MediaKindVideoString }, files.Select(file => file.MediaKindString));
+                    Assert.Equal(new long[] { 2048, 4096 }, files.Select(file => file.FileSize));
+                }
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+    }
+}
