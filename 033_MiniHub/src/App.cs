@@ -604,6 +604,8 @@ namespace MiniHub
 			
 			ArgumentProcessor.Instance.Process(arguments);
 
+			InitializeMef();
+			MediaLibraries.SetLocalLibrary(() => Elnolin.Sdk.MediaLibraryAdapter.Instance);
 			this.MainWindow = new MainWindow();
 			this.MainWindow.ContentRendered += MainWindow_ContentRendered;
 			this.MainWindow.Closed += this.MainWindow_Closed;
