@@ -89,7 +89,7 @@ namespace SharedMetadata
             }
 
             path = Path.Combine(path, "SharedMetadata.db");
-            this.database = new LiteDatabase(path);
+            this.database = new LiteDatabase(new ConnectionString { Filename = path, Connection = ConnectionType.Shared });
 
             String dBpath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Ellemex\\MediaHub.1.db");
             // The catalogue connection is only built here; each query opens and closes it itself.

@@ -79,6 +79,20 @@ namespace SharedMetadata.Tests
         }
 
         [Fact]
+        public void ASecondStoreOverTheSameFileWorksWhileTheFirstIsOpen()
+        {
+            String a = this.NewFile("a.jpg", "aaa");
+            MetadataManager first = new MetadataManager();
+            Assert.True(first.UpdateTag(a, "AI", new Tag("cat")));
+
+            // BraveRex makes a store for each tagging run and keeps the earlier ones open.
+            MetadataManager second = new MetadataManager();
+            Assert.True(second.UpdateTag(a, "User", new Tag("home")));
+            Assert.Equal(new[] { "cat" }, Tags(second.GetTag(a, "AI")));
+            Assert.Equal(new[] { "home" }, Tags(first.GetTag(a, "User")));
+        }
+
+        [Fact]
         public void TagsAreBoundToNameSizeAndTimeAndNeedAnExistingFile()
         {
             String a = this.NewFile("a.jpg", "aaa");
