@@ -16,16 +16,15 @@ namespace Ellemex.Framework.MediaLibrary.Tests
             using (var temp = new TestLibrary())
             {
                 var added = new List<File>();
-                long key;
+                long key = 0;
                 using (var library = temp.Open())
                 {
                     library.FilesChanged += (s, e) => added.AddRange(e.Added);
-                    key = TestLibrary.AddPhoto(library, "a").PKFile;
+                    Assert.True(TestLibrary.Broadcasts(SimpleIpcMessage.MediaLibraryUpdated, () => key = TestLibrary.AddPhoto(library, "a").PKFile));
                 }
 
                 Assert.True(System.IO.File.Exists(MediaLibrary.GetCurrentDatabaseFilePath(temp.LibraryFolder, TestLibrary.Prefix)));
                 Assert.Contains(added, file => file.PKFile == key);
-                Assert.Contains(SimpleIpcMessage.MediaLibraryUpdated, temp.Ipc.Messages);
 
                 // Opened again, the library reads the file it saved.
                 using (var library = temp.Open())

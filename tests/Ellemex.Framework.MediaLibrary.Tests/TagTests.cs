@@ -14,11 +14,11 @@ namespace Ellemex.Framework.MediaLibrary.Tests
             {
                 var file = TestLibrary.AddPhoto(library, "a");
 
-                Assert.True(Tag.UpdateOneFileTag(library, file, new[] { "beach", "sun" }, TagTypeValue.ImageTagPatt, StartWriteBack.Indirect));
+                Assert.True(TestLibrary.Broadcasts(SimpleIpcMessage.OnLibraryTagChanged,
+                    () => Assert.True(Tag.UpdateOneFileTag(library, file, new[] { "beach", "sun" }, TagTypeValue.ImageTagPatt, StartWriteBack.Indirect))));
                 Assert.Equal(new[] { "beach", "sun" }, Tag.GetTagsOfFile(library, file.PKFile).Select(tag => tag.TagName).OrderBy(name => name));
                 var beach = Tag.GetTagsOfFile(library, file.PKFile).Single(tag => tag.TagName == "beach");
                 Assert.Equal(new[] { file.PKFile }, Tag.GetFilesWithTag(library, beach.PKTag).Select(f => f.PKFile));
-                Assert.Contains(SimpleIpcMessage.OnLibraryTagChanged, temp.Ipc.Messages);
 
                 // A name left out is taken off the file, and its tag no longer lists the file.
                 Assert.True(Tag.UpdateOneFileTag(library, file, new[] { "sun" }, TagTypeValue.ImageTagPatt, StartWriteBack.Indirect));

@@ -1,14 +1,15 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using Ellemex.Framework.SmmContracts;
+using Ellemex.MediaLibrary;
 
 namespace Ellemex.Framework.MediaLibrary.Tests
 {
     /// <summary>
     /// A media library over a database in a new temporary folder, opened on the test's thread as
     /// a LibraryAdapter opens it on its database thread (no adapter: its dispatcher thread does not
-    /// run under Mono).
+    /// run under Mono), with the program's IPC that the adapter hands it.
     /// </summary>
     internal sealed class TestLibrary : IDisposable
     {
@@ -18,16 +19,38 @@ namespace Ellemex.Framework.MediaLibrary.Tests
         {
             LibraryFolder = Path.Combine(Path.GetTempPath(), "mltest-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(LibraryFolder);
-            Ipc = new RecordingIpc();
         }
 
         public string LibraryFolder { get; private set; }
 
-        public RecordingIpc Ipc { get; private set; }
-
         public MediaLibrary Open()
         {
-            return new MediaLibrary(LibraryFolder, Prefix, false, LibraryFeatures.None, Ipc, null, null, null, null, null, null, true, false);
+            return new MediaLibrary(LibraryFolder, Prefix, false, LibraryFeatures.None, SmmComponents.SimpleIpc, null, null, null, null, null, null, true, false);
+        }
+
+        /// <summary>
+        /// Whether the program's IPC delivers the message within five seconds of the action.
+        /// </summary>
+        public static bool Broadcasts(SimpleIpcMessage message, Action action)
+        {
+            var received = new ManualResetEvent(false);
+            EventHandler<ISimpleIpcEventArgs> handler = (sender, e) =>
+            {
+                if (e.Message == message)
+                {
+                    received.Set();
+                }
+            };
+            SmmComponents.SimpleIpc.MessageReceived += handler;
+            try
+            {
+                action();
+                return received.WaitOne(5000);
+            }
+            finally
+            {
+                SmmComponents.SimpleIpc.MessageReceived -= handler;
+            }
         }
 
         /// <summary>
@@ -42,7 +65,7 @@ namespace Ellemex.Framework.MediaLibrary.Tests
             library.Entities.AddToFolder(folder);
             library.Save(false);
             var now = DateTime.UtcNow;
-            var file = File.CreateFile(0, folder.PKFolder, name, ".jpg", 10, now, now, "Image", null, null, now);
+            var file = File.CreateFile(0, folder.PKFolder, name, ".jpg", 10, now, now, MediaLibrary.MediaKindPictureString, null, null, now);
             library.Entities.AddToFile(file);
             library.Save(true);
             return file;
@@ -60,30 +83,6 @@ namespace Ellemex.Framework.MediaLibrary.Tests
             catch (UnauthorizedAccessException)
             {
             }
-        }
-    }
-
-    /// <summary>
-    /// Keeps the messages that the library broadcasts.
-    /// </summary>
-    internal sealed class RecordingIpc : ISimpleIpc
-    {
-        public readonly List<SimpleIpcMessage> Messages = new List<SimpleIpcMessage>();
-
-        public int SenderId
-        {
-            get { return 1; }
-        }
-
-        public event EventHandler<ISimpleIpcEventArgs> MessageReceived
-        {
-            add { }
-            remove { }
-        }
-
-        public void Broadcast(SimpleIpcMessage message)
-        {
-            Messages.Add(message);
         }
     }
 }
