@@ -1,17 +1,25 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using BIUCore.Cloud;
+using Utilities.Service;
 
 namespace BIUCore
 {
     /// <summary>
     /// The program's shared data: the job manager over the jobs folder under the user's
-    /// application data, and the user's cloud account.
+    /// application data (which starts the scheduled jobs), and the user's cloud account.
     /// </summary>
     public static class DataManager
     {
         private static readonly Lazy<UIJobManager> uiJobManager = new Lazy<UIJobManager>(() =>
-            new UIJobManager(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Ellemex", "BackItUp", "Jobs")));
+        {
+            var manager = new UIJobManager(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Ellemex", "BackItUp", "Jobs"));
+            // The schedule: every minute the jobs whose run has come are started.
+            SchedulerService.Instance.ScheduleTask(60000, 60000, new KeyValuePair<Guid, Action<CancellationToken>>(Guid.NewGuid(), token => manager.StartDueJobs(DateTime.Now)), CancellationToken.None);
+            return manager;
+        });
 
         private static readonly IMyCloud myCloud = new MyCloud();
 

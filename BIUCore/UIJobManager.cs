@@ -1,3 +1,7 @@
+// Stands in for the native backup engine's job service: it keeps the user's jobs (one settings file
+// each in the jobs folder), runs one job at a time on a thread of its own through the stand-in
+// runners (BackupRunner, SyncRunner, RestoreRunner) and starts scheduled jobs once their time has
+// come (StartDueJobs, which DataManager calls every minute).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +26,7 @@ namespace BIUCore
         private readonly List<Job> jobs = new List<Job>();
         private readonly Dictionary<Job, IJobRunner> runners = new Dictionary<Job, IJobRunner>();
         private readonly List<Job> queuedJobs = new List<Job>();
+        private readonly object runLock = new object();
 
         public UIJobManager(string jobsFolder)
         {
@@ -255,6 +260,28 @@ namespace BIUCore
                 StartNextQueuedJob();
         }
 
+        /// <summary>
+        /// Starts each active backup or sync job whose scheduled run after its last run (or its
+        /// creation) has come by the given time: once, however many runs it missed, and one job
+        /// after the other. The run is noted as the job's last run, so its next run is the first
+        /// after it.
+        /// </summary>
+        public void StartDueJobs(DateTime now)
+        {
+            List<Job> scheduled;
+            lock (jobs)
+                scheduled = jobs.Where(j => (j is BackupJob || j is SyncJob) && j.IsActived && j.JobScheduleOption != null).ToList();
+            foreach (Job job in scheduled)
+            {
+                DateTime next = job.JobScheduleOption.GetNextRunTime(job.LastRunTime > job.CreatedTime ? job.LastRunTime : job.CreatedTime);
+                if (next == DateTime.MinValue || next > now || job == RunningJob)
+                    continue;
+                job.LastRunTime = now;
+                UpdateJob(job);
+                SetTempAbortJob(job);
+            }
+        }
+
         private void StartNextQueuedJob()
         {
             Job next = null;
@@ -294,7 +321,8 @@ namespace BIUCore
 
         /// <summary>
         /// Runs the job now on a background thread: raises its start event, does its work, raises
-        /// its end event with the result, then calls the callback.
+        /// its end event with the result, then calls the callback. Another job that runs is stopped
+        /// first, and this one starts once it has ended.
         /// </summary>
         public void ForceStart(Job job, Action callback)
         {
@@ -302,40 +330,48 @@ namespace BIUCore
                 throw new ArgumentNullException("job");
             var restoreJob = job as RestoreJob;
             var backupJob = job as BackupJob;
+            var syncJob = job as SyncJob;
             IJobRunner runner = restoreJob != null ? new RestoreRunner(restoreJob)
-                : BackupRunner.CanRun(backupJob) ? new BackupRunner(backupJob) : (IJobRunner)null;
+                : BackupRunner.CanRun(backupJob) ? new BackupRunner(backupJob)
+                : SyncRunner.CanRun(syncJob) ? new SyncRunner(syncJob) : (IJobRunner)null;
+            Job running = RunningJob;
+            if (running != null && running != job)
+                ForceStop(running);
             lock (runners)
                 runners[job] = runner;
             var thread = new Thread(() =>
             {
-                RunningJob = job;
-                job.JobStatus.RunningState = JobState.Running;
-                job.JobStatus.UIState = UIJobState.Executing;
-                ErrorCode result = ErrorCode.E_SUCCESS;
-                job.JobStatus.RaiseJobStart(job);
-                try
+                lock (runLock)
                 {
-                    // No engine here runs disc, online or sync jobs: they end as failed, not as done.
-                    result = runner != null ? runner.Run() : ErrorCode.E_FAIL;
-                    job.LastRunTime = DateTime.Now;
+                    RunningJob = job;
+                    job.JobStatus.RunningState = JobState.Running;
+                    job.JobStatus.UIState = UIJobState.Executing;
+                    ErrorCode result = ErrorCode.E_SUCCESS;
+                    job.JobStatus.RaiseJobStart(job);
+                    try
+                    {
+                        // No engine here runs disc or online jobs, archives or passwords: they end as failed, not as done.
+                        result = runner != null ? runner.Run() : ErrorCode.E_FAIL;
+                        job.LastRunTime = DateTime.Now;
+                    }
+                    catch (Exception ex)
+                    {
+                        LogHelper.DefaultLogger.Error("Job " + job.JobName + " failed", ex);
+                        result = ErrorCode.ExceptionHasHappeneed;
+                    }
+                    lock (runners)
+                        runners.Remove(job);
+                    RunningJob = null;
+                    job.JobStatus.RunningState = JobState.NotRunning;
+                    job.JobStatus.UIState = result == ErrorCode.E_SUCCESS ? UIJobState.Success : result == ErrorCode.ERR_USER_ABORT ? UIJobState.Ignored : UIJobState.Failed;
+                    job.Error = new JobError { ErrorCode = result };
+                    if (runner != null)
+                        job.Error.FailedFileList.AddRange(runner.FailedFiles);
+                    job.JobStatus.RaiseJobEnd(job, result);
+                    if (callback != null)
+                        callback();
+                    StartNextQueuedJob();
                 }
-                catch (Exception ex)
-                {
-                    LogHelper.DefaultLogger.Error("Job " + job.JobName + " failed", ex);
-                    result = ErrorCode.ExceptionHasHappeneed;
-                }
-                lock (runners)
-                    runners.Remove(job);
-                RunningJob = null;
-                job.JobStatus.RunningState = JobState.NotRunning;
-                job.JobStatus.UIState = result == ErrorCode.E_SUCCESS ? UIJobState.Success : result == ErrorCode.ERR_USER_ABORT ? UIJobState.Ignored : UIJobState.Failed;
-                job.Error = new JobError { ErrorCode = result };
-                if (runner != null)
-                    job.Error.FailedFileList.AddRange(runner.FailedFiles);
-                job.JobStatus.RaiseJobEnd(job, result);
-                if (callback != null)
-                    callback();
-                StartNextQueuedJob();
             });
             thread.IsBackground = true;
             thread.Start();

@@ -2,8 +2,9 @@
 // set in the layout RestoreRunner reads: the files uncompressed in the set's data folder
 // <TargetPath>\<JobName>, each under its original path with the drive colon and leading separators
 // dropped (C:\Docs\a.txt is stored as <data folder>\C\Docs\a.txt), and the job's settings beside
-// them as the set's index (<JobName>.nji, the current job format). A run writes over the set of
-// the run before.
+// them as the set's index (<JobName>.nbi, the Job-format index that 042's parser and restore read).
+// A run writes over the set of the run before. It neither compresses nor encrypts: a job that asks
+// for an archive or a password is not run here.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -30,10 +31,14 @@ namespace BIUCore.Core
 
         public List<FailedFile> FailedFiles { get; private set; }
 
-        /// <summary>Whether the job writes to a folder (a disk or a network share): not to a disc nor to an online service.</summary>
+        /// <summary>
+        /// Whether the job writes plain files to a folder (a disk or a network share): not to a disc
+        /// nor to an online service, and neither as an archive nor with a password.
+        /// </summary>
         public static bool CanRun(BackupJob job)
         {
-            if (job == null || job.Type == JobType.ODDBackupJob || string.IsNullOrEmpty(job.TargetPath) || string.IsNullOrEmpty(job.JobName))
+            if (job == null || job.Type == JobType.ODDBackupJob || string.IsNullOrEmpty(job.TargetPath) || string.IsNullOrEmpty(job.JobName)
+                || (job.Option != null && (job.Option.IsArchive || job.Option.IsNeedPassword)))
                 return false;
             try
             {
@@ -97,6 +102,34 @@ namespace BIUCore.Core
                 return ErrorCode.TargetFolderNotFound;
             }
 
+            if (!Copy(status, items, FailedFiles, () => stopped))
+                return ErrorCode.ERR_USER_ABORT;
+
+            // The set's index: the job's settings, as the restore reads a backup set of the Job format.
+            string jobFilePath = job.JobFilePath;
+            string indexFile = Path.Combine(dataFolder, job.JobName + ".nbi");
+            try
+            {
+                new JobLoader().Save(job, indexFile);
+            }
+            catch (Exception ex)
+            {
+                BackItUp.NLogger.LogHelper.DefaultLogger.Error("Index of backup set " + dataFolder + " cannot be written", ex);
+                FailedFiles.Add(new FailedFile { FilePath = indexFile, Message = ex.Message });
+            }
+            finally
+            {
+                job.JobFilePath = jobFilePath;
+            }
+            return Result(status, FailedFiles);
+        }
+
+        /// <summary>
+        /// Copies each file to its place, reporting the counts, sizes, current item, progress and
+        /// remaining time on the status; false when stopped before the end.
+        /// </summary>
+        internal static bool Copy(JobStatus status, List<KeyValuePair<string, string>> items, List<FailedFile> failedFiles, Func<bool> isStopped)
+        {
             long totalSize = 0;
             foreach (var item in items)
                 totalSize += new FileInfo(item.Key).Length;
@@ -107,8 +140,8 @@ namespace BIUCore.Core
             long doneSize = 0;
             for (int i = 0; i < items.Count; i++)
             {
-                if (stopped)
-                    return ErrorCode.ERR_USER_ABORT;
+                if (isStopped())
+                    return false;
                 string source = items[i].Key;
                 string target = items[i].Value;
                 status.CurrentItem = source;
@@ -122,32 +155,21 @@ namespace BIUCore.Core
                 }
                 catch (Exception ex)
                 {
-                    BackItUp.NLogger.LogHelper.DefaultLogger.Error("Backup of " + source + " failed", ex);
-                    FailedFiles.Add(new FailedFile { FilePath = source, Message = ex.Message });
+                    BackItUp.NLogger.LogHelper.DefaultLogger.Error("Copy of " + source + " failed", ex);
+                    failedFiles.Add(new FailedFile { FilePath = source, Message = ex.Message });
                 }
                 doneSize += size;
                 status.FinishedCount = i + 1;
                 status.Progress = (int)(totalSize > 0 ? doneSize * 100 / totalSize : (i + 1) * 100L / items.Count);
                 status.RemainingTime = doneSize > 0 ? (long)(clock.Elapsed.TotalSeconds * (totalSize - doneSize) / doneSize) : 0;
             }
+            return true;
+        }
 
-            // The set's index: the job's settings, as the restore reads a backup set of the current format.
-            string jobFilePath = job.JobFilePath;
-            try
-            {
-                new JobLoader().Save(job, Path.Combine(dataFolder, job.JobName + ".nji"));
-            }
-            catch (Exception ex)
-            {
-                BackItUp.NLogger.LogHelper.DefaultLogger.Error("Index of backup set " + dataFolder + " cannot be written", ex);
-                FailedFiles.Add(new FailedFile { FilePath = Path.Combine(dataFolder, job.JobName + ".nji"), Message = ex.Message });
-            }
-            finally
-            {
-                job.JobFilePath = jobFilePath;
-            }
-
-            if (FailedFiles.Count == 0)
+        /// <summary>Success when nothing failed; partial success when some files went through.</summary>
+        internal static ErrorCode Result(JobStatus status, List<FailedFile> failedFiles)
+        {
+            if (failedFiles.Count == 0)
                 return ErrorCode.E_SUCCESS;
             return status.SucceededCount > 0 ? ErrorCode.PartialSuccess : ErrorCode.ExceptionHasHappeneed;
         }

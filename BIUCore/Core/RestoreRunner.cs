@@ -1,6 +1,6 @@
 // Stands in for the native backup engine's restore of a local backup set. The stand-in engine keeps
-// a backup set's files uncompressed in its data folder (the job's BackupTarget, else the folder of
-// its index files), each under its original path with the drive colon and leading separators
+// a backup set's files uncompressed in its data folder (the folder of its index files, else the
+// job's BackupTarget), each under its original path with the drive colon and leading separators
 // dropped: C:\Docs\a.txt is stored as <data folder>\C\Docs\a.txt.
 using System;
 using System.Collections.Generic;
@@ -44,8 +44,8 @@ namespace BIUCore.Core
         public ErrorCode Run()
         {
             JobStatus status = job.JobStatus;
-            string dataFolder = !string.IsNullOrEmpty(job.BackupTarget) && Directory.Exists(job.BackupTarget)
-                ? job.BackupTarget : job.BackupArchivePath;
+            string dataFolder = !string.IsNullOrEmpty(job.BackupArchivePath) && Directory.Exists(job.BackupArchivePath)
+                ? job.BackupArchivePath : job.BackupTarget;
 
             // Each file to restore, with the place it goes to.
             var items = new List<KeyValuePair<string, string>>();

@@ -1,3 +1,5 @@
+// Stands in for the native backup engine's migration of the old program version's data: with the
+// old engine (RenviDor) absent, each step reports its start and finish and moves nothing.
 using System;
 using BackItUp.NLogger;
 using Microsoft.Win32;

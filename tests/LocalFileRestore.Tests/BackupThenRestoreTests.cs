@@ -15,6 +15,8 @@ namespace LocalFileRestore.Tests
     /// A backup job run as the backup module starts it (saved, then force-started through the job
     /// manager) writes a backup set that the restore runner restores.
     /// </summary>
+    // The program runs one job at a time: a job started while another runs stops it.
+    [Collection("Job manager")]
     public class BackupThenRestoreTests : IDisposable
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "BackupThenRestore_" + Guid.NewGuid().ToString("N"));

@@ -10,6 +10,8 @@ using Xunit;
 
 namespace LocalFileRestore.Tests
 {
+    // The program runs one job at a time: a job started while another runs stops it.
+    [Collection("Job manager")]
     public class RestoreTests : IDisposable
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "LocalFileRestoreTests_" + Guid.NewGuid().ToString("N"));
