@@ -215,13 +215,13 @@ namespace BackItUp.Infrastructure
                 return;
             }
             // WebDAV targets get a separate sign-in window. Either window type needs a constructor
-            // that takes (OnlineTarget, object) in that order, or CreateInstance throws.
+            // that takes (OnlineTarget, object) in that order, with any further parameters optional.
             Type signInWindowType = backupAssembly.GetType(JobExtension.IsWebDavService(onlineTarget)
                                                             ? "BackItUp.Modules.Backup.Controls.WebDavSignInWindow"
-                                                            : "BackItUp.Modules.Backup.Controls.SignInWindow");
+                                                            : "BackItUp.Modules.Backup.Controls.SignInOutWindow");
             if (null == signInWindowType)
                 return;
-            var signInWindow = Activator.CreateInstance(signInWindowType, onlineTarget, obj);
+            var signInWindow = signInWindowType.InvokeMember(null, BindingFlags.CreateInstance | BindingFlags.Public | BindingFlags.Instance | BindingFlags.OptionalParamBinding, null, null, new object[] { onlineTarget, obj });
             if (signInWindow != null && signInWindow is Window)
                 (signInWindow as Window).ShowDialog();
         }

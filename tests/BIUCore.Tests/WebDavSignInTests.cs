@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -105,6 +106,32 @@ namespace BIUCore.Tests
 
             Assert.False(await SignIn(cloud));
             Assert.False(cloud.IsSignedIn);
+        }
+    
+        [Fact]
+        public async Task AccountKeptByTheManagerSignsInAgainAfterARestartUntilItIsRemoved()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "WebDavAccounts_" + Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                WebDavCloud cloud = Cloud("secret");
+                Assert.True(await SignIn(cloud));
+                new WebDavCloudManager(file).AddCloud(cloud);
+
+                var restarted = new WebDavCloudManager(file);
+                var kept = restarted.GetWebDavCloud("127.0.0.1", "anna") as WebDavCloud;
+                Assert.NotNull(kept);
+                Assert.Equal("/backup/", kept.RootDirectory);
+                Assert.Equal(WebDavCustomType.NextCloud, kept.WebDavCustomType);
+                Assert.True(await SignIn(kept));
+                restarted.RemoveCloud(kept);
+
+                Assert.Empty(new WebDavCloudManager(file).WebDavCloudList);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }

@@ -1,16 +1,54 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using System.Text;
+using System.Xml.Linq;
+using BackItUp.OnlineService.WebDav;
+using BIUCore.Models;
 
 namespace BIUCore.Cloud.WebDav
 {
     /// <summary>
-    /// The WebDAV accounts signed in on this computer.
+    /// The WebDAV accounts signed in on this computer. They are kept in a file beside the jobs
+    /// folder (server, folder, user, and the password protected for the Windows user), so they
+    /// are listed again after a restart; an account read back is signed in once its space is read.
     /// </summary>
     public class WebDavCloudManager
     {
-        private static readonly WebDavCloudManager instance = new WebDavCloudManager();
+        private static readonly WebDavCloudManager instance = new WebDavCloudManager(
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Ellemex", "BackItUp", "WebDavAccounts.xml"));
         private readonly List<IWebDavCloud> clouds = new List<IWebDavCloud>();
+        private readonly string filePath;
+
+        /// <summary>Reads the accounts kept in the file; an unreadable file keeps none.</summary>
+        public WebDavCloudManager(string filePath)
+        {
+            this.filePath = filePath;
+            if (!File.Exists(filePath))
+                return;
+            try
+            {
+                foreach (XElement account in XDocument.Load(filePath).Root.Elements("Account"))
+                {
+                    string password = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String((string)account.Attribute("Password")), null, DataProtectionScope.CurrentUser));
+                    clouds.Add(new WebDavCloud(new WebDavClientParams
+                    {
+                        BaseAddress = new Uri((string)account.Attribute("BaseAddress")),
+                        Credentials = new NetworkCredential((string)account.Attribute("UserName"), password),
+                        RootDirectory = (string)account.Attribute("RootDirectory"),
+                        Timeout = WebDavConstant.DEFAULT_TIMEOUT
+                    }, (OnlineTarget)Enum.Parse(typeof(OnlineTarget), (string)account.Attribute("OnlineTarget")),
+                       (WebDavCustomType)Enum.Parse(typeof(WebDavCustomType), (string)account.Attribute("WebDavCustomType"))));
+                }
+            }
+            catch (Exception ex)
+            {
+                BackItUp.NLogger.LogHelper.DefaultLogger.Error("WebDAV accounts cannot be read from " + filePath, ex);
+            }
+        }
 
         public static WebDavCloudManager Instance
         {
@@ -48,7 +86,7 @@ namespace BIUCore.Cloud.WebDav
                      c.HostName.EndsWith("." + name, StringComparison.OrdinalIgnoreCase))).ToList();
         }
 
-        /// <summary>Adds the signed-in account to the list (once).</summary>
+        /// <summary>Adds the signed-in account to the list (once) and keeps it.</summary>
         public void AddCloud(IWebDavCloud cloud)
         {
             if (cloud == null)
@@ -57,16 +95,40 @@ namespace BIUCore.Cloud.WebDav
             {
                 if (!clouds.Contains(cloud))
                     clouds.Add(cloud);
+                Save();
             }
         }
 
-        /// <summary>Drops the account from the list.</summary>
+        /// <summary>Drops the account from the list and from the file.</summary>
         public void RemoveCloud(IWebDavCloud cloud)
         {
             if (cloud == null)
                 return;
             lock (clouds)
+            {
                 clouds.Remove(cloud);
+                Save();
+            }
+        }
+
+        private void Save()
+        {
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(filePath));
+                new XDocument(new XElement("WebDavAccounts", clouds.Select(c => new XElement("Account",
+                    new XAttribute("OnlineTarget", c.OnlineTarget),
+                    new XAttribute("WebDavCustomType", c.WebDavCustomType),
+                    new XAttribute("BaseAddress", c.WebDavClient.ClientParams.BaseAddress.AbsoluteUri),
+                    new XAttribute("RootDirectory", c.RootDirectory ?? "/"),
+                    new XAttribute("UserName", c.UserName ?? string.Empty),
+                    new XAttribute("Password", Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(c.Password ?? string.Empty), null, DataProtectionScope.CurrentUser)))))))
+                    .Save(filePath);
+            }
+            catch (Exception ex)
+            {
+                BackItUp.NLogger.LogHelper.DefaultLogger.Error("WebDAV accounts cannot be written to " + filePath, ex);
+            }
         }
 
         /// <summary>The account of this user at this server; null when it is not signed in here.</summary>
