@@ -6,9 +6,13 @@ using System.Text;
 using System.Windows;
 using BackItUp.Infrastructure;
 using BackItUp.Infrastructure.EllemexAPIWrapper;
+using BackItUp.Infrastructure.Events;
 using BackItUp.Infrastructure.NamedPipe;
+using BackItUp.LiveUpdate;
 using BackItUp.NLogger;
 using Ellemex.Framework.Toolkit;
+using Microsoft.Practices.Prism.Events;
+using Microsoft.Practices.ServiceLocation;
 
 namespace BackItUp
 {
@@ -16,7 +20,8 @@ namespace BackItUp
     /// BackItUp.exe. One copy runs: a second start asks the running copy for its state over 012's pipe and ends.
     /// The licence is checked first (a refused licence ends the start); then the configuration and job list are
     /// loaded, the modules composed, the pipe served and the shell shown ("/WinStart", the start at logon by
-    /// 034's service, keeps it hidden).
+    /// 034's service, keeps it hidden); then the update check runs, and a new version is announced with
+    /// 012's CheckNewVersionEvent.
     /// </summary>
     public partial class App : Application
     {
@@ -63,10 +68,25 @@ namespace BackItUp
                 MainWindow.Show();
             }
             ViewController.Instance.GotoHomeView(null);
+
+            LiveUpdateManager.Instance.LiveUpdateState = OnLiveUpdateState;
+            LiveUpdateManager.Instance.StartCheck(false);
+        }
+
+        /// <summary>A check that found a product to update to announces it (a skipped version as no new one).</summary>
+        private static void OnLiveUpdateState(LiveUpdateProcess process)
+        {
+            LiveUpdateProduct product = LiveUpdateManager.Instance.LiveUpdateProduct;
+            if (process.State == enumLiveUpdateProcessState.StateCheckLiveUpdate && process.IsSuccess && product != null)
+            {
+                ServiceLocator.Current.GetInstance<IEventAggregator>().GetEvent<CheckNewVersionEvent>()
+                    .Publish(new NewVersionEventArgs(!product.IsSkipVersion, product.NewestVersion, product.ReleaseNotesURL, false));
+            }
         }
 
         protected override void OnExit(ExitEventArgs e)
         {
+            LiveUpdateManager.Instance.Cancel();
             PipeServer.Instance.Close();
             UIJobController.Instance.Uninit();
             EllemexLicenseManager.Instance.Uninit();
