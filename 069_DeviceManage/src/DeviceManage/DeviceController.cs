@@ -115,7 +115,6 @@ namespace DeviceManage
             this.deviceManager.LocalDiskChanged += new EventHandler<LogicalDiskEventArrivedEventArgs>(deviceManager_LogicalDiskChanged);
             
             this.deviceManager.OnCDRomDriveChanged += DeviceManager_OnCDRomDriveChanged;
-            this.deviceManager.OnTbtDeviceDetected += (pid, vid) => HIDHelper.GetSerialNumber(HIDHelper.HIDVendorIdForGarvofen, HIDHelper.HIDProductIdForOneBigDockSSD, _log);
             this.deviceManager.OnMemoryCardChanged += (sender, e) => RefreshDeviceActionAsync(refreshDeviceCancellationToken);
             this.deviceManager.OnUsbDeviceChanged += (added, device, usbDevice) => RefreshDeviceActionAsync(refreshDeviceCancellationToken);
 
