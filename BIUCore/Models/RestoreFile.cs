@@ -1,3 +1,5 @@
+using System.Xml.Serialization;
+
 namespace BIUCore.Models
 {
     /// <summary>
@@ -6,5 +8,9 @@ namespace BIUCore.Models
     public class RestoreFile
     {
         public string FilePath { get; set; }
+
+        /// <summary>Whether the user keeps the item chosen where a restore offers it.</summary>
+        [XmlIgnore]
+        public bool IsChecked { get; set; }
     }
 }

@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using BackItUp.Modules.Restore;
 using BIUCore;
+using BIUCore.Core;
 using BIUCore.Error;
 using BIUCore.Models;
 using LocalFileRestore;
@@ -96,6 +98,47 @@ namespace LocalFileRestore.Tests
             Assert.Equal(UIJobState.Failed, job.JobStatus.UIState);
             Assert.Equal(Path.Combine(root, "gone"), job.Error.FailedFileList.Single().FilePath);
             Assert.False(Directory.Exists(Path.Combine(job.TargetPath, job.JobName)));
+        }
+    
+        [Fact]
+        public void BackupSetIsRestoredThroughTheRestoreStepToAnotherFolder()
+        {
+            string source = Path.Combine(root, "pc", "docs");
+            Directory.CreateDirectory(source);
+            File.WriteAllText(Path.Combine(source, "a.txt"), "first file");
+            Assert.Equal(ErrorCode.E_SUCCESS, RunBackup(source));
+
+            // The set's index, read as 042's Job-format parser reads it (the parser opens files
+            // through AlphaFS, whose Win32 calls do not run under Mono).
+            string index = Path.Combine(job.TargetPath, job.JobName, job.JobName + ".nbi");
+            Assert.StartsWith("<Job ", File.ReadLines(index).ElementAt(1));
+            var indexed = (BackupJob)new JobLoader().Load(index);
+            var data = new RestoreData
+            {
+                FilePath = index,
+                JobName = indexed.JobName,
+                BackupTarget = indexed.TargetPath,
+                BackupArchivePath = Path.GetDirectoryName(index),
+                RootFolderList = indexed.SourceList.Select(s => Path.GetPathRoot(s.SourcePath)).Distinct().ToList(),
+                CompressLevel = indexed.Option.CompressLevel,
+                Version = DataVersion.Rework
+            };
+
+            var step = new RestoreSourcesViewModel();
+            step.Show(data, ErrorCode.E_CatalogLoad_BadFormat);
+            Assert.Equal(Path.GetPathRoot(source), step.Items.Single(i => i.IsChecked).FilePath);
+            step.IsOriginalPlace = false;
+            step.TargetFolder = Path.Combine(root, "restored");
+            using (var done = new ManualResetEvent(false))
+            {
+                step.PropertyChanged += (s, e) => { if (e.PropertyName == "Result" && step.Result != null) done.Set(); };
+                step.StartCommand.Execute(null);
+                Assert.True(done.WaitOne(TimeSpan.FromSeconds(30)));
+            }
+
+            Assert.Equal(ErrorCode.E_SUCCESS, step.Result.ErrorCode);
+            Assert.Equal(1f, step.Runner.Progress);
+            Assert.Equal("first file", File.ReadAllText(Path.Combine(step.TargetFolder, source.Replace(":", string.Empty).TrimStart('\\', '/'), "a.txt")));
         }
     }
 }
