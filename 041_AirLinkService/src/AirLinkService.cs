@@ -182,7 +182,7 @@ namespace AirLinkService
         {
             get
             {
-                return abServer == null;
+                return !isServerRunning;
             }
         }
 
