@@ -43,11 +43,13 @@ namespace DorleRex.Timeline.View
         {
             this.Timeline_ContentTrackScrollViewer.SizeChanged -= this.Timeline_ContentTrackScrollViewer_SizeChanged;
             ((Application.Current.MainWindow) as MainWindow).TimelineViewModel.PropertyChanged -= TimelineViewModel_PropertyChanged;
+            ((Application.Current.MainWindow) as MainWindow).TimelineViewModel.UnLoadedCommand.Execute(this);
         }
         private void EditTimeline_Loaded(object sender, RoutedEventArgs e)
         {
             this.Timeline_ContentTrackScrollViewer.SizeChanged += this.Timeline_ContentTrackScrollViewer_SizeChanged;
             ((Application.Current.MainWindow) as MainWindow).TimelineViewModel.PropertyChanged += TimelineViewModel_PropertyChanged;
+            ((Application.Current.MainWindow) as MainWindow).TimelineViewModel.LoadedCommand.Execute(this);
 
             // At first the marker only covers the tick ruler. It grows to the full grid only while
             // adding or trimming.
@@ -76,6 +78,20 @@ namespace DorleRex.Timeline.View
 
             }
         }
+        /// <summary>
+        /// Each track item's view is handed to its view model, which attaches its mouse handling
+        /// (selection, drag, trim thumbs) to it.
+        /// </summary>
+        private void TrackItem_Loaded(object sender, RoutedEventArgs e)
+        {
+            ((sender as FrameworkElement).DataContext as VisualItem)?.LoadedCommand.Execute(sender);
+        }
+
+        private void TrackItem_Unloaded(object sender, RoutedEventArgs e)
+        {
+            ((sender as FrameworkElement).DataContext as VisualItem)?.UnLoadedCommand.Execute(sender);
+        }
+
         private void Timeline_ContentTrackScrollViewer_SizeChanged(object sender, SizeChangedEventArgs e)
         {
         }
