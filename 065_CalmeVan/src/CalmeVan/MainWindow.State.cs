@@ -11,6 +11,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using CalmeVan.Account;
+using CalmeVan.helper;
 using CalmeVan.ImageHandle;
 using CalmeVan.Properties;
 using CalmeVan.Resources;
@@ -93,6 +94,7 @@ namespace CalmeVan
             ConfineToWorkingArea();
             RestoreWindowPlacement();
             AccountManager.Instance.OnAccountChanged += Instance_OnAccountChanged;
+            AITaskManager.Instance.OnAITaskCompleted += AITaskManager_OnAITaskCompleted;
         }
 
         #region Shared state
@@ -334,6 +336,29 @@ namespace CalmeVan
             ImageLater.Refresh(ImageEditType.None);
             ImageLaterSource.LoadImage(file, useWICForTIFF);
             ImageLaterSource.Refresh(ImageEditType.None);
+        }
+
+        /// <summary>
+        /// A finished AI task's image is committed as the new result and an undo step, and shown in
+        /// the after panes.
+        /// </summary>
+        private void AITaskManager_OnAITaskCompleted(object sender, AITaskManager.AITaskCompletedEventArgs e)
+        {
+            if (!e.IsSuccessful || string.IsNullOrEmpty(e.EffectedImageFilePath) || !File.Exists(e.EffectedImageFilePath))
+            {
+                return;
+            }
+
+            TargetImageName = e.EffectedImageFilePath;
+            ImageEditHelper.AddEditOperation(new EditOperation
+            {
+                ActionName = e.ActionTag,
+                filePath = TargetImageName,
+                sourcePath = sourceImageName,
+                editType = ImageEditType.None
+            });
+            hasChange = true;
+            UILoadTargetImage();
         }
 
         /// <summary>

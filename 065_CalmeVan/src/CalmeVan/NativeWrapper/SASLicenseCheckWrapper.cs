@@ -14,5 +14,11 @@ namespace CalmeVan.NativeWrapper
         /// </summary>
         [DllImport("SasRender.dll", CharSet = CharSet.Unicode)]
         public static extern void SAS_UseTestServer();
+
+        /// <summary>
+        /// Fills the signed-in account's token.
+        /// </summary>
+        [DllImport("SasRender.dll", CharSet = CharSet.Unicode)]
+        public static extern bool SAS_Authenticate(ref Token token);
     }
 }
