@@ -14,7 +14,7 @@ namespace Ellemex.Recode
     /// The Recode application: a framework application over the licence policy of the Recode product.
     /// Its licence objects come from the policy; without a licence they are what the licence gives.
     /// </summary>
-    public class App : EllemexApplication
+    public partial class App : EllemexApplication
     {
         private IntPtr _mainWindowHandle = IntPtr.Zero;
         private CultureInfo _uiCulture;

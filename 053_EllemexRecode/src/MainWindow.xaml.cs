@@ -1,0 +1,37 @@
+using System.ComponentModel;
+using System.Windows;
+using Ellemex.Recode.Helper;
+using Ellemex.Recode.ViewModels;
+
+namespace Ellemex.Recode
+{
+    /// <summary>
+    /// The main window: it shows the master view model's current screen (the home view or a job
+    /// list). Once shown, the job stack starts and the home view comes up; closing ends the jobs.
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        public MainWindow()
+        {
+            DataContext = Locator.Instance.MasterVM;
+            InitializeComponent();
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            Locator.Instance.MasterVM.OnAppLoaded();
+            Locator.Instance.MasterVM.TrySelectView(MainViewMode.Home);
+        }
+
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            var masterVM = Locator.Instance.MasterVM;
+            if (masterVM.CurrentViewModel != null && !masterVM.CurrentViewModel.CanClose())
+            {
+                e.Cancel = true;
+                return;
+            }
+            masterVM.OnAppClosing();
+        }
+    }
+}
