@@ -25,6 +25,7 @@ namespace Disc2Device
     private D2DTarget _selectedTargetDevice;
     private bool _isShutDownApp;
     private bool _settingsLoaded;
+    private TranscodingState _transcodingState;
 
     public Disc2DeviceVM()
     {
@@ -44,7 +45,15 @@ namespace Disc2Device
 
     public DiscToDeviceStep CurrentStep { get; set; }
 
-    internal TranscodingState TranscodingState { get; private set; }
+    public TranscodingState TranscodingState
+    {
+      get { return _transcodingState; }
+      private set
+      {
+        _transcodingState = value;
+        OnUI(() => ReportPropertyChanged("TranscodingState"));
+      }
+    }
 
     /// <summary>
     /// True while a transfer runs: closing now loses it.
@@ -112,7 +121,7 @@ namespace Disc2Device
       TranscodingState = TranscodingState.Preparing;
       IsAnimationVisible = Visibility.Visible;
       if (!AllDestDevices.OfType<D2DTarget2>().Any(o => o.AppType == EllemexAppType.Recode))
-        AllDestDevices.Add(new D2DTarget2 { AppType = EllemexAppType.Recode });
+        AllDestDevices.Add(new D2DTarget2 { AppType = EllemexAppType.Recode, DisplayName = StringLoader.LoadString("idsRecode") });
       ReportPropertyChanged("CurrentStep");
       ReportPropertyChanged("IsAnimationVisible");
     }

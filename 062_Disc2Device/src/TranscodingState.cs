@@ -6,7 +6,7 @@ namespace Disc2Device
   /// <summary>
   /// Lifecycle states of a transcoding job.
   /// </summary>
-  internal enum TranscodingState
+  public enum TranscodingState
   {
     Preparing,
     Waiting,
