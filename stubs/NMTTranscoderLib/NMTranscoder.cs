@@ -1,8 +1,9 @@
-// Stand-in for the NMT transcoder COM library: a transcoder. It does not re-encode: each used item
-// with a source file and an output name is copied to its output (a timeline item: its media files one
-// after the other), and progress is the share of the bytes copied. Cancel ends the job as aborted; a
-// missing source or an unwritable output fails it. Subscribers get the named events "started" and
-// "completed" of each run.
+// Stand-in for the NMT transcoder COM library: a transcoder. It has no encoder: each used item with a
+// source file and an output name is copied to its output (a timeline item: its media files one after
+// the other), and progress is the share of the bytes copied. An item written with an output profile, a
+// range or a crop (which would change the output) fails the run (NMT_ERROR_BUILD_ENCODER_GRAPH) before
+// anything is written. Cancel ends the job as aborted; a missing source or an unwritable output fails
+// it. Subscribers get the named events "started" and "completed" of each run.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -220,6 +221,12 @@ namespace NMTTranscoderLib
         {
             try
             {
+                if (jobs.Any(job => Flatten(job).Any(item => item.ChangesOutput)))
+                {
+                    _progress.ErrorCode = NMT_ErrorCode.NMT_ERROR_BUILD_ENCODER_GRAPH;
+                    _progress.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FAILED;
+                    return;
+                }
                 long total = jobs.Sum(j => j.Inputs.Sum(path => new FileInfo(path).Length));
                 long done = 0;
                 var buffer = new byte[1 << 16];

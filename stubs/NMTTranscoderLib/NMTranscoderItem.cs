@@ -1,6 +1,6 @@
 // Stand-in for the NMT transcoder COM library: one item of a transcoder's tree. An item with a
-// source path is a file the transcoder reads; its options say whether it is used and where its
-// output goes.
+// source path is a file the transcoder reads; its options say whether it is used, where its output
+// goes, and the profile, range and crop it is written with.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,7 +10,7 @@ namespace NMTTranscoderLib
     internal class NMTranscoderItem : INMTranscoderItemConfigurator, INMTranscoderOptions,
         INMTranscoderOptionSetOutputFileName, INMTranscoderOptionUseItem, INMMetaInformation,
         INMTranscoderOptionRange, INMTranscoderConfiguratorSourceFile, INMTranscoderOptionEstimatedSize,
-        INMTranscoderOptionGenericProfile
+        INMTranscoderOptionGenericProfile, INMTranscoderOptionCrop
     {
         internal const string SourceFileConfigurator = "NMT.Configurator.Source.File";
         internal const string ItemTypeKey = "NMT.MetaData.Item.Type";
@@ -20,10 +20,12 @@ namespace NMTTranscoderLib
         internal const string RangeOption = "NMT.Option.Range..{90A21290-3F23-4786-A246-3D4C8E64AB30}";
         internal const string EstimatedSizeOption = "NMT.Option.EstimatedSize";
         internal const string GenericProfileOption = "NMT.Option.GenericProfile..{0C4FC8A3-7271-4791-99D7-197377058D9D}";
+        internal const string CropOption = "NMT.Option.Crop..{7CC64DC8-AA47-4825-9231-72CAD6B82E2A}";
 
         private readonly List<NMTranscoderItem> _children = new List<NMTranscoderItem>();
         private readonly Dictionary<string, object> _metaInformation = new Dictionary<string, object>();
         private NMT_OPTION_USEITEM_STATE _useItem = NMT_OPTION_USEITEM_STATE.NMT_OPTION_USEITEM_STATE_ENABLED;
+        private int _cropTop, _cropLeft, _cropBottom, _cropRight;
 
         public NMTranscoderItem(string id, string sourcePath)
         {
@@ -82,10 +84,22 @@ namespace NMTTranscoderLib
             return _children.Find(c => c.Id == itemId);
         }
 
+        /// <summary>
+        /// The options of a file, of a timeline, and of any other item (a stream).
+        /// </summary>
+        private string[] OptionIds
+        {
+            get
+            {
+                return SourcePath != null ? new[] { UseItemOption, EstimatedSizeOption, OutputFileNameOption, RangeOption, GenericProfileOption, CropOption }
+                    : TimelineSources != null ? new[] { UseItemOption, EstimatedSizeOption, OutputFileNameOption, GenericProfileOption }
+                    : new[] { UseItemOption, EstimatedSizeOption };
+            }
+        }
+
         public bool IsOptionSupported(string optionId)
         {
-            return optionId == UseItemOption || optionId == EstimatedSizeOption || ((optionId == OutputFileNameOption || optionId == RangeOption) && SourcePath != null)
-                || ((optionId == OutputFileNameOption || optionId == GenericProfileOption) && TimelineSources != null);
+            return Array.IndexOf(OptionIds, optionId) >= 0;
         }
 
         public object GetOption(string optionId)
@@ -95,12 +109,21 @@ namespace NMTTranscoderLib
 
         public int GetOptionCount()
         {
-            return SourcePath != null ? 4 : 2;
+            return OptionIds.Length;
         }
 
         public string GetOptionId(int index)
         {
-            return index == 0 ? UseItemOption : index == 1 ? EstimatedSizeOption : index == 2 ? OutputFileNameOption : RangeOption;
+            return OptionIds[index];
+        }
+
+        /// <summary>
+        /// Nothing is re-encoded or cut here: an output profile, a range or a crop would make the output
+        /// other than the input.
+        /// </summary>
+        public bool ChangesOutput
+        {
+            get { return Profile != null || RangeStart != 0 || RangeEnd != 0 || _cropTop != 0 || _cropLeft != 0 || _cropBottom != 0 || _cropRight != 0; }
         }
 
         /// <summary>
@@ -164,6 +187,22 @@ namespace NMTTranscoderLib
             }
             RangeStart = start;
             RangeEnd = end;
+        }
+
+        public void GetCropRect(out int top, out int left, out int bottom, out int right)
+        {
+            top = _cropTop;
+            left = _cropLeft;
+            bottom = _cropBottom;
+            right = _cropRight;
+        }
+
+        public void SetCropRect(int top, int left, int bottom, int right)
+        {
+            _cropTop = top;
+            _cropLeft = left;
+            _cropBottom = bottom;
+            _cropRight = right;
         }
 
         /// <summary>
