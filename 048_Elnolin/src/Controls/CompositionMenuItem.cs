@@ -1,9 +1,6 @@
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Elnolin.Sdk;
-using Elnolin.Sdk.Attributes;
-using Elnolin.Sdk.Composition;
+using Elnolin.Sdk.Helper;
 
 namespace Elnolin.Controls
 {
@@ -37,16 +34,9 @@ namespace Elnolin.Controls
             }
 
             isFilled = true;
-            var containers = CompositionHelper.Default.Container
-                .GetExports<CompositionItemsContainer, IMultipleExportViewModeMetadata>(ExportMenuContainerAttribute.ContractName)
-                .Where(lazy => lazy.Metadata.ViewMode != null && lazy.Metadata.ViewMode.Contains(ContextMenuName));
-            foreach (var container in containers)
+            foreach (var item in ContextMenuHelper.GetContainerItems(ContextMenuName))
             {
-                foreach (var item in container.Value.Items.ToList())
-                {
-                    container.Value.Items.Remove(item);
-                    Items.Add(item);
-                }
+                Items.Add(item);
             }
         }
     }

@@ -14,7 +14,7 @@ namespace Elnolin.Helper
     /// <summary>
     /// The tags the tag views show: the library's user and scene tags, and the tag items of every exported
     /// tag items provider (places, persons...). IsLoaded turns true once all of them are read; Loaded is
-    /// raised then and again whenever a provider reports a change.
+    /// raised after each read and whenever a provider reports a change.
     /// </summary>
     public sealed class MediaTagsHelper : INotifyPropertyChanged
     {
@@ -30,6 +30,8 @@ namespace Elnolin.Helper
         private bool isLoaded;
 
         private bool isLoading;
+
+        private bool isImported;
 
         private MediaTagsHelper()
         {
@@ -87,20 +89,25 @@ namespace Elnolin.Helper
         }
 
         /// <summary>
-        /// Reads the tags (once; later calls while it runs or after it ended do nothing).
+        /// Reads the library's tags anew, so tags added since the last read appear (a call while a read
+        /// runs does nothing).
         /// </summary>
         public void Load()
         {
-            if (isLoading || IsLoaded)
+            if (isLoading)
             {
                 return;
             }
 
             isLoading = true;
-            CompositionHelper.Default.SatisfyImports(this);
-            foreach (var provider in providers.Select(lazy => lazy.Value))
+            if (!isImported)
             {
-                provider.ItemsChanged += Provider_ItemsChanged;
+                isImported = true;
+                CompositionHelper.Default.SatisfyImports(this);
+                foreach (var provider in providers.Select(lazy => lazy.Value))
+                {
+                    provider.ItemsChanged += Provider_ItemsChanged;
+                }
             }
 
             MediaLibraries.LocalLibrary.BeginInvoke(mediaLibrary =>
@@ -140,6 +147,11 @@ namespace Elnolin.Helper
                 .ToList();
         }
 
+        private static IList<long> ReadRelatedFiles(Entities entities, long tagKey)
+        {
+            return entities.FileTag.Where(fileTag => fileTag.FKTag == tagKey).Select(fileTag => fileTag.FKFile).ToList();
+        }
+
         private void Provider_ItemsChanged(object sender, TagItemsChangedEventArgs e)
         {
             if (IsLoaded)
@@ -149,11 +161,11 @@ namespace Elnolin.Helper
         }
 
         /// <summary>
-        /// A tag of the library with the files it is on.
+        /// A tag of the library with the files it is on (read again from the library on a reset).
         /// </summary>
         private sealed class LibraryTagItem : ITagItem
         {
-            private readonly IList<long> relatedFiles;
+            private IList<long> relatedFiles;
 
             public LibraryTagItem(string title, long entityKey, TagKind kind, int subKind, IList<long> relatedFiles)
             {
@@ -189,6 +201,11 @@ namespace Elnolin.Helper
 
             public IEnumerable<long> RetrieveRelatedFiles(bool isReset)
             {
+                if (isReset)
+                {
+                    relatedFiles = MediaLibraries.LocalLibrary.Invoke(mediaLibrary => ReadRelatedFiles(mediaLibrary.Entities, EntityKey));
+                }
+
                 return relatedFiles;
             }
         }

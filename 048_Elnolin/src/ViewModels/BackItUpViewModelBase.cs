@@ -14,7 +14,7 @@ namespace Elnolin.ViewModels
     /// the user's selection among them, and downloading or playing them through the BackItUp
     /// browsing screen that holds the tabs.
     /// </summary>
-    public abstract class BackItUpViewModelBase : MainViewModelBase, ISelectionProvider
+    public abstract class BackItUpViewModelBase : MainViewModelBase, IBrowsingViewModel
     {
         private IList<IUIMediaItem> selectedItems = new List<IUIMediaItem>();
 

@@ -39,6 +39,22 @@ namespace Elnolin.ViewModels
 
         public abstract IEnumerable<MediaKind> MediaKinds { get; }
 
+        /// <summary>
+        /// The tags of the view's files in their groups (faces, scene tags, places, user tags).
+        /// </summary>
+        public ObservableCollection<TagGroupViewModel> TagGroups
+        {
+            get { return tagGroups; }
+        }
+
+        /// <summary>
+        /// The tags chosen in the view.
+        /// </summary>
+        public ObservableCollection<TagItemViewModel> SelectedTags
+        {
+            get { return selectedTags; }
+        }
+
         public abstract ICommand CreateVirtualAlbumCommand { get; }
 
         public abstract bool IsFaceSupported { get; }
@@ -178,14 +194,9 @@ namespace Elnolin.ViewModels
         {
             base.OnActivated();
 
-            if (!MediaTagsHelper.Default.IsLoaded)
-            {
-                MediaTagsHelper.Default.Load();
-            }
-            else if (tagGroups.Count == 0)
-            {
-                LoadTags(false, true);
-            }
+            // The tags are read again on each visit (Loaded then reads the groups with their files anew), so a tag
+            // added meanwhile appears.
+            MediaTagsHelper.Default.Load();
         }
 
         private void MediaTagsHelper_Loaded(object sender, EventArgs e)

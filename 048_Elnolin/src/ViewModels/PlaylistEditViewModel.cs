@@ -32,6 +32,14 @@ namespace Elnolin.ViewModels
         }
 
         /// <summary>
+        /// The music of the playlist file presented.
+        /// </summary>
+        public ObservableCollection<IUIMediaItem> Items
+        {
+            get { return this.presentedItems; }
+        }
+
+        /// <summary>
         /// Shows the items of the playlist file; isOpen also switches to this screen.
         /// </summary>
         public void PresentItems(IEnumerable<IUIMediaItem> items, string playlistPath, bool isOpen)

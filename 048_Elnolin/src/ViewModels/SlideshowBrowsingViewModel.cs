@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Globalization;
@@ -7,28 +8,38 @@ using Ellemex.Framework.MediaLibrary;
 using Ellemex.MediaLibrary;
 using Elnolin.Resources;
 using Elnolin.Sdk.Attributes;
+using Elnolin.Sdk.Composition;
 using Elnolin.Sdk.ViewModels;
 
 namespace Elnolin.ViewModels
 {
     /// <summary>
     /// The slideshows of the library ("MainViewMode.SlideshowBrowsing"; with a slideshow as ItemContext, its details,
-    /// "MainViewMode.SlideshowDetails"). The slideshows are read when the view is first shown (or a slideshow is
+    /// "MainViewMode.SlideshowDetails"; as the projects, "MainViewMode.ProjectBrowsing", where a content view mode may
+    /// be shown instead until the next visit). The slideshows are read when the view is first shown (or a slideshow is
     /// added); SlideshowsLoaded reports them read.
     /// </summary>
     [Export]
     [ExportViewModel("MainViewMode.SlideshowBrowsing")]
     [ExportViewModel("MainViewMode.SlideshowDetails")]
-    public class SlideshowBrowsingViewModel : MainViewModelBase
+    [ExportViewModel("MainViewMode.ProjectBrowsing")]
+    public class SlideshowBrowsingViewModel : MainViewModelBase, IViewModeSelectorExtension
     {
         private readonly ObservableCollection<SlideshowViewModel> slideshows = new ObservableCollection<SlideshowViewModel>();
         private bool isLoadStarted;
 
         public event EventHandler SlideshowsLoaded;
 
+        public event EventHandler<EventArgs> ExtensionSelectorChanged;
+
         public ObservableCollection<SlideshowViewModel> Slideshows
         {
             get { return slideshows; }
+        }
+
+        public IEnumerable<IViewModeSelector> ExtensionSelector
+        {
+            get { return Enumerable.Empty<IViewModeSelector>(); }
         }
 
         protected override string ContentType
@@ -76,6 +87,17 @@ namespace Elnolin.ViewModels
             while (names.Contains(name, StringComparer.CurrentCultureIgnoreCase));
 
             return name;
+        }
+
+        public void Refresh()
+        {
+            ExtensionSelectorChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected override void OnActivated()
+        {
+            base.OnActivated();
+            ContentViewMode = null;
         }
 
         protected override void OnLoaded()

@@ -1,11 +1,15 @@
+using System.ComponentModel.Composition;
 using Ellemex.Library.Diagnostics;
 using Elnolin.Helper;
+using Elnolin.Sdk;
+using Elnolin.Sdk.Attributes;
 using System.Windows.Controls;
 
 namespace Elnolin.Views
 {
     /// <summary>
-    /// The view of the photo and video album modes; its subclasses set the mode's view model as DataContext.
+    /// The view of the album, smart album and smart playlist modes: their albums, the one shown (the item context)
+    /// selected, each opened by a double click; its subclasses set the mode's view model as DataContext.
     /// </summary>
     public partial class AlbumBrowsingView : UserControl
     {
@@ -19,6 +23,33 @@ namespace Elnolin.Views
         {
             Trace.SetMark(GetType().FullName + " (.ctor)");
             InitializeComponent();
+        }
+    }
+
+    [ExportView("MainViewMode.ImageSmartAlbumBrowsing"), PartCreationPolicy(CreationPolicy.NonShared)]
+    public class ImageSmartAlbumBrowsingView : AlbumBrowsingView
+    {
+        public ImageSmartAlbumBrowsingView()
+        {
+            DataContext = Locator.Instance.ViewModels["MainViewMode.ImageSmartAlbumBrowsing"];
+        }
+    }
+
+    [ExportView("MainViewMode.VideoSmartAlbumBrowsing"), PartCreationPolicy(CreationPolicy.NonShared)]
+    public class VideoSmartAlbumBrowsingView : AlbumBrowsingView
+    {
+        public VideoSmartAlbumBrowsingView()
+        {
+            DataContext = Locator.Instance.ViewModels["MainViewMode.VideoSmartAlbumBrowsing"];
+        }
+    }
+
+    [ExportView("MainViewMode.MusicSmartPlaylist"), PartCreationPolicy(CreationPolicy.NonShared)]
+    public class MusicSmartPlaylistView : AlbumBrowsingView
+    {
+        public MusicSmartPlaylistView()
+        {
+            DataContext = Locator.Instance.ViewModels["MainViewMode.MusicSmartPlaylist"];
         }
     }
 }

@@ -4,6 +4,8 @@ using Elnolin.Sdk.Attributes;
 
 namespace Elnolin.Views
 {
+    [ExportView("MainViewMode.BackItUpImageAndVideoBrowsing")]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class BackItUpImageVideoBrowsingView : UserControl
     {
         /// <summary>
@@ -12,6 +14,7 @@ namespace Elnolin.Views
         public BackItUpImageVideoBrowsingView()
         {
             InitializeComponent();
+            DataContext = Elnolin.Sdk.Locator.Instance.ViewModels["MainViewMode.BackItUpImageAndVideoBrowsing"];
         }
     }
 }

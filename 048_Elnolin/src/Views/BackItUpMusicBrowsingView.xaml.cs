@@ -11,6 +11,8 @@ using Elnolin.ViewModels;
 
 namespace Elnolin.Views
 {
+    [ExportView("MainViewMode.BackItUpMusicBrowsing")]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class BackItUpMusicBrowsingView : UserControl
     {
         /// <summary>
@@ -19,6 +21,7 @@ namespace Elnolin.Views
         public BackItUpMusicBrowsingView()
         {
             InitializeComponent();
+            DataContext = Elnolin.Sdk.Locator.Instance.ViewModels["MainViewMode.BackItUpMusicBrowsing"];
         }
     }
 }

@@ -23,6 +23,7 @@ namespace Elnolin.Views
         public BackItUpView()
         {
             InitializeComponent();
+            DataContext = Elnolin.Sdk.Locator.Instance.ViewModels["MainViewMode.BackItUpBrowsing"];
         }
     }
 }

@@ -1,11 +1,14 @@
 using Ellemex.Library.Diagnostics;
 using Elnolin.Helper;
+using System.Linq;
 using System.Windows.Controls;
+using Elnolin.ViewModels;
 
 namespace Elnolin.Views
 {
     /// <summary>
-    /// The view of the photo and video tag modes; its subclasses set the mode's view model as DataContext.
+    /// The view of the photo and video tag modes: the tag groups of the view model, where the tags chosen are its
+    /// selected tags; its subclasses set the mode's view model as DataContext.
     /// </summary>
     public partial class ImageVideoTagsView : UserControl
     {
@@ -19,6 +22,20 @@ namespace Elnolin.Views
         {
             Trace.SetMark(GetType().FullName + " (.ctor)");
             InitializeComponent();
+        }
+
+        private void Tags_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var selectedTags = ((ImageVideoTagsViewModel)DataContext).SelectedTags;
+            foreach (var tag in e.RemovedItems.OfType<TagItemViewModel>())
+            {
+                selectedTags.Remove(tag);
+            }
+
+            foreach (var tag in e.AddedItems.OfType<TagItemViewModel>())
+            {
+                selectedTags.Add(tag);
+            }
         }
     }
 }

@@ -5,7 +5,8 @@ using System.Windows.Controls;
 namespace Elnolin.Views
 {
     /// <summary>
-    /// The header-bar content of the photo and video tag modes; its subclasses set the mode's view model as DataContext.
+    /// The header-bar content of the photo and video tag modes (the tags chosen in the view); its subclasses set the
+    /// mode's view model as DataContext.
     /// </summary>
     public partial class ImageVideoTagsViewCustomHeader2 : UserControl
     {

@@ -1,12 +1,33 @@
+using System.ComponentModel.Composition;
+using Elnolin.Sdk;
+using Elnolin.Sdk.Attributes;
+
 namespace Elnolin.Views
 {
-   using System.Windows.Controls;
+    /// <summary>
+    /// The music browsing screen: the library's music in the groups its header selectors choose (album, artist,
+    /// genre, title).
+    /// </summary>
+    [ExportView(MainViewMode.MusicBrowsing)]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    public class MusicBrowsingView : MediaItemsBrowsingView
+    {
+        public MusicBrowsingView()
+        {
+            DataContext = Locator.Instance.ViewModels[MainViewMode.MusicBrowsing];
+        }
+    }
 
-   /// <summary>
-   /// The hub's music browsing screen. The first commit names it only in its siblings' trace marks
-   /// (typeof(...).FullName); no XAML of it exists, so it shows nothing.
-   /// </summary>
-   public class MusicBrowsingView : UserControl
-   {
-   }
+    /// <summary>
+    /// The music of a connected device.
+    /// </summary>
+    [ExportView("Moveit.DeviceMusicBrowsing")]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    public class DeviceMusicBrowsingView : MediaItemsBrowsingView
+    {
+        public DeviceMusicBrowsingView()
+        {
+            DataContext = Locator.Instance.ViewModels["Moveit.DeviceMusicBrowsing"];
+        }
+    }
 }

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Elnolin.Sdk;
-using Elnolin.Sdk.Attributes;
-using Elnolin.Sdk.Composition;
 using Elnolin.Sdk.Helper;
 using Elnolin.Sdk.ViewModels;
 
@@ -23,14 +19,7 @@ namespace Elnolin.Views
             var items = new List<object>();
             if (viewModel != null && !string.IsNullOrEmpty(viewModel.ViewMode))
             {
-                var containers = CompositionHelper.Default.Container
-                    .GetExports<CompositionItemsContainer, IMultipleExportViewModeMetadata>(ExportMenuContainerAttribute.ContractName)
-                    .Where(lazy => lazy.Metadata.ViewMode != null && lazy.Metadata.ViewMode.Contains(viewModel.ViewMode));
-                foreach (var container in containers)
-                {
-                    items.AddRange(container.Value.Items);
-                }
-
+                items.AddRange(ContextMenuHelper.GetContainerItems(viewModel.ViewMode));
                 items.AddRange(ContextMenuHelper.GetMenuItems(viewModel.ViewMode));
             }
 

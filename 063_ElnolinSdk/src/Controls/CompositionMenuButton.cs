@@ -7,8 +7,8 @@ using Elnolin.Sdk.Helper;
 namespace Elnolin.Sdk.Controls
 {
     /// <summary>
-    /// A taskbar button that opens a menu below itself: the context menu items exported for its
-    /// <see cref="ButtonId"/>, in a menu of <see cref="ContextMenuStyle"/>, with the button's data
+    /// A taskbar button that opens a menu below itself: the items of the menu containers and the context
+    /// menu items exported for its <see cref="ButtonId"/>, in a menu of <see cref="ContextMenuStyle"/>, with the button's data
     /// context. Without items the click does nothing.
     /// </summary>
     public class CompositionMenuButton : ButtonBase
@@ -26,7 +26,7 @@ namespace Elnolin.Sdk.Controls
                 return;
             }
 
-            var items = ContextMenuHelper.GetMenuItems(ButtonId).ToList();
+            var items = ContextMenuHelper.GetContainerItems(ButtonId).Concat(ContextMenuHelper.GetMenuItems(ButtonId)).ToList();
             if (items.Count == 0)
             {
                 return;

@@ -66,7 +66,7 @@ namespace Elnolin.Sdk.Controls
                 return;
             }
 
-            var currentViewMode = viewModel.CurrentViewModel.ContentViewMode;
+            var currentViewMode = viewModel.CurrentViewModel.ContentViewMode ?? viewModel.CurrentViewModel.ViewMode;
 
             // Materialised once because the prio1 pass sets IsUsed on these same objects and the
             // prio2 query must see those flags.

@@ -17,7 +17,7 @@ namespace Elnolin.Sdk.GroupingList {
   using Ellemex.Medialib;
   using Ellemex.MediaLibrary;
 
-  public class GroupingCollectionView : DispatcherObject, INotifyPropertyChanged, IGroupingCollectionView {
+  public class GroupingCollectionView : DispatcherObject, INotifyPropertyChanged, IGroupingCollectionView, IEnumerable, System.Collections.Specialized.INotifyCollectionChanged {
     private OrderedGroupDescription groupDescription;
 
     private List<Group> groups = new List<Group>();
@@ -88,6 +88,19 @@ namespace Elnolin.Sdk.GroupingList {
     }
 
     public event EventHandler<CollectionChangedEventArgs> CollectionChanged;
+
+    // A list (GroupingListBox) takes the view as its ItemsSource: it lists the items of all groups
+    // and reads them again after each change.
+    private System.Collections.Specialized.NotifyCollectionChangedEventHandler itemsChanged;
+
+    event System.Collections.Specialized.NotifyCollectionChangedEventHandler System.Collections.Specialized.INotifyCollectionChanged.CollectionChanged {
+      add { this.itemsChanged += value; }
+      remove { this.itemsChanged -= value; }
+    }
+
+    IEnumerator IEnumerable.GetEnumerator() {
+      return this.Items.GetEnumerator();
+    }
 
     public event EventHandler SelectedItemsChanged;
 
@@ -685,6 +698,10 @@ namespace Elnolin.Sdk.GroupingList {
       EventHandler<CollectionChangedEventArgs> handler = this.CollectionChanged;
       if (handler != null) {
         handler(this, e);
+      }
+
+      if (this.itemsChanged != null) {
+        this.itemsChanged(this, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
       }
     }
 

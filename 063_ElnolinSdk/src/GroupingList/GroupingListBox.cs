@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Controls;
@@ -8,8 +9,9 @@ using Elnolin.Sdk.Helper;
 namespace Elnolin.Sdk.GroupingList
 {
     /// <summary>
-    /// The list of the grouped (timeline) views: items in <see cref="ListItem"/> containers, shown as
-    /// tiles or detail rows (DisplayMode). It tells whether there is content left to scroll to
+    /// The list of the grouped (timeline) views: the items of its ItemsSource (a grouping collection view) in
+    /// <see cref="ListItem"/> containers, shown as tiles or detail rows (DisplayMode); the items selected in
+    /// the list are selected in the view. It tells whether there is content left to scroll to
     /// (CanScrollContent, reported through PropertyChanged) and scrolls on behalf of UI automation.
     /// </summary>
     public class GroupingListBox : ListBox
@@ -67,6 +69,16 @@ namespace Elnolin.Sdk.GroupingList
                 case ScrollAmount.LargeDecrement:
                     viewer.PageUp();
                     break;
+            }
+        }
+
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            var view = ItemsSource as IGroupingCollectionView;
+            if (view != null)
+            {
+                view.SelectItems(SelectedItems.Cast<object>().ToList());
             }
         }
 

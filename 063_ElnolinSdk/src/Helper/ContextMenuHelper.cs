@@ -73,6 +73,19 @@ namespace Elnolin.Sdk.Helper
                 .ToList();
         }
 
+        /// <summary>
+        /// The items of the menu containers exported for the view mode or menu button id
+        /// (ExportMenuContainer); each call takes them from new containers.
+        /// </summary>
+        public static IEnumerable<FrameworkElement> GetContainerItems(string viewMode)
+        {
+            return CompositionHelper.Default.Container
+                .GetExports<Composition.CompositionItemsContainer, Attributes.IMultipleExportViewModeMetadata>(Attributes.ExportMenuContainerAttribute.ContractName)
+                .Where(lazy => lazy.Metadata.ViewMode != null && lazy.Metadata.ViewMode.Contains(viewMode))
+                .SelectMany(lazy => lazy.Value.Items)
+                .ToList();
+        }
+
         private static void OnItemContextMenuChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var list = d as UIElement;

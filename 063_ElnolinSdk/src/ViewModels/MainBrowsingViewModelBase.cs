@@ -18,7 +18,7 @@ namespace Elnolin.Sdk.ViewModels
     /// (filtered by the search), the selection, and the commands on the selected items. The
     /// view's settings (ApplicationSettingsBase) are the ones the derived view passes in.
     /// </summary>
-    public abstract partial class MainBrowsingViewModelBase : MainViewModelBase, ISelectionProvider
+    public abstract partial class MainBrowsingViewModelBase : MainViewModelBase, IBrowsingViewModel
     {
         private readonly ObservableCollection<LibraryItemViewModel> items = new ObservableCollection<LibraryItemViewModel>();
         private IList<IUIMediaItem> selectedItems = EmptyItemsList;
