@@ -9,7 +9,8 @@ namespace Ellemex.DeviceManagerLibrary
     /// <summary>
     /// Keeps the devices that are connected. It listens to the device watcher from its creation,
     /// adds a device item on each arrival and drops it on removal, then passes the event on, so a
-    /// handler already finds an arrived device through GetConnectedDevice.
+    /// handler already finds an arrived device through GetConnectedDevice. The Wi-Fi transfer
+    /// devices that the discovery finds, once the monitors start, arrive and leave the same way.
     /// </summary>
     public sealed class DeviceManager
     {
@@ -33,6 +34,11 @@ namespace Ellemex.DeviceManagerLibrary
         /// Whether the device watcher's monitors have been started.
         /// </summary>
         private bool isMonitorStarted;
+
+        /// <summary>
+        /// The discovery of the Wi-Fi transfer devices, from the start of the monitors.
+        /// </summary>
+        private WifiTransferDeviceDiscovery wifiDiscovery;
 
         static DeviceManager()
         {
@@ -74,6 +80,9 @@ namespace Ellemex.DeviceManagerLibrary
             }
 
             DeviceWatcher.Instance.StartMonitor();
+            this.wifiDiscovery = new WifiTransferDeviceDiscovery();
+            this.wifiDiscovery.DeviceChanged += this.wifiDiscovery_DeviceChanged;
+            this.wifiDiscovery.FindDevices();
         }
 
         /// <summary>
@@ -117,6 +126,30 @@ namespace Ellemex.DeviceManagerLibrary
             device.Name = e.DeviceName;
             device.IsConnectedAtStartup = e.IsConnectedAtStartup;
             return device;
+        }
+
+        /// <summary>
+        /// Turns the discovery's device list (the devices' LOCATION addresses) into arrivals of the new devices and
+        /// removals of the gone ones.
+        /// </summary>
+        private void wifiDiscovery_DeviceChanged(object sender, EventArgs e)
+        {
+            var found = this.wifiDiscovery.Devices.Select(location => new Uri(location)).ToList();
+            List<Uri> known;
+            lock (this.connectedDevices)
+            {
+                known = this.connectedDevices.OfType<WifiDeviceItem>().Select(device => device.DeviceUri).ToList();
+            }
+
+            foreach (var uri in found.Except(known))
+            {
+                this.deviceWatcher_DeviceChanged(this, new DeviceChangedEventArgs { DeviceState = DeviceConnectorLib.NMDevS_EVENT_TYPE.DeviceAdded, DeviceUri = uri, DeviceName = uri.Host });
+            }
+
+            foreach (var uri in known.Except(found))
+            {
+                this.deviceWatcher_DeviceChanged(this, new DeviceChangedEventArgs { DeviceState = DeviceConnectorLib.NMDevS_EVENT_TYPE.DeviceRemoved, DeviceUri = uri });
+            }
         }
 
         private void deviceWatcher_DeviceChanged(object sender, DeviceChangedEventArgs e)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Globalization;
 using System.Linq;
 using System.Net;
@@ -29,9 +30,10 @@ namespace Ellemex.DeviceManagerLibrary
         private DateTime lastNotificationTime;
 
         /// <summary>
-        /// The UPnP multicast IP.
+        /// The UPnP multicast IP; the WIFI_TRANSFER_DISCOVERY_ADDRESS environment variable or the
+        /// WifiTransferDiscoveryAddress appSetting points it elsewhere (e.g. this machine).
         /// </summary>
-        private const string MulticastIP = "239.255.255.250";
+        private static readonly string MulticastIP = Environment.GetEnvironmentVariable("WIFI_TRANSFER_DISCOVERY_ADDRESS") ?? ConfigurationManager.AppSettings["WifiTransferDiscoveryAddress"] ?? "239.255.255.250";
 
         /// <summary>
         /// The UPnP multicast port.

@@ -15,6 +15,7 @@ using System.Windows;
 using System.Windows.Threading;
 using Ellemex.Framework.MediaLibrary.Helper;
 using Ellemex.Framework.Policy;
+using Ellemex.Framework.Toolkit;
 using Ellemex.Framework.SmmBasics;
 using Ellemex.Framework.UXLibrary.Dialogs;
 using Ellemex.Framework.Wpf;
@@ -22,10 +23,15 @@ using Ellemex.Library;
 using Ellemex.Library.Extensions;
 using Ellemex.License;
 using Ellemex.MediaLibrary;
+using Elnolin.Features.Update;
 using Elnolin.Helper;
 using Elnolin.Sdk;
 using Elnolin.Sdk.Attributes;
+using Elnolin.Sdk.Features.LastView;
 using Elnolin.Sdk.Helper;
+using Elnolin.Sdk.ViewModels;
+using Elnolin.ViewModels;
+using Ellemex.Stub.Sdk;
 using FileScanner = Ellemex.FileScannerLib;
 using ElnolinSdk = Elnolin.Sdk.Properties;
 
@@ -34,11 +40,12 @@ namespace Elnolin
     /// <summary>
     /// The hub's application: started by MediaHub.EntryPoint through <see cref="CoreMain"/>. It sets up the licence policy,
     /// the settings and the library, composes the hub's assemblies and the plug-ins found beside the program, hands the
-    /// command line to the plug-ins, and shows the main window.
+    /// command line to the plug-ins (files and folders that none takes are added as if dropped), and shows the main window.
+    /// Once the window is up it starts the device monitors; once the plug-ins are loaded, it opens the last view (else the
+    /// image library) and starts the update listener. A start that the licence refuses shuts down.
     /// </summary>
     public class App : Application, IAdvertisingSessionProvider, ILicensedApplication, IAppPluginsLoading
     {
-        private const string PluginSearchPattern = "*.Plugin.dll";
         private const string GeneralErrorMessage = "Initialization failed";
 
         private static ThreadWithDispatcher advertisingThread;
@@ -143,6 +150,7 @@ namespace Elnolin
                 var culture = policy.GetStartupCulture();
                 Thread.CurrentThread.CurrentUICulture = culture;
                 UICulture = culture.Name;
+                FileScanner.MovieAndTVShow.TMDbHelper.UICulture = culture.Name;
 
                 MediaLibraries.SetLocalLibrary(() => MediaLibraryAdapter.Instance);
                 MediaLibraries.SetDeviceLibrary(() => Elnolin.DataModel.DeviceMediaLibraryAdapter.Instance);
@@ -156,7 +164,16 @@ namespace Elnolin
                 return;
             }
 
-            base.OnStartup(e);
+            try
+            {
+                base.OnStartup(e);
+            }
+            catch (FrameworkException)
+            {
+                // The licence policy refuses the start (ImmediateExitException) or its answer.
+                Shutdown();
+                return;
+            }
 
             if (policy.InitializedFail)
             {
@@ -170,30 +187,50 @@ namespace Elnolin
 
             ComposeParts();
             PhotobookProcessor.Initialize();
-            ArgumentProcessor.Process(new ReadOnlyCollection<string>(arguments), plugins);
+            bool isCommandLineTaken = ArgumentProcessor.Process(new ReadOnlyCollection<string>(arguments), plugins);
 
             MainWindow = new MainWindow();
             MainWindow.ContentRendered += MainWindow_ContentRendered;
             MainWindow.Closing += MainWindow_Closing;
+            MainWindow.Closed += MainWindow_Closed;
+            var mainViewModel = (IMainViewModel)MainWindow.DataContext;
+            var paths = arguments.Where(path => File.Exists(path) || Directory.Exists(path)).ToList();
+            if (!isCommandLineTaken && paths.Count > 0)
+            {
+                mainViewModel.ProcessDragDrop(arguments, paths);
+            }
+
             Dispatcher.BeginInvoke(new Action(() => MainWindow.Show()));
+            Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
+            {
+                IsPluginsLoadingCompleted = true;
+                PluginsLoadingCompleted?.Invoke(this, EventArgs.Empty);
+                RestoreLastView(mainViewModel);
+                CompositionHelper.Default.Container.GetExportedValue<IFactory<IUpdateListenerHost>>().Create();
+            }));
         }
 
         /// <summary>
-        /// Builds the hub's container from MediaHub.Core, MediaHub.Sdk and the plug-in entry assemblies in the program's
-        /// folder, then starts the plug-ins in the order of their priority.
+        /// Opens the view saved as the last one (in the hub's settings), else the image library.
+        /// </summary>
+        private static void RestoreLastView(IMainViewModel mainViewModel)
+        {
+            var container = CompositionHelper.Default.Container;
+            var context = container.GetExportedValue<ILastViewContext>();
+            var lastView = context.IsValid ? container.GetExportedValueOrDefault<ILastView>(context.Name) : null;
+            if (lastView == null || !lastView.TrySelectView(context.Configuration))
+            {
+                mainViewModel.TrySelectView("MainViewMode.ImageLibrary");
+            }
+        }
+
+        /// <summary>
+        /// Builds the hub's container (HubCatalog over the program's folder), then starts the plug-ins in the order of their
+        /// priority.
         /// </summary>
         private void ComposeParts()
         {
-            var catalog = new AggregateCatalog(new[] { typeof(App).Assembly, typeof(CompositionHelper).Assembly }
-                .Distinct()
-                .Select(CatalogHelper.GetAssemblyCatalog));
-            var folder = Path.GetDirectoryName(typeof(App).Assembly.Location);
-            if (!string.IsNullOrEmpty(folder) && Directory.Exists(folder))
-            {
-                catalog.Catalogs.Add(new DirectoryCatalog(folder, PluginSearchPattern));
-            }
-
-            CompositionHelper.Default.CreateContainer(catalog);
+            CompositionHelper.Default.CreateContainer(HubCatalog.Create(ProgramFolder));
             CompositionHelper.Default.Container.ComposeExportedValue<IAppPluginsLoading>(this);
 
             plugins = CompositionHelper.Default.Container.GetExports<IPlugin, IExportPriorityMetadata>()
@@ -204,12 +241,11 @@ namespace Elnolin
             {
                 plugin.OnStartup(Dispatcher);
             }
+        }
 
-            Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
-            {
-                IsPluginsLoadingCompleted = true;
-                PluginsLoadingCompleted?.Invoke(this, EventArgs.Empty);
-            }));
+        private static string ProgramFolder
+        {
+            get { return Path.GetDirectoryName(typeof(App).Assembly.Location); }
         }
 
         private void MainWindow_Closing(object sender, CancelEventArgs e)
@@ -228,7 +264,19 @@ namespace Elnolin
         {
             var window = (Window)sender;
             window.ContentRendered -= MainWindow_ContentRendered;
-            FirstWindowShow(this, new FirstWindowShowEventArgs { FirstWindow = window });
+            try
+            {
+                FirstWindowShow(this, new FirstWindowShowEventArgs { FirstWindow = window });
+            }
+            catch (ImmediateExitException exception)
+            {
+                Trace.TraceError(exception.ToString());
+                Shutdown();
+                return;
+            }
+
+            // The device monitors start with the view model that answers device arrivals.
+            CompositionHelper.Default.Container.GetExportedValue<DeviceConnectedViewModel>();
             Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
             {
                 // The licence is checked once the window has been drawn: without remaining days the hub closes.
@@ -239,6 +287,13 @@ namespace Elnolin
                     Shutdown();
                 }
             }));
+        }
+
+        private void MainWindow_Closed(object sender, EventArgs e)
+        {
+            var window = (Window)sender;
+            window.Closed -= MainWindow_Closed;
+            LastWindowClose(this, new LastWindowCloseEventArgs { LastWindow = window });
         }
 
         protected override void OnExit(ExitEventArgs e)
@@ -266,6 +321,12 @@ namespace Elnolin
             {
                 advertisingThread.Close();
                 advertisingThread = null;
+            }
+
+            // The library backup tab closed the hub to hand over to the wizard (which resets the tab on its exit).
+            if (RegistryHelper.BRWizardStartTab > 0)
+            {
+                Process.Start(Path.Combine(ProgramFolder, "BRWizard.exe"));
             }
         }
 

@@ -2,22 +2,38 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
+using System.Windows.Input;
+using Ellemex.Library;
 using Elnolin.Sdk;
 using Elnolin.Sdk.Interfaces;
 using Elnolin.Sdk.ViewModels;
+using Elnolin.ViewModels;
 
 namespace Elnolin
 {
     /// <summary>
-    /// The hub's main window: it shows the main view model's current view and hosts the elements that views lay over
-    /// it (IElementHost, found under the name "MainWindow").
+    /// The hub's main window: the sidebar (its root items), the view exported for the main view model's view mode, the
+    /// taskbar of the current content, and the right sidebar with the media info, places and TV-show panes. It takes the
+    /// files dropped on it, and hosts the elements that views lay over it (IElementHost, found under the name "MainWindow").
     /// </summary>
     public partial class MainWindow : Window, IElementHost
     {
+        private readonly IMainViewModel mainViewModel;
+        private readonly PropertyBinding<string> contentViewMode;
+
         public MainWindow()
         {
             InitializeComponent();
-            DataContext = CompositionHelper.Default.Container.GetExportedValue<IMainViewModel>();
+            mainViewModel = CompositionHelper.Default.Container.GetExportedValue<IMainViewModel>();
+            DataContext = mainViewModel;
+            sidebar.DataContext = CompositionHelper.Default.Container.GetExportedValue<SidebarViewModel>();
+            rightSidebar.DataContext = CompositionHelper.Default.Container.GetExportedValue<RightSidebarViewModel>();
+            mediaInfoPanel.DataContext = CompositionHelper.Default.Container.GetExportedValue<IMediaInfoViewModel>();
+
+            mainViewModel.ViewModeChanged += (sender, e) => UpdateTaskbar();
+            contentViewMode = new PropertyBinding<string>(mainViewModel, "CurrentViewModel.ContentViewMode");
+            contentViewMode.ValueChanged += (sender, e) => UpdateTaskbar();
+            Closed += (sender, e) => contentViewMode.Dispose();
         }
 
         /// <summary>
@@ -45,6 +61,27 @@ namespace Elnolin
         public void RemoveElement(FrameworkElement element)
         {
             ElementHostPanel.Children.Remove(element);
+        }
+
+        /// <summary>
+        /// Shows the taskbar exported for the current view's content view mode, else the one of its view mode.
+        /// </summary>
+        private void UpdateTaskbar()
+        {
+            var currentViewModel = mainViewModel.CurrentViewModel;
+            taskbarHost.Content = (currentViewModel == null ? null : Locator.Instance.Taskbars[currentViewModel.ContentViewMode])
+                ?? Locator.Instance.Taskbars[mainViewModel.ViewMode];
+        }
+
+        private void SidebarItem_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            ((SidebarItem)((FrameworkElement)sender).DataContext).OnClick();
+            e.Handled = true;
+        }
+
+        private void Window_Drop(object sender, DragEventArgs e)
+        {
+            mainViewModel.Drop(e, -1, null);
         }
     }
 }

@@ -1,6 +1,12 @@
 using System;
+using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
+using System.Diagnostics;
 using System.IO;
+using System.Windows;
+using Ellemex.Framework.Oops;
+using Ellemex.Framework.Policy;
+using Ellemex.Framework.SmmBasics;
 using Ellemex.Framework.SmmContracts;
 using Ellemex.Framework.SmmContracts.MediaLibrary;
 
@@ -10,12 +16,16 @@ namespace Ellemex.MediaLibrary
     /// The shared media-management components that every library adapter is built on. They are the
     /// MEF exports of the assemblies beside the program (the thumbnail providers of
     /// Ellemex.Framework.GlobalThumbnailProvider, the metadata provider, ...), composed once on
-    /// first use. A component that no assembly exports is null.
+    /// first use, with the configuration they import: the running licensed application's id, no
+    /// policy parameters, and this process's end of the library's broadcast channel (one SimpleIpc,
+    /// also handed out as ISimpleBroadcast). A component that no assembly exports is null.
     /// </summary>
     public static class SmmComponents
     {
+        private static readonly Guid ChannelId = new Guid("5D0C4B7E-3A51-4F0B-9C2E-7E1A6B2F8D43");
         private static readonly object sync = new object();
         private static CompositionContainer container;
+        private static SimpleIpc ipc;
 
         public static ISimpleIpc SimpleIpc
         {
@@ -58,6 +68,7 @@ namespace Ellemex.MediaLibrary
                 {
                     container.Dispose();
                     container = null;
+                    ipc.Dispose();
                 }
             }
         }
@@ -71,6 +82,12 @@ namespace Ellemex.MediaLibrary
                     var folder = AppDomain.CurrentDomain.BaseDirectory;
                     var catalog = new AggregateCatalog(new DirectoryCatalog(folder, "*.dll"), new DirectoryCatalog(folder, "*.exe"));
                     container = new CompositionContainer(catalog, true);
+                    var application = Application.Current as ILicensedApplication;
+                    container.ComposeExportedValue("SmmConfiguration.EllemexApplicationId", application == null ? 0 : (int)application.AppId);
+                    container.ComposeExportedValue("SmmConfiguration.PolicyParameters", PolicyParameters.None);
+                    ipc = new SimpleIpc(ChannelId, Process.GetCurrentProcess().Id);
+                    container.ComposeExportedValue<ISimpleIpc>(ipc);
+                    container.ComposeExportedValue<ISimpleBroadcast>(ipc);
                 }
                 return container.GetExportedValueOrDefault<T>();
             }

@@ -33,6 +33,7 @@ using System.Windows.Media;
 namespace Elnolin.Plugins.FaceRecognition.ViewModels
 {
     [Export]
+    [Elnolin.Sdk.Attributes.ExportSidebarItem(SidebarValues.ImageSidebarCategory, SidebarValues.IVPersonGroupPriority)]
     public sealed class FacesSidebarCategory : SidebarCategory, IDisposable
     {
         public const string CategoryId = "Sidebar.Faces";

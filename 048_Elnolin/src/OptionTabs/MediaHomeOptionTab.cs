@@ -21,6 +21,7 @@ namespace Elnolin.OptionTabs
 		{
 			base.OptionTabId = "MediaHomeOptionTab";
 			InitializeComponent();
+			base.DataContext = CompositionHelper.Default.Container.GetExportedValue<MediaHomeOptionsViewModel>();
 			base.Loaded += MediaHomeOptionTab_Loaded;
 		}
 

@@ -249,6 +249,17 @@ namespace Elnolin.Properties
         }
 
         /// <summary>
+        /// The view the hub opens at its start (LastViewContext's text); empty opens the image library.
+        /// </summary>
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string LastView
+        {
+            get { return (string)this["LastView"]; }
+            set { this["LastView"] = value; }
+        }
+
+        /// <summary>
         /// The label of the slideshow template used when none is named; null uses the template manager's fallback.
         /// </summary>
         [UserScopedSetting]

@@ -487,7 +487,16 @@ namespace Elnolin.ViewModels
         }
 
         /// <summary>
-        /// Shows the app store's sidebar category (handed in by the sidebar through SetAppStoreCategory).
+        /// The app store's sidebar category, which the sidebar hands over (SetAppStoreCategory) instead of listing it;
+        /// null while the app store plug-in is not loaded.
+        /// </summary>
+        public SidebarItem AppStoreCategory
+        {
+            get { return appStoreCategory; }
+        }
+
+        /// <summary>
+        /// Opens the app store's sidebar category as if it were clicked in the sidebar.
         /// </summary>
         public ICommand GoToAppStoreCommand
         {
@@ -496,7 +505,11 @@ namespace Elnolin.ViewModels
                 return new GenericCommand
                 {
                     CanExecuteCallback = parameter => appStoreCategory != null,
-                    ExecuteCallback = parameter => appStoreCategory.IsSelected = true
+                    ExecuteCallback = parameter =>
+                    {
+                        CompositionHelper.Default.Container.GetExportedValue<SidebarViewModel>().SelectedItem = appStoreCategory;
+                        appStoreCategory.OnClick();
+                    }
                 };
             }
         }
@@ -738,6 +751,7 @@ namespace Elnolin.ViewModels
         public void SetAppStoreCategory(SidebarItem item)
         {
             appStoreCategory = item;
+            ReportPropertyChanged(nameof(AppStoreCategory));
         }
 
         /// <summary>

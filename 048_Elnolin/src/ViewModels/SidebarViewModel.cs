@@ -3,12 +3,14 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Linq;
+using Elnolin.Sdk;
 using Elnolin.Sdk.ViewModels;
 
 namespace Elnolin.ViewModels
 {
     /// <summary>
-    /// The hub's sidebar: the categories exported under "Sidebar.Library" and their entries. Selecting an entry (in the
+    /// The hub's sidebar: the items exported at its root (no parent: the app store category, which goes to the main view,
+    /// the library's categories and the online storage) and their entries. Selecting an entry (in the
     /// sidebar or through <see cref="SelectedItem"/>) opens its view; the entry last selected in each top category is
     /// remembered apart for the library entries and for the watched-folder entries, so that a category switching between
     /// its library and folder modes can return to it.
@@ -16,15 +18,13 @@ namespace Elnolin.ViewModels
     [Export]
     public class SidebarViewModel : SidebarCategory
     {
-        public const string CategoryId = "Sidebar.Library";
-
         private readonly Dictionary<SidebarItem, SidebarItem> previousLibraryItems = new Dictionary<SidebarItem, SidebarItem>();
         private readonly Dictionary<SidebarItem, SidebarItem> previousFolderItems = new Dictionary<SidebarItem, SidebarItem>();
         private readonly HashSet<SidebarItem> attachedItems = new HashSet<SidebarItem>();
         private SidebarItem selectedItem;
 
         public SidebarViewModel()
-            : base(CategoryId, string.Empty, null, "MainViewMode.Undefined")
+            : base(SidebarValues.RootId, string.Empty, null, "MainViewMode.Undefined")
         {
         }
 

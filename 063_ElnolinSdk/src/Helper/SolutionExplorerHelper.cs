@@ -82,13 +82,26 @@ namespace Elnolin.Sdk.Helper
         public static EllemexApplicationId CurrentAppId { get; set; }
 
         /// <summary>
-        /// The release year of the running application (e.g. 2019 for MediaHome 2019); 0 when its id
-        /// names none.
+        /// The release year of the running application: the generation the catalogue registers for
+        /// it, else the one its id names (e.g. 2019 for MediaHome 2019); 0 when neither does.
         /// </summary>
         public static int GetCurrentGeneration
         {
             get
             {
+                try
+                {
+                    var explorer = SEFactory.CreateSolutionExplorerInstance((int)CurrentAppId);
+                    if (explorer.IsInstalledApp((int)CurrentAppId))
+                    {
+                        return explorer[(int)CurrentAppId].Generation;
+                    }
+                }
+                catch (SEGenericException exception)
+                {
+                    Trace.TraceWarning(exception.Message);
+                }
+
                 var name = CurrentAppId.ToString();
                 var digits = new string(name.Reverse().SkipWhile(c => !char.IsDigit(c)).TakeWhile(char.IsDigit).Reverse().ToArray());
                 return digits.Length == 4 ? int.Parse(digits, System.Globalization.CultureInfo.InvariantCulture) : 0;
