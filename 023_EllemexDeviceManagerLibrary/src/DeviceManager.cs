@@ -86,6 +86,20 @@ namespace Ellemex.DeviceManagerLibrary
         }
 
         /// <summary>
+        /// Stops the Wi-Fi transfer discovery (its threads end) and the device monitors.
+        /// </summary>
+        public void StopMonitor()
+        {
+            if (this.wifiDiscovery != null)
+            {
+                this.wifiDiscovery.Dispose();
+                this.wifiDiscovery = null;
+            }
+
+            DeviceWatcher.Instance.StopMonitor();
+        }
+
+        /// <summary>
         /// The connected device of a device URI, or of an item's URI on one of its volumes; null when
         /// no connected device holds it.
         /// </summary>

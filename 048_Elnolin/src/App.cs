@@ -46,6 +46,7 @@ namespace Elnolin
     /// </summary>
     public class App : Application, IAdvertisingSessionProvider, ILicensedApplication, IAppPluginsLoading
     {
+        private const string PluginSearchPattern = "*.Plugin.dll";
         private const string GeneralErrorMessage = "Initialization failed";
 
         private static ThreadWithDispatcher advertisingThread;
@@ -225,12 +226,20 @@ namespace Elnolin
         }
 
         /// <summary>
-        /// Builds the hub's container (HubCatalog over the program's folder), then starts the plug-ins in the order of their
-        /// priority.
+        /// Builds the hub's container from MediaHub.Core, MediaHub.Sdk, Elnolin.DataModel and the plug-in entry assemblies in
+        /// the program's folder, then starts the plug-ins in the order of their priority.
         /// </summary>
         private void ComposeParts()
         {
-            CompositionHelper.Default.CreateContainer(HubCatalog.Create(ProgramFolder));
+            var catalog = new AggregateCatalog(new[] { typeof(App).Assembly, typeof(CompositionHelper).Assembly, typeof(Elnolin.DataModel.PublishDataModel).Assembly }
+                .Distinct()
+                .Select(CatalogHelper.GetAssemblyCatalog));
+            if (!string.IsNullOrEmpty(ProgramFolder) && Directory.Exists(ProgramFolder))
+            {
+                catalog.Catalogs.Add(new DirectoryCatalog(ProgramFolder, PluginSearchPattern));
+            }
+
+            CompositionHelper.Default.CreateContainer(catalog);
             CompositionHelper.Default.Container.ComposeExportedValue<IAppPluginsLoading>(this);
 
             plugins = CompositionHelper.Default.Container.GetExports<IPlugin, IExportPriorityMetadata>()
@@ -308,6 +317,7 @@ namespace Elnolin
                 MediaLibraries.LocalLibrary.Close();
             }
 
+            Ellemex.DeviceManagerLibrary.DeviceManager.Instance.StopMonitor();
             SmmComponents.Shutdown();
             Elnolin.Properties.Settings.Default.Save();
             base.OnExit(e);

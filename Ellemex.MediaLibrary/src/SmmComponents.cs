@@ -14,8 +14,8 @@ namespace Ellemex.MediaLibrary
 {
     /// <summary>
     /// The shared media-management components that every library adapter is built on. They are the
-    /// MEF exports of the assemblies beside the program (the thumbnail providers of
-    /// Ellemex.Framework.GlobalThumbnailProvider, the metadata provider, ...), composed once on
+    /// MEF exports of the framework's assemblies beside the program (Ellemex.Framework.*: the thumbnail
+    /// providers of Ellemex.Framework.GlobalThumbnailProvider, the metadata provider, ...), composed once on
     /// first use, with the configuration they import: the running licensed application's id, no
     /// policy parameters, and this process's end of the library's broadcast channel (one SimpleIpc,
     /// also handed out as ISimpleBroadcast). A component that no assembly exports is null.
@@ -80,8 +80,7 @@ namespace Ellemex.MediaLibrary
                 if (container == null)
                 {
                     var folder = AppDomain.CurrentDomain.BaseDirectory;
-                    var catalog = new AggregateCatalog(new DirectoryCatalog(folder, "*.dll"), new DirectoryCatalog(folder, "*.exe"));
-                    container = new CompositionContainer(catalog, true);
+                    container = new CompositionContainer(new DirectoryCatalog(folder, "Ellemex.Framework.*.dll"), true);
                     var application = Application.Current as ILicensedApplication;
                     container.ComposeExportedValue("SmmConfiguration.EllemexApplicationId", application == null ? 0 : (int)application.AppId);
                     container.ComposeExportedValue("SmmConfiguration.PolicyParameters", PolicyParameters.None);

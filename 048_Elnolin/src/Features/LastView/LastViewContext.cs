@@ -16,7 +16,7 @@ namespace Elnolin.Features.LastView
     /// themselves through it (MainViewModelBase.SaveAsLastView); App restores the one it holds at start.
     /// </summary>
     [Export(typeof(ILastViewContext))]
-    internal class LastViewContext : ILastViewContext
+    public class LastViewContext : ILastViewContext
     {
         public LastViewContext()
         {
