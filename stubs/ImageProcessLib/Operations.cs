@@ -194,10 +194,14 @@ namespace ImageProcessLib
         public override Bitmap Apply(Bitmap source)
         {
             var result = new Bitmap(source);
+            // A flip is a quarter turn back, then the quarter turn with the flip: Mono's GDI+ leaves the image as it is
+            // for a flip without a turn.
+            if (FlipFlag != ImageProcess_FlipFlag.ImageProcess_FlipNone)
+                result.RotateFlip(RotateFlipType.Rotate270FlipNone);
             if (FlipFlag == ImageProcess_FlipFlag.ImageProcess_FlipHorizontal)
-                result.RotateFlip(RotateFlipType.RotateNoneFlipX);
+                result.RotateFlip(RotateFlipType.Rotate90FlipX);
             else if (FlipFlag == ImageProcess_FlipFlag.ImageProcess_FlipVertical)
-                result.RotateFlip(RotateFlipType.RotateNoneFlipY);
+                result.RotateFlip(RotateFlipType.Rotate90FlipY);
 
             double quarter = RotateDegree / (Math.PI / 2);
             if (RotateOption == ImageProcess_RotateOption.ImageProcess_RotateOption_Any && Math.Abs(quarter - Math.Round(quarter)) > 1e-6)
