@@ -474,11 +474,28 @@ namespace Elnolin.ViewModels
         }
 
         /// <summary>
-        /// Changes the date and time of the selected items (the current view's own command).
+        /// Resizes the selected photos in a batch: the resize dialog asks how, the progress dialog shows the run.
+        /// </summary>
+        public ICommand BatchResizeCommand
+        {
+            get
+            {
+                return new GenericCommand
+                {
+                    CanExecuteCallback = parameter => GetSelectedItems().OfType<LibraryItemViewModel>().Any(item => item.MediaKind == MediaKind.Image),
+                    ExecuteCallback = parameter => CompositionHelper.Default.Container.GetExportedValue<BatchResizeViewModel>()
+                        .BatchResize(GetSelectedItems().OfType<LibraryItemViewModel>().Where(item => item.MediaKind == MediaKind.Image).ToList())
+                };
+            }
+        }
+
+        /// <summary>
+        /// Changing the date and time of items is work that no part holds (the views that offer it hand on to this
+        /// command), so it offers nothing.
         /// </summary>
         public ICommand ChangeDateAndTimeCommand
         {
-            get { return GetCurrentViewCommand("ChangeDateAndTimeCommand"); }
+            get { return NullCommand.Default; }
         }
 
         public ICommand OpenFileDialogCommand
@@ -550,25 +567,6 @@ namespace Elnolin.ViewModels
             return selectionProvider == null || selectionProvider.SelectedItems == null ? Enumerable.Empty<object>() : selectionProvider.SelectedItems;
         }
 
-        /// <summary>
-        /// The current view's command of that name (the content shown inside the view first); a command that never
-        /// executes when the view has none.
-        /// </summary>
-        private ICommand GetCurrentViewCommand(string name)
-        {
-            foreach (var viewModel in new[] { CurrentContentViewModel, CurrentViewModel })
-            {
-                var property = viewModel == null ? null : viewModel.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-                var command = property == null ? null : property.GetValue(viewModel, null) as ICommand;
-                if (command != null)
-                {
-                    return command;
-                }
-            }
-
-            return NullCommand.Default;
-        }
-
         #endregion
 
         #region Options
@@ -617,8 +615,8 @@ namespace Elnolin.ViewModels
         #region Drag and drop
 
         /// <summary>
-        /// Takes media files and folders dropped from outside (2; 10002 for subtitle files), unless the current view
-        /// mode refuses drops.
+        /// Takes media files, folders and playlist files dropped from outside (2; 10002 for subtitle files), unless the
+        /// current view mode refuses drops.
         /// </summary>
         public int CanDrop(DragEventArgs e, int insertionIndex)
         {
@@ -627,7 +625,8 @@ namespace Elnolin.ViewModels
                 return 0;
             }
 
-            return e.GetSupportedMediaFilePaths();
+            int supported = e.GetSupportedMediaFilePaths();
+            return supported == 0 && GetPlaylists(e.Data.GetData(DataFormats.FileDrop) as IEnumerable<string>).Count > 0 ? 2 : supported;
         }
 
         public void Drop(DragEventArgs e, int insertionIndex, object targetItem)
@@ -640,6 +639,7 @@ namespace Elnolin.ViewModels
             var paths = e.Data.GetData(DataFormats.FileDrop) as IEnumerable<string>;
             if (paths != null)
             {
+                ImportMusicPlaylist(GetPlaylists(paths));
                 ProcessDragDrop(null, paths.ToList());
             }
         }
@@ -650,8 +650,8 @@ namespace Elnolin.ViewModels
         }
 
         /// <summary>
-        /// Adds dropped (or opened) files and folders to the library: playlist files are imported as music playlists,
-        /// folders and the folders of files become watched folders, which the indexing manager then scans.
+        /// Adds dropped (or opened) files and folders to the library: folders and the folders of files (not of playlist
+        /// files, which the callers import first) become watched folders, which the indexing manager then scans.
         /// </summary>
         public void ProcessDragDrop(IList<string> arguments, IEnumerable<string> paths)
         {
@@ -661,13 +661,7 @@ namespace Elnolin.ViewModels
             }
 
             var pathList = paths.Where(path => !string.IsNullOrEmpty(path)).ToList();
-            var playlists = pathList.Where(path => File.Exists(path) && PlaylistExtensions.Contains(Path.GetExtension(path).ToUpperInvariant())).ToList();
-            if (playlists.Count > 0)
-            {
-                ImportMusicPlaylist(playlists);
-            }
-
-            var folderPaths = pathList.Except(playlists)
+            var folderPaths = pathList.Except(GetPlaylists(pathList))
                 .Select(path => Directory.Exists(path) ? path : Path.GetDirectoryName(path))
                 .Where(path => !string.IsNullOrEmpty(path) && Directory.Exists(path))
                 .Distinct(StringComparer.OrdinalIgnoreCase)
@@ -689,6 +683,11 @@ namespace Elnolin.ViewModels
                 folders.SaveChanges();
                 MediaLibraryIndexingManager.Instance.UpdateChangedFolders();
             }
+        }
+
+        private static IList<string> GetPlaylists(IEnumerable<string> paths)
+        {
+            return (paths ?? Enumerable.Empty<string>()).Where(path => File.Exists(path) && PlaylistExtensions.Contains(Path.GetExtension(path).ToUpperInvariant())).ToList();
         }
 
         public void ImportMusicPlaylist(IList<string> playlists)

@@ -1,15 +1,23 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
+using System.Windows;
 using System.Windows.Input;
+using System.Windows.Threading;
+using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Ellemex.Library;
+using Ellemex.Library.Extensions;
 using Ellemex.MediaLibrary;
+using Elnolin.Resources;
 using Elnolin.Sdk;
 using Elnolin.Sdk.Attributes;
 using Elnolin.Sdk.Properties;
 using Elnolin.Sdk.ViewModels;
+using Elnolin.Tasks;
+using Microsoft.Win32;
 
 namespace Elnolin.ViewModels
 {
@@ -43,6 +51,7 @@ namespace Elnolin.ViewModels
             }
 
             this.playlistPath = playlistPath;
+            this.ItemContext = null;
             this.ReportPropertyChanged(nameof(this.Title));
             this.ReportPropertyChanged(nameof(this.IsAddToLibraryAvailable));
 
@@ -74,6 +83,49 @@ namespace Elnolin.ViewModels
                     ExecuteCallback = param => this.AddToLibrary()
                 };
             }
+        }
+
+        /// <summary>
+        /// Saves the playlist shown (a playlist of the library, or a presented playlist file) as an M3U file that the
+        /// user names.
+        /// </summary>
+        public ICommand SavePlaylistAsCommand
+        {
+            get
+            {
+                return new GenericCommand
+                {
+                    CanExecuteCallback = param => this.ItemContext is LibraryPlaylistViewModel || this.presentedItems.Count > 0,
+                    ExecuteCallback = param => this.SavePlaylistAs()
+                };
+            }
+        }
+
+        private void SavePlaylistAs()
+        {
+            var playlist = this.ItemContext as LibraryPlaylistViewModel;
+            var dialog = new SaveFileDialog
+            {
+                Title = Strings.IDS_SAVE_PLAYLIST_AS,
+                FileName = playlist != null ? playlist.Name : this.Title,
+                DefaultExt = ".m3u",
+                Filter = "M3U|*.m3u"
+            };
+            if (dialog.ShowDialog(Application.Current.FindActiveWindow()) != true)
+            {
+                return;
+            }
+
+            var files = playlist == null ? this.presentedItems.Cast<IMediaItem>().ToList() : MediaLibraries.LocalLibrary.Invoke(mediaLibrary =>
+            {
+                var fileKeys = mediaLibrary.Entities.PlaylistFile.Where(entry => entry.FKPlaylist == playlist.PlaylistKey).OrderBy(entry => entry.Position).Select(entry => entry.FKFile).ToList();
+                var entries = mediaLibrary.Entities.File.Where(file => fileKeys.Contains(file.PKFile)).ToList();
+                return fileKeys.Select(key => entries.FirstOrDefault(file => file.PKFile == key)).Where(file => file != null)
+                    .Select(file => (IMediaItem)new LibraryItemViewModel(file)).ToList();
+            }, DispatcherPriority.Normal);
+            var task = new ExportMusicPlaylistTask(dialog.FileName, files);
+            task.TaskFinished += (sender, e) => this.Dispatcher.BeginInvoke(new Action(task.Dispose));
+            task.StartExport();
         }
 
         private void AddToLibrary()
