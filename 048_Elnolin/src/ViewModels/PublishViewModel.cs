@@ -7,6 +7,8 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
+using System.Windows.Input;
+using Ellemex.Library;
 using Elnolin.DataModel;
 using Elnolin.Resources;
 using Elnolin.Sdk;
@@ -65,6 +67,39 @@ namespace Elnolin.ViewModels
         /// Whether the operations transcode without asking the user first.
         /// </summary>
         public bool ForceDialogFreeTranscoding { get; set; }
+
+        /// <summary>
+        /// Exports the slideshow entries (selected photos are one) to a video file: the save-as screen asks for the
+        /// file's settings and runs the export to file (PublishFileOperation).
+        /// </summary>
+        public ICommand PublishToFileCommand
+        {
+            get
+            {
+                return new GenericCommand
+                {
+                    CanExecuteCallback = parameter => itemsSource.OfType<PublishItemSlideshow>().Any(),
+                    ExecuteCallback = parameter => CompositionHelper.Default.Container.GetExportedValue<SaveAsViewModel>()
+                        .TryPublishFile(itemsSource.OfType<PublishItemSlideshow>().Select(item => item.SlideshowViewModel).ToList(), "PublishContentViewMode.Slideshow")
+                };
+            }
+        }
+
+        /// <summary>
+        /// Uploads the items shown (the upload screen runs the upload, PublishUploadOperation).
+        /// </summary>
+        public ICommand UploadCommand
+        {
+            get
+            {
+                return new GenericCommand
+                {
+                    CanExecuteCallback = parameter => ItemContext is IEnumerable && itemsSource.Count > 0,
+                    ExecuteCallback = parameter => CompositionHelper.Default.Container.GetExportedValue<UploadViewModel>()
+                        .TryUpload((IEnumerable)ItemContext, PublishContentViewMode)
+                };
+            }
+        }
 
         /// <summary>
         /// Whether every entry can be published; the broken files (null for none) are the files known not to read.
