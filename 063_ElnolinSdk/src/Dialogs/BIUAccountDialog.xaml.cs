@@ -44,6 +44,13 @@ namespace Elnolin.Sdk.Dialogs
 			BIUAccountViewModel.Instance.PropertyChanged += BIUAccountViewModel_PropertyChanged;
 			DataContext = BIUAccountViewModel.Instance;
 			InitializeComponent();
+			// The markup is loaded without x:Class, so WPF never calls Connect: it is called here for the named elements.
+			IComponentConnector connector = this;
+			connector.Connect(1, this);
+			connector.Connect(2, FindName("button"));
+			connector.Connect(3, FindName("emailBox"));
+			connector.Connect(4, FindName("passwordBox"));
+			connector.Connect(5, FindName("logonButton"));
 		}
 
 		private void BIUAccountViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -40,6 +40,18 @@ namespace Elnolin.Sdk.Dialogs
 			BIUShareViewModel.ShareView.ShowShareInfo = !BIUShareViewModel.SuppressShareInfoAlways;
 			DataContext = BIUShareViewModel.ShareView;
 			InitializeComponent();
+			// The markup is loaded without x:Class, so WPF never calls Connect: it is called here for the named elements,
+			// and the receiver box takes the addresses.
+			IComponentConnector connector = this;
+			connector.Connect(1, this);
+			connector.Connect(2, FindName("leftGrid"));
+			connector.Connect(3, FindName("sendItEmailAddress"));
+			connector.Connect(4, FindName("subjectBox"));
+			connector.Connect(5, FindName("messageBox"));
+			connector.Connect(6, FindName("sendButton"));
+			var receiverBox = (TextBox)FindName("receiverBox");
+			receiverBox.KeyUp += TextBox_KeyUp;
+			receiverBox.LostFocus += TextBox_LostFocus;
 		}
 
 		private void BIUShare_ShareSent(object sender, EventArgs e)

@@ -10,7 +10,9 @@ using System.Text;
 
 namespace Elnolin.Sdk.Helper.BackItUp {
 	public abstract class CloudCall {
-		protected const string EllemexBackupServerUrl = "https://services.cloudstorage.example";
+		// The service's address: BACKITUP_CLOUD_ADDRESS (environment) or the appSetting "BackItUpCloudAddress", by default
+		// the cloud stand-in on this machine.
+		protected static string EllemexBackupServerUrl => Environment.GetEnvironmentVariable("BACKITUP_CLOUD_ADDRESS") ?? System.Configuration.ConfigurationManager.AppSettings["BackItUpCloudAddress"] ?? "http://127.0.0.1:18092";
 
 		protected const string MethodGet = "get";
 
@@ -38,7 +40,9 @@ namespace Elnolin.Sdk.Helper.BackItUp {
 
 		public Action<CloudCall> Callback { get; set; }
 
-		public CallResult Result { get; set; }
+		// Ok until an answer or a failure says otherwise: CloudRequest waits for the answer only to a body written
+		// without error, and ReportFailure turns a call still Ok into NoConnection.
+		public CallResult Result { get; set; } = CallResult.Ok;
 
 		public string Reason { get; private set; }
 

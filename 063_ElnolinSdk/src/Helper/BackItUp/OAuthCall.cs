@@ -33,8 +33,8 @@ namespace Elnolin.Sdk.Helper.BackItUp {
 
 		public override Uri GetUri() {
 			return new Uri(string.Format(CultureInfo.CurrentCulture,
-				"https://account.cloudstorage.example/connect?client_id={0}&response_type=code&display=popup&client_name={1}&redirect_uri={2}",
-				ClientId, Environment.MachineName, this.url));
+				"{3}/connect?client_id={0}&response_type=code&display=popup&client_name={1}&redirect_uri={2}",
+				ClientId, Environment.MachineName, this.url, EllemexBackupServerUrl));
 		}
 
 		public override void Start(Stream stream) {
