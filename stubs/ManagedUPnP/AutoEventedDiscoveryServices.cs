@@ -2,8 +2,8 @@
 // for a search target. Each new answer becomes a Service with its root device, read from the
 // description document at the answer's LOCATION; the caller decides through CanCreateServiceFor and
 // CreateServiceFor whether it is kept, and kept services are reported through StatusNotifyAction.
-// The search address is the appSettings key "ManagedUPnP.SearchAddress" (host:port), by default
-// the SSDP group.
+// The search address is UPNP_SEARCH_ADDRESS (environment) or the appSettings key "ManagedUPnP.SearchAddress"
+// (host:port), by default the SSDP group.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -74,7 +74,7 @@ namespace ManagedUPnP
 
         private static IPEndPoint SearchEndPoint()
         {
-            string address = ConfigurationManager.AppSettings["ManagedUPnP.SearchAddress"];
+            string address = Environment.GetEnvironmentVariable("UPNP_SEARCH_ADDRESS") ?? ConfigurationManager.AppSettings["ManagedUPnP.SearchAddress"];
             if (string.IsNullOrEmpty(address))
             {
                 address = "239.255.255.250:1900";
@@ -209,6 +209,7 @@ namespace ManagedUPnP
                     UniqueDeviceName = node.SelectSingleNode("d:UDN", ns)?.InnerText,
                     FriendlyName = node.SelectSingleNode("d:friendlyName", ns)?.InnerText,
                     IsRootDevice = true,
+                    DocumentURL = location,
                     RootHostName = uri.Host,
                     RootHostAddresses = addresses
                 };

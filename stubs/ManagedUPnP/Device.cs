@@ -7,6 +7,8 @@ namespace ManagedUPnP
     public class Device
     {
         public string UniqueDeviceName { get; internal set; }
+        /// <summary>Address of the description document.</summary>
+        public string DocumentURL { get; internal set; }
         public string FriendlyName { get; internal set; }
         public bool IsRootDevice { get; internal set; }
         /// <summary>Host name of the description location.</summary>

@@ -14,7 +14,8 @@ namespace Elnolin.Sdk.Helper
     /// </summary>
     public class PlayToModel : NotifyPropertyChangedImplementation
     {
-        private static readonly PlayToModel instance = new PlayToModel(DummyPlayToPluginRegistry.Instance);
+        private static readonly PlayToModel instance = new PlayToModel(
+            CompositionHelper.Default.Container?.GetExportedValueOrDefault<IPlayToPluginRegistry>() ?? DummyPlayToPluginRegistry.Instance);
 
         private readonly IPlayToPluginRegistry registry;
         private readonly PlayToCommandQueue queue;

@@ -366,7 +366,7 @@ namespace Elnolin.Sdk.ViewModels
                 }
 
                 // When no IUPnPManager export is present, the refresh is skipped.
-                var upnpManager = CompositionHelper.Default.Container.GetExportedValue<IUPnPManager>();
+                var upnpManager = CompositionHelper.Default.Container.GetExportedValueOrDefault<IUPnPManager>();
                 if (upnpManager != null)
                 {
                     upnpManager.RefreshDeviceList();
