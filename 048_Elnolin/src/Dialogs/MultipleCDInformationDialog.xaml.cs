@@ -78,7 +78,7 @@ namespace Elnolin.Dialogs
 				// underneath the image and text.
 				containerGrid.Children.Add(NewBorder(row, dataContext, "CDHoverBorderStyle"));
 				containerGrid.Children.Add(NewBorder(row, dataContext, "CDSelectionBorderStyle"));
-				containerGrid.Children.Add(NewImage(row, dataContext, source.CDCover ?? new System.Windows.Media.Imaging.BitmapImage(new System.Uri("pack://application:,,,/MediaLibrary;component/Resources/Images/DefaultMusicThumbnail.png"))));
+				containerGrid.Children.Add(NewImage(row, dataContext, source.CDCover ?? new System.Windows.Media.Imaging.BitmapImage(new System.Uri("pack://application:,,,/Ellemex.MediaLibrary;component/Resources/Images/DefaultMusicThumbnail.png"))));
 				containerGrid.Children.Add(NewTextBlock(row, 2, dataContext, new System.Windows.Thickness(0.0, 11.5, 0.0, 0.0), System.Windows.FontWeights.Bold, Elnolin.Resources.Strings.IDS_ALBUM_COLUMN));
 				containerGrid.Children.Add(NewTextBlock(row, 4, dataContext, new System.Windows.Thickness(0.0, 11.5, 0.0, 0.0), System.Windows.FontWeights.Normal, string.IsNullOrEmpty(source.AlbumName) ? Sdk.Resources.Strings.IDS_UNKNOWN_ALBUM : source.AlbumName));
 				containerGrid.Children.Add(NewTextBlock(row, 6, dataContext, new System.Windows.Thickness(0.0, 11.5, 0.0, 0.0), System.Windows.FontWeights.Bold, Elnolin.Resources.Strings.IDS_GENRE_COLUMN));

@@ -796,7 +796,7 @@ namespace Elnolin.Sdk.ViewModels
         /// URI for default movie thumbnail.
         /// </summary>
         [SuppressMessage("Microsoft.Performance", "CA1810:InitializeReferenceTypeStaticFieldsInline")]
-		public static readonly Uri DefaultMovieThumbnailUri = new Uri("pack://application:,,,/MediaLibrary;component/Resources/Images/DefaultMovieThumbnail.png");
+		public static readonly Uri DefaultMovieThumbnailUri = new Uri("pack://application:,,,/Ellemex.MediaLibrary;component/Resources/Images/DefaultMovieThumbnail.png");
         /// <summary>
         /// Default movie thumbnail.
         /// </summary>

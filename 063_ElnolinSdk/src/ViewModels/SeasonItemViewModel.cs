@@ -22,7 +22,7 @@ namespace Elnolin.Sdk.ViewModels
     private EpisodeItemViewModel thumbnailItem;
     private TVShowMetadata metadata;
 
-    public static readonly Uri DefaultTVShowThumbnailUri = new Uri("pack://application:,,,/MediaLibrary;component/Resources/Images/DefaultTVShowThumbnail.png");
+    public static readonly Uri DefaultTVShowThumbnailUri = new Uri("pack://application:,,,/Ellemex.MediaLibrary;component/Resources/Images/DefaultTVShowThumbnail.png");
     public static readonly System.Windows.Media.Imaging.BitmapImage DefaultTVShowThumbnail = ImageProvider.CreateImageSource(DefaultTVShowThumbnailUri, false);
 
     [SuppressMessage("Microsoft.Naming", "CA1721:PropertyNamesShouldNotMatchGetMethods")]

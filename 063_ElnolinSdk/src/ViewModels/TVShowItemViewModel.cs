@@ -21,7 +21,7 @@ namespace Elnolin.Sdk.ViewModels
   /// </summary>
   public class TVShowItemViewModel : ViewModelBase, ICanMarkViewModel, ITVShowItemViewModel
   {
-    public static readonly Uri DefaultTVShowThumbnailUri = new Uri("pack://application:,,,/MediaLibrary;component/Resources/Images/DefaultTVShowThumbnail.png");
+    public static readonly Uri DefaultTVShowThumbnailUri = new Uri("pack://application:,,,/Ellemex.MediaLibrary;component/Resources/Images/DefaultTVShowThumbnail.png");
 
     public static readonly BitmapImage DefaultTVShowThumbnail = ImageProvider.CreateImageSource(DefaultTVShowThumbnailUri, false);
 
