@@ -16,10 +16,10 @@ namespace Ellemex.MediaLibrary
 	public static class ImageProvider
 	{
 		private const string UriSchemeResource = "pack";
-		public static readonly Uri DefaultThumbnailUri = new Uri("pack://application:,,,/Duplicate;component/Resources/Icons/DefaultThumbnail.png");
-		public static readonly Uri DefaultPhotoThumbnailUri = new Uri("pack://application:,,,/Duplicate;component/Resources/Icons/DefaultPhotoThumbnail.png");
-		public static readonly Uri DefaultAudioThumbnailUri = new Uri("pack://application:,,,/Duplicate;component/Resources/Icons/DefaultMusicThumbnail.png");
-		public static readonly Uri DefaultVideoThumbnailUri = new Uri("pack://application:,,,/Duplicate;component/Resources/Icons/DefaultVideoThumbnail.png");
+		public static readonly Uri DefaultThumbnailUri = new Uri("pack://application:,,,/Ellemex.MediaLibrary;component/Resources/Icons/DefaultThumbnail.png");
+		public static readonly Uri DefaultPhotoThumbnailUri = new Uri("pack://application:,,,/Ellemex.MediaLibrary;component/Resources/Icons/DefaultPhotoThumbnail.png");
+		public static readonly Uri DefaultAudioThumbnailUri = new Uri("pack://application:,,,/Ellemex.MediaLibrary;component/Resources/Icons/DefaultMusicThumbnail.png");
+		public static readonly Uri DefaultVideoThumbnailUri = new Uri("pack://application:,,,/Ellemex.MediaLibrary;component/Resources/Icons/DefaultVideoThumbnail.png");
 		
 		/// <summary>
 		/// Created once at type initialization and frozen, so these instances can be shared across
