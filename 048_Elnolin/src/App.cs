@@ -198,6 +198,7 @@ namespace Elnolin
             var paths = arguments.Where(path => File.Exists(path) || Directory.Exists(path)).ToList();
             if (!isCommandLineTaken && paths.Count > 0)
             {
+                mainViewModel.ImportMusicPlaylist(MainViewModel.GetPlaylists(paths));
                 mainViewModel.ProcessDragDrop(arguments, paths);
             }
 

@@ -13,8 +13,10 @@ namespace Elnolin
 {
     /// <summary>
     /// The hub's main window: the sidebar (its root items), the view exported for the main view model's view mode, the
-    /// taskbar of the current content, and the right sidebar with the media info, places and TV-show panes. It takes the
-    /// files dropped on it, and hosts the elements that views lay over it (IElementHost, found under the name "MainWindow").
+    /// taskbar of the current content (the view gets the current view model as DataContext, the taskbar the view model of
+    /// its mode, for the views and taskbars that set none), the options and add-files buttons, and the right sidebar with
+    /// the media info, tag manager, places and TV-show panes. It takes the files dropped on it (as the main view model
+    /// accepts them), and hosts the elements that views lay over it (IElementHost, found under the name "MainWindow").
     /// </summary>
     public partial class MainWindow : Window, IElementHost
     {
@@ -64,18 +66,27 @@ namespace Elnolin
         }
 
         /// <summary>
-        /// Shows the taskbar exported for the current view's content view mode, else the one of its view mode.
+        /// Shows the taskbar exported for the current view's content view mode, else the one of its view mode; its
+        /// DataContext is the view model of that mode (the current view model where the content mode has none).
         /// </summary>
         private void UpdateTaskbar()
         {
             var currentViewModel = mainViewModel.CurrentViewModel;
-            taskbarHost.Content = (currentViewModel == null ? null : Locator.Instance.Taskbars[currentViewModel.ContentViewMode])
-                ?? Locator.Instance.Taskbars[mainViewModel.ViewMode];
+            var contentViewMode = currentViewModel == null ? null : currentViewModel.ContentViewMode;
+            var taskbar = Locator.Instance.Taskbars[contentViewMode];
+            taskbarHost.DataContext = (taskbar == null ? null : Locator.Instance.ViewModels[contentViewMode]) ?? (object)currentViewModel;
+            taskbarHost.Content = taskbar ?? Locator.Instance.Taskbars[mainViewModel.ViewMode];
         }
 
         private void SidebarItem_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             ((SidebarItem)((FrameworkElement)sender).DataContext).OnClick();
+            e.Handled = true;
+        }
+
+        private void Window_DragOver(object sender, DragEventArgs e)
+        {
+            e.Effects = mainViewModel.CanDrop(e, -1) > 0 ? DragDropEffects.Copy : DragDropEffects.None;
             e.Handled = true;
         }
 

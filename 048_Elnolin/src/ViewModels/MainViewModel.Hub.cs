@@ -698,7 +698,11 @@ namespace Elnolin.ViewModels
             }
         }
 
-        private static IList<string> GetPlaylists(IEnumerable<string> paths)
+        /// <summary>
+        /// The playlist files among the paths (which the drop, the open-file command and the command line import before
+        /// handing the paths to <see cref="ProcessDragDrop"/>).
+        /// </summary>
+        internal static IList<string> GetPlaylists(IEnumerable<string> paths)
         {
             return (paths ?? Enumerable.Empty<string>()).Where(path => File.Exists(path) && PlaylistExtensions.Contains(Path.GetExtension(path).ToUpperInvariant())).ToList();
         }

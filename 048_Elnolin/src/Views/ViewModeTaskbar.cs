@@ -1,14 +1,12 @@
 using System.ComponentModel.Composition;
-using Elnolin.Sdk;
 using Elnolin.Sdk.Attributes;
 using Elnolin.Sdk.Controls;
-using Elnolin.Sdk.ViewModels;
 
 namespace Elnolin.Views
 {
     /// <summary>
     /// The taskbar of a view mode whose buttons are all exported taskbar items: it shows them for the current view
-    /// model (the view model of the mode shown when the taskbar is made).
+    /// model, which it takes as DataContext from the main window's taskbar host.
     /// </summary>
     [ExportTaskbar("MainViewMode.ImageSmartAlbumBrowsing")]
     [ExportTaskbar("MainViewMode.VideoSmartAlbumBrowsing")]
@@ -27,9 +25,5 @@ namespace Elnolin.Views
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class ViewModeTaskbar : CompositionTaskbar2
     {
-        public ViewModeTaskbar()
-        {
-            DataContext = CompositionHelper.Default.Container.GetExportedValue<IMainViewModel>().CurrentViewModel;
-        }
     }
 }
