@@ -12,6 +12,7 @@ using Ellemex.Library;
 using Ellemex.MediaLibrary;
 using Elnolin.Sdk;
 using Elnolin.Sdk.Helper;
+using Elnolin.Sdk.Interfaces;
 using Elnolin.Sdk.ViewModels;
 
 namespace Elnolin.ViewModels
@@ -25,7 +26,7 @@ namespace Elnolin.ViewModels
     /// </summary>
     [Export]
     [Export(typeof(IMediaInfoViewModel))]
-    public sealed class MediaInfoViewModel : ViewModelBase, IMediaInfoViewModel
+    public sealed class MediaInfoViewModel : ViewModelBase, IMediaInfoViewModel, IImageVideoTags
     {
         private readonly ObservableCollection<KeyValuePair<string, string>> itemsInfo = new ObservableCollection<KeyValuePair<string, string>>();
         private readonly ObservableCollection<string> tags = new ObservableCollection<string>();
@@ -305,6 +306,44 @@ namespace Elnolin.ViewModels
             {
                 managedTags.Add(new TagItemViewModel { Title = tag.Key, Occurrence = tag.Value });
             }
+        }
+
+        /// <summary>
+        /// The tag manager's new tags ("A;B;") for the items shown.
+        /// </summary>
+        public void ApplyNewTags(string tagNames)
+        {
+            ApplyQuickTag(tagNames, null);
+            LoadManagedTags();
+        }
+
+        /// <summary>
+        /// The tag manager renames a library tag: its files carry the new name instead.
+        /// </summary>
+        public void RenameTagItem(string oldValue, string newValue)
+        {
+            var name = Ellemex.Framework.MediaLibrary.Tag.CorrectTagName(newValue ?? string.Empty);
+            var library = MediaLibraries.LocalLibrary;
+            if (library == null || name == oldValue || !Ellemex.Framework.MediaLibrary.Tag.IsTagNameValid(name))
+            {
+                return;
+            }
+
+            library.Invoke(mediaLibrary =>
+            {
+                var oldTags = mediaLibrary.Entities.Tag.Where(tag => tag.TagName == oldValue).ToList();
+                foreach (var tag in oldTags)
+                {
+                    var files = Ellemex.Framework.MediaLibrary.Tag.GetFilesWithTag(mediaLibrary, tag.PKTag).ToList();
+                    Ellemex.Framework.MediaLibrary.Tag.AddTagsToFiles(mediaLibrary, files, new[] { name }, tag.TagTypeValue);
+                    Ellemex.Framework.MediaLibrary.Tag.DeleteTagsFromFiles(mediaLibrary, files, new[] { tag });
+                }
+
+                Ellemex.Framework.MediaLibrary.Tag.DeleteTags(mediaLibrary, oldTags);
+            });
+
+            LoadManagedTags();
+            UpdateTags(CurrentItems());
         }
 
         /// <summary>
