@@ -486,6 +486,11 @@ namespace Elnolin.Sdk.Resources
         public static string IDS_LIBRARY_FOLDER_REMOVEDLG_PHOTO_HEADER => StringLoader.LoadString(@"IDS_LIBRARY_FOLDER_REMOVEDLG_PHOTO_HEADER");
 
         /// <summary>
+        /// Gets string out of resource IDS_PLAYLISTS
+        /// </summary>
+        public static string IDS_PLAYLISTS => StringLoader.LoadString(@"IDS_PLAYLISTS");
+
+        /// <summary>
         /// Gets string out of resource IDS_LIBRARY_FOLDER_REMOVEDLG_PLAYLIST_WARNING
         /// </summary>
         public static string IDS_LIBRARY_FOLDER_REMOVEDLG_PLAYLIST_WARNING => StringLoader.LoadString(@"IDS_LIBRARY_FOLDER_REMOVEDLG_PLAYLIST_WARNING");

@@ -14,6 +14,13 @@ namespace Elnolin.Sdk.ViewModels
 
     private string toolTip;
 
+    /// <summary> Initializes the entry that the music category imports: the playlist screen. </summary>
+    public PlaylistSidebarItem()
+      : this(null, false)
+    {
+      this.SidebarTitle = Resources.Strings.IDS_PLAYLISTS;
+    }
+
     /// <summary> Initializes a new instance of the <see cref="PlaylistSidebarItem" /> class. </summary>
     /// <param name="icon">The icon.</param>
     /// <param name="viewModel">The view model.</param>
