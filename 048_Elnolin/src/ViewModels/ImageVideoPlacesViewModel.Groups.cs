@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.ComponentModel.Composition;
 using System.Globalization;
 using System.Linq;
 using System.Windows;
@@ -15,8 +16,11 @@ namespace Elnolin.ViewModels
 {
     /// <summary>
     /// The user's place groups (face groups of the places' group type whose places are their
-    /// members): their sidebar entries, and creating, filling, renaming and deleting them.
+    /// members): their sidebar entries, and creating, filling, renaming and deleting them. The
+    /// photos-and-videos places (this class itself) are exported for the sidebar's place groups
+    /// (PlaceGroupItemsProvider), as the photo and video places are.
     /// </summary>
+    [Export]
     public partial class ImageVideoPlacesViewModel
     {
         private readonly ObservableCollection<SidebarItem> sidebarItems = new ObservableCollection<SidebarItem>();
