@@ -12,7 +12,7 @@ namespace Elnolin.Views.CompositionItems
     /// <summary>
     /// The buttons of the hub's taskbars: a taskbar (CompositionTaskbar2) shows the items exported for the view mode
     /// shown. A button runs a command of the taskbar's view model ("MainView." for those of the main view model, on
-    /// the view's selection); a menu button opens the menu containers exported for its id.
+    /// the view's selection); a menu button (add-to, create-new, more) opens the menu containers exported for its id.
     /// </summary>
     internal static class TaskbarButtons
     {
@@ -63,6 +63,22 @@ namespace Elnolin.Views.CompositionItems
         [ExportTaskbarItem("ImageVideoLibraryViewMode.ImageBrowsing")]
         [ExportTaskbarItem("ImageVideoLibraryViewMode.FolderImageBrowsing")]
         internal static ITaskbarItem ImageAddTo => MenuButton(70, "MenuButtonImageVideo.AddToButton.Image");
+
+        [ExportTaskbarItem("ImageVideoLibraryViewMode.ImageBrowsing")]
+        [ExportTaskbarItem("ImageVideoLibraryViewMode.FolderImageBrowsing")]
+        internal static ITaskbarItem ImageMore => TaskbarItems.BuildCreateMoreTaskbarItem(260, "MenuButtonImageVideo.More.Image");
+
+        [ExportTaskbarItem("MainViewMode.ImageMarked")]
+        internal static ITaskbarItem ImageMarkedMore => TaskbarItems.BuildCreateMoreTaskbarItem(260, "MenuButtonImageVideo.Marked.More.Image");
+
+        [ExportTaskbarItem("ImageVideoLibraryViewMode.ImageTags")]
+        internal static ITaskbarItem ImageTagsMore => TaskbarItems.BuildCreateMoreTaskbarItem(260, "MenuButtonImageVideo.Image.Tags.More");
+
+        [ExportTaskbarItem("MainViewMode.ImageAlbumBrowsing")]
+        internal static ITaskbarItem ImageAlbumMore => TaskbarItems.BuildCreateMoreTaskbarItem(260, "MenuButtonImageVideo.Image.Album.More");
+
+        [ExportTaskbarItem("MainViewMode.ImageSmartAlbumBrowsing")]
+        internal static ITaskbarItem ImageSmartAlbumMore => TaskbarItems.BuildCreateMoreTaskbarItem(260, "MenuButtonImageVideo.Image.SmartAlbum.More");
 
         [ExportTaskbarItem("MainViewMode.ImageSceneTagBrowsing")]
         internal static ITaskbarItem SceneTagAddTo => MenuButton(70, "MenuButtonImageVideo.ImageSceneTag.AddToButton");
@@ -119,6 +135,9 @@ namespace Elnolin.Views.CompositionItems
 
         [ExportTaskbarItem("MainViewMode.PlaylistEdit")]
         internal static ITaskbarItem AddToLibrary => Button(120, Strings.IDS_ADDTO_MEDIALIBRARY, "AddToLibraryCommand");
+
+        [ExportTaskbarItem("MainViewMode.PlaylistEdit")]
+        internal static ITaskbarItem SavePlaylistAs => Button(125, Strings.IDS_SAVE_PLAYLIST_AS, "SavePlaylistAsCommand");
 
         [ExportTaskbarItem("MainViewMode.ImageEdit")]
         [ExportTaskbarItem("Moveit.DeviceImageEdit")]
