@@ -6,7 +6,6 @@ using Ellemex.Framework.MediaLibrary.FolderManagement;
 using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Ellemex.MediaLibrary;
 using Elnolin.legacydef;
-using Elnolin.Sdk;
 using Elnolin.Sdk.Composition;
 using Elnolin.Sdk.ViewModels;
 
@@ -17,7 +16,7 @@ namespace Elnolin.ViewModels
     /// view model of its content view mode (the timeline, a folder, tags...) inside itself, lists the watched folders of
     /// its media kind for the sidebar, and takes the searches for its content type.
     /// </summary>
-    public abstract class ImageVideoLibraryViewModel : MainViewModelBase, ISearchResultViewModel, IViewModeSelectorExtension
+    public abstract class ImageVideoLibraryViewModel : ContentHostViewModel, ISearchResultViewModel, IViewModeSelectorExtension
     {
         private readonly ObservableCollection<SidebarItem> customItems = new ObservableCollection<SidebarItem>();
 
@@ -107,55 +106,12 @@ namespace Elnolin.ViewModels
             ExtensionSelectorChanged?.Invoke(this, EventArgs.Empty);
         }
 
-        protected override void OnActivated()
-        {
-            base.OnActivated();
-            ShowContent();
-        }
-
-        protected override void OnDeactivated()
-        {
-            base.OnDeactivated();
-            if (ContentViewModel != null)
-            {
-                ContentViewModel.Deactivate();
-            }
-        }
-
-        protected override void OnPropertyChanged(string propertyName)
-        {
-            base.OnPropertyChanged(propertyName);
-            // A new content view mode (chosen by the header's view-mode selectors) is shown at once while the library is.
-            if (propertyName == nameof(ContentViewMode) && IsActive)
-            {
-                ShowContent();
-            }
-        }
-
         protected override void OnThumbnailSizeChanged(int newValue)
         {
             base.OnThumbnailSizeChanged(newValue);
             if (ContentViewModel != null)
             {
                 ContentViewModel.ThumbnailSize = newValue;
-            }
-        }
-
-        /// <summary>
-        /// Deactivates the content shown so far and activates the view model of the content view mode.
-        /// </summary>
-        private void ShowContent()
-        {
-            var newContent = string.IsNullOrEmpty(ContentViewMode) ? null : Locator.Instance.ViewModels[ContentViewMode] as MainViewModelBase;
-            if (ContentViewModel != null && ContentViewModel != newContent)
-            {
-                ContentViewModel.Deactivate();
-            }
-
-            ContentViewModel = newContent;
-            if (newContent != null && !newContent.IsActive)
-            {
-                newContent.Activate(ContentViewMode);
             }
         }
     }
