@@ -33,7 +33,7 @@ namespace Elnolin.ViewModels
     [Export, Export(typeof(IBackItUpBrowsing))]
     [ExportViewModel("Core.BIUViewModel")]
     [ExportViewModel("MainViewMode.BackItUpBrowsing")]
-    public class BackItUpBrowsingViewModel : MainViewModelBase, IItemInfoSupportingViewModel, ISelectionProvider, IBrowsingExtension, IBackItUpBrowsing, IHeaderBarControlsSupported, IDropTarget
+    public class BackItUpBrowsingViewModel : ContentHostViewModel, IItemInfoSupportingViewModel, ISelectionProvider, IBrowsingExtension, IBackItUpBrowsing, IHeaderBarControlsSupported, IDropTarget
     {
         // Export Contract Name
         public const string ContractName = "Core.BIUViewModel";

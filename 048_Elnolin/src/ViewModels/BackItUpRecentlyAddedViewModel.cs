@@ -23,7 +23,7 @@ namespace Elnolin.ViewModels
 	[ExportViewModel(ContractName)]
 	[ExportViewModel(MainViewMode.BackItUpRecentlyAddedBrowsing)]
 	public class BackItUpRecentlyAddedViewModel :
-		MainViewModelBase,
+		ContentHostViewModel,
 		IItemInfoSupportingViewModel,
 		ISelectionProvider,
 		IBrowsingExtension,

@@ -5,24 +5,21 @@ namespace Elnolin.ViewModels
 {
     /// <summary>
     /// A view that shows the view model of its content view mode inside itself (the photo and video libraries, a
-    /// device): the content is active while the view is, and a new content view mode (chosen by the header's view mode
-    /// selectors) is shown at once.
+    /// device, the cloud screens): the content is active while the view is, and a new content view mode (chosen by the
+    /// header's view mode selectors) is shown at once.
     /// </summary>
     public abstract class ContentHostViewModel : MainViewModelBase
     {
         protected override void OnActivated()
         {
             base.OnActivated();
-            ShowContent();
+            ShowContent(this);
         }
 
         protected override void OnDeactivated()
         {
             base.OnDeactivated();
-            if (ContentViewModel != null)
-            {
-                ContentViewModel.Deactivate();
-            }
+            HideContent(this);
         }
 
         protected override void OnPropertyChanged(string propertyName)
@@ -30,7 +27,7 @@ namespace Elnolin.ViewModels
             base.OnPropertyChanged(propertyName);
             if (propertyName == nameof(ContentViewMode) && IsActive)
             {
-                ShowContent();
+                ShowContent(this);
             }
         }
 
@@ -42,24 +39,41 @@ namespace Elnolin.ViewModels
         }
 
         /// <summary>
-        /// Deactivates the content shown so far and activates the view model of the content view mode.
+        /// Deactivates the content the host showed so far and activates the view model of its content view mode (also
+        /// for hosts of another base, such as the music and project screens, which show a shared content view mode).
         /// </summary>
-        private void ShowContent()
+        internal static void ShowContent(MainViewModelBase host)
         {
-            var newContent = string.IsNullOrEmpty(ContentViewMode) ? null : Locator.Instance.ViewModels[ContentViewMode] as MainViewModelBase;
-            if (ContentViewModel != null && ContentViewModel != newContent)
+            var newContent = string.IsNullOrEmpty(host.ContentViewMode) ? null : Locator.Instance.ViewModels[host.ContentViewMode] as MainViewModelBase;
+            if (host.ContentViewModel != null && host.ContentViewModel != newContent)
             {
-                ContentViewModel.Deactivate();
+                host.ContentViewModel.Deactivate();
             }
 
-            ContentViewModel = newContent;
+            host.ContentViewModel = newContent;
             if (newContent != null)
             {
-                OnShowingContent(newContent);
+                var contentHost = host as ContentHostViewModel;
+                if (contentHost != null)
+                {
+                    contentHost.OnShowingContent(newContent);
+                }
+
                 if (!newContent.IsActive)
                 {
-                    newContent.Activate(ContentViewMode);
+                    newContent.Activate(host.ContentViewMode);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Deactivates the content shown while the host is left.
+        /// </summary>
+        internal static void HideContent(MainViewModelBase host)
+        {
+            if (host.ContentViewModel != null)
+            {
+                host.ContentViewModel.Deactivate();
             }
         }
     }

@@ -35,9 +35,13 @@ namespace Elnolin.ViewModels
             get { return customItems; }
         }
 
+        /// <summary>
+        /// The header's selector of the shared photos and videos (shown while sharing is enabled), which the share
+        /// dialog chooses after a share.
+        /// </summary>
         public IEnumerable<IViewModeSelector> ExtensionSelector
         {
-            get { return Enumerable.Empty<IViewModeSelector>(); }
+            get { return new IViewModeSelector[] { new BIUShareImageAndVideoBrowsingViewModeSelector() }; }
         }
 
         public override bool IsSidebarVisible

@@ -16,7 +16,7 @@ namespace Elnolin.ViewModels
     /// <summary>
     /// The slideshows of the library ("MainViewMode.SlideshowBrowsing"; with a slideshow as ItemContext, its details,
     /// "MainViewMode.SlideshowDetails"; as the projects, "MainViewMode.ProjectBrowsing", where a content view mode may
-    /// be shown instead until the next visit). The slideshows are read when the view is first shown (or a slideshow is
+    /// be shown instead, its view model active, until the next visit). The slideshows are read when the view is first shown (or a slideshow is
     /// added); SlideshowsLoaded reports them read.
     /// </summary>
     [Export]
@@ -98,6 +98,21 @@ namespace Elnolin.ViewModels
         {
             base.OnActivated();
             ContentViewMode = null;
+        }
+
+        protected override void OnDeactivated()
+        {
+            base.OnDeactivated();
+            ContentHostViewModel.HideContent(this);
+        }
+
+        protected override void OnContentViewModeChanged()
+        {
+            base.OnContentViewModeChanged();
+            if (IsActive)
+            {
+                ContentHostViewModel.ShowContent(this);
+            }
         }
 
         protected override void OnLoaded()

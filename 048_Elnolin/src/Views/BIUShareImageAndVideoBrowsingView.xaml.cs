@@ -13,6 +13,7 @@ namespace Elnolin.Views
         public BIUShareImageAndVideoBrowsingView()
         {
             InitializeComponent();
+            DataContext = Elnolin.Sdk.Locator.Instance.ViewModels["MainViewMode.BIUShareImageAndVideoBrowsing"];
 
             Loaded += self_Loaded;
             Unloaded += self_Unloaded;

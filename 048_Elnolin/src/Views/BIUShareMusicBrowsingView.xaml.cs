@@ -13,6 +13,7 @@ namespace Elnolin.Views
         public BIUShareMusicBrowsingView()
         {
             InitializeComponent();
+            DataContext = Elnolin.Sdk.Locator.Instance.ViewModels["MainViewMode.BIUShareMusicBrowsing"];
 
             Loaded += self_Loaded;
             Unloaded += self_Unloaded;

@@ -13,6 +13,7 @@ namespace Elnolin.Views
         public BIUShareSlideshowBrowsingView()
         {
             InitializeComponent();
+            DataContext = Elnolin.Sdk.Locator.Instance.ViewModels["MainViewMode.BIUShareSlideshowBrowsing"];
             
             Loaded += self_Loaded;
             Unloaded += self_Unloaded;

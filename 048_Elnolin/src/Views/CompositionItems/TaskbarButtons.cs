@@ -64,6 +64,10 @@ namespace Elnolin.Views.CompositionItems
         [ExportTaskbarItem("ImageVideoLibraryViewMode.FolderImageBrowsing")]
         internal static ITaskbarItem ImageAddTo => MenuButton(70, "MenuButtonImageVideo.AddToButton.Image");
 
+        [ExportTaskbarItem("ImageVideoLibraryViewMode.VideoBrowsing")]
+        [ExportTaskbarItem("ImageVideoLibraryViewMode.FolderVideoBrowsing")]
+        internal static ITaskbarItem VideoAddTo => MenuButton(70, "MenuButtonImageVideo.AddToButton.Video");
+
         [ExportTaskbarItem("ImageVideoLibraryViewMode.ImageBrowsing")]
         [ExportTaskbarItem("ImageVideoLibraryViewMode.FolderImageBrowsing")]
         internal static ITaskbarItem ImageMore => TaskbarItems.BuildCreateMoreTaskbarItem(260, "MenuButtonImageVideo.More.Image");
@@ -101,10 +105,6 @@ namespace Elnolin.Views.CompositionItems
 
         [ExportTaskbarItem("MainViewMode.MovieBrowsing")]
         internal static ITaskbarItem MovieCreateNew => TaskbarItems.BuildCreateNewTaskbarItem(80, "MenuButtonImageVideo.Movie.CreateNew");
-
-        [ExportTaskbarItem("MainViewMode.ImagePlacesBrowsing")]
-        [ExportTaskbarItem("MainViewMode.VideoPlacesBrowsing")]
-        internal static ITaskbarItem PlaceCreateNew => TaskbarItems.BuildCreateNewTaskbarItem(80, "MenuButtonImageVideo.Place.CreateNew");
 
         [ExportTaskbarItem("ImageVideoLibraryViewMode.ImageTags")]
         [ExportTaskbarItem("ImageVideoLibraryViewMode.VideoTags")]
