@@ -45,7 +45,7 @@ namespace Elnolin.ViewModels
         internal static void ShowContent(MainViewModelBase host)
         {
             var newContent = string.IsNullOrEmpty(host.ContentViewMode) ? null : Locator.Instance.ViewModels[host.ContentViewMode] as MainViewModelBase;
-            if (host.ContentViewModel != null && host.ContentViewModel != newContent)
+            if (host.ContentViewModel != null && host.ContentViewModel != newContent && host.ContentViewModel.IsActive)
             {
                 host.ContentViewModel.Deactivate();
             }
@@ -71,7 +71,7 @@ namespace Elnolin.ViewModels
         /// </summary>
         internal static void HideContent(MainViewModelBase host)
         {
-            if (host.ContentViewModel != null)
+            if (host.ContentViewModel != null && host.ContentViewModel.IsActive)
             {
                 host.ContentViewModel.Deactivate();
             }

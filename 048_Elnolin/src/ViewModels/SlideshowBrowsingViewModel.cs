@@ -16,8 +16,8 @@ namespace Elnolin.ViewModels
     /// <summary>
     /// The slideshows of the library ("MainViewMode.SlideshowBrowsing"; with a slideshow as ItemContext, its details,
     /// "MainViewMode.SlideshowDetails"; as the projects, "MainViewMode.ProjectBrowsing", where a content view mode may
-    /// be shown instead, its view model active, until the next visit). The slideshows are read when the view is first shown (or a slideshow is
-    /// added); SlideshowsLoaded reports them read.
+    /// be shown instead, its view model active, until the next visit). The slideshows are read when the view is first
+    /// shown (or a slideshow is added); SlideshowsLoaded reports them read.
     /// </summary>
     [Export]
     [ExportViewModel("MainViewMode.SlideshowBrowsing")]
