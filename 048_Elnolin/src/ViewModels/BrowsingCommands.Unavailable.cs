@@ -26,7 +26,7 @@ namespace Elnolin.ViewModels
         /// </summary>
         public static ICommand ChangeDateTimeCommand(ISelectionProvider viewModel)
         {
-            return NeverCommand();
+            return NullCommand.Default;
         }
 
         /// <summary>
@@ -35,16 +35,7 @@ namespace Elnolin.ViewModels
         /// </summary>
         public static ICommand NamePersonCommand(ISelectionProvider viewModel)
         {
-            return NeverCommand();
-        }
-
-        private static ICommand NeverCommand()
-        {
-            return new GenericCommand
-            {
-                CanExecuteCallback = parameter => false,
-                ExecuteCallback = parameter => { }
-            };
+            return NullCommand.Default;
         }
     }
 }

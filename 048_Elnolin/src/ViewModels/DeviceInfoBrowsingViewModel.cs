@@ -32,7 +32,7 @@ namespace Elnolin.ViewModels
 
         public ICommand DeleteCommand
         {
-            get { return new GenericCommand() { CanExecuteCallback = a => false }; }
+            get { return NullCommand.Default; }
         }
     }
 }
