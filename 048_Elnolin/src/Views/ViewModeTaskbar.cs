@@ -14,7 +14,6 @@ namespace Elnolin.Views
     [ExportTaskbar("MainViewMode.MusicSmartPlaylist")]
     [ExportTaskbar("MainViewMode.PlaylistEdit")]
     [ExportTaskbar("MainViewMode.ImageEdit")]
-    [ExportTaskbar("MainViewMode.SaveAs")]
     [ExportTaskbar("MainViewMode.SlideshowBrowsing")]
     [ExportTaskbar("MainViewMode.SlideshowDetails")]
     [ExportTaskbar("MainViewMode.ProjectBrowsing")]
