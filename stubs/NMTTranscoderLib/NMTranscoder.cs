@@ -1,6 +1,6 @@
 // Stand-in for the NMT transcoder COM library: a transcoder. It has no encoder: each used item with a
-// source file and an output name is copied to its output (a timeline item: its media files one after
-// the other), and progress is the share of the bytes copied. An item written with an output profile, a
+// source file and an output name is copied to its output, and progress is the share of the bytes
+// copied. A timeline item (which a renderer composes) or an item written with an output profile, a
 // range or a crop (which would change the output) fails the run (NMT_ERROR_BUILD_ENCODER_GRAPH) before
 // anything is written. Cancel ends the job as aborted; a missing source or an unwritable output fails
 // it. Subscribers get the named events "started" and "completed" of each run.
@@ -67,7 +67,7 @@ namespace NMTTranscoderLib
 
         public void StartTranscoder()
         {
-            var jobs = Flatten(_root).Where(i => i.IsUsed && i.Inputs != null && i.OutputFileName != null).ToList();
+            var jobs = Flatten(_root).Where(i => i.IsUsed && (i.SourcePath != null || i.IsTimeline) && i.OutputFileName != null).ToList();
             _progress.Reset(jobs.Count);
             _cancelled = false;
             _worker = new Thread(() =>
@@ -87,35 +87,16 @@ namespace NMTTranscoderLib
         }
 
         /// <summary>
-        /// The timeline's media files (the sources of its video tracks, in their order) become one item.
+        /// The timeline becomes a new item, written to one output file.
         /// </summary>
         public void AddTimeline(object timeline)
         {
-            var neTimeline = timeline as NEE.NeTimelineClass;
-            if (neTimeline == null)
+            if (!(timeline is NEE.NeTimelineClass))
             {
                 throw new ArgumentException("not a timeline", "timeline");
             }
 
-            var sources = new List<string>();
-            for (int g = 0; g < neTimeline.GroupsCount; g++)
-            {
-                var group = neTimeline.GetGroup(g) as NEE.NeTimelineGroupClass;
-                for (int t = 0; group != null && t < group.VTracksCount; t++)
-                {
-                    var track = group.GetVTrack(t) as NEE.NeTimelineTrackClass;
-                    for (int i = 0; track != null && i < track.SourcesCount; i++)
-                    {
-                        var name = track.GetSource(i).MediaName;
-                        if (!string.IsNullOrEmpty(name))
-                        {
-                            sources.Add(name);
-                        }
-                    }
-                }
-            }
-
-            _root.Children.Add(new NMTranscoderItem("Timeline" + _root.Children.Count, null) { TimelineSources = sources });
+            _root.Children.Add(new NMTranscoderItem("Timeline" + _root.Children.Count, null) { IsTimeline = true });
         }
 
         public NMCoFoundationLib.INMCFEventSubscription SubscribeForEvents(NMCoFoundationLib.INMCFEventQueue queue, NMCoFoundationLib.INMCFEventContext context)
@@ -227,38 +208,30 @@ namespace NMTTranscoderLib
                     _progress.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FAILED;
                     return;
                 }
-                long total = jobs.Sum(j => j.Inputs.Sum(path => new FileInfo(path).Length));
+                long total = jobs.Sum(j => new FileInfo(j.SourcePath).Length);
                 long done = 0;
                 var buffer = new byte[1 << 16];
                 for (int i = 0; i < jobs.Count; i++)
                 {
                     var child = _progress.Children[i];
                     child.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_RUNNING;
-                    long jobTotal = jobs[i].Inputs.Sum(path => new FileInfo(path).Length);
-                    long jobDone = 0;
+                    using (var input = File.OpenRead(jobs[i].SourcePath))
                     using (var output = File.Create(TargetFolder == null ? jobs[i].OutputFileName : Path.Combine(TargetFolder, jobs[i].OutputFileName)))
                     {
-                        foreach (var path in jobs[i].Inputs)
+                        int read;
+                        while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
                         {
-                            using (var input = File.OpenRead(path))
+                            _running.WaitOne();
+                            if (_cancelled)
                             {
-                                int read;
-                                while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
-                                {
-                                    _running.WaitOne();
-                                    if (_cancelled)
-                                    {
-                                        child.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_ABORTED;
-                                        _progress.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_ABORTED;
-                                        return;
-                                    }
-                                    output.Write(buffer, 0, read);
-                                    done += read;
-                                    jobDone += read;
-                                    child.Progress = jobTotal == 0 ? 1 : (double)jobDone / jobTotal;
-                                    _progress.Progress = total == 0 ? 1 : (double)done / total;
-                                }
+                                child.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_ABORTED;
+                                _progress.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_ABORTED;
+                                return;
                             }
+                            output.Write(buffer, 0, read);
+                            done += read;
+                            child.Progress = input.Length == 0 ? 1 : (double)input.Position / input.Length;
+                            _progress.Progress = total == 0 ? 1 : (double)done / total;
                         }
                     }
                     child.Progress = 1;

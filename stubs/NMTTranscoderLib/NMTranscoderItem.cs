@@ -40,17 +40,9 @@ namespace NMTTranscoderLib
         public string OutputFileName { get; private set; }
 
         /// <summary>
-        /// The media files of a timeline item, in their order (null for other items).
+        /// Whether the item is a timeline (added through the timeline configurator).
         /// </summary>
-        public IList<string> TimelineSources { get; set; }
-
-        /// <summary>
-        /// The files the item is written from.
-        /// </summary>
-        public IList<string> Inputs
-        {
-            get { return SourcePath != null ? new[] { SourcePath } : TimelineSources; }
-        }
+        public bool IsTimeline { get; set; }
 
         public INMTranscoderProfileGeneric Profile { get; set; }
 
@@ -92,7 +84,7 @@ namespace NMTTranscoderLib
             get
             {
                 return SourcePath != null ? new[] { UseItemOption, EstimatedSizeOption, OutputFileNameOption, RangeOption, GenericProfileOption, CropOption }
-                    : TimelineSources != null ? new[] { UseItemOption, EstimatedSizeOption, OutputFileNameOption, GenericProfileOption }
+                    : IsTimeline ? new[] { UseItemOption, EstimatedSizeOption, OutputFileNameOption, GenericProfileOption }
                     : new[] { UseItemOption, EstimatedSizeOption };
             }
         }
@@ -118,12 +110,12 @@ namespace NMTTranscoderLib
         }
 
         /// <summary>
-        /// Nothing is re-encoded or cut here: an output profile, a range or a crop would make the output
-        /// other than the input.
+        /// Nothing is rendered, re-encoded or cut here: a timeline, an output profile, a range or a crop
+        /// would make the output other than the input.
         /// </summary>
         public bool ChangesOutput
         {
-            get { return Profile != null || RangeStart != 0 || RangeEnd != 0 || _cropTop != 0 || _cropLeft != 0 || _cropBottom != 0 || _cropRight != 0; }
+            get { return IsTimeline || Profile != null || RangeStart != 0 || RangeEnd != 0 || _cropTop != 0 || _cropLeft != 0 || _cropBottom != 0 || _cropRight != 0; }
         }
 
         /// <summary>
