@@ -49,10 +49,7 @@ namespace Ellemex.DeviceManagerLibrary
 
         // Kinds the hub tells apart that no device URI names yet.
         Mobile_Android = UPnP + 1,
-        Mobile_Windows,
         Mobile_Windows7,
-        Windows,
-        WP,
         WP8,
         Windows8Camera,
     }
