@@ -7,7 +7,7 @@ namespace SolutionExplorerCLI
         /// <summary>Opens the catalogue on behalf of the calling application.</summary>
         public static SolutionExplorer CreateSolutionExplorerInstance(int callerApplicationId)
         {
-            return new SolutionExplorer(callerApplicationId);
+            return new SolutionExplorer();
         }
     }
 }

@@ -17,9 +17,8 @@ namespace SolutionExplorerCLI
     {
         private readonly Dictionary<int, ApplicationInstallationInfo> registrations = new Dictionary<int, ApplicationInstallationInfo>();
 
-        internal SolutionExplorer(int callerApplicationId)
+        internal SolutionExplorer()
         {
-            CallerApplicationId = callerApplicationId;
             var text = Environment.GetEnvironmentVariable("SOLUTION_EXPLORER_REGISTRATIONS") ?? ConfigurationManager.AppSettings["SolutionExplorerRegistrations"] ?? string.Empty;
             foreach (var entry in text.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
@@ -37,9 +36,6 @@ namespace SolutionExplorerCLI
                 registrations[applicationId] = new ApplicationInstallationInfo(path, version, CultureInfo.CurrentUICulture.Name, generation);
             }
         }
-
-        /// <summary>The application that opened the catalogue.</summary>
-        public int CallerApplicationId { get; }
 
         /// <summary>Whether the application with this id is registered as installed.</summary>
         public bool IsInstalledApp(int applicationId)
