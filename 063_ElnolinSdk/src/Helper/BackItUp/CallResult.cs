@@ -8,7 +8,7 @@ namespace Elnolin.Sdk.Helper.BackItUp
     public enum CallResult
     {
         /// <summary>
-        /// Unknown = 0 is the default before any response is seen.
+        /// Unknown = 0: the backend answered a code that this list doesn't hold (a call starts as Ok).
         /// </summary>
         Unknown = 0,
         Continue = 100,
