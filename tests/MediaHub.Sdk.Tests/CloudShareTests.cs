@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Specialized;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -14,7 +15,7 @@ namespace MediaHub.Sdk.Tests
 {
     /// <summary>
     /// The cloud account on the cloud stand-in: sign-in as CallManager runs it (code, permanent token, storage
-    /// subscription), a file uploaded into the application's folder as FileManager runs it, then a share of it made,
+    /// subscription), two files uploaded into the application's folder as FileManager runs it and listed, then a share of one made,
     /// listed and deleted as the share view model asks. CallManager and its managers hand results on through
     /// Dispatcher.BeginInvoke, which Mono lacks, so the calls are sent one after the other through CloudRequest.
     /// </summary>
@@ -53,16 +54,21 @@ namespace MediaHub.Sdk.Tests
             string token = subscription.TokenType + " " + subscription.AccessToken;
             string storage = subscription.APIHost;
 
-            string path = Path.Combine(folder, "photo.jpg");
             var bytes = new byte[3000];
             new Random(1).NextBytes(bytes);
-            System.IO.File.WriteAllBytes(path, bytes);
             var appFolder = Send(new CreateFileCall("Media Home", string.Empty, 0, DateTime.Now) { ParentId = "0" }, token, storage);
-            var created = Send(new CreateFileCall(path, "image/jpeg", bytes.Length, DateTime.Now) { ParentId = appFolder.Entry.Id }, token, storage);
-            Assert.Equal(CallResult.Ok, Send(new UploadFileCall((File)created.Entry, path, "image/jpeg", 0), token, storage).Result);
+            foreach (string name in new[] { "photo.jpg", "second.jpg" })
+            {
+                string path = Path.Combine(folder, name);
+                System.IO.File.WriteAllBytes(path, bytes);
+                var created = Send(new CreateFileCall(path, "image/jpeg", bytes.Length, DateTime.Now) { ParentId = appFolder.Entry.Id }, token, storage);
+                Assert.Equal(CallResult.Ok, Send(new UploadFileCall((File)created.Entry, path, "image/jpeg", 0), token, storage).Result);
+            }
 
-            var stored = (File)Assert.Single(Send(new ListEntriesCall(appFolder.Entry.Id, 0, -1), token, storage).Entries);
-            Assert.Equal("photo.jpg", stored.Name);
+            // Every call after the uploads still gets its answer: the list shows both files.
+            var entries = Send(new ListEntriesCall(appFolder.Entry.Id, 0, -1), token, storage).Entries;
+            Assert.Equal(new[] { "photo.jpg", "second.jpg" }, entries.Select(e => e.Name).OrderBy(n => n));
+            var stored = (File)entries.First(e => e.Name == "photo.jpg");
             using (var client = new WebClient())
             {
                 client.Headers.Add("Authorization", token);

@@ -213,11 +213,20 @@ namespace Elnolin.Sdk.Helper.BackItUp
                 // error instead of getting a bare failure.
                 if ((response != null) && response.ContentType.StartsWith("application/json; charset=UTF-8", StringComparison.OrdinalIgnoreCase))
                 {
-                    call.End(response.GetResponseStream(), response.ContentLength);
+                    using (response)
+                    {
+                        call.End(response.GetResponseStream(), response.ContentLength);
+                    }
+
                     return;
                 }
                 else
                 {
+                    if (response != null)
+                    {
+                        response.Close();
+                    }
+
                     Trace.TraceError(e.Message);
                 }
             }
@@ -248,8 +257,13 @@ namespace Elnolin.Sdk.Helper.BackItUp
                 if (response != null)
                 {
                     // ContentLength is passed as the server reports it, which is -1 when the
-                    // server sends no length.
-                    call.End(response.GetResponseStream(), response.ContentLength);
+                    // server sends no length. The response is disposed when End returns, so its
+                    // connection is free for the next call.
+                    using (response)
+                    {
+                        call.End(response.GetResponseStream(), response.ContentLength);
+                    }
+
                     return;
                 }
             }
@@ -259,7 +273,11 @@ namespace Elnolin.Sdk.Helper.BackItUp
 
                 if ((response != null) && response.ContentType.StartsWith("application/json; charset=UTF-8", StringComparison.OrdinalIgnoreCase))
                 {
-                    call.End(response.GetResponseStream(), response.ContentLength);
+                    using (response)
+                    {
+                        call.End(response.GetResponseStream(), response.ContentLength);
+                    }
+
                     return;
                 }
                 else
@@ -276,6 +294,8 @@ namespace Elnolin.Sdk.Helper.BackItUp
                         {
                             call.Result = CallResult.NotFound;
                         }
+
+                        httpResponse.Close();
                     }
 
                     Trace.TraceError(e.Message);
