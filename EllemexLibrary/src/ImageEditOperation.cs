@@ -59,48 +59,11 @@ namespace Ellemex.Library
         }
 
         /// <summary>
-        /// The engine operation of the edit (null for none). The hub's rotate, flip, straighten and sepia edits
-        /// (MediaHub.Core, which this library can't see) make none of their own: they are made here by the edit's
-        /// type name, as the photo editor's own edits make them. Other edits override this.
+        /// The engine operation of the edit (null for none); an edit that changes the picture overrides this.
         /// </summary>
         protected virtual INMImageOperation CreateOperation(INMImageManager image)
         {
-            switch (GetType().Name)
-            {
-                case "RotateLeftOperation":
-                    return RotateFlip(Math.PI / 2, ImageProcess_FlipFlag.ImageProcess_FlipNone);
-                case "RotateRightOperation":
-                    return RotateFlip(Math.PI * 3 / 2, ImageProcess_FlipFlag.ImageProcess_FlipNone);
-                case "FlipHorizontalOperation":
-                    return RotateFlip(0, ImageProcess_FlipFlag.ImageProcess_FlipHorizontal);
-                case "FlipVerticalOperation":
-                    return RotateFlip(0, ImageProcess_FlipFlag.ImageProcess_FlipVertical);
-                case "StraightenOperation":
-                    // The angle in degrees; none leaves the picture as it is.
-                    var degrees = (double)GetType().GetProperty("Straighten").GetValue(this, null);
-                    if (degrees == 0)
-                    {
-                        return null;
-                    }
-                    var straighten = RotateFlip(degrees / 180.0 * Math.PI, ImageProcess_FlipFlag.ImageProcess_FlipNone);
-                    straighten.RotateOption = ImageProcess_RotateOption.ImageProcess_RotateOption_Any;
-                    return straighten;
-                case "SepiaOperation":
-                    return EffectsFactory.CreateEffect("Image.Effect.Sepia.{Sepia}");
-                default:
-                    return null;
-            }
-        }
-
-        /// <summary>
-        /// A turn by the counter-clockwise angle in radians, after the flip.
-        /// </summary>
-        private static INMImageOperationRotateFlip RotateFlip(double radians, ImageProcess_FlipFlag flip)
-        {
-            var operation = (INMImageOperationRotateFlip)OperationFactory.CreateOperation("Image.Operation.Rotate.Flip.{2A33412F-2989-43e5-BA1A-BE26DD8CB621}");
-            operation.RotateDegree = radians;
-            operation.FlipFlag = flip;
-            return operation;
+            return null;
         }
 
         public virtual void Apply(INMImageManager image)

@@ -1,3 +1,4 @@
+using ImageProcessLib;
 using Ellemex.Library;
 using Elnolin.Sdk.Helper;
 using System;
@@ -17,6 +18,13 @@ namespace Elnolin.Helper
       {
         return true;
       }
+    }
+
+    protected override INMImageOperation CreateOperation(INMImageManager image)
+    {
+      var operation = (INMImageOperationRotateFlip) ImageEditOperation.OperationFactory.CreateOperation("Image.Operation.Rotate.Flip.{2A33412F-2989-43e5-BA1A-BE26DD8CB621}");
+      operation.FlipFlag = ImageProcess_FlipFlag.ImageProcess_FlipVertical;
+      return (INMImageOperation) operation;
     }
   }
 }

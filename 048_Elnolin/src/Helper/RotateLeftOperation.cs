@@ -1,3 +1,4 @@
+using ImageProcessLib;
 using Ellemex.Library;
 using Elnolin.Sdk.Helper;
 using System;
@@ -17,6 +18,14 @@ namespace Elnolin.Helper
       {
         return true;
       }
+    }
+
+    protected override INMImageOperation CreateOperation(INMImageManager image)
+    {
+      var operation = (INMImageOperationRotateFlip) ImageEditOperation.OperationFactory.CreateOperation("Image.Operation.Rotate.Flip.{2A33412F-2989-43e5-BA1A-BE26DD8CB621}");
+      // A quarter turn counter-clockwise, in radians.
+      operation.RotateDegree = Math.PI / 2;
+      return (INMImageOperation) operation;
     }
   }
 }

@@ -9,6 +9,11 @@ namespace Elnolin.Helper
   [LocalizableDescription("IDS_IMAGEEDIT_SEPIA")]
   public class SepiaOperation : ImageEditOperation
   {
+    protected override INMImageOperation CreateOperation(INMImageManager image)
+    {
+      return ImageEditOperation.EffectsFactory.CreateEffect("Image.Effect.Sepia.{Sepia}");
+    }
+
     public override void Apply(INMImageManager image)
     {
       base.Apply(image);

@@ -1,3 +1,4 @@
+using ImageProcessLib;
 using Ellemex.Library;
 using Elnolin.Sdk.Helper;
 using System;
@@ -58,6 +59,17 @@ namespace Elnolin.Helper
     public StraightenOperation CreateCopy()
     {
       return new StraightenOperation(this);
+    }
+
+    protected override INMImageOperation CreateOperation(INMImageManager image)
+    {
+      // The angle is in degrees; a zero angle makes no operation and leaves the picture as it is.
+      if (this.straighten == 0)
+        return (INMImageOperation) null;
+      var operation = (INMImageOperationRotateFlip) ImageEditOperation.OperationFactory.CreateOperation("Image.Operation.Rotate.Flip.{2A33412F-2989-43e5-BA1A-BE26DD8CB621}");
+      operation.RotateDegree = this.straighten / 180.0 * Math.PI;
+      operation.RotateOption = ImageProcess_RotateOption.ImageProcess_RotateOption_Any;
+      return (INMImageOperation) operation;
     }
 
     private void ReportPropertyChanged(string propertyName)
