@@ -143,7 +143,7 @@ namespace Ellemex.FileScannerLib
 
         private void ProcessDirectory(DirectoryScanInfo directory)
         {
-            string folderName = LibraryPathHelper.GetFolderNamePart(directory.Directory.Uri);
+            string folderName = LibraryPathHelper.GetLocalFolderNamePart(directory.Directory.Uri.LocalPath);
 
             // Which files are new or changed is decided against the entries the folder holds, as
             // UpdateFilesTask decides it: same size and same modification time is unchanged.

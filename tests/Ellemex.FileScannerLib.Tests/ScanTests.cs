@@ -21,12 +21,13 @@ namespace Ellemex.FileScannerLib.Tests
         /// it, made here in the test's folder (the adapter's database thread and the composition of
         /// the program's WPF assemblies do not run under Mono); the scan reaches it as through the
         /// adapter. The folder is read by the program's local file system (which skips the temp
-        /// folder) and named by its generic one (the local one asks the Windows shell).
+        /// folder, so the test's folder is under the user's profile, wherever the checkout lies) and
+        /// named by its generic one (the local one asks the Windows shell).
         /// </summary>
         [Fact]
         public void ScanningAFolder_AddsEachPictureAndVideoOnce_WithTheKindsThatThePlaceAnalysisQueries()
         {
-            var root = Path.Combine(Path.GetDirectoryName(typeof(ScanTests).Assembly.Location), "scantest-" + Guid.NewGuid().ToString("N"));
+            var root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "scantest-" + Guid.NewGuid().ToString("N"));
             var media = Directory.CreateDirectory(Path.Combine(root, "Holiday")).FullName;
             System.IO.File.WriteAllBytes(Path.Combine(media, "beach.jpg"), new byte[2048]);
             System.IO.File.WriteAllBytes(Path.Combine(media, "clip.mp4"), new byte[4096]);
@@ -56,6 +57,7 @@ namespace Ellemex.FileScannerLib.Tests
                     Assert.Equal(new[] { "beach", "clip" }, files.Select(file => file.FileName));
                     Assert.Equal(new[] { MediaLibrary.MediaKindPictureString, MediaLibrary.MediaKindVideoString }, files.Select(file => file.MediaKindString));
                     Assert.Equal(new long[] { 2048, 4096 }, files.Select(file => file.FileSize));
+                    Assert.All(files, file => Assert.True(System.IO.File.Exists(file.Uri.LocalPath), file.Uri.LocalPath));
                 }
             }
             finally
