@@ -366,6 +366,7 @@ namespace MiniHub
 			var culture = _smmPolicy.GetStartupCulture();
 			Thread.CurrentThread.CurrentUICulture = culture;
 			UICulture = culture.Name;
+			FileScanner.MovieAndTVShow.TMDbHelper.UICulture = culture.Name;
 			// The buffer size 20 bounds the culture name written to shared memory; it is kept
 			// until OnExit disposes it.
 			shmem = new LanguageSharedMemory(20);
