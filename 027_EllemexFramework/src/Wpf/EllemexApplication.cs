@@ -89,8 +89,11 @@ namespace Ellemex.Framework.Wpf
             }
             catch (ImmediateExitException ex)
             {
+                // The licence refused the start: the process ends here, before the application's own start goes on
+                // (Shutdown would take effect only once it had run), and leaves no licence behind.
                 Logger.Error("Application must exit", ex);
-                Shutdown();
+                applicationPolicy.Uninitialize();
+                Environment.Exit(0);
             }
             catch (FrameworkException ex)
             {
