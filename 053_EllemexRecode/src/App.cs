@@ -1,12 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Threading;
 using System.Windows;
+using System.Xml.Linq;
 using Ellemex.Framework.Policy;
 using Ellemex.Framework.Toolkit;
 using Ellemex.Framework.Wpf;
 using Ellemex.License;
+using Ellemex.Recode.CommonContracts;
+using Ellemex.Recode.Helper;
 
 namespace Ellemex.Recode
 {
@@ -16,6 +20,14 @@ namespace Ellemex.Recode
     /// </summary>
     public partial class App : EllemexApplication
     {
+        /// <summary>
+        /// The disc types that Disc2Device's start file names, with the import that each one takes.
+        /// </summary>
+        private static readonly Dictionary<string, MediaSourceType> LaunchSourceTypes = new Dictionary<string, MediaSourceType>
+        {
+            { "DVD", MediaSourceType.DvdDisc }, { "BD", MediaSourceType.BDDisc }, { "HDVD", MediaSourceType.AVCHD }
+        };
+
         private IntPtr _mainWindowHandle = IntPtr.Zero;
         private CultureInfo _uiCulture;
 
@@ -82,6 +94,30 @@ namespace Ellemex.Recode
         /// Whether each transcoding job writes its log.
         /// </summary>
         public bool JobLoggingIsEnabled { get; set; }
+
+        /// <summary>
+        /// Opens the source named in the file given at start (Disc2Device's "&lt;guid&gt;.launchinfo.xml": Type and
+        /// SourcePath) in the job list of its type, through the home view's import. Without an argument, or with a file
+        /// that can't be read, nothing is opened.
+        /// </summary>
+        public void OpenLaunchSource()
+        {
+            var args = Environment.GetCommandLineArgs();
+            XElement info;
+            try
+            {
+                info = XElement.Load(args[1]);
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            MediaSourceType type;
+            if (LaunchSourceTypes.TryGetValue((string)info.Attribute("Type") ?? string.Empty, out type))
+            {
+                Locator.Instance.HomeVM.ImportMedia(type, new[] { (string)info.Attribute("SourcePath") });
+            }
+        }
 
         public Window FindActiveWindow()
         {

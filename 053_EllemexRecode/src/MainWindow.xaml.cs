@@ -7,7 +7,8 @@ namespace Ellemex.Recode
 {
     /// <summary>
     /// The main window: it shows the master view model's current screen (the home view or a job
-    /// list). Once shown, the job stack starts and the home view comes up; closing ends the jobs.
+    /// list). Once shown, the job stack starts and the home view comes up, then the source named at start is
+    /// opened; closing ends the jobs.
     /// </summary>
     public partial class MainWindow : Window
     {
@@ -21,6 +22,7 @@ namespace Ellemex.Recode
         {
             Locator.Instance.MasterVM.OnAppLoaded();
             Locator.Instance.MasterVM.TrySelectView(MainViewMode.Home);
+            App.Current.OpenLaunchSource();
         }
 
         private void Window_Closing(object sender, CancelEventArgs e)
