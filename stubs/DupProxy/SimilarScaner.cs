@@ -117,9 +117,10 @@ namespace DupProxy
             }
 
             var left = new List<Picture>(read);
-            Take(Formats, left, (a, b) => Similarity(a, b) >= SamePicture && !SameExtension(a, b));
             // Scaling changes the difference hash of smooth areas, so a copy at another size is matched on the mean hash (the layout).
+            // It is grouped first: the formats grouping would otherwise take its picture away from it.
             Take(Resized, left, (a, b) => 100.0 * (64 - DifferentBits(a.MeanHash, b.MeanHash)) / 64 >= SamePicture && (a.Width != b.Width || a.Height != b.Height));
+            Take(Formats, left, (a, b) => Similarity(a, b) >= SamePicture && !SameExtension(a, b));
             if (timeInterval > 0)
             {
                 Take(SeriesImage, left, (a, b) => a.Taken.HasValue && b.Taken.HasValue
