@@ -32,9 +32,17 @@ namespace Ellemex.Recode.ViewModels
             }
         }
 
+        /// <summary>
+        /// Makes a rip job of the first disc found and imports it into the list.
+        /// </summary>
         public override void ImportItems(PathScanFinishedArgs e, int insertIndex)
         {
-            StartImport(e.FoundPaths, insertIndex);
+            var jobViewModel = e.FoundPaths.Length > 0 ? JobStack.AddStackItem(JobType, e.MediaType, false) : null;
+            if (jobViewModel == null)
+                return;
+            jobViewModel.Job.MediaSourcePath = e.FoundPaths[0];
+            JobStack.EditStackItem(jobViewModel, insertIndex);
+            ImportViewModel(jobViewModel);
         }
 
         protected override EditProfileDlg CreateEditProfileDialog()
