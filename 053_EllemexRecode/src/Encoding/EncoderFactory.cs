@@ -637,7 +637,7 @@ namespace Ellemex.Recode.Encoding
                             if (options != null)
                             {
                                 PreciseFitToTargetSize = OptionsHelper.GetSpliteByChapter(options);
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
+                                if (System.Runtime.InteropServices.Marshal.IsComObject(options)) System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
                             }
 
                         }

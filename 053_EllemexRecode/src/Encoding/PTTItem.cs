@@ -60,9 +60,9 @@ namespace Ellemex.Recode.Encoding
                     if (useItem != null)
                     {
                         useItem.SetUseItem(_isEnabled ? NMT_OPTION_USEITEM_STATE.NMT_OPTION_USEITEM_ON : NMT_OPTION_USEITEM_STATE.NMT_OPTION_USEITEM_OFF);
-                        Marshal.ReleaseComObject(useItem);
+                        if (Marshal.IsComObject(useItem)) Marshal.ReleaseComObject(useItem);
                     }
-                    Marshal.ReleaseComObject(options);
+                    if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
                 }
             }
             catch (Exception)
@@ -95,7 +95,7 @@ namespace Ellemex.Recode.Encoding
 
             if (releaseManagedResources && PttConfigurator != null)
             {
-                Marshal.ReleaseComObject(PttConfigurator);
+                if (Marshal.IsComObject(PttConfigurator)) Marshal.ReleaseComObject(PttConfigurator);
                 PttConfigurator = null;
             }
 
@@ -190,7 +190,7 @@ namespace Ellemex.Recode.Encoding
 					if (itemOptions != null)
 					{
 						index = itemOptions.GetOrder();
-						Marshal.ReleaseComObject(itemOptions);
+						if (Marshal.IsComObject(itemOptions)) Marshal.ReleaseComObject(itemOptions);
 					}
 				}
 				return index;
@@ -203,7 +203,7 @@ namespace Ellemex.Recode.Encoding
 					if (itemOptions != null)
 					{
 						itemOptions.SetOrder(value);
-						Marshal.ReleaseComObject(itemOptions);
+						if (Marshal.IsComObject(itemOptions)) Marshal.ReleaseComObject(itemOptions);
 					}
 				}
 				ReportPropertyChanged("Index");
@@ -241,9 +241,9 @@ namespace Ellemex.Recode.Encoding
                     if (chapterOption != null)
                     {
                         chapters = chapterOption.GetChapters();
-                        Marshal.ReleaseComObject(chapterOption);
+                        if (Marshal.IsComObject(chapterOption)) Marshal.ReleaseComObject(chapterOption);
                     }
-                    Marshal.ReleaseComObject(options);
+                    if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
 
                     if (chapters != null)
                     {
@@ -266,9 +266,9 @@ namespace Ellemex.Recode.Encoding
                     if (chapterOption != null)
                     {
                         chapterOption.SetChapters(chapters);
-                        Marshal.ReleaseComObject(chapterOption);
+                        if (Marshal.IsComObject(chapterOption)) Marshal.ReleaseComObject(chapterOption);
                     }
-                    Marshal.ReleaseComObject(options);
+                    if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
                 }
             }
             catch (Exception) { }
@@ -294,9 +294,9 @@ namespace Ellemex.Recode.Encoding
                         if (useItem != null)
                         {
                             useItem.SetUseItem(value ? NMT_OPTION_USEITEM_STATE.NMT_OPTION_USEITEM_ON : NMT_OPTION_USEITEM_STATE.NMT_OPTION_USEITEM_OFF);
-                            Marshal.ReleaseComObject(useItem);
+                            if (Marshal.IsComObject(useItem)) Marshal.ReleaseComObject(useItem);
                         }
-                        Marshal.ReleaseComObject(options);
+                        if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
                     }
                 }
                 catch (Exception)
@@ -322,7 +322,7 @@ namespace Ellemex.Recode.Encoding
 					{
 						OptionsHelper.SetGenericProfile(options, profile);
 					}
-					Marshal.ReleaseComObject(options);
+					if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
 				}
 			}
 			catch (Exception)
@@ -375,7 +375,7 @@ namespace Ellemex.Recode.Encoding
 							trimRange.Start = TimeSpan.FromTicks(startPosition);
 							trimRange.End = TimeSpan.FromTicks(endPosition);
 						}
-						Marshal.ReleaseComObject(options);
+						if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
 					}
 				}
 				catch (Exception)
@@ -399,7 +399,7 @@ namespace Ellemex.Recode.Encoding
 						{
 							OptionsHelper.SetRange(options, value.Start.Ticks, value.End.Ticks);
 						}
-						Marshal.ReleaseComObject(options);
+						if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
 					}
 				}
 				catch (Exception)
@@ -431,7 +431,7 @@ namespace Ellemex.Recode.Encoding
 							OptionsHelper.GetCrop(options, ref rect);
 						}
 					}
-					Marshal.ReleaseComObject(options);
+					if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
 				}
 			}
 			catch (Exception)
@@ -470,7 +470,7 @@ namespace Ellemex.Recode.Encoding
 					{
 						OptionsHelper.SetXMPMetaData(options, key, value);
 					}
-					Marshal.ReleaseComObject(options);
+					if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
 				}
 			}
 			catch (Exception)
@@ -489,7 +489,7 @@ namespace Ellemex.Recode.Encoding
 					{
 						value = OptionsHelper.GetXMPMetaData(options, key);
 					}
-					Marshal.ReleaseComObject(options);
+					if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
 				}
 			}
 			catch (Exception)
@@ -673,7 +673,7 @@ namespace Ellemex.Recode.Encoding
 					if (itemOptions != null)
 					{
 						result = itemOptions.GetSpliteByChapter();
-						Marshal.ReleaseComObject(itemOptions);
+						if (Marshal.IsComObject(itemOptions)) Marshal.ReleaseComObject(itemOptions);
 					}
 				}
 				return result;
@@ -686,7 +686,7 @@ namespace Ellemex.Recode.Encoding
 					if (itemOptions != null)
 					{
 						itemOptions.SetSpliteByChapter(value);
-						Marshal.ReleaseComObject(itemOptions);
+						if (Marshal.IsComObject(itemOptions)) Marshal.ReleaseComObject(itemOptions);
 					}
 				}
 				ReportPropertyChanged("IsSpliteByChapter");

@@ -33,7 +33,7 @@ namespace Ellemex.Recode.Encoding
 			NMCoFoundationLib.INMCFConstStringVariantDictionary metaInfo = PttConfigurator.GetItemMetaInformation();
 			// GetValue is called on the result directly, so an item without an Id throws here.
 			UniqueId = metaInfo.GetValue("DvdItem.MetaData.Id").ToString();
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(metaInfo);
+			if (System.Runtime.InteropServices.Marshal.IsComObject(metaInfo)) System.Runtime.InteropServices.Marshal.ReleaseComObject(metaInfo);
 
 			// Options are optional. With no options object, no flags are set and the item keeps
 			// fixed quality.
@@ -53,7 +53,7 @@ namespace Ellemex.Recode.Encoding
 					_SupportedOptions |= SupportedOptions.UseItem;
 				}
 
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
+				if (System.Runtime.InteropServices.Marshal.IsComObject(options)) System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
 			}
 		}
 
@@ -122,7 +122,7 @@ namespace Ellemex.Recode.Encoding
 				if (options != null)
 				{
 					var disableStrategy = Helper.OptionsHelper.GetSafeOption<INMTranscoderOptionDisableStrategy>(options, Constants.Options.DisableStrategy);
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
+					if (System.Runtime.InteropServices.Marshal.IsComObject(options)) System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
 
 					if (disableStrategy != null)
 					{
@@ -135,7 +135,7 @@ namespace Ellemex.Recode.Encoding
 							disableStrategy.RemoveDisableStrategy();
 						}
 
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(disableStrategy);
+						if (System.Runtime.InteropServices.Marshal.IsComObject(disableStrategy)) System.Runtime.InteropServices.Marshal.ReleaseComObject(disableStrategy);
 					}
 				}
 			}
@@ -167,7 +167,7 @@ namespace Ellemex.Recode.Encoding
 					// previous Size is kept.
 					Size = (long)MetadataHelper.GetMetaInfoLongValue(PttConfigurator, Constants.MetaInfoMemberStrings.ITEM_SIZE);
 
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
+					if (System.Runtime.InteropServices.Marshal.IsComObject(options)) System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
 				}
 
 				if (Size == 0)
@@ -208,7 +208,7 @@ namespace Ellemex.Recode.Encoding
 						red.GetReducibilityRange(out _minQuality, out _maxQuality, out _curQuality);
 						Size = red.OriginalSize;
 						CompressedSize = red.CompressedSize;
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(red);
+						if (System.Runtime.InteropServices.Marshal.IsComObject(red)) System.Runtime.InteropServices.Marshal.ReleaseComObject(red);
 					}
 					else
 					{
@@ -223,13 +223,13 @@ namespace Ellemex.Recode.Encoding
 					{
 						var disable = options.GetOption(Constants.Options.DisableStrategy) as INMTranscoderOptionDisableStrategy;
 						enabled = (disable.CurrentDisableStrategy == NMT_DisableStrategy.NMT_NO_DISABLE_STRATEGY);
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(disable);
+						if (System.Runtime.InteropServices.Marshal.IsComObject(disable)) System.Runtime.InteropServices.Marshal.ReleaseComObject(disable);
 					}
 					else if ((_SupportedOptions & SupportedOptions.UseItem) != 0)
 					{
 						var active = options.GetOption(Constants.Options.UseItem) as INMTranscoderOptionUseItem;
 						enabled = (active.GetUseItem() == NMT_OPTION_USEITEM_STATE.NMT_OPTION_USEITEM_STATE_ON);
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(active);
+						if (System.Runtime.InteropServices.Marshal.IsComObject(active)) System.Runtime.InteropServices.Marshal.ReleaseComObject(active);
 					}
 					if (enabled != _isEnabled)
 					{
@@ -237,7 +237,7 @@ namespace Ellemex.Recode.Encoding
 						ReportPropertyChanged(Constants.Member.ENABLED);
 					}
 
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
+					if (System.Runtime.InteropServices.Marshal.IsComObject(options)) System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
 				}
 			}
 			catch (Exception)
@@ -317,11 +317,11 @@ namespace Ellemex.Recode.Encoding
 						if (options != null)
 						{
 							var red = Helper.OptionsHelper.GetSafeOption<INMTranscoderOptionReducibility>(options, Constants.Options.Reducibility);
-							System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
+							if (System.Runtime.InteropServices.Marshal.IsComObject(options)) System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
 							if (red != null)
 							{
 								red.Reducibility = value;
-								System.Runtime.InteropServices.Marshal.ReleaseComObject(red);
+								if (System.Runtime.InteropServices.Marshal.IsComObject(red)) System.Runtime.InteropServices.Marshal.ReleaseComObject(red);
 							}
 						}
 					}

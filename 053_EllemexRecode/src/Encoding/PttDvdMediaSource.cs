@@ -83,7 +83,7 @@ namespace Ellemex.Recode.Encoding
 				if (options != null)
 				{
 					CompressedSize = (long)OptionsHelper.GetEstimatedSize(options);
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
+					if (System.Runtime.InteropServices.Marshal.IsComObject(options)) System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
 				}
 			}
 			catch (Exception)
@@ -131,9 +131,9 @@ namespace Ellemex.Recode.Encoding
 						chapters = ChaptersHelper.GetChapters(chapterOption).ToList();
 
 
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(chapterOption);
+						if (System.Runtime.InteropServices.Marshal.IsComObject(chapterOption)) System.Runtime.InteropServices.Marshal.ReleaseComObject(chapterOption);
 					}
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
+					if (System.Runtime.InteropServices.Marshal.IsComObject(options)) System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
 
 					if (chapters != null && chapters.Count() > index)
 					{
@@ -145,7 +145,7 @@ namespace Ellemex.Recode.Encoding
 								OptionsHelper.SetRange(childOptions, chapters[index].Start, chapters[index].End);
 							}
 
-							System.Runtime.InteropServices.Marshal.ReleaseComObject(childOptions);
+							if (System.Runtime.InteropServices.Marshal.IsComObject(childOptions)) System.Runtime.InteropServices.Marshal.ReleaseComObject(childOptions);
 						}
 					}
 				}
@@ -303,12 +303,12 @@ namespace Ellemex.Recode.Encoding
 			{
 				if (VideoDvd != null)
 				{
-					Marshal.FinalReleaseComObject(VideoDvd);
+					if (Marshal.IsComObject(VideoDvd)) Marshal.FinalReleaseComObject(VideoDvd);
 					VideoDvd = null;
 				}
 				if (Transcoder != null)
 				{
-					Marshal.FinalReleaseComObject(Transcoder);
+					if (Marshal.IsComObject(Transcoder)) Marshal.FinalReleaseComObject(Transcoder);
 					Transcoder = null;
 				}
 			}

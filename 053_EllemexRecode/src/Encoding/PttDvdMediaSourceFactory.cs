@@ -137,7 +137,7 @@ namespace Ellemex.Recode.Encoding
 			}
 
 			// Only the manager is released here. The transcoder is now owned by the media source.
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(manager);
+			if (System.Runtime.InteropServices.Marshal.IsComObject(manager)) System.Runtime.InteropServices.Marshal.ReleaseComObject(manager);
 
 			return src;
 		}

@@ -123,7 +123,7 @@ namespace Ellemex.Recode.Encoding
 
                     // The options object is a COM wrapper obtained per call, so it is released
                     // here right after use.
-                    Marshal.ReleaseComObject(options);
+                    if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
                 }
                 _subtitleOutputMode = outputMode;
 
@@ -151,7 +151,7 @@ namespace Ellemex.Recode.Encoding
                 {
                     OptionsHelper.SetSubtitleOutputMode(options, value);
 
-                    Marshal.ReleaseComObject(options);
+                    if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
                 }
 
                 // Chapter subtitles carry their own options, so the title-level change has to be
@@ -180,7 +180,7 @@ namespace Ellemex.Recode.Encoding
                 // fresh options object.
                 bool isSupported = OptionsHelper.IsOptionSupported(options, "NMT.Option.Subtitle..{3569A0D1-4C97-4077-82A0-1C1CD35208F1}");
     
-                Marshal.ReleaseComObject(options);
+                if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
 
                 return isSupported;
             }
@@ -369,7 +369,7 @@ namespace Ellemex.Recode.Encoding
 
                                     // Released right after the write, as in the title-level
                                     // setter.
-                                    Marshal.ReleaseComObject(options);
+                                    if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
 
                                     break;
                                 }

@@ -92,7 +92,7 @@ namespace Ellemex.Recode.Encoding
                     }
                     // The options object is released here because every GetItemOptions call hands
                     // back a COM reference.
-                    Marshal.ReleaseComObject(options);
+                    if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
                 }
             }
             catch (Exception)

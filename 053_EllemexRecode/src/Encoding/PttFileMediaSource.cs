@@ -171,7 +171,7 @@ namespace Ellemex.Recode.Encoding
                 {
                     CompressedSize = OptionsHelper.GetEstimatedSize(opts);
                     // The options object is a COM reference and is released after each estimate.
-                    Marshal.ReleaseComObject(opts);
+                    if (Marshal.IsComObject(opts)) Marshal.ReleaseComObject(opts);
                 }
             }
             catch (Exception)
@@ -317,10 +317,10 @@ namespace Ellemex.Recode.Encoding
                                         // is left out of the output. It gets no item in the tree.
                                         itemUse.SetUseItem(
                                             NMT_OPTION_USEITEM_STATE.NMT_OPTION_USEITEM_STATE_DISABLED);
-                                        Marshal.ReleaseComObject(itemUse);
+                                        if (Marshal.IsComObject(itemUse)) Marshal.ReleaseComObject(itemUse);
                                     }
 
-                                    Marshal.ReleaseComObject(opts);
+                                    if (Marshal.IsComObject(opts)) Marshal.ReleaseComObject(opts);
                                 }
                             }
                             catch (Exception)
@@ -373,7 +373,7 @@ namespace Ellemex.Recode.Encoding
 
             if (releaseManagedResources && this.Transcoder != null)
             {
-                Marshal.ReleaseComObject(this.Transcoder);
+                if (Marshal.IsComObject(this.Transcoder)) Marshal.ReleaseComObject(this.Transcoder);
                 this.Transcoder = null;
             }
 
@@ -515,7 +515,7 @@ namespace Ellemex.Recode.Encoding
                             if (transcoderOptions != null)
                             {
                                 OptionsHelper.SetAudioOnly(transcoderOptions, true);
-                                Marshal.ReleaseComObject(transcoderOptions);
+                                if (Marshal.IsComObject(transcoderOptions)) Marshal.ReleaseComObject(transcoderOptions);
                             }
                         }
                         catch (Exception)

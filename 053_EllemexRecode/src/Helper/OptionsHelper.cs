@@ -49,7 +49,7 @@ namespace Ellemex.Recode.Helper
             if (option != null)
             {
                 option.SetUseItem(use ? NMT_OPTION_USEITEM_STATE.NMT_OPTION_USEITEM_STATE_ENABLED : NMT_OPTION_USEITEM_STATE.NMT_OPTION_USEITEM_STATE_DISABLED);
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
         }
 
@@ -61,7 +61,7 @@ namespace Ellemex.Recode.Helper
             {
                 // Reports false when the option is unavailable.
                 use = (option.GetUseItem() == NMT_OPTION_USEITEM_STATE.NMT_OPTION_USEITEM_STATE_ENABLED);
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
             return use;
         }
@@ -73,7 +73,7 @@ namespace Ellemex.Recode.Helper
             {
                 // The profile is not released here; the caller keeps ownership of it.
                 option.Profile = profile;
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
         }
 
@@ -87,7 +87,7 @@ namespace Ellemex.Recode.Helper
             if (option != null)
             {
                 size = option.GetEstimatedSize();
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
             return size;
         }
@@ -102,7 +102,7 @@ namespace Ellemex.Recode.Helper
             if (option != null)
             {
                 code = option.GetErrorCode();
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
             return code;
         }
@@ -121,7 +121,7 @@ namespace Ellemex.Recode.Helper
 			  if (option != null)
 			  {
 				 option.SetFileName(fileName,bAutoExtend);
-				 Marshal.ReleaseComObject(option);
+				 if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
 			  }
         }
 
@@ -131,7 +131,7 @@ namespace Ellemex.Recode.Helper
             if (option != null)
             {
                 option.SetSpliteByChapter(isSpliteByChapter ? NMT_OPTION_SPLITEBYCHAPTER_STATE.NMT_OPTION_TYPE_SPLITEBYCHAPTER_STATE_ENABLED : NMT_OPTION_SPLITEBYCHAPTER_STATE.NMT_OPTION_TYPE_SPLITEBYCHAPTER_STATE_DISABLED);
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
         }
 
@@ -143,7 +143,7 @@ namespace Ellemex.Recode.Helper
             if (option != null)
             {
                 state = option.GetSpliteByChapter();
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
             return state == NMT_OPTION_SPLITEBYCHAPTER_STATE.NMT_OPTION_TYPE_SPLITEBYCHAPTER_STATE_ENABLED;
         }
@@ -154,7 +154,7 @@ namespace Ellemex.Recode.Helper
             if (option != null)
             {
                 option.SetRange(startRange, endRange);
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
         }
 
@@ -167,7 +167,7 @@ namespace Ellemex.Recode.Helper
             if (option != null)
             {
                 option.GetRange(out startRange, out endRange);
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
         }
 
@@ -184,7 +184,7 @@ namespace Ellemex.Recode.Helper
 				if (option != null)
 				{
 					var id = option.Register(callbackFunc);
-					Marshal.ReleaseComObject(option);
+					if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
 					return id;
 				}
 			}
@@ -201,7 +201,7 @@ namespace Ellemex.Recode.Helper
 				if (option != null)
 				{
 					option.Unregister(id);
-					Marshal.ReleaseComObject(option);
+					if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
 				}
             }
         }
@@ -216,7 +216,7 @@ namespace Ellemex.Recode.Helper
                     // Adding a subtitle also switches the subtitle option on.
                     option.Enabled = true;
                     option.AddEmbeddedSubtitle(index, subtitlePath, tag, beginTime, endTime, delay, fromFramerate, toFramerate);
-                    Marshal.ReleaseComObject(option);
+                    if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
                 }
             }
         }
@@ -230,7 +230,7 @@ namespace Ellemex.Recode.Helper
                 {
                     option.Enabled = true;
                     option.SetForcedSubtitle(subtitlePath, beginTime, endTime, delay, fromFramerate, toFramerate);
-                    Marshal.ReleaseComObject(option);
+                    if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
                 }
             }
         }
@@ -259,7 +259,7 @@ namespace Ellemex.Recode.Helper
             }
             finally
             {
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
         }
 
@@ -283,7 +283,7 @@ namespace Ellemex.Recode.Helper
             }
             finally
             {
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
         }
 
@@ -310,7 +310,7 @@ namespace Ellemex.Recode.Helper
 			if (option != null)
 			{
 				option.SetAudioOnly(audioOnly);
-				Marshal.ReleaseComObject(option);
+				if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
 			}
         }
 
@@ -326,7 +326,7 @@ namespace Ellemex.Recode.Helper
             if (option != null)
             {
                 option.SetOrderNumber(index);
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
         }
 
@@ -342,7 +342,7 @@ namespace Ellemex.Recode.Helper
             if (option != null)
             {
                 orderNumber = option.GetOrderNumber();
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
             return orderNumber;
         }
@@ -424,7 +424,7 @@ namespace Ellemex.Recode.Helper
             if(option != null)
             {
                 option.GetCropRect(out rect.Top, out rect.Left, out rect.Bottom, out rect.Right);
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
 
             return rect;
@@ -436,7 +436,7 @@ namespace Ellemex.Recode.Helper
             if(option != null)
             {
                 option.SetCropRect(rect.Top, rect.Left, rect.Bottom, rect.Right);
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
         }
 
@@ -446,7 +446,7 @@ namespace Ellemex.Recode.Helper
             if (option != null)
             {
                 option.PutXMPMetadata(nkey, value);
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
         }
 
@@ -458,7 +458,7 @@ namespace Ellemex.Recode.Helper
             if (option != null)
             {
                 value = option.GetXMPMetadata(nkey);
-                Marshal.ReleaseComObject(option);
+                if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
             }
 
             return value;

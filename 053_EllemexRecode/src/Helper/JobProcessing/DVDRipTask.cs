@@ -161,7 +161,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 
                         // The options object is a COM reference obtained here and must be released
                         // here; the same applies to chapter options below.
-                        Marshal.ReleaseComObject(option);
+                        if (Marshal.IsComObject(option)) Marshal.ReleaseComObject(option);
                     }
                 }
 
@@ -189,7 +189,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
                                 }
                             }
 
-                            Marshal.ReleaseComObject(chapterOptions);
+                            if (Marshal.IsComObject(chapterOptions)) Marshal.ReleaseComObject(chapterOptions);
                         }
                     }
                 }
@@ -309,13 +309,13 @@ namespace Ellemex.Recode.Helper.JobProcessing
                         {
                             // Each child configurator is released even when skipped by continue,
                             // since the finally still runs.
-                            Marshal.ReleaseComObject(childConfigurator);
+                            if (Marshal.IsComObject(childConfigurator)) Marshal.ReleaseComObject(childConfigurator);
                         }
                     }
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(chapterConfigurator);
+                    if (Marshal.IsComObject(chapterConfigurator)) Marshal.ReleaseComObject(chapterConfigurator);
                 }
             }
         }
@@ -366,7 +366,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
             }
             finally
             {
-                Marshal.ReleaseComObject(subtitleOptions);
+                if (Marshal.IsComObject(subtitleOptions)) Marshal.ReleaseComObject(subtitleOptions);
             }
         }
 
@@ -383,7 +383,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
             }
             finally
             {
-                Marshal.ReleaseComObject(subtitleOption);
+                if (Marshal.IsComObject(subtitleOption)) Marshal.ReleaseComObject(subtitleOption);
             }
         }
 

@@ -324,7 +324,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 
 						// These options were obtained only for this item, so the COM reference is
 						// released as soon as configuration is done.
-						Marshal.ReleaseComObject(options);
+						if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
 					}
 				}
 			}
@@ -495,7 +495,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 
 				if (options != null)
 				{
-					Marshal.ReleaseComObject(options);
+					if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
 					options = null;
 				}
 			}
@@ -522,9 +522,9 @@ namespace Ellemex.Recode.Helper.JobProcessing
 						if (options != null)
 						{
 							code = OptionsHelper.GetErrorCode(options);
-							Marshal.ReleaseComObject(options);
+							if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
 						}
-						Marshal.ReleaseComObject(childProgress);
+						if (Marshal.IsComObject(childProgress)) Marshal.ReleaseComObject(childProgress);
 					}
 				}
 				else
@@ -533,7 +533,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 					if (options != null)
 					{
 						code = OptionsHelper.GetErrorCode(options);
-						Marshal.ReleaseComObject(options);
+						if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
 					}
 				}
 
@@ -1022,7 +1022,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 
 			if (progress != null)
 			{
-				Marshal.ReleaseComObject(progress);
+				if (Marshal.IsComObject(progress)) Marshal.ReleaseComObject(progress);
 			}
 
 			return shouldRetry;
@@ -1045,7 +1045,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 					if (childProgress != null)
 					{
 						Locator.Instance.SimpleLogger.WriteLine(string.Format("      Item{0} = {1}%", i, childProgress.GetProgress()), true);
-						Marshal.ReleaseComObject(childProgress);
+						if (Marshal.IsComObject(childProgress)) Marshal.ReleaseComObject(childProgress);
 					}
 				}
 			}

@@ -30,8 +30,8 @@ namespace Ellemex.Recode.Encoding.PTT.Helpers
                 // is used without a null check.
                 var dvdConfig = configSource.GetSourceConfigurator("NMT.Configurator.Source.VideoDvd..{CF02FBBE-4D0C-49D1-B0F6-63B54D4CA390}") as INMTranscoderConfiguratorSourceVideoDvd;
                 dvdConfig.VideoDvd = mediaSource.VideoDvd;
-                Marshal.ReleaseComObject(dvdConfig);
-                Marshal.ReleaseComObject(configSource);
+                if (Marshal.IsComObject(dvdConfig)) Marshal.ReleaseComObject(dvdConfig);
+                if (Marshal.IsComObject(configSource)) Marshal.ReleaseComObject(configSource);
             }
         }
 
@@ -63,7 +63,7 @@ namespace Ellemex.Recode.Encoding.PTT.Helpers
                 if (progress != null)
                 {
                     bIsPaused = progress.GetJobState() == NMT_PROGRESS_JOBSTATE.NMJS_PAUSED;
-                    Marshal.ReleaseComObject(progress);
+                    if (Marshal.IsComObject(progress)) Marshal.ReleaseComObject(progress);
                 }
                 return bIsPaused;
             }
@@ -79,7 +79,7 @@ namespace Ellemex.Recode.Encoding.PTT.Helpers
                 if (progress != null)
                 {
                     isRunning = progress.GetJobState() == NMT_PROGRESS_JOBSTATE.NMJS_RUNNING;
-                    Marshal.ReleaseComObject(progress);
+                    if (Marshal.IsComObject(progress)) Marshal.ReleaseComObject(progress);
                 }
                 return isRunning;
             }
@@ -138,11 +138,11 @@ namespace Ellemex.Recode.Encoding.PTT.Helpers
                 if (transcoderOptions != null)
                 {
                     OptionsHelper.UnregisterFromCallbackRegistry(transcoderOptions, cbHandle);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(transcoderOptions);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(transcoderOptions)) System.Runtime.InteropServices.Marshal.ReleaseComObject(transcoderOptions);
                 }
                 if (transcoderProgress != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(transcoderProgress);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(transcoderProgress)) System.Runtime.InteropServices.Marshal.ReleaseComObject(transcoderProgress);
                 }
             }
             return success;
@@ -160,7 +160,7 @@ namespace Ellemex.Recode.Encoding.PTT.Helpers
                     this._transcoder.CancelTranscoder();
                     this.Aborted = true;
                 }
-                Marshal.ReleaseComObject(progress);
+                if (Marshal.IsComObject(progress)) Marshal.ReleaseComObject(progress);
             }
         }
 
@@ -176,7 +176,7 @@ namespace Ellemex.Recode.Encoding.PTT.Helpers
                 {
                     this._transcoder.PauseTranscoder();
                 }
-                Marshal.ReleaseComObject(progress);
+                if (Marshal.IsComObject(progress)) Marshal.ReleaseComObject(progress);
             }
         }
 
@@ -192,7 +192,7 @@ namespace Ellemex.Recode.Encoding.PTT.Helpers
                 {
                     this._transcoder.ResumeTranscoder();
                 }
-                Marshal.ReleaseComObject(progress);
+                if (Marshal.IsComObject(progress)) Marshal.ReleaseComObject(progress);
             }
         }
 
@@ -225,12 +225,12 @@ namespace Ellemex.Recode.Encoding.PTT.Helpers
                         }
                         finally
                         {
-                            Marshal.ReleaseComObject(stream);
+                            if (Marshal.IsComObject(stream)) Marshal.ReleaseComObject(stream);
                         }
                     }
-                    Marshal.ReleaseComObject(serializationOption);
+                    if (Marshal.IsComObject(serializationOption)) Marshal.ReleaseComObject(serializationOption);
                 }
-                Marshal.ReleaseComObject(transcoderOptions);
+                if (Marshal.IsComObject(transcoderOptions)) Marshal.ReleaseComObject(transcoderOptions);
             }
 
             return bSuccess;
@@ -262,12 +262,12 @@ namespace Ellemex.Recode.Encoding.PTT.Helpers
                         }
                         finally
                         {
-                            Marshal.ReleaseComObject(stream);
+                            if (Marshal.IsComObject(stream)) Marshal.ReleaseComObject(stream);
                         }
                     }
-                    Marshal.ReleaseComObject(serializationOption);
+                    if (Marshal.IsComObject(serializationOption)) Marshal.ReleaseComObject(serializationOption);
                 }
-                Marshal.ReleaseComObject(transcoderOptions);
+                if (Marshal.IsComObject(transcoderOptions)) Marshal.ReleaseComObject(transcoderOptions);
             }
 
             return bSuccess;
@@ -284,7 +284,7 @@ namespace Ellemex.Recode.Encoding.PTT.Helpers
                 if (configuratorSource != null)
                 {
                     this.ApplyChaptersInternal(configuratorSource, mediaSource.PttConfigurator);
-                    Marshal.ReleaseComObject(configuratorSource);
+                    if (Marshal.IsComObject(configuratorSource)) Marshal.ReleaseComObject(configuratorSource);
                 }
             }
         }
@@ -312,9 +312,9 @@ namespace Ellemex.Recode.Encoding.PTT.Helpers
                             if (chaptersSource != null && chaptersTarget != null)
                             {
                                 ChaptersHelper.SetChapters(chaptersTarget, ChaptersHelper.GetChapters(chaptersSource));
-                                Marshal.ReleaseComObject(chaptersSource);
+                                if (Marshal.IsComObject(chaptersSource)) Marshal.ReleaseComObject(chaptersSource);
                                 // The chapter options are released only when both exist.
-                                Marshal.ReleaseComObject(chaptersTarget);
+                                if (Marshal.IsComObject(chaptersTarget)) Marshal.ReleaseComObject(chaptersTarget);
                             }
                         }
                         catch (System.Exception)
@@ -322,8 +322,8 @@ namespace Ellemex.Recode.Encoding.PTT.Helpers
                         }
                         // Recursion happens even when copying chapters failed at this level.
                         this.ApplyChaptersInternal(source, target);
-                        Marshal.ReleaseComObject(source);
-                        Marshal.ReleaseComObject(target);
+                        if (Marshal.IsComObject(source)) Marshal.ReleaseComObject(source);
+                        if (Marshal.IsComObject(target)) Marshal.ReleaseComObject(target);
                     }
                 }
             }
