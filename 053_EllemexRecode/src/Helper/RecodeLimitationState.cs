@@ -8,7 +8,6 @@ namespace Ellemex.Recode.Helper
     public enum RecodeLimitationState
     {
         Unavailable,
-        Allowed,
         Partial,
         LicenseLimited,
         Error,
@@ -19,6 +18,9 @@ namespace Ellemex.Recode.Helper
         Disabled,
         Disable,
         Enable,
-        Available
+        // The same state under the names the checks use: the licence check reports Enabled, a codec
+        // that no limitation covers is Available, and the job checks test for Allowed.
+        Allowed = Enabled,
+        Available = Enabled
     }
 }
