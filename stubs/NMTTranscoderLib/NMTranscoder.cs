@@ -1,14 +1,18 @@
-// Stand-in for the NMT transcoder COM library: a transcoder. It has no encoder: each used item with a
-// source file and an output name is copied to its output, and progress is the share of the bytes
-// copied. A timeline item (which a renderer composes) or an item written with an output profile, a
-// range or a crop (which would change the output) fails the run (NMT_ERROR_BUILD_ENCODER_GRAPH) before
-// anything is written. Cancel ends the job as aborted; a missing source or an unwritable output fails
-// it. Subscribers get the named events "started" and "completed" of each run.
+// Stand-in for the NMT transcoder COM library: a transcoder. Each used item with a source file and
+// an output name is written to its output: an item with an output profile, a range or a crop is
+// encoded by the ffmpeg program (through FFMpegCore) into the file and format its output name
+// gives, and progress is the share of the item's length that ffmpeg reports done; any other item
+// is copied, and progress is the share of its bytes copied. Where ffmpeg is absent or fails, the
+// run fails (NMT_ERROR_BUILD_ENCODER_GRAPH). A timeline item (which the editing engine's renderer
+// composes) fails the run the same way before anything is written. Cancel ends the job as aborted;
+// a missing source or an unwritable output fails it. Subscribers get the named events "started" and
+// "completed" of each run.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using FFMpegCore;
 
 namespace NMTTranscoderLib
 {
@@ -23,6 +27,8 @@ namespace NMTTranscoderLib
         private readonly NMTranscoderProgress _progress = new NMTranscoderProgress();
         private readonly ManualResetEvent _running = new ManualResetEvent(true);
         private volatile bool _cancelled;
+        private volatile bool _encoding;
+        private volatile Action _cancelEncode;
         private Thread _worker;
 
         public NMTranscoder(string transcoderId)
@@ -161,6 +167,11 @@ namespace NMTTranscoderLib
         {
             _cancelled = true;
             _running.Set();
+            var cancelEncode = _cancelEncode;
+            if (cancelEncode != null)
+            {
+                cancelEncode();
+            }
         }
 
         public void PauseTranscoder()
@@ -181,9 +192,12 @@ namespace NMTTranscoderLib
             }
         }
 
+        /// <summary>
+        /// A copy can pause; an encode by ffmpeg can't.
+        /// </summary>
         public bool CanPauseTranscoder()
         {
-            return _progress.State == NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_RUNNING;
+            return _progress.State == NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_RUNNING && !_encoding;
         }
 
         private static IEnumerable<NMTranscoderItem> Flatten(NMTranscoderItem item)
@@ -202,21 +216,28 @@ namespace NMTTranscoderLib
         {
             try
             {
-                if (jobs.Any(job => Flatten(job).Any(item => item.ChangesOutput)))
+                if (jobs.Any(job => Flatten(job).Any(item => item.IsTimeline)))
                 {
                     _progress.ErrorCode = NMT_ErrorCode.NMT_ERROR_BUILD_ENCODER_GRAPH;
                     _progress.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FAILED;
                     return;
                 }
-                long total = jobs.Sum(j => new FileInfo(j.SourcePath).Length);
-                long done = 0;
                 var buffer = new byte[1 << 16];
                 for (int i = 0; i < jobs.Count; i++)
                 {
                     var child = _progress.Children[i];
                     child.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_RUNNING;
+                    string target = TargetFolder == null ? jobs[i].OutputFileName : Path.Combine(TargetFolder, jobs[i].OutputFileName);
+                    if (Flatten(jobs[i]).Any(item => item.ChangesOutput))
+                    {
+                        if (!Encode(jobs[i], target, child))
+                        {
+                            return;
+                        }
+                        continue;
+                    }
                     using (var input = File.OpenRead(jobs[i].SourcePath))
-                    using (var output = File.Create(TargetFolder == null ? jobs[i].OutputFileName : Path.Combine(TargetFolder, jobs[i].OutputFileName)))
+                    using (var output = File.Create(target))
                     {
                         int read;
                         while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
@@ -229,12 +250,10 @@ namespace NMTTranscoderLib
                                 return;
                             }
                             output.Write(buffer, 0, read);
-                            done += read;
-                            child.Progress = input.Length == 0 ? 1 : (double)input.Position / input.Length;
-                            _progress.Progress = total == 0 ? 1 : (double)done / total;
+                            Report(child, input.Length == 0 ? 1 : (double)input.Position / input.Length);
                         }
                     }
-                    child.Progress = 1;
+                    Report(child, 1);
                     child.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FINISHED;
                 }
                 _progress.Progress = 1;
@@ -247,6 +266,163 @@ namespace NMTTranscoderLib
                     : NMT_ErrorCode.NMT_ERROR_NOT_VALID_TARGET;
                 _progress.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FAILED;
             }
+        }
+
+        /// <summary>
+        /// An item's progress; the run's is the mean of its items'.
+        /// </summary>
+        private void Report(NMTranscoderProgress child, double progress)
+        {
+            child.Progress = progress;
+            _progress.Progress = _progress.Children.Average(c => c.Progress);
+        }
+
+        /// <summary>
+        /// Encodes the item's source by ffmpeg into target: the range (its start to its end, an end
+        /// of 0 being the source's end), the crop (pixels off each edge), and the profile's size,
+        /// bit rates and codecs where they are set (an audio profile writes no video). False when
+        /// the run ended here, failed or aborted.
+        /// </summary>
+        private bool Encode(NMTranscoderItem item, string target, NMTranscoderProgress child)
+        {
+            if (!File.Exists(item.SourcePath))
+            {
+                throw new FileNotFoundException("No source", item.SourcePath);
+            }
+            int top, left, bottom, right;
+            item.GetCropRect(out top, out left, out bottom, out right);
+            bool failed = false;
+            FFMpegResult result = null;
+            _encoding = true;
+            try
+            {
+                var source = FFProbe.Analyse(item.SourcePath);
+                var start = TimeSpan.FromTicks(item.RangeStart);
+                var length = (item.RangeEnd == 0 ? source.Duration : TimeSpan.FromTicks(item.RangeEnd)) - start;
+                Action cancel;
+                var processor = FFMpegArguments
+                    .FromFileInput(item.SourcePath, true, input => input.WithStartTime(start))
+                    .OutputToFile(target, true, output =>
+                    {
+                        if (item.RangeEnd != 0)
+                        {
+                            output.WithDuration(length);
+                        }
+                        var video = source.PrimaryVideoStream;
+                        int width = 0, height = 0;
+                        if (item.Profile != null)
+                        {
+                            ApplyProfile(item.Profile, output, out width, out height);
+                        }
+                        bool crop = video != null && (top | left | bottom | right) != 0;
+                        if (crop || (width > 0 && height > 0))
+                        {
+                            output.WithVideoFilters(filters =>
+                            {
+                                if (crop)
+                                {
+                                    filters.Crop((int)video.Width - left - right, (int)video.Height - top - bottom, left, top);
+                                }
+                                if (width > 0 && height > 0)
+                                {
+                                    filters.Scale(width, height);
+                                }
+                            });
+                        }
+                    })
+                    .NotifyOnPercentageProgress(percent => Report(child, Math.Min(percent / 100, 1)), length)
+                    .CancellableThrough(out cancel);
+                _cancelEncode = cancel;
+                if (!_cancelled)
+                {
+                    result = processor.ProcessSynchronously(false);
+                }
+            }
+            catch (Exception)
+            {
+                // ffmpeg or ffprobe is absent, or can't read the source.
+                failed = true;
+            }
+            finally
+            {
+                _cancelEncode = null;
+                _encoding = false;
+            }
+            if (_cancelled)
+            {
+                child.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_ABORTED;
+                _progress.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_ABORTED;
+                return false;
+            }
+            if (failed || !result.Success)
+            {
+                child.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FAILED;
+                _progress.ErrorCode = NMT_ErrorCode.NMT_ERROR_BUILD_ENCODER_GRAPH;
+                _progress.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FAILED;
+                return false;
+            }
+            Report(child, 1);
+            child.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FINISHED;
+            return true;
+        }
+
+        private static readonly Dictionary<string, string> VideoCodecs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "H_264", "libx264" }, { "H264", "libx264" }, { "AVC", "libx264" }, { "H_265", "libx265" }, { "HEVC", "libx265" },
+            { "Mpeg1", "mpeg1video" }, { "Mpeg2", "mpeg2video" }, { "Mpeg4", "mpeg4" }, { "VP9", "libvpx-vp9" }
+        };
+
+        private static readonly Dictionary<string, string> AudioCodecs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "AAC", "aac" }, { "MP3", "libmp3lame" }, { "AC3", "ac3" }, { "FLAC", "flac" }, { "MP2", "mp2" }
+        };
+
+        /// <summary>
+        /// The profile's settings that are set: video bit rate and codec (no video for an audio
+        /// profile), audio bit rate, sampling rate and codec; the video size for the caller to scale
+        /// to (0 where unset). The output name's extension gives the container.
+        /// </summary>
+        private static void ApplyProfile(INMTranscoderProfileGeneric profile, FFMpegOutputOptions output, out int width, out int height)
+        {
+            string codec;
+            width = height = 0;
+            if (profile.ProfileType.StartsWith("NMT.ProfileType.Audio.", StringComparison.Ordinal))
+            {
+                output.DisableVideo();
+            }
+            else
+            {
+                var video = profile.get_VideoPropertyContainer(0);
+                width = Number(video, "NMT.VideoProperty.Width");
+                height = Number(video, "NMT.VideoProperty.Height");
+                if (Number(video, "NMT.VideoProperty.Bitrate") > 0)
+                {
+                    output.WithVideoBitrate(Number(video, "NMT.VideoProperty.Bitrate") / 1000);
+                }
+                if (VideoCodecs.TryGetValue(Convert.ToString(video.get_PropertyValue("NMT.VideoProperty.Encoding")), out codec))
+                {
+                    output.WithCustomArgument("-c:v " + codec);
+                }
+            }
+            var audio = profile.get_AudioPropertyContainer(0);
+            if (Number(audio, "NMT.AudioProperty.Bitrate") > 0)
+            {
+                output.WithAudioBitrate(Number(audio, "NMT.AudioProperty.Bitrate") / 1000);
+            }
+            if (Number(audio, "NMT.AudioProperty.SampleRate") > 0)
+            {
+                output.WithAudioSamplingRate(Number(audio, "NMT.AudioProperty.SampleRate"));
+            }
+            if (AudioCodecs.TryGetValue(Convert.ToString(audio.get_PropertyValue("NMT.AudioProperty.Encoding")), out codec))
+            {
+                output.WithCustomArgument("-c:a " + codec);
+            }
+        }
+
+        private static int Number(INMProfilePropertyContainer container, string name)
+        {
+            var value = container.get_PropertyValue(name);
+            return value == null ? 0 : Convert.ToInt32(value, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }

@@ -110,8 +110,8 @@ namespace NMTTranscoderLib
         }
 
         /// <summary>
-        /// Nothing is rendered, re-encoded or cut here: a timeline, an output profile, a range or a crop
-        /// would make the output other than the input.
+        /// A timeline, an output profile, a range or a crop makes the output other than the input:
+        /// such an item is rendered or encoded, not copied.
         /// </summary>
         public bool ChangesOutput
         {
@@ -119,7 +119,8 @@ namespace NMTTranscoderLib
         }
 
         /// <summary>
-        /// Nothing is re-encoded, so an item's output is as large as the used source files under it.
+        /// An item's output is taken as large as the used source files under it (an encode's size is
+        /// known only once it is written).
         /// </summary>
         public long GetEstimatedSize()
         {
