@@ -60,13 +60,13 @@ namespace Ellemex.DeviceMonitorLib
             }
             finally
             {
-                if (directory != null)
+                if (directory != null && Marshal.IsComObject(directory))
                 {
                     // Only the subscription is kept. The directory and accessor are released right
                     // away so their COM references are not left for the finalizer.
                     Marshal.FinalReleaseComObject(directory);
                 }
-                if (subscribeEvents != null)
+                if (subscribeEvents != null && Marshal.IsComObject(subscribeEvents))
                 {
                     Marshal.FinalReleaseComObject(subscribeEvents);
                 }

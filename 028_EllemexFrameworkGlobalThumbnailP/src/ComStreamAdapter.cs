@@ -237,7 +237,8 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
 					try
 					{
 						// Let the last reference of the native object die. The RCW will then release the native object. (always Release() not Releaseall())
-						Marshal.ReleaseComObject(this.stream);
+						if (Marshal.IsComObject(this.stream))
+							Marshal.ReleaseComObject(this.stream);
 						this.stream = null;
 					}
 					catch (ArgumentException)

@@ -299,7 +299,7 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
         protected virtual void Dispose( bool disposing )
         {
             // The COM image is released before its stream adapter is disposed.
-            if ( imageManager != null )
+            if ( imageManager != null && Marshal.IsComObject( imageManager ) )
             {
                 // We have to do this, as MTA and imageManager will be freed JUST before the COM Runtime frees. 
                 Marshal.FinalReleaseComObject( imageManager );

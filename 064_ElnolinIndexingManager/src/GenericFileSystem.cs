@@ -149,7 +149,7 @@ namespace Elnolin.IndexingManager
                     }
                     finally
                     {
-                        if (basicInfo != null)
+                        if (basicInfo != null && Marshal.IsComObject(basicInfo))
                         {
                             Marshal.ReleaseComObject(basicInfo);
                         }
@@ -190,14 +190,15 @@ namespace Elnolin.IndexingManager
             }
             finally
             {
-                if (directoryEnumerator != null)
+                if (directoryEnumerator != null && Marshal.IsComObject(directoryEnumerator))
                 {
                     Marshal.ReleaseComObject(directoryEnumerator);
                 }
 
                 // The directory passed in is released here, so callers must not use it after
                 // enumeration ends.
-                Marshal.ReleaseComObject(directory);
+                if (Marshal.IsComObject(directory))
+                    Marshal.ReleaseComObject(directory);
             }
         }
 
@@ -316,7 +317,7 @@ namespace Elnolin.IndexingManager
             }
             finally
             {
-                if (accessor != null)
+                if (accessor != null && Marshal.IsComObject(accessor))
                 {
                     Marshal.ReleaseComObject(accessor);
                 }
@@ -346,7 +347,7 @@ namespace Elnolin.IndexingManager
             }
             finally
             {
-                if (sourceInfo != null)
+                if (sourceInfo != null && Marshal.IsComObject(sourceInfo))
                 {
                     Marshal.ReleaseComObject(sourceInfo);
                     sourceInfo = null;
@@ -416,13 +417,13 @@ namespace Elnolin.IndexingManager
             }
             finally
             {
-                if (sourceInfo != null)
+                if (sourceInfo != null && Marshal.IsComObject(sourceInfo))
                 {
                     Marshal.ReleaseComObject(sourceInfo);
                     sourceInfo = null;
                 }
 
-                if (basicInfo != null)
+                if (basicInfo != null && Marshal.IsComObject(basicInfo))
                 {
                     Marshal.ReleaseComObject(basicInfo);
                     basicInfo = null;
@@ -447,12 +448,12 @@ namespace Elnolin.IndexingManager
             }
             finally
             {
-                if (sourceInfo != null)
+                if (sourceInfo != null && Marshal.IsComObject(sourceInfo))
                 {
                     Marshal.ReleaseComObject(sourceInfo);
                     sourceInfo = null;
                 }
-                if (basicInfo != null)
+                if (basicInfo != null && Marshal.IsComObject(basicInfo))
                 {
                     Marshal.ReleaseComObject(basicInfo);
                     basicInfo = null;

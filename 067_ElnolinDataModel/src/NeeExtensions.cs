@@ -132,7 +132,7 @@ namespace Elnolin.DataModel
 			}
 			finally
 			{
-				if (neTlParser != null)
+				if (neTlParser != null && Marshal.IsComObject(neTlParser))
 				{
 					Marshal.ReleaseComObject(neTlParser);
 				}

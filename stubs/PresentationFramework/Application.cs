@@ -8,10 +8,17 @@ namespace System.Windows
     {
         public Application()
         {
+            // Bound to its thread's dispatcher, as WPF's is (Mono's DispatcherObject finds only one its thread has).
+            GC.KeepAlive(Dispatcher.CurrentDispatcher);
             Current = this;
         }
 
         public static Application Current { get; private set; }
+
+        /// <summary>
+        /// The framework's trace keeper (MHStackTrace) closes its log on it; no application shuts down here.
+        /// </summary>
+        public event ExitEventHandler Exit;
 
         /// <summary>
         /// No resource dictionaries are loaded without WPF, so no key is found.

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
+using System.Threading;
 using DeviceConnectorLib;
 using Ellemex.DeviceMonitorLib;
 using Ellemex.Framework.SmmContracts.MediaLibrary;
@@ -67,6 +70,45 @@ namespace Ellemex.DeviceManagerLibrary.Tests
             {
                 DeviceManager.Instance.DeviceChanged -= handler;
                 RaiseDeviceEvent(NMDevS_EVENT_TYPE.DeviceRemoved, "http://127.0.0.1:8989/");
+            }
+        }
+
+        /// <summary>
+        /// The hub's start of the monitors (DeviceConnectedViewModel calls ExecuteMonitor): the device
+        /// monitors subscribe through the data-services stand-in, then the Wi-Fi transfer discovery
+        /// listens, so a Wi-Fi transfer device's announcement on this machine arrives as a device.
+        /// </summary>
+        [Fact]
+        public void ExecuteMonitor_StartsTheDeviceMonitorsAndTheWifiDiscovery_WhichAddsAnAnnouncedDevice()
+        {
+            var location = new Uri("http://127.0.0.1:9/");
+            var added = new ManualResetEventSlim();
+            EventHandler<DeviceChangedEventArgs> handler = (s, e) => { if (e.DeviceState == NMDevS_EVENT_TYPE.DeviceAdded && e.DeviceUri == location) added.Set(); };
+            DeviceManager.Instance.DeviceChanged += handler;
+            try
+            {
+                // The hub's application is there first (a monitor's failed subscription is traced through it).
+                new System.Windows.Application();
+                DeviceManager.Instance.ExecuteMonitor();
+
+                var notify = Encoding.UTF8.GetBytes("NOTIFY * HTTP/1.1\r\nNTS: ssdp:alive\r\nSERVER: WiFi+Transfer/1.0\r\nLOCATION: " + location + "\r\n\r\n");
+                using (var client = new UdpClient())
+                {
+                    // Sent again until the discovery's listener is bound and its heartbeat reports it.
+                    for (int i = 0; i < 50 && !added.IsSet; i++)
+                    {
+                        client.Send(notify, notify.Length, "127.0.0.1", 1900);
+                        added.Wait(200);
+                    }
+                }
+
+                Assert.True(added.IsSet);
+                Assert.IsType<WifiDeviceItem>(DeviceManager.Instance.GetConnectedDevice(location));
+            }
+            finally
+            {
+                DeviceManager.Instance.DeviceChanged -= handler;
+                DeviceManager.Instance.StopMonitor();
             }
         }
 

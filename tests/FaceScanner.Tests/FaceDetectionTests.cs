@@ -16,8 +16,7 @@ namespace FaceScanner.Tests
         /// matched with itself nor with a face of a higher key than its own, and one that scores
         /// below the minimum against all gets no match. (The detect job itself reads photo paths and
         /// stores face images through the library's thread, and traces through the WPF application:
-        /// neither runs under Mono. Dispose/Shutdown release the engine with
-        /// Marshal.ReleaseComObject, Windows only: the engine is not disposed here.)
+        /// neither runs under Mono.)
         /// </summary>
         [Fact]
         public void ANewFaceMatchesTheClosestEarlierFaceAboveTheMinimumScore()

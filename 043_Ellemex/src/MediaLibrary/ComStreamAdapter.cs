@@ -140,7 +140,7 @@ namespace Ellemex.MediaLibrary
         {
             if (disposing)
             {
-                if (this.stream != null)
+                if (this.stream != null && Marshal.IsComObject(this.stream))
                 {
                     Marshal.ReleaseComObject(this.stream);
                     this.stream = null;

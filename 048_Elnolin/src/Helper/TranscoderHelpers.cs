@@ -375,13 +375,13 @@ namespace Elnolin.Helper
                         }
                         finally
                         {
-                            if (manager != null)
+                            if (manager != null && Marshal.IsComObject(manager))
                                 Marshal.ReleaseComObject(manager);
-                            if (eventSubscription != null)
+                            if (eventSubscription != null && Marshal.IsComObject(eventSubscription))
                                 Marshal.ReleaseComObject(eventSubscription);
-                            if (eventQueue != null)
+                            if (eventQueue != null && Marshal.IsComObject(eventQueue))
                                 Marshal.ReleaseComObject(eventQueue);
-                            if (transcoder != null)
+                            if (transcoder != null && Marshal.IsComObject(transcoder))
                             {
                                 Marshal.ReleaseComObject(transcoder);
                                 transcoder = null;

@@ -841,8 +841,10 @@ namespace Elnolin.ViewModels
 
                 // The COM operation objects are released once, after the whole batch, including
                 // when the batch was cancelled.
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(cropOperation);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(imageOperation);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(cropOperation))
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(cropOperation);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(imageOperation))
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(imageOperation);
             });
 
             thread.Start();

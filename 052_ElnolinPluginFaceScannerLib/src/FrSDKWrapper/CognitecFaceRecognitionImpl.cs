@@ -97,7 +97,7 @@ namespace Elnolin.Plugin.FaceScannerLib.FrSDKWrapper
                 else
                 {
                     // On failure nothing else holds the object, so it is released here.
-                    if (cognitecFrSDK != null)
+                    if (cognitecFrSDK != null && Marshal.IsComObject(cognitecFrSDK))
                     {
                         Marshal.ReleaseComObject(cognitecFrSDK);
                     }
@@ -453,7 +453,7 @@ namespace Elnolin.Plugin.FaceScannerLib.FrSDKWrapper
                     }
                 }
 
-                if (ReleaseObject != null)
+                if (ReleaseObject != null && Marshal.IsComObject(ReleaseObject))
                 {
                     // The release happens outside the lock so that the COM call does not hold it.
                     Marshal.ReleaseComObject(ReleaseObject);
@@ -635,7 +635,7 @@ namespace Elnolin.Plugin.FaceScannerLib.FrSDKWrapper
                     // The exchange ensures that only one caller gets the object to release, even
                     // when Dispose runs more than once.
                     IFIR fir = Interlocked.Exchange(ref _fir, null);
-                    if (fir != null)
+                    if (fir != null && Marshal.IsComObject(fir))
                     {
                         Marshal.ReleaseComObject(fir);
                     }

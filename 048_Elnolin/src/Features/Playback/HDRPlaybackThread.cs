@@ -1334,10 +1334,12 @@ namespace Elnolin.Features.Playback
                 this.ShutdownMFPlayer();
                 // The player is released before the source. Both fields are set to null, so this
                 // path can run only once per instance.
-                Marshal.ReleaseComObject(this.neMFPlayer);
+                if (Marshal.IsComObject(this.neMFPlayer))
+                    Marshal.ReleaseComObject(this.neMFPlayer);
                 this.neMFPlayer = null;
                 this.neMFSource.Shutdown();
-                Marshal.ReleaseComObject(this.neMFSource);
+                if (Marshal.IsComObject(this.neMFSource))
+                    Marshal.ReleaseComObject(this.neMFSource);
                 this.neMFSource = null;
             }
             catch (Exception e)
