@@ -1,6 +1,7 @@
 using System.ComponentModel.Composition;
 using Ellemex.Framework.MediaLibrary;
 using Ellemex.MediaLibrary;
+using Elnolin.Properties;
 using Elnolin.Sdk.ViewModels;
 
 namespace Elnolin.ViewModels
@@ -8,7 +9,8 @@ namespace Elnolin.ViewModels
     /// <summary>
     /// The hub's page of the library options (MediaHomeOptionTab): the SDK's watched-folder page, marked as
     /// the hub's (MH_FOLDER), with the small-file limits of the scanner (in KB; 0 leaves no file out) that the
-    /// page edits. They are read from the library when the page opens or is reset and written on Apply.
+    /// page edits. They are read from the library when the page opens or is reset and written on Apply; the hub's
+    /// setting that an imported playlist's folder is watched is read when the page opens and written on Apply.
     /// </summary>
     [Export]
     public class MediaHomeOptionsViewModel : LibraryOptionsViewModelBase
@@ -42,10 +44,16 @@ namespace Elnolin.ViewModels
             set { this.SetSize(ref this.smallMusicSize, value, nameof(this.SmallMusicSize)); }
         }
 
+        /// <summary>
+        /// The page's check box (which shows the setting each time the page loads).
+        /// </summary>
+        public bool IsAutoAddImportedPlaylistFolder { get; set; }
+
         public override void OnActive()
         {
             base.OnActive();
             this.ResetIgnoreSmallFiles();
+            this.IsAutoAddImportedPlaylistFolder = Settings.Default.IsAutoAddImportedPlaylistFolder;
         }
 
         /// <summary>
@@ -70,6 +78,8 @@ namespace Elnolin.ViewModels
         /// </summary>
         protected override void PreferentialSaveSettings()
         {
+            Settings.Default.IsAutoAddImportedPlaylistFolder = this.IsAutoAddImportedPlaylistFolder;
+            Settings.Default.Save();
             var library = MediaLibraries.LocalLibrary;
             if (library == null)
             {
