@@ -1,3 +1,4 @@
+using System.ComponentModel.Composition;
 using Elnolin.Sdk;
 using Elnolin.Sdk.Attributes;
 using Elnolin.Sdk.Composition;
@@ -8,11 +9,11 @@ namespace Elnolin.Views
 	/// Interaction logic for ImageSceneTagContextMenu.xaml
 	/// </summary>
 	[ExportMenuContainer("MainViewMode.ImageSceneTagBrowsing")]
+	[PartCreationPolicy(CreationPolicy.NonShared)]
 	public partial class ImageSceneTagContextMenu : CompositionItemsContainer
 	{
 		/// <summary>
-		/// Context menu for scene tag browsing; no creation policy is set, unlike the other
-		/// containers.
+		/// Context menu for scene tag browsing.
 		/// </summary>
 		public ImageSceneTagContextMenu()
 		{
