@@ -1,12 +1,12 @@
-// Stand-in for the NMT transcoder COM library: a transcoder. Each used item with a source file and
-// an output name is written to its output: an item with an output profile, a range or a crop is
-// encoded by the ffmpeg program (through FFMpegCore) into the file and format its output name
-// gives, and progress is the share of the item's length that ffmpeg reports done; any other item
-// is copied, and progress is the share of its bytes copied. Where ffmpeg is absent or fails, the
-// run fails (NMT_ERROR_BUILD_ENCODER_GRAPH). A timeline item (which the editing engine's renderer
-// composes) fails the run the same way before anything is written. Cancel ends the job as aborted;
-// a missing source or an unwritable output fails it. Subscribers get the named events "started" and
-// "completed" of each run.
+// Stand-in for the NMT transcoder COM library: a transcoder. Each used item with a source file (or
+// a DVD title's files, read one after the other) and an output name is written to its output: an
+// item with an output profile, a range or a crop is encoded by the ffmpeg program (through
+// FFMpegCore) into the file and format its output name gives, and progress is the share of the
+// item's length that ffmpeg reports done; any other item is copied, and progress is the share of
+// its bytes copied. Where ffmpeg is absent or fails, the run fails (NMT_ERROR_BUILD_ENCODER_GRAPH).
+// A timeline item (which the editing engine's renderer composes) fails the run the same way before
+// anything is written. Cancel ends the job as aborted; a missing source or an unwritable output
+// fails it. Subscribers get the named events "started" and "completed" of each run.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -236,21 +236,28 @@ namespace NMTTranscoderLib
                         }
                         continue;
                     }
-                    using (var input = File.OpenRead(jobs[i].SourcePath))
+                    long total = jobs[i].SourceFiles.Sum(f => new FileInfo(f).Length), done = 0;
                     using (var output = File.Create(target))
                     {
-                        int read;
-                        while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
+                        foreach (var file in jobs[i].SourceFiles)
                         {
-                            _running.WaitOne();
-                            if (_cancelled)
+                            using (var input = File.OpenRead(file))
                             {
-                                child.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_ABORTED;
-                                _progress.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_ABORTED;
-                                return;
+                                int read;
+                                while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
+                                {
+                                    _running.WaitOne();
+                                    if (_cancelled)
+                                    {
+                                        child.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_ABORTED;
+                                        _progress.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_ABORTED;
+                                        return;
+                                    }
+                                    output.Write(buffer, 0, read);
+                                    done += read;
+                                    Report(child, (double)done / total);
+                                }
                             }
-                            output.Write(buffer, 0, read);
-                            Report(child, input.Length == 0 ? 1 : (double)input.Position / input.Length);
                         }
                     }
                     Report(child, 1);
@@ -278,16 +285,17 @@ namespace NMTTranscoderLib
         }
 
         /// <summary>
-        /// Encodes the item's source by ffmpeg into target: the range (its start to its end, an end
-        /// of 0 being the source's end), the crop (pixels off each edge), and the profile's size,
-        /// bit rates and codecs where they are set (an audio profile writes no video). False when
-        /// the run ended here, failed or aborted.
+        /// Encodes the item's source (its files joined by ffmpeg's concat protocol where there are
+        /// several) by ffmpeg into target: the range (its start to its end, an end of 0 being the
+        /// source's end), the crop (pixels off each edge), and the profile's size, bit rates and
+        /// codecs where they are set (an audio profile writes no video). False when the run ended
+        /// here, failed or aborted.
         /// </summary>
         private bool Encode(NMTranscoderItem item, string target, NMTranscoderProgress child)
         {
-            if (!File.Exists(item.SourcePath))
+            foreach (var file in item.SourceFiles.Where(f => !File.Exists(f)))
             {
-                throw new FileNotFoundException("No source", item.SourcePath);
+                throw new FileNotFoundException("No source", file);
             }
             int top, left, bottom, right;
             item.GetCropRect(out top, out left, out bottom, out right);
@@ -297,11 +305,13 @@ namespace NMTTranscoderLib
             try
             {
                 var source = FFProbe.Analyse(item.SourcePath);
+                var last = item.SourceFiles.Count == 1 ? source : FFProbe.Analyse(item.SourceFiles.Last());
                 var start = TimeSpan.FromTicks(item.RangeStart);
-                var length = (item.RangeEnd == 0 ? source.Duration : TimeSpan.FromTicks(item.RangeEnd)) - start;
+                var length = (item.RangeEnd == 0 ? DvdSource.Length(source, last) : TimeSpan.FromTicks(item.RangeEnd)) - start;
                 Action cancel;
-                var processor = FFMpegArguments
-                    .FromFileInput(item.SourcePath, true, input => input.WithStartTime(start))
+                var processor = (item.SourceFiles.Count == 1
+                        ? FFMpegArguments.FromFileInput(item.SourcePath, true, input => input.WithStartTime(start))
+                        : FFMpegArguments.FromConcatProtocolInput(item.SourceFiles, input => input.WithStartTime(start)))
                     .OutputToFile(target, true, output =>
                     {
                         if (item.RangeEnd != 0)

@@ -1,18 +1,21 @@
 // Stand-in for the NMT transcoder COM library: one item of a transcoder's tree. An item with a
-// source path is a file the transcoder reads; its options say whether it is used, where its output
-// goes, and the profile, range and crop it is written with.
+// source path is a file the transcoder reads, or a DVD title whose files it reads one after the
+// other (see DvdSource); its options say whether it is used, where its output goes, and the
+// profile, range and crop it is written with.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace NMTTranscoderLib
 {
     internal class NMTranscoderItem : INMTranscoderItemConfigurator, INMTranscoderOptions,
         INMTranscoderOptionSetOutputFileName, INMTranscoderOptionUseItem, INMMetaInformation,
         INMTranscoderOptionRange, INMTranscoderConfiguratorSourceFile, INMTranscoderOptionEstimatedSize,
-        INMTranscoderOptionGenericProfile, INMTranscoderOptionCrop
+        INMTranscoderOptionGenericProfile, INMTranscoderOptionCrop, INMTranscoderConfiguratorSourceVideoDvd
     {
         internal const string SourceFileConfigurator = "NMT.Configurator.Source.File";
+        internal const string SourceDvdConfigurator = "NMT.Configurator.Source.VideoDvd..{CF02FBBE-4D0C-49D1-B0F6-63B54D4CA390}";
         internal const string ItemTypeKey = "NMT.MetaData.Item.Type";
 
         internal const string UseItemOption = "NMT.Option.UseItem..{CC15DC07-B626-4ee8-892C-9B5819C304DA}";
@@ -26,16 +29,26 @@ namespace NMTTranscoderLib
         private readonly Dictionary<string, object> _metaInformation = new Dictionary<string, object>();
         private NMT_OPTION_USEITEM_STATE _useItem = NMT_OPTION_USEITEM_STATE.NMT_OPTION_USEITEM_STATE_ENABLED;
         private int _cropTop, _cropLeft, _cropBottom, _cropRight;
+        private NMTVideoDvd _videoDvd;
 
         public NMTranscoderItem(string id, string sourcePath)
         {
             Id = id;
             SourcePath = sourcePath;
+            SourceFiles = sourcePath == null ? new string[0] : new[] { sourcePath };
         }
 
         public string Id { get; private set; }
 
+        /// <summary>
+        /// The first of the source files.
+        /// </summary>
         public string SourcePath { get; private set; }
+
+        /// <summary>
+        /// The files the item reads, in order: its file, or the files of a DVD title.
+        /// </summary>
+        public IList<string> SourceFiles { get; set; }
 
         public string OutputFileName { get; private set; }
 
@@ -128,7 +141,7 @@ namespace NMTTranscoderLib
             {
                 return 0;
             }
-            long size = SourcePath != null && File.Exists(SourcePath) ? new FileInfo(SourcePath).Length : 0;
+            long size = SourceFiles.Where(File.Exists).Sum(f => new FileInfo(f).Length);
             foreach (var child in _children)
             {
                 size += child.GetEstimatedSize();
@@ -199,11 +212,24 @@ namespace NMTTranscoderLib
         }
 
         /// <summary>
-        /// Only the file source is known here: a video DVD has no stand-in drive.
+        /// The file source and the video DVD source.
         /// </summary>
         public object GetSourceConfigurator(string configuratorId)
         {
-            return configuratorId == SourceFileConfigurator ? this : null;
+            return configuratorId == SourceFileConfigurator || configuratorId == SourceDvdConfigurator ? this : null;
+        }
+
+        /// <summary>
+        /// The DVD the item reads: its titles become the item's children.
+        /// </summary>
+        public NMTVideoDvd VideoDvd
+        {
+            get { return _videoDvd; }
+            set
+            {
+                DvdSource.Read(this, value.VideoDvdPath);
+                _videoDvd = value;
+            }
         }
 
         /// <summary>
@@ -231,8 +257,18 @@ namespace NMTTranscoderLib
             _children.Add(file);
         }
 
+        /// <summary>
+        /// A folder is opened as a video DVD.
+        /// </summary>
         public void SetSourcePath(string path)
         {
+            if (Directory.Exists(path))
+            {
+                var dvd = new NMTVideoDvdClass();
+                dvd.OpenVideoDvd(path);
+                VideoDvd = dvd;
+                return;
+            }
             _children.Clear();
             AddSourceFile(path);
         }
