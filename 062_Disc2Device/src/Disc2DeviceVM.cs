@@ -63,7 +63,8 @@ namespace Disc2Device
     public Visibility IsAnimationVisible { get; set; }
 
     /// <summary>
-    /// Root of the drive that holds the detected disc; null while there is none.
+    /// The detected disc's folder, as the engine finds it (a ready drive's root or its disc folder);
+    /// null while there is none.
     /// </summary>
     public string SourceDir { get; private set; }
 
@@ -312,8 +313,7 @@ namespace Disc2Device
     private void Controller_OnSourceDetected(D2DCOM.SourceType type, int flags)
     {
       _detectedSourceType = type;
-      var drive = DriveInfo.GetDrives().FirstOrDefault(o => o.DriveType == DriveType.CDRom && o.IsReady);
-      SourceDir = drive != null ? drive.RootDirectory.FullName : null;
+      SourceDir = D2DCOMEngine.DiscSource.FindDisc();
       switch (type)
       {
         case D2DCOM.SourceType.AUDIO: SourceType = Controls.Destination.SourceType.Audio; break;

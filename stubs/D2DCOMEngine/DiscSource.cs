@@ -1,6 +1,7 @@
 // Stand-in for the engine's disc reader: a disc is the root of a ready optical drive or, where
 // there is none, the folder named by D2D_DISC_FOLDER (environment) or the D2DDiscFolder
-// appSetting. Its kind and titles are read from the folders on it.
+// appSetting. Its kind and titles are read from the folders on it. Disc2Device asks it where the
+// disc is, to hand the disc on to RecodeCore.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -10,7 +11,7 @@ using D2DCOM;
 
 namespace D2DCOMEngine
 {
-    internal static class DiscSource
+    public static class DiscSource
     {
         /// <summary>The disc's root folder, or null when no disc is in.</summary>
         public static string FindDisc()
@@ -27,7 +28,7 @@ namespace D2DCOMEngine
         /// <summary>
         /// The disc's kind and its titles (each a name and its files, in play order).
         /// </summary>
-        public static SourceType Read(string root, List<SourceTitle> titles)
+        internal static SourceType Read(string root, List<SourceTitle> titles)
         {
             var videoTs = Path.Combine(root, "VIDEO_TS");
             if (Directory.Exists(videoTs))
