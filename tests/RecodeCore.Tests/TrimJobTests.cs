@@ -25,8 +25,7 @@ namespace RecodeCore.Tests
             try
             {
                 var clip = Path.Combine(folder, "clip.mp4");
-                var ffmpeg = Process.Start(new ProcessStartInfo("ffmpeg", "-v error -f lavfi -i testsrc=duration=4:size=160x120:rate=10 \"" + clip + "\"") { UseShellExecute = false });
-                Assert.True(ffmpeg.WaitForExit(60000) && ffmpeg.ExitCode == 0, "ffmpeg made no clip");
+                Ffmpeg("-f lavfi -i testsrc=duration=4:size=160x120:rate=10 \"" + clip + "\"");
 
                 // The import: a file transcoder with the clip as its source; its title item.
                 INMTranscoder transcoder = ((INMTranscoderManager)new NMTranscoderManagerOutProcClass()).CreateTranscoder("NMT.TranscoderId.File..{3E857FFE-9C32-4BC5-A1A7-016B2C4926EB}");
@@ -42,22 +41,37 @@ namespace RecodeCore.Tests
                 var target = Path.Combine(folder, "clip_1.mp4");
                 OptionsHelper.SetOutputFileName(title.PttConfigurator.GetItemOptions(), target);
                 TranscodeHelper.SetTargetFolder(transcoder, folder);
-                transcoder.StartTranscoder();
-                var progress = transcoder.GetTranscoderProgress();
-                var deadline = DateTime.Now.AddMinutes(2);
-                while (progress.GetJobState() == NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_RUNNING && DateTime.Now < deadline)
-                {
-                    Thread.Sleep(100);
-                }
+                Run(transcoder);
 
-                Assert.Equal(NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FINISHED, progress.GetJobState());
-                Assert.Equal(1, progress.GetProgress());
                 Assert.InRange(FFProbe.Analyse(target).Duration.TotalSeconds, 1.8, 2.2);
             }
             finally
             {
                 Directory.Delete(folder, true);
             }
+        }
+
+        internal static void Ffmpeg(string arguments)
+        {
+            var ffmpeg = Process.Start(new ProcessStartInfo("ffmpeg", "-v error " + arguments) { UseShellExecute = false });
+            Assert.True(ffmpeg.WaitForExit(60000) && ffmpeg.ExitCode == 0, "ffmpeg made no clip");
+        }
+
+        /// <summary>
+        /// Starts the transcoder and watches it to its end, as the transcoding task does.
+        /// </summary>
+        internal static void Run(INMTranscoder transcoder)
+        {
+            transcoder.StartTranscoder();
+            var progress = transcoder.GetTranscoderProgress();
+            var deadline = DateTime.Now.AddMinutes(2);
+            while (progress.GetJobState() == NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_RUNNING && DateTime.Now < deadline)
+            {
+                Thread.Sleep(100);
+            }
+
+            Assert.Equal(NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FINISHED, progress.GetJobState());
+            Assert.Equal(1, progress.GetProgress());
         }
     }
 }
