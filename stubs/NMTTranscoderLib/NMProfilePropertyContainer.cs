@@ -1,6 +1,7 @@
 // Stand-in for the NMT transcoder COM library: a property container. It holds every property whose
-// name starts with its prefix, unrestricted and writable, and keeps the values it is given; a
-// property never set reads as null. Limits the container set itself are read-only.
+// name starts with its prefix, writable and unrestricted unless the container lists the values it
+// supports, and keeps the values it is given; a property never set reads as null. Limits the
+// container set itself are read-only.
 using System;
 using System.Collections.Generic;
 
@@ -11,6 +12,7 @@ namespace NMTTranscoderLib
         private readonly string _prefix;
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
         private readonly HashSet<string> _readOnly = new HashSet<string>();
+        private readonly Dictionary<string, SupportedValues> _lists = new Dictionary<string, SupportedValues>();
 
         public NMProfilePropertyContainer(string prefix)
         {
@@ -21,6 +23,14 @@ namespace NMTTranscoderLib
         {
             _values[name] = value;
             _readOnly.Add(name);
+        }
+
+        /// <summary>
+        /// The values the property supports.
+        /// </summary>
+        internal void SetList(string name, IEnumerable<object> values)
+        {
+            _lists[name] = new SupportedValues(new List<object>(values));
         }
 
         public bool get_IsPropertySupported(string name)
@@ -53,7 +63,8 @@ namespace NMTTranscoderLib
         public INMProfilePropertyValues get_CurrentValues(string name)
         {
             Check(name);
-            return this;
+            SupportedValues list;
+            return _lists.TryGetValue(name, out list) ? list : (INMProfilePropertyValues)this;
         }
 
         public string RestrictionType
@@ -79,6 +90,51 @@ namespace NMTTranscoderLib
         public object Alignment
         {
             get { return null; }
+        }
+
+        private sealed class SupportedValues : INMProfilePropertyValues, INMVariantList
+        {
+            private readonly List<object> _values;
+
+            public SupportedValues(List<object> values)
+            {
+                _values = values;
+            }
+
+            public string RestrictionType
+            {
+                get { return "RestrictionType.List"; }
+            }
+
+            public INMVariantList ValueList
+            {
+                get { return this; }
+            }
+
+            public object Min
+            {
+                get { return null; }
+            }
+
+            public object Max
+            {
+                get { return null; }
+            }
+
+            public object Alignment
+            {
+                get { return null; }
+            }
+
+            public int Count
+            {
+                get { return _values.Count; }
+            }
+
+            public object get_ValueByIndex(int index)
+            {
+                return _values[index];
+            }
         }
 
         private void Check(string name)

@@ -378,9 +378,20 @@ namespace NMTTranscoderLib
 
         private static readonly Dictionary<string, string> VideoCodecs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
-            { "H_264", "libx264" }, { "H264", "libx264" }, { "AVC", "libx264" }, { "H_265", "libx265" }, { "HEVC", "libx265" },
-            { "Mpeg1", "mpeg1video" }, { "Mpeg2", "mpeg2video" }, { "Mpeg4", "mpeg4" }, { "VP9", "libvpx-vp9" }
+            { "H_264", "libx264" }, { "H264", "libx264" }, { "AVC", "libx264" }, { "MPEG4_AVC", "libx264" },
+            { "H_265", "libx265" }, { "H265", "libx265" }, { "HEVC", "libx265" }, { "EncodingHEVC", "libx265" },
+            { "Mpeg1", "mpeg1video" }, { "Mpeg2", "mpeg2video" }, { "Mpeg2DVD", "mpeg2video" }, { "Mpeg2OnDvd", "mpeg2video" },
+            { "VobDVD", "mpeg2video" }, { "EncodingDVDStandard", "mpeg2video" }, { "DVD", "mpeg2video" },
+            { "Mpeg4", "mpeg4" }, { "VP9", "libvpx-vp9" }
         };
+
+        /// <summary>
+        /// The video encodings the transcoder encodes, under each of their names.
+        /// </summary>
+        internal static IEnumerable<string> VideoEncodings
+        {
+            get { return VideoCodecs.Keys; }
+        }
 
         private static readonly Dictionary<string, string> AudioCodecs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {

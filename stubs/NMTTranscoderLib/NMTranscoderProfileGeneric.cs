@@ -1,6 +1,7 @@
 // Stand-in for the NMT transcoder COM library: a generic profile. It has a general container, a
-// video container unless the type is an audio type ("NMT.ProfileType.Audio."), and one audio
-// container per stream, made as they are asked for up to the stand-in's limit of 8 streams.
+// video container (listing the encodings the transcoder encodes) unless the type is an audio type
+// ("NMT.ProfileType.Audio."), and one audio container per stream, made as they are asked for up to
+// the stand-in's limit of 8 streams.
 using System;
 using System.Collections.Generic;
 
@@ -23,6 +24,7 @@ namespace NMTTranscoderLib
             {
                 _video = new NMProfilePropertyContainer("NMT.VideoProperty.");
                 _video.Set("NMT.VideoProperty.MaxSubtitleStreams", MaxStreams);
+                _video.SetList("NMT.VideoProperty.Encoding", NMTranscoder.VideoEncodings);
             }
         }
 
