@@ -297,9 +297,9 @@ namespace SelleVan.Common
                     pos += (segment.RenderingPosition - segment.StartTime);
                     // Each segment's COM reference is released as soon as it has been read, rather
                     // than waiting for the garbage collector.
-                    Marshal.ReleaseComObject(segment);
+                    if (Marshal.IsComObject(segment)) Marshal.ReleaseComObject(segment);
                 }
-                Marshal.ReleaseComObject(segments);
+                if (Marshal.IsComObject(segments)) Marshal.ReleaseComObject(segments);
                 //If the render not rendering, then is complete
                 if (!isRendering)
                 {

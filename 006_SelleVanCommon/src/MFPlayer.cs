@@ -415,7 +415,7 @@ namespace SelleVan.Common
                 // Close is Shutdown followed by Release; after it every command is a no-op until
                 // Initialize creates a new player.
                 _player.Shutdown();  // 停止并关闭媒体
-                Marshal.ReleaseComObject(_player);
+                if (Marshal.IsComObject(_player)) Marshal.ReleaseComObject(_player);
                 _player = null;         // 停止工作
             }
         }
@@ -439,7 +439,7 @@ namespace SelleVan.Common
         {
             if (_player != null)
             {
-                Marshal.ReleaseComObject(_player);
+                if (Marshal.IsComObject(_player)) Marshal.ReleaseComObject(_player);
                 _player = null;
             }
         }

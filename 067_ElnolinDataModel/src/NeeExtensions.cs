@@ -82,12 +82,12 @@ namespace Elnolin.DataModel
 			finally
 			{
 				// Released before the wizard that created it.
-				if (neMWTemplate != null)
+				if (neMWTemplate != null && Marshal.IsComObject(neMWTemplate))
 				{
 					Marshal.ReleaseComObject(neMWTemplate);
 				}
 
-				if (neMovieWizard != null)
+				if (neMovieWizard != null && Marshal.IsComObject(neMovieWizard))
 				{
 					Marshal.ReleaseComObject(neMovieWizard);
 				}
@@ -109,7 +109,7 @@ namespace Elnolin.DataModel
 			}
 			finally
 			{
-				if (neTlParser != null)
+				if (neTlParser != null && Marshal.IsComObject(neTlParser))
 				{
 					Marshal.ReleaseComObject(neTlParser);
 				}

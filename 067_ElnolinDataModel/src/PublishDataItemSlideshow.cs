@@ -192,7 +192,7 @@ namespace Elnolin.DataModel {
 
             // The COM settings object is released before the project is disposed, and only after
             // the task settings have been read.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(targetSettingsProject.ProjectSettings);
+            if (System.Runtime.InteropServices.Marshal.IsComObject(targetSettingsProject.ProjectSettings)) System.Runtime.InteropServices.Marshal.ReleaseComObject(targetSettingsProject.ProjectSettings);
 
             targetSettingsProject.Dispose();
             return publishSlideshowsFactory.Create(this, timelineVideoFormat);

@@ -145,7 +145,7 @@ namespace Elnolin.DataModel
                             // analysis can take a long time.
                             if (cancelCallback())
                             {
-                                Marshal.ReleaseComObject(project);
+                                if (Marshal.IsComObject(project)) Marshal.ReleaseComObject(project);
                                 return null;
                             }
 
@@ -153,7 +153,7 @@ namespace Elnolin.DataModel
 
                             if (cancelCallback())
                             {
-                                Marshal.ReleaseComObject(project);
+                                if (Marshal.IsComObject(project)) Marshal.ReleaseComObject(project);
                                 return null;
                             }
 
@@ -202,7 +202,7 @@ namespace Elnolin.DataModel
                     {
                         if (cancelCallback())
                         {
-                            Marshal.ReleaseComObject(project);
+                            if (Marshal.IsComObject(project)) Marshal.ReleaseComObject(project);
                             return null;
                         }
 
@@ -243,13 +243,13 @@ namespace Elnolin.DataModel
                 // when the exception is thrown.
                 if (analyzeFailedList.Count > 0)
                 {
-                    Marshal.ReleaseComObject(project);
+                    if (Marshal.IsComObject(project)) Marshal.ReleaseComObject(project);
                     throw new CreateProjectException("Analyze failed for 1 or more files", analyzeFailedList);
                 }
 
                 if (cancelCallback())
                 {
-                    Marshal.ReleaseComObject(project);
+                    if (Marshal.IsComObject(project)) Marshal.ReleaseComObject(project);
                     return null;
                 }
 

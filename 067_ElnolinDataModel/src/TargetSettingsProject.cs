@@ -61,7 +61,7 @@ namespace Elnolin.DataModel
       // Dispose managed resources.
       if (targetSettingsFactory != null)
       {
-        Marshal.ReleaseComObject(targetSettingsFactory);
+        if (Marshal.IsComObject(targetSettingsFactory)) Marshal.ReleaseComObject(targetSettingsFactory);
         // Cleared so a second Dispose skips the release. Factory returns null from then on.
         targetSettingsFactory = null;
       }

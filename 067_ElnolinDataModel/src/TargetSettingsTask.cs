@@ -71,7 +71,7 @@ namespace Elnolin.DataModel
       }
       finally
       {
-        Marshal.ReleaseComObject(configurator);
+        if (Marshal.IsComObject(configurator)) Marshal.ReleaseComObject(configurator);
       }
     }
 

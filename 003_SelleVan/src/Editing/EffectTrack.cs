@@ -196,7 +196,7 @@ namespace SelleVan.Editing
 			// it a second time.
 			if ( _neEffectTrack != null )
 			{
-				Marshal.ReleaseComObject(_neEffectTrack);
+				if (Marshal.IsComObject(_neEffectTrack)) Marshal.ReleaseComObject(_neEffectTrack);
 				_neEffectTrack = null;
 			}
 		}
@@ -212,7 +212,7 @@ namespace SelleVan.Editing
 			// Guarded by _disposed so repeated Dispose calls release the COM object at most once.
 			if ( !_disposed && _neEffectTrack != null )
 			{
-				Marshal.ReleaseComObject(_neEffectTrack);
+				if (Marshal.IsComObject(_neEffectTrack)) Marshal.ReleaseComObject(_neEffectTrack);
 				_neEffectTrack = null;
 			}
 			_disposed = true;

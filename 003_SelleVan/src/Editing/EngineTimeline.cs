@@ -131,32 +131,32 @@ namespace SelleVan.Editing
             // timeline, which is the reverse of the order they were obtained in.
             if (_acomp != null)
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(_acomp);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(_acomp)) System.Runtime.InteropServices.Marshal.ReleaseComObject(_acomp);
                 _acomp = null;
             }
 
             if (_vcomp != null)
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(_vcomp);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(_vcomp)) System.Runtime.InteropServices.Marshal.ReleaseComObject(_vcomp);
                 _vcomp = null;
             }
 
             if (_astream != null)
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(_astream);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(_astream)) System.Runtime.InteropServices.Marshal.ReleaseComObject(_astream);
                 _astream = null;
             }
 
             if (_vstream != null)
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(_vstream);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(_vstream)) System.Runtime.InteropServices.Marshal.ReleaseComObject(_vstream);
                 _vstream = null;
             }
             using (new SelleVan.Common.TimeCostHelper("Release timeline"))
             {
                 if (_timeline != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(_timeline);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(_timeline)) System.Runtime.InteropServices.Marshal.ReleaseComObject(_timeline);
                     _timeline = null;
                 }
             }
@@ -179,14 +179,14 @@ namespace SelleVan.Editing
                 {
                     // FinalReleaseComObject drops every runtime-callable wrapper reference, so no
                     // other managed holder of this object can use it afterwards.
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(_vosInfer);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(_vosInfer)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(_vosInfer);
                     _vosInfer = null;
                 }
             }
 
             if (_waterMarkTrack != null)
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(_waterMarkTrack);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(_waterMarkTrack)) System.Runtime.InteropServices.Marshal.ReleaseComObject(_waterMarkTrack);
                 _waterMarkTrack = null;
             }
         }
@@ -199,7 +199,7 @@ namespace SelleVan.Editing
         {
             if (_vosEngine != null)
             {
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(_vosEngine);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(_vosEngine)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(_vosEngine);
                 _vosEngine = null;
             }
         }
@@ -271,7 +271,7 @@ namespace SelleVan.Editing
                 // the object instead of leaking it.
                 if (_vosInfer != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(_vosInfer);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(_vosInfer)) System.Runtime.InteropServices.Marshal.ReleaseComObject(_vosInfer);
                     _vosInfer = null;
                 }
                 _gpuChecker = (NEEPro.IGPUChecker)_vosEngine;
@@ -524,7 +524,7 @@ namespace SelleVan.Editing
                 // showing the old one.
                 if (EditingSolution.TrackingMethod != TrackingMethod.VOSTracking && _waterMarkTrack != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(_waterMarkTrack);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(_waterMarkTrack)) System.Runtime.InteropServices.Marshal.ReleaseComObject(_waterMarkTrack);
                     _waterMarkTrack = null;
                 }
 
@@ -1699,7 +1699,7 @@ namespace SelleVan.Editing
                                                     {
                                                         try
                                                         {
-                                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(ive);
+                                                            if (System.Runtime.InteropServices.Marshal.IsComObject(ive)) System.Runtime.InteropServices.Marshal.ReleaseComObject(ive);
                                                         }
                                                         catch
                                                         {
@@ -1713,7 +1713,7 @@ namespace SelleVan.Editing
                                         {
                                             try
                                             {
-                                                System.Runtime.InteropServices.Marshal.ReleaseComObject(ivt);
+                                                if (System.Runtime.InteropServices.Marshal.IsComObject(ivt)) System.Runtime.InteropServices.Marshal.ReleaseComObject(ivt);
                                             }
                                             catch
                                             {
@@ -1725,22 +1725,22 @@ namespace SelleVan.Editing
                             }
                             finally
                             {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(vEffectSet);
+                                if (System.Runtime.InteropServices.Marshal.IsComObject(vEffectSet)) System.Runtime.InteropServices.Marshal.ReleaseComObject(vEffectSet);
                             }
                         }
                         finally
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(vt);
+                            if (System.Runtime.InteropServices.Marshal.IsComObject(vt)) System.Runtime.InteropServices.Marshal.ReleaseComObject(vt);
                         }
                     }
                     finally
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(vcomp);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(vcomp)) System.Runtime.InteropServices.Marshal.ReleaseComObject(vcomp);
                     }
                 }
                 finally
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(vtrack);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(vtrack)) System.Runtime.InteropServices.Marshal.ReleaseComObject(vtrack);
                 }
             }
             catch (System.Exception ex)
@@ -1754,7 +1754,7 @@ namespace SelleVan.Editing
                 {
                     try
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(timeline);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(timeline)) System.Runtime.InteropServices.Marshal.ReleaseComObject(timeline);
                     }
                     catch
                     {

@@ -123,7 +123,7 @@ namespace SelleVan.Editing
                                 }
                                 finally
                                 {
-                                    try { Marshal.ReleaseComObject(tlObject); } catch { }
+                                    try { if (Marshal.IsComObject(tlObject)) Marshal.ReleaseComObject(tlObject); } catch { }
                                 }
                             }
 
@@ -131,23 +131,23 @@ namespace SelleVan.Editing
                         }
                         finally
                         {
-                            try { Marshal.ReleaseComObject(tt); } catch { }
+                            try { if (Marshal.IsComObject(tt)) Marshal.ReleaseComObject(tt); } catch { }
                         }
                     }
                     finally
                     {
-                        try { Marshal.ReleaseComObject(tc); } catch { }
+                        try { if (Marshal.IsComObject(tc)) Marshal.ReleaseComObject(tc); } catch { }
                     }
                 }
                 finally
                 {
-                    try { Marshal.ReleaseComObject(tvs); } catch { }
+                    try { if (Marshal.IsComObject(tvs)) Marshal.ReleaseComObject(tvs); } catch { }
                 }
             }
             finally
             {
                 // 释放 tl 引用
-                try { Marshal.ReleaseComObject(tl); } catch { }
+                try { if (Marshal.IsComObject(tl)) Marshal.ReleaseComObject(tl); } catch { }
             }
         }
 

@@ -667,7 +667,7 @@ namespace SelleVan.Editing
                     {
                         // Released in finally so the COM metadata object is freed even when
                         // openURL fails.
-                        Marshal.ReleaseComObject(metaData);
+                        if (Marshal.IsComObject(metaData)) Marshal.ReleaseComObject(metaData);
                     }
                     catch
                     {

@@ -803,7 +803,7 @@ namespace SelleVan.Editing
         {
             if (this._neMaskEffect != null)
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(this._neMaskEffect);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(this._neMaskEffect)) System.Runtime.InteropServices.Marshal.ReleaseComObject(this._neMaskEffect);
                 this._neMaskEffect = null;
             }
 
@@ -815,7 +815,7 @@ namespace SelleVan.Editing
 
             if (this._neVOSTrackerEffect != null)
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(this._neVOSTrackerEffect);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(this._neVOSTrackerEffect)) System.Runtime.InteropServices.Marshal.ReleaseComObject(this._neVOSTrackerEffect);
                 this._neVOSTrackerEffect = null;
             }
 

@@ -1373,7 +1373,7 @@ namespace SelleVan.Editing
                                             {
                                                 // Releasing the COM wrapper must not turn a finished
                                                 // load into a failure, so errors here are ignored.
-                                                Marshal.ReleaseComObject(metaData);
+                                                if (Marshal.IsComObject(metaData)) Marshal.ReleaseComObject(metaData);
                                             }
                                             catch { }
                                         }
@@ -1659,7 +1659,7 @@ namespace SelleVan.Editing
                                     {
                                         try
                                         {
-                                            Marshal.ReleaseComObject(metaData);
+                                            if (Marshal.IsComObject(metaData)) Marshal.ReleaseComObject(metaData);
                                         }
                                         catch { }
                                     }

@@ -179,7 +179,7 @@ namespace SelleVan.Editing
                 {
                     // Releases the runtime wrapper for each engine effect. The engine tracks held
                     // in NeEffectTrack are not released here.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(item.NeEffectCom);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(item.NeEffectCom)) System.Runtime.InteropServices.Marshal.ReleaseComObject(item.NeEffectCom);
                     item.NeEffectCom = null;
                 }
             }

@@ -1123,7 +1123,7 @@ namespace DorleRex.Playback
                 if (neMFSource != null)
                 {
                     neMFSource.Shutdown();
-                    Marshal.ReleaseComObject(neMFSource);
+                    if (Marshal.IsComObject(neMFSource)) Marshal.ReleaseComObject(neMFSource);
                     neMFSource = null;
                 }
                 MHStackTrace.Instance.TraceMessage("GetMeidaInfo finished");
@@ -1467,7 +1467,7 @@ namespace DorleRex.Playback
                 }
                 MHStackTrace.Instance.TraceMessage("HardwareDecodeSupported " + isHardwareDecodeSupported);
 
-                Marshal.ReleaseComObject(timelineExporter);
+                if (Marshal.IsComObject(timelineExporter)) Marshal.ReleaseComObject(timelineExporter);
                 timelineExporter = null;
             }
             catch (Exception ex)
@@ -1625,7 +1625,7 @@ namespace DorleRex.Playback
                     }
                     if (_neTimelineExporter != null)
                     {
-                        Marshal.ReleaseComObject(_neTimelineExporter);
+                        if (Marshal.IsComObject(_neTimelineExporter)) Marshal.ReleaseComObject(_neTimelineExporter);
                         _neTimelineExporter = null;
                     }
                     _neTimelineExporter = new TimelineExporterClass();
@@ -3026,7 +3026,7 @@ namespace DorleRex.Playback
                 if (extensionAudioNeMfSource != null)
                 {
                     extensionAudioNeMfSource.Shutdown();
-                    Marshal.ReleaseComObject(extensionAudioNeMfSource);
+                    if (Marshal.IsComObject(extensionAudioNeMfSource)) Marshal.ReleaseComObject(extensionAudioNeMfSource);
                     extensionAudioNeMfSource = null;
                 }
             }
@@ -3875,7 +3875,7 @@ namespace DorleRex.Playback
                 if (timelinePlayer != null)
                 {
                     ShutdownMFPlayer();
-                    Marshal.ReleaseComObject(timelinePlayer);
+                    if (Marshal.IsComObject(timelinePlayer)) Marshal.ReleaseComObject(timelinePlayer);
                     timelinePlayer = null;
                 }
 
@@ -3883,14 +3883,14 @@ namespace DorleRex.Playback
                 if (neMFSource != null)
                 {
                     neMFSource.Shutdown();
-                    Marshal.ReleaseComObject(neMFSource);
+                    if (Marshal.IsComObject(neMFSource)) Marshal.ReleaseComObject(neMFSource);
                     neMFSource = null;
                 }
 
                 if (_neTimelineExporter != null)
                 {
                     _neTimelineExporter.Stop();
-                    Marshal.ReleaseComObject(_neTimelineExporter);
+                    if (Marshal.IsComObject(_neTimelineExporter)) Marshal.ReleaseComObject(_neTimelineExporter);
                     _neTimelineExporter = null;
                 }
 
@@ -4167,7 +4167,7 @@ namespace DorleRex.Playback
             {
                 if (_neTimelineExporter != null)
                 {
-                    Marshal.ReleaseComObject(_neTimelineExporter);
+                    if (Marshal.IsComObject(_neTimelineExporter)) Marshal.ReleaseComObject(_neTimelineExporter);
                     _neTimelineExporter = null;
                 }
             }
@@ -4213,7 +4213,7 @@ namespace DorleRex.Playback
             {
                 if (_neTimelineExporter != null)
                 {
-                    Marshal.ReleaseComObject(_neTimelineExporter);
+                    if (Marshal.IsComObject(_neTimelineExporter)) Marshal.ReleaseComObject(_neTimelineExporter);
                     _neTimelineExporter = null;
                     isExporting = false;
 

@@ -386,7 +386,7 @@ namespace DorleRex.Thumbnails
 
                 try
                 {
-                    Marshal.ReleaseComObject(_grabber);
+                    if (Marshal.IsComObject(_grabber)) Marshal.ReleaseComObject(_grabber);
                 }
                 catch (Exception ex)
                 {

@@ -235,7 +235,7 @@ namespace MotionTracker.EditingUI
                             {
                                 // Released in finally, so the COM object is freed even when
                                 // openURL throws.
-                                Marshal.ReleaseComObject(tempMetaData);
+                                if (Marshal.IsComObject(tempMetaData)) Marshal.ReleaseComObject(tempMetaData);
                             }
                             catch { }
                         }

@@ -415,7 +415,7 @@ namespace MotionTracker.EditingUI
 
                     // The exporter's COM reference is released once the modal export dialog has
                     // closed.
-                    Marshal.ReleaseComObject(timelineExporter);
+                    if (Marshal.IsComObject(timelineExporter)) Marshal.ReleaseComObject(timelineExporter);
                     timelineExporter = null;
                 }
             }

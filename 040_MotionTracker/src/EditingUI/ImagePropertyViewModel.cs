@@ -173,7 +173,7 @@ namespace MotionTracker.EditingUI
                                 {
                                     // The COM object is released even if reading fails, and a
                                     // failing release is ignored so it cannot hide the result.
-                                    Marshal.ReleaseComObject(metadata);
+                                    if (Marshal.IsComObject(metadata)) Marshal.ReleaseComObject(metadata);
                                 }
                                 catch
                                 {

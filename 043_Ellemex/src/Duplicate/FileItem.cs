@@ -549,7 +549,7 @@ namespace Ellemex.Duplicate
                             // exception before this point goes straight to the catch and skips the
                             // release.
                             source.Shutdown();
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(source);
+                            if (System.Runtime.InteropServices.Marshal.IsComObject(source)) System.Runtime.InteropServices.Marshal.ReleaseComObject(source);
                             source = null;
                         }
                         Locator.UIDispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>

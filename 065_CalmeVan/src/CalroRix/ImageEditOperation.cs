@@ -37,7 +37,7 @@ namespace CalroRix
                 image.OperationList.AddOperation(operation);
                 // The operation list is given the operation first and the local reference is
                 // released after, so the list's own reference keeps it alive.
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(operation);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(operation)) System.Runtime.InteropServices.Marshal.ReleaseComObject(operation);
             }
         }
 
@@ -61,7 +61,7 @@ namespace CalroRix
                 // A default Size is passed straight to CalculateTargetSize, which decides the size
                 // when no frame size is given.
                 image.Preview(operation, ImageProcess_ImageFormat.ImageProcess_ImageFormatJPEG, image.CalculateTargetSize(frameSize), mem);
-                if (operation != null)
+                if (operation != null && System.Runtime.InteropServices.Marshal.IsComObject(operation))
                 {
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(operation);
                 }
@@ -84,7 +84,7 @@ namespace CalroRix
             if (image.HasAlphaChannel)
                 pixelFormat = ImageProcess_PixelFormat.ImageProcess_PixelFormatRGBA;
             INMImageData data = image.PreviewDirect(operation, pixelFormat, image.CalculateTargetSize(frameSize));
-            if (operation != null)
+            if (operation != null && System.Runtime.InteropServices.Marshal.IsComObject(operation))
             {
                 System.Runtime.InteropServices.Marshal.ReleaseComObject(operation);
             }

@@ -785,7 +785,7 @@ namespace CalroRix
             {
                 if (_imageManager != null)
                 {
-                    Marshal.FinalReleaseComObject(_imageManager);
+                    if (Marshal.IsComObject(_imageManager)) Marshal.FinalReleaseComObject(_imageManager);
                     _imageManager = null;
                 }
             }
@@ -875,12 +875,12 @@ namespace CalroRix
                 {
                     // Released in reverse order of acquisition; the null checks cover an open that
                     // failed partway.
-                    if (operationList != null)
+                    if (operationList != null && Marshal.IsComObject(operationList))
                     {
                         Marshal.ReleaseComObject(operationList);
                     }
 
-                    if (manager != null)
+                    if (manager != null && Marshal.IsComObject(manager))
                     {
                         Marshal.ReleaseComObject(manager);
                     }
@@ -935,12 +935,12 @@ namespace CalroRix
                 }
                 finally
                 {
-                    if (operationList != null)
+                    if (operationList != null && Marshal.IsComObject(operationList))
                     {
                         Marshal.ReleaseComObject(operationList);
                     }
 
-                    if (manager != null)
+                    if (manager != null && Marshal.IsComObject(manager))
                     {
                         Marshal.ReleaseComObject(manager);
                     }

@@ -237,11 +237,11 @@ namespace SelleVan.AssetsManager.AssetsLoader
             finally
             {
                 // The COM objects are released even on the rethrow path.
-                if (pEngine != null)
+                if (pEngine != null && Marshal.IsComObject(pEngine))
                 {
                     Marshal.ReleaseComObject(pEngine);
                 }
-                if (effectManager != null)
+                if (effectManager != null && Marshal.IsComObject(effectManager))
                 {
                     Marshal.ReleaseComObject(effectManager);
                 }

@@ -134,12 +134,12 @@ namespace DorleRex.Timeline.Helper
             {
                 // Both COM objects are released here on every path, including the early returns
                 // from the catch blocks.
-                if (EditingEngine != null)
+                if (EditingEngine != null && Marshal.IsComObject(EditingEngine))
                 {
                     Marshal.ReleaseComObject(EditingEngine);
                 }
 
-                if (EffectManager != null)
+                if (EffectManager != null && Marshal.IsComObject(EffectManager))
                 {
                     Marshal.ReleaseComObject(EffectManager);
                 }

@@ -399,7 +399,7 @@ namespace MotionTracker.Preview.Views
 			// shuts down. The survey is shown only after a successful export.
 			if (_errorCode == Convert.ToUInt32("0x8007000E", 16))
 			{
-				if (_expoter != null)
+				if (_expoter != null && Marshal.IsComObject(_expoter))
 				{
 					Marshal.ReleaseComObject(_expoter);
 				}

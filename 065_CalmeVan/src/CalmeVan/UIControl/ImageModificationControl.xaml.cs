@@ -1390,7 +1390,7 @@ namespace CalmeVan.UIControl
                     data.size.cy * data.Stride,
                     data.Stride);
             result.Freeze();
-            Marshal.ReleaseComObject(data);
+            if (Marshal.IsComObject(data)) Marshal.ReleaseComObject(data);
             return result;
         }
 
