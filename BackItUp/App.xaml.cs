@@ -94,32 +94,49 @@ namespace BackItUp
         }
 
         /// <summary>
-        /// True when a copy already serves the pipe: it is sent the state query that its MessageParser answers.
+        /// True when a copy already serves the pipe: it is sent the state query that its MessageParser answers, and a
+        /// copy that is hidden (started with /WinStart) is then asked to show its main window.
         /// </summary>
         private static bool AskRunningCopy()
+        {
+            string state = Ask("{\"check\":\"appstate\"}", 500);
+            if (state == null)
+            {
+                return false;
+            }
+            LogHelper.UILogger.DebugFormat("BackItUp is already running: {0}", state);
+            if (state.Contains("\"hidden\":\"True\""))
+            {
+                // The running copy's pipe takes the next request once it has closed the last (two seconds).
+                Ask("{\"check\":\"show\"}", 5000);
+            }
+            return true;
+        }
+
+        /// <summary>The running copy's answer to the request over its pipe; null when no copy serves the pipe.</summary>
+        private static string Ask(string message, int timeout)
         {
             try
             {
                 using (var client = new NamedPipeClientStream(".", PipeName, PipeDirection.InOut))
                 {
-                    client.Connect(500);
-                    var request = Encoding.UTF8.GetBytes("{\"check\":\"appstate\"}");
+                    client.Connect(timeout);
+                    var request = Encoding.UTF8.GetBytes(message);
                     client.Write(request, 0, request.Length);
                     client.Flush();
                     using (var reader = new StreamReader(client))
                     {
-                        LogHelper.UILogger.DebugFormat("BackItUp is already running: {0}", reader.ReadLine());
+                        return reader.ReadLine() ?? string.Empty;
                     }
-                    return true;
                 }
             }
             catch (TimeoutException)
             {
-                return false;
+                return null;
             }
             catch (IOException)
             {
-                return false;
+                return null;
             }
         }
     }

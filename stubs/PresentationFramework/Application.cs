@@ -13,6 +13,8 @@ namespace System.Windows
 
         public static Application Current { get; private set; }
 
+        public Window MainWindow { get; set; }
+
         /// <summary>
         /// No resource dictionaries are loaded without WPF, so no key is found.
         /// </summary>

@@ -51,6 +51,14 @@ namespace BackItUp.Infrastructure.NamedPipe
                     output["runningJob"] = UIJobManagerInstance.RunningJob.JobID;
                 }
             }
+            else if (msgType == "show" && Application.Current != null)
+            {
+                Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(() =>
+                {
+                    Application.Current.MainWindow.Show();
+                    Application.Current.MainWindow.Activate();
+                }));
+            }
 
             return output.ToJson();
         }

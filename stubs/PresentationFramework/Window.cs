@@ -1,0 +1,20 @@
+// Stand-in for WPF's Window (PresentationFramework) where nothing is drawn: Show makes the window visible and
+// Activate makes it the active window, as the backup program's pipe asks of its main window.
+namespace System.Windows
+{
+    public class Window : UIElement
+    {
+        public bool IsActive { get; private set; }
+
+        public void Show()
+        {
+            Visibility = Visibility.Visible;
+        }
+
+        public bool Activate()
+        {
+            IsActive = true;
+            return true;
+        }
+    }
+}
