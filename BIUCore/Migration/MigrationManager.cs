@@ -1,5 +1,6 @@
-// Stands in for the native backup engine's migration of the old program version's data: with the
-// old engine (RenviDor) absent, each step reports its start and finish and moves nothing.
+// Stands in for the native backup engine's migration of the old program version's data. The old engine
+// (RenviDor) that reads that data is not here, so there is no migration to do: Init says so, nothing is
+// moved and the installer's mark stays.
 using System;
 using BackItUp.NLogger;
 using Microsoft.Win32;
@@ -11,15 +12,12 @@ namespace BIUCore.Migration
     /// Moves the data of the old program version into this one, step by step (schedules,
     /// configuration, jobs, restore points), and reports the start and finish of each step.
     /// The installer marks a pending migration with the JobMigiration value under the program's
-    /// key of the user's registry; a migration that has run to its end clears it. The old
-    /// version's data is read through its engine (RenviDor), which is not installed here, so the
-    /// steps find nothing to move.
+    /// key of the user's registry. The old version's data is read through its engine (RenviDor),
+    /// which is not installed here, so no migration is done and the mark is left as it is.
     /// </summary>
     public class MigrationManager
     {
         private const string MigrationFlagName = "JobMigiration";
-
-        private volatile bool cancelled;
 
         public event EventHandler<JobMigrationEventArgs> MigrationEventHandler;
 
@@ -43,50 +41,22 @@ namespace BIUCore.Migration
         }
 
         /// <summary>
-        /// Takes the features the licence allows for the migrated jobs; true when a migration is
-        /// pending.
+        /// Takes the features the licence allows for the migrated jobs; true when there is a
+        /// migration to do. Without the old engine there is none.
         /// </summary>
         public bool Init(bool isOnlineStorageAllowed, bool isWebDavAllowed, bool isScheduleAllowed, bool isSnapshotAllowed)
         {
-            return IsNeedMigration();
+            return false;
         }
 
-        /// <summary>Runs the steps in order, then clears the pending mark unless cancelled.</summary>
+        /// <summary>Without the old engine nothing is moved, no step is reported and the pending mark stays.</summary>
         public void Migrate()
         {
-            foreach (JobMigrationContent content in new[] { JobMigrationContent.ScheduleBackup, JobMigrationContent.ConfigFile, JobMigrationContent.Jobs, JobMigrationContent.Restorepoints })
-            {
-                if (cancelled)
-                    return;
-                Raise(content, true);
-                Raise(content, false);
-            }
-            if (cancelled)
-                return;
-            try
-            {
-                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(StringConstant.REGISTRY_KEY_ELLEMEX_BACKITUP))
-                {
-                    key.SetValue(MigrationFlagName, 0, RegistryValueKind.DWord);
-                }
-            }
-            catch (Exception ex)
-            {
-                LogHelper.DefaultLogger.Error("MigrationManager.Migrate cannot clear the migration mark", ex);
-            }
         }
 
-        /// <summary>Stops before the next step.</summary>
+        /// <summary>Nothing runs, so there is nothing to stop.</summary>
         public void Cancel()
         {
-            cancelled = true;
-        }
-
-        private void Raise(JobMigrationContent content, bool isStart)
-        {
-            EventHandler<JobMigrationEventArgs> handler = MigrationEventHandler;
-            if (handler != null)
-                handler(this, new JobMigrationEventArgs(content, isStart));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using BIUCore.Migration;
 using Microsoft.Win32;
 using Utilities.Common;
@@ -35,25 +34,14 @@ namespace BIUCore.Tests
         }
 
         [Fact]
-        public void PendingMigrationRunsItsStepsInOrderOnceUnlessCancelled()
+        public void PendingMigrationIsNotRunWithoutTheOldEngineAndStaysPending()
         {
             MarkPending();
-            var cancelled = new MigrationManager();
-            var heard = new List<string>();
-            cancelled.MigrationEventHandler += (s, e) => heard.Add(e.content + (e.IsStart ? " start" : " end"));
-            cancelled.Cancel();
-            cancelled.Migrate();
-            Assert.Empty(heard);
             Assert.True(MigrationManager.IsNeedMigration());
 
-            var manager = new MigrationManager();
-            manager.MigrationEventHandler += (s, e) => heard.Add(e.content + (e.IsStart ? " start" : " end"));
-            Assert.True(manager.Init(true, true, true, true));
-            manager.Migrate();
-
-            Assert.Equal(new[] { "ScheduleBackup start", "ScheduleBackup end", "ConfigFile start", "ConfigFile end", "Jobs start", "Jobs end", "Restorepoints start", "Restorepoints end" }, heard);
-            Assert.False(MigrationManager.IsNeedMigration());
+            // The migration view runs Migrate only when Init says there is a migration to do.
             Assert.False(new MigrationManager().Init(true, true, true, true));
+            Assert.True(MigrationManager.IsNeedMigration());
         }
     }
 }
