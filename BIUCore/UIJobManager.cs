@@ -322,7 +322,8 @@ namespace BIUCore
         /// <summary>
         /// Runs the job now on a background thread: raises its start event, does its work, raises
         /// its end event with the result, then calls the callback. Another job that runs is stopped
-        /// first, and this one starts once it has ended.
+        /// first, and this one starts once it has ended. A job already running or waiting to run is
+        /// not started again.
         /// </summary>
         public void ForceStart(Job job, Action callback)
         {
@@ -335,10 +336,14 @@ namespace BIUCore
                 : BackupRunner.CanRun(backupJob) ? new BackupRunner(backupJob)
                 : SyncRunner.CanRun(syncJob) ? new SyncRunner(syncJob) : (IJobRunner)null;
             Job running = RunningJob;
+            lock (runners)
+            {
+                if (runners.ContainsKey(job))
+                    return;
+                runners[job] = runner;
+            }
             if (running != null && running != job)
                 ForceStop(running);
-            lock (runners)
-                runners[job] = runner;
             var thread = new Thread(() =>
             {
                 lock (runLock)

@@ -97,6 +97,32 @@ namespace BIUCore.Tests
             Assert.Equal(0, old.JobStatus.SucceededCount);
         }
 
+        [Fact]
+        public void JobStartedAgainWhileItRunsRunsOnceAndStopStopsTheRun()
+        {
+            var manager = new UIJobManager(folder);
+            BackupJob job = MakeBackupJob("Twice");
+            int starts = 0;
+            var ended = new ManualResetEvent(false);
+            job.JobStatus.JobStartEventHandler += (s, e) =>
+            {
+                // The user starts the running job again, then stops it.
+                if (Interlocked.Increment(ref starts) == 1)
+                {
+                    manager.ForceStart(job);
+                    manager.ForceStop(job);
+                }
+            };
+            job.JobStatus.JobEndEventHandler += (s, e) => ended.Set();
+
+            manager.ForceStart(job);
+
+            Assert.True(ended.WaitOne(5000));
+            Assert.Equal(UIJobState.Ignored, job.JobStatus.UIState);
+            Thread.Sleep(200);
+            Assert.Equal(1, starts);
+        }
+
         [Theory]
         [InlineData(true, false)]
         [InlineData(false, true)]
