@@ -3,12 +3,14 @@
 // <TargetPath>\<JobName>, each under its original path with the drive colon and leading separators
 // dropped (C:\Docs\a.txt is stored as <data folder>\C\Docs\a.txt), and the job's settings beside
 // them as the set's index (<JobName>.nbi, the Job-format index that 042's parser and restore read).
-// A run writes over the set of the run before. It neither compresses nor encrypts: a job that asks
-// for an archive or a password is not run here.
+// A run writes over the set of the run before. An online job to the maker's cloud uploads its files in the
+// same layout to the folder named after the job in the signed-in account's storage (without the index).
+// It neither compresses nor encrypts: a job that asks for an archive or a password is not run here.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using BIUCore.Cloud;
 using BIUCore.Error;
 using BIUCore.Models;
 
@@ -32,13 +34,17 @@ namespace BIUCore.Core
         public List<FailedFile> FailedFiles { get; private set; }
 
         /// <summary>
-        /// Whether the job writes plain files to a folder (a disk or a network share): not to a disc
-        /// nor to an online service, and neither as an archive nor with a password.
+        /// Whether the job writes plain files to a folder (a disk or a network share) or to the maker's
+        /// cloud: not to a disc nor to another online service, and neither as an archive nor with a password.
         /// </summary>
         public static bool CanRun(BackupJob job)
         {
-            if (job == null || job.Type == JobType.ODDBackupJob || string.IsNullOrEmpty(job.TargetPath) || string.IsNullOrEmpty(job.JobName)
+            if (job == null || job.Type == JobType.ODDBackupJob || string.IsNullOrEmpty(job.JobName)
                 || (job.Option != null && (job.Option.IsArchive || job.Option.IsNeedPassword)))
+                return false;
+            if (IsOnline(job))
+                return job.ExtendJobTarget != null && CloudHelper.GetCloudNameByOnlineTarget(job.ExtendJobTarget.OnlineTarget, null) == "Ellemex Cloud";
+            if (string.IsNullOrEmpty(job.TargetPath))
                 return false;
             try
             {
@@ -48,6 +54,12 @@ namespace BIUCore.Core
             {
                 return false;
             }
+        }
+
+        /// <summary>An online job names the account it backs up to.</summary>
+        private static bool IsOnline(BackupJob job)
+        {
+            return job.Option != null && !string.IsNullOrEmpty(job.Option.OnlineUserEmail);
         }
 
         /// <summary>The data folder of the job's backup set.</summary>
@@ -64,7 +76,8 @@ namespace BIUCore.Core
         public ErrorCode Run()
         {
             JobStatus status = job.JobStatus;
-            string dataFolder = DataFolder(job);
+            bool online = IsOnline(job);
+            string dataFolder = online ? job.JobName : DataFolder(job);
 
             // Each file to back up, with the place it goes to.
             var items = new List<KeyValuePair<string, string>>();
@@ -92,9 +105,19 @@ namespace BIUCore.Core
             if (items.Count == 0)
                 return ErrorCode.SourceFolderNotFound;
 
+            // An online job's account must be the one signed in to the maker's cloud.
+            Action<string, string> upload = null;
+            if (online)
+            {
+                var cloud = DataManager.MyCloudInstance as MyCloud;
+                upload = cloud != null && string.Equals(cloud.GetEmail(), job.Option.OnlineUserEmail, StringComparison.OrdinalIgnoreCase) ? cloud.StartUpload() : null;
+                if (upload == null)
+                    return ErrorCode.E_FAIL;
+            }
             try
             {
-                Directory.CreateDirectory(dataFolder);
+                if (!online)
+                    Directory.CreateDirectory(dataFolder);
             }
             catch (Exception ex)
             {
@@ -102,8 +125,10 @@ namespace BIUCore.Core
                 return ErrorCode.TargetFolderNotFound;
             }
 
-            if (!Copy(status, items, FailedFiles, () => stopped))
+            if (!Copy(status, items, FailedFiles, () => stopped, upload))
                 return ErrorCode.ERR_USER_ABORT;
+            if (online)
+                return Result(status, FailedFiles);
 
             // The set's index: the job's settings, as the restore reads a backup set of the Job format.
             string jobFilePath = job.JobFilePath;
@@ -125,10 +150,10 @@ namespace BIUCore.Core
         }
 
         /// <summary>
-        /// Copies each file to its place, reporting the counts, sizes, current item, progress and
-        /// remaining time on the status; false when stopped before the end.
+        /// Copies each file to its place (or hands it to the copy given), reporting the counts, sizes,
+        /// current item, progress and remaining time on the status; false when stopped before the end.
         /// </summary>
-        internal static bool Copy(JobStatus status, List<KeyValuePair<string, string>> items, List<FailedFile> failedFiles, Func<bool> isStopped)
+        internal static bool Copy(JobStatus status, List<KeyValuePair<string, string>> items, List<FailedFile> failedFiles, Func<bool> isStopped, Action<string, string> copy = null)
         {
             long totalSize = 0;
             foreach (var item in items)
@@ -148,8 +173,15 @@ namespace BIUCore.Core
                 long size = new FileInfo(source).Length;
                 try
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(target));
-                    File.Copy(source, target, true);
+                    if (copy != null)
+                    {
+                        copy(source, target);
+                    }
+                    else
+                    {
+                        Directory.CreateDirectory(Path.GetDirectoryName(target));
+                        File.Copy(source, target, true);
+                    }
                     status.SucceededCount = status.SucceededCount + 1;
                     status.SucceededSize = status.SucceededSize + size;
                 }
