@@ -6,22 +6,19 @@ using System.Text;
 using System.Windows;
 using BackItUp.Infrastructure;
 using BackItUp.Infrastructure.EllemexAPIWrapper;
-using BackItUp.Infrastructure.Events;
 using BackItUp.Infrastructure.NamedPipe;
 using BackItUp.LiveUpdate;
 using BackItUp.NLogger;
 using Ellemex.Framework.Toolkit;
-using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.ServiceLocation;
 
 namespace BackItUp
 {
     /// <summary>
-    /// BackItUp.exe. One copy runs: a second start asks the running copy for its state over 012's pipe and ends.
+    /// BackItUp.exe. One copy runs: a second start asks the running copy for its state over 012's pipe, has a
+    /// hidden copy show its window, and ends.
     /// The licence is checked first (a refused licence ends the start); then the configuration and job list are
     /// loaded, the modules composed, the pipe served and the shell shown ("/WinStart", the start at logon by
-    /// 034's service, keeps it hidden); then the update check runs, and a new version is announced with
-    /// 012's CheckNewVersionEvent.
+    /// 034's service, keeps it hidden); then the update check runs (no part shows a version it finds).
     /// </summary>
     public partial class App : Application
     {
@@ -69,19 +66,7 @@ namespace BackItUp
             }
             ViewController.Instance.GotoHomeView(null);
 
-            LiveUpdateManager.Instance.LiveUpdateState = OnLiveUpdateState;
             LiveUpdateManager.Instance.StartCheck(false);
-        }
-
-        /// <summary>A check that found a product to update to announces it (a skipped version as no new one).</summary>
-        private static void OnLiveUpdateState(LiveUpdateProcess process)
-        {
-            LiveUpdateProduct product = LiveUpdateManager.Instance.LiveUpdateProduct;
-            if (process.State == enumLiveUpdateProcessState.StateCheckLiveUpdate && process.IsSuccess && product != null)
-            {
-                ServiceLocator.Current.GetInstance<IEventAggregator>().GetEvent<CheckNewVersionEvent>()
-                    .Publish(new NewVersionEventArgs(!product.IsSkipVersion, product.NewestVersion, product.ReleaseNotesURL, false));
-            }
         }
 
         protected override void OnExit(ExitEventArgs e)
