@@ -15,6 +15,8 @@ namespace System.Windows
 
         public static Application Current { get; private set; }
 
+        public Window MainWindow { get; set; }
+
         /// <summary>
         /// The framework's trace keeper (MHStackTrace) closes its log on it; no application shuts down here.
         /// </summary>
