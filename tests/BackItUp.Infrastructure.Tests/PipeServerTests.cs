@@ -41,6 +41,9 @@ namespace BackItUp.Infrastructure.Tests
                     Dispatcher.Run();
                 }) { IsBackground = true }.Start();
                 SpinWait.SpinUntil(() => Application.Current != null, 5000);
+                // The server holds each connection two seconds before it listens again; under Mono a client that
+                // connects before then reaches the closing listener and is reset.
+                Thread.Sleep(2500);
 
                 Ask("{\"check\":\"show\"}");
 
