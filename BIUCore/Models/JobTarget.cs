@@ -40,7 +40,6 @@ namespace BIUCore.Models
         OnlineStorage,
         Cloud,
         ONLINE_FOLDER,
-        ONLINE_STORAGE,
         ONLINE_TARGET,
         Optical,
         OpticalDisc,
@@ -56,6 +55,7 @@ namespace BIUCore.Models
         Target_Network,
         Target_WeOnline,
         Target_Disc,
-        TOCLOUD = Cloud
+        TOCLOUD = Cloud,
+        ONLINE_STORAGE = OnlineStorage
     }
 }
