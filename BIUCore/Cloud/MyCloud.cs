@@ -43,8 +43,8 @@ namespace BIUCore.Cloud
                 CachedUser = new CloudUser { Email = email };
         }
 
-        /// <summary>The service's address.</summary>
-        private static string Address
+        /// <summary>The service's address (its browser sign-in page is under it as well).</summary>
+        public static string Address
         {
             get { return Environment.GetEnvironmentVariable("BACKITUP_CLOUD_ADDRESS") ?? ConfigurationManager.AppSettings["BackItUpCloudAddress"] ?? "http://127.0.0.1:18092"; }
         }
@@ -81,18 +81,21 @@ namespace BIUCore.Cloud
         /// <summary>Signs in with e-mail and password: the service answers a one-time code, which is then signed in with.</summary>
         public void SignIn(string email, string password)
         {
-            Start(CloudOperationType.Login, () =>
+            Start(() =>
             {
                 string address = Address + "/connect?client_id=YOUR_CLIENT_ID&response_type=code&client_name=" + Uri.EscapeDataString(Environment.MachineName) + "&redirect_uri=biu%3A%2F%2Fauthenticate";
                 string redirect = (string)Call("POST", address, null, new Dictionary<string, object> { { "email", email }, { "password", password } })["redirect_url"];
                 Authorize(redirect.Substring(redirect.IndexOf("code=", StringComparison.Ordinal) + "code=".Length));
-            });
+            }, CloudOperationType.Login);
         }
 
-        /// <summary>Signs in with the code that a browser sign-in sent back to the redirect address.</summary>
+        /// <summary>
+        /// Signs in with the code that a browser sign-in sent back to the redirect address; reports the authentication
+        /// (which the sign-in window waits for), then the sign-in (which the sign-in view waits for).
+        /// </summary>
         public void SetToken(string token, string code)
         {
-            Start(CloudOperationType.SignIn, () => Authorize(code));
+            Start(() => Authorize(code), CloudOperationType.Authentication, CloudOperationType.SignIn);
         }
 
         public void SignOut()
@@ -110,12 +113,13 @@ namespace BIUCore.Cloud
         {
         }
 
-        /// <summary>Runs the sign-in on a thread of the pool, busy until it has ended, then reports how it ended.</summary>
-        private void Start(CloudOperationType operation, Action signIn)
+        /// <summary>Runs the sign-in on a thread of the pool, busy until it has ended, then reports how each operation ended.</summary>
+        private void Start(Action signIn, params CloudOperationType[] operations)
         {
             if (provider != CloudStorageProvider.Unknown)
             {
-                OnNotify(new CloudNotifyEventArgs(operation, new CloudOperationEventArgs(false, new WebException("The provider's cloud service cannot be reached."))));
+                foreach (CloudOperationType operation in operations)
+                    OnNotify(new CloudNotifyEventArgs(operation, new CloudOperationEventArgs(false, new WebException("The provider's cloud service cannot be reached."))));
                 return;
             }
             busy = true;
@@ -132,7 +136,8 @@ namespace BIUCore.Cloud
                     error = ex;
                 }
                 busy = false;
-                OnNotify(new CloudNotifyEventArgs(operation, new CloudOperationEventArgs(error == null, error)));
+                foreach (CloudOperationType operation in operations)
+                    OnNotify(new CloudNotifyEventArgs(operation, new CloudOperationEventArgs(error == null, error)));
             });
         }
 

@@ -21,6 +21,11 @@ namespace Utilities.Common
             return GetLoopbackRedirectUri(port);
         }
 
+        public static string GetEllemexRedirectUri(int port)
+        {
+            return GetLoopbackRedirectUri(port);
+        }
+
         private static string GetLoopbackRedirectUri(int port)
         {
             return "http://127.0.0.1:" + port + "/";

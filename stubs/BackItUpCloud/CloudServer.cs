@@ -1,5 +1,7 @@
 // Stand-in for the cloud backup service that 063's CallManager calls. An HttpListener on 127.0.0.1 serves:
 //   POST connect                            checks an account's e-mail and password, answers a one-time code on the redirect;
+//   GET  connect, POST connect (form)       the page a browser signs in on: a form of e-mail and password; the right ones
+//                                           redirect the browser to redirect_uri with a one-time code, wrong ones show it again;
 //   POST api/v1/oauth/token                 exchanges the code for the account's permanent token;
 //   POST api/v1/subscriptions/storage/auth  a storage token and the storage address (permanent token required);
 //   GET  api/v1/user                        the account's e-mail;
@@ -118,7 +120,24 @@ namespace BackItUpCloud
             request.InputStream.CopyTo(raw);
             string body = Encoding.UTF8.GetString(raw.ToArray());
             string authorization = request.Headers["Authorization"];
-            if (path == "/connect")
+            if (path == "/connect" && (request.HttpMethod == "GET" || (request.ContentType ?? string.Empty).StartsWith("application/x-www-form-urlencoded", StringComparison.Ordinal)))
+            {
+                var form = HttpUtility.ParseQueryString(body);
+                var account = accounts.FirstOrDefault(a => a.Email == form["email"] && a.Password == form["password"]);
+                if (account == null)
+                {
+                    string page = "<html><body><form method=\"post\" action=\"/connect" + HttpUtility.HtmlAttributeEncode(request.Url.Query) + "\">"
+                        + "<input name=\"email\" placeholder=\"email\"/><input type=\"password\" name=\"password\" placeholder=\"password\"/><input type=\"submit\"/></form></body></html>";
+                    Write(response, 200, "text/html; charset=UTF-8", Encoding.UTF8.GetBytes(page));
+                    return;
+                }
+
+                string code = NewToken();
+                codes[code] = account;
+                response.Redirect(request.QueryString["redirect_uri"] + "?code=" + code);
+                response.Close();
+            }
+            else if (path == "/connect")
             {
                 var credentials = json.Deserialize<Dictionary<string, object>>(body);
                 var account = accounts.FirstOrDefault(a => a.Email == (string)credentials["email"] && a.Password == (string)credentials["password"]);

@@ -1,11 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using BackItUp.Infrastructure.CommonUtility;
 using BackItUp.Infrastructure.Events;
 using BackItUp.Infrastructure.Services;
+using BackItUpCloud;
+using BIUCore;
+using BIUCore.Cloud;
 using BIUCore.Models;
 using Utilities;
 using Xunit;
@@ -64,6 +69,50 @@ namespace BackItUp.Infrastructure.Tests
             finally
             {
                 server.StopListen();
+            }
+        }
+
+        [Fact]
+        public void CloudSignInPageSendsTheRightPasswordsCodeToTheListenerWhichSignsTheAccountIn()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using (var cloudServer = new CloudServer(port))
+            using (var browser = new WebClient())
+            {
+                cloudServer.CreateAccount("user@example.com", "secret");
+                Environment.SetEnvironmentVariable("BACKITUP_CLOUD_ADDRESS", cloudServer.BaseAddress);
+                Uri login = OnlineStorageUtility.GetOnlineStorageLoginUri(OnlineTarget.EllemexCloud);
+
+                // The sign-in views' listener hands the code of the redirect to the account; the sign-in window closes on
+                // its authentication, the sign-in view on its sign-in.
+                IMyCloud cloud = DataManager.MyCloudInstance;
+                var heard = new List<CloudOperationType>();
+                var signedIn = new ManualResetEvent(false);
+                cloud.Notify += (s, e) => { if (e.EvtArgs.IsSucceeded) heard.Add(e.OptType); if (e.OptType == CloudOperationType.SignIn) signedIn.Set(); };
+                var server = new OnlineStorageHttpServer(AppSettings.Instance.AvailablePort, "/", OnlineTarget.EllemexCloud);
+                server.Callback += (s, e) => cloud.SetToken(string.Empty, OnlineStorageUtility.GetCodeFromQuery(e.Query).Trim());
+                new Thread(server.listen) { IsBackground = true }.Start();
+                try
+                {
+                    Assert.Contains("name=\"password\"", browser.DownloadString(login));
+                    browser.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+                    Assert.Contains("name=\"password\"", browser.UploadString(login, "email=user%40example.com&password=wrong"));
+                    Assert.False(cloud.IsSignedIn);
+
+                    browser.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+                    browser.UploadString(login, "email=user%40example.com&password=secret");
+                    Assert.True(signedIn.WaitOne(10000));
+                    Assert.Equal(new List<CloudOperationType> { CloudOperationType.Authentication, CloudOperationType.SignIn }, heard);
+                    Assert.Equal("user@example.com", cloud.GetEmail());
+                }
+                finally
+                {
+                    server.StopListen();
+                    cloud.SignOut();
+                }
             }
         }
     }

@@ -23,8 +23,8 @@ namespace BackItUp.Infrastructure.CommonUtility
 		public const string HTML_PROCESS_ONDRIVEVERIFY = "BIU OneDrive Processing";
 
 		/// <summary>
-		/// Only None, GoogleDrive and Amazon are mapped. OneDrive and every other target return
-		/// null, so callers must check the result; OneDrive has its own method.
+		/// Only None and EllemexCloud, GoogleDrive and Amazon are mapped. OneDrive and every other
+		/// target return null, so callers must check the result; OneDrive has its own method.
 		/// </summary>
 		public static Uri GetOnlineStorageLoginUri(OnlineTarget storageType)
 		{
@@ -33,6 +33,7 @@ namespace BackItUp.Infrastructure.CommonUtility
 			switch(storageType)
 			{
 				case OnlineTarget.None:
+				case OnlineTarget.EllemexCloud:
 				{
 					uri = GetEllemexStorageLoginUri();
 					break;
@@ -53,18 +54,18 @@ namespace BackItUp.Infrastructure.CommonUtility
 		}
 
 		/// <summary>
-		/// The machine name is escaped because it is user-controlled text. The redirect value is
-		/// already percent-encoded, so it is appended as is and must not be escaped a second time.
+		/// The machine name and the redirect address (the loopback listener that the sign-in views
+		/// wait on) are escaped. The sign-in page is the cloud service's, at its configured address.
 		/// </summary>
 		public static Uri GetEllemexStorageLoginUri()
 		{
-			string requestUri = "https://my.cloudportal.example/connect";
+			string requestUri = BIUCore.Cloud.MyCloud.Address + "/connect";
 			string parameterClientID = "?client_id=";
 			string valueClientID = "YOUR_CLIENT_ID";
 			string parameterClientName = "&client_name=";
 			string valueClientName = Uri.EscapeDataString(System.Environment.MachineName);
 			string parameterRedirectUri = "&redirect_uri=";
-			string valueRedirectUri = "biu%3A%2F%2Fauthenticate";
+			string valueRedirectUri = Uri.EscapeDataString(OAuthConst.GetEllemexRedirectUri(Utilities.AppSettings.Instance.AvailablePort));
 			string parameterResponseType = "&response_type=";
 			string valueResponseType = "token";
 			string parameterDisplay = "&display=";
@@ -107,7 +108,8 @@ namespace BackItUp.Infrastructure.CommonUtility
 		}
 
 		/// <summary>
-		/// Only None yields an address; every other target returns an empty string.
+		/// Only None and Ellemex (the maker's cloud) yield an address; every other target returns an
+		/// empty string.
 		/// </summary>
 		public static string GetEmailByStorageType(OnlineTarget storageType)
 		{
@@ -116,6 +118,7 @@ namespace BackItUp.Infrastructure.CommonUtility
 			switch (storageType)
 			{
 				case OnlineTarget.None:
+				case OnlineTarget.Ellemex:
 				{
 					email = GetEllemexLoginEmail();
 					break;

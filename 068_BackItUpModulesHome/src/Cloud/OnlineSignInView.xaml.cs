@@ -688,6 +688,7 @@ namespace BackItUp.Modules.Home.Cloud
             // iCloud is not assigned.
             switch (ot)
             {
+                case "Default":
                 case "EllemexCloud":
                     OnlineTarget = OnlineTarget.EllemexCloud;
                     break;
