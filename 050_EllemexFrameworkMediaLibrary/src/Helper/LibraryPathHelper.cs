@@ -22,8 +22,8 @@ namespace Ellemex.Framework.MediaLibrary.Helper
         {
             if (uri == null) throw new ArgumentNullException("uri");
             var path = uri.LocalPath;
-            // a file: its folder; a folder (trailing separator): the folder itself
-            return GetLocalFolderNamePart(path.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal) ? path : Path.GetDirectoryName(path));
+            // a file: its folder; a folder (a trailing separator, or a folder that exists): the folder itself
+            return GetLocalFolderNamePart(path.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal) || Directory.Exists(path) ? path : Path.GetDirectoryName(path));
         }
 
         /// <summary>

@@ -16,11 +16,11 @@ namespace Ellemex.Recode.Helper
         Enabled,
         Hidden,
         Disabled,
-        Disable,
-        Enable,
-        // The same state under the names the checks use: the licence check reports Enabled, a codec
-        // that no limitation covers is Available, and the job checks test for Allowed.
+        // The same states under the names the checks use: the licence check reports Enabled or Disabled, a codec
+        // that no limitation covers is Available, the job checks test for Allowed and the options for Enable and Disable.
         Allowed = Enabled,
-        Available = Enabled
+        Available = Enabled,
+        Enable = Enabled,
+        Disable = Disabled
     }
 }
