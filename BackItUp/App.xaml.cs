@@ -79,8 +79,8 @@ namespace BackItUp
         }
 
         /// <summary>
-        /// True when a copy already serves the pipe: it is sent the state query that its MessageParser answers, and a
-        /// copy that is hidden (started with /WinStart) is then asked to show its main window.
+        /// True when a copy already serves the pipe: it is sent the state query that its MessageParser answers, and is
+        /// then asked to show its main window (a hidden copy, started with /WinStart, shows; a visible one comes forward).
         /// </summary>
         private static bool AskRunningCopy()
         {
@@ -90,11 +90,8 @@ namespace BackItUp
                 return false;
             }
             LogHelper.UILogger.DebugFormat("BackItUp is already running: {0}", state);
-            if (state.Contains("\"hidden\":\"True\""))
-            {
-                // The running copy's pipe takes the next request once it has closed the last (two seconds).
-                Ask("{\"check\":\"show\"}", 5000);
-            }
+            // The running copy's pipe takes the next request once it has closed the last (two seconds).
+            Ask("{\"check\":\"show\"}", 5000);
             return true;
         }
 
