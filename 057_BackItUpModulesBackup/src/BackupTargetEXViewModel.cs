@@ -480,7 +480,7 @@ namespace BackItUp.Modules.Backup
 			var targetPath = TargetPath;
 			var cloudRootPath = CloudHelper.GetRootPath();
 			// Paths under the cloud root are stored relative to it by removing that prefix.
-			if (!string.IsNullOrEmpty(cloudRootPath) && TargetPath.Contains(cloudRootPath))
+			if (TargetPath.Contains(cloudRootPath))
 			{
 				targetPath = TargetPath.Replace(cloudRootPath, string.Empty);
 			}

@@ -71,13 +71,11 @@ namespace BIUCore.Cloud
                     return "Ellemex Cloud";
                 case OnlineTarget.OneDrive:
                 case OnlineTarget.OneDriver:
-                case OnlineTarget.WindowsLive:
                 case OnlineTarget.OnlineTarget_OneDrive:
                     return "OneDrive";
                 case OnlineTarget.GoogleDrive:
                 case OnlineTarget.GoogleDriver:
                 case OnlineTarget.Google:
-                case OnlineTarget.GoogleStorage:
                 case OnlineTarget.OnlineTarget_GoogleDrive:
                     return "Google Drive";
                 case OnlineTarget.AmazonCloud:
@@ -119,11 +117,10 @@ namespace BIUCore.Cloud
             }
         }
 
-        /// <summary>The local folder of the signed-in user's cloud files; empty when no one is signed in.</summary>
+        /// <summary>The local folder of the user's cloud files, whether or not anyone is signed in.</summary>
         public static string GetRootPath()
         {
-            var user = DataManager.MyCloudInstance.User;
-            return user == null ? string.Empty : System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Ellemex Cloud");
+            return System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Ellemex Cloud");
         }
 
         /// <summary>

@@ -13,11 +13,9 @@ namespace BIUCore.Models
         BackItUp_Online,
         OneDrive,
         OneDriver,
-        WindowsLive,
         GoogleDrive,
         GoogleDriver,
         Google,
-        GoogleStorage,
         AmazonCloud,
         AmazonCloudDrive,
         AmazonDrive,
@@ -52,6 +50,8 @@ namespace BIUCore.Models
         OnlineTarget_WebDav_Qloud,
         PCloud = pCloud,
         Magenta = MagentaCLOUD,
-        Hidrive = HiDrive
+        Hidrive = HiDrive,
+        WindowsLive = OneDrive,
+        GoogleStorage = Google
     }
 }

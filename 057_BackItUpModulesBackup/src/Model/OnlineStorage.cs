@@ -289,9 +289,8 @@ namespace BackItUp.Modules.Backup.Model
         }
 
         /// <summary>
-        /// The old cloud is dropped first so that its Notify handler is detached. The maker's cloud
-        /// (Ellemex) is the user's one account there, which its sign-in fills. Targets other than it,
-        /// WindowsLive or OneDrive, GoogleStorage or Google and DropBox return early and leave Cloud null.
+        /// The old cloud is dropped first so that its Notify handler is detached. Targets other
+        /// than Ellemex (the user's account), WindowsLive, GoogleStorage and DropBox return early and leave Cloud null.
         /// </summary>
         [SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors")]
         public void CreateCloud()
@@ -301,11 +300,9 @@ namespace BackItUp.Modules.Backup.Model
             switch (Type)
             {
                 case OnlineTarget.WindowsLive:
-                case OnlineTarget.OneDrive:
                     cloudType = CloudStorageProvider.Sky;
                     break;
                 case OnlineTarget.GoogleStorage:
-                case OnlineTarget.Google:
                     cloudType = CloudStorageProvider.G;
                     break;
 
