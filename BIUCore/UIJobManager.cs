@@ -355,7 +355,7 @@ namespace BIUCore
                     job.JobStatus.RaiseJobStart(job);
                     try
                     {
-                        // No engine here runs disc or online jobs, archives or passwords: they end as failed, not as done.
+                        // No engine here runs disc jobs, online jobs to other services than the maker's cloud, archives or passwords: they end as failed, not as done.
                         result = runner != null ? runner.Run() : ErrorCode.E_FAIL;
                         job.LastRunTime = DateTime.Now;
                     }

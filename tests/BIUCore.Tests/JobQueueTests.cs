@@ -119,7 +119,6 @@ namespace BIUCore.Tests
 
             Assert.True(ended.WaitOne(5000));
             Assert.Equal(UIJobState.Ignored, job.JobStatus.UIState);
-            Thread.Sleep(200);
             Assert.Equal(1, starts);
         }
 

@@ -17,7 +17,7 @@ namespace BackItUp.Infrastructure.Tests
     /// </summary>
     public class OnlineStorageHttpServerTests
     {
-        private static int FreePort()
+        internal static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -30,20 +30,25 @@ namespace BackItUp.Infrastructure.Tests
         {
             var server = new OnlineStorageHttpServer(port, id, OnlineTarget.GoogleDrive);
             new Thread(server.listen) { IsBackground = true }.Start();
-            // listen() blocks; wait until it accepts.
+            WaitUntilListening(port);
+            return server;
+        }
+
+        /// <summary>listen() blocks on its own thread; waits until it accepts.</summary>
+        internal static void WaitUntilListening(int port)
+        {
             for (int i = 0; i < 100; i++)
             {
                 try
                 {
                     using (new TcpClient("127.0.0.1", port)) { }
-                    return server;
+                    return;
                 }
                 catch (SocketException)
                 {
                     Thread.Sleep(20);
                 }
             }
-            return server;
         }
 
         private static string Send(int port, string request)

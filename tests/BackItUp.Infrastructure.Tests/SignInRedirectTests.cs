@@ -75,11 +75,7 @@ namespace BackItUp.Infrastructure.Tests
         [Fact]
         public void CloudSignInPageSendsTheRightPasswordsCodeToTheListenerWhichSignsTheAccountIn()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            using (var cloudServer = new CloudServer(port))
+            using (var cloudServer = new CloudServer(OnlineStorageHttpServerTests.FreePort()))
             using (var browser = new WebClient())
             {
                 cloudServer.CreateAccount("user@example.com", "secret");
@@ -95,6 +91,7 @@ namespace BackItUp.Infrastructure.Tests
                 var server = new OnlineStorageHttpServer(AppSettings.Instance.AvailablePort, "/", OnlineTarget.EllemexCloud);
                 server.Callback += (s, e) => cloud.SetToken(string.Empty, OnlineStorageUtility.GetCodeFromQuery(e.Query).Trim());
                 new Thread(server.listen) { IsBackground = true }.Start();
+                OnlineStorageHttpServerTests.WaitUntilListening(AppSettings.Instance.AvailablePort);
                 try
                 {
                     Assert.Contains("name=\"password\"", browser.DownloadString(login));
