@@ -123,8 +123,8 @@ namespace BackItUpCloud
             if (path == "/connect" && (request.HttpMethod == "GET" || (request.ContentType ?? string.Empty).StartsWith("application/x-www-form-urlencoded", StringComparison.Ordinal)))
             {
                 var form = HttpUtility.ParseQueryString(body);
-                var account = accounts.FirstOrDefault(a => a.Email == form["email"] && a.Password == form["password"]);
-                if (account == null)
+                string redirect = Connect(request, form["email"], form["password"]);
+                if (redirect == null)
                 {
                     string page = "<html><body><form method=\"post\" action=\"/connect" + HttpUtility.HtmlAttributeEncode(request.Url.Query) + "\">"
                         + "<input name=\"email\" placeholder=\"email\"/><input type=\"password\" name=\"password\" placeholder=\"password\"/><input type=\"submit\"/></form></body></html>";
@@ -132,24 +132,20 @@ namespace BackItUpCloud
                     return;
                 }
 
-                string code = NewToken();
-                codes[code] = account;
-                response.Redirect(request.QueryString["redirect_uri"] + "?code=" + code);
+                response.Redirect(redirect);
                 response.Close();
             }
             else if (path == "/connect")
             {
                 var credentials = json.Deserialize<Dictionary<string, object>>(body);
-                var account = accounts.FirstOrDefault(a => a.Email == (string)credentials["email"] && a.Password == (string)credentials["password"]);
-                if (account == null)
+                string redirect = Connect(request, (string)credentials["email"], (string)credentials["password"]);
+                if (redirect == null)
                 {
                     Answer(response, 401, new Dictionary<string, object> { { "status", 401 } });
                     return;
                 }
 
-                string code = NewToken();
-                codes[code] = account;
-                Answer(response, 200, new Dictionary<string, object> { { "status", 200 }, { "redirect_url", request.QueryString["redirect_uri"] + "?code=" + code } });
+                Answer(response, 200, new Dictionary<string, object> { { "status", 200 }, { "redirect_url", redirect } });
             }
             else if (path == "/api/v1/oauth/token")
             {
@@ -229,6 +225,17 @@ namespace BackItUpCloud
             {
                 Fail(response, 404);
             }
+        }
+
+        /// <summary>The request's redirect_uri with a new one-time code of the account of the e-mail and password; null when none has them.</summary>
+        private string Connect(HttpListenerRequest request, string email, string password)
+        {
+            var account = accounts.FirstOrDefault(a => a.Email == email && a.Password == password);
+            if (account == null)
+                return null;
+            string code = NewToken();
+            codes[code] = account;
+            return request.QueryString["redirect_uri"] + "?code=" + code;
         }
 
         private void Storage(Account account, string path, HttpListenerRequest request, byte[] content, HttpListenerResponse response)
