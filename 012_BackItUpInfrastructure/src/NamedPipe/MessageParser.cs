@@ -55,8 +55,8 @@ namespace BackItUp.Infrastructure.NamedPipe
             {
                 Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(() =>
                 {
-                    Application.Current.MainWindow.Show();
-                    Application.Current.MainWindow.Activate();
+                    Application.Current.MainWindow?.Show();
+                    Application.Current.MainWindow?.Activate();
                 }));
             }
 
