@@ -1,12 +1,13 @@
 using System;
 using System.Drawing;
 using Ellemex.Library;
+using ImageProcessLib;
 
 
 namespace Elnolin.Sdk.ViewModels
 {
   /// <summary>
-  /// Holds only the resize settings: target size and whether to keep the aspect ratio.
+  /// Scales a poster to the target size, within it when the aspect ratio is kept.
   /// </summary>
   [Serializable]
   public class PosterResizeOperation : ImageEditOperation
@@ -27,5 +28,12 @@ namespace Elnolin.Sdk.ViewModels
       this.targetSize = targetSize;
     }
 
+    protected override INMImageOperation CreateOperation(INMImageManager image)
+    {
+      var operation = (INMImageOperationResize) ImageEditOperation.OperationFactory.CreateOperation("Image.Operation.Resize.{CAED5A4E-31D8-4c35-AB97-857102300D2C}");
+      operation.KeepAspectRatio = keepAspectRatio;
+      operation.Resolution = new tagSIZE { cx = targetSize.Width, cy = targetSize.Height };
+      return (INMImageOperation) operation;
+    }
   }
 }
