@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Configuration;
+using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
@@ -62,8 +64,8 @@ namespace Disc2Device
     public Visibility IsAnimationVisible { get; set; }
 
     /// <summary>
-    /// The detected disc's folder, as the engine finds it (a ready drive's root or its disc folder);
-    /// null while there is none.
+    /// The detected disc's folder: a ready drive's root or, where there is none, the folder named by
+    /// D2D_DISC_FOLDER (environment) or the D2DDiscFolder appSetting; null while there is none.
     /// </summary>
     public string SourceDir { get; private set; }
 
@@ -312,7 +314,10 @@ namespace Disc2Device
     private void Controller_OnSourceDetected(D2DCOM.SourceType type, int flags)
     {
       _detectedSourceType = type;
-      SourceDir = D2DCOMEngine.DiscSource.FindDisc();
+      var drive = DriveInfo.GetDrives().FirstOrDefault(o => o.DriveType == DriveType.CDRom && o.IsReady);
+      var folder = Environment.GetEnvironmentVariable("D2D_DISC_FOLDER");
+      SourceDir = drive != null ? drive.RootDirectory.FullName
+        : !string.IsNullOrEmpty(folder) ? folder : ConfigurationManager.AppSettings["D2DDiscFolder"];
       switch (type)
       {
         case D2DCOM.SourceType.AUDIO: SourceType = Controls.Destination.SourceType.Audio; break;

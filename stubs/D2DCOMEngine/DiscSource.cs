@@ -1,7 +1,6 @@
 // Stand-in for the engine's disc reader: a disc is the root of a ready optical drive or, where
 // there is none, the folder named by D2D_DISC_FOLDER (environment) or the D2DDiscFolder
-// appSetting. Its kind and titles are read from the folders on it. Disc2Device asks it where the
-// disc is, to hand the disc on to RecodeCore.
+// appSetting. Its kind and titles are read from the folders on it.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -11,7 +10,7 @@ using D2DCOM;
 
 namespace D2DCOMEngine
 {
-    public static class DiscSource
+    internal static class DiscSource
     {
         /// <summary>The disc's root folder, or null when no disc is in.</summary>
         public static string FindDisc()
