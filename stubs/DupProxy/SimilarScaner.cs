@@ -120,7 +120,11 @@ namespace DupProxy
             // Scaling changes the difference hash of smooth areas, so a copy at another size is matched on the mean hash (the layout).
             // It is grouped first: the formats grouping would otherwise take its picture away from it.
             Take(Resized, left, (a, b) => 100.0 * (64 - DifferentBits(a.MeanHash, b.MeanHash)) / 64 >= SamePicture && (a.Width != b.Width || a.Height != b.Height));
-            Take(Formats, left, (a, b) => Similarity(a, b) >= SamePicture && !SameExtension(a, b));
+            // The formats pass keeps the resized groups' originals (a picture can have copies of both kinds) and drops only their copies.
+            var copies = new HashSet<List<string>>(results[Resized].SelectMany(g => g.Skip(1)));
+            var pool = read.Where(p => !copies.Contains(p.Paths)).ToList();
+            Take(Formats, pool, (a, b) => Similarity(a, b) >= SamePicture && !SameExtension(a, b));
+            left.RemoveAll(p => !pool.Contains(p));
             if (timeInterval > 0)
             {
                 Take(SeriesImage, left, (a, b) => a.Taken.HasValue && b.Taken.HasValue
