@@ -4,10 +4,12 @@
 //                                           redirect the browser to redirect_uri with a one-time code, wrong ones show it again;
 //   POST api/v1/oauth/token                 exchanges the code for the account's permanent token;
 //   POST api/v1/subscriptions/storage/auth  a storage token and the storage address (permanent token required);
+//   GET  api/v1/subscriptions/BackItUpCloud the subscription's space, used counted from the files held (as storage/auth gives it);
 //   GET  api/v1/user                        the account's e-mail;
 //   POST api/v1/mails/share                 keeps the mail in the account's outbox (no mail is delivered);
 //   under storage/ (storage token required): files/create, files/upload?fileid=, files/list, files/download?fileid=,
-//   files/delete, shares/create, shares/list, shares/get?shareid=, shares/delete;
+//   files/delete, files/search?searchcrit=mediatype="image" or mediatype="video" (the files whose MIME type is of one of them),
+//   shares/create, shares/list, shares/get?shareid=, shares/delete;
 //   GET  s/<shareid>                        a page that links the share's files.
 // Accounts are made by CreateAccount (a test, or the command line); everything is kept in memory.
 using System;
@@ -16,6 +18,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
 using System.Web.Script.Serialization;
@@ -25,6 +28,7 @@ namespace BackItUpCloud
     public sealed class CloudServer : IDisposable
     {
         private const long Capacity = 1L << 30;
+        private const string Provider = "BackItUpCloud";
 
         private sealed class Entry
         {
@@ -171,13 +175,15 @@ namespace BackItUpCloud
                 else if (path == "/api/v1/subscriptions/storage/auth")
                 {
                     account.StorageToken = NewToken();
-                    long used = account.Files.Sum(f => (long)f.Content.Length);
-                    var space = new Dictionary<string, object> { { "capacity", Capacity }, { "free", Capacity - used }, { "used", used } };
                     Ok(response, new Dictionary<string, object>
                     {
                         { "token_type", "Bearer" }, { "access_token", account.StorageToken }, { "api_host", BaseAddress + "/storage" },
-                        { "subscriptions", new[] { new Dictionary<string, object> { { "provider", "BackItUpCloud" }, { "space", space } } } }
+                        { "subscriptions", new[] { Subscription(account) } }
                     });
+                }
+                else if (path == "/api/v1/subscriptions/" + Provider)
+                {
+                    Ok(response, new[] { Subscription(account) });
                 }
                 else if (path == "/api/v1/user")
                 {
@@ -312,6 +318,13 @@ namespace BackItUpCloud
                     break;
                 }
 
+                case "/files/search":
+                {
+                    var types = Regex.Matches(query["searchcrit"] ?? string.Empty, "mediatype=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value + "/").ToList();
+                    List(response, account.Files.Where(f => !f.IsDir && types.Any(t => f.MimeType.StartsWith(t, StringComparison.OrdinalIgnoreCase))).Select(EntryJson), query);
+                    break;
+                }
+
                 case "/shares/create":
                 {
                     var names = ((System.Collections.IEnumerable)json.Deserialize<Dictionary<string, object>>(body)["filenames"]).Cast<string>();
@@ -365,6 +378,14 @@ namespace BackItUpCloud
                     Fail(response, 404);
                     break;
             }
+        }
+
+        // The account's one subscription, its space used counted from the files it holds.
+        private static Dictionary<string, object> Subscription(Account account)
+        {
+            long used = account.Files.Sum(f => (long)f.Content.Length);
+            var space = new Dictionary<string, object> { { "capacity", Capacity }, { "free", Capacity - used }, { "used", used } };
+            return new Dictionary<string, object> { { "provider", Provider }, { "space", space } };
         }
 
         // A path is the names from the root down, joined by '/' ("Media Home/a.jpg").

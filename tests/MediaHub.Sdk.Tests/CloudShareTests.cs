@@ -16,8 +16,9 @@ namespace MediaHub.Sdk.Tests
     /// <summary>
     /// The cloud account on the cloud stand-in: sign-in as CallManager runs it (code, permanent token, storage
     /// subscription), two files uploaded into the application's folder as FileManager runs it and listed, then a share of one made,
-    /// listed and deleted as the share view model asks. CallManager and its managers hand results on through
-    /// Dispatcher.BeginInvoke, which Mono lacks, so the calls are sent one after the other through CloudRequest.
+    /// listed and deleted as the share view model asks; the cloud tabs' searches and the space after uploads. CallManager and
+    /// its managers hand results on through Dispatcher.BeginInvoke, which Mono lacks, so the calls are sent one after the other
+    /// through CloudRequest.
     /// </summary>
     public sealed class CloudShareTests : IDisposable
     {
@@ -25,6 +26,7 @@ namespace MediaHub.Sdk.Tests
         private const string Password = "secret";
         private readonly CloudServer server;
         private readonly string folder = Path.Combine(Path.GetTempPath(), "CloudShareTests_" + Guid.NewGuid().ToString("N"));
+        private string permanent, token, storage, appFolderId;
 
         public CloudShareTests()
         {
@@ -47,26 +49,16 @@ namespace MediaHub.Sdk.Tests
         [Fact]
         public void Share_OfAnUploadedFile_IsMadeListedAndDeleted()
         {
-            var code = Send(new OAuthCall1("https://services.backup.example/api/v1/oauth/token", Email, Password), null, null);
-            var permanent = Send(new OAuthCall2(code.Redirect), null, null);
-            var subscription = Send(new SubscriptionsCall(), permanent.TokenType + " " + permanent.AccessToken, null);
-            Assert.Equal(CallResult.Ok, subscription.Result);
-            string token = subscription.TokenType + " " + subscription.AccessToken;
-            string storage = subscription.APIHost;
-
+            SignIn();
             var bytes = new byte[3000];
             new Random(1).NextBytes(bytes);
-            var appFolder = Send(new CreateFileCall("Media Home", string.Empty, 0, DateTime.Now) { ParentId = "0" }, token, storage);
             foreach (string name in new[] { "photo.jpg", "second.jpg" })
             {
-                string path = Path.Combine(folder, name);
-                System.IO.File.WriteAllBytes(path, bytes);
-                var created = Send(new CreateFileCall(path, "image/jpeg", bytes.Length, DateTime.Now) { ParentId = appFolder.Entry.Id }, token, storage);
-                Assert.Equal(CallResult.Ok, Send(new UploadFileCall((File)created.Entry, path, "image/jpeg", 0), token, storage).Result);
+                Upload(name, "image/jpeg", bytes);
             }
 
             // Every call after the uploads still gets its answer: the list shows both files.
-            var entries = Send(new ListEntriesCall(appFolder.Entry.Id, 0, -1), token, storage).Entries;
+            var entries = Send(new ListEntriesCall(appFolderId, 0, -1), token, storage).Entries;
             Assert.Equal(new[] { "photo.jpg", "second.jpg" }, entries.Select(e => e.Name).OrderBy(n => n));
             var stored = (File)entries.First(e => e.Name == "photo.jpg");
             using (var client = new WebClient())
@@ -83,12 +75,59 @@ namespace MediaHub.Sdk.Tests
         }
 
         [Fact]
+        public void CloudTabs_AfterUploads_ListTheirMediaTypesAndTheSpaceUsed()
+        {
+            var subscription = SignIn();
+            var files = new[] { "kids.jpg:image/jpeg", "clip.mp4:video/mp4", "tune.mp3:audio/mpeg", "notes.txt:text/plain" };
+            for (int i = 0; i < files.Length; i++)
+            {
+                Upload(files[i].Split(':')[0], files[i].Split(':')[1], new byte[1000 * (i + 1)]);
+            }
+
+            // The photos/videos tab and the music tab, as BackItUpFilesManager asks for them.
+            var pictures = Send(new SearchEntriesCall("image|video", 0, 500), token, storage).Entries;
+            Assert.Equal(new[] { "clip.mp4", "kids.jpg" }, pictures.Select(e => e.Name).OrderBy(n => n));
+            Assert.Equal("tune.mp3", Assert.Single(Send(new SearchEntriesCall("audio", 0, 500), token, storage).Entries).Name);
+
+            // The space BIUAccountViewModel.RefreshCapacity asks for after the uploads.
+            var space = Send(new GetSubscriptionsInfoCall(subscription.Provider), permanent, null);
+            Assert.Equal(CallResult.Ok, space.Result);
+            Assert.Equal(0, subscription.Used);
+            Assert.Equal(10000, space.Used);
+            Assert.Equal(space.Capacity - 10000, space.Free);
+        }
+
+        [Fact]
         public void SignIn_WithAWrongPassword_IsRefused()
         {
             var code = Send(new OAuthCall1("https://services.backup.example/api/v1/oauth/token", Email, "wrong"), null, null);
 
             Assert.Equal(CallResult.Unauthorized, code.Result);
             Assert.Null(code.Redirect);
+        }
+
+        // Signs in as CallManager.Start does (the one-time code, the permanent token, then the storage subscription) and
+        // makes the application's folder.
+        private SubscriptionsCall SignIn()
+        {
+            var code = Send(new OAuthCall1("https://services.backup.example/api/v1/oauth/token", Email, Password), null, null);
+            var oauth = Send(new OAuthCall2(code.Redirect), null, null);
+            permanent = oauth.TokenType + " " + oauth.AccessToken;
+            var subscription = Send(new SubscriptionsCall(), permanent, null);
+            Assert.Equal(CallResult.Ok, subscription.Result);
+            token = subscription.TokenType + " " + subscription.AccessToken;
+            storage = subscription.APIHost;
+            appFolderId = Send(new CreateFileCall("Media Home", string.Empty, 0, DateTime.Now) { ParentId = "0" }, token, storage).Entry.Id;
+            return subscription;
+        }
+
+        // Creates the file in the application's folder and uploads its bytes, as FileManager does.
+        private void Upload(string name, string mimeType, byte[] bytes)
+        {
+            string path = Path.Combine(folder, name);
+            System.IO.File.WriteAllBytes(path, bytes);
+            var created = Send(new CreateFileCall(path, mimeType, bytes.Length, DateTime.Now) { ParentId = appFolderId }, token, storage);
+            Assert.Equal(CallResult.Ok, Send(new UploadFileCall((File)created.Entry, path, mimeType, 0), token, storage).Result);
         }
 
         // Sends a call as CallManager.RequestCall does (token header, storage address) and waits for its callback.
