@@ -1,10 +1,13 @@
-// Stand-in for WPF's Window (PresentationFramework) where nothing is drawn: Show makes the window visible and
-// Activate makes it the active window, as the backup program's pipe asks of its main window.
+// Stand-in for WPF's Window (PresentationFramework) where nothing is drawn: Show makes the window visible,
+// Activate makes it the active window, and its state (minimized or not) is kept, as the backup program's pipe asks
+// of its main window.
 namespace System.Windows
 {
     public class Window : UIElement
     {
         public bool IsActive { get; private set; }
+
+        public WindowState WindowState { get; set; }
 
         public void Show()
         {

@@ -33,8 +33,9 @@ namespace BackItUp.Infrastructure.Tests
             {
                 Assert.Equal("{\"hidden\":\"False\",\"hasRunningJob\":\"False\"}", Ask("{\"check\":\"AppState\"}"));
 
-                // A copy started hidden (/WinStart): its main window, on a thread that runs the application's dispatcher.
-                var window = new Window { Visibility = Visibility.Hidden };
+                // A copy started hidden (/WinStart) and minimized: its main window, on a thread that runs the application's
+                // dispatcher.
+                var window = new Window { Visibility = Visibility.Hidden, WindowState = WindowState.Minimized };
                 new Thread(() =>
                 {
                     new Application().MainWindow = window;
@@ -49,6 +50,7 @@ namespace BackItUp.Infrastructure.Tests
 
                 Assert.True(SpinWait.SpinUntil(() => window.IsActive, 5000));
                 Assert.Equal(Visibility.Visible, window.Visibility);
+                Assert.Equal(WindowState.Normal, window.WindowState);
             }
             finally
             {

@@ -1,4 +1,5 @@
 using System.Windows;
+using BackItUp.Infrastructure.CommonUtility;
 using BackItUp.Infrastructure.Interface;
 using BackItUp.NLogger;
 using static BIUCore.DataManager;
@@ -55,8 +56,7 @@ namespace BackItUp.Infrastructure.NamedPipe
             {
                 Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(() =>
                 {
-                    Application.Current.MainWindow?.Show();
-                    Application.Current.MainWindow?.Activate();
+                    ApplicationActionUtility.ResetMainWindowStatus();
                 }));
             }
 

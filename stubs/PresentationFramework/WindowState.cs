@@ -1,0 +1,10 @@
+// Stand-in for WPF's WindowState (PresentationFramework), with WPF's values.
+namespace System.Windows
+{
+    public enum WindowState
+    {
+        Normal,
+        Minimized,
+        Maximized
+    }
+}
