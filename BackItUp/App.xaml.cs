@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Pipes;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Windows;
 using BackItUp.Infrastructure;
 using BackItUp.Infrastructure.EllemexAPIWrapper;
@@ -14,8 +15,8 @@ using Ellemex.Framework.Toolkit;
 namespace BackItUp
 {
     /// <summary>
-    /// BackItUp.exe. One copy runs: a second start asks the running copy for its state over 012's pipe, has a
-    /// hidden copy show its window, and ends.
+    /// BackItUp.exe. One copy runs: a second start finds the running copy's mutex, asks it over 012's pipe to show
+    /// its window, and ends.
     /// The licence is checked first (a refused licence ends the start); then the configuration and job list are
     /// loaded, the modules composed, the pipe served and the shell shown ("/WinStart", the start at logon by
     /// 034's service, keeps it hidden); then the update check runs (no part shows a version it finds).
@@ -25,12 +26,21 @@ namespace BackItUp
         /// <summary>012's PipeServer name.</summary>
         private const string PipeName = "BackItUp_{8A1CBA58-B7FC-4C20-9E6D-0F16C470E579}";
 
+        private readonly string _InstanceMutex = "BackItUpInstanceMutex";
+
+        private Mutex _mutex;
+
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
 
-            if (AskRunningCopy())
+            bool createdNew;
+            // Held from the start to the end of the process, per user as the other programs take theirs: a copy that
+            // is still starting serves no pipe yet, and one that has just answered keeps its pipe busy for a while.
+            _mutex = new Mutex(true, _InstanceMutex + "." + Environment.UserName, out createdNew);
+            if (!createdNew)
             {
+                AskRunningCopy();
                 Shutdown();
                 return;
             }
@@ -79,20 +89,15 @@ namespace BackItUp
         }
 
         /// <summary>
-        /// True when a copy already serves the pipe: it is sent the state query that its MessageParser answers, and is
-        /// then asked to show its main window (a hidden copy, started with /WinStart, shows; a visible one comes forward).
+        /// Asks the running copy to show its main window (a hidden copy, started with /WinStart, shows; a minimized one
+        /// is restored; a visible one comes forward).
         /// </summary>
-        private static bool AskRunningCopy()
+        private static void AskRunningCopy()
         {
-            string state = Ask("{\"check\":\"appstate\"}", 500);
-            if (state == null)
-            {
-                return false;
-            }
-            LogHelper.UILogger.DebugFormat("BackItUp is already running: {0}", state);
-            // The running copy's pipe takes the next request once it has closed the last (two seconds).
-            Ask("{\"check\":\"show\"}", 5000);
-            return true;
+            // The running copy's pipe takes the next request once it has closed the last (two seconds), and a copy
+            // still starting serves it once it is up; a copy that doesn't answer in time is left as it is.
+            string answer = Ask("{\"check\":\"show\"}", 5000);
+            LogHelper.UILogger.DebugFormat("BackItUp is already running: {0}", answer ?? "no answer");
         }
 
         /// <summary>The running copy's answer to the request over its pipe; null when no copy serves the pipe.</summary>

@@ -23,6 +23,20 @@ namespace System.Windows
         public event ExitEventHandler Exit;
 
         /// <summary>
+        /// The start of the application, which a program's App overrides.
+        /// </summary>
+        protected virtual void OnStartup(StartupEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// No application runs here (nothing calls Run), so there is none to end.
+        /// </summary>
+        public void Shutdown()
+        {
+        }
+
+        /// <summary>
         /// No resource dictionaries are loaded without WPF, so no key is found.
         /// </summary>
         public object TryFindResource(object resourceKey)

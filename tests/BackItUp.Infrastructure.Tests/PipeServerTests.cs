@@ -1,6 +1,5 @@
-using System.IO;
-using System.IO.Pipes;
-using System.Text;
+using System;
+using System.Reflection;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
@@ -11,50 +10,39 @@ namespace BackItUp.Infrastructure.Tests
 {
     public class PipeServerTests
     {
-        private static string Ask(string message)
-        {
-            using (var client = new NamedPipeClientStream(".", "BackItUp_{8A1CBA58-B7FC-4C20-9E6D-0F16C470E579}", PipeDirection.InOut))
-            {
-                client.Connect(5000);
-                var request = Encoding.UTF8.GetBytes(message);
-                client.Write(request, 0, request.Length);
-                client.Flush();
-                return new StreamReader(client).ReadLine();
-            }
-        }
-
-        // One test: once an application is made here, "appstate" waits on its dispatcher through Invoke, which Mono's
-        // WindowsBase never returns from.
+        // One test: the pipe's name is the machine's, and once it has served a request 012's PipeServer keeps listening
+        // until the process ends.
         [Fact]
-        public void A_second_start_learns_the_running_copys_state_and_shows_its_window_over_the_pipe()
+        public void A_start_close_after_the_first_has_the_starting_copy_show_its_window_and_ends()
         {
-            PipeServer.Instance.Listen();
-            try
+            // The first copy, still starting: it holds the mutex and serves its pipe a second later. It was started
+            // hidden (/WinStart) and has a minimized window; its dispatcher runs on a thread of its own.
+            using (new Mutex(true, "BackItUpInstanceMutex." + Environment.UserName))
             {
-                Assert.Equal("{\"hidden\":\"False\",\"hasRunningJob\":\"False\"}", Ask("{\"check\":\"AppState\"}"));
-
-                // A copy started hidden (/WinStart) and minimized: its main window, on a thread that runs the application's
-                // dispatcher.
+                var second = new App();
                 var window = new Window { Visibility = Visibility.Hidden, WindowState = WindowState.Minimized };
                 new Thread(() =>
                 {
                     new Application().MainWindow = window;
+                    Thread.Sleep(1000);
+                    PipeServer.Instance.Listen();
                     Dispatcher.Run();
                 }) { IsBackground = true }.Start();
-                SpinWait.SpinUntil(() => Application.Current != null, 5000);
-                // The server holds each connection two seconds before it listens again; under Mono a client that
-                // connects before then reaches the closing listener and is reset.
-                Thread.Sleep(2500);
+                try
+                {
+                    // The second start (App.OnStartup) finds the mutex, waits for the pipe, asks the copy to show, and
+                    // ends before the licence check.
+                    typeof(Application).GetMethod("OnStartup", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(second, new[] { Activator.CreateInstance(typeof(StartupEventArgs), true) });
 
-                Ask("{\"check\":\"show\"}");
-
-                Assert.True(SpinWait.SpinUntil(() => window.IsActive, 5000));
-                Assert.Equal(Visibility.Visible, window.Visibility);
-                Assert.Equal(WindowState.Normal, window.WindowState);
-            }
-            finally
-            {
-                PipeServer.Instance.Close();
+                    Assert.True(SpinWait.SpinUntil(() => window.IsActive, 5000));
+                    Assert.Equal(Visibility.Visible, window.Visibility);
+                    Assert.Equal(WindowState.Normal, window.WindowState);
+                }
+                finally
+                {
+                    PipeServer.Instance.Close();
+                }
             }
         }
     }
