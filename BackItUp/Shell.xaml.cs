@@ -1,8 +1,11 @@
+using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using BackItUp.Infrastructure;
+using BackItUp.Infrastructure.CommonUtility;
+using BIUCore;
 using Microsoft.Practices.Prism.Regions;
 
 namespace BackItUp
@@ -20,6 +23,27 @@ namespace BackItUp
             InitializeComponent();
             AddRegion(regionManager, RegionNames.MainRegion, mainRegion);
             AddRegion(regionManager, "HomeActionRegion", homeActionRegion);
+        }
+
+        /// <summary>
+        /// Closing ends the program (the application shuts down with its main window), so it asks first (012's alert,
+        /// whose text says when a job runs): no keeps the shell open; yes stops the running job.
+        /// </summary>
+        protected override void OnClosing(CancelEventArgs e)
+        {
+            if (!ApplicationActionUtility.GetIsCloseFromAlert())
+            {
+                e.Cancel = true;
+            }
+            else
+            {
+                var running = DataManager.UIJobManagerInstance.RunningJob;
+                if (running != null)
+                {
+                    DataManager.UIJobManagerInstance.ForceStop(running);
+                }
+            }
+            base.OnClosing(e);
         }
 
         private static void AddRegion(IRegionManager regionManager, string name, ContentControl host)
