@@ -76,6 +76,8 @@ namespace BIUCore.Core
         public ErrorCode Run()
         {
             JobStatus status = job.JobStatus;
+            status.SucceededCount = 0;
+            status.SucceededSize = 0;
             bool online = IsOnline(job);
             string dataFolder = online ? job.JobName : DataFolder(job);
 

@@ -43,6 +43,8 @@ namespace BIUCore.Core
 
         public ErrorCode Run()
         {
+            job.JobStatus.SucceededCount = 0;
+            job.JobStatus.SucceededSize = 0;
             SyncOption option = job.SyncOption ?? new SyncOption();
             SyncType type = option.SyncType;
             bool twoWay = type == SyncType.Sync11 || type == SyncType.TwoWay || type == SyncType.TwoWayMerge || type == SyncType.Oto_Synchronize;

@@ -122,6 +122,23 @@ namespace BIUCore.Tests
             Assert.Equal(1, starts);
         }
 
+        [Fact]
+        public void EachRunOfAJobCountsOnlyItsOwnFiles()
+        {
+            var manager = new UIJobManager(folder);
+            BackupJob job = MakeBackupJob("Again");
+            var counts = new List<string>();
+            var ended = new AutoResetEvent(false);
+            job.JobStatus.JobEndEventHandler += (s, e) => { counts.Add(job.JobStatus.SucceededCount + " files, " + job.JobStatus.SucceededSize + " B"); ended.Set(); };
+
+            manager.ForceStart(job);
+            Assert.True(ended.WaitOne(5000));
+            manager.ForceStart(job);
+            Assert.True(ended.WaitOne(5000));
+
+            Assert.Equal(new[] { "1 files, 5 B", "1 files, 5 B" }, counts);
+        }
+
         [Theory]
         [InlineData(true, false)]
         [InlineData(false, true)]
