@@ -1332,6 +1332,8 @@ namespace Ellemex.Recode.ViewModels
             // Whether a subtitle can be enabled depends on the container, which may have changed
             // with the profile.
             EnableDisableSubtitles();
+            if (MediaSource != null)
+                UpdateEncoder(CurrentBaseProfileInfo);
             base.OnCurrentProfileHasChanged();
         }
 

@@ -87,6 +87,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
             {
                 JobViewModel.Job.UniqueMediaID = JobViewModel.Job.MediaSourcePath;
                 JobViewModel.MediaSource = source;
+                // The job's encoder is made from its current profile, on the UI thread.
+                JobViewModel.Dispatcher.Invoke(() => JobViewModel.UpdateEncoder(JobViewModel.CurrentBaseProfileInfo));
                 TaskState = TaskState.Done;
             }
         }

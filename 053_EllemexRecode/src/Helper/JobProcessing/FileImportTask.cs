@@ -102,6 +102,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
                 JobViewModel.Job.UniqueMediaID = JobViewModel.Job.MediaSourcePath;
                 JobViewModel.MediaSource = source;
                 JobViewModel.MediaInfo = new MediaInfo.MediaInfoFile(source);
+                // The job's encoder is made from its current profile, on the UI thread.
+                JobViewModel.Dispatcher.Invoke(() => JobViewModel.UpdateEncoder(JobViewModel.CurrentBaseProfileInfo));
                 // Audio streams of the file that the source left out could not be converted.
                 TaskState = CountAudioStreams(source.RetrievedMetaData) > source.Descendants().OfType<IAudioStream>().Count()
                     ? TaskState.DoneWithUnsupportAudioFormat
