@@ -286,10 +286,10 @@ namespace NMTTranscoderLib
 
         /// <summary>
         /// Encodes the item's source (its files joined by ffmpeg's concat protocol where there are
-        /// several) by ffmpeg into target: the range (its start to its end, an end of 0 being the
-        /// source's end), the crop (pixels off each edge), and the profile's size, bit rates and
-        /// codecs where they are set (an audio profile writes no video). False when the run ended
-        /// here, failed or aborted.
+        /// several) by ffmpeg into target: the range (its start to its end, an end of 0 or below
+        /// being the source's end; an empty range fails), the crop (pixels off each edge), and the
+        /// profile's size, bit rates and codecs where they are set (an audio profile writes no
+        /// video). False when the run ended here, failed or aborted.
         /// </summary>
         private bool Encode(NMTranscoderItem item, string target, NMTranscoderProgress child)
         {
@@ -307,14 +307,18 @@ namespace NMTTranscoderLib
                 var source = FFProbe.Analyse(item.SourcePath);
                 var last = item.SourceFiles.Count == 1 ? source : FFProbe.Analyse(item.SourceFiles.Last());
                 var start = TimeSpan.FromTicks(item.RangeStart);
-                var length = (item.RangeEnd == 0 ? DvdSource.Length(source, last) : TimeSpan.FromTicks(item.RangeEnd)) - start;
+                var length = (item.RangeEnd <= 0 ? DvdSource.Length(source, last) : TimeSpan.FromTicks(item.RangeEnd)) - start;
+                if (length <= TimeSpan.Zero)
+                {
+                    throw new ArgumentOutOfRangeException("item", "The range is empty.");
+                }
                 Action cancel;
                 var processor = (item.SourceFiles.Count == 1
                         ? FFMpegArguments.FromFileInput(item.SourcePath, true, input => input.WithStartTime(start))
                         : FFMpegArguments.FromConcatProtocolInput(item.SourceFiles, input => input.WithStartTime(start)))
                     .OutputToFile(target, true, output =>
                     {
-                        if (item.RangeEnd != 0)
+                        if (item.RangeEnd > 0)
                         {
                             output.WithDuration(length);
                         }
@@ -350,7 +354,7 @@ namespace NMTTranscoderLib
             }
             catch (Exception)
             {
-                // ffmpeg or ffprobe is absent, or can't read the source.
+                // ffmpeg or ffprobe is absent, can't read the source, or the range is empty.
                 failed = true;
             }
             finally

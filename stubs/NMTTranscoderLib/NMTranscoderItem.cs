@@ -128,7 +128,7 @@ namespace NMTTranscoderLib
         /// </summary>
         public bool ChangesOutput
         {
-            get { return IsTimeline || Profile != null || RangeStart != 0 || RangeEnd != 0 || _cropTop != 0 || _cropLeft != 0 || _cropBottom != 0 || _cropRight != 0; }
+            get { return IsTimeline || Profile != null || RangeStart != 0 || RangeEnd > 0 || _cropTop != 0 || _cropLeft != 0 || _cropBottom != 0 || _cropRight != 0; }
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace NMTTranscoderLib
         }
 
         /// <summary>
-        /// The part of the source that is transcoded, in 100 ns ticks; an end of 0 is the source's end.
+        /// The part of the source that is transcoded, in 100 ns ticks; an end of 0 or below is the source's end.
         /// </summary>
         public long RangeStart { get; private set; }
 
@@ -187,7 +187,7 @@ namespace NMTTranscoderLib
 
         public void SetRange(long start, long end)
         {
-            if (start < 0 || (end != 0 && end < start))
+            if (start < 0 || (end > 0 && end < start))
             {
                 throw new ArgumentOutOfRangeException("end");
             }

@@ -13,12 +13,16 @@ namespace RecodeCore.Tests
     public class MediaRulesTests
     {
         [Fact]
-        public void TrimKeepsStartToEndAndAnEndOfZeroOrPastTheItemMeansItsEnd()
+        public void TrimKeepsStartToEndAndAnEndOfZeroOrBelowOrPastTheItemMeansItsEnd()
         {
             var range = new TrimRange { Start = TimeSpan.FromSeconds(10), End = TimeSpan.FromSeconds(40) };
             Assert.Equal(TimeSpan.FromSeconds(30), range.GetTrimmedDuration(60000));
 
             range.End = TimeSpan.Zero;
+            Assert.Equal(TimeSpan.FromSeconds(50), range.GetTrimmedDuration(60000));
+
+            // The trim view's end at the item's end.
+            range.End = TimeSpan.FromTicks(-1);
             Assert.Equal(TimeSpan.FromSeconds(50), range.GetTrimmedDuration(60000));
 
             range.End = TimeSpan.FromSeconds(90);

@@ -3,8 +3,8 @@ using System;
 namespace Ellemex.Recode.CommonContracts
 {
     /// <summary>
-    /// The part of an item that is kept: from Start to End. An End of zero means the item is not
-    /// trimmed at its end.
+    /// The part of an item that is kept: from Start to End. An End of zero or below (the trim view
+    /// stores -1 for the item's end) means the item is not trimmed at its end.
     /// </summary>
     public class TrimRange
     {
@@ -23,7 +23,7 @@ namespace Ellemex.Recode.CommonContracts
         public TimeSpan GetTrimmedDuration(long duration)
         {
             var full = TimeSpan.FromMilliseconds(duration);
-            var end = (End == TimeSpan.Zero || End > full) ? full : End;
+            var end = (End <= TimeSpan.Zero || End > full) ? full : End;
             return end > Start ? end - Start : TimeSpan.Zero;
         }
     }

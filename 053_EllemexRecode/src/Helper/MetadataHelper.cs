@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using Ellemex.Framework.SmmBasics;
 using Ellemex.Framework.SmmContracts;
+using FFMpegCore;
 using NMTTranscoderLib;
 
 namespace Ellemex.Recode.Helper
@@ -27,9 +29,11 @@ namespace Ellemex.Recode.Helper
         /// <summary>
         /// The metadata of a file: the metadata stored for it when there is some, else what can be
         /// read from the file itself. A RIFF/WAVE file has one PCM audio stream (channels, sampling
-        /// rate, bits per sample from its format chunk); any other file is taken as one video and
-        /// one audio stream whose codecs are unknown. Null when the file does not exist. There is
-        /// no thumbnail.
+        /// rate, bits per sample from its format chunk); any other file has the video and audio
+        /// streams ffprobe finds (through FFMpegCore), with their duration, a video's size and an
+        /// audio's codec and bits per sample, or, where ffprobe can't read it, is taken as one
+        /// video and one audio stream whose codecs are unknown. Null when the file does not exist.
+        /// There is no thumbnail.
         /// </summary>
         public static IObjectMetadata GetFileMetaDataAndThumbnail(string path, PropertySets propertySets, out System.Drawing.Bitmap thumbnail)
         {
@@ -48,7 +52,7 @@ namespace Ellemex.Recode.Helper
             }
             var metaData = new ObjectMetadata();
             metaData.GeneralMetadata.SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.Title), Path.GetFileNameWithoutExtension(path));
-            if (!ReadWave(path, metaData))
+            if (!ReadWave(path, metaData) && !Probe(path, metaData))
             {
                 metaData.AddStream().SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.ObjectMetadataStreamType), "VIDEO");
                 metaData.AddStream().SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.ObjectMetadataStreamType), "AUDIO");
@@ -128,6 +132,58 @@ namespace Ellemex.Recode.Helper
                 }
                 return true;
             }
+        }
+
+        /// <summary>
+        /// Reads the file's video and audio streams, in their order, by ffprobe; false when ffprobe
+        /// is absent, can't read the file or finds neither.
+        /// </summary>
+        private static bool Probe(string path, ObjectMetadata metaData)
+        {
+            IMediaAnalysis analysis;
+            try
+            {
+                analysis = FFProbe.Analyse(path);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            metaData.GeneralMetadata.SetDouble(PropertyKeyFactory.Create(PredefinedPropertyKey.Duration), analysis.Duration.Ticks);
+            foreach (var probed in analysis.VideoStreams.Cast<MediaStream>().Concat(analysis.AudioStreams).OrderBy(s => s.Index))
+            {
+                var stream = metaData.AddStream();
+                var video = probed as VideoStream;
+                stream.SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.ObjectMetadataStreamType), video != null ? "VIDEO" : "AUDIO");
+                // In 100 ns units; a stream without a length of its own lasts as long as the file.
+                stream.SetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.Duration), (probed.Duration > TimeSpan.Zero ? probed.Duration : analysis.Duration).Ticks);
+                if (video != null)
+                {
+                    stream.SetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.SourceResolution), new Dimension { Width = video.Width ?? 0, Height = video.Height ?? 0 });
+                }
+                else
+                {
+                    stream.SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.CodecName), probed.CodecName);
+                    stream.SetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.AudioMetadataBitsPerSample), BitsPerSample(analysis.Raw.Streams.First(s => s.Index == probed.Index)));
+                }
+            }
+            return metaData.StreamCount > 0;
+        }
+
+        /// <summary>
+        /// The bits of an audio stream's samples: as stored, else as decoded (the sample format:
+        /// u8, s16, s32, s64, flt or dbl, planar with a trailing p); 0 when unknown.
+        /// </summary>
+        private static int BitsPerSample(FFProbeStream stream)
+        {
+            System.Text.Json.JsonElement format;
+            if (stream.BitsPerSample > 0 || stream.ExtensionData == null || !stream.ExtensionData.TryGetValue("sample_fmt", out format))
+            {
+                return stream.BitsPerSample;
+            }
+            string name = format.ToString().TrimEnd('p');
+            int bits;
+            return name == "flt" ? 32 : name == "dbl" ? 64 : name.Length > 1 && int.TryParse(name.Substring(1), out bits) ? bits : 0;
         }
 
         public static string GetMetaInfoStringValue(this INMTranscoderItemConfigurator configurator, string key)
