@@ -397,9 +397,16 @@ namespace NMTTranscoderLib
             get { return VideoCodecs.Keys; }
         }
 
+        /// <summary>
+        /// The audio encodings the transcoder encodes, under each of their names (a name not here
+        /// leaves the codec to the container).
+        /// </summary>
         private static readonly Dictionary<string, string> AudioCodecs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
-            { "AAC", "aac" }, { "MP3", "libmp3lame" }, { "AC3", "ac3" }, { "FLAC", "flac" }, { "MP2", "mp2" }
+            { "AAC", "aac" }, { "MPEG4", "aac" }, { "MP3", "libmp3lame" }, { "AUDIOENC_MP3", "libmp3lame" },
+            { "AC3", "ac3" }, { "DolbyDigitalAc3Dual", "ac3" }, { "ATSC", "ac3" }, { "FLAC", "flac" },
+            { "MP2", "mp2" }, { "MPEG", "mp2" }, { "Mpeg2", "mp2" }, { "Wave", "pcm_s16le" }, { "LPCM", "pcm_s16le" },
+            { "WMA9", "wmav2" }
         };
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ellemex.Recode.CommonContracts;
+using Ellemex.Recode.CommonContracts.Encoding;
 using Ellemex.Recode.JobManager;
 
 namespace Ellemex.Recode.Encoding
@@ -45,7 +46,7 @@ namespace Ellemex.Recode.Encoding
 
         /// <summary>
         /// Gives each audio stream the profile's audio settings. Without <paramref name="overwrite"/>,
-        /// a stream that has its own settings keeps them.
+        /// a stream that has its own settings keeps them; one whose codec is undefined takes the profile's.
         /// </summary>
         public static void SetDefaultAudioAttributes(this IMediaSource mediaSource, RecodeBaseProfile baseProfile, bool overwrite = true)
         {
@@ -55,7 +56,7 @@ namespace Ellemex.Recode.Encoding
             }
             foreach (IAudioStreamWithProfile stream in mediaSource.Descendants().OfType<IAudioStreamWithProfile>())
             {
-                if (stream.AudioAttributes != null && !overwrite)
+                if (stream.AudioAttributes != null && !overwrite && stream.AudioAttributes.AudioFormatID.ID != AudioEncoding.Undefined)
                 {
                     continue;
                 }

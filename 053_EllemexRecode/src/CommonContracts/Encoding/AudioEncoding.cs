@@ -3,10 +3,10 @@ namespace Ellemex.Recode.CommonContracts.Encoding
 {
     public enum AudioEncoding
     {
+        Undefined,
         AUDIOENC_MP3,
         Mp3,
         DolbyDigitalAc3Dual,
-        Undefined,
         Default,
         LPCM,
         AC3,
