@@ -64,9 +64,10 @@ namespace Ellemex.FileScannerLib
 
         /// <summary>
         /// Whether a file whose metadata was read belongs in the library: its kind is known, the
-        /// indexed folder (when given) scans that kind, and it is not smaller than the settings'
-        /// least size of its kind (in KB; 0 takes every size). A file that is not on a local disk
-        /// (<paramref name="isLocalFile"/> false) is taken whatever its size.
+        /// indexed folder (when given) scans that kind (a folder that scans movies takes videos),
+        /// and it is not smaller than the settings' least size of its kind (in KB; 0 takes every
+        /// size). A file that is not on a local disk (<paramref name="isLocalFile"/> false) is taken
+        /// whatever its size.
         /// </summary>
         public static bool ShallAddFile(string filePath, bool isLocalFile, MetadataProvider metadata, FileScannerSettings settings, IIndexedFolder indexedFolder)
         {
@@ -75,7 +76,7 @@ namespace Ellemex.FileScannerLib
                 return false;
             }
 
-            if (indexedFolder != null && !indexedFolder.ScannedMediaKinds.Contains(metadata.MediaKind))
+            if (indexedFolder != null && !indexedFolder.ScannedMediaKinds.Contains(metadata.MediaKind) && !(metadata.MediaKind == MediaKind.Video && indexedFolder.ScannedMediaKinds.Contains(MediaKind.Movie)))
             {
                 return false;
             }

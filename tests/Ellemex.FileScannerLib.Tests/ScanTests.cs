@@ -5,6 +5,7 @@ using System.Linq;
 using Ellemex.Framework.GlobalMetadataStore;
 using Ellemex.Framework.MediaLibrary;
 using Ellemex.Framework.MediaLibrary.FolderManagement;
+using Ellemex.Framework.MediaLibrary.Helper;
 using Ellemex.Framework.ObjectIdPathMapper;
 using Ellemex.Framework.SmmBasics;
 using Elnolin.IndexingManager;
@@ -27,11 +28,53 @@ namespace Ellemex.FileScannerLib.Tests
         [Fact]
         public void ScanningAFolder_AddsEachPictureAndVideoOnce_WithTheKindsThatThePlaceAnalysisQueries()
         {
+            WithLibrary((root, library) =>
+            {
+                var media = Directory.CreateDirectory(Path.Combine(root, "Holiday")).FullName;
+                System.IO.File.WriteAllBytes(Path.Combine(media, "beach.jpg"), new byte[2048]);
+                System.IO.File.WriteAllBytes(Path.Combine(media, "clip.mp4"), new byte[4096]);
+                System.IO.File.WriteAllText(Path.Combine(media, "notes.txt"), "not a medium");
+                library.IndexedFolders.Add(new IndexedFolder(media));
+                library.IndexedFolders.SaveChanges();
+
+                for (int scan = 0; scan < 2; scan++)
+                {
+                    Scan(library, library.IndexedFolders.Single(), media);
+                }
+
+                var files = library.Entities.File.OrderBy(file => file.FileName).ToList();
+                Assert.Equal(new[] { "beach", "clip" }, files.Select(file => file.FileName));
+                Assert.Equal(new[] { MediaLibrary.MediaKindPictureString, MediaLibrary.MediaKindVideoString }, files.Select(file => file.MediaKindString));
+                Assert.Equal(new long[] { 2048, 4096 }, files.Select(file => file.FileSize));
+                Assert.All(files, file => Assert.True(System.IO.File.Exists(file.Uri.LocalPath), file.Uri.LocalPath));
+            });
+        }
+
+        /// <summary>
+        /// A drive that is no lettered disk (here the root's) is watched as a device's: as a whole,
+        /// with the default media kinds (movies, not videos). The drive is forced as the device
+        /// indexing manager forces it, and its watched folder asked for as the scan asks for it.
+        /// </summary>
+        [Fact]
+        public void ScanningADevicesFolder_AddsItsVideo()
+        {
+            WithLibrary((root, library) =>
+            {
+                var media = Directory.CreateDirectory(Path.Combine(root, "DCIM")).FullName;
+                System.IO.File.WriteAllBytes(Path.Combine(media, "clip.mp4"), new byte[4096]);
+                var drive = library.ForceDrive(LibraryPathHelper.GetDriveNamePart(new Uri(media)), true);
+                Assert.False(drive.IsLocalDrive);
+
+                Scan(library, library.TryGetWatchedFolder(new MediaPath(new Uri(media), true), drive), media);
+
+                Assert.Equal(MediaLibrary.MediaKindVideoString, library.Entities.File.Single().MediaKindString);
+            });
+        }
+
+        private static void WithLibrary(Action<string, MediaLibrary> test)
+        {
             var root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "scantest-" + Guid.NewGuid().ToString("N"));
-            var media = Directory.CreateDirectory(Path.Combine(root, "Holiday")).FullName;
-            System.IO.File.WriteAllBytes(Path.Combine(media, "beach.jpg"), new byte[2048]);
-            System.IO.File.WriteAllBytes(Path.Combine(media, "clip.mp4"), new byte[4096]);
-            System.IO.File.WriteAllText(Path.Combine(media, "notes.txt"), "not a medium");
+            Directory.CreateDirectory(root);
             try
             {
                 using (var ipc = new SimpleIpc(Guid.NewGuid(), Process.GetCurrentProcess().Id))
@@ -40,29 +83,22 @@ namespace Ellemex.FileScannerLib.Tests
                 using (var library = new MediaLibrary(Directory.CreateDirectory(Path.Combine(root, "db")).FullName, "ScanTest", false, LibraryFeatures.None,
                     ipc, new Ellemex.Framework.GlobalMetadataProvider.GlobalMetadataProvider(store, mapper), null, mapper, null, null, null, true, false))
                 {
-                    library.IndexedFolders.Add(new IndexedFolder(media));
-                    library.IndexedFolders.SaveChanges();
-
-                    for (int scan = 0; scan < 2; scan++)
-                    {
-                        var directory = LocalFileSystem.Instance.GetDirectoriesRecursive(new Uri(media)).Single();
-                        var directories = new[] { new DirectoryScanInfo(null, directory, directory.GetFiles().ToList()) };
-                        var task = new FileScannerProcessDirectories(action => action(library), () => { }, library.IndexedFolders.Single(), GenericFileSystem.Instance, library.FileScannerSettings, directories);
-                        while (task.ProcessChunk())
-                        {
-                        }
-                    }
-
-                    var files = library.Entities.File.OrderBy(file => file.FileName).ToList();
-                    Assert.Equal(new[] { "beach", "clip" }, files.Select(file => file.FileName));
-                    Assert.Equal(new[] { MediaLibrary.MediaKindPictureString, MediaLibrary.MediaKindVideoString }, files.Select(file => file.MediaKindString));
-                    Assert.Equal(new long[] { 2048, 4096 }, files.Select(file => file.FileSize));
-                    Assert.All(files, file => Assert.True(System.IO.File.Exists(file.Uri.LocalPath), file.Uri.LocalPath));
+                    test(root, library);
                 }
             }
             finally
             {
                 Directory.Delete(root, true);
+            }
+        }
+
+        private static void Scan(MediaLibrary library, IIndexedFolder indexedFolder, string folder)
+        {
+            var directory = LocalFileSystem.Instance.GetDirectoriesRecursive(new Uri(folder)).Single();
+            var directories = new[] { new DirectoryScanInfo(null, directory, directory.GetFiles().ToList()) };
+            var task = new FileScannerProcessDirectories(action => action(library), () => { }, indexedFolder, GenericFileSystem.Instance, library.FileScannerSettings, directories);
+            while (task.ProcessChunk())
+            {
             }
         }
     }
