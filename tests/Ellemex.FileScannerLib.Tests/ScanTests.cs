@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Threading;
 using Ellemex.Framework.GlobalMetadataStore;
 using Ellemex.Framework.MediaLibrary;
 using Ellemex.Framework.MediaLibrary.FolderManagement;
@@ -9,6 +11,7 @@ using Ellemex.Framework.MediaLibrary.Helper;
 using Ellemex.Framework.ObjectIdPathMapper;
 using Ellemex.Framework.SmmBasics;
 using Elnolin.IndexingManager;
+using Elnolin.Sdk;
 using Xunit;
 
 namespace Ellemex.FileScannerLib.Tests
@@ -68,6 +71,52 @@ namespace Ellemex.FileScannerLib.Tests
                 Scan(library, library.TryGetWatchedFolder(new MediaPath(new Uri(media), true), drive), media);
 
                 Assert.Equal(MediaLibrary.MediaKindVideoString, library.Entities.File.Single().MediaKindString);
+            });
+        }
+
+        /// <summary>
+        /// A folder that appears in a watched folder is handed by the watcher's update to a scan of
+        /// its own, queued on the adapter's task scheduler. Renamed before that scan runs, the folder
+        /// whose entries the scan prunes (the drive's folders under it) is still that folder, not
+        /// its parent with the sibling's. The adapter is made without its constructor (its database
+        /// thread does not start under Mono), so it acts as a closed one: its scheduler runs the
+        /// tasks, and its calls into the library do nothing, so the drive is asked here.
+        /// </summary>
+        [Fact]
+        public void AWatchedNewFolderRenamedBeforeItsScan_LeavesItsSiblingsEntries()
+        {
+            WithLibrary((root, library) =>
+            {
+                var media = Directory.CreateDirectory(Path.Combine(root, "Media")).FullName;
+                var sibling = Directory.CreateDirectory(Path.Combine(media, "Sibling")).FullName;
+                System.IO.File.WriteAllBytes(Path.Combine(sibling, "beach.jpg"), new byte[2048]);
+                library.IndexedFolders.Add(new IndexedFolder(media));
+                library.IndexedFolders.SaveChanges();
+                Scan(library, library.IndexedFolders.Single(), sibling);
+                var added = Directory.CreateDirectory(Path.Combine(media, "New")).FullName;
+                var drive = library.FindConnectedDrive(LibraryPathHelper.GetLocalDriveNamePart(added));
+
+                var adapter = (LibraryAdapter)FormatterServices.GetUninitializedObject(typeof(MediaLibraryAdapter));
+                FileScannerTask scan = null;
+                var scanned = new ManualResetEventSlim();
+                adapter.TaskScheduler.TaskCompleted += (sender, e) =>
+                {
+                    if (e.Task is UpdateFilesTask)
+                    {
+                        Directory.Move(added, added + " renamed");
+                    }
+                    else
+                    {
+                        scan = e.Task as FileScannerTask;
+                        scanned.Set();
+                    }
+                };
+                adapter.TaskScheduler.Add(new UpdateFilesTask(adapter, LocalFileSystem.Instance, drive, new[] { new FileUpdateInfo(drive, new Uri(added)) }, library.FileScannerSettings));
+
+                Assert.True(scanned.Wait(TimeSpan.FromSeconds(30)));
+                var siblingFolder = drive.GetFolder(LibraryPathHelper.GetLocalFolderNamePart(sibling));
+                Assert.NotNull(siblingFolder);
+                Assert.DoesNotContain(siblingFolder, drive.GetFoldersRecursive(LibraryPathHelper.GetFolderNamePart(scan.RootFolder)));
             });
         }
 
