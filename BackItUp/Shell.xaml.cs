@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Linq;
@@ -25,21 +26,28 @@ namespace BackItUp
             AddRegion(regionManager, "HomeActionRegion", homeActionRegion);
         }
 
+        /// <summary>Whether the user has said yes to closing (the shell then closes once the stopped job has ended).</summary>
+        private bool closeConfirmed;
+
         /// <summary>
         /// Closing ends the program (the application shuts down with its main window), so it asks first (012's alert,
-        /// whose text says when a job runs): no keeps the shell open; yes stops the running job.
+        /// whose text says when a job runs): no keeps the shell open; yes stops the running job, and the shell closes
+        /// once the job has ended.
         /// </summary>
         protected override void OnClosing(CancelEventArgs e)
         {
-            if (!ApplicationActionUtility.GetIsCloseFromAlert())
+            if (!closeConfirmed && !ApplicationActionUtility.GetIsCloseFromAlert())
             {
                 e.Cancel = true;
             }
             else
             {
+                closeConfirmed = true;
                 var running = DataManager.UIJobManagerInstance.RunningJob;
                 if (running != null)
                 {
+                    e.Cancel = true;
+                    running.JobStatus.JobEndEventHandler += (sender, args) => Dispatcher.BeginInvoke(new Action(Close));
                     DataManager.UIJobManagerInstance.ForceStop(running);
                 }
             }

@@ -289,7 +289,7 @@ namespace Ellemex.FileScannerLib
             var folder = mediaLibrary.ForceFolder(Drive, group.Key);
             foreach (var fileUpdateInfo in group)
             {
-              // Only media kinds that the watched folder scans are added (a folder that scans movies takes videos).
+              // Only media kinds that the watched folder scans are added.
               if (ictrl.ScannedMediaKinds.Contains(fileUpdateInfo.Metadata.MediaKind) || (fileUpdateInfo.Metadata.MediaKind == MediaKind.Video && ictrl.ScannedMediaKinds.Contains(MediaKind.Movie)))
               {
                 if (fileUpdateInfo.FileUri.IsFile)
