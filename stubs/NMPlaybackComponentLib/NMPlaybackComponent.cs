@@ -1,7 +1,8 @@
 // Stand-in for the native playback component (NMPlaybackComponentLib). Nothing is decoded or
 // rendered: a source opens when its file or folder exists; the position runs with the clock while
-// playing and stops at the duration, which is unknown (zero) without a decoder, so a playback with
-// no duration runs until it is paused or stopped. Audio and subtitle selection is kept.
+// playing and stops at the duration, which ffprobe reads from a file (through FFMpegCore) and is
+// unknown (zero) for a disc or a file it can't read, so a playback with no duration runs until it
+// is paused or stopped. Audio and subtitle selection is kept.
 // A DVD (a VIDEO_TS folder, or VIDEO_TS.IFO) or a Blu-ray (a BDMV folder) is navigated over its
 // files: DVD titles are the title sets VTS_nn_0.IFO with one chapter per VTS_nn_k.VOB, the region
 // mask is read from VIDEO_TS.IFO; Blu-ray titles are BDMV/STREAM/*.m2ts with one chapter each.
@@ -113,9 +114,22 @@ namespace NMPlaybackComponentLib
                 throw new FileNotFoundException("The source can't be opened.", path);
             SourcePath = path;
             SourceType = sourceType;
-            Duration = TimeSpan.Zero;
+            Duration = File.Exists(path) ? ProbeDuration(path) : TimeSpan.Zero;
             Position = TimeSpan.Zero;
             ScanDisc(path);
+        }
+
+        /// <summary>The file's length as ffprobe reads it; zero where ffprobe is absent or can't read the file.</summary>
+        private static TimeSpan ProbeDuration(string path)
+        {
+            try
+            {
+                return FFMpegCore.FFProbe.Analyse(path).Duration;
+            }
+            catch (Exception)
+            {
+                return TimeSpan.Zero;
+            }
         }
 
         /// <summary>The disc's folder (VIDEO_TS or BDMV) when the source is a disc, else null.</summary>

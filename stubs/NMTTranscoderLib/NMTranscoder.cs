@@ -307,8 +307,10 @@ namespace NMTTranscoderLib
                 var source = FFProbe.Analyse(item.SourcePath);
                 var last = item.SourceFiles.Count == 1 ? source : FFProbe.Analyse(item.SourceFiles.Last());
                 var start = TimeSpan.FromTicks(item.RangeStart);
-                var length = (item.RangeEnd <= 0 ? DvdSource.Length(source, last) : TimeSpan.FromTicks(item.RangeEnd)) - start;
-                if (length <= TimeSpan.Zero)
+                var full = DvdSource.Length(source, last);
+                var length = (item.RangeEnd <= 0 ? full : TimeSpan.FromTicks(item.RangeEnd)) - start;
+                // A source of unknown length (ffprobe gives none) that is not cut at its end is encoded whole.
+                if (length <= TimeSpan.Zero && (item.RangeEnd > 0 || full > TimeSpan.Zero))
                 {
                     throw new ArgumentOutOfRangeException("item", "The range is empty.");
                 }
@@ -405,8 +407,7 @@ namespace NMTTranscoderLib
         {
             { "AAC", "aac" }, { "MPEG4", "aac" }, { "MP3", "libmp3lame" }, { "AUDIOENC_MP3", "libmp3lame" },
             { "AC3", "ac3" }, { "DolbyDigitalAc3Dual", "ac3" }, { "ATSC", "ac3" }, { "FLAC", "flac" },
-            { "MP2", "mp2" }, { "MPEG", "mp2" }, { "Mpeg2", "mp2" }, { "Wave", "pcm_s16le" }, { "LPCM", "pcm_s16le" },
-            { "WMA9", "wmav2" }
+            { "MP2", "mp2" }, { "MPEG", "mp2" }, { "Mpeg2", "mp2" }
         };
 
         /// <summary>
