@@ -1,12 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Threading;
+using Ellemex.Recode;
+using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.Encoding;
-using Ellemex.Recode.Encoding.PTT;
 using Ellemex.Recode.Helper;
-using Ellemex.Recode.JobManager;
+using Ellemex.Recode.Helper.JobProcessing;
 using Ellemex.Recode.ViewModels;
 using FFMpegCore;
 using NMTTranscoderLib;
@@ -16,13 +16,14 @@ namespace RecodeCore.Tests
 {
     public class TrimJobTests
     {
-        // RecodeCore's job view models use WPF types, which Mono lacks; the job's UpdateEncoder,
-        // where the job takes its profile, and the file source's import both reach the main view
-        // model. The trim job is run from where their code runs here: the profile the job stack
-        // gives a new job (its device's preselected one); the file's metadata and title item as the
-        // import reads them; the encoder made from the job's profile and handed to the title as
-        // UpdateEncoder has it done; the range set in the trim view to the clip's end; the title's
-        // output named and the transcoder run and watched as the transcoding task does.
+        // A trimmed transcode as far as the program's own code runs under Mono: RecodeCore's App, the
+        // job the file import's list makes on the job stack (with its device's preselected profile),
+        // the file source as the import task creates it (its streams and metadata read by the source)
+        // and the trim view's range. Mono's WindowsBase has no Dispatcher.Invoke(Action), which the
+        // import task and the job's UpdateEncoder call, so their own lines are run here: the source
+        // handed to the job, the job's encoder made from its profile and handed to the titles. The
+        // job's own transcoding task checks its codecs against the licence, which refuses H.264 and
+        // AAC, so the title's output is named and the transcoder run and watched as that task does.
         [Fact]
         public void ATrimJobWritesTheRangeOfItsTitleWithItsProfile()
         {
@@ -33,22 +34,27 @@ namespace RecodeCore.Tests
                 var clip = Path.Combine(folder, "clip.mkv");
                 Ffmpeg("-f lavfi -i testsrc=duration=4:size=160x120:rate=10 -f lavfi -i sine=duration=4 -c:a libvorbis \"" + clip + "\"");
 
-                var manager = new RecodeJobManager();
-                var profile = manager.GetProfileByGUID(manager.AllDevices.First().PreselectedProfileGUID);
+                // The program and its options (kept in the test's folder), the job of the imported file.
+                new App();
+                Locator.Options.FilePath = Path.Combine(folder, "Options.xml");
+                var stack = new RecodeJobStack(Path.Combine(folder, "Jobs.xml"));
+                var job = stack.AddStackItem(RecodeJobType.VideoFileTranscodingJob, MediaSourceType.VideoFile, false);
+                job.Job.MediaSourcePath = clip;
+                stack.EditStackItem(job, -1);
 
-                // The import: a file transcoder with the clip as its source; its title item and video stream.
+                // The import task: a file transcoder with the clip as its source, the source to the job.
                 INMTranscoder transcoder = ((INMTranscoderManager)new NMTranscoderManagerOutProcClass()).CreateTranscoder("NMT.TranscoderId.File..{3E857FFE-9C32-4BC5-A1A7-016B2C4926EB}");
                 TranscodeHelper.AddSourceFile(transcoder, clip);
-                System.Drawing.Bitmap thumbnail;
-                var metaData = MetadataHelper.GetFileMetaDataAndThumbnail(clip, MetadataHelper.PropertySets.All, out thumbnail);
-                var root = transcoder.GetRootItemConfigurator();
-                var title = new PttFileStreamContainer(metaData.GetStreamMetadata(0), root.GetChildItemConfigurator(root.GetChildItemId(0)), null, null, "Title0");
-                new PttFileVideoStream(metaData.GetStreamMetadata(0), title.PttConfigurator.GetChildItemConfigurator(title.PttConfigurator.GetChildItemId(0)), title, null, "Stream0", false, 0);
+                var source = PttFileMediaSource.Create(transcoder, clip);
+                job.MediaSource = source;
 
-                // The job's encoder from its profile (one title: the container's default encoder).
-                var encoder = EncoderFactory.CreateEncoder(profile, 1);
-                encoder.SetEncoderProperties(profile, title);
-                title.SetProfile(((PttEncoder)encoder).Profile);
+                // UpdateEncoder: the streams' audio from the profile, the encoder, each title's profile.
+                var profile = job.CurrentBaseProfileInfo;
+                source.SetDefaultAudioAttributes(profile, false);
+                job.Encoder = EncoderContainer.CreateEncoderContainer(profile, source);
+                source.SetEncoderProfile(job.Encoder);
+                var title = (PttItem)source.MainTitle;
+                job.Encoder[title].SetEncoderProperties(profile, source.MainTitle);
 
                 // The trim view: its end at the clip's end, its start at 1 s.
                 var trim = new VideoTrimVM(title, TimeSpan.FromMilliseconds(title.Duration));
