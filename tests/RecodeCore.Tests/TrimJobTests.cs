@@ -34,27 +34,11 @@ namespace RecodeCore.Tests
                 var clip = Path.Combine(folder, "clip.mkv");
                 Ffmpeg("-f lavfi -i testsrc=duration=4:size=160x120:rate=10 -f lavfi -i sine=duration=4 -c:a libvorbis \"" + clip + "\"");
 
-                // The program and its options (kept in the test's folder), the job of the imported file.
-                new App();
-                Locator.Options.FilePath = Path.Combine(folder, "Options.xml");
-                var stack = new RecodeJobStack(Path.Combine(folder, "Jobs.xml"));
-                var job = stack.AddStackItem(RecodeJobType.VideoFileTranscodingJob, MediaSourceType.VideoFile, false);
-                job.Job.MediaSourcePath = clip;
-                stack.EditStackItem(job, -1);
-
-                // The import task: a file transcoder with the clip as its source, the source to the job.
-                INMTranscoder transcoder = ((INMTranscoderManager)new NMTranscoderManagerOutProcClass()).CreateTranscoder("NMT.TranscoderId.File..{3E857FFE-9C32-4BC5-A1A7-016B2C4926EB}");
-                TranscodeHelper.AddSourceFile(transcoder, clip);
-                var source = PttFileMediaSource.Create(transcoder, clip);
-                job.MediaSource = source;
-
-                // UpdateEncoder: the streams' audio from the profile, the encoder, each title's profile.
+                INMTranscoder transcoder;
+                var job = ImportedJob(new RecodeJobStack(Path.Combine(folder, "Jobs.xml")), folder, clip, out transcoder);
+                var source = (PttFileMediaSource)job.MediaSource;
                 var profile = job.CurrentBaseProfileInfo;
-                source.SetDefaultAudioAttributes(profile, false);
-                job.Encoder = EncoderContainer.CreateEncoderContainer(profile, source);
-                source.SetEncoderProfile(job.Encoder);
                 var title = (PttItem)source.MainTitle;
-                job.Encoder[title].SetEncoderProperties(profile, source.MainTitle);
 
                 // The trim view: its end at the clip's end, its start at 1 s.
                 var trim = new VideoTrimVM(title, TimeSpan.FromMilliseconds(title.Duration));
@@ -78,6 +62,68 @@ namespace RecodeCore.Tests
             {
                 Directory.Delete(folder, true);
             }
+        }
+
+        // A job that fails as it starts (here: the licence refuses its codecs) ends, and the job loop goes on: the stack,
+        // which starts the job as the job list puts it on the running stack, does not wait forever. (Its removal from
+        // the stack can't be seen under Mono, whose DependencyObject has no Equals.)
+        [Fact]
+        public void AJobThatFailsAsItStartsLeavesTheRunningStack()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var clip = Path.Combine(folder, "clip.mkv");
+                Ffmpeg("-f lavfi -i testsrc=duration=1:size=160x120:rate=10 \"" + clip + "\"");
+                var stack = new RecodeJobStack(Path.Combine(folder, "Jobs.xml"));
+                stack.Load();
+                INMTranscoder transcoder;
+                var job = ImportedJob(stack, folder, clip, out transcoder);
+                // Mono has no Windows power calls.
+                Locator.Options.GeneralOptions.PreventSleepMode = false;
+
+                var container = stack.CreateRunnableJobContainer();
+                job.State = RecodeJobState.Running;
+                job.JobContainer = container;
+                container.Jobs.Add(job);
+                var adding = new Thread(() => stack.Items.Add(container));
+                adding.Start();
+
+                Assert.True(adding.Join(30000), "the stack waits forever for the job's start");
+                Assert.Equal(TaskState.Failed, stack.CurrentTask.TaskState);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// The program and its options (kept in the test's folder), and the job the file import's list makes on the
+        /// stack for the clip (its device's preselected profile). The import task's own lines: a file transcoder with
+        /// the clip as its source, the source to the job; then UpdateEncoder's: the streams' audio from the profile,
+        /// the encoder, each title's profile.
+        /// </summary>
+        private static MediaContentJobVM ImportedJob(RecodeJobStack stack, string folder, string clip, out INMTranscoder transcoder)
+        {
+            new App();
+            Locator.Options.FilePath = Path.Combine(folder, "Options.xml");
+            var job = stack.AddStackItem(RecodeJobType.VideoFileTranscodingJob, MediaSourceType.VideoFile, false);
+            job.Job.MediaSourcePath = clip;
+            stack.EditStackItem(job, -1);
+
+            transcoder = ((INMTranscoderManager)new NMTranscoderManagerOutProcClass()).CreateTranscoder("NMT.TranscoderId.File..{3E857FFE-9C32-4BC5-A1A7-016B2C4926EB}");
+            TranscodeHelper.AddSourceFile(transcoder, clip);
+            var source = PttFileMediaSource.Create(transcoder, clip);
+            job.MediaSource = source;
+
+            var profile = job.CurrentBaseProfileInfo;
+            source.SetDefaultAudioAttributes(profile, false);
+            job.Encoder = EncoderContainer.CreateEncoderContainer(profile, source);
+            source.SetEncoderProfile(job.Encoder);
+            job.Encoder[source.MainTitle].SetEncoderProperties(profile, source.MainTitle);
+            return job;
         }
 
         internal static void Ffmpeg(string arguments)

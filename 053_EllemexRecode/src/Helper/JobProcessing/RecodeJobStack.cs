@@ -48,6 +48,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
         /// </summary>
         public RecodeTask StartNextJob()
         {
+            RecodeTask task = null;
+            MediaContentJobVM next = null;
             lock (Items)
             {
                 if (CurrentMode != JobStackMode.Running || (CurrentTask != null && IsActive(CurrentTask.TaskState)))
@@ -57,17 +59,25 @@ namespace Ellemex.Recode.Helper.JobProcessing
                 foreach (var jobVM in Items.ToArray().SelectMany(container => container.Jobs).OfType<MediaContentJobVM>()
                                            .Where(job => job.State == RecodeJobState.Pending || job.State == RecodeJobState.Running))
                 {
-                    RecodeTask task = CreateTask(jobVM);
+                    task = CreateTask(jobVM);
                     if (task == null)
                     {
                         continue;
                     }
                     jobVM.State = RecodeJobState.Running;
-                    StartTask(task, jobVM);
-                    return task;
+                    // The current task from here on (idle until it starts), so no other call starts a job.
+                    CurrentTask = task;
+                    next = jobVM;
+                    break;
                 }
-                return null;
             }
+            // Started outside the lock: a task's Start waits for its worker, which may end the task (and take the
+            // lock to remove its job) before it lets Start return.
+            if (task != null)
+            {
+                StartTask(task, next);
+            }
+            return task;
         }
 
         public string FilePath { get; private set; }
