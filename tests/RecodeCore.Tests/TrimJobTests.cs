@@ -68,7 +68,7 @@ namespace RecodeCore.Tests
         // which starts the job as the job list puts it on the running stack, does not wait forever. (Its removal from
         // the stack can't be seen under Mono, whose DependencyObject has no Equals.)
         [Fact]
-        public void AJobThatFailsAsItStartsLeavesTheRunningStack()
+        public void AJobThatFailsAsItStartsEnds_AndTheStackGoesOn()
         {
             var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
