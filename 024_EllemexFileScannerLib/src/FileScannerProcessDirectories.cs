@@ -76,7 +76,7 @@ namespace Ellemex.FileScannerLib
                 return false;
             }
 
-            if (indexedFolder != null && !indexedFolder.ScannedMediaKinds.Contains(metadata.MediaKind) && !(metadata.MediaKind == MediaKind.Video && indexedFolder.ScannedMediaKinds.Contains(MediaKind.Movie)))
+            if (indexedFolder != null && !ScansKind(indexedFolder.ScannedMediaKinds, metadata.MediaKind))
             {
                 return false;
             }
@@ -104,6 +104,15 @@ namespace Ellemex.FileScannerLib
             }
 
             return metadata.FileSize >= smallSize * 1024L;
+        }
+
+        /// <summary>
+        /// Whether a folder that scans the given kinds takes a file of the kind: a folder that
+        /// scans movies also takes videos.
+        /// </summary>
+        internal static bool ScansKind(IEnumerable<MediaKind> scannedKinds, MediaKind kind)
+        {
+            return scannedKinds.Contains(kind) || (kind == MediaKind.Video && scannedKinds.Contains(MediaKind.Movie));
         }
 
         /// <summary>

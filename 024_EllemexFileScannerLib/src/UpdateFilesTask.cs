@@ -290,7 +290,7 @@ namespace Ellemex.FileScannerLib
             foreach (var fileUpdateInfo in group)
             {
               // Only media kinds that the watched folder scans are added.
-              if (ictrl.ScannedMediaKinds.Contains(fileUpdateInfo.Metadata.MediaKind) || (fileUpdateInfo.Metadata.MediaKind == MediaKind.Video && ictrl.ScannedMediaKinds.Contains(MediaKind.Movie)))
+              if (FileScannerProcessDirectories.ScansKind(ictrl.ScannedMediaKinds, fileUpdateInfo.Metadata.MediaKind))
               {
                 if (fileUpdateInfo.FileUri.IsFile)
                 {

@@ -299,10 +299,11 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
         protected virtual void Dispose( bool disposing )
         {
             // The COM image is released before its stream adapter is disposed.
-            if ( imageManager != null && Marshal.IsComObject( imageManager ) )
+            if ( imageManager != null )
             {
                 // We have to do this, as MTA and imageManager will be freed JUST before the COM Runtime frees. 
-                Marshal.FinalReleaseComObject( imageManager );
+                if ( Marshal.IsComObject( imageManager ) )
+                    Marshal.FinalReleaseComObject( imageManager );
                 imageManager = null;
             }
 

@@ -140,9 +140,10 @@ namespace Ellemex.MediaLibrary
         {
             if (disposing)
             {
-                if (this.stream != null && Marshal.IsComObject(this.stream))
+                if (this.stream != null)
                 {
-                    Marshal.ReleaseComObject(this.stream);
+                    if (Marshal.IsComObject(this.stream))
+                        Marshal.ReleaseComObject(this.stream);
                     this.stream = null;
                 }
                 if (this.pcbData != IntPtr.Zero)
