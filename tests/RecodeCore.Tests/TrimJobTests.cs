@@ -64,11 +64,11 @@ namespace RecodeCore.Tests
             }
         }
 
-        // A job that fails as it starts (here: the licence refuses its codecs) ends, and the job loop goes on: the stack,
-        // which starts the job as the job list puts it on the running stack, does not wait forever. (Its removal from
-        // the stack can't be seen under Mono, whose DependencyObject has no Equals.)
+        // A job that fails as it starts (here: the licence refuses its codecs) ends, and the stack, which starts the job
+        // as the job list puts it on the running stack, does not wait forever. (Its removal from the stack runs on the
+        // UI thread's dispatcher, which no test runs.)
         [Fact]
-        public void AJobThatFailsAsItStartsEnds_AndTheStackGoesOn()
+        public void AJobThatFailsAsItStartsLetsTheStackReturn()
         {
             var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);

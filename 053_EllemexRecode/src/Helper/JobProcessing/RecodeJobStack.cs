@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Windows.Threading;
 using System.Xml.Linq;
 using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.Encoding;
@@ -247,8 +248,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
         }
 
         /// <summary>
-        /// Runs a task of the job. When it ends, a DVD rip that succeeded and whose target is the
-        /// disc goes on with the burn of what it wrote; otherwise the job is done.
+        /// Runs a task of the job. When it ends (on the UI thread), a DVD rip that succeeded and whose
+        /// target is the disc goes on with the burn of what it wrote; otherwise the job is done.
         /// </summary>
         private void StartTask(RecodeTask task, MediaContentJobVM jobVM)
         {
@@ -257,15 +258,19 @@ namespace Ellemex.Recode.Helper.JobProcessing
             {
                 if (e.PropertyName == "TaskState" && !IsActive(task.TaskState))
                 {
-                    RecodeTask burnTask = task is DVDRipTask && task.TaskState == TaskState.Done ? CreateBurnTask(jobVM) : null;
-                    if (burnTask != null)
+                    // A task ends on its worker thread; the stack's jobs, which the views show, change on the UI thread.
+                    jobVM.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                     {
-                        StartTask(burnTask, jobVM);
-                    }
-                    else
-                    {
-                        OnTaskEnded(jobVM);
-                    }
+                        RecodeTask burnTask = task is DVDRipTask && task.TaskState == TaskState.Done ? CreateBurnTask(jobVM) : null;
+                        if (burnTask != null)
+                        {
+                            StartTask(burnTask, jobVM);
+                        }
+                        else
+                        {
+                            OnTaskEnded(jobVM);
+                        }
+                    }));
                 }
             };
             task.Start();
