@@ -89,42 +89,35 @@ namespace BackItUp
         }
 
         /// <summary>
-        /// Asks the running copy to show its main window (a hidden copy, started with /WinStart, shows; a minimized one
-        /// is restored; a visible one comes forward).
+        /// Asks the running copy over 012's pipe to show its main window (a hidden copy, started with /WinStart, shows; a
+        /// minimized one is restored; a visible one comes forward).
         /// </summary>
         private static void AskRunningCopy()
         {
             // The running copy's pipe takes the next request once it has closed the last (two seconds), and a copy
             // still starting serves it once it is up; a copy that doesn't answer in time is left as it is.
-            string answer = Ask("{\"check\":\"show\"}", 5000);
-            LogHelper.UILogger.DebugFormat("BackItUp is already running: {0}", answer ?? "no answer");
-        }
-
-        /// <summary>The running copy's answer to the request over its pipe; null when no copy serves the pipe.</summary>
-        private static string Ask(string message, int timeout)
-        {
+            string answer = null;
             try
             {
                 using (var client = new NamedPipeClientStream(".", PipeName, PipeDirection.InOut))
                 {
-                    client.Connect(timeout);
-                    var request = Encoding.UTF8.GetBytes(message);
+                    client.Connect(5000);
+                    var request = Encoding.UTF8.GetBytes("{\"check\":\"show\"}");
                     client.Write(request, 0, request.Length);
                     client.Flush();
                     using (var reader = new StreamReader(client))
                     {
-                        return reader.ReadLine() ?? string.Empty;
+                        answer = reader.ReadLine();
                     }
                 }
             }
             catch (TimeoutException)
             {
-                return null;
             }
             catch (IOException)
             {
-                return null;
             }
+            LogHelper.UILogger.DebugFormat("BackItUp is already running: {0}", answer ?? "no answer");
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using BackItUp.Infrastructure;
 using BackItUp.Infrastructure.CommonUtility;
 using BIUCore;
+using BIUCore.Models;
 using Microsoft.Practices.Prism.Regions;
 
 namespace BackItUp
@@ -47,8 +48,10 @@ namespace BackItUp
                 if (running != null)
                 {
                     e.Cancel = true;
-                    running.JobStatus.JobEndEventHandler += (sender, args) => Dispatcher.BeginInvoke(new Action(Close));
+                    running.JobStatus.JobEndEventHandler += (sender, args) => Dispatcher.BeginInvoke(new Action(() => { if (e.Cancel) Close(); }));
                     DataManager.UIJobManagerInstance.ForceStop(running);
+                    // A job that ended before the handler was added closes the shell now.
+                    e.Cancel = running.JobStatus.RunningState != JobState.NotRunning;
                 }
             }
             base.OnClosing(e);

@@ -211,6 +211,9 @@ namespace BackItUp.Modules.Backup
                 currentType = job.TempJob.ExtendJobTarget.OnlineTarget;
             }
 
+            // The tiles of the last load leave the accounts they listen to (the maker's cloud is one for the process).
+            foreach (var storage in OnlineStorages)
+                storage.Dispose();
             OnlineStorages.Clear();
 
             // The list is rebuilt on every load. The Ellemex tile is left out in the freemium

@@ -9,9 +9,8 @@ using Utilities.Common;
 namespace BIUCore.Migration
 {
     /// <summary>
-    /// Moves the data of the old program version into this one, step by step (schedules,
-    /// configuration, jobs, restore points), and reports the start and finish of each step.
-    /// The installer marks a pending migration with the JobMigiration value under the program's
+    /// The migration of the old program version's data (schedules, configuration, jobs,
+    /// restore points) into this one. The installer marks a pending migration with the JobMigiration value under the program's
     /// key of the user's registry. The old version's data is read through its engine (RenviDor),
     /// which is not installed here, so no migration is done and the mark is left as it is.
     /// </summary>

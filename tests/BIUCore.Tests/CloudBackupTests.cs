@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using BackItUpCloud;
 using BIUCore.Cloud;
@@ -22,11 +20,7 @@ namespace BIUCore.Tests
 
         public CloudBackupTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            server = new CloudServer(port);
+            server = new CloudServer(WebDavSignInTests.FreePort());
             server.CreateAccount(Email, "secret");
             Environment.SetEnvironmentVariable("BACKITUP_CLOUD_ADDRESS", server.BaseAddress);
         }

@@ -23,14 +23,21 @@ namespace BIUCore.Tests
 
         public WebDavSignInTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            port = FreePort();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.AuthenticationSchemes = AuthenticationSchemes.Basic;
             listener.Start();
             Task.Run(() => Serve());
+        }
+
+        /// <summary>A loopback port that no one listens on now.</summary>
+        internal static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
         }
 
         public void Dispose()

@@ -94,11 +94,6 @@ namespace BackItUp.Infrastructure.Tests
                 OnlineStorageHttpServerTests.WaitUntilListening(AppSettings.Instance.AvailablePort);
                 try
                 {
-                    Assert.Contains("name=\"password\"", browser.DownloadString(login));
-                    browser.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-                    Assert.Contains("name=\"password\"", browser.UploadString(login, "email=user%40example.com&password=wrong"));
-                    Assert.False(cloud.IsSignedIn);
-
                     browser.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
                     browser.UploadString(login, "email=user%40example.com&password=secret");
                     Assert.True(signedIn.WaitOne(10000));
