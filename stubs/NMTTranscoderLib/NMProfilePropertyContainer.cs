@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace NMTTranscoderLib
 {
-    internal class NMProfilePropertyContainer : INMProfilePropertyContainer, INMProfilePropertyValues
+    internal class NMProfilePropertyContainer : INMProfilePropertyContainer
     {
         private readonly string _prefix;
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
@@ -64,36 +64,14 @@ namespace NMTTranscoderLib
         {
             Check(name);
             SupportedValues list;
-            return _lists.TryGetValue(name, out list) ? list : (INMProfilePropertyValues)this;
+            return _lists.TryGetValue(name, out list) ? list : SupportedValues.Unrestricted;
         }
 
-        public string RestrictionType
-        {
-            get { return "RestrictionType.Infinite"; }
-        }
-
-        public INMVariantList ValueList
-        {
-            get { return null; }
-        }
-
-        public object Min
-        {
-            get { return null; }
-        }
-
-        public object Max
-        {
-            get { return null; }
-        }
-
-        public object Alignment
-        {
-            get { return null; }
-        }
-
+        /// <summary>The values a property supports; without a list, any value.</summary>
         private sealed class SupportedValues : INMProfilePropertyValues, INMVariantList
         {
+            internal static readonly SupportedValues Unrestricted = new SupportedValues(null);
+
             private readonly List<object> _values;
 
             public SupportedValues(List<object> values)
@@ -103,12 +81,12 @@ namespace NMTTranscoderLib
 
             public string RestrictionType
             {
-                get { return "RestrictionType.List"; }
+                get { return _values == null ? "RestrictionType.Infinite" : "RestrictionType.List"; }
             }
 
             public INMVariantList ValueList
             {
-                get { return this; }
+                get { return _values == null ? null : this; }
             }
 
             public object Min

@@ -346,8 +346,12 @@ namespace NMTTranscoderLib
                             });
                         }
                     })
-                    .NotifyOnPercentageProgress(percent => Report(child, Math.Min(percent / 100, 1)), length)
                     .CancellableThrough(out cancel);
+                // A source of unknown length reports no share done until its end.
+                if (length > TimeSpan.Zero)
+                {
+                    processor.NotifyOnPercentageProgress(percent => Report(child, Math.Min(percent / 100, 1)), length);
+                }
                 _cancelEncode = cancel;
                 if (!_cancelled)
                 {

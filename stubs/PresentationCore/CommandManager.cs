@@ -1,5 +1,5 @@
-// Stand-in for WPF's CommandManager (PresentationCore) where no input is routed: the commands that hang their
-// CanExecuteChanged on RequerySuggested are asked again when a view model calls InvalidateRequerySuggested.
+// Stand-in for WPF's CommandManager (PresentationCore) where no input is routed: no command listens for a requery,
+// so a view model's InvalidateRequerySuggested asks none again.
 namespace System.Windows.Input
 {
     public sealed class CommandManager
@@ -8,15 +8,8 @@ namespace System.Windows.Input
         {
         }
 
-        public static event EventHandler RequerySuggested;
-
         public static void InvalidateRequerySuggested()
         {
-            var handler = RequerySuggested;
-            if (handler != null)
-            {
-                handler(null, EventArgs.Empty);
-            }
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for WPF's RoutedCommand and RoutedUICommand (PresentationCore) where no element has the focus: with no
-// target to route to, a command can't execute (CanExecute is false and Execute does nothing), and CanExecuteChanged
-// follows CommandManager.RequerySuggested, as in WPF.
+// target to route to, a command can't execute (CanExecute is false and Execute does nothing), and its CanExecute
+// never changes.
 namespace System.Windows.Input
 {
     public class RoutedCommand : ICommand
@@ -11,8 +11,8 @@ namespace System.Windows.Input
 
         public event EventHandler CanExecuteChanged
         {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
+            add { }
+            remove { }
         }
 
         bool ICommand.CanExecute(object parameter)
