@@ -133,7 +133,9 @@ namespace Ellemex.FileScannerLib
             }
 
             this.settings = settings;
-            this.RootFolder = rootFolder;
+            // The root is a folder: with its trailing separator, a root that is gone before its scan still names
+            // itself, not its parent, when the scan looks its library folders up.
+            this.RootFolder = rootFolder.IsFile && !rootFolder.AbsoluteUri.EndsWith("/", StringComparison.Ordinal) ? new Uri(rootFolder.AbsoluteUri + "/") : rootFolder;
             this.fileSystem = fileSystem;
             if (fileSystem == null)
             {
