@@ -117,6 +117,10 @@ namespace BackItUp
             catch (IOException)
             {
             }
+            catch (UnauthorizedAccessException)
+            {
+                // The pipe's name is the machine's: another user's copy may hold it.
+            }
             LogHelper.UILogger.DebugFormat("BackItUp is already running: {0}", answer ?? "no answer");
         }
     }

@@ -30,6 +30,9 @@ namespace BackItUp
         /// <summary>Whether the user has said yes to closing (the shell then closes once the stopped job has ended).</summary>
         private bool closeConfirmed;
 
+        /// <summary>Whether a close waits for the stopped job's end.</summary>
+        private bool waitingForJob;
+
         /// <summary>
         /// Closing ends the program (the application shuts down with its main window), so it asks first (012's alert,
         /// whose text says when a job runs): no keeps the shell open; yes stops the running job, and the shell closes
@@ -48,10 +51,15 @@ namespace BackItUp
                 if (running != null)
                 {
                     e.Cancel = true;
-                    running.JobStatus.JobEndEventHandler += (sender, args) => Dispatcher.BeginInvoke(new Action(() => { if (e.Cancel) Close(); }));
-                    DataManager.UIJobManagerInstance.ForceStop(running);
-                    // A job that ended before the handler was added closes the shell now.
-                    e.Cancel = running.JobStatus.RunningState != JobState.NotRunning;
+                    // Another close while the stopped job ends waits for the same end.
+                    if (!waitingForJob)
+                    {
+                        waitingForJob = true;
+                        running.JobStatus.JobEndEventHandler += (sender, args) => Dispatcher.BeginInvoke(new Action(() => { waitingForJob = false; if (e.Cancel) Close(); }));
+                        DataManager.UIJobManagerInstance.ForceStop(running);
+                        // A job that ended before the handler was added closes the shell now.
+                        e.Cancel = running.JobStatus.RunningState != JobState.NotRunning;
+                    }
                 }
             }
             base.OnClosing(e);

@@ -133,9 +133,7 @@ namespace Ellemex.FileScannerLib
             }
 
             this.settings = settings;
-            // The root is a folder: with its trailing separator, a root that is gone before its scan still names
-            // itself, not its parent, when the scan looks its library folders up.
-            this.RootFolder = rootFolder.IsFile && !rootFolder.AbsoluteUri.EndsWith("/", StringComparison.Ordinal) ? new Uri(rootFolder.AbsoluteUri + "/") : rootFolder;
+            this.RootFolder = rootFolder;
             this.fileSystem = fileSystem;
             if (fileSystem == null)
             {

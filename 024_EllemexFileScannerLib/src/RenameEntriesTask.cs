@@ -66,7 +66,7 @@ namespace Ellemex.FileScannerLib {
     }
 
     private void RenameFolder(MediaLibrary mediaLibrary, FileUpdateInfo fileUpdateInfo) {
-      var folderName = LibraryPathHelper.GetFolderNamePart(fileUpdateInfo.FileUri);
+      var folderName = LibraryPathHelper.GetFolderNamePart(new System.Uri(fileUpdateInfo.FileUri.AbsoluteUri.TrimEnd('/') + "/"));
       // Both names are normalised to end in a separator, so that prefix matching and the Substring
       // below line up.
       if (!folderName.EndsWith("\\", System.StringComparison.OrdinalIgnoreCase) &&
@@ -74,7 +74,7 @@ namespace Ellemex.FileScannerLib {
         folderName += System.IO.Path.DirectorySeparatorChar.ToString();
       }
 
-      var oldFolderName = LibraryPathHelper.GetFolderNamePart(fileUpdateInfo.OldFileUri);
+      var oldFolderName = LibraryPathHelper.GetFolderNamePart(new System.Uri(fileUpdateInfo.OldFileUri.AbsoluteUri.TrimEnd('/') + "/"));
       if (!oldFolderName.EndsWith("\\", System.StringComparison.OrdinalIgnoreCase) &&
           !oldFolderName.EndsWith("/", System.StringComparison.OrdinalIgnoreCase)) {
         oldFolderName += System.IO.Path.DirectorySeparatorChar.ToString();

@@ -117,7 +117,7 @@ namespace Ellemex.FileScannerLib
         // Directories are scanned again by their own FileScannerTask instead of being handled
         // here.
         foreach (var directory in directories)
-          Owner.Add(new FileScannerTask(LibraryAdapter, Drive, directory.FileUri, FileSystem, fileScannerSettings));
+          Owner.Add(new FileScannerTask(LibraryAdapter, Drive, new Uri(directory.FileUri.AbsoluteUri.TrimEnd('/') + "/"), FileSystem, fileScannerSettings));
 
         // Process files
         var files = chunk.Except(directories).Where(@file => Ellemex.Framework.SmmBasics.FileExtensions.IsSupported(@file.FileUri.LocalPath)).ToArray();

@@ -45,7 +45,6 @@ namespace DupProxy
 
         private readonly Dictionary<string, List<List<List<string>>>> results = new Dictionary<string, List<List<List<string>>>>();
         private readonly Dictionary<string, List<Tuple<double, double>>> positions = new Dictionary<string, List<Tuple<double, double>>>();
-        private Action<int, int> progressCallBack;
         private double similarityWithDate = DefaultSimilarity;
         private double similarityWithoutDate = DefaultSimilarity;
         private double similarityWithDistance = DefaultSimilarity;
@@ -60,11 +59,6 @@ namespace DupProxy
         public bool IsStopped
         {
             get { return isStopped; }
-        }
-
-        public void SetProgressCallBack(Action<int, int> callBack)
-        {
-            progressCallBack = callBack;
         }
 
         /// <summary>Thresholds in percent of equal hash bits; 0 or less keeps the engine's own.</summary>
@@ -101,7 +95,6 @@ namespace DupProxy
             results.Clear();
             positions.Clear();
             var read = new List<Picture>();
-            int done = 0;
             foreach (var paths in pictures)
             {
                 if (isStopped)
@@ -113,10 +106,10 @@ namespace DupProxy
                 {
                     read.Add(picture);
                 }
-                progressCallBack?.Invoke(++done, pictures.Count);
             }
 
-            var left = new List<Picture>(read);
+            // Largest first: a resized group starts from its original, whichever order the pictures came in.
+            var left = read.OrderByDescending(p => (long)p.Width * p.Height).ToList();
             // Scaling changes the difference hash of smooth areas, so a copy at another size is matched on the mean hash (the layout).
             // It is grouped first: the formats grouping would otherwise take its picture away from it.
             Take(Resized, left, (a, b) => 100.0 * (64 - DifferentBits(a.MeanHash, b.MeanHash)) / 64 >= SamePicture && (a.Width != b.Width || a.Height != b.Height));

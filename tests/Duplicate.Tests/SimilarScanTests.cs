@@ -28,7 +28,7 @@ namespace Duplicate.Tests
         public void A_picture_with_a_half_size_copy_and_a_png_copy_has_both_copies_grouped()
         {
             Directory.CreateDirectory(root);
-            string half = Path.Combine(root, "both_half.jpg"), png = Path.Combine(root, "both.png");
+            string half = Path.Combine(root, "a_half.jpg"), png = Path.Combine(root, "both.png");
             using (var picture = new Bitmap(256, 192))
             {
                 using (var g = Graphics.FromImage(picture))

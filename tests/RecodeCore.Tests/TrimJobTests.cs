@@ -91,7 +91,11 @@ namespace RecodeCore.Tests
                 adding.Start();
 
                 Assert.True(adding.Join(30000), "the stack waits forever for the job's start");
-                Assert.Equal(TaskState.Failed, stack.CurrentTask.TaskState);
+                var failed = stack.CurrentTask;
+                Assert.Equal(TaskState.Failed, failed.TaskState);
+                // Until the UI thread handles the end, the job (still marked running) is not started again.
+                stack.Items.Add(stack.CreateRunnableJobContainer());
+                Assert.Same(failed, stack.CurrentTask);
             }
             finally
             {

@@ -163,8 +163,15 @@ namespace Ellemex.Recode.Helper
                 }
                 else
                 {
-                    stream.SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.CodecName), probed.CodecName);
+                    var audio = (AudioStream)probed;
+                    // PCM (pcm_s16le, ...) has no codec name, as a WAV file's stream: its bits make it Wave.
+                    if (probed.CodecName == null || !probed.CodecName.StartsWith("pcm_", StringComparison.Ordinal))
+                    {
+                        stream.SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.CodecName), probed.CodecName);
+                    }
                     stream.SetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.AudioMetadataBitsPerSample), BitsPerSample(analysis.Raw.Streams.First(s => s.Index == probed.Index)));
+                    stream.SetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.AudioChannelCount), audio.Channels);
+                    stream.SetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.SamplingRate), audio.SampleRateHz);
                 }
             }
             return metaData.StreamCount > 0;

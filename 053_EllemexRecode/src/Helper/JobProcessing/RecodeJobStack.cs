@@ -53,7 +53,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
             MediaContentJobVM next = null;
             lock (Items)
             {
-                if (CurrentMode != JobStackMode.Running || (CurrentTask != null && IsActive(CurrentTask.TaskState)))
+                // A task runs, or its end waits for the UI thread (its job still marked running): no other start.
+                if (CurrentMode != JobStackMode.Running || CurrentTask != null)
                 {
                     return null;
                 }
@@ -72,8 +73,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
                     break;
                 }
             }
-            // Started outside the lock: a task's Start waits for its worker, which may end the task (and take the
-            // lock to remove its job) before it lets Start return.
+            // Started outside the lock: a task's Start waits for its worker, which may end the task before it lets
+            // Start return.
             if (task != null)
             {
                 StartTask(task, next);
@@ -301,6 +302,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
         {
             lock (Items)
             {
+                CurrentTask = null;
                 DeleteStackItem(jobVM, false);
             }
             StartNextJob();
