@@ -514,11 +514,12 @@ namespace Ellemex.Framework.MediaLibrary
         /// The drive entry of a device's drive name, added (and saved) when there is none. The drive
         /// of a device that is no local path (a phone, camera or Wi-Fi device) can't be found on the
         /// file system: with isConnected the caller marks it connected; otherwise the file system
-        /// tells, as for a local drive.
+        /// tells, as for a local drive. A drive that is added gets the volume of its root, as a
+        /// local drive does (none when the name holds no root).
         /// </summary>
         public Drive ForceDrive(string driveName, bool isConnected)
         {
-            var drive = ForceDrive(driveName, (IVolumeDescriptor)null);
+            var drive = ForceDrive(driveName, VolumeDescriptor.TryFromDriveName(driveName + Path.DirectorySeparatorChar));
             if (isConnected && !drive.IsConnected)
             {
                 drive.IsConnected = true;

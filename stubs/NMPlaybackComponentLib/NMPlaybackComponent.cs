@@ -1,8 +1,9 @@
 // Stand-in for the native playback component (NMPlaybackComponentLib). Nothing is decoded or
 // rendered: a source opens when its file or folder exists; the position runs with the clock while
-// playing and stops at the duration, which ffprobe reads from a file (through FFMpegCore) and is
-// unknown (zero) for a disc or a file it can't read, so a playback with no duration runs until it
-// is paused or stopped. Audio and subtitle selection is kept.
+// playing and stops at the duration, which ffprobe reads (through FFMpegCore) from a file, or for a
+// DVD from the playing title's VOBs (before playback, the title the item selector names); it is
+// unknown (zero) for a Blu-ray or what ffprobe can't read, so a playback with no duration runs until
+// it is paused or stopped. Audio and subtitle selection is kept.
 // A DVD (a VIDEO_TS folder, or VIDEO_TS.IFO) or a Blu-ray (a BDMV folder) is navigated over its
 // files: DVD titles are the title sets VTS_nn_0.IFO with one chapter per VTS_nn_k.VOB, the region
 // mask is read from VIDEO_TS.IFO; Blu-ray titles are BDMV/STREAM/*.m2ts with one chapter each.
@@ -56,6 +57,7 @@ namespace NMPlaybackComponentLib
         private static int _driveRegionChangesLeft = 5;
 
         private readonly List<int> _chapterCounts = new List<int>();
+        private readonly List<string[]> _titleVobs = new List<string[]>();
         private readonly List<int> _discRegions = new List<int>();
         private TimeSpan _menuReturnPosition;
         private int _menuReturnTitle = -1;
@@ -114,9 +116,9 @@ namespace NMPlaybackComponentLib
                 throw new FileNotFoundException("The source can't be opened.", path);
             SourcePath = path;
             SourceType = sourceType;
-            Duration = File.Exists(path) ? ProbeDuration(path) : TimeSpan.Zero;
             Position = TimeSpan.Zero;
             ScanDisc(path);
+            Duration = File.Exists(path) ? ProbeDuration(path) : TitleLength(SelectTitle);
         }
 
         /// <summary>The file's length as ffprobe reads it; zero where ffprobe is absent or can't read the file.</summary>
@@ -125,6 +127,27 @@ namespace NMPlaybackComponentLib
             try
             {
                 return FFMpegCore.FFProbe.Analyse(path).Duration;
+            }
+            catch (Exception)
+            {
+                return TimeSpan.Zero;
+            }
+        }
+
+        /// <summary>
+        /// A DVD title's length, from its first VOB's start to its last VOB's end as ffprobe reads
+        /// them (as the transcoder reads a title); zero for no such title or where ffprobe can't read them.
+        /// </summary>
+        private TimeSpan TitleLength(int title)
+        {
+            if (title < 0 || title >= _titleVobs.Count || _titleVobs[title].Length == 0)
+                return TimeSpan.Zero;
+            string[] vobs = _titleVobs[title];
+            try
+            {
+                var first = FFMpegCore.FFProbe.Analyse(vobs[0]);
+                var last = vobs.Length == 1 ? first : FFMpegCore.FFProbe.Analyse(vobs[vobs.Length - 1]);
+                return last.Format.StartTime + last.Duration - first.Format.StartTime;
             }
             catch (Exception)
             {
@@ -195,6 +218,8 @@ namespace NMPlaybackComponentLib
             bool titleChanged = title != CurrentTitle;
             bool menuLeft = IsMenuActive;
             CurrentTitle = title;
+            if (titleChanged)
+                Duration = TitleLength(title);
             CurrentChapter = chapter < 0 ? 0 : chapter;
             IsMenuActive = false;
             Position = position < TimeSpan.Zero ? TimeSpan.Zero : position;
@@ -307,6 +332,7 @@ namespace NMPlaybackComponentLib
         private void ScanDisc(string path)
         {
             _chapterCounts.Clear();
+            _titleVobs.Clear();
             _discRegions.Clear();
             CurrentTitle = -1;
             CurrentChapter = -1;
@@ -322,8 +348,10 @@ namespace NMPlaybackComponentLib
                 foreach (string ifo in Directory.GetFiles(DiscFolder, "VTS_??_0.IFO").OrderBy(f => f, StringComparer.OrdinalIgnoreCase))
                 {
                     string set = Path.GetFileName(ifo).Substring(0, 7);
-                    int vobs = Directory.GetFiles(DiscFolder, set + "?.VOB").Count(f => !f.EndsWith("_0.VOB", StringComparison.OrdinalIgnoreCase));
-                    _chapterCounts.Add(Math.Max(1, vobs));
+                    string[] vobs = Directory.GetFiles(DiscFolder, set + "?.VOB").Where(f => !f.EndsWith("_0.VOB", StringComparison.OrdinalIgnoreCase))
+                        .OrderBy(f => f, StringComparer.OrdinalIgnoreCase).ToArray();
+                    _chapterCounts.Add(Math.Max(1, vobs.Length));
+                    _titleVobs.Add(vobs);
                     if (File.Exists(Path.Combine(DiscFolder, set + "0.VOB")))
                         HasRootMenu = true;
                 }
@@ -403,8 +431,8 @@ namespace NMPlaybackComponentLib
                 throw new InvalidOperationException("No source is open.");
             if (CurrentTitle < 0 && !IsMenuActive && _chapterCounts.Count > 0)
             {
-                // A disc starts at its first title.
-                PlayTitle(0, 0, TimeSpan.Zero);
+                // A disc starts at the title the item selector names.
+                PlayTitle(SelectTitle, 0, TimeSpan.Zero);
                 return;
             }
             _clock.Start();

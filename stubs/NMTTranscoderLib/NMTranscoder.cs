@@ -218,8 +218,7 @@ namespace NMTTranscoderLib
             {
                 if (jobs.Any(job => Flatten(job).Any(item => item.IsTimeline)))
                 {
-                    _progress.ErrorCode = NMT_ErrorCode.NMT_ERROR_BUILD_ENCODER_GRAPH;
-                    _progress.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FAILED;
+                    Fail(NMT_ErrorCode.NMT_ERROR_BUILD_ENCODER_GRAPH);
                     return;
                 }
                 var buffer = new byte[1 << 16];
@@ -268,11 +267,23 @@ namespace NMTTranscoderLib
             }
             catch (Exception ex)
             {
-                _progress.ErrorCode = ex is FileNotFoundException || ex is DirectoryNotFoundException
+                Fail(ex is FileNotFoundException || ex is DirectoryNotFoundException
                     ? NMT_ErrorCode.NMT_ERROR_NOT_VALID_SOURCE
-                    : NMT_ErrorCode.NMT_ERROR_NOT_VALID_TARGET;
-                _progress.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FAILED;
+                    : NMT_ErrorCode.NMT_ERROR_NOT_VALID_TARGET);
             }
+        }
+
+        /// <summary>
+        /// The run fails with the code, which its items' progress reports too (the caller reads an item's).
+        /// </summary>
+        private void Fail(NMT_ErrorCode code)
+        {
+            foreach (var child in _progress.Children)
+            {
+                child.ErrorCode = code;
+            }
+            _progress.ErrorCode = code;
+            _progress.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FAILED;
         }
 
         /// <summary>
@@ -377,8 +388,7 @@ namespace NMTTranscoderLib
             if (failed || !result.Success)
             {
                 child.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FAILED;
-                _progress.ErrorCode = NMT_ErrorCode.NMT_ERROR_BUILD_ENCODER_GRAPH;
-                _progress.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FAILED;
+                Fail(NMT_ErrorCode.NMT_ERROR_BUILD_ENCODER_GRAPH);
                 return false;
             }
             Report(child, 1);

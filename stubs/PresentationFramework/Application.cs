@@ -23,6 +23,11 @@ namespace System.Windows
         public event ExitEventHandler Exit;
 
         /// <summary>
+        /// The framework's licence policy (Ellemex11Policy.Initialize) handles the application's start with it.
+        /// </summary>
+        public event StartupEventHandler Startup;
+
+        /// <summary>
         /// The start of the application, which a program's App overrides.
         /// </summary>
         protected virtual void OnStartup(StartupEventArgs e)

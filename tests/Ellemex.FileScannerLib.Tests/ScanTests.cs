@@ -56,7 +56,8 @@ namespace Ellemex.FileScannerLib.Tests
         /// <summary>
         /// A drive that is no lettered disk (here the root's) is watched as a device's: as a whole,
         /// with the default media kinds (movies, not videos). The drive is forced as the device
-        /// indexing manager forces it, and its watched folder asked for as the scan asks for it.
+        /// indexing manager forces it, and its watched folder asked for as the scan asks for it
+        /// (FileScannerTask.GetIndexedFolder: on the drive's volume, which the forced drive has).
         /// </summary>
         [Fact]
         public void ScanningADevicesFolder_AddsItsVideo()
@@ -65,10 +66,13 @@ namespace Ellemex.FileScannerLib.Tests
             {
                 var media = Directory.CreateDirectory(Path.Combine(root, "DCIM")).FullName;
                 System.IO.File.WriteAllBytes(Path.Combine(media, "clip.mp4"), new byte[4096]);
-                var drive = library.ForceDrive(LibraryPathHelper.GetDriveNamePart(new Uri(media)), true);
+                var rootFolder = new Uri(media + Path.DirectorySeparatorChar);
+                var drive = library.ForceDrive(LibraryPathHelper.GetDriveNamePart(rootFolder), true);
                 Assert.False(drive.IsLocalDrive);
 
-                Scan(library, library.TryGetWatchedFolder(new MediaPath(new Uri(media), true), drive), media);
+                var watchedFolder = library.TryGetWatchedFolder(MediaPath.CreateFromWindowsPath(drive.Volume, LibraryPathHelper.GetFolderNamePart(rootFolder), true), drive);
+                Assert.NotNull(watchedFolder);
+                Scan(library, watchedFolder, media);
 
                 Assert.Equal(MediaLibrary.MediaKindVideoString, library.Entities.File.Single().MediaKindString);
             });

@@ -4,9 +4,11 @@ using System.IO;
 using System.Threading;
 using Ellemex.Recode;
 using Ellemex.Recode.CommonContracts;
+using Ellemex.Recode.CommonContracts.Encoding;
 using Ellemex.Recode.Encoding;
 using Ellemex.Recode.Helper;
 using Ellemex.Recode.Helper.JobProcessing;
+using Ellemex.Recode.JobManager;
 using Ellemex.Recode.ViewModels;
 using FFMpegCore;
 using NMTTranscoderLib;
@@ -103,19 +105,54 @@ namespace RecodeCore.Tests
             }
         }
 
-        /// <summary>
-        /// The program and its options (kept in the test's folder), and the job the file import's list makes on the
-        /// stack for the clip (its device's preselected profile). The import task's own lines: a file transcoder with
-        /// the clip as its source, the source to the job; then UpdateEncoder's: the streams' audio from the profile,
-        /// the encoder, each title's profile.
-        /// </summary>
-        private static MediaContentJobVM ImportedJob(RecodeJobStack stack, string folder, string clip, out INMTranscoder transcoder)
+        // A job whose profile writes MP3 under the name the job's own MP3 rule reads (Mp3), with video that no licence
+        // limits: the encoder writes MP3, and the job's own licence check refuses it as the licence refuses MP3.
+        [Fact]
+        public void TheLicenceRefusesAJobWithAnMp3Profile()
         {
-            new App();
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var clip = Path.Combine(folder, "clip.mkv");
+                Ffmpeg("-f lavfi -i testsrc=duration=1:size=160x120:rate=10 -f lavfi -i sine=duration=1 -c:a libvorbis \"" + clip + "\"");
+                INMTranscoder transcoder;
+                var job = ImportedJob(new RecodeJobStack(Path.Combine(folder, "Jobs.xml")), folder, clip, out transcoder, profile =>
+                {
+                    profile.ContainerID.ID = ContainerFormats.MKV;
+                    profile.VideoFormatID.ID = VideoEncoding.Mpeg4;
+                    profile.Audio.AudioFormatID.ID = AudioEncoding.Mp3;
+                });
+
+                Assert.Equal(AudioEncoding.MP3, job.Encoder[job.MediaSource.MainTitle].FirstAudio.Encoding.Value);
+                Assert.False(job.CodecsAcceptedByLicense(false));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// The program, its licence policy set up as its start sets it up (EllemexApplication.OnStartup), and its
+        /// options (kept in the test's folder); the job the file import's list makes on the stack for the clip (its
+        /// device's preselected profile, which <paramref name="changeProfile"/> may change as the profile views do).
+        /// The import task's own lines: a file transcoder with the clip as its source, the source to the job; then
+        /// UpdateEncoder's: the streams' audio from the profile, the encoder, each title's profile.
+        /// </summary>
+        private static MediaContentJobVM ImportedJob(RecodeJobStack stack, string folder, string clip, out INMTranscoder transcoder, Action<RecodeBaseProfile> changeProfile = null)
+        {
+            var app = new App();
+            app.ApplicationPolicy.Attach(app);
+            app.ApplicationPolicy.Initialize();
             Locator.Options.FilePath = Path.Combine(folder, "Options.xml");
             var job = stack.AddStackItem(RecodeJobType.VideoFileTranscodingJob, MediaSourceType.VideoFile, false);
             job.Job.MediaSourcePath = clip;
             stack.EditStackItem(job, -1);
+            if (changeProfile != null)
+            {
+                changeProfile(job.CurrentBaseProfileInfo);
+            }
 
             transcoder = ((INMTranscoderManager)new NMTranscoderManagerOutProcClass()).CreateTranscoder("NMT.TranscoderId.File..{3E857FFE-9C32-4BC5-A1A7-016B2C4926EB}");
             TranscodeHelper.AddSourceFile(transcoder, clip);

@@ -19,7 +19,7 @@ using Elnolin.Sdk.Resources;
 using Elnolin.Sdk.ViewModels;
 namespace Elnolin.Sdk.Dialogs
 {
-	public class BIUAccountDialog : ToolWindow, IComponentConnector
+	public class BIUAccountDialog : ToolWindow
 	{
 		public string RegistryLink { get; set; }
 
@@ -44,13 +44,12 @@ namespace Elnolin.Sdk.Dialogs
 			BIUAccountViewModel.Instance.PropertyChanged += BIUAccountViewModel_PropertyChanged;
 			DataContext = BIUAccountViewModel.Instance;
 			InitializeComponent();
-			// The markup is loaded without x:Class, so WPF never calls Connect: it is called here for the named elements.
-			IComponentConnector connector = this;
-			connector.Connect(1, this);
-			connector.Connect(2, FindName("button"));
-			connector.Connect(3, FindName("emailBox"));
-			connector.Connect(4, FindName("passwordBox"));
-			connector.Connect(5, FindName("logonButton"));
+			// The dialog is no IComponentConnector, so WPF passes over the markup's connection ids: Connect is called here for the named elements.
+			Connect(1, this);
+			Connect(2, FindName("button"));
+			Connect(3, FindName("emailBox"));
+			Connect(4, FindName("passwordBox"));
+			Connect(5, FindName("logonButton"));
 		}
 
 		private void BIUAccountViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -163,7 +162,7 @@ namespace Elnolin.Sdk.Dialogs
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1033:InterfaceMethodsShouldBeCallableByChildTypes")]
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1800:DoNotCastUnnecessarily")]
-		void IComponentConnector.Connect(int connectionId, object target)
+		private void Connect(int connectionId, object target)
 		{
 			switch (connectionId)
 			{

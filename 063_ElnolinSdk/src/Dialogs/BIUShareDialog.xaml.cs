@@ -18,7 +18,7 @@ using Elnolin.Sdk.Resources;
 using Elnolin.Sdk.ViewModels;
 namespace Elnolin.Sdk.Dialogs
 {
-	public class BIUShareDialog : ToolWindow, IComponentConnector
+	public class BIUShareDialog : ToolWindow
 	{
 		public BIUShareDialog(IEnumerable items, bool isSlideshow, Func<bool> transcode)
 		{
@@ -40,15 +40,14 @@ namespace Elnolin.Sdk.Dialogs
 			BIUShareViewModel.ShareView.ShowShareInfo = !BIUShareViewModel.SuppressShareInfoAlways;
 			DataContext = BIUShareViewModel.ShareView;
 			InitializeComponent();
-			// The markup is loaded without x:Class, so WPF never calls Connect: it is called here for the named elements,
+			// The dialog is no IComponentConnector, so WPF passes over the markup's connection ids: Connect is called here for the named elements,
 			// and the receiver box takes the addresses.
-			IComponentConnector connector = this;
-			connector.Connect(1, this);
-			connector.Connect(2, FindName("leftGrid"));
-			connector.Connect(3, FindName("sendItEmailAddress"));
-			connector.Connect(4, FindName("subjectBox"));
-			connector.Connect(5, FindName("messageBox"));
-			connector.Connect(6, FindName("sendButton"));
+			Connect(1, this);
+			Connect(2, FindName("leftGrid"));
+			Connect(3, FindName("sendItEmailAddress"));
+			Connect(4, FindName("subjectBox"));
+			Connect(5, FindName("messageBox"));
+			Connect(6, FindName("sendButton"));
 			var receiverBox = (TextBox)FindName("receiverBox");
 			receiverBox.KeyUp += TextBox_KeyUp;
 			receiverBox.LostFocus += TextBox_LostFocus;
@@ -201,7 +200,7 @@ namespace Elnolin.Sdk.Dialogs
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1033:InterfaceMethodsShouldBeCallableByChildTypes")]
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1800:DoNotCastUnnecessarily")]
-		void IComponentConnector.Connect(int connectionId, object target)
+		private void Connect(int connectionId, object target)
 		{
 			switch (connectionId)
 			{

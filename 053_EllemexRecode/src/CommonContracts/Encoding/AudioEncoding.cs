@@ -4,8 +4,6 @@ namespace Ellemex.Recode.CommonContracts.Encoding
     public enum AudioEncoding
     {
         Undefined,
-        AUDIOENC_MP3,
-        Mp3,
         DolbyDigitalAc3Dual,
         Default,
         LPCM,
@@ -29,6 +27,10 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         FLAC,
         MP3,
         MPEG4,
-        MPEG
+        MPEG,
+
+        // The names the Recode program also writes for the same encodings.
+        AUDIOENC_MP3 = MP3,
+        Mp3 = MP3
     }
 }

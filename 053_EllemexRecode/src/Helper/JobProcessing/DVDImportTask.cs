@@ -9,7 +9,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
     /// <summary>
     /// Imports the disc of a rip job: opens the DVD at the job's source path and analyses it
     /// (IsAnalysisRunning while the analysis runs). Ends Done, Aborted when stopped, or Failed
-    /// when the disc can't be opened or analysed.
+    /// when the disc can't be opened or analysed, or the job's encoder can't be made for it (a
+    /// disc without titles).
     /// </summary>
     public class DVDImportTask : RecodeTask
     {
@@ -69,10 +70,18 @@ namespace Ellemex.Recode.Helper.JobProcessing
                     analysed = _analysis.Run(this);
                     IsAnalysisRunning = false;
                 }
+                if (analysed && !_stopped)
+                {
+                    JobViewModel.Job.UniqueMediaID = JobViewModel.Job.MediaSourcePath;
+                    JobViewModel.MediaSource = source;
+                    // The job's encoder is made from its current profile, on the UI thread.
+                    JobViewModel.Dispatcher.Invoke(() => JobViewModel.UpdateEncoder(JobViewModel.CurrentBaseProfileInfo));
+                }
             }
             catch (Exception e)
             {
                 ErrorMessage = e.Message;
+                source = null;
             }
             TaskProgress = 1.0;
             if (_stopped)
@@ -85,10 +94,6 @@ namespace Ellemex.Recode.Helper.JobProcessing
             }
             else
             {
-                JobViewModel.Job.UniqueMediaID = JobViewModel.Job.MediaSourcePath;
-                JobViewModel.MediaSource = source;
-                // The job's encoder is made from its current profile, on the UI thread.
-                JobViewModel.Dispatcher.Invoke(() => JobViewModel.UpdateEncoder(JobViewModel.CurrentBaseProfileInfo));
                 TaskState = TaskState.Done;
             }
         }

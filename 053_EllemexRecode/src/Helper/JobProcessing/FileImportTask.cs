@@ -15,8 +15,9 @@ namespace Ellemex.Recode.Helper.JobProcessing
     /// <summary>
     /// Imports the media file of a job: reads the file's streams into the job's media source.
     /// The task ends Done, DoneWithUnsupportAudioFormat when an audio stream of the file can't be
-    /// converted, AbortedWithUnkwownAudioFormat when the user gave up the file for it, or Failed
-    /// when the file can't be read.
+    /// converted, AbortedWithUnkwownAudioFormat when the user gave up the file for it, or Aborted
+    /// when it is stopped, the file can't be read or the job's encoder can't be made for it (the
+    /// file list takes an aborted import as a failed one).
     /// </summary>
     public class FileImportTask : RecodeTask
     {
@@ -78,20 +79,25 @@ namespace Ellemex.Recode.Helper.JobProcessing
                     TranscodeHelper.AddSourceFile(transcoder, JobViewModel.Job.MediaSourcePath);
                     PttFileMediaSource.AbortForUnknownAudio = false;
                     source = PttFileMediaSource.Create(transcoder, JobViewModel.Job.MediaSourcePath);
+                    if (source != null && !_aborted && !PttFileMediaSource.AbortForUnknownAudio)
+                    {
+                        JobViewModel.Job.UniqueMediaID = JobViewModel.Job.MediaSourcePath;
+                        JobViewModel.MediaSource = source;
+                        JobViewModel.MediaInfo = new MediaInfo.MediaInfoFile(source);
+                        // The job's encoder is made from its current profile, on the UI thread.
+                        JobViewModel.Dispatcher.Invoke(() => JobViewModel.UpdateEncoder(JobViewModel.CurrentBaseProfileInfo));
+                    }
                 }
             }
             catch (Exception e)
             {
                 ErrorMessage = e.Message;
+                source = null;
             }
             TaskProgress = 1.0;
-            if (_aborted)
+            if (_aborted || source == null)
             {
                 TaskState = TaskState.Aborted;
-            }
-            else if (source == null)
-            {
-                TaskState = TaskState.Failed;
             }
             else if (PttFileMediaSource.AbortForUnknownAudio)
             {
@@ -99,11 +105,6 @@ namespace Ellemex.Recode.Helper.JobProcessing
             }
             else
             {
-                JobViewModel.Job.UniqueMediaID = JobViewModel.Job.MediaSourcePath;
-                JobViewModel.MediaSource = source;
-                JobViewModel.MediaInfo = new MediaInfo.MediaInfoFile(source);
-                // The job's encoder is made from its current profile, on the UI thread.
-                JobViewModel.Dispatcher.Invoke(() => JobViewModel.UpdateEncoder(JobViewModel.CurrentBaseProfileInfo));
                 // Audio streams of the file that the source left out could not be converted.
                 TaskState = CountAudioStreams(source.RetrievedMetaData) > source.Descendants().OfType<IAudioStream>().Count()
                     ? TaskState.DoneWithUnsupportAudioFormat
