@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Ellemex.Recode.CommonContracts.Encoding;
 using Ellemex.Recode.Encoding;
 using Ellemex.Recode.Helper;
@@ -38,14 +37,7 @@ namespace RecodeCore.Tests
                 var target = Path.Combine(folder, "MOVIE.mp4");
                 OptionsHelper.SetOutputFileName(title.PttConfigurator.GetItemOptions(), target);
 
-                source.Transcoder.StartTranscoder();
-                var progress = source.Transcoder.GetTranscoderProgress();
-                var deadline = DateTime.Now.AddMinutes(1);
-                while (progress.GetJobState() == NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_RUNNING && DateTime.Now < deadline)
-                {
-                    Thread.Sleep(100);
-                }
-
+                var progress = TrimJobTests.RunToEnd(source.Transcoder);
                 Assert.Equal(NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FAILED, progress.GetJobState());
                 Assert.Equal(StringLoader.Load("idsNMT_Error_BuildEncoderGraph"), PttTranscodingBase.GetTranscoderError(progress));
                 Assert.False(File.Exists(target));

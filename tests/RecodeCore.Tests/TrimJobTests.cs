@@ -178,6 +178,14 @@ namespace RecodeCore.Tests
         /// </summary>
         internal static void Run(INMTranscoder transcoder)
         {
+            var progress = RunToEnd(transcoder);
+            Assert.Equal(NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FINISHED, progress.GetJobState());
+            Assert.Equal(1, progress.GetProgress());
+        }
+
+        /// <summary>The transcoder's run, watched as the transcoding task watches it, until it ends (two minutes at most).</summary>
+        internal static INMTranscoderProgress RunToEnd(INMTranscoder transcoder)
+        {
             transcoder.StartTranscoder();
             var progress = transcoder.GetTranscoderProgress();
             var deadline = DateTime.Now.AddMinutes(2);
@@ -185,9 +193,7 @@ namespace RecodeCore.Tests
             {
                 Thread.Sleep(100);
             }
-
-            Assert.Equal(NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FINISHED, progress.GetJobState());
-            Assert.Equal(1, progress.GetProgress());
+            return progress;
         }
     }
 }
