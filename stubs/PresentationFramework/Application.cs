@@ -28,10 +28,11 @@ namespace System.Windows
         public event StartupEventHandler Startup;
 
         /// <summary>
-        /// The start of the application, which a program's App overrides.
+        /// The start of the application, which a program's App overrides; it raises Startup, as WPF's does.
         /// </summary>
         protected virtual void OnStartup(StartupEventArgs e)
         {
+            Startup?.Invoke(this, e);
         }
 
         /// <summary>

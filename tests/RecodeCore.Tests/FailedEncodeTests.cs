@@ -15,9 +15,8 @@ namespace RecodeCore.Tests
     public class FailedEncodeTests
     {
         // A title whose trim range is empty (2.0 s to 2.0 s) fails its encode, and the transcoding task's reading of the
-        // transcoder's error (the item's) gives that error. The task itself does not run under Mono (the WPF stand-ins
-        // lack BitmapImage and WindowInteropHelper, which it reaches), and a file source needs the program's App, which
-        // TrimJobTests' class uses at the same time; a DVD title, as RipJobTests opens it, needs neither.
+        // transcoder's error (the item's) gives that error. A DVD title, opened as the rip task opens it, needs neither the
+        // program's App nor a job.
         [Fact]
         public void AFailedEncodeGivesTheTranscodersError()
         {

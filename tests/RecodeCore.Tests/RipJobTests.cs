@@ -1,27 +1,32 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.CommonContracts.Encoding;
 using Ellemex.Recode.Encoding;
-using Ellemex.Recode.Helper;
+using Ellemex.Recode.Helper.JobProcessing;
+using Ellemex.Recode.ViewModels;
 using FFMpegCore;
 using Xunit;
 
 namespace RecodeCore.Tests
 {
+    [Collection("RecodeCore's App")]
     public class RipJobTests
     {
-        // The rip job's list and task use WPF types, which Mono lacks, and the licence stand-in
-        // refuses its codecs. The rip is run from where its code runs here: the disc imported by the
-        // DVD factory as the import task does, then opened again from its path, its title given the
-        // profile, its output named and its transcoder run as the rip task does. The disc has no
-        // audio: an audio stream's name comes from the string table, which needs WPF.
+        // The rip job's list uses WPF types, which Mono lacks. The job is made and its disc imported as
+        // TrimJobTests makes a file's, with a profile the licence allows; the trim view's range is set on
+        // the title, and the job's own rip task, which the stack makes and runs, rips the disc opened
+        // again from its path. The disc has no audio: an audio stream's name comes from the string
+        // table, which needs WPF.
         [Fact]
-        public void ARipJobWritesATitleOfTheDiscFolder()
+        public void ARipJobWritesTheRangeOfATitleOfTheDiscFolder()
         {
             var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             var disc = Path.Combine(folder, "MOVIE");
             Directory.CreateDirectory(Path.Combine(disc, "VIDEO_TS"));
+            var app = TrimJobTests.StartedApp(folder);
             try
             {
                 // A DVD's title set: one program stream split into two VOB files at a sector.
@@ -32,25 +37,33 @@ namespace RecodeCore.Tests
                 File.WriteAllBytes(Path.Combine(disc, "VIDEO_TS", "VTS_01_1.VOB"), bytes.Take(half).ToArray());
                 File.WriteAllBytes(Path.Combine(disc, "VIDEO_TS", "VTS_01_2.VOB"), bytes.Skip(half).ToArray());
 
-                // The import: the disc and its title.
-                var imported = PttDvdMediaSourceFactory.Create(disc, PttDvdMediaSourceType.DvdToFile);
-                Assert.Equal("MOVIE", imported.Name);
-                var duration = imported.MediaTitles().Single().Duration;
-                Assert.InRange(duration, 3800, 4200);
+                var stack = new RecodeJobStack(Path.Combine(folder, "Jobs.xml"));
+                stack.Load();
+                var job = TrimJobTests.ImportedJob(stack, RecodeJobType.DiscRippingJob, MediaSourceType.DvdDisc, disc,
+                    () => PttDvdMediaSourceFactory.Create(disc, PttDvdMediaSourceType.DvdToFile), profile =>
+                    {
+                        profile.ContainerID.ID = ContainerFormats.MKV;
+                        profile.VideoFormatID.ID = VideoEncoding.Mpeg4;
+                        profile.Audio.AudioFormatID.ID = AudioEncoding.MPEG;
+                    });
+                Assert.Equal("MOVIE", job.MediaSource.Name);
+                var title = (IMediaItem)job.MediaSource.MediaTitles().Single();
+                Assert.InRange(title.Duration, 3800, 4200);
+                // The trim view: 0.5 s to 1.5 s of the title.
+                new VideoTrimVM(title, TimeSpan.FromMilliseconds(title.Duration)) { RangeEnd = TimeSpan.FromSeconds(1.5), RangeStart = TimeSpan.FromSeconds(0.5) }.UpdateMediaItem();
+                job.Job.TargetPath = Path.Combine(folder, "MOVIE");
 
-                // The rip task: the disc from the job's path, the title's profile and output name, the run.
-                var source = PttDvdMediaSourceFactory.CreateFromVideoDvd(null, PttDvdMediaSourceType.DvdToFile, disc, true);
-                var title = source.MediaTitles().Single(t => t.Enabled);
-                title.SetProfile(PttProfileFactory.CreateProfile(ContainerFormats.MP4, AudioEncoding.AAC, VideoEncoding.H_264));
-                var target = Path.Combine(folder, "MOVIE.mp4");
-                OptionsHelper.SetOutputFileName(title.PttConfigurator.GetItemOptions(), target);
-                TranscodeHelper.SetTargetFolder(source.Transcoder, folder);
-                TrimJobTests.Run(source.Transcoder);
+                // The job on the stack, which makes its rip task and starts it.
+                stack.Items.Add(TrimJobTests.Container(stack, job));
+                var rip = stack.CurrentTask;
+                Assert.True(SpinWait.SpinUntil(() => rip.TaskState != TaskState.Running, 120000), "the rip does not end");
 
-                Assert.InRange(FFProbe.Analyse(target).Duration.TotalMilliseconds, duration - 200, duration + 200);
+                Assert.True(rip.TaskState == TaskState.Done, rip.ErrorMessage);
+                Assert.InRange(FFProbe.Analyse(Path.Combine(folder, "MOVIE.mkv")).Duration.TotalSeconds, 0.8, 1.2);
             }
             finally
             {
+                app.ApplicationPolicy.Uninitialize();
                 Directory.Delete(folder, true);
             }
         }

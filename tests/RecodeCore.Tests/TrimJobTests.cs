@@ -16,6 +16,7 @@ using Xunit;
 
 namespace RecodeCore.Tests
 {
+    [Collection("RecodeCore's App")]
     public class TrimJobTests
     {
         // A trimmed transcode as far as the program's own code runs under Mono: RecodeCore's App, the
@@ -31,13 +32,13 @@ namespace RecodeCore.Tests
         {
             var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
+            var app = StartedApp(folder);
             try
             {
                 var clip = Path.Combine(folder, "clip.mkv");
                 Ffmpeg("-f lavfi -i testsrc=duration=4:size=160x120:rate=10 -f lavfi -i sine=duration=4 -c:a libvorbis \"" + clip + "\"");
 
-                INMTranscoder transcoder;
-                var job = ImportedJob(new RecodeJobStack(Path.Combine(folder, "Jobs.xml")), folder, clip, out transcoder);
+                var job = ImportedJob(new RecodeJobStack(Path.Combine(folder, "Jobs.xml")), clip);
                 var source = (PttFileMediaSource)job.MediaSource;
                 var profile = job.CurrentBaseProfileInfo;
                 var title = (PttItem)source.MainTitle;
@@ -51,8 +52,8 @@ namespace RecodeCore.Tests
                 // The transcoding task: the title's output name, the target folder, the run.
                 var target = Path.Combine(folder, "clip_1." + DeviceHelper.Ext(profile.ContainerID.ID));
                 OptionsHelper.SetOutputFileName(title.PttConfigurator.GetItemOptions(), target);
-                TranscodeHelper.SetTargetFolder(transcoder, folder);
-                Run(transcoder);
+                TranscodeHelper.SetTargetFolder(source.Transcoder, folder);
+                Run(source.Transcoder);
 
                 var output = FFProbe.Analyse(target);
                 Assert.InRange(output.Duration.TotalSeconds, 2.8, 3.2);
@@ -62,6 +63,7 @@ namespace RecodeCore.Tests
             }
             finally
             {
+                app.ApplicationPolicy.Uninitialize();
                 Directory.Delete(folder, true);
             }
         }
@@ -74,21 +76,14 @@ namespace RecodeCore.Tests
         {
             var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
+            var app = StartedApp(folder);
             try
             {
                 var clip = Path.Combine(folder, "clip.mkv");
                 Ffmpeg("-f lavfi -i testsrc=duration=1:size=160x120:rate=10 \"" + clip + "\"");
                 var stack = new RecodeJobStack(Path.Combine(folder, "Jobs.xml"));
                 stack.Load();
-                INMTranscoder transcoder;
-                var job = ImportedJob(stack, folder, clip, out transcoder);
-                // Mono has no Windows power calls.
-                Locator.Options.GeneralOptions.PreventSleepMode = false;
-
-                var container = stack.CreateRunnableJobContainer();
-                job.State = RecodeJobState.Running;
-                job.JobContainer = container;
-                container.Jobs.Add(job);
+                var container = Container(stack, ImportedJob(stack, clip));
                 var adding = new Thread(() => stack.Items.Add(container));
                 adding.Start();
 
@@ -101,6 +96,7 @@ namespace RecodeCore.Tests
             }
             finally
             {
+                app.ApplicationPolicy.Uninitialize();
                 Directory.Delete(folder, true);
             }
         }
@@ -112,12 +108,12 @@ namespace RecodeCore.Tests
         {
             var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
+            var app = StartedApp(folder);
             try
             {
                 var clip = Path.Combine(folder, "clip.mkv");
                 Ffmpeg("-f lavfi -i testsrc=duration=1:size=160x120:rate=10 -f lavfi -i sine=duration=1 -c:a libvorbis \"" + clip + "\"");
-                INMTranscoder transcoder;
-                var job = ImportedJob(new RecodeJobStack(Path.Combine(folder, "Jobs.xml")), folder, clip, out transcoder, profile =>
+                var job = ImportedJob(new RecodeJobStack(Path.Combine(folder, "Jobs.xml")), clip, profile =>
                 {
                     profile.ContainerID.ID = ContainerFormats.MKV;
                     profile.VideoFormatID.ID = VideoEncoding.Mpeg4;
@@ -129,42 +125,83 @@ namespace RecodeCore.Tests
             }
             finally
             {
+                app.ApplicationPolicy.Uninitialize();
                 Directory.Delete(folder, true);
             }
         }
 
         /// <summary>
         /// The program, its licence policy set up as its start sets it up (EllemexApplication.OnStartup), and its
-        /// options (kept in the test's folder); the job the file import's list makes on the stack for the clip (its
-        /// device's preselected profile, which <paramref name="changeProfile"/> may change as the profile views do).
-        /// The import task's own lines: a file transcoder with the clip as its source, the source to the job; then
-        /// UpdateEncoder's: the streams' audio from the profile, the encoder, each title's profile.
+        /// options (kept in the test's folder; Mono has no Windows power calls). The test releases the policy as the
+        /// program's end does (EllemexApplication.OnExit): its finalizer ends the process when it was not.
         /// </summary>
-        private static MediaContentJobVM ImportedJob(RecodeJobStack stack, string folder, string clip, out INMTranscoder transcoder, Action<RecodeBaseProfile> changeProfile = null)
+        internal static App StartedApp(string folder)
         {
             var app = new App();
             app.ApplicationPolicy.Attach(app);
             app.ApplicationPolicy.Initialize();
             Locator.Options.FilePath = Path.Combine(folder, "Options.xml");
-            var job = stack.AddStackItem(RecodeJobType.VideoFileTranscodingJob, MediaSourceType.VideoFile, false);
-            job.Job.MediaSourcePath = clip;
+            Locator.Options.GeneralOptions.PreventSleepMode = false;
+            return app;
+        }
+
+        /// <summary>
+        /// The job the file import's list makes for the clip, the import task's own lines: a file transcoder with the
+        /// clip as its source.
+        /// </summary>
+        private static MediaContentJobVM ImportedJob(RecodeJobStack stack, string clip, Action<RecodeBaseProfile> changeProfile = null)
+        {
+            return ImportedJob(stack, RecodeJobType.VideoFileTranscodingJob, MediaSourceType.VideoFile, clip, () =>
+            {
+                var transcoder = ((INMTranscoderManager)new NMTranscoderManagerOutProcClass()).CreateTranscoder("NMT.TranscoderId.File..{3E857FFE-9C32-4BC5-A1A7-016B2C4926EB}");
+                TranscodeHelper.AddSourceFile(transcoder, clip);
+                return PttFileMediaSource.Create(transcoder, clip);
+            }, changeProfile);
+        }
+
+        /// <summary>
+        /// The job an import's list makes on the stack for the source at <paramref name="path"/> (its device's
+        /// preselected profile, which <paramref name="changeProfile"/> may change as the profile views do); the import
+        /// task's hand-over: the source it imports to the job; then UpdateEncoder's lines: the streams' audio from the
+        /// profile, the encoder, each title's profile.
+        /// </summary>
+        internal static MediaContentJobVM ImportedJob(RecodeJobStack stack, RecodeJobType jobType, MediaSourceType mediaType, string path, Func<IMediaSource> import, Action<RecodeBaseProfile> changeProfile = null)
+        {
+            var job = stack.AddStackItem(jobType, mediaType, false);
+            job.Job.MediaSourcePath = path;
             stack.EditStackItem(job, -1);
             if (changeProfile != null)
             {
                 changeProfile(job.CurrentBaseProfileInfo);
             }
 
-            transcoder = ((INMTranscoderManager)new NMTranscoderManagerOutProcClass()).CreateTranscoder("NMT.TranscoderId.File..{3E857FFE-9C32-4BC5-A1A7-016B2C4926EB}");
-            TranscodeHelper.AddSourceFile(transcoder, clip);
-            var source = PttFileMediaSource.Create(transcoder, clip);
+            var source = import();
             job.MediaSource = source;
 
             var profile = job.CurrentBaseProfileInfo;
             source.SetDefaultAudioAttributes(profile, false);
             job.Encoder = EncoderContainer.CreateEncoderContainer(profile, source);
             source.SetEncoderProfile(job.Encoder);
-            job.Encoder[source.MainTitle].SetEncoderProperties(profile, source.MainTitle);
+            foreach (var title in source.MediaTitles(true))
+            {
+                job.Encoder[title].SetEncoderProperties(profile, title as IStreamContainer);
+            }
             return job;
+        }
+
+        /// <summary>
+        /// The lines by which a job list (the file list's, the rip lists' RipDiscJobListVM.StartJob) puts a job on the
+        /// running stack: marked running, its item choices kept in the job, in a container of its own, which the caller
+        /// adds to the stack.
+        /// </summary>
+        internal static IRunnableJobContainer Container(RecodeJobStack stack, MediaContentJobVM job)
+        {
+            var container = stack.CreateRunnableJobContainer();
+            job.State = RecodeJobState.Running;
+            job.JobContainer = container;
+            job.SaveMediaSourceSelectionToJob();
+            container.Jobs.Add(job);
+            return container;
         }
 
         internal static void Ffmpeg(string arguments)

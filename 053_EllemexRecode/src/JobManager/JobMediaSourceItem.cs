@@ -1,4 +1,5 @@
 using System;
+using Ellemex.Recode.CommonContracts;
 
 namespace Ellemex.Recode.JobManager
 {
@@ -25,6 +26,17 @@ namespace Ellemex.Recode.JobManager
         public string Name { get; set; }
 
         public int Index { get; set; }
+
+        /// <summary>
+        /// The edits of a media item (<see cref="IMediaItem"/>).
+        /// </summary>
+        public TrimRange Trim { get; set; }
+
+        public CropRect Crop { get; set; }
+
+        public int Rotate { get; set; }
+
+        public bool IsSpliteByChapter { get; set; }
 
         public JobMediaSourceItem Clone()
         {

@@ -4,6 +4,7 @@ using Ellemex.Recode.Dialogs;
 using Ellemex.Recode.Encoding;
 using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.Helper;
+using Ellemex.Recode.Helper.JobProcessing;
 using Ellemex.Recode.JobManager;
 
 namespace Ellemex.Recode.ViewModels
@@ -43,6 +44,31 @@ namespace Ellemex.Recode.ViewModels
             jobViewModel.Job.MediaSourcePath = e.FoundPaths[0];
             JobStack.EditStackItem(jobViewModel, insertIndex);
             ImportViewModel(jobViewModel);
+        }
+
+        /// <summary>
+        /// Starts the list's jobs once the checks pass and the licence accepts their codecs: each job, its items'
+        /// choices kept in it, goes on the stack in a container of its own, and the home view shows.
+        /// </summary>
+        public override bool StartJob()
+        {
+            if (!base.StartJob())
+                return false;
+            var jobs = JobStack.ActiveJobs.Items.OfType<MediaContentJobVM>().ToList();
+            if (jobs.Any(job => !job.CodecsAcceptedByLicense(true) || job.CanStart() != RecodeCanStart.Yes))
+                return false;
+            foreach (var job in jobs)
+            {
+                var container = JobStack.CreateRunnableJobContainer();
+                job.State = JobStack.CurrentMode == JobStackMode.Running ? RecodeJobState.Running : RecodeJobState.Pending;
+                job.JobContainer = container;
+                job.SaveMediaSourceSelectionToJob();
+                container.Jobs.Add(job);
+                JobStack.Items.Add(container);
+            }
+            Uninitialize();
+            Locator.Instance.MasterVM.TrySelectView(MainViewMode.Home);
+            return true;
         }
 
         protected override EditProfileDlg CreateEditProfileDialog()

@@ -6,8 +6,8 @@ namespace Ellemex.Recode.Helper.Serializer
 {
     /// <summary>
     /// Keeps the user's choice on the items of a media source (which are used, their names and
-    /// order, the subtitle output mode) in the job, by the items' unique ids, and puts it back on a
-    /// source built again for the job.
+    /// order, the subtitle output mode, a media item's trim, crop, rotation and split by chapter)
+    /// in the job, by the items' unique ids, and puts it back on a source built again for the job.
     /// </summary>
     public static class MediaSourceItemSerializer
     {
@@ -27,6 +27,14 @@ namespace Ellemex.Recode.Helper.Serializer
                 if (subtitle != null)
                 {
                     jobItem.SubtitleOutputMode = subtitle.SubtitleOutputMode;
+                }
+                var mediaItem = item as IMediaItem;
+                if (mediaItem != null)
+                {
+                    jobItem.Trim = mediaItem.Trim;
+                    jobItem.Crop = mediaItem.Crop;
+                    jobItem.Rotate = mediaItem.Rotate;
+                    jobItem.IsSpliteByChapter = mediaItem.IsSpliteByChapter;
                 }
                 job.AddJobMediaSourceItem(jobItem);
             }
@@ -61,6 +69,14 @@ namespace Ellemex.Recode.Helper.Serializer
                 if (subtitle != null && subtitle.IsSubtitleOutputModeSupported)
                 {
                     subtitle.SubtitleOutputMode = jobItem.SubtitleOutputMode;
+                }
+                var mediaItem = item as IMediaItem;
+                if (mediaItem != null)
+                {
+                    mediaItem.Trim = jobItem.Trim;
+                    mediaItem.Crop = jobItem.Crop;
+                    mediaItem.Rotate = jobItem.Rotate;
+                    mediaItem.IsSpliteByChapter = jobItem.IsSpliteByChapter;
                 }
             }
         }

@@ -1,0 +1,9 @@
+// Stand-in for WPF's BitmapImage (PresentationCore) where no picture is decoded: the type of a file's thumbnail in
+// RecodeCore's media info (MediaInfoFile.Thumbnail), which a job's transcoding task looks at; no code path run here
+// makes one.
+namespace System.Windows.Media.Imaging
+{
+    public sealed class BitmapImage
+    {
+    }
+}
