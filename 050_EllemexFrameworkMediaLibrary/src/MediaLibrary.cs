@@ -502,7 +502,7 @@ namespace Ellemex.Framework.MediaLibrary
                 .FirstOrDefault(item => volumeDescriptor == null || item.VolumeId == null || item.VolumeId == volumeDescriptor.Serialize());
             if (drive == null)
             {
-                drive = Drive.CreateDrive(0, driveName, Directory.Exists(driveName + Path.DirectorySeparatorChar), false);
+                drive = Drive.CreateDrive(0, driveName, DriveRootExists(driveName), false);
                 drive.VolumeId = volumeDescriptor != null ? volumeDescriptor.Serialize() : null;
                 entities.AddToDrive(drive);
                 Save(true);
@@ -514,8 +514,9 @@ namespace Ellemex.Framework.MediaLibrary
         /// The drive entry of a device's drive name, added (and saved) when there is none. The drive
         /// of a device that is no local path (a phone, camera or Wi-Fi device) can't be found on the
         /// file system: with isConnected the caller marks it connected; otherwise the file system
-        /// tells, as for a local drive. A drive that is added gets the volume of its root, as a
-        /// local drive does (none when the name holds no root).
+        /// tells, as for a local drive (a device's root address by the folder it is mounted at). A
+        /// drive that is added gets the volume of its root, as a local drive does (none when the name
+        /// holds no root).
         /// </summary>
         public Drive ForceDrive(string driveName, bool isConnected)
         {
@@ -526,6 +527,21 @@ namespace Ellemex.Framework.MediaLibrary
                 Save(true);
             }
             return drive;
+        }
+
+        /// <summary>
+        /// Whether the root of a drive is there: a lettered drive's ("E:\"), or the folder that a
+        /// device's root address (usb://e/) is mounted at.
+        /// </summary>
+        private static bool DriveRootExists(string driveName)
+        {
+            Uri address;
+            if (driveName.Length > 3 && Uri.TryCreate(driveName, UriKind.Absolute, out address) && !address.IsFile)
+            {
+                var fileUri = VolumeIdPathMapper.TranslateToFileUri(address);
+                return fileUri != null && Directory.Exists(fileUri.LocalPath);
+            }
+            return Directory.Exists(driveName + Path.DirectorySeparatorChar);
         }
 
         /// <summary>

@@ -20,6 +20,7 @@ namespace Ellemex.Framework.SmmBasics
         public const string LabelProperty = "NMDS.Vid.Label";
         public const string FormatProperty = "NMDS.Vid.Format";
         public const string SizeProperty = "NMDS.Vid.Size";
+        public const string PerfectIdentificatorProperty = "NMDS.Vid.PerfectIdentificator";
 
         private readonly SortedDictionary<string, string> properties = new SortedDictionary<string, string>(StringComparer.Ordinal);
 
@@ -28,7 +29,8 @@ namespace Ellemex.Framework.SmmBasics
         }
 
         /// <summary>
-        /// Describes the volume that holds the drive name ("E:", "E:\", a path or a file or device URI).
+        /// Describes the volume that holds the drive name ("E:", "E:\", a path or a file or device URI;
+        /// a device that is mounted nowhere is described by its root address).
         /// Throws ArgumentException when no root can be found in the name.
         /// </summary>
         public static VolumeDescriptor FromDriveName(string driveName)
@@ -54,6 +56,12 @@ namespace Ellemex.Framework.SmmBasics
                     {
                         descriptor.properties[SerialNumberProperty] = serial;
                     }
+
+                    // What tells the volume from any other: its serial number, else its label, format and size.
+                    descriptor.properties[PerfectIdentificatorProperty] = serial ?? string.Join(";",
+                        Uri.EscapeDataString(descriptor.properties[LabelProperty]),
+                        Uri.EscapeDataString(descriptor.properties[FormatProperty]),
+                        descriptor.properties[SizeProperty]);
                 }
             }
             catch (Exception ex)
@@ -216,13 +224,13 @@ namespace Ellemex.Framework.SmmBasics
             Uri uri;
             if (driveName.Length > 3 && Uri.TryCreate(driveName, UriKind.Absolute, out uri))
             {
-                uri = VolumeIdPathMapper.TranslateToFileUri(uri);
-                if (uri == null)
+                Uri fileUri = VolumeIdPathMapper.TranslateToFileUri(uri);
+                if (fileUri == null)
                 {
-                    return null;
+                    return VolumeIdPathMapper.GetRootPath(uri);
                 }
 
-                path = uri.LocalPath;
+                path = fileUri.LocalPath;
             }
             else if (driveName.Length == 2 && driveName[1] == ':')
             {

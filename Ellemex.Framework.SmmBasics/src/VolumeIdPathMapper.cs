@@ -6,7 +6,9 @@ namespace Ellemex.Framework.SmmBasics
     /// <summary>
     /// Maps the URIs of files on mounted devices (usb, psp, ...) to file URIs and drive roots.
     /// A device URI names the drive the device is mounted at either as its first path segment
-    /// (usb:///E:/DCIM/a.jpg) or as a one-letter host (usb://e/DCIM/a.jpg).
+    /// (usb:///E:/DCIM/a.jpg) or as a one-letter host (usb://e/DCIM/a.jpg); where paths have no
+    /// drive (Unix), the path of a URI without a host is the path it is mounted at
+    /// (usb:///media/stick/DCIM/a.jpg).
     /// </summary>
     public static class VolumeIdPathMapper
     {
@@ -38,6 +40,10 @@ namespace Ellemex.Framework.SmmBasics
                 drive = uri.Host.ToUpperInvariant() + ":";
                 path = "/" + path;
             }
+            else if (uri.Host.Length == 0 && Path.DirectorySeparatorChar == '/')
+            {
+                return new Uri("file:///" + path);
+            }
             else
             {
                 return null;
@@ -47,17 +53,25 @@ namespace Ellemex.Framework.SmmBasics
         }
 
         /// <summary>
-        /// The root of the drive that holds the object ("E:\"). Throws ArgumentException when the URI names no drive.
+        /// The name of the drive that holds the object, as the library names its drives: a file's
+        /// drive without the separator ("E:"), a device's by its root address (usb://e/, usb:///E:/,
+        /// wpd://phone/), mounted or not.
         /// </summary>
         public static string GetRootPath(Uri uri)
         {
-            Uri fileUri = TranslateToFileUri(uri);
-            if (fileUri == null)
+            if (uri == null)
             {
-                throw new ArgumentException("The URI names no drive: " + uri, "uri");
+                throw new ArgumentNullException("uri");
             }
 
-            return Path.GetPathRoot(fileUri.LocalPath);
+            if (uri.IsFile)
+            {
+                return Path.GetPathRoot(uri.LocalPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            }
+
+            string path = uri.AbsolutePath.TrimStart('/');
+            string drive = path.Length >= 2 && path[1] == ':' && char.IsLetter(path[0]) ? path.Substring(0, 2) + "/" : string.Empty;
+            return uri.Scheme + Uri.SchemeDelimiter + uri.Authority + "/" + drive;
         }
     }
 }

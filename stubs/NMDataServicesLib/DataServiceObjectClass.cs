@@ -1,5 +1,9 @@
-// Stand-in for the data-services object behind a URI. Only local files can be reached here. A
-// thumbnail of an image is the image scaled down; other media can't be decoded here, so their
+// Stand-in for the data-services object behind a URI. Only local files can be reached here, and
+// the files of a device whose address names where it is mounted, as VolumeIdPathMapper reads it
+// (the drive as its first path segment, usb:///E:/DCIM, or as a one-letter host, usb://e/DCIM;
+// where paths have no drive, the path of an address without a host, usb:///media/stick/DCIM); the
+// object keeps its address.
+// A thumbnail of an image is the image scaled down; other media can't be decoded here, so their
 // thumbnail is a plain tile whose colour is computed from the file's bytes. The basic entry
 // information (size, attributes, times) is read from the file system; a folder lists its entries by
 // name and reports the changes below it (see FolderEventSubscription).
@@ -28,10 +32,23 @@ namespace NMDataServicesLib
         {
             get
             {
-                if (!uri.IsFile)
+                Uri fileUri = uri.IsFile ? uri : MountedFileUri(uri);
+                if (fileUri == null)
                     throw new FileNotFoundException("The object can't be reached: " + uri);
-                return uri.LocalPath;
+                return fileUri.LocalPath;
             }
+        }
+
+        private static Uri MountedFileUri(Uri address)
+        {
+            string path = address.AbsolutePath.TrimStart('/');
+            if (path.Length >= 2 && path[1] == ':' && char.IsLetter(path[0]))
+                return new Uri("file:///" + path);
+            if (address.Host.Length == 1 && char.IsLetter(address.Host[0]))
+                return new Uri("file:///" + address.Host + ":/" + path);
+            if (address.Host.Length == 0 && Path.DirectorySeparatorChar == '/')
+                return new Uri("file:///" + path);
+            return null;
         }
 
         public int GetAttributes()

@@ -2,8 +2,13 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
+using System.Windows.Threading;
+using DeviceConnectorLib;
+using Ellemex.DeviceManagerLibrary;
+using Ellemex.DeviceMonitorLib;
 using Ellemex.Framework.GlobalMetadataStore;
 using Ellemex.Framework.MediaLibrary;
 using Ellemex.Framework.MediaLibrary.FolderManagement;
@@ -54,10 +59,15 @@ namespace Ellemex.FileScannerLib.Tests
         }
 
         /// <summary>
-        /// A drive that is no lettered disk (here the root's) is watched as a device's: as a whole,
-        /// with the default media kinds (movies, not videos). The drive is forced as the device
-        /// indexing manager forces it, and its watched folder asked for as the scan asks for it
-        /// (FileScannerTask.GetIndexedFolder: on the drive's volume, which the forced drive has).
+        /// A USB stick as the device manager has it from the device watcher, its volume's address
+        /// mounted at the test's folder (usb:/// and the folder's path, which the program's path
+        /// mapper and the data-services stand-in reach). The device indexing manager's adapter does
+        /// not run under Mono (its database thread), so its steps are taken here on the test's
+        /// thread, as it takes them: each volume with a drive name gets its drive as a USB device's
+        /// (connected when its folder is there), which a scan of the volume fills. A change that the
+        /// device file monitor then reports goes to the connected drive of the drive name it gives,
+        /// and its update (on an adapter made without its constructor, whose scheduler runs the
+        /// tasks) hands the new folder on to a scan of its own.
         /// </summary>
         [Fact]
         public void ScanningADevicesFolder_AddsItsVideo()
@@ -66,15 +76,47 @@ namespace Ellemex.FileScannerLib.Tests
             {
                 var media = Directory.CreateDirectory(Path.Combine(root, "DCIM")).FullName;
                 System.IO.File.WriteAllBytes(Path.Combine(media, "clip.mp4"), new byte[4096]);
-                var rootFolder = new Uri(media + Path.DirectorySeparatorChar);
-                var drive = library.ForceDrive(LibraryPathHelper.GetDriveNamePart(rootFolder), true);
-                Assert.False(drive.IsLocalDrive);
+                var deviceUri = new Uri("usb://stick/");
+                RaiseDeviceEvent(NMDevS_EVENT_TYPE.DevicePlugged, deviceUri, new Uri("usb://" + new Uri(root + Path.DirectorySeparatorChar).AbsolutePath));
+                try
+                {
+                    // DeviceMediaLibraryIndexingManager.StartScanning and ScheduleTask.
+                    DeviceItem device = DeviceManager.Instance.GetConnectedDevice(deviceUri);
+                    var volume = device.Volumes.Select(item => item.Uri).Single(uri => !string.IsNullOrEmpty(LibraryPathHelper.GetDriveNamePart(uri)));
+                    var drive = library.ForceDrive(LibraryPathHelper.GetDriveNamePart(volume), device.DeviceType != DeviceType.DataDisc && !device.IsUSBDevice);
+                    Scan(library, drive, volume);
+                    Assert.Equal(MediaLibrary.MediaKindVideoString, library.Entities.File.Single().MediaKindString);
 
-                var watchedFolder = library.TryGetWatchedFolder(MediaPath.CreateFromWindowsPath(drive.Volume, LibraryPathHelper.GetFolderNamePart(rootFolder), true), drive);
-                Assert.NotNull(watchedFolder);
-                Scan(library, watchedFolder, media);
+                    var added = Directory.CreateDirectory(Path.Combine(media, "101")).FullName;
+                    System.IO.File.WriteAllBytes(Path.Combine(added, "new.mp4"), new byte[4096]);
+                    var change = ReportChange(NMDevS_EVENT_TYPE.DeviceFileCreate, new Uri(volume, "DCIM/101"));
 
-                Assert.Equal(MediaLibrary.MediaKindVideoString, library.Entities.File.Single().MediaKindString);
+                    // DeviceMediaLibraryIndexingManager's handler of the monitor's changes.
+                    var changedDrive = library.FindConnectedDrive(change.DriveName);
+                    Assert.NotNull(changedDrive);
+                    var adapter = (LibraryAdapter)FormatterServices.GetUninitializedObject(typeof(MediaLibraryAdapter));
+                    FileScannerTask folderScan = null;
+                    var handedOn = new ManualResetEventSlim();
+                    adapter.TaskScheduler.TaskCompleted += (sender, e) =>
+                    {
+                        if (e.Task is FileScannerTask)
+                        {
+                            folderScan = (FileScannerTask)e.Task;
+                            handedOn.Set();
+                        }
+                    };
+                    adapter.TaskScheduler.Add(new UpdateFilesTask(adapter, GenericFileSystem.Instance, changedDrive, new[] { new FileUpdateInfo(changedDrive, new Uri(change.FilePath)) }, library.FileScannerSettings));
+                    Assert.True(handedOn.Wait(TimeSpan.FromSeconds(30)));
+                    Scan(library, folderScan.Drive, folderScan.RootFolder);
+
+                    var files = library.Entities.File.OrderBy(file => file.FileName).ToList();
+                    Assert.Equal(new[] { "clip", "new" }, files.Select(file => file.FileName));
+                    Assert.All(files, file => Assert.Equal(drive.PKDrive, file.Folder.FKDrive));
+                }
+                finally
+                {
+                    RaiseDeviceEvent(NMDevS_EVENT_TYPE.DeviceUnplugged, deviceUri, null);
+                }
             });
         }
 
@@ -142,6 +184,77 @@ namespace Ellemex.FileScannerLib.Tests
             finally
             {
                 Directory.Delete(root, true);
+            }
+        }
+
+        /// <summary>
+        /// A FileScannerTask's scan of a folder on a drive: the watched folder it looks up on the
+        /// drive's volume (GetIndexedFolder), and each directory that the generic file system lists,
+        /// taken into the library.
+        /// </summary>
+        private static void Scan(MediaLibrary library, Drive drive, Uri rootFolder)
+        {
+            var indexedFolder = library.TryGetWatchedFolder(MediaPath.CreateFromWindowsPath(drive.Volume, LibraryPathHelper.GetFolderNamePart(rootFolder), true), drive);
+            var directories = GenericFileSystem.Instance.GetDirectoriesRecursive(rootFolder).Select(directory => new DirectoryScanInfo(null, directory, directory.GetFiles().ToList())).ToList();
+            var task = new FileScannerProcessDirectories(action => action(library), () => { }, indexedFolder, GenericFileSystem.Instance, library.FileScannerSettings, directories);
+            while (task.ProcessChunk())
+            {
+            }
+        }
+
+        /// <summary>
+        /// Hands a device event to DeviceWatcher as its device monitors do (they are created by
+        /// StartMonitor only for the connector's subscriptions, which need a device).
+        /// </summary>
+        private static void RaiseDeviceEvent(NMDevS_EVENT_TYPE state, Uri deviceUri, Uri volumeUri)
+        {
+            // The manager listens to the watcher from its creation, as the hub creates it first.
+            GC.KeepAlive(DeviceManager.Instance);
+            typeof(DeviceWatcher).GetMethod("deviceMonitor_DeviceChanged", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(DeviceWatcher.Instance, new object[] { null, new Ellemex.DeviceMonitorLib.DeviceChangedEventArgs { DeviceState = state, DeviceUri = deviceUri, DeviceVolumeUri = volumeUri ?? deviceUri } });
+        }
+
+        /// <summary>
+        /// The change that a DeviceFileMonitor, made on a dispatcher thread as the device indexing
+        /// manager makes its own, reports for a change that DeviceWatcher hands it as its device
+        /// monitors do.
+        /// </summary>
+        private static FileChangedEventArgs ReportChange(NMDevS_EVENT_TYPE state, Uri path)
+        {
+            Dispatcher dispatcher = null;
+            var ready = new ManualResetEventSlim();
+            var thread = new Thread(() =>
+            {
+                dispatcher = Dispatcher.CurrentDispatcher;
+                ready.Set();
+                Dispatcher.Run();
+            }) { IsBackground = true };
+            thread.Start();
+            ready.Wait();
+            try
+            {
+                FileChangedEventArgs reported = null;
+                var created = new ManualResetEventSlim();
+                var raised = new ManualResetEventSlim();
+                dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+                {
+                    var monitor = new DeviceFileMonitor(dispatcher);
+                    monitor.FileChanged += (sender, e) =>
+                    {
+                        reported = e.DeviceFileChangedEventArgs.Single();
+                        raised.Set();
+                    };
+                    created.Set();
+                }));
+                Assert.True(created.Wait(TimeSpan.FromSeconds(10)));
+                typeof(DeviceWatcher).GetMethod("deviceMonitor_FileChanged", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(DeviceWatcher.Instance, new object[] { null, new FileChangedEventArgs { FileState = state, FilePath = path.AbsoluteUri } });
+                Assert.True(raised.Wait(TimeSpan.FromSeconds(10)));
+                return reported;
+            }
+            finally
+            {
+                dispatcher.InvokeShutdown();
             }
         }
 

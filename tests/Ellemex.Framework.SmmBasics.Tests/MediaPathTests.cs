@@ -104,7 +104,7 @@ namespace Ellemex.Framework.SmmBasics.Tests
             Assert.Equal(new Uri("file:///E:/DCIM/a%20b.jpg"), VolumeIdPathMapper.TranslateToFileUri(new Uri("usb:///E:/DCIM/a%20b.jpg")));
             Assert.Equal(new Uri("file:///E:/DCIM/a.jpg"), VolumeIdPathMapper.TranslateToFileUri(new Uri("psp://e/DCIM/a.jpg")));
             Assert.Null(VolumeIdPathMapper.TranslateToFileUri(new Uri("wifi://phone/DCIM/a.jpg")));
-            Assert.Throws<ArgumentException>(() => VolumeIdPathMapper.GetRootPath(new Uri("wifi://phone/a.jpg")));
+            Assert.Equal("wifi://phone/", VolumeIdPathMapper.GetRootPath(new Uri("wifi://phone/a.jpg")));
         }
 
         [Fact]

@@ -190,9 +190,8 @@ namespace RecodeCore.Tests
         }
 
         /// <summary>
-        /// The lines by which a job list (the file list's, the rip lists' RipDiscJobListVM.StartJob) puts a job on the
-        /// running stack: marked running, its item choices kept in the job, in a container of its own, which the caller
-        /// adds to the stack.
+        /// The lines by which the rip lists (RipDiscJobListVM.StartJob) put a job on the running stack: marked running,
+        /// its item choices kept in the job, in a container of its own, which the caller adds to the stack.
         /// </summary>
         internal static IRunnableJobContainer Container(RecodeJobStack stack, MediaContentJobVM job)
         {

@@ -1,12 +1,13 @@
 using System;
 using System.IO;
+using Ellemex.Framework.SmmBasics;
 
 namespace Ellemex.Framework.MediaLibrary.Helper
 {
     /// <summary>
-    /// Splits a location into the parts the library stores: the drive name ("C:"), the folder
-    /// name with leading and trailing separators ("\Photos\2020\"), the file name and the extension
-    /// (".jpg"), and joins them again.
+    /// Splits a location into the parts the library stores: the drive name ("C:"; a device's root
+    /// address, usb://e/), the folder name with leading and trailing separators ("\Photos\2020\"),
+    /// the file name and the extension (".jpg"), and joins them again.
     /// </summary>
     public static class LibraryPathHelper
     {
@@ -15,7 +16,7 @@ namespace Ellemex.Framework.MediaLibrary.Helper
         public static string GetDriveNamePart(Uri uri)
         {
             if (uri == null) throw new ArgumentNullException("uri");
-            return GetLocalDriveNamePart(uri.LocalPath);
+            return uri.IsFile ? GetLocalDriveNamePart(uri.LocalPath) : VolumeIdPathMapper.GetRootPath(uri);
         }
 
         public static string GetFolderNamePart(Uri uri)
