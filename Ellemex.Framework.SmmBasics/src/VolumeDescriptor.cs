@@ -43,6 +43,9 @@ namespace Ellemex.Framework.SmmBasics
 
             var descriptor = new VolumeDescriptor();
             descriptor.properties[RootPathProperty] = root;
+            // What tells the volume from any other: its serial number, else its label, format and size;
+            // a volume that is not mounted, its root.
+            descriptor.properties[PerfectIdentificatorProperty] = root;
             try
             {
                 var drive = new DriveInfo(root);
@@ -57,7 +60,6 @@ namespace Ellemex.Framework.SmmBasics
                         descriptor.properties[SerialNumberProperty] = serial;
                     }
 
-                    // What tells the volume from any other: its serial number, else its label, format and size.
                     descriptor.properties[PerfectIdentificatorProperty] = serial ?? string.Join(";",
                         Uri.EscapeDataString(descriptor.properties[LabelProperty]),
                         Uri.EscapeDataString(descriptor.properties[FormatProperty]),

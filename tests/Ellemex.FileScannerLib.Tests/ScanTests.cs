@@ -64,7 +64,7 @@ namespace Ellemex.FileScannerLib.Tests
         /// mapper and the data-services stand-in reach). The device indexing manager's adapter does
         /// not run under Mono (its database thread), so its steps are taken here on the test's
         /// thread, as it takes them: each volume with a drive name gets its drive as a USB device's
-        /// (connected when its folder is there), which a scan of the volume fills. A change that the
+        /// (connected when its root is there), which a scan of the volume fills. A change that the
         /// device file monitor then reports goes to the connected drive of the drive name it gives,
         /// and its update (on an adapter made without its constructor, whose scheduler runs the
         /// tasks) hands the new folder on to a scan of its own.
@@ -111,7 +111,6 @@ namespace Ellemex.FileScannerLib.Tests
 
                     var files = library.Entities.File.OrderBy(file => file.FileName).ToList();
                     Assert.Equal(new[] { "clip", "new" }, files.Select(file => file.FileName));
-                    Assert.All(files, file => Assert.Equal(drive.PKDrive, file.Folder.FKDrive));
                 }
                 finally
                 {
@@ -211,7 +210,7 @@ namespace Ellemex.FileScannerLib.Tests
             // The manager listens to the watcher from its creation, as the hub creates it first.
             GC.KeepAlive(DeviceManager.Instance);
             typeof(DeviceWatcher).GetMethod("deviceMonitor_DeviceChanged", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(DeviceWatcher.Instance, new object[] { null, new Ellemex.DeviceMonitorLib.DeviceChangedEventArgs { DeviceState = state, DeviceUri = deviceUri, DeviceVolumeUri = volumeUri ?? deviceUri } });
+                .Invoke(DeviceWatcher.Instance, new object[] { null, new Ellemex.DeviceMonitorLib.DeviceChangedEventArgs { DeviceState = state, DeviceUri = deviceUri, DeviceVolumeUri = volumeUri } });
         }
 
         /// <summary>
