@@ -47,7 +47,7 @@ namespace Ellemex.FileScannerLib.Tests
 
                 for (int scan = 0; scan < 2; scan++)
                 {
-                    Scan(library, library.IndexedFolders.Single(), media);
+                    Scan(library, library.IndexedFolders.Single(), new Uri(media));
                 }
 
                 var files = library.Entities.File.OrderBy(file => file.FileName).ToList();
@@ -137,7 +137,7 @@ namespace Ellemex.FileScannerLib.Tests
                 System.IO.File.WriteAllBytes(Path.Combine(sibling, "beach.jpg"), new byte[2048]);
                 library.IndexedFolders.Add(new IndexedFolder(media));
                 library.IndexedFolders.SaveChanges();
-                Scan(library, library.IndexedFolders.Single(), sibling);
+                Scan(library, library.IndexedFolders.Single(), new Uri(sibling));
                 var added = Directory.CreateDirectory(Path.Combine(media, "New")).FullName;
                 var drive = library.FindConnectedDrive(LibraryPathHelper.GetLocalDriveNamePart(added));
 
@@ -187,18 +187,12 @@ namespace Ellemex.FileScannerLib.Tests
         }
 
         /// <summary>
-        /// A FileScannerTask's scan of a folder on a drive: the watched folder it looks up on the
-        /// drive's volume (GetIndexedFolder), and each directory that the generic file system lists,
-        /// taken into the library.
+        /// A FileScannerTask's scan of a folder on a drive, for the watched folder it looks up on the
+        /// drive's volume (GetIndexedFolder).
         /// </summary>
         private static void Scan(MediaLibrary library, Drive drive, Uri rootFolder)
         {
-            var indexedFolder = library.TryGetWatchedFolder(MediaPath.CreateFromWindowsPath(drive.Volume, LibraryPathHelper.GetFolderNamePart(rootFolder), true), drive);
-            var directories = GenericFileSystem.Instance.GetDirectoriesRecursive(rootFolder).Select(directory => new DirectoryScanInfo(null, directory, directory.GetFiles().ToList())).ToList();
-            var task = new FileScannerProcessDirectories(action => action(library), () => { }, indexedFolder, GenericFileSystem.Instance, library.FileScannerSettings, directories);
-            while (task.ProcessChunk())
-            {
-            }
+            Scan(library, library.TryGetWatchedFolder(MediaPath.CreateFromWindowsPath(drive.Volume, LibraryPathHelper.GetFolderNamePart(rootFolder), true), drive), rootFolder);
         }
 
         /// <summary>
@@ -257,10 +251,12 @@ namespace Ellemex.FileScannerLib.Tests
             }
         }
 
-        private static void Scan(MediaLibrary library, IIndexedFolder indexedFolder, string folder)
+        /// <summary>
+        /// Each directory that the generic file system lists in the folder, taken into the library for the indexed folder.
+        /// </summary>
+        private static void Scan(MediaLibrary library, IIndexedFolder indexedFolder, Uri folder)
         {
-            var directory = LocalFileSystem.Instance.GetDirectoriesRecursive(new Uri(folder)).Single();
-            var directories = new[] { new DirectoryScanInfo(null, directory, directory.GetFiles().ToList()) };
+            var directories = GenericFileSystem.Instance.GetDirectoriesRecursive(folder).Select(directory => new DirectoryScanInfo(null, directory, directory.GetFiles().ToList())).ToList();
             var task = new FileScannerProcessDirectories(action => action(library), () => { }, indexedFolder, GenericFileSystem.Instance, library.FileScannerSettings, directories);
             while (task.ProcessChunk())
             {
