@@ -75,6 +75,13 @@ namespace Ellemex.DeviceManagerLibrary
             // thread, so file-change events are tied to whichever thread first uses this type.
             this.deviceFileMonitor = new DeviceFileMonitor(Dispatcher.CurrentDispatcher);
             this.deviceFileMonitor.FileChanged += this.fileMonitor_ItemsChanged;
+
+            // The folders where phones keep their media: an MTP device's scan covers only these
+            // (ScheduleTask), relative to its volume.
+            foreach (string folder in new[] { "DCIM/", "Pictures/", "Music/" })
+            {
+                FileScannerTask.Whitelist.Add(folder);
+            }
         }
 
         /// <summary>

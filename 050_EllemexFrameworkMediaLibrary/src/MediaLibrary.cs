@@ -521,7 +521,7 @@ namespace Ellemex.Framework.MediaLibrary
         public Drive ForceDrive(string driveName, bool isConnected)
         {
             var drive = ForceDrive(driveName, VolumeDescriptor.TryFromDriveName(driveName + Path.DirectorySeparatorChar));
-            if (isConnected && !drive.IsConnected)
+            if ((isConnected || DriveRootExists(driveName)) && !drive.IsConnected)
             {
                 drive.IsConnected = true;
                 Save(true);
@@ -579,7 +579,7 @@ namespace Ellemex.Framework.MediaLibrary
             bool changed = false;
             foreach (var drive in entities.Drive.ToList())
             {
-                bool connected = names != null ? names.Contains(drive.DriveName) : Directory.Exists(drive.DriveName + Path.DirectorySeparatorChar);
+                bool connected = names != null ? names.Contains(drive.DriveName) : DriveRootExists(drive.DriveName);
                 if (drive.IsConnected != connected)
                 {
                     drive.IsConnected = connected;

@@ -15,6 +15,7 @@ using Ellemex.Framework.MediaLibrary.FolderManagement;
 using Ellemex.Framework.MediaLibrary.Helper;
 using Ellemex.Framework.ObjectIdPathMapper;
 using Ellemex.Framework.SmmBasics;
+using Ellemex.MediaLibrary;
 using Elnolin.IndexingManager;
 using Elnolin.Sdk;
 using Xunit;
@@ -29,9 +30,8 @@ namespace Ellemex.FileScannerLib.Tests
         /// The library is opened on the test's thread over the components that its adapter hands
         /// it, made here in the test's folder (the adapter's database thread and the composition of
         /// the program's WPF assemblies do not run under Mono); the scan reaches it as through the
-        /// adapter. The folder is read by the program's local file system (which skips the temp
-        /// folder, so the test's folder is under the user's profile, wherever the checkout lies) and
-        /// named by its generic one (the local one asks the Windows shell).
+        /// adapter. The folder is read and named by the program's generic file system, as a
+        /// device's is (the local one asks the Windows shell for names).
         /// </summary>
         [Fact]
         public void ScanningAFolder_AddsEachPictureAndVideoOnce_WithTheKindsThatThePlaceAnalysisQueries()
@@ -59,34 +59,45 @@ namespace Ellemex.FileScannerLib.Tests
         }
 
         /// <summary>
-        /// A USB stick as the device manager has it from the device watcher, its volume's address
-        /// mounted at the test's folder (usb:/// and the folder's path, which the program's path
-        /// mapper and the data-services stand-in reach). The device indexing manager's adapter does
-        /// not run under Mono (its database thread), so its steps are taken here on the test's
-        /// thread, as it takes them: each volume with a drive name gets its drive as a USB device's
-        /// (connected when its root is there), which a scan of the volume fills. A change that the
-        /// device file monitor then reports goes to the connected drive of the drive name it gives,
-        /// and its update (on an adapter made without its constructor, whose scheduler runs the
-        /// tasks) hands the new folder on to a scan of its own.
+        /// A phone and a USB stick as the device manager has them from the device watcher, their
+        /// volumes' addresses mounted at folders of the test's folder (wpd:/// and usb:/// and the
+        /// folder's path, which the program's path mapper and the data-services stand-in reach),
+        /// scanned one after the other as the device indexing manager scans them (ScanDevice). When
+        /// the library is opened again, as at the hub's next start, a change that the device file
+        /// monitor reports goes to the connected drive of the drive name it gives, and its update
+        /// (on an adapter made without its constructor, whose scheduler runs the tasks) hands the
+        /// new folder on to a scan of its own.
         /// </summary>
         [Fact]
         public void ScanningADevicesFolder_AddsItsVideo()
         {
             WithLibrary((root, library) =>
             {
-                var media = Directory.CreateDirectory(Path.Combine(root, "DCIM")).FullName;
+                var phoneMedia = Directory.CreateDirectory(Path.Combine(root, "phone", "DCIM")).FullName;
+                System.IO.File.WriteAllBytes(Path.Combine(phoneMedia, "film.mp4"), new byte[4096]);
+                var media = Directory.CreateDirectory(Path.Combine(root, "stick", "DCIM")).FullName;
                 System.IO.File.WriteAllBytes(Path.Combine(media, "clip.mp4"), new byte[4096]);
-                var deviceUri = new Uri("usb://stick/");
-                RaiseDeviceEvent(NMDevS_EVENT_TYPE.DevicePlugged, deviceUri, new Uri("usb://" + new Uri(root + Path.DirectorySeparatorChar).AbsolutePath));
+                var devices = new[] { new Uri("wpd://phone/"), new Uri("usb://stick/") };
+                // The hub's application and local library are there before its device indexing manager
+                // (the library's adapter made without its constructor); the application traces the scan
+                // of a missing folder, such as a whitelisted one.
+                new System.Windows.Application();
+                var adapter = (LibraryAdapter)FormatterServices.GetUninitializedObject(typeof(MediaLibraryAdapter));
+                MediaLibraries.SetLocalLibrary(() => adapter);
+                foreach (var deviceUri in devices)
+                {
+                    RaiseDeviceEvent(NMDevS_EVENT_TYPE.DevicePlugged, deviceUri, new Uri(deviceUri.Scheme + "://" + new Uri(Path.Combine(root, deviceUri.Host) + Path.DirectorySeparatorChar).AbsolutePath));
+                }
+
                 try
                 {
-                    // DeviceMediaLibraryIndexingManager.StartScanning and ScheduleTask.
-                    DeviceItem device = DeviceManager.Instance.GetConnectedDevice(deviceUri);
-                    var volume = device.Volumes.Select(item => item.Uri).Single(uri => !string.IsNullOrEmpty(LibraryPathHelper.GetDriveNamePart(uri)));
-                    var drive = library.ForceDrive(LibraryPathHelper.GetDriveNamePart(volume), device.DeviceType != DeviceType.DataDisc && !device.IsUSBDevice);
-                    Scan(library, drive, volume);
-                    Assert.Equal(MediaLibrary.MediaKindVideoString, library.Entities.File.Single().MediaKindString);
+                    ScanDevice(library, devices[0]);
+                    var volume = ScanDevice(library, devices[1]);
 
+                    // The library opened again, as at the hub's next start, with the stick plugged.
+                    library.Dispose();
+                    library = new MediaLibrary(Path.GetDirectoryName(library.DatabaseFilePath), "ScanTest", false, LibraryFeatures.None,
+                        library.SimpleIpc, MediaLibrary.GlobalMetadataProvider, null, MediaLibrary.ObjectIdPathMapper, null, null, null, true, true);
                     var added = Directory.CreateDirectory(Path.Combine(media, "101")).FullName;
                     System.IO.File.WriteAllBytes(Path.Combine(added, "new.mp4"), new byte[4096]);
                     var change = ReportChange(NMDevS_EVENT_TYPE.DeviceFileCreate, new Uri(volume, "DCIM/101"));
@@ -94,7 +105,6 @@ namespace Ellemex.FileScannerLib.Tests
                     // DeviceMediaLibraryIndexingManager's handler of the monitor's changes.
                     var changedDrive = library.FindConnectedDrive(change.DriveName);
                     Assert.NotNull(changedDrive);
-                    var adapter = (LibraryAdapter)FormatterServices.GetUninitializedObject(typeof(MediaLibraryAdapter));
                     FileScannerTask folderScan = null;
                     var handedOn = new ManualResetEventSlim();
                     adapter.TaskScheduler.TaskCompleted += (sender, e) =>
@@ -110,11 +120,16 @@ namespace Ellemex.FileScannerLib.Tests
                     Scan(library, folderScan.Drive, folderScan.RootFolder);
 
                     var files = library.Entities.File.OrderBy(file => file.FileName).ToList();
-                    Assert.Equal(new[] { "clip", "new" }, files.Select(file => file.FileName));
+                    Assert.Equal(new[] { "clip", "film", "new" }, files.Select(file => file.FileName));
                 }
                 finally
                 {
-                    RaiseDeviceEvent(NMDevS_EVENT_TYPE.DeviceUnplugged, deviceUri, null);
+                    library.Dispose();
+                    MediaLibraries.SetLocalLibrary(null);
+                    foreach (var deviceUri in devices)
+                    {
+                        RaiseDeviceEvent(NMDevS_EVENT_TYPE.DeviceUnplugged, deviceUri, null);
+                    }
                 }
             });
         }
@@ -193,6 +208,28 @@ namespace Ellemex.FileScannerLib.Tests
         private static void Scan(MediaLibrary library, Drive drive, Uri rootFolder)
         {
             Scan(library, library.TryGetWatchedFolder(MediaPath.CreateFromWindowsPath(drive.Volume, LibraryPathHelper.GetFolderNamePart(rootFolder), true), drive), rootFolder);
+        }
+
+        /// <summary>
+        /// DeviceMediaLibraryIndexingManager.StartScanning and ScheduleTask for a device that the
+        /// device manager has, taken on the test's thread (the manager's adapter does not run under
+        /// Mono, its database thread), the manager made first as the hub makes it: the volume with a
+        /// drive name gets its drive as the device's (connected when its root is there), which a scan
+        /// of the volume fills; a phone's, a scan of each whitelisted folder on it (its device
+        /// settings hold no index folders).
+        /// </summary>
+        private static Uri ScanDevice(MediaLibrary library, Uri deviceUri)
+        {
+            GC.KeepAlive(DeviceMediaLibraryIndexingManager.Instance);
+            DeviceItem device = DeviceManager.Instance.GetConnectedDevice(deviceUri);
+            var volume = device.Volumes.Select(item => item.Uri).Single(uri => !string.IsNullOrEmpty(LibraryPathHelper.GetDriveNamePart(uri)));
+            var drive = library.ForceDrive(LibraryPathHelper.GetDriveNamePart(volume), device.DeviceType != DeviceType.DataDisc && !device.IsUSBDevice);
+            foreach (var folder in deviceUri.Scheme == "wpd" ? FileScannerTask.Whitelist.Select(filter => new Uri(volume, filter)) : new[] { volume })
+            {
+                Scan(library, drive, folder);
+            }
+
+            return volume;
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.CommonContracts.Encoding;
 using Ellemex.Recode.Encoding;
 using Ellemex.Recode.Helper.JobProcessing;
+using Ellemex.Recode.JobManager;
 using Ellemex.Recode.ViewModels;
 using FFMpegCore;
 using Xunit;
@@ -39,19 +40,12 @@ namespace RecodeCore.Tests
 
                 var stack = new RecodeJobStack(Path.Combine(folder, "Jobs.xml"));
                 stack.Load();
-                var job = TrimJobTests.ImportedJob(stack, RecodeJobType.DiscRippingJob, MediaSourceType.DvdDisc, disc,
-                    () => PttDvdMediaSourceFactory.Create(disc, PttDvdMediaSourceType.DvdToFile), profile =>
-                    {
-                        profile.ContainerID.ID = ContainerFormats.MKV;
-                        profile.VideoFormatID.ID = VideoEncoding.Mpeg4;
-                        profile.Audio.AudioFormatID.ID = AudioEncoding.MPEG;
-                    });
+                var job = ImportedRip(stack, disc);
                 Assert.Equal("MOVIE", job.MediaSource.Name);
                 var title = (IMediaItem)job.MediaSource.MediaTitles().Single();
                 Assert.InRange(title.Duration, 3800, 4200);
                 // The trim view: 0.5 s to 1.5 s of the title.
                 new VideoTrimVM(title, TimeSpan.FromMilliseconds(title.Duration)) { RangeEnd = TimeSpan.FromSeconds(1.5), RangeStart = TimeSpan.FromSeconds(0.5) }.UpdateMediaItem();
-                job.Job.TargetPath = Path.Combine(folder, "MOVIE");
 
                 // The job on the stack, which makes its rip task and starts it.
                 stack.Items.Add(TrimJobTests.Container(stack, job));
@@ -66,6 +60,63 @@ namespace RecodeCore.Tests
                 app.ApplicationPolicy.Uninitialize();
                 Directory.Delete(folder, true);
             }
+        }
+
+        // A rip of a 600 s title (scaled up to 720p, so the rip outlasts the test), made as above and put on the program's
+        // running stack, stopped as the Home list's Stop stops its container once the rip has begun: the rip's task ends
+        // (aborted) with far less than the title written.
+        [Fact]
+        public void StopOnTheRunningJobEndsItsTaskBeforeTheWholeFileIsWritten()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            var disc = Path.Combine(folder, "MOVIE");
+            Directory.CreateDirectory(Path.Combine(disc, "VIDEO_TS"));
+            var app = TrimJobTests.StartedApp(folder);
+            try
+            {
+                TrimJobTests.Ffmpeg("-f lavfi -i testsrc=duration=600:size=64x48:rate=25 -c:v mpeg2video -f vob \"" + Path.Combine(disc, "VIDEO_TS", "VTS_01_1.VOB") + "\"");
+                var job = ImportedRip(new RecodeJobStack(Path.Combine(folder, "Jobs.xml")), disc, profile => profile.ResolutionID.ID = Ellemex.Recode.CommonContracts.Encoding.Resolution.HD_720p);
+                // The program's stack, each view model's, its job loop started (as Load starts it).
+                var stack = job.JobStack;
+                stack.CurrentMode = JobStackMode.Running;
+                var container = TrimJobTests.Container(stack, job);
+                stack.Items.Add(container);
+                var rip = stack.CurrentTask;
+                Assert.True(SpinWait.SpinUntil(() => rip.TaskProgress > 0, 60000), "the rip does not begin");
+
+                container.StopCommand.Execute(null);
+
+                Assert.True(SpinWait.SpinUntil(() => rip.TaskState != TaskState.Running, 10000), "the rip goes on after Stop");
+                Assert.Equal(TaskState.Aborted, rip.TaskState);
+                Assert.InRange(FFProbe.Analyse(Path.Combine(folder, "MOVIE.mkv")).Duration.TotalSeconds, 0, 300);
+            }
+            finally
+            {
+                app.ApplicationPolicy.Uninitialize();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// The rip job of the disc folder, imported on the stack as TrimJobTests imports a file's, with a profile the
+        /// licence allows (MKV, MPEG-4, MPEG audio, which <paramref name="changeProfile"/> may change further); its
+        /// target the disc's name beside the disc.
+        /// </summary>
+        private static MediaContentJobVM ImportedRip(RecodeJobStack stack, string disc, Action<RecodeBaseProfile> changeProfile = null)
+        {
+            var job = TrimJobTests.ImportedJob(stack, RecodeJobType.DiscRippingJob, MediaSourceType.DvdDisc, disc,
+                () => PttDvdMediaSourceFactory.Create(disc, PttDvdMediaSourceType.DvdToFile), profile =>
+                {
+                    profile.ContainerID.ID = ContainerFormats.MKV;
+                    profile.VideoFormatID.ID = VideoEncoding.Mpeg4;
+                    profile.Audio.AudioFormatID.ID = AudioEncoding.MPEG;
+                    if (changeProfile != null)
+                    {
+                        changeProfile(profile);
+                    }
+                });
+            job.Job.TargetPath = disc;
+            return job;
         }
     }
 }

@@ -49,7 +49,13 @@ namespace Elnolin.ViewModels
                 var entry = CustomItems.FirstOrDefault(item => item.ItemContext is DeviceItemViewModel model && model.Device.Equals(e.DeviceUri));
                 if (device != null && entry == null)
                 {
-                    var newEntry = CreateSidebarItem(new DeviceItemViewModel(device));
+                    var model = new DeviceItemViewModel(device);
+                    // A device indexed on this PC is indexed again on each connection.
+                    if (model.IsAutoIndexed)
+                    {
+                        model.AutoIndex();
+                    }
+                    var newEntry = CreateSidebarItem(model);
                     if (newEntry != null)
                     {
                         CustomItems.Add(newEntry);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Xml.Linq;
 
 namespace Ellemex.Recode.JobManager
 {
@@ -9,7 +10,7 @@ namespace Ellemex.Recode.JobManager
     /// One setting of a profile: its value (<see cref="ID"/>) and, in a master profile, the values
     /// that the profile allows.
     /// </summary>
-    public class ProfileAttribute<T> : INotifyPropertyChanged
+    public class ProfileAttribute<T> : INotifyPropertyChanged, IProfileSetting
     {
         private T _id;
         private List<T> _supportedIDs = new List<T>();
@@ -74,6 +75,33 @@ namespace Ellemex.Recode.JobManager
             }
             _supportedIDs = new List<T>(other._supportedIDs);
             ID = other.ID;
+        }
+
+        /// <summary>
+        /// Keeps the value in the attribute of the given name (empty when unset).
+        /// </summary>
+        public virtual void Write(XElement element, string name)
+        {
+            element.SetAttributeValue(name, (object)ID ?? "");
+        }
+
+        /// <summary>
+        /// Takes the value from the attribute of the given name; a missing or unreadable attribute leaves it.
+        /// </summary>
+        public virtual void Read(XElement element, string name)
+        {
+            var attribute = element.Attribute(name);
+            try
+            {
+                if (attribute != null)
+                {
+                    ID = (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(attribute.Value);
+                }
+            }
+            catch (Exception)
+            {
+                // An unreadable value leaves the setting as it is.
+            }
         }
 
         public virtual bool IsEqualTo(ProfileAttribute<T> other)

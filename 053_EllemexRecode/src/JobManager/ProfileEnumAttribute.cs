@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Xml.Linq;
+using Ellemex.Recode.Utilities;
 
 namespace Ellemex.Recode.JobManager
 {
@@ -75,6 +77,21 @@ namespace Ellemex.Recode.JobManager
                 MinValue = enumAttribute.MinValue;
                 MaxValue = enumAttribute.MaxValue;
             }
+        }
+
+        /// <summary>
+        /// Keeps the number too, in the attribute of the name followed by "Num".
+        /// </summary>
+        public override void Write(XElement element, string name)
+        {
+            base.Write(element, name);
+            element.SetAttributeValue(name + "Num", NumValue);
+        }
+
+        public override void Read(XElement element, string name)
+        {
+            base.Read(element, name);
+            NumValue = element.GetIntAttribute(name + "Num", NumValue);
         }
 
         public override bool IsEqualTo(ProfileAttribute<T> other)

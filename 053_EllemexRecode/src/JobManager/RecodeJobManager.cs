@@ -46,7 +46,7 @@ namespace Ellemex.Recode.JobManager
             }
         }
 
-        private static RecodeBaseProfile ReadProfile(XElement element, string deviceGuid)
+        internal static RecodeBaseProfile ReadProfile(XElement element, string deviceGuid)
         {
             var profile = new RecodeBaseProfile(true);
             profile.GUID = element.GetAttribute("GUID", "");
@@ -54,16 +54,106 @@ namespace Ellemex.Recode.JobManager
             profile.ProfileName = element.GetAttribute("ProfileName", "");
             profile.MenuItemPath = element.GetAttribute("MenuItemPath", "");
             profile.IsUniversal = element.GetBoolAttribute("IsUniversal", false);
-            profile.ContainerID.ID = element.GetEnumAttribute("ContainerID", ContainerFormats.Undefined);
-            profile.VideoFormatID.ID = element.GetEnumAttribute("VideoFormatID", VideoEncoding.Unknown);
-            profile.TargetTypeID.ID = element.GetEnumAttribute("TargetTypeID", TargetType.SaveToHDD);
-            profile.VideoBitRateModeID.ID = element.GetEnumAttribute("VideoBitRateModeID", profile.VideoBitRateModeID.ID);
-            profile.ResolutionX = element.GetIntAttribute("ResolutionX", 0);
-            profile.ResolutionY = element.GetIntAttribute("ResolutionY", 0);
-            profile.Audio.AudioFormatID.ID = element.GetEnumAttribute("AudioFormatID", AudioEncoding.Undefined);
-            profile.Audio.AudioChannelID.ID = element.GetEnumAttribute("AudioChannelID", AudioChannel.Default);
-            profile.Audio.AudioSamplingRateID.ID = (AudioSamplingRate)element.GetIntAttribute("AudioSamplingRateID", 0);
+            // The container and target of a profile that names none: none, and the hard disk.
+            profile.ContainerID.ID = ContainerFormats.Undefined;
+            profile.TargetTypeID.ID = TargetType.SaveToHDD;
+            ReadSettings(element, profile);
             return profile;
+        }
+
+        /// <summary>
+        /// Takes a profile's settings from a Profile element's attributes; a setting the element
+        /// leaves out (or can't be read) keeps its value.
+        /// </summary>
+        internal static void ReadSettings(XElement element, RecodeBaseProfile profile)
+        {
+            foreach (var setting in Settings(profile))
+            {
+                setting.Value.Read(element, setting.Key);
+            }
+            profile.SubProfile = element.GetEnumAttribute("SubProfile", profile.SubProfile);
+            profile.HardwareAcceleration = element.GetEnumAttribute("HardwareAcceleration", profile.HardwareAcceleration);
+            profile.ResolutionX = element.GetIntAttribute("ResolutionX", profile.ResolutionX);
+            profile.ResolutionY = element.GetIntAttribute("ResolutionY", profile.ResolutionY);
+            profile.HasCustomVideoQuality = element.GetBoolAttribute("HasCustomVideoQuality", profile.HasCustomVideoQuality);
+            profile.VideoQuality = element.GetAttribute("VideoQuality", profile.VideoQuality);
+            profile.VBRVideoQuality = element.GetAttribute("VBRVideoQuality", profile.VBRVideoQuality);
+            profile.Audio.AudioQuality = element.GetIntAttribute("AudioQuality", profile.Audio.AudioQuality);
+            profile.Audio.CompressionLevel = element.GetIntAttribute("CompressionLevel", profile.Audio.CompressionLevel);
+            profile.Audio.AmpFactor = element.GetIntAttribute("AmpFactor", profile.Audio.AmpFactor);
+        }
+
+        /// <summary>
+        /// A profile's settings (all that <see cref="RecodeBaseProfile.CopyFrom"/> copies, but its
+        /// identity and limits) as a Profile element that <see cref="ReadSettings"/> reads.
+        /// </summary>
+        internal static XElement WriteProfile(RecodeBaseProfile profile)
+        {
+            var element = new XElement("Profile",
+                                       new XAttribute("SubProfile", profile.SubProfile),
+                                       new XAttribute("HardwareAcceleration", profile.HardwareAcceleration),
+                                       new XAttribute("ResolutionX", profile.ResolutionX),
+                                       new XAttribute("ResolutionY", profile.ResolutionY),
+                                       new XAttribute("HasCustomVideoQuality", profile.HasCustomVideoQuality),
+                                       new XAttribute("VideoQuality", profile.VideoQuality),
+                                       new XAttribute("VBRVideoQuality", profile.VBRVideoQuality),
+                                       new XAttribute("AudioQuality", profile.Audio.AudioQuality),
+                                       new XAttribute("CompressionLevel", profile.Audio.CompressionLevel),
+                                       new XAttribute("AmpFactor", profile.Audio.AmpFactor));
+            foreach (var setting in Settings(profile))
+            {
+                setting.Value.Write(element, setting.Key);
+            }
+            return element;
+        }
+
+        /// <summary>
+        /// The settings of a profile and of its audio that are profile attributes, by the names a
+        /// Profile element gives them.
+        /// </summary>
+        private static Dictionary<string, IProfileSetting> Settings(RecodeBaseProfile profile)
+        {
+            return new Dictionary<string, IProfileSetting>
+            {
+                { "ContainerID", profile.ContainerID },
+                { "VideoFormatID", profile.VideoFormatID },
+                { "VideoBitRateModeID", profile.VideoBitRateModeID },
+                { "OutputSizeTypeID", profile.OutputSizeTypeID },
+                { "OutputSplitSizeID", profile.OutputSplitSizeID },
+                { "OutputFitToTargetSizeID", profile.OutputFitToTargetSizeID },
+                { "ResolutionID", profile.ResolutionID },
+                { "FrameRateID", profile.FrameRateID },
+                { "DeinterlaceID", profile.DeinterlaceID },
+                { "AspectRatioID", profile.AspectRatioID },
+                { "TargetTypeID", profile.TargetTypeID },
+                { "ResizingMethodID", profile.ResizingMethodID },
+                { "EncodingMethodID", profile.EncodingMethodID },
+                { "IsAIUpscalingEnabled", profile.IsAIUpscalingEnabled },
+                { "AIUpscalingModelID", profile.AIUpscalingModelID },
+                { "MaxKeyframeInterval", profile.MaxKeyframeInterval },
+                { "EncodingPrecisionID", profile.EncodingPrecisionID },
+                { "MaxReferenceFrames", profile.MaxReferenceFrames },
+                { "UMotionVectors", profile.UMotionVectors },
+                { "Deblocking", profile.Deblocking },
+                { "DeblockingStrength", profile.DeblockingStrength },
+                { "FourMotionVectorsPM", profile.FourMotionVectorsPM },
+                { "BidirectPrediction", profile.BidirectPrediction },
+                { "MaxConsBFrames", profile.MaxConsBFrames },
+                { "Cabac", profile.Cabac },
+                { "WPrediction", profile.WPrediction },
+                { "InterlacedEnc", profile.InterlacedEnc },
+                { "QuaterPixelPrecision", profile.QuaterPixelPrecision },
+                { "GMotionCompensation", profile.GMotionCompensation },
+                { "Transform8x8", profile.Transform8x8 },
+                { "PictureLevel", profile.PictureLevel },
+                { "MacroblockLevel", profile.MacroblockLevel },
+                { "AudioFormatID", profile.Audio.AudioFormatID },
+                { "AudioChannelID", profile.Audio.AudioChannelID },
+                { "AudioBitRateID", profile.Audio.AudioBitRateID },
+                { "AudioBitRateModeID", profile.Audio.AudioBitRateModeID },
+                { "AudioSamplingRateID", profile.Audio.AudioSamplingRateID },
+                { "BitsPerSample", profile.Audio.BitsPerSample }
+            };
         }
 
         public IEnumerable<RecodeDevice> AllDevices

@@ -69,7 +69,8 @@ namespace Ellemex.Recode.MediaPlaybackControllers
             }
             else
             {
-              bdItemSelector.SelectTitle = 0;
+              // A DVD title by its place among the disc's titles; anything else plays the first.
+              bdItemSelector.SelectTitle = Math.Max(0, _bdPlaybackVM.Titles.IndexOf(CurrentlyPlayingTitle as PttDvdTitle));
               bdItemSelector.SelectAngle = 0;
             }
             // The audio stream is set at setup time, so changing it later needs a restart (see

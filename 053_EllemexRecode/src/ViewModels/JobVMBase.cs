@@ -191,6 +191,11 @@ namespace Ellemex.Recode.ViewModels
             if (State == RecodeJobState.Running)
             {
                 State = RecodeJobState.Pending;
+                // The job that the stack runs stops its task too.
+                if (JobStack.CurrentJob == this)
+                {
+                    JobStack.CurrentTask.Stop();
+                }
             }
         }
 

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 
 namespace Ellemex.Recode.CommonContracts.Encoding
 {
@@ -25,6 +26,8 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         dts_ES_discrete6,
         Real_Cook,
         FLAC,
+        // The caption of MP3 under any of its names.
+        [Description("MP3")]
         MP3,
         MPEG4,
         MPEG,

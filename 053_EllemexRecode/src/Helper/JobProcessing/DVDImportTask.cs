@@ -78,9 +78,9 @@ namespace Ellemex.Recode.Helper.JobProcessing
                     JobViewModel.Dispatcher.Invoke(() => JobViewModel.UpdateEncoder(JobViewModel.CurrentBaseProfileInfo));
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                ErrorMessage = e.Message;
+                // ErrorMessage stays empty: the DVD list then shows its own import-failed message.
                 source = null;
             }
             TaskProgress = 1.0;

@@ -4,8 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Windows.Threading;
 using System.Xml.Linq;
+using Ellemex.License;
 using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.Encoding;
+using Ellemex.Recode.Helper.Serializer;
 using Ellemex.Recode.JobManager;
 using Ellemex.Recode.Utilities;
 using Ellemex.Recode.ViewModels;
@@ -43,6 +45,11 @@ namespace Ellemex.Recode.Helper.JobProcessing
         public RecodeTask CurrentTask { get; private set; }
 
         /// <summary>
+        /// The job whose task runs (null when none runs).
+        /// </summary>
+        public MediaContentJobVM CurrentJob { get; private set; }
+
+        /// <summary>
         /// The job loop: while the stack runs and no task runs, the first job that waits (pending,
         /// or marked running by its list) gets its task and is started: a file job is transcoded, a
         /// DVD job ripped. When the task ends, its job leaves the stack and the next one starts.
@@ -69,6 +76,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
                     jobVM.State = RecodeJobState.Running;
                     // The current task from here on (idle until it starts), so no other call starts a job.
                     CurrentTask = task;
+                    CurrentJob = jobVM;
                     next = jobVM;
                     break;
                 }
@@ -163,8 +171,10 @@ namespace Ellemex.Recode.Helper.JobProcessing
         }
 
         /// <summary>
-        /// Puts the jobs kept from the last run back on the stack, each container with its jobs,
-        /// and starts the job loop.
+        /// Puts the jobs kept from the last run back on the stack, each container with its jobs (a
+        /// merged job with the jobs merged into it), each job that its licence limitation allows
+        /// with its profile, its item entries and its source and encoder again, and starts the job
+        /// loop.
         /// </summary>
         public void Load()
         {
@@ -173,29 +183,43 @@ namespace Ellemex.Recode.Helper.JobProcessing
                 foreach (var containerElement in XDocument.Load(FilePath).Root.Elements("Container"))
                 {
                     var container = CreateRunnableJobContainer();
-                    container.GlobalVideoQuality = containerElement.GetAttribute("GlobalVideoQuality", 0.0);
                     foreach (var jobElement in containerElement.Elements("Job"))
                     {
-                        var jobVM = AddStackItem(jobElement.GetEnumAttribute("JobType", RecodeJobType.VideoFileTranscodingJob),
-                                                 jobElement.GetEnumAttribute("MediaType", MediaSourceType.VideoFile), false);
+                        // A kept job passes the licence limitation of its kind as its import does (HomeVM.ImportMedia);
+                        // a job refused is not put back.
+                        var jobType = jobElement.GetEnumAttribute("JobType", RecodeJobType.VideoFileTranscodingJob);
+                        if (!LicenseHelper.ConsumeLicenseLimitation(jobType == RecodeJobType.DiscRippingJob ? LicenseLimitationId.DvdRipping
+                                                                    : jobType == RecodeJobType.BDDiscRippingJob ? LicenseLimitationId.BDVideoRipping
+                                                                    : LicenseLimitationId.MediaFileRipping))
+                        {
+                            continue;
+                        }
+                        var jobVM = LoadJob(jobElement);
                         if (jobVM == null)
                         {
                             continue;
                         }
-                        var job = jobVM.Job;
-                        job.Title = jobElement.GetAttribute<string>("Title", null);
-                        job.MediaSourcePath = jobElement.GetAttribute<string>("MediaSourcePath", null);
-                        job.TargetPath = jobElement.GetAttribute<string>("TargetPath", null);
-                        var profile = JobManager.GetProfileByGUID(jobElement.GetAttribute<string>("ProfileGUID", null));
-                        if (profile != null)
+                        // A merged job is its own container, the other files its embedded jobs, as the file list merges them.
+                        var embeddedJobs = jobElement.Elements("Job").Select(LoadJob).Where(embeddedJob => embeddedJob != null).ToList();
+                        if (embeddedJobs.Count > 0)
                         {
-                            job.Device = JobManager.AllDevices.FirstOrDefault(d => d.GUID == profile.DeviceGUID) ?? job.Device;
-                            job.BaseProfile.CopyFrom(profile, true, true);
+                            container = jobVM;
+                            jobVM.IsMerged = true;
+                            jobVM.EmbeddedJobs = embeddedJobs.ToList<JobVMBase>();
+                            foreach (var embeddedJob in embeddedJobs)
+                            {
+                                embeddedJob.IsMerged = true;
+                                embeddedJob.ParentJob = jobVM;
+                                embeddedJob.JobContainer = jobVM;
+                            }
                         }
-                        jobVM.State = RecodeJobState.Pending;
                         jobVM.JobContainer = container;
-                        container.Jobs.Add(jobVM);
+                        if (container != jobVM)
+                        {
+                            container.Jobs.Add(jobVM);
+                        }
                     }
+                    container.GlobalVideoQuality = containerElement.GetAttribute("GlobalVideoQuality", 0.0);
                     if (container.Jobs.Count > 0)
                     {
                         Items.Add(container);
@@ -207,22 +231,89 @@ namespace Ellemex.Recode.Helper.JobProcessing
         }
 
         /// <summary>
-        /// Keeps the jobs of the stack for the next run.
+        /// A kept job made again, pending: its profile (the preset it was made from, its own
+        /// settings over it), its item entries, and its source and encoder again (none when they
+        /// can't be made, as for an import that fails); null when no device has a profile.
+        /// </summary>
+        private MediaContentJobVM LoadJob(XElement jobElement)
+        {
+            var jobVM = AddStackItem(jobElement.GetEnumAttribute("JobType", RecodeJobType.VideoFileTranscodingJob),
+                                     jobElement.GetEnumAttribute("MediaType", MediaSourceType.VideoFile), false);
+            if (jobVM == null)
+            {
+                return null;
+            }
+            var job = jobVM.Job;
+            job.Title = jobElement.GetAttribute<string>("Title", null);
+            job.MediaSourcePath = jobElement.GetAttribute<string>("MediaSourcePath", null);
+            job.TargetPath = jobElement.GetAttribute<string>("TargetPath", null);
+            var profile = JobManager.GetProfileByGUID(jobElement.GetAttribute<string>("ProfileGUID", null));
+            if (profile != null)
+            {
+                job.Device = JobManager.AllDevices.FirstOrDefault(d => d.GUID == profile.DeviceGUID) ?? job.Device;
+                job.BaseProfile.CopyFrom(profile, true, true);
+            }
+            // A job kept by an earlier Save, without its profile's settings, keeps the preset's.
+            var profileElement = jobElement.Element("Profile");
+            if (profileElement != null)
+            {
+                RecodeJobManager.ReadSettings(profileElement, job.BaseProfile);
+            }
+            foreach (var itemElement in jobElement.Elements("Item"))
+            {
+                job.AddJobMediaSourceItem(JobMediaSourceItem.XmlDeserialize(itemElement));
+            }
+            // A file job's source and encoder as its import gives them, its item entries then read back onto the
+            // source; a DVD job's source rebuilt from its path with its item entries, and its encoder made from its
+            // profile.
+            try
+            {
+                var fileJobVM = jobVM as TranscodeFileJobVM;
+                if (fileJobVM != null)
+                {
+                    new FileImportTask(1.0, fileJobVM).StartBlocking();
+                    MediaSourceItemSerializer.Read(jobVM.MediaSource, job);
+                }
+                else if (jobVM.JobType == RecodeJobType.DiscRippingJob)
+                {
+                    jobVM.MediaSource = PttDvdMediaSourceFactory.CreateFromJob(jobVM);
+                    jobVM.UpdateEncoder(jobVM.CurrentBaseProfileInfo);
+                }
+            }
+            catch (Exception)
+            {
+                jobVM.MediaSource = null;
+            }
+            jobVM.State = RecodeJobState.Pending;
+            return jobVM;
+        }
+
+        /// <summary>
+        /// Keeps the jobs of the stack for the next run: each with its profile's settings, its
+        /// item entries and the jobs merged into it.
         /// </summary>
         public void Save(bool finalSave)
         {
             var root = new XElement("Jobs",
                 Items.Select(container => new XElement("Container",
                     new XAttribute("GlobalVideoQuality", container.GlobalVideoQuality),
-                    container.Jobs.Where(jobVM => jobVM.Job != null).Select(jobVM => new XElement("Job",
-                        new XAttribute("JobType", jobVM.JobType),
-                        new XAttribute("MediaType", jobVM.Job.MediaType),
-                        new XAttribute("Title", jobVM.Job.Title ?? ""),
-                        new XAttribute("MediaSourcePath", jobVM.Job.MediaSourcePath ?? ""),
-                        new XAttribute("TargetPath", jobVM.Job.TargetPath ?? ""),
-                        new XAttribute("ProfileGUID", jobVM.Job.BaseProfile.GUID ?? ""))))));
+                    container.Jobs.Where(jobVM => jobVM.Job != null).Select(SaveJob))));
             Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
             root.Save(FilePath);
+        }
+
+        private static XElement SaveJob(JobVMBase jobVM)
+        {
+            return new XElement("Job",
+                new XAttribute("JobType", jobVM.JobType),
+                new XAttribute("MediaType", jobVM.Job.MediaType),
+                new XAttribute("Title", jobVM.Job.Title ?? ""),
+                new XAttribute("MediaSourcePath", jobVM.Job.MediaSourcePath ?? ""),
+                new XAttribute("TargetPath", jobVM.Job.TargetPath ?? ""),
+                new XAttribute("ProfileGUID", jobVM.Job.BaseProfile.GUID ?? ""),
+                RecodeJobManager.WriteProfile(jobVM.Job.BaseProfile),
+                jobVM.Job.AllJobMediaSourceItems.Select(item => item.XmlSerialize("Item")),
+                jobVM.EmbeddedJobs == null ? null : jobVM.EmbeddedJobs.Select(SaveJob));
         }
 
         private static bool IsActive(TaskState state)
@@ -303,7 +394,13 @@ namespace Ellemex.Recode.Helper.JobProcessing
             lock (Items)
             {
                 CurrentTask = null;
+                CurrentJob = null;
                 DeleteStackItem(jobVM, false);
+            }
+            // The ended job is no longer kept for the next run; one stopped as the program ends is.
+            if (CurrentMode != JobStackMode.Terminating)
+            {
+                Save(false);
             }
             StartNextJob();
         }
