@@ -46,7 +46,7 @@ namespace Ellemex.Recode.JobManager
             }
         }
 
-        internal static RecodeBaseProfile ReadProfile(XElement element, string deviceGuid)
+        private static RecodeBaseProfile ReadProfile(XElement element, string deviceGuid)
         {
             var profile = new RecodeBaseProfile(true);
             profile.GUID = element.GetAttribute("GUID", "");
@@ -111,49 +111,11 @@ namespace Ellemex.Recode.JobManager
         /// The settings of a profile and of its audio that are profile attributes, by the names a
         /// Profile element gives them.
         /// </summary>
-        private static Dictionary<string, IProfileSetting> Settings(RecodeBaseProfile profile)
+        private static IEnumerable<KeyValuePair<string, IProfileSetting>> Settings(RecodeBaseProfile profile)
         {
-            return new Dictionary<string, IProfileSetting>
-            {
-                { "ContainerID", profile.ContainerID },
-                { "VideoFormatID", profile.VideoFormatID },
-                { "VideoBitRateModeID", profile.VideoBitRateModeID },
-                { "OutputSizeTypeID", profile.OutputSizeTypeID },
-                { "OutputSplitSizeID", profile.OutputSplitSizeID },
-                { "OutputFitToTargetSizeID", profile.OutputFitToTargetSizeID },
-                { "ResolutionID", profile.ResolutionID },
-                { "FrameRateID", profile.FrameRateID },
-                { "DeinterlaceID", profile.DeinterlaceID },
-                { "AspectRatioID", profile.AspectRatioID },
-                { "TargetTypeID", profile.TargetTypeID },
-                { "ResizingMethodID", profile.ResizingMethodID },
-                { "EncodingMethodID", profile.EncodingMethodID },
-                { "IsAIUpscalingEnabled", profile.IsAIUpscalingEnabled },
-                { "AIUpscalingModelID", profile.AIUpscalingModelID },
-                { "MaxKeyframeInterval", profile.MaxKeyframeInterval },
-                { "EncodingPrecisionID", profile.EncodingPrecisionID },
-                { "MaxReferenceFrames", profile.MaxReferenceFrames },
-                { "UMotionVectors", profile.UMotionVectors },
-                { "Deblocking", profile.Deblocking },
-                { "DeblockingStrength", profile.DeblockingStrength },
-                { "FourMotionVectorsPM", profile.FourMotionVectorsPM },
-                { "BidirectPrediction", profile.BidirectPrediction },
-                { "MaxConsBFrames", profile.MaxConsBFrames },
-                { "Cabac", profile.Cabac },
-                { "WPrediction", profile.WPrediction },
-                { "InterlacedEnc", profile.InterlacedEnc },
-                { "QuaterPixelPrecision", profile.QuaterPixelPrecision },
-                { "GMotionCompensation", profile.GMotionCompensation },
-                { "Transform8x8", profile.Transform8x8 },
-                { "PictureLevel", profile.PictureLevel },
-                { "MacroblockLevel", profile.MacroblockLevel },
-                { "AudioFormatID", profile.Audio.AudioFormatID },
-                { "AudioChannelID", profile.Audio.AudioChannelID },
-                { "AudioBitRateID", profile.Audio.AudioBitRateID },
-                { "AudioBitRateModeID", profile.Audio.AudioBitRateModeID },
-                { "AudioSamplingRateID", profile.Audio.AudioSamplingRateID },
-                { "BitsPerSample", profile.Audio.BitsPerSample }
-            };
+            return new object[] { profile, profile.Audio }.SelectMany(owner => owner.GetType().GetProperties()
+                .Where(property => typeof(IProfileSetting).IsAssignableFrom(property.PropertyType))
+                .Select(property => new KeyValuePair<string, IProfileSetting>(property.Name, (IProfileSetting)property.GetValue(owner))));
         }
 
         public IEnumerable<RecodeDevice> AllDevices

@@ -180,7 +180,8 @@ namespace Ellemex.Recode.ViewModels
         }
 
         /// <summary>
-        /// A running or waiting job goes back to pending.
+        /// A running or waiting job goes back to pending; the one the stack runs stops its task, and
+        /// leaves the stack when the task's end is handled.
         /// </summary>
         public void Stop(bool askConfirmation = true)
         {

@@ -185,12 +185,13 @@ namespace Ellemex.Recode.Helper.JobProcessing
                     var container = CreateRunnableJobContainer();
                     foreach (var jobElement in containerElement.Elements("Job"))
                     {
-                        // A kept job passes the licence limitation of its kind as its import does (HomeVM.ImportMedia);
-                        // a job refused is not put back.
-                        var jobType = jobElement.GetEnumAttribute("JobType", RecodeJobType.VideoFileTranscodingJob);
-                        if (!LicenseHelper.ConsumeLicenseLimitation(jobType == RecodeJobType.DiscRippingJob ? LicenseLimitationId.DvdRipping
-                                                                    : jobType == RecodeJobType.BDDiscRippingJob ? LicenseLimitationId.BDVideoRipping
-                                                                    : LicenseLimitationId.MediaFileRipping))
+                        // A kept job, whose import consumed the licence limitation of its media (HomeVM.ImportMedia),
+                        // is put back only while the licence allows it.
+                        var mediaType = jobElement.GetEnumAttribute("MediaType", MediaSourceType.VideoFile);
+                        if (!LicenseHelper.CheckLimitation(mediaType == MediaSourceType.DvdDisc ? LicenseLimitationId.DvdRipping
+                                                           : mediaType == MediaSourceType.BDDisc ? LicenseLimitationId.BDVideoRipping
+                                                           : mediaType == MediaSourceType.AVCHD ? LicenseLimitationId.AVCHDRipping
+                                                           : LicenseLimitationId.MediaFileRipping))
                         {
                             continue;
                         }
@@ -263,9 +264,9 @@ namespace Ellemex.Recode.Helper.JobProcessing
             {
                 job.AddJobMediaSourceItem(JobMediaSourceItem.XmlDeserialize(itemElement));
             }
-            // A file job's source and encoder as its import gives them, its item entries then read back onto the
-            // source; a DVD job's source rebuilt from its path with its item entries, and its encoder made from its
-            // profile.
+            // A file job's source as its import gives it, its item entries then read back onto the source; a DVD job's
+            // source rebuilt from its path with its item entries; then the encoder made from the profile, so that it
+            // sees the restored items.
             try
             {
                 var fileJobVM = jobVM as TranscodeFileJobVM;
@@ -277,6 +278,9 @@ namespace Ellemex.Recode.Helper.JobProcessing
                 else if (jobVM.JobType == RecodeJobType.DiscRippingJob)
                 {
                     jobVM.MediaSource = PttDvdMediaSourceFactory.CreateFromJob(jobVM);
+                }
+                if (jobVM.MediaSource != null)
+                {
                     jobVM.UpdateEncoder(jobVM.CurrentBaseProfileInfo);
                 }
             }
