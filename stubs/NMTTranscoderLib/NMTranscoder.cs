@@ -4,9 +4,11 @@
 // FFMpegCore) into the file and format its output name gives, and progress is the share of the
 // item's length that ffmpeg reports done; any other item is copied, and progress is the share of
 // its bytes copied. Where ffmpeg is absent or fails, the run fails (NMT_ERROR_BUILD_ENCODER_GRAPH).
-// A timeline item (which the editing engine's renderer composes) fails the run the same way before
-// anything is written. Cancel ends the job as aborted; a missing source or an unwritable output
-// fails it. Subscribers get the named events "started" and "completed" of each run.
+// A timeline transcoder's root, with an output name, writes its used files one after another into
+// that output (ffmpeg's concat filter), each with its range. A timeline item (which the editing
+// engine's renderer composes) fails the run the same way before anything is written. Cancel ends
+// the job as aborted, its output closed; a missing source or an unwritable output fails it.
+// Subscribers get the named events "started" and "completed" of each run.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,6 +22,7 @@ namespace NMTTranscoderLib
     {
         internal const string StartedEvent = "NMT.Event.Started..{B1EDB45A-2F80-4e2b-8365-3EBA98873A85}";
         internal const string CompletedEvent = "NMT.Event.Completed..{BDE258F5-69B5-4157-B3A5-91047DC7C6F1}";
+        internal const string TimelineTranscoder = "NMT.TranscoderId.Timeline..{1DEEF8A5-F0C0-4179-ADD4-11DAD26F5E87}";
 
         private readonly List<KeyValuePair<NMCoFoundationLib.INMCFEventQueue, NMCoFoundationLib.INMCFEventContext>> _subscribers =
             new List<KeyValuePair<NMCoFoundationLib.INMCFEventQueue, NMCoFoundationLib.INMCFEventContext>>();
@@ -34,7 +37,7 @@ namespace NMTTranscoderLib
         public NMTranscoder(string transcoderId)
         {
             TranscoderId = transcoderId;
-            _root = new NMTranscoderItem("root", null);
+            _root = new NMTranscoderItem("root", null) { IsSequence = transcoderId == TimelineTranscoder };
         }
 
         public string TranscoderId { get; private set; }
@@ -73,7 +76,7 @@ namespace NMTTranscoderLib
 
         public void StartTranscoder()
         {
-            var jobs = Flatten(_root).Where(i => i.IsUsed && (i.SourcePath != null || i.IsTimeline) && i.OutputFileName != null).ToList();
+            var jobs = Flatten(_root).Where(i => i.IsUsed && (i.SourcePath != null || i.IsTimeline || i.IsSequence) && i.OutputFileName != null).ToList();
             _progress.Reset(jobs.Count);
             _cancelled = false;
             _worker = new Thread(() =>
@@ -248,6 +251,8 @@ namespace NMTTranscoderLib
                                     _running.WaitOne();
                                     if (_cancelled)
                                     {
+                                        // Closed before the run ends, so that its caller may remove it.
+                                        output.Dispose();
                                         child.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_ABORTED;
                                         _progress.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_ABORTED;
                                         return;
@@ -297,14 +302,15 @@ namespace NMTTranscoderLib
 
         /// <summary>
         /// Encodes the item's source (its files joined by ffmpeg's concat protocol where there are
-        /// several) by ffmpeg into target: the range (its start to its end, an end of 0 or below
-        /// being the source's end; an empty range fails), the crop (pixels off each edge), and the
-        /// profile's size, bit rates and codecs where they are set (an audio profile writes no
-        /// video). False when the run ended here, failed or aborted.
+        /// several; a sequence's used files one after another) by ffmpeg into target: the range
+        /// (see Range), the crop (pixels off each edge), and the profile's size, bit rates and codecs
+        /// where they are set (an audio profile writes no video). False when the run ended here,
+        /// failed or aborted.
         /// </summary>
         private bool Encode(NMTranscoderItem item, string target, NMTranscoderProgress child)
         {
-            foreach (var file in item.SourceFiles.Where(f => !File.Exists(f)))
+            var parts = item.IsSequence ? item.Children.Where(c => c.IsUsed && c.SourcePath != null).ToList() : new List<NMTranscoderItem> { item };
+            foreach (var file in parts.SelectMany(p => p.SourceFiles).Where(f => !File.Exists(f)))
             {
                 throw new FileNotFoundException("No source", file);
             }
@@ -315,18 +321,19 @@ namespace NMTTranscoderLib
             _encoding = true;
             try
             {
-                var source = FFProbe.Analyse(item.SourcePath);
-                var last = item.SourceFiles.Count == 1 ? source : FFProbe.Analyse(item.SourceFiles.Last());
-                var start = TimeSpan.FromTicks(item.RangeStart);
-                var full = DvdSource.Length(source, last);
-                var length = (item.RangeEnd <= 0 ? full : TimeSpan.FromTicks(item.RangeEnd)) - start;
-                // A source of unknown length (ffprobe gives none) that is not cut at its end is encoded whole.
-                if (length <= TimeSpan.Zero && (item.RangeEnd > 0 || full > TimeSpan.Zero))
+                var sources = parts.Select(p => FFProbe.Analyse(p.SourcePath)).ToList();
+                var starts = new TimeSpan[parts.Count];
+                var lengths = new TimeSpan[parts.Count];
+                for (int i = 0; i < parts.Count; i++)
                 {
-                    throw new ArgumentOutOfRangeException("item", "The range is empty.");
+                    lengths[i] = Range(parts[i], sources[i], out starts[i]);
                 }
+                var source = sources[0];
+                var start = starts[0];
+                var length = lengths.Aggregate(TimeSpan.Zero, (sum, part) => sum + part);
                 Action cancel;
-                var processor = (item.SourceFiles.Count == 1
+                var processor = item.IsSequence ? Join(parts, sources, starts, lengths, item.Profile, target).CancellableThrough(out cancel)
+                    : (item.SourceFiles.Count == 1
                         ? FFMpegArguments.FromFileInput(item.SourcePath, true, input => input.WithStartTime(start))
                         : FFMpegArguments.FromConcatProtocolInput(item.SourceFiles, input => input.WithStartTime(start)))
                     .OutputToFile(target, true, output =>
@@ -359,7 +366,7 @@ namespace NMTTranscoderLib
                     })
                     .CancellableThrough(out cancel);
                 // A source of unknown length reports no share done until its end.
-                if (length > TimeSpan.Zero)
+                if (lengths.All(part => part > TimeSpan.Zero))
                 {
                     processor.NotifyOnPercentageProgress(percent => Report(child, Math.Min(percent / 100, 1)), length);
                 }
@@ -394,6 +401,88 @@ namespace NMTTranscoderLib
             Report(child, 1);
             child.State = NMT_PROGRESS_JOBSTATE.NMT_PROGRESS_JOBSTATE_FINISHED;
             return true;
+        }
+
+        /// <summary>
+        /// The part of the item's source that is written: from its start, for the returned length
+        /// (to its end, an end of 0 or below being the source's end). An empty range fails; a
+        /// source of unknown length (ffprobe gives none) that is not cut at its end has none.
+        /// </summary>
+        private static TimeSpan Range(NMTranscoderItem item, IMediaAnalysis source, out TimeSpan start)
+        {
+            var last = item.SourceFiles.Count == 1 ? source : FFProbe.Analyse(item.SourceFiles.Last());
+            start = TimeSpan.FromTicks(item.RangeStart);
+            var full = DvdSource.Length(source, last);
+            var length = (item.RangeEnd <= 0 ? full : TimeSpan.FromTicks(item.RangeEnd)) - start;
+            if (length <= TimeSpan.Zero && (item.RangeEnd > 0 || full > TimeSpan.Zero))
+            {
+                throw new ArgumentOutOfRangeException("item", "The range is empty.");
+            }
+            return length;
+        }
+
+        /// <summary>
+        /// The parts written one after another into target by ffmpeg's concat filter, each its range
+        /// of its file: video where every part has some and the profile is no audio profile, scaled
+        /// to the profile's size (else the first part's); audio where every part has some.
+        /// </summary>
+        private static FFMpegArgumentProcessor Join(IList<NMTranscoderItem> parts, IList<IMediaAnalysis> sources, IList<TimeSpan> starts, IList<TimeSpan> lengths, INMTranscoderProfileGeneric profile, string target)
+        {
+            FFMpegArguments arguments = null;
+            for (int i = 0; i < parts.Count; i++)
+            {
+                TimeSpan start = starts[i], length = lengths[i];
+                bool cut = parts[i].RangeEnd > 0;
+                Action<FFMpegInputOptions> input = options =>
+                {
+                    options.WithStartTime(start);
+                    if (cut)
+                    {
+                        options.WithDuration(length);
+                    }
+                };
+                arguments = arguments == null ? FFMpegArguments.FromFileInput(parts[i].SourcePath, true, input) : arguments.AddFileInput(parts[i].SourcePath, true, input);
+            }
+            return arguments.OutputToFile(target, true, output =>
+            {
+                int width = 0, height = 0;
+                if (profile != null)
+                {
+                    ApplyProfile(profile, output, out width, out height);
+                }
+                bool video = sources.All(s => s.PrimaryVideoStream != null) && (profile == null || !IsAudioProfile(profile));
+                bool audio = sources.All(s => s.PrimaryAudioStream != null);
+                if (!video && !audio)
+                {
+                    throw new ArgumentException("The parts have no stream in common.", "parts");
+                }
+                if (video && (width <= 0 || height <= 0))
+                {
+                    width = (int)sources[0].PrimaryVideoStream.Width;
+                    height = (int)sources[0].PrimaryVideoStream.Height;
+                }
+                var filter = new System.Text.StringBuilder();
+                var streams = new System.Text.StringBuilder();
+                for (int i = 0; i < parts.Count; i++)
+                {
+                    if (video)
+                    {
+                        filter.AppendFormat("[{0}:v:0]scale={1}:{2},setsar=1[v{0}];", i, width, height);
+                        streams.AppendFormat("[v{0}]", i);
+                    }
+                    if (audio)
+                    {
+                        streams.AppendFormat("[{0}:a:0]", i);
+                    }
+                }
+                filter.AppendFormat("{0}concat=n={1}:v={2}:a={3}{4}{5}", streams, parts.Count, video ? 1 : 0, audio ? 1 : 0, video ? "[v]" : "", audio ? "[a]" : "");
+                output.WithCustomArgument("-filter_complex \"" + filter + "\"" + (video ? " -map \"[v]\"" : "") + (audio ? " -map \"[a]\"" : ""));
+            });
+        }
+
+        private static bool IsAudioProfile(INMTranscoderProfileGeneric profile)
+        {
+            return profile.ProfileType.StartsWith("NMT.ProfileType.Audio.", StringComparison.Ordinal);
         }
 
         private static readonly Dictionary<string, string> VideoCodecs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
@@ -433,7 +522,7 @@ namespace NMTTranscoderLib
         {
             string codec;
             width = height = 0;
-            if (profile.ProfileType.StartsWith("NMT.ProfileType.Audio.", StringComparison.Ordinal))
+            if (IsAudioProfile(profile))
             {
                 output.DisableVideo();
             }

@@ -57,6 +57,12 @@ namespace NMTTranscoderLib
         /// </summary>
         public bool IsTimeline { get; set; }
 
+        /// <summary>
+        /// Whether the item writes its used files one after another into its one output (the root
+        /// of a timeline transcoder).
+        /// </summary>
+        public bool IsSequence { get; set; }
+
         public INMTranscoderProfileGeneric Profile { get; set; }
 
         public bool IsUsed
@@ -97,7 +103,7 @@ namespace NMTTranscoderLib
             get
             {
                 return SourcePath != null ? new[] { UseItemOption, EstimatedSizeOption, OutputFileNameOption, RangeOption, GenericProfileOption, CropOption }
-                    : IsTimeline ? new[] { UseItemOption, EstimatedSizeOption, OutputFileNameOption, GenericProfileOption }
+                    : IsTimeline || IsSequence ? new[] { UseItemOption, EstimatedSizeOption, OutputFileNameOption, GenericProfileOption }
                     : new[] { UseItemOption, EstimatedSizeOption };
             }
         }
@@ -123,12 +129,12 @@ namespace NMTTranscoderLib
         }
 
         /// <summary>
-        /// A timeline, an output profile, a range or a crop makes the output other than the input:
-        /// such an item is rendered or encoded, not copied.
+        /// A timeline, a sequence, an output profile, a range or a crop makes the output other than
+        /// the input: such an item is rendered or encoded, not copied.
         /// </summary>
         public bool ChangesOutput
         {
-            get { return IsTimeline || Profile != null || RangeStart != 0 || RangeEnd > 0 || _cropTop != 0 || _cropLeft != 0 || _cropBottom != 0 || _cropRight != 0; }
+            get { return IsTimeline || IsSequence || Profile != null || RangeStart != 0 || RangeEnd > 0 || _cropTop != 0 || _cropLeft != 0 || _cropBottom != 0 || _cropRight != 0; }
         }
 
         /// <summary>

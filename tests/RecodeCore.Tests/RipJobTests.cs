@@ -64,9 +64,9 @@ namespace RecodeCore.Tests
 
         // A rip of a 600 s title (scaled up to 720p, so the rip outlasts the test), made as above and put on the program's
         // running stack, stopped as the Home list's Stop stops its container once the rip has begun: the rip's task ends
-        // (aborted) with far less than the title written.
+        // (aborted), and its unfinished file is removed.
         [Fact]
-        public void StopOnTheRunningJobEndsItsTaskBeforeTheWholeFileIsWritten()
+        public void StopOnTheRunningJobEndsItsTaskAndLeavesNoFile()
         {
             var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             var disc = Path.Combine(folder, "MOVIE");
@@ -88,7 +88,7 @@ namespace RecodeCore.Tests
 
                 Assert.True(SpinWait.SpinUntil(() => rip.TaskState != TaskState.Running, 10000), "the rip goes on after Stop");
                 Assert.Equal(TaskState.Aborted, rip.TaskState);
-                Assert.InRange(FFProbe.Analyse(Path.Combine(folder, "MOVIE.mkv")).Duration.TotalSeconds, 0, 300);
+                Assert.True(SpinWait.SpinUntil(() => !File.Exists(Path.Combine(folder, "MOVIE.mkv")), 10000), "the stopped rip leaves its file");
             }
             finally
             {

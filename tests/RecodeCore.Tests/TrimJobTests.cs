@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Ellemex.Recode;
 using Ellemex.Recode.CommonContracts;
@@ -9,6 +11,7 @@ using Ellemex.Recode.Encoding;
 using Ellemex.Recode.Helper;
 using Ellemex.Recode.Helper.JobProcessing;
 using Ellemex.Recode.JobManager;
+using Ellemex.Recode.MediaInfo;
 using Ellemex.Recode.ViewModels;
 using FFMpegCore;
 using NMTTranscoderLib;
@@ -60,6 +63,61 @@ namespace RecodeCore.Tests
                 Assert.Equal(profile.ResolutionX, output.PrimaryVideoStream.Width);
                 Assert.Equal(profile.ResolutionY, output.PrimaryVideoStream.Height);
                 Assert.Equal("aac", output.PrimaryAudioStream.CodecName);
+            }
+            finally
+            {
+                app.ApplicationPolicy.Uninitialize();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // Two clips that the file list merges, its start's lines behind its licence check (TranscodeFileJobListVM.StartJob:
+        // each job marked merged and running; the first file's job the container, the other embedded in it), each trimmed
+        // in the trim view, on a running stack, which makes the merged job's task and starts it: one file, the two ranges
+        // one after the other.
+        [Fact]
+        public void AMergedJobWritesTheRangesOfItsFilesIntoOneFile()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var app = StartedApp(folder);
+            try
+            {
+                var stack = new RecodeJobStack(Path.Combine(folder, "Jobs.xml"));
+                var jobs = new[] { 4, 2 }.Select(seconds =>
+                {
+                    var clip = Path.Combine(folder, "clip" + seconds + ".mkv");
+                    Ffmpeg("-f lavfi -i testsrc=duration=" + seconds + ":size=160x120:rate=10 -f lavfi -i sine=duration=" + seconds + " -c:a libvorbis \"" + clip + "\"");
+                    return ImportedJob(stack, clip, profile =>
+                    {
+                        profile.ContainerID.ID = ContainerFormats.MKV;
+                        profile.VideoFormatID.ID = VideoEncoding.Mpeg4;
+                        profile.Audio.AudioFormatID.ID = AudioEncoding.MPEG;
+                    });
+                }).ToArray();
+                // The trim view: 1.0 s to the end of the first clip (3 s), 0.5 s to 1.5 s of the second (1 s).
+                var first = (PttItem)jobs[0].MediaSource.MainTitle;
+                new VideoTrimVM(first, TimeSpan.FromMilliseconds(first.Duration)) { RangeEnd = TimeSpan.FromMilliseconds(first.Duration), RangeStart = TimeSpan.FromSeconds(1) }.UpdateMediaItem();
+                var second = (PttItem)jobs[1].MediaSource.MainTitle;
+                new VideoTrimVM(second, TimeSpan.FromMilliseconds(second.Duration)) { RangeEnd = TimeSpan.FromSeconds(1.5), RangeStart = TimeSpan.FromSeconds(0.5) }.UpdateMediaItem();
+
+                foreach (var job in jobs)
+                {
+                    job.IsMerged = true;
+                    job.State = RecodeJobState.Running;
+                    job.JobContainer = jobs[0];
+                    job.SaveMediaSourceSelectionToJob();
+                }
+                jobs[0].EmbeddedJobs = new List<JobVMBase> { jobs[1] };
+                jobs[1].ParentJob = jobs[0];
+                jobs[0].Job.TargetPath = Path.Combine(folder, "merged");
+                stack.CurrentMode = JobStackMode.Running;
+                stack.Items.Add(jobs[0]);
+                var task = stack.CurrentTask;
+                Assert.True(SpinWait.SpinUntil(() => task.TaskState != TaskState.Running, 120000), "the merged job does not end");
+
+                Assert.True(task.TaskState == TaskState.Done, task.ErrorMessage);
+                Assert.InRange(FFProbe.Analyse(Path.Combine(folder, "merged.mkv")).Duration.TotalSeconds, 3.8, 4.2);
             }
             finally
             {
@@ -147,16 +205,18 @@ namespace RecodeCore.Tests
 
         /// <summary>
         /// The job the file import's list makes for the clip, the import task's own lines: a file transcoder with the
-        /// clip as its source.
+        /// clip as its source, and the media information of the source.
         /// </summary>
         private static MediaContentJobVM ImportedJob(RecodeJobStack stack, string clip, Action<RecodeBaseProfile> changeProfile = null)
         {
-            return ImportedJob(stack, RecodeJobType.VideoFileTranscodingJob, MediaSourceType.VideoFile, clip, () =>
+            var job = ImportedJob(stack, RecodeJobType.VideoFileTranscodingJob, MediaSourceType.VideoFile, clip, () =>
             {
                 var transcoder = ((INMTranscoderManager)new NMTranscoderManagerOutProcClass()).CreateTranscoder("NMT.TranscoderId.File..{3E857FFE-9C32-4BC5-A1A7-016B2C4926EB}");
                 TranscodeHelper.AddSourceFile(transcoder, clip);
                 return PttFileMediaSource.Create(transcoder, clip);
             }, changeProfile);
+            job.MediaInfo = new MediaInfoFile((PttFileMediaSource)job.MediaSource);
+            return job;
         }
 
         /// <summary>

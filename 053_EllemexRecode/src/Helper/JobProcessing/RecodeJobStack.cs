@@ -344,8 +344,9 @@ namespace Ellemex.Recode.Helper.JobProcessing
         }
 
         /// <summary>
-        /// Runs a task of the job. When it ends (on the UI thread), a DVD rip that succeeded and whose
-        /// target is the disc goes on with the burn of what it wrote; otherwise the job is done.
+        /// Runs a task of the job. When it ends, its unfinished output is removed; then (on the UI
+        /// thread) a DVD rip that succeeded and whose target is the disc goes on with the burn of what
+        /// it wrote; otherwise the job is done.
         /// </summary>
         private void StartTask(RecodeTask task, MediaContentJobVM jobVM)
         {
@@ -354,6 +355,11 @@ namespace Ellemex.Recode.Helper.JobProcessing
             {
                 if (e.PropertyName == "TaskState" && !IsActive(task.TaskState))
                 {
+                    // An aborted or failed task's unfinished output, which the task names, is removed.
+                    if ((task.TaskState == TaskState.Aborted || task.TaskState == TaskState.Failed) && !string.IsNullOrEmpty(jobVM.Job.CleanUpTargetPath))
+                    {
+                        File.Delete(jobVM.Job.CleanUpTargetPath);
+                    }
                     // A task ends on its worker thread; the stack's jobs, which the views show, change on the UI thread.
                     jobVM.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                     {

@@ -27,11 +27,23 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
             }
         }
 
+        /// <summary>
+        /// Adds each media's file to the transcoder, in order, with the range of its title (the one
+        /// given, else the one its job previews, else its main title).
+        /// </summary>
         public void AttachToTranscoder(INMTranscoder transcoder)
         {
+            var root = transcoder.GetTranscoderSource();
             foreach (var source in _sources)
             {
                 TranscodeHelper.AddSourceFile(transcoder, source.Key.Job.MediaSourcePath);
+                var title = (source.Value ?? source.Key.SelectedItem ?? source.Key.MediaSource?.MainTitle) as PttItem;
+                if (title != null)
+                {
+                    var trim = title.Trim;
+                    var file = root.GetChildItemConfigurator(root.GetChildItemId(root.GetChildItemCount() - 1));
+                    OptionsHelper.SetRange(file.GetItemOptions(), trim.Start.Ticks, trim.End.Ticks);
+                }
             }
         }
 
