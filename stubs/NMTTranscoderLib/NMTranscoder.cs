@@ -424,7 +424,8 @@ namespace NMTTranscoderLib
         /// <summary>
         /// The parts written one after another into target by ffmpeg's concat filter, each its range
         /// of its file: video where every part has some and the profile is no audio profile, scaled
-        /// to the profile's size (else the first part's); audio where every part has some.
+        /// to the profile's size (else the first part's) at the first part's frame rate; audio where
+        /// every part has some.
         /// </summary>
         private static FFMpegArgumentProcessor Join(IList<NMTranscoderItem> parts, IList<IMediaAnalysis> sources, IList<TimeSpan> starts, IList<TimeSpan> lengths, INMTranscoderProfileGeneric profile, string target)
         {
@@ -461,13 +462,15 @@ namespace NMTTranscoderLib
                     width = (int)sources[0].PrimaryVideoStream.Width;
                     height = (int)sources[0].PrimaryVideoStream.Height;
                 }
+                // One frame rate (the first part's) for all, which every encoder takes.
+                double rate = video ? sources[0].PrimaryVideoStream.AverageFrameRate : 0;
                 var filter = new System.Text.StringBuilder();
                 var streams = new System.Text.StringBuilder();
                 for (int i = 0; i < parts.Count; i++)
                 {
                     if (video)
                     {
-                        filter.AppendFormat("[{0}:v:0]scale={1}:{2},setsar=1[v{0}];", i, width, height);
+                        filter.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "[{0}:v:0]scale={1}:{2},setsar=1,fps={3}[v{0}];", i, width, height, rate);
                         streams.AppendFormat("[v{0}]", i);
                     }
                     if (audio)

@@ -74,7 +74,7 @@ namespace RecodeCore.Tests
         // Two clips that the file list merges, its start's lines behind its licence check (TranscodeFileJobListVM.StartJob:
         // each job marked merged and running; the first file's job the container, the other embedded in it), each trimmed
         // in the trim view, on a running stack, which makes the merged job's task and starts it: one file, the two ranges
-        // one after the other.
+        // one after the other (the clips at two frame rates, which MPEG-4 video takes only as one).
         [Fact]
         public void AMergedJobWritesTheRangesOfItsFilesIntoOneFile()
         {
@@ -87,7 +87,7 @@ namespace RecodeCore.Tests
                 var jobs = new[] { 4, 2 }.Select(seconds =>
                 {
                     var clip = Path.Combine(folder, "clip" + seconds + ".mkv");
-                    Ffmpeg("-f lavfi -i testsrc=duration=" + seconds + ":size=160x120:rate=10 -f lavfi -i sine=duration=" + seconds + " -c:a libvorbis \"" + clip + "\"");
+                    Ffmpeg("-f lavfi -i testsrc=duration=" + seconds + ":size=160x120:rate=" + (seconds * 5) + " -f lavfi -i sine=duration=" + seconds + " -c:a libvorbis \"" + clip + "\"");
                     return ImportedJob(stack, clip, profile =>
                     {
                         profile.ContainerID.ID = ContainerFormats.MKV;

@@ -22,7 +22,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 
         protected override IEnumerable<IPttConfigurableItem> GetItemsForTranscoding(out INMTranscoderItemConfigurator pttRootConfigurator)
         {
-            if (_jobViewModel.IsMerged)
+            if (_jobViewModel.EmbeddedJobs != null)
             {
                 // A merged job's files (its own, then those merged into it) are written one after
                 // another into one output by the timeline transcoder built of them.

@@ -358,7 +358,14 @@ namespace Ellemex.Recode.Helper.JobProcessing
                     // An aborted or failed task's unfinished output, which the task names, is removed.
                     if ((task.TaskState == TaskState.Aborted || task.TaskState == TaskState.Failed) && !string.IsNullOrEmpty(jobVM.Job.CleanUpTargetPath))
                     {
-                        File.Delete(jobVM.Job.CleanUpTargetPath);
+                        try
+                        {
+                            File.Delete(jobVM.Job.CleanUpTargetPath);
+                        }
+                        catch (Exception)
+                        {
+                            // A file that can't be removed stays.
+                        }
                     }
                     // A task ends on its worker thread; the stack's jobs, which the views show, change on the UI thread.
                     jobVM.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
