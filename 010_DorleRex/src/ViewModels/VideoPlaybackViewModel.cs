@@ -70,8 +70,6 @@ namespace DorleRex.ViewModels
             get { return currentItem != null; }
         }
 
-        public bool IsFullScreen { get; set; }
-
         public IUIMediaItem CurrentItem
         {
             get { return currentItem; }
