@@ -26,6 +26,7 @@ namespace DorleRex.ViewModels
         private bool isOpenProject;
         private bool isRecordFile;
         private bool isExportInProgress;
+        private bool isLoading;
         private ExportDialog exportDialog;
         private string exportPath;
         private int videoBitrate;
@@ -40,6 +41,7 @@ namespace DorleRex.ViewModels
             playbackController = new FilePlaybackController();
             playbackController.SetupFinished += PlaybackController_SetupFinished;
             playbackController.TranscodeFinished += PlaybackController_TranscodeFinished;
+            playbackController.PlaybackFailed += PlaybackController_PlaybackFailed;
 
             exportPath = string.IsNullOrEmpty(CommonSettings.Instance.ExportFolder)
                 ? Environment.GetFolderPath(Environment.SpecialFolder.MyVideos)
@@ -82,6 +84,20 @@ namespace DorleRex.ViewModels
         }
 
         public PlaybackWindow PlaybackWindow { get; private set; }
+
+        /// <summary>
+        /// While the player loads the opened file (until it is set up, or fails), the editing window
+        /// shows the loading indicator.
+        /// </summary>
+        public bool IsLoading
+        {
+            get { return isLoading; }
+            private set
+            {
+                isLoading = value;
+                OnPropertyChanged("IsLoading");
+            }
+        }
 
         public void SetRenderingSurfaceContainer(Panel panel)
         {
@@ -130,6 +146,7 @@ namespace DorleRex.ViewModels
             ExportFileName = Path.GetFileNameWithoutExtension(path);
             CurrentItem = new GenericMediaItem(new Uri(path));
             playbackController.IsStartAsPause = true;
+            IsLoading = true;
             playbackController.Play(CurrentItem);
         }
 
@@ -141,6 +158,7 @@ namespace DorleRex.ViewModels
         {
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
+                IsLoading = false;
                 if (!playbackController.IsSetupFinished)
                 {
                     return;
@@ -164,6 +182,19 @@ namespace DorleRex.ViewModels
                 }
                 mainWindow.TimelineViewModel.UpdateTrackVisible(CurrentEditMode);
                 UpdateVideoBitrate(true);
+            }));
+        }
+
+        /// <summary>
+        /// A file the player can't play is reported in the warning dialog: a missing codec extension
+        /// with its store page, any other failure as a damaged file.
+        /// </summary>
+        private void PlaybackController_PlaybackFailed(object sender, PlaybackFailedEventArgs e)
+        {
+            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                IsLoading = false;
+                new WarningDialog(e.PlaybackError) { Owner = PlaybackWindow }.ShowDialog();
             }));
         }
 
