@@ -19,6 +19,8 @@ namespace SelleVan.NVResources
 
         public static string PreProjectName => GetString("PreProjectName");
 
+        public static string PromoteVSRLink => GetString("PromoteVSRLink");
+
         public static string StartPageAVCHD => GetString("StartPageAVCHD");
 
         public static string StartPageAskLoadLastSavedProject => GetString("StartPageAskLoadLastSavedProject");
@@ -85,7 +87,11 @@ namespace SelleVan.NVResources
 
         public static string StartPageStartNewEllemexVideoProject => GetString("StartPageStartNewEllemexVideoProject");
 
+        public static string StartPageSuperVCD => GetString("StartPageSuperVCD");
+
         public static string StartPageUSBStick => GetString("StartPageUSBStick");
+
+        public static string StartPageVCD => GetString("StartPageVCD");
 
         public static string StartPageminiDVD => GetString("StartPageminiDVD");
 

@@ -1566,6 +1566,19 @@ namespace SelleVan
             }
         }
 
+        private void AppendWriteToVCDMenu(System.Collections.Generic.ICollection<MenuItemSource> root)
+        {
+            // Offered as the disc format dialog offers them: Super VCD only where VCD is licensed too.
+            if (LicenseHelper.GetLimitationGlobalValue(LicenseLimitationId.EItag_FeatureBurnVCD, false) != 0)
+            {
+                root.Add(new MenuItemSource(Strings.StartPageVCD, IWriteToVCDCommand, false));
+                if (LicenseHelper.GetLimitationGlobalValue(LicenseLimitationId.EItag_AddSVCDFormat, false) != 0)
+                {
+                    root.Add(new MenuItemSource(Strings.StartPageSuperVCD, IWriteToSuperVCDCommand, false));
+                }
+            }
+        }
+
         private void AppendMakeMovieMenu(System.Collections.Generic.ICollection<MenuItemSource> root, MakeMovieType mode)
         {
             if (DocTypePermission.IsMovieEnabled())
@@ -1640,6 +1653,8 @@ namespace SelleVan
             AppendWriteToBluRayMenu(_createExportMenu);
 
             AppendWriteToDVDSubMenu(_createExportMenu);
+
+            AppendWriteToVCDMenu(_createExportMenu);
         }
 
         private void CreateCaptureToHardDiskContinueMenu()
@@ -1654,6 +1669,8 @@ namespace SelleVan
             AppendWriteToBluRayMenu(createADiscMenu.Items);
 
             AppendWriteToDVDSubMenu(createADiscMenu.Items);
+
+            AppendWriteToVCDMenu(createADiscMenu.Items);
 
 
             _captureToHardDiskContinueMenu.Add(createADiscMenu);//Create a Disc
@@ -1682,6 +1699,8 @@ namespace SelleVan
             AppendWriteToBluRayMenu(createADiscMenu.Items);
 
             AppendWriteToDVDSubMenu(createADiscMenu.Items);
+
+            AppendWriteToVCDMenu(createADiscMenu.Items);
 
             if (!TimelineSettingHelper.IsPortraitVideoProject)
             {
