@@ -46,7 +46,8 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
             {
                 // Only the managed dispose path releases the transcoder; a finalizer-driven call
                 // leaves it alone.
-                if (Marshal.IsComObject(this.Transcoder)) Marshal.ReleaseComObject(this.Transcoder);
+                if (Marshal.IsComObject(this.Transcoder))
+                Marshal.ReleaseComObject(this.Transcoder);
                 this.Transcoder = null;
             }
 
@@ -101,7 +102,8 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
             }
 
             // Release manager (since transcoder is in process we can not release)
-            if (Marshal.IsComObject(manager)) Marshal.ReleaseComObject(manager);
+            if (Marshal.IsComObject(manager))
+            Marshal.ReleaseComObject(manager);
 
             // The root item configurator is handed to the base item and is not released here.
             return new PttTimelineMediaSource(rootTranscoder, rootTranscoder.GetRootItemConfigurator(), masterVideoJob);
