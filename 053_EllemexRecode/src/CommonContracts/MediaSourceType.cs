@@ -23,8 +23,10 @@ namespace Ellemex.Recode.CommonContracts
         MediaSourceBDBDVideo,
         MediaSourceFile,
         MediaSourceAudio,
-        Dvd,
         MusicOnlyFile,
-        MoviePicturesFile
+        // The same kinds under the names the sources give: a DVD source is a video DVD, a file with
+        // video a video file (the playback view offers rotation and the chapter split by them).
+        Dvd = DvdVideo,
+        MoviePicturesFile = VideoFile
     }
 }

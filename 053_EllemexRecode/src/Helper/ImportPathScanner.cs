@@ -40,7 +40,6 @@ namespace Ellemex.Recode.Helper
                 {
                     case MediaSourceType.DvdDisc:
                     case MediaSourceType.DvdVideo:
-                    case MediaSourceType.Dvd:
                     case MediaSourceType.DvdFileStructure:
                     case MediaSourceType.MediaSourceDVDVideo:
                         AddDiscFolder(found, path, "VIDEO_TS", "VIDEO_TS");

@@ -105,7 +105,7 @@ namespace Ellemex.Recode.ViewModels
         protected override void OnPlaybackDone( bool accept )
         {
             base.OnPlaybackDone( accept );
-            Locator.Instance.MasterVM.TrySelectView("MainViewMode.BDDiscRippingJobs");
+            Locator.Instance.MasterVM.TrySelectView(MediaSource != null && MediaSource.SourceType == MediaSourceType.DvdVideo ? MainViewMode.DiscRippingJobs : "MainViewMode.BDDiscRippingJobs");
         }
 
         /// <summary>

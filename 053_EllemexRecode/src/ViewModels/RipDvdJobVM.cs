@@ -67,5 +67,13 @@ namespace Ellemex.Recode.ViewModels
         {
             get { return Locator.Instance.BDPlaybackVM; }
         }
+
+        /// <summary>
+        /// A disc's titles play in the disc playback view.
+        /// </summary>
+        protected override void PreviewOrEditVideo(bool edit)
+        {
+            PreviewOrEditVideo(MainViewMode.DiscPlayback, edit);
+        }
     }
 }

@@ -19,5 +19,14 @@ namespace Ellemex.Recode.ViewModels
         {
             get { return Locator.Instance.VideoPlaybackVM; }
         }
+
+        /// <summary>
+        /// A file plays in the video playback view, which returns to the list the job is shown in.
+        /// </summary>
+        protected override void PreviewOrEditVideo(bool edit)
+        {
+            Locator.Instance.VideoPlaybackVM.ViewModeToReturnTo = Locator.Instance.MasterVM.ViewMode;
+            PreviewOrEditVideo(MainViewMode.VideoPlayback, edit);
+        }
     }
 }
