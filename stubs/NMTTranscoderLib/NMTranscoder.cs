@@ -5,7 +5,10 @@
 // item's length that ffmpeg reports done; any other item is copied, and progress is the share of
 // its bytes copied. Where ffmpeg is absent or fails, the run fails (NMT_ERROR_BUILD_ENCODER_GRAPH).
 // A timeline transcoder's root, with an output name, writes its used files one after another into
-// that output (ffmpeg's concat filter), each with its range. A timeline item (which the editing
+// that output (ffmpeg's concat filter), each with its range and crop. An item's embedded subtitle
+// files become subtitle streams of its output where its container takes them (text subtitles:
+// Matroska, MP4, QuickTime, WebM), its forced ones are burned into the picture (ffmpeg's subtitles
+// filter). A timeline item (which the editing
 // engine's renderer composes) fails the run the same way before anything is written. Cancel ends
 // the job as aborted, its output closed; a missing source or an unwritable output fails it.
 // Subscribers get the named events "started" and "completed" of each run.
@@ -331,11 +334,12 @@ namespace NMTTranscoderLib
                 var source = sources[0];
                 var start = starts[0];
                 var length = lengths.Aggregate(TimeSpan.Zero, (sum, part) => sum + part);
+                var embedded = Embedded(item, target);
                 Action cancel;
-                var processor = item.IsSequence ? Join(parts, sources, starts, lengths, item.Profile, target).CancellableThrough(out cancel)
-                    : (item.SourceFiles.Count == 1
+                var processor = item.IsSequence ? Join(item, parts, sources, starts, lengths, embedded, target).CancellableThrough(out cancel)
+                    : WithSubtitleInputs(item.SourceFiles.Count == 1
                         ? FFMpegArguments.FromFileInput(item.SourcePath, true, input => input.WithStartTime(start))
-                        : FFMpegArguments.FromConcatProtocolInput(item.SourceFiles, input => input.WithStartTime(start)))
+                        : FFMpegArguments.FromConcatProtocolInput(item.SourceFiles, input => input.WithStartTime(start)), embedded)
                     .OutputToFile(target, true, output =>
                     {
                         if (item.RangeEnd > 0)
@@ -348,21 +352,24 @@ namespace NMTTranscoderLib
                         {
                             ApplyProfile(item.Profile, output, out width, out height);
                         }
-                        bool crop = video != null && (top | left | bottom | right) != 0;
-                        if (crop || (width > 0 && height > 0))
+                        var filters = new List<string>();
+                        if (video != null && (top | left | bottom | right) != 0)
                         {
-                            output.WithVideoFilters(filters =>
-                            {
-                                if (crop)
-                                {
-                                    filters.Crop((int)video.Width - left - right, (int)video.Height - top - bottom, left, top);
-                                }
-                                if (width > 0 && height > 0)
-                                {
-                                    filters.Scale(width, height);
-                                }
-                            });
+                            filters.Add(Crop(video, top, left, bottom, right));
                         }
+                        if (width > 0 && height > 0)
+                        {
+                            filters.Add(Invariant("scale={0}:{1}", width, height));
+                        }
+                        if (video != null && (item.Profile == null || !IsAudioProfile(item.Profile)))
+                        {
+                            filters.AddRange(item.Subtitles.Where(s => s.Forced).Select(Burn));
+                        }
+                        if (filters.Count > 0)
+                        {
+                            output.WithCustomArgument("-vf \"" + string.Join(",", filters) + "\"");
+                        }
+                        MapSubtitles(output, embedded, 1, target, "-map 0:v:0? -map 0:a:0?");
                     })
                     .CancellableThrough(out cancel);
                 // A source of unknown length reports no share done until its end.
@@ -422,13 +429,15 @@ namespace NMTTranscoderLib
         }
 
         /// <summary>
-        /// The parts written one after another into target by ffmpeg's concat filter, each its range
-        /// of its file: video where every part has some and the profile is no audio profile, scaled
-        /// to the profile's size (else the first part's) at the first part's frame rate; audio where
-        /// every part has some.
+        /// The sequence's parts written one after another into target by ffmpeg's concat filter, each
+        /// its range of its file: video where every part has some and the profile is no audio
+        /// profile, each part cropped, then scaled to the profile's size (else the first part's) at
+        /// the first part's frame rate, the sequence's forced subtitles burned in; audio where every
+        /// part has some; the embedded subtitles.
         /// </summary>
-        private static FFMpegArgumentProcessor Join(IList<NMTranscoderItem> parts, IList<IMediaAnalysis> sources, IList<TimeSpan> starts, IList<TimeSpan> lengths, INMTranscoderProfileGeneric profile, string target)
+        private static FFMpegArgumentProcessor Join(NMTranscoderItem sequence, IList<NMTranscoderItem> parts, IList<IMediaAnalysis> sources, IList<TimeSpan> starts, IList<TimeSpan> lengths, IList<NMTranscoderItem.Subtitle> embedded, string target)
         {
+            var profile = sequence.Profile;
             FFMpegArguments arguments = null;
             for (int i = 0; i < parts.Count; i++)
             {
@@ -444,7 +453,7 @@ namespace NMTTranscoderLib
                 };
                 arguments = arguments == null ? FFMpegArguments.FromFileInput(parts[i].SourcePath, true, input) : arguments.AddFileInput(parts[i].SourcePath, true, input);
             }
-            return arguments.OutputToFile(target, true, output =>
+            return WithSubtitleInputs(arguments, embedded).OutputToFile(target, true, output =>
             {
                 int width = 0, height = 0;
                 if (profile != null)
@@ -470,7 +479,10 @@ namespace NMTTranscoderLib
                 {
                     if (video)
                     {
-                        filter.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "[{0}:v:0]scale={1}:{2},setsar=1,fps={3}[v{0}];", i, width, height, rate);
+                        int top, left, bottom, right;
+                        parts[i].GetCropRect(out top, out left, out bottom, out right);
+                        string crop = (top | left | bottom | right) != 0 ? Crop(sources[i].PrimaryVideoStream, top, left, bottom, right) + "," : "";
+                        filter.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "[{0}:v:0]{4}scale={1}:{2},setsar=1,fps={3}[v{0}];", i, width, height, rate, crop);
                         streams.AppendFormat("[v{0}]", i);
                     }
                     if (audio)
@@ -478,9 +490,105 @@ namespace NMTTranscoderLib
                         streams.AppendFormat("[{0}:a:0]", i);
                     }
                 }
-                filter.AppendFormat("{0}concat=n={1}:v={2}:a={3}{4}{5}", streams, parts.Count, video ? 1 : 0, audio ? 1 : 0, video ? "[v]" : "", audio ? "[a]" : "");
+                var burn = video ? sequence.Subtitles.Where(s => s.Forced).Select(Burn).ToList() : new List<string>();
+                filter.AppendFormat("{0}concat=n={1}:v={2}:a={3}{4}{5}", streams, parts.Count, video ? 1 : 0, audio ? 1 : 0, video ? (burn.Count > 0 ? "[joined]" : "[v]") : "", audio ? "[a]" : "");
+                if (burn.Count > 0)
+                {
+                    filter.Append(";[joined]" + string.Join(",", burn) + "[v]");
+                }
                 output.WithCustomArgument("-filter_complex \"" + filter + "\"" + (video ? " -map \"[v]\"" : "") + (audio ? " -map \"[a]\"" : ""));
+                MapSubtitles(output, embedded, parts.Count, target, "");
             });
+        }
+
+        private static string Invariant(string format, params object[] args)
+        {
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, format, args);
+        }
+
+        /// <summary>
+        /// ffmpeg's crop filter for the pixels cut off each edge of the video.
+        /// </summary>
+        private static string Crop(VideoStream video, int top, int left, int bottom, int right)
+        {
+            return Invariant("crop={0}:{1}:{2}:{3}", video.Width - left - right, video.Height - top - bottom, left, top);
+        }
+
+        /// <summary>
+        /// The containers (by the output name's extension) that take text subtitle streams, with the
+        /// codec they take them in.
+        /// </summary>
+        private static readonly Dictionary<string, string> SubtitleCodecs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { ".mkv", "ass" }, { ".mp4", "mov_text" }, { ".m4v", "mov_text" }, { ".mov", "mov_text" }, { ".webm", "webvtt" }
+        };
+
+        /// <summary>
+        /// The item's embedded subtitles in their stream order; none where the target's container
+        /// takes no subtitle stream.
+        /// </summary>
+        private static IList<NMTranscoderItem.Subtitle> Embedded(NMTranscoderItem item, string target)
+        {
+            return SubtitleCodecs.ContainsKey(Path.GetExtension(target))
+                ? item.Subtitles.Where(s => !s.Forced).OrderBy(s => s.Index).ToList()
+                : new List<NMTranscoderItem.Subtitle>();
+        }
+
+        /// <summary>
+        /// Each embedded subtitle file as an input after the sources: moved to its start and by its
+        /// delay, read for its length, its timing converted from its frame rate to the other.
+        /// </summary>
+        private static FFMpegArguments WithSubtitleInputs(FFMpegArguments arguments, IEnumerable<NMTranscoderItem.Subtitle> embedded)
+        {
+            foreach (var subtitle in embedded)
+            {
+                var scale = subtitle.FromFramerate > 0 && subtitle.ToFramerate > 0 ? subtitle.FromFramerate / subtitle.ToFramerate : 1;
+                var offset = TimeSpan.FromTicks(subtitle.Begin) + TimeSpan.FromMilliseconds(subtitle.Delay);
+                arguments = arguments.AddFileInput(subtitle.Path, true, input =>
+                {
+                    input.WithCustomArgument(Invariant("-itsscale {0} -itsoffset {1}", scale, offset.TotalSeconds));
+                    if (subtitle.End > subtitle.Begin)
+                    {
+                        input.WithDuration(TimeSpan.FromTicks(subtitle.End - subtitle.Begin));
+                    }
+                });
+            }
+            return arguments;
+        }
+
+        /// <summary>
+        /// The output's streams (the given maps, where there are embedded subtitles) and the
+        /// embedded subtitles (inputs from firstInput on) as its subtitle streams, each tagged with
+        /// its language.
+        /// </summary>
+        private static void MapSubtitles(FFMpegOutputOptions output, IList<NMTranscoderItem.Subtitle> embedded, int firstInput, string target, string maps)
+        {
+            if (embedded.Count == 0)
+            {
+                return;
+            }
+            var arguments = new System.Text.StringBuilder(maps);
+            for (int i = 0; i < embedded.Count; i++)
+            {
+                arguments.AppendFormat(" -map {0}:s:0", firstInput + i);
+                if (!string.IsNullOrEmpty(embedded[i].Tag))
+                {
+                    arguments.AppendFormat(" -metadata:s:s:{0} language={1}", i, embedded[i].Tag.ToLowerInvariant());
+                }
+            }
+            output.WithCustomArgument(arguments.Append(" -c:s " + SubtitleCodecs[Path.GetExtension(target)]).ToString().Trim());
+        }
+
+        /// <summary>
+        /// ffmpeg's subtitles filter for a forced subtitle: the picture's times are moved back to the
+        /// file's (its start and delay, its frame rate conversion) while it is drawn.
+        /// </summary>
+        private static string Burn(NMTranscoderItem.Subtitle subtitle)
+        {
+            var scale = subtitle.FromFramerate > 0 && subtitle.ToFramerate > 0 ? subtitle.FromFramerate / subtitle.ToFramerate : 1;
+            var offset = (TimeSpan.FromTicks(subtitle.Begin) + TimeSpan.FromMilliseconds(subtitle.Delay)).TotalSeconds;
+            var file = subtitle.Path.Replace('\\', '/').Replace(":", "\\:");
+            return Invariant("setpts=(PTS-{0}/TB)/{1},subtitles='{2}',setpts=PTS*{1}+{0}/TB", offset, scale, file);
         }
 
         private static bool IsAudioProfile(INMTranscoderProfileGeneric profile)

@@ -1,7 +1,7 @@
 // Stand-in for the NMT transcoder COM library: one item of a transcoder's tree. An item with a
 // source path is a file the transcoder reads, or a DVD title whose files it reads one after the
 // other (see DvdSource); its options say whether it is used, where its output goes, and the
-// profile, range and crop it is written with.
+// profile, range, crop and subtitle files it is written with.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +12,8 @@ namespace NMTTranscoderLib
     internal class NMTranscoderItem : INMTranscoderItemConfigurator, INMTranscoderOptions,
         INMTranscoderOptionSetOutputFileName, INMTranscoderOptionUseItem, INMMetaInformation,
         INMTranscoderOptionRange, INMTranscoderConfiguratorSourceFile, INMTranscoderOptionEstimatedSize,
-        INMTranscoderOptionGenericProfile, INMTranscoderOptionCrop, INMTranscoderConfiguratorSourceVideoDvd
+        INMTranscoderOptionGenericProfile, INMTranscoderOptionCrop, INMTranscoderConfiguratorSourceVideoDvd,
+        INMTranscoderOptionSubtitle
     {
         internal const string SourceFileConfigurator = "NMT.Configurator.Source.File";
         internal const string SourceDvdConfigurator = "NMT.Configurator.Source.VideoDvd..{CF02FBBE-4D0C-49D1-B0F6-63B54D4CA390}";
@@ -24,12 +25,16 @@ namespace NMTTranscoderLib
         internal const string EstimatedSizeOption = "NMT.Option.EstimatedSize";
         internal const string GenericProfileOption = "NMT.Option.GenericProfile..{0C4FC8A3-7271-4791-99D7-197377058D9D}";
         internal const string CropOption = "NMT.Option.Crop..{7CC64DC8-AA47-4825-9231-72CAD6B82E2A}";
+        internal const string SubtitleOption = "NMT.Option.Subtitle..{3569A0D1-4C97-4077-82A0-1C1CD35208F1}";
 
         private readonly List<NMTranscoderItem> _children = new List<NMTranscoderItem>();
         private readonly Dictionary<string, object> _metaInformation = new Dictionary<string, object>();
         private NMT_OPTION_USEITEM_STATE _useItem = NMT_OPTION_USEITEM_STATE.NMT_OPTION_USEITEM_STATE_ENABLED;
         private int _cropTop, _cropLeft, _cropBottom, _cropRight;
         private NMTVideoDvd _videoDvd;
+        private readonly List<Subtitle> _subtitles = new List<Subtitle>();
+        private bool _subtitlesEnabled;
+        private uint _subtitleOutputMode;
 
         public NMTranscoderItem(string id, string sourcePath)
         {
@@ -102,8 +107,8 @@ namespace NMTTranscoderLib
         {
             get
             {
-                return SourcePath != null ? new[] { UseItemOption, EstimatedSizeOption, OutputFileNameOption, RangeOption, GenericProfileOption, CropOption }
-                    : IsTimeline || IsSequence ? new[] { UseItemOption, EstimatedSizeOption, OutputFileNameOption, GenericProfileOption }
+                return SourcePath != null ? new[] { UseItemOption, EstimatedSizeOption, OutputFileNameOption, RangeOption, GenericProfileOption, CropOption, SubtitleOption }
+                    : IsTimeline || IsSequence ? new[] { UseItemOption, EstimatedSizeOption, OutputFileNameOption, GenericProfileOption, SubtitleOption }
                     : new[] { UseItemOption, EstimatedSizeOption };
             }
         }
@@ -129,12 +134,12 @@ namespace NMTTranscoderLib
         }
 
         /// <summary>
-        /// A timeline, a sequence, an output profile, a range or a crop makes the output other than
-        /// the input: such an item is rendered or encoded, not copied.
+        /// A timeline, a sequence, an output profile, a range, a crop or a subtitle file makes the
+        /// output other than the input: such an item is rendered or encoded, not copied.
         /// </summary>
         public bool ChangesOutput
         {
-            get { return IsTimeline || IsSequence || Profile != null || RangeStart != 0 || RangeEnd > 0 || _cropTop != 0 || _cropLeft != 0 || _cropBottom != 0 || _cropRight != 0; }
+            get { return IsTimeline || IsSequence || Profile != null || RangeStart != 0 || RangeEnd > 0 || _cropTop != 0 || _cropLeft != 0 || _cropBottom != 0 || _cropRight != 0 || Subtitles.Any(); }
         }
 
         /// <summary>
@@ -215,6 +220,57 @@ namespace NMTTranscoderLib
             _cropLeft = left;
             _cropBottom = bottom;
             _cropRight = right;
+        }
+
+        /// <summary>
+        /// A subtitle file written with the item's output: embedded as a subtitle stream (at its
+        /// index among them), or forced (burned into the picture). Its times (100 ns ticks) place
+        /// it in the output from Begin for its length (to End; none at 0 or below), moved by its
+        /// delay (ms); its timing is converted from one frame rate to the other where both are set.
+        /// </summary>
+        internal sealed class Subtitle
+        {
+            public uint Index;
+            public string Path;
+            public string Tag;
+            public long Begin, End;
+            public int Delay;
+            public double FromFramerate, ToFramerate;
+            public bool Forced;
+        }
+
+        /// <summary>
+        /// The subtitle files the item's output takes while the subtitle option is on.
+        /// </summary>
+        public IEnumerable<Subtitle> Subtitles
+        {
+            get { return _subtitlesEnabled ? _subtitles : Enumerable.Empty<Subtitle>(); }
+        }
+
+        bool INMTranscoderOptionSubtitle.Enabled
+        {
+            get { return _subtitlesEnabled; }
+            set { _subtitlesEnabled = value; }
+        }
+
+        public void AddEmbeddedSubtitle(uint index, string subtitlePath, string tag, long beginTime, long endTime, int delay, double fromFramerate, double toFramerate)
+        {
+            _subtitles.Add(new Subtitle { Index = index, Path = subtitlePath, Tag = tag, Begin = beginTime, End = endTime, Delay = delay, FromFramerate = fromFramerate, ToFramerate = toFramerate });
+        }
+
+        public void SetForcedSubtitle(string subtitlePath, long beginTime, long endTime, int delay, double fromFramerate, double toFramerate)
+        {
+            _subtitles.Add(new Subtitle { Path = subtitlePath, Begin = beginTime, End = endTime, Delay = delay, FromFramerate = fromFramerate, ToFramerate = toFramerate, Forced = true });
+        }
+
+        public void GetOutputMode(ref uint outputMode)
+        {
+            outputMode = _subtitleOutputMode;
+        }
+
+        public void SetOutputMode(uint outputMode)
+        {
+            _subtitleOutputMode = outputMode;
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
         }
 
         /// <summary>
-        /// Adds each media's file to the transcoder, in order, with the range of its title (the one
+        /// Adds each media's file to the transcoder, in order, with the range and crop of its title (the one
         /// given, else the one its job previews, else its main title).
         /// </summary>
         public void AttachToTranscoder(INMTranscoder transcoder)
@@ -43,6 +43,7 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
                     var trim = title.Trim;
                     var file = root.GetChildItemConfigurator(root.GetChildItemId(root.GetChildItemCount() - 1));
                     OptionsHelper.SetRange(file.GetItemOptions(), trim.Start.Ticks, trim.End.Ticks);
+                    OptionsHelper.SetCrop(file.GetItemOptions(), title.Crop);
                 }
             }
         }
