@@ -63,8 +63,8 @@ namespace RecodeCore.Tests
         }
 
         // A rip of a 600 s title (scaled up to 720p, so the rip outlasts the test), made as above and put on the program's
-        // running stack, stopped as the Home list's Stop stops its container once the rip has begun: the rip's task ends
-        // (aborted), and its unfinished file is removed.
+        // running stack, stopped as the Home list's Stop stops its container once the rip has begun (its file written):
+        // the rip's task ends (aborted), and its unfinished file is removed.
         [Fact]
         public void StopOnTheRunningJobEndsItsTaskAndLeavesNoFile()
         {
@@ -83,6 +83,7 @@ namespace RecodeCore.Tests
                 stack.Items.Add(container);
                 var rip = stack.CurrentTask;
                 Assert.True(SpinWait.SpinUntil(() => rip.TaskProgress > 0, 60000), "the rip does not begin");
+                Assert.True(File.Exists(Path.Combine(folder, "MOVIE.mkv")), "the rip writes no file");
 
                 container.StopCommand.Execute(null);
 

@@ -74,7 +74,9 @@ namespace RecodeCore.Tests
         // Two clips that the file list merges, its start's lines behind its licence check (TranscodeFileJobListVM.StartJob:
         // each job marked merged and running; the first file's job the container, the other embedded in it), each trimmed
         // in the trim view, on a running stack, which makes the merged job's task and starts it: one file, the two ranges
-        // one after the other (the clips at two frame rates, which MPEG-4 video takes only as one).
+        // one after the other (3 s and 0.5 s: either range given to both files gives another length), at the first clip's
+        // frame rate (the clips have two, which MPEG-4 video takes only as one; the files in the other order give the
+        // second's).
         [Fact]
         public void AMergedJobWritesTheRangesOfItsFilesIntoOneFile()
         {
@@ -95,11 +97,11 @@ namespace RecodeCore.Tests
                         profile.Audio.AudioFormatID.ID = AudioEncoding.MPEG;
                     });
                 }).ToArray();
-                // The trim view: 1.0 s to the end of the first clip (3 s), 0.5 s to 1.5 s of the second (1 s).
+                // The trim view: 1.0 s to the end of the first clip (3 s), 0.5 s to 1.0 s of the second (0.5 s).
                 var first = (PttItem)jobs[0].MediaSource.MainTitle;
                 new VideoTrimVM(first, TimeSpan.FromMilliseconds(first.Duration)) { RangeEnd = TimeSpan.FromMilliseconds(first.Duration), RangeStart = TimeSpan.FromSeconds(1) }.UpdateMediaItem();
                 var second = (PttItem)jobs[1].MediaSource.MainTitle;
-                new VideoTrimVM(second, TimeSpan.FromMilliseconds(second.Duration)) { RangeEnd = TimeSpan.FromSeconds(1.5), RangeStart = TimeSpan.FromSeconds(0.5) }.UpdateMediaItem();
+                new VideoTrimVM(second, TimeSpan.FromMilliseconds(second.Duration)) { RangeEnd = TimeSpan.FromSeconds(1.0), RangeStart = TimeSpan.FromSeconds(0.5) }.UpdateMediaItem();
 
                 foreach (var job in jobs)
                 {
@@ -117,7 +119,49 @@ namespace RecodeCore.Tests
                 Assert.True(SpinWait.SpinUntil(() => task.TaskState != TaskState.Running, 120000), "the merged job does not end");
 
                 Assert.True(task.TaskState == TaskState.Done, task.ErrorMessage);
-                Assert.InRange(FFProbe.Analyse(Path.Combine(folder, "merged.mkv")).Duration.TotalSeconds, 3.8, 4.2);
+                var merged = FFProbe.Analyse(Path.Combine(folder, "merged.mkv"));
+                Assert.InRange(merged.Duration.TotalSeconds, 3.3, 3.7);
+                Assert.Equal(20, merged.PrimaryVideoStream.AverageFrameRate, 1);
+            }
+            finally
+            {
+                app.ApplicationPolicy.Uninitialize();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // A subtitle file added to a file job as the stream selection adds it (MediaContentJobVM.AddSubtitle), the job put on
+        // a running stack (with codecs the licence allows), which makes its task: the task hands the subtitle to the
+        // transcoder (PttTranscodingBase), and the output holds it as a subtitle stream.
+        [Fact]
+        public void ASubtitleFileAddedToAFileJobIsASubtitleStreamOfItsOutput()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var app = StartedApp(folder);
+            try
+            {
+                var clip = Path.Combine(folder, "clip.mkv");
+                Ffmpeg("-f lavfi -i testsrc=duration=2:size=160x120:rate=10 -f lavfi -i sine=duration=2 -c:a libvorbis \"" + clip + "\"");
+                var subtitle = Path.Combine(folder, "clip.srt");
+                File.WriteAllText(subtitle, "1\n00:00:00,500 --> 00:00:01,500\nclip\n");
+                var stack = new RecodeJobStack(Path.Combine(folder, "Jobs.xml"));
+                var job = ImportedJob(stack, clip, profile =>
+                {
+                    profile.ContainerID.ID = ContainerFormats.MKV;
+                    profile.VideoFormatID.ID = VideoEncoding.Mpeg4;
+                    profile.Audio.AudioFormatID.ID = AudioEncoding.MPEG;
+                });
+                job.AddSubtitle(subtitle);
+                job.Job.TargetPath = Path.Combine(folder, "subtitled");
+
+                stack.CurrentMode = JobStackMode.Running;
+                stack.Items.Add(Container(stack, job));
+                var task = stack.CurrentTask;
+                Assert.True(SpinWait.SpinUntil(() => task.TaskState != TaskState.Running, 120000), "the job does not end");
+
+                Assert.True(task.TaskState == TaskState.Done, task.ErrorMessage);
+                Assert.Single(FFProbe.Analyse(Path.Combine(folder, "subtitled.mkv")).SubtitleStreams);
             }
             finally
             {
