@@ -1,13 +1,14 @@
 using System.ComponentModel;
 using System.Windows;
+using System.Windows.Controls;
 using Ellemex.Recode.Helper;
 using Ellemex.Recode.ViewModels;
 
 namespace Ellemex.Recode
 {
     /// <summary>
-    /// The main window: it shows the master view model's current screen (the home view or a job
-    /// list). Once shown, the job stack starts and the home view comes up, then the source named at start is
+    /// The main window: it shows the master view model's current screen (the home view, a job list or
+    /// the playback screen). Once shown, the job stack starts and the home view comes up, then the source named at start is
     /// opened; closing ends the jobs.
     /// </summary>
     public partial class MainWindow : Window
@@ -23,6 +24,21 @@ namespace Ellemex.Recode
             Locator.Instance.MasterVM.OnAppLoaded();
             Locator.Instance.MasterVM.TrySelectView(MainViewMode.Home);
             App.Current.OpenLaunchSource();
+        }
+
+        /// <summary>
+        /// The playback screen's rendering surface container, once shown, is handed to its view model,
+        /// bracketed as the view model asks.
+        /// </summary>
+        private void RenderingSurface_Loaded(object sender, RoutedEventArgs e)
+        {
+            var surface = (Panel)sender;
+            var playback = surface.DataContext as MasterPlaybackVM;
+            if (playback != null)
+            {
+                playback.InvalidateRenderingSurfaceContainer();
+                playback.SetRenderingSurfaceContainer(surface);
+            }
         }
 
         private void Window_Closing(object sender, CancelEventArgs e)
