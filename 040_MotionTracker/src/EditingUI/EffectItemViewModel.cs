@@ -449,7 +449,8 @@ namespace MotionTracker.EditingUI
         #endregion
 
         /// <summary>
-        /// The context menu holds only the Remove entry, bound to the delete command.
+        /// The context menu holds the Remove entry, bound to the delete command, and the keyframes' entries,
+        /// which ContextMenu_Opened refreshes.
         /// </summary>
         protected override void InitContextMenu()
             {
@@ -457,6 +458,15 @@ namespace MotionTracker.EditingUI
                 this.MenuActions.Add(new MenuItemSource(ClipMenuStringDelete, 
                     IDeleteEffectCommand, 
                         false));
+                _keyframesMenu = new MenuItemSource(ClipMenuStringKeyframes);
+                _keyframesMenu.Items.Add(new MenuItemSource(ClipMenuStringSetKeyframe, ISetKeyframeCommand));
+                _keyframesMenu.Items.Add(new MenuItemSource(ClipMenuStringSelectKeyframe, ISelectKeyframeCommand));
+                _keyframesMenu.Items.Add(new MenuItemSource(ClipMenuStringSelectAllKeyframes, ISelectAllKeyframesCommand));
+                _keyframesMenu.Items.Add(new MenuItemSource(ClipMenuStringGoPrevioustKeyframe, IGoPreviousKeyframeCommand));
+                _keyframesMenu.Items.Add(new MenuItemSource(ClipMenuStringGoNextKeyframe, IGoNextKeyframeCommand));
+                _keyframesMenu.Items.Add(new MenuItemSource(ClipMenuStringDeletetKeyframe, IDeleteKeyframeCommand));
+                _keyframesMenu.Items.Add(new MenuItemSource(ClipMenuStringDeleteAllKeyframes, IDeleteAllKeyframesCommand));
+                this.MenuActions.Add(_keyframesMenu);
             }
 
         protected override void ContextMenu_Opened(object sender, RoutedEventArgs e)
