@@ -154,6 +154,14 @@ namespace MotionTracker.MTResources
 
         public static string EditingUIMenuPreviousClipMarker => GetString("EditingUIMenuPreviousClipMarker");
 
+        // The captions of 040's views for commands that no caption of the code names (each shows its key):
+        // the presets' my-effect removals and the preview's choice among the effects under the cursor.
+        public static string EditingUIMenuRemoveAllMyEffects => GetString("EditingUIMenuRemoveAllMyEffects");
+
+        public static string EditingUIMenuRemoveMyEffect => GetString("EditingUIMenuRemoveMyEffect");
+
+        public static string EditingUIMenuSelectEffect => GetString("EditingUIMenuSelectEffect");
+
         public static string EditingUIMenuSetBeatMarker => GetString("EditingUIMenuSetBeatMarker");
 
         public static string EditingUIMenuSetClipMarker => GetString("EditingUIMenuSetClipMarker");
