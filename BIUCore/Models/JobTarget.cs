@@ -1,7 +1,9 @@
 namespace BIUCore.Models
 {
     /// <summary>
-    /// Where a job writes its backup.
+    /// Where a job writes its backup. A member set equal to another is that target under the name
+    /// other callers use (the target step's controls and view model, the drive helpers, the
+    /// option step).
     /// </summary>
     public enum JobTarget
     {
@@ -11,26 +13,17 @@ namespace BIUCore.Models
         LocalDrive,
         LocalStorage,
         HardDisk,
-        HardDisks,
-        HARD_DISK,
         FixedDisk,
-        InternalStorage,
         ExtendDrive,
         ExtendedHardDisk,
         Adrive,
         Removable,
-        RemovableDevice,
-        RemovableDevices,
         RemovableDisk,
-        REMOVABLE_DISK,
         Device,
         ToDisk,
         Network,
-        Net,
         NetworkShare,
-        NAS,
         LocalNetwork,
-        LOCAL_NETWORK,
         LOCAL_TARGET,
         BackupToNetwork,
         Remote,
@@ -56,6 +49,15 @@ namespace BIUCore.Models
         Target_WeOnline,
         Target_Disc,
         TOCLOUD = Cloud,
-        ONLINE_STORAGE = OnlineStorage
+        ONLINE_STORAGE = OnlineStorage,
+        HardDisks = Local,
+        InternalStorage = Local,
+        HARD_DISK = Local,
+        RemovableDevice = Removable,
+        RemovableDevices = Removable,
+        REMOVABLE_DISK = Removable,
+        Net = Network,
+        LOCAL_NETWORK = Network,
+        NAS = Network
     }
 }
