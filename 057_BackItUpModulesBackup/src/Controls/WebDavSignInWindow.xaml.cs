@@ -528,6 +528,14 @@ namespace BackItUp.Modules.Backup.Controls
         }
 
         /// <summary>
+        /// The password box's text can't be bound, so it is copied into Password as it changes.
+        /// </summary>
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            Password = pbPassword.Password;
+        }
+
+        /// <summary>
         /// Without the application resource the window keeps the default WPF style.
         /// </summary>
         private void InitializeStyle()
