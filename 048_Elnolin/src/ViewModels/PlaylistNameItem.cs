@@ -23,5 +23,13 @@ namespace Elnolin.ViewModels
         {
             get { return this.formatter != null ? this.formatter() ?? string.Empty : this.Label; }
         }
+
+        /// <summary>
+        /// The name the entry gives, which the import settings' list copies into its name box when the entry is clicked.
+        /// </summary>
+        public override string ToString()
+        {
+            return this.Value;
+        }
     }
 }

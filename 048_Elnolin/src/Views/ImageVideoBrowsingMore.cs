@@ -1,9 +1,12 @@
 using System;
+using System.ComponentModel.Composition;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Ellemex.Library.Helper;
 using Elnolin.Resources;
+using Elnolin.Sdk.Attributes;
 using Elnolin.Sdk.Composition;
+using Elnolin.Sdk.Controls;
 using Elnolin.Sdk.Helper;
 using Elnolin.Sdk.ViewModels;
 
@@ -42,6 +45,23 @@ namespace Elnolin.Views
             var item = new MenuItem { Header = header, CommandParameter = parameter };
             item.SetBinding(MenuItem.CommandProperty, new Binding(command));
             return item;
+        }
+    }
+
+    /// <summary>
+    /// The More menu of the photo library and its folder view (the image browsing view models) also opens the
+    /// library's photo folders in the duplicate manager (the SDK's remove-duplicates entry; the command keeps its
+    /// licence and installation checks).
+    /// </summary>
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    [ExportMenuContainer("MenuButtonImageVideo.More.Image")]
+    public class ImageBrowsingMoreDuplicates : CompositionItemsContainer
+    {
+        public ImageBrowsingMoreDuplicates()
+        {
+            var item = new RemoveDuplicatesMenuItem();
+            item.SetBinding(MenuItem.CommandProperty, new Binding("OpenInDuplicateManagerCommand"));
+            Items.Add(item);
         }
     }
 }

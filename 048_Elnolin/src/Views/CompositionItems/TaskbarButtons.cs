@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using Elnolin.Resources;
@@ -172,6 +173,23 @@ namespace Elnolin.Views.CompositionItems
         [ExportTaskbarItem("MainViewMode.BackItUpVideoPlayback")]
         internal static ITaskbarItem Delete => Button(190, Strings.IDS_DELETE, "DeleteItemCommand");
 
+        // The device's items: their More menu (the item menu of the mode, for the selection), the advertisement's
+        // information (shown while the hub can't browse videos) and the reload of a Wi-Fi device.
+        [ExportTaskbarItem("Moveit.DeviceImageBrowsing")]
+        internal static ITaskbarItem DeviceImageMoreOptions => MenuButton(195, "Moveit.DeviceImageBrowsing", SdkStrings.IDS_BUTTON_MORE, "MoreOptionsCommand");
+
+        [ExportTaskbarItem("Moveit.DeviceVideoBrowsing")]
+        internal static ITaskbarItem DeviceVideoMoreOptions => MenuButton(195, "Moveit.DeviceVideoBrowsing", SdkStrings.IDS_BUTTON_MORE, "MoreOptionsCommand");
+
+        [ExportTaskbarItem("Moveit.DeviceImageBrowsing")]
+        [ExportTaskbarItem("Moveit.DeviceVideoBrowsing")]
+        internal static ITaskbarItem DeviceAdvertisingInfo => Button(196, Strings.IDS_ADVERTISEMENT_GENERAL_MORE, "AdvertisingInfoButtonCommand", true);
+
+        [ExportTaskbarItem("Moveit.DeviceImageBrowsing")]
+        [ExportTaskbarItem("Moveit.DeviceVideoBrowsing")]
+        [ExportTaskbarItem("Moveit.DeviceMusicBrowsing")]
+        internal static ITaskbarItem DeviceReload => Button(197, Strings.IDS_BIU_REFRESH, "ReloadCommand");
+
         [ExportTaskbarItem("MainViewMode.VideoPlayback")]
         [ExportTaskbarItem("Moveit.DeviceVideoPlayback")]
         internal static ITaskbarItem PlayPause => Button(200, SdkStrings.IDS_PLAY, "Controller.PlayPauseCommand");
@@ -201,8 +219,17 @@ namespace Elnolin.Views.CompositionItems
         [ExportTaskbarItem("MainViewMode.BIUShareSlideshowBrowsing")]
         internal static ITaskbarItem Resend => Button(250, Strings.IDS_RESEND, "ResendCommand");
 
-        private static ITaskbarItem Button(int priority, string caption, string command)
+        /// <summary>
+        /// A button running the command; one shown only while its command can run is hidden otherwise.
+        /// </summary>
+        private static ITaskbarItem Button(int priority, string caption, string command, bool isShownOnlyWhenEnabled = false)
         {
+            var bindings = new Dictionary<DependencyProperty, BindingBase> { { ButtonBase.CommandProperty, new Binding(command) } };
+            if (isShownOnlyWhenEnabled)
+            {
+                bindings.Add(UIElement.VisibilityProperty, new Binding("IsEnabled") { RelativeSource = RelativeSource.Self, Converter = new BooleanToVisibilityConverter() });
+            }
+
             return new TaskbarItem
             {
                 Prio2 = new TaskbarItemDescription
@@ -211,13 +238,17 @@ namespace Elnolin.Views.CompositionItems
                     Factory = new ButtonFactory
                     {
                         Caption = caption,
-                        Bindings = new Dictionary<DependencyProperty, BindingBase> { { ButtonBase.CommandProperty, new Binding(command) } }
+                        Bindings = bindings
                     }
                 }
             };
         }
 
-        private static ITaskbarItem MenuButton(int priority, string buttonId)
+        /// <summary>
+        /// A button opening the menu containers exported for its id (an add-to menu unless another caption is given);
+        /// with a command, it opens while the command can run.
+        /// </summary>
+        private static ITaskbarItem MenuButton(int priority, string buttonId, string caption = null, string command = null)
         {
             return new TaskbarItem
             {
@@ -226,9 +257,10 @@ namespace Elnolin.Views.CompositionItems
                     Priority = priority,
                     Factory = new MenuButtonFactory
                     {
-                        Caption = SdkStrings.IDS_ADD_TO,
+                        Caption = caption ?? SdkStrings.IDS_ADD_TO,
                         ButtonId = buttonId,
-                        ContextMenuStyle = Application.Current.Resources["TaskbarContextMenuStyle"] as Style
+                        ContextMenuStyle = Application.Current.Resources["TaskbarContextMenuStyle"] as Style,
+                        Bindings = command == null ? null : new Dictionary<DependencyProperty, BindingBase> { { ButtonBase.CommandProperty, new Binding(command) } }
                     }
                 }
             };
