@@ -31,6 +31,8 @@ namespace Elnolin.Views
 
             this.Loaded += self_Loaded;
             this.Unloaded += self_Unloaded;
+            // The scroll-to-end button lies over the list, outside its scroll viewer: its request comes here.
+            this.CommandBindings.Add(new CommandBinding(System.Windows.Controls.Primitives.ScrollBar.ScrollToBottomCommand, (sender, e) => this.GroupingListBox.ScrollToEnd()));
         }
 
         /// <summary>

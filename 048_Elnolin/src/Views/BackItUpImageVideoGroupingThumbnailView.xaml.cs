@@ -27,6 +27,8 @@ namespace Elnolin.Views
             InitializeComponent();
             Loaded += self_Loaded;
             Unloaded += self_Unloaded;
+            // The scroll-to-end button lies over the list, outside its scroll viewer: its request comes here.
+            CommandBindings.Add(new CommandBinding(System.Windows.Controls.Primitives.ScrollBar.ScrollToBottomCommand, (sender, e) => GroupingListBox.ScrollToEnd()));
         }
         /// <summary>
         /// A zero height is skipped. The first toggle is always overwritten by

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Automation;
@@ -12,7 +14,9 @@ namespace Elnolin.Sdk.GroupingList
     /// The list of the grouped (timeline) views: the items of its ItemsSource (a grouping collection view) in
     /// <see cref="ListItem"/> containers, shown as tiles or detail rows (DisplayMode); the items selected in
     /// the list are selected in the view. It tells whether there is content left to scroll to
-    /// (CanScrollContent, reported through PropertyChanged) and scrolls on behalf of UI automation.
+    /// (CanScrollContent, reported through PropertyChanged) and scrolls on behalf of UI automation. The items in sight
+    /// are the view's TopItem and LastItem (which the calendar and the thumbnails follow); a TopItem that the view is
+    /// given elsewhere (a month chosen in the calendar) is scrolled to the top.
     /// </summary>
     public class GroupingListBox : ListBox
     {
@@ -21,11 +25,16 @@ namespace Elnolin.Sdk.GroupingList
 
         private ScrollViewer scrollViewer;
         private bool canScrollContent;
+        private bool isSettingRange;
 
         public GroupingListBox()
         {
             SelectionMode = SelectionMode.Extended;
-            AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler((sender, e) => UpdateCanScrollContent()));
+            AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler((sender, e) =>
+            {
+                UpdateCanScrollContent();
+                UpdateVisibleRange();
+            }));
         }
 
         public event EventHandler<GroupListEventArgs> PropertyChanged;
@@ -72,6 +81,18 @@ namespace Elnolin.Sdk.GroupingList
             }
         }
 
+        /// <summary>
+        /// Scrolls to the end of the list (the scroll-to-end button lying over it asks for it).
+        /// </summary>
+        public void ScrollToEnd()
+        {
+            var viewer = FindScrollViewer();
+            if (viewer != null)
+            {
+                viewer.ScrollToEnd();
+            }
+        }
+
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
             base.OnSelectionChanged(e);
@@ -79,6 +100,22 @@ namespace Elnolin.Sdk.GroupingList
             if (view != null)
             {
                 view.SelectItems(SelectedItems.Cast<object>().ToList());
+            }
+        }
+
+        protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
+        {
+            base.OnItemsSourceChanged(oldValue, newValue);
+            var oldView = oldValue as IGroupingCollectionView;
+            if (oldView != null)
+            {
+                oldView.PropertyChanged -= View_PropertyChanged;
+            }
+
+            var newView = newValue as IGroupingCollectionView;
+            if (newView != null)
+            {
+                newView.PropertyChanged += View_PropertyChanged;
             }
         }
 
@@ -105,6 +142,59 @@ namespace Elnolin.Sdk.GroupingList
                     handler(this, new GroupListEventArgs("CanScrollContent"));
                 }
             }
+        }
+
+        /// <summary>
+        /// The list scrolls by items, so the offset is the index of the first item in sight and the viewport the number
+        /// of items in sight (in the order of the view: the groups' items one group after another).
+        /// </summary>
+        private void UpdateVisibleRange()
+        {
+            var view = ItemsSource as IGroupingCollectionView;
+            var viewer = FindScrollViewer();
+            if (view == null || viewer == null || !viewer.CanContentScroll)
+            {
+                return;
+            }
+
+            var first = (int)viewer.VerticalOffset;
+            isSettingRange = true;
+            view.TopItem = ToCompoundIndex(view, first);
+            view.LastItem = ToCompoundIndex(view, first + Math.Max(0, (int)viewer.ViewportHeight - 1));
+            isSettingRange = false;
+        }
+
+        private void View_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            var view = sender as IGroupingCollectionView;
+            var viewer = FindScrollViewer();
+            if (isSettingRange || e.PropertyName != "TopItem" || view == null || viewer == null || !viewer.CanContentScroll || !view.TopItem.IsValid)
+            {
+                return;
+            }
+
+            var index = view.TopItem.ItemIndex;
+            for (int group = 0; group < view.TopItem.GroupIndex && group < view.Groups.Count; group++)
+            {
+                index += view.Groups[group].ItemCount;
+            }
+
+            viewer.ScrollToVerticalOffset(index);
+        }
+
+        private static CompoundIndex ToCompoundIndex(IGroupingCollectionView view, int index)
+        {
+            for (int group = 0; group < view.Groups.Count; group++)
+            {
+                if (index < view.Groups[group].ItemCount)
+                {
+                    return new CompoundIndex(group, index);
+                }
+
+                index -= view.Groups[group].ItemCount;
+            }
+
+            return CompoundIndex.Undefined;
         }
 
         private ScrollViewer FindScrollViewer()
