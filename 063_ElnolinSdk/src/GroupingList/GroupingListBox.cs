@@ -26,6 +26,7 @@ namespace Elnolin.Sdk.GroupingList
         private ScrollViewer scrollViewer;
         private bool canScrollContent;
         private bool isSettingRange;
+        private IGroupingCollectionView watchedView;
 
         public GroupingListBox()
         {
@@ -35,6 +36,8 @@ namespace Elnolin.Sdk.GroupingList
                 UpdateCanScrollContent();
                 UpdateVisibleRange();
             }));
+            Loaded += (sender, e) => WatchView(ItemsSource as IGroupingCollectionView);
+            Unloaded += (sender, e) => WatchView(null);
         }
 
         public event EventHandler<GroupListEventArgs> PropertyChanged;
@@ -106,16 +109,9 @@ namespace Elnolin.Sdk.GroupingList
         protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
         {
             base.OnItemsSourceChanged(oldValue, newValue);
-            var oldView = oldValue as IGroupingCollectionView;
-            if (oldView != null)
+            if (IsLoaded)
             {
-                oldView.PropertyChanged -= View_PropertyChanged;
-            }
-
-            var newView = newValue as IGroupingCollectionView;
-            if (newView != null)
-            {
-                newView.PropertyChanged += View_PropertyChanged;
+                WatchView(newValue as IGroupingCollectionView);
             }
         }
 
@@ -162,6 +158,23 @@ namespace Elnolin.Sdk.GroupingList
             view.TopItem = ToCompoundIndex(view, first);
             view.LastItem = ToCompoundIndex(view, first + Math.Max(0, (int)viewer.ViewportHeight - 1));
             isSettingRange = false;
+        }
+
+        /// <summary>
+        /// The view whose TopItem the list follows while it is loaded (a view outliving the list keeps no hold on it).
+        /// </summary>
+        private void WatchView(IGroupingCollectionView view)
+        {
+            if (watchedView != null)
+            {
+                watchedView.PropertyChanged -= View_PropertyChanged;
+            }
+
+            watchedView = view;
+            if (watchedView != null)
+            {
+                watchedView.PropertyChanged += View_PropertyChanged;
+            }
         }
 
         private void View_PropertyChanged(object sender, PropertyChangedEventArgs e)
