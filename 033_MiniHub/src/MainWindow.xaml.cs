@@ -12,8 +12,8 @@ using MiniHub.ViewModels;
 namespace MiniHub
 {
     /// <summary>
-    /// The browser's window: the tabs (photos, videos, music, movies, TV shows), the menu of the
-    /// current tab and the view of the chosen entry. Once shown, it opens the library (upgrading
+    /// The browser's window: the help button, the tabs (photos, videos, music, movies, TV shows), the
+    /// menu of the current tab and the view of the chosen entry. Once shown, it opens the library (upgrading
     /// an older one) and reports it ready (IsMediaLibraryUpgraded, MediaLibraryUpgradeFinished).
     /// A second start of the browser asks it to close with the message WM_USER + 1.
     /// </summary>

@@ -631,5 +631,11 @@ namespace MiniHub.Resources
             // literal, and one lookup per read.
             get { return StringLoader.LoadString("IDS_APP_NOT_AVAILABLE"); }
         }
+
+        [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        public static string IDS_HEADER_VIEW_BUTTON_HELP
+        {
+            get { return StringLoader.LoadString("IDS_HEADER_VIEW_BUTTON_HELP"); }
+        }
     }
 }

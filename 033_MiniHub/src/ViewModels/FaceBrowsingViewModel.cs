@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Elnolin.Sdk.Attributes;
 using Elnolin.Sdk.ViewModels;
 
 namespace MiniHub.ViewModels
@@ -10,6 +11,7 @@ namespace MiniHub.ViewModels
     /// user picked and the switch to their detail; whether the face views show faces rather than
     /// whole pictures is shared by all of them (ShowFaceThumbnail).
     /// </summary>
+    [ExportViewModel("MainViewMode.FaceBrowsing")]
     public class FaceBrowsingViewModel : MainViewModelBase
     {
         private IList<CollectionViewGroupWrapper> selectedGroups = new List<CollectionViewGroupWrapper>();

@@ -157,6 +157,15 @@ namespace MiniHub.ViewModels
         }
 
         /// <summary>
+        /// Reads the groups of the items that BaseFilter keeps, in name order.
+        /// </summary>
+        protected List<TGroup> ReadGroups(Entities entities)
+        {
+            var items = BaseFilter(TimelineBrowsingViewModelBase.BaseQuery(entities)).ToList().ToDictionary(item => item.FileKey);
+            return ReadGroups(entities, items);
+        }
+
+        /// <summary>
         /// Reads the groups and their items on the library's thread and shows them.
         /// </summary>
         private void LoadGroups()
@@ -166,9 +175,7 @@ namespace MiniHub.ViewModels
                 try
                 {
                     QueryStarted();
-                    var entities = mediaLibrary.Entities;
-                    var items = BaseFilter(TimelineBrowsingViewModelBase.BaseQuery(entities)).ToList().ToDictionary(item => item.FileKey);
-                    var groups = ReadGroups(entities, items);
+                    var groups = ReadGroups(mediaLibrary.Entities);
 
                     BeginInvoke(() =>
                     {

@@ -1,4 +1,7 @@
+using System.ComponentModel.Composition;
 using System.Windows.Controls;
+using Elnolin.Sdk;
+using Elnolin.Sdk.Attributes;
 
 namespace MiniHub.Views
 {
@@ -6,6 +9,8 @@ namespace MiniHub.Views
     /// The view of the face groups (FaceBrowsingViewModel): their stack. Face items are square
     /// (FaceItemWidthToHeightFactor: height = width x factor).
     /// </summary>
+    [ExportView("MainViewMode.FaceBrowsing")]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
     public class FaceBrowsingView : UserControl
     {
         public const double FaceItemWidthToHeightFactor = 1.0;
@@ -13,6 +18,7 @@ namespace MiniHub.Views
         public FaceBrowsingView()
         {
             Content = new FaceStackView();
+            DataContext = Locator.Instance.ViewModels["MainViewMode.FaceBrowsing"];
         }
     }
 }
