@@ -139,5 +139,87 @@ namespace Elnolin.Plugins.FaceRecognition.Resources
                 return StringLoader.LoadString("IDS_PLUGIN_FACES_REMOVE_PERSON_QUESTION");
             }
         }
+
+        // The captions of the face view's and the Faces category's commands: the keys that MediaBrowser's face
+        // view (faces only, full photo) and the hub (name person, demo view) name; the rest are this table's.
+        public static string IDS_FACES_ONLY_TOOLTIP
+        {
+            get
+            {
+                return StringLoader.LoadString("IDS_FACES_ONLY_TOOLTIP");
+            }
+        }
+
+        public static string IDS_FULLFOTO_TOOLTIP
+        {
+            get
+            {
+                return StringLoader.LoadString("IDS_FULLFOTO_TOOLTIP");
+            }
+        }
+
+        public static string IDS_FACE_NAME_PERSON
+        {
+            get
+            {
+                return StringLoader.LoadString("IDS_FACE_NAME_PERSON");
+            }
+        }
+
+        public static string IDS_DEMO_VIEW
+        {
+            get
+            {
+                return StringLoader.LoadString("IDS_DEMO_VIEW");
+            }
+        }
+
+        public static string IDS_PLUGIN_FACES_CHANGE_PERSON_PHOTO
+        {
+            get
+            {
+                return StringLoader.LoadString("IDS_PLUGIN_FACES_CHANGE_PERSON_PHOTO");
+            }
+        }
+
+        public static string IDS_PLUGIN_FACES_CONFIRM
+        {
+            get
+            {
+                return StringLoader.LoadString("IDS_PLUGIN_FACES_CONFIRM");
+            }
+        }
+
+        public static string IDS_PLUGIN_FACES_CONFIRM_ALL
+        {
+            get
+            {
+                return StringLoader.LoadString("IDS_PLUGIN_FACES_CONFIRM_ALL");
+            }
+        }
+
+        public static string IDS_PLUGIN_FACES_ENABLE_DETECTION
+        {
+            get
+            {
+                return StringLoader.LoadString("IDS_PLUGIN_FACES_ENABLE_DETECTION");
+            }
+        }
+
+        public static string IDS_PLUGIN_FACES_LICENSE_SETUP
+        {
+            get
+            {
+                return StringLoader.LoadString("IDS_PLUGIN_FACES_LICENSE_SETUP");
+            }
+        }
+
+        public static string IDS_PLUGIN_FACES_CANCEL_DETECTING
+        {
+            get
+            {
+                return StringLoader.LoadString("IDS_PLUGIN_FACES_CANCEL_DETECTING");
+            }
+        }
     }
 }

@@ -12,7 +12,9 @@ namespace Elnolin.Plugins.FaceRecognition.Views
     /// <summary>
     /// The faces screen ("MainViewMode.FaceBrowsing", also the image library's Faces mode): the named and the unnamed
     /// persons; a double click on one shows its faces, the Faces button goes back. The persons or faces chosen are the
-    /// view model's selection, which its context menu acts on.
+    /// view model's selection, which its context menu acts on. Its bar offers the view model's face only and full photo
+    /// views, confirming all faces, face detection, the instructions, the licence setup (while the licence message is
+    /// shown) and the sorting of a face group's items; a person being renamed shows a name box.
     /// </summary>
     [ExportView("MainViewMode.FaceBrowsing")]
     [PartCreationPolicy(CreationPolicy.NonShared)]
@@ -41,6 +43,27 @@ namespace Elnolin.Plugins.FaceRecognition.Views
             {
                 this.ViewModel.SwitchToFaceDetailViewCommand.Execute(null);
             }
+        }
+
+        /// <summary>
+        /// The name box of a person being renamed (RenamePersonCommand): Enter renames the person, Escape keeps the name.
+        /// </summary>
+        private void personName_KeyDown(object sender, KeyEventArgs e)
+        {
+            var nameBox = (TextBox)sender;
+            var person = nameBox.DataContext as FacesPersonViewModel;
+            if (person == null || (e.Key != Key.Enter && e.Key != Key.Escape))
+            {
+                return;
+            }
+
+            if (e.Key == Key.Enter)
+            {
+                person.RenamePersonName(nameBox.Text);
+            }
+
+            person.IsEditingName = false;
+            e.Handled = true;
         }
 
         private void faceList_SelectionChanged(object sender, SelectionChangedEventArgs e)
