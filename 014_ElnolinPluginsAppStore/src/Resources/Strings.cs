@@ -219,5 +219,13 @@ namespace Elnolin.Plugins.AppStore.Resources
                 return StringLoader.LoadString("IDS_PLUGIN_APP_STORE_SIDEBAR_TITLE");
             }
         }
+
+        public static string IDS_PLUGIN_APP_STORE_UPDATE_INFO_CLOSE
+        {
+            get
+            {
+                return StringLoader.LoadString("IDS_PLUGIN_APP_STORE_UPDATE_INFO_CLOSE");
+            }
+        }
     }
 }
