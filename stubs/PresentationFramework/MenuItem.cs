@@ -1,9 +1,8 @@
-// Stand-in for WPF's MenuItem (PresentationFramework): whether its submenu is open, which the SDK's main view
-// models set when a taskbar menu button is opened.
+// Stand-in for WPF's MenuItem (PresentationFramework): the type that the SDK's main view models' taskbar popup
+// command takes; no menu opens here.
 namespace System.Windows.Controls
 {
     public class MenuItem : FrameworkElement
     {
-        public bool IsSubmenuOpen { get; set; }
     }
 }
