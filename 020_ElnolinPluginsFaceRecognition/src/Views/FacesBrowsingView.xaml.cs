@@ -1,10 +1,12 @@
 namespace Elnolin.Plugins.FaceRecognition.Views
 {
+    using System;
     using System.ComponentModel.Composition;
     using System.Linq;
     using System.Windows.Controls;
     using System.Windows.Input;
     using Ellemex.MediaLibrary;
+    using Elnolin.Plugins.FaceRecognition.Controls;
     using Elnolin.Plugins.FaceRecognition.ViewModels;
     using Elnolin.Sdk;
     using Elnolin.Sdk.Attributes;
@@ -46,24 +48,21 @@ namespace Elnolin.Plugins.FaceRecognition.Views
         }
 
         /// <summary>
-        /// The name box of a person being renamed (RenamePersonCommand): Enter renames the person, Escape keeps the name.
+        /// The name box (the plug-in's AutoCompleteTextBox) of a person being renamed (RenamePersonCommand): the name
+        /// it confirms renames the person.
         /// </summary>
-        private void personName_KeyDown(object sender, KeyEventArgs e)
+        private void personName_Initialized(object sender, EventArgs e)
         {
-            var nameBox = (TextBox)sender;
-            var person = nameBox.DataContext as FacesPersonViewModel;
-            if (person == null || (e.Key != Key.Enter && e.Key != Key.Escape))
+            var nameBox = (AutoCompleteTextBox)sender;
+            nameBox.TextConfirmed += (confirmingBox, confirmed) =>
             {
-                return;
-            }
-
-            if (e.Key == Key.Enter)
-            {
-                person.RenamePersonName(nameBox.Text);
-            }
-
-            person.IsEditingName = false;
-            e.Handled = true;
+                var person = nameBox.DataContext as FacesPersonViewModel;
+                if (person != null)
+                {
+                    person.RenamePersonName(confirmed.Text);
+                    person.IsEditingName = false;
+                }
+            };
         }
 
         private void faceList_SelectionChanged(object sender, SelectionChangedEventArgs e)
