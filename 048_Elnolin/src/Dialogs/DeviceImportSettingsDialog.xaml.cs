@@ -125,7 +125,7 @@ namespace Elnolin.Dialogs
                 if (this.comboBox.SelectedValue != null)
                 {
                     var selectedValue = this.comboBox.SelectedValue.ToString();
-                    // The label is written after the current key event finishes, so the combo
+                    // The entry's name (its Value) is written after the current key event finishes, so the combo
                     // box's own key handling cannot overwrite it. isSelecting stops the drop-down
                     // from reopening.
                     this.Dispatcher.BeginInvoke(new Action(() =>
