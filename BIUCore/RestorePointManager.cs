@@ -6,9 +6,9 @@ using BIUCore.Models;
 namespace BIUCore
 {
     /// <summary>
-    /// A backup job's restore points and data at its target. A job's backup data lies in the
-    /// folder named after the job under its target path; each run's catalogue (.nbi/.nji) there is
-    /// a restore point.
+    /// A backup job's restore points and data at its target. A copy job's backup data lies in the
+    /// folder named after its ID under its target path (a snapshot's, after its name); each run's
+    /// catalogue (.nbi/.nji) there is a restore point.
     /// </summary>
     public class RestorePointManager
     {
@@ -19,7 +19,7 @@ namespace BIUCore
         {
             if (job == null || string.IsNullOrEmpty(job.TargetPath))
                 return null;
-            return Path.Combine(job.TargetPath, string.IsNullOrEmpty(job.JobName) ? job.JobID : job.JobName);
+            return Path.Combine(job.TargetPath, job.IsSnapshotBackup && !string.IsNullOrEmpty(job.JobName) ? job.JobName : job.JobID);
         }
 
         /// <summary>Whether the job file is the old engine's catalogue rather than this program's settings file (.xml).</summary>

@@ -118,7 +118,7 @@ namespace BackItUp.Modules.Restore
                 }
                 target = dialog.Result.NewRootFolder;
             }
-            BackupSetFile = Path.Combine(target, job.JobName, job.JobName + ".nbi");
+            BackupSetFile = Path.Combine(target, job.IsSnapshotBackup ? job.JobName : job.JobID, job.JobName + ".nbi");
             Show(DataFileParser.Parse(BackupSetFile), ErrorCode.E_CatalogLoad_BadFormat);
         }
 

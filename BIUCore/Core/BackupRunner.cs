@@ -1,6 +1,6 @@
 // Stands in for the native backup engine's backup to a folder. The stand-in engine writes a backup
 // set in the layout RestoreRunner reads: the files uncompressed in the set's data folder
-// <TargetPath>\<JobName>, each under its original path with the drive colon and leading separators
+// <TargetPath>\<JobID> (a snapshot's <TargetPath>\<JobName>), each under its original path with the drive colon and leading separators
 // dropped (C:\Docs\a.txt is stored as <data folder>\C\Docs\a.txt), and the job's settings beside
 // them as the set's index (<JobName>.nbi, the Job-format index that 042's parser and restore read).
 // A run writes over the set of the run before. An online job to the maker's cloud uploads its files in the
@@ -65,7 +65,7 @@ namespace BIUCore.Core
         /// <summary>The data folder of the job's backup set.</summary>
         public static string DataFolder(BackupJob job)
         {
-            return Path.Combine(job.TargetPath, job.JobName);
+            return RestorePointManager.GetBackupDataFolder(job);
         }
 
         public void Stop()

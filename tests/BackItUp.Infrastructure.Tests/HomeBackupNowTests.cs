@@ -3,6 +3,7 @@ using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using BackItUp.Infrastructure.Extensions;
 using BackItUp.Infrastructure.Models;
 using BackItUp.Infrastructure.Navigation;
 using BackItUp.Modules.Home.RegionVIews;
@@ -72,7 +73,7 @@ namespace BackItUp.Infrastructure.Tests
                 Assert.True(done.WaitOne(TimeSpan.FromSeconds(30)));
             }
             Assert.Equal(UIJobState.Success, job.JobStatus.UIState);
-            string copy = Directory.GetFiles(Path.Combine(job.TargetPath, job.JobName), "a.txt", SearchOption.AllDirectories).Single();
+            string copy = Directory.GetFiles(job.GetTargetFolderPath(), "a.txt", SearchOption.AllDirectories).Single();
             Assert.Equal("first file", File.ReadAllText(copy));
         }
     }
