@@ -37,6 +37,11 @@ namespace MiniHub
 
         public static bool IsMediaLibraryUpgraded { get; private set; }
 
+        private void BackButton_Click(object sender, RoutedEventArgs e)
+        {
+            ((MainViewModel)DataContext).CurrentViewModel.GoBack();
+        }
+
         private void MainWindow_SourceInitialized(object sender, EventArgs e)
         {
             var source = HwndSource.FromHwnd(new WindowInteropHelper(this).Handle);

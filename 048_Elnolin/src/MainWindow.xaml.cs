@@ -84,6 +84,11 @@ namespace Elnolin
             e.Handled = true;
         }
 
+        private void BackButton_Click(object sender, RoutedEventArgs e)
+        {
+            ((MainViewModelBase)((FrameworkElement)sender).DataContext).GoBack();
+        }
+
         private void Window_DragOver(object sender, DragEventArgs e)
         {
             e.Effects = mainViewModel.CanDrop(e, -1) > 0 ? DragDropEffects.Copy : DragDropEffects.None;
