@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using BackItUp.Infrastructure;
 using BackItUp.Infrastructure.CommonUtility;
+using BackItUp.Infrastructure.Interface;
 using BIUCore;
 using BIUCore.Models;
 using Microsoft.Practices.Prism.Regions;
@@ -14,7 +15,8 @@ namespace BackItUp
 {
     /// <summary>
     /// The main window. It holds the regions the modules navigate in: "MainRegion" (012's RegionNames) and
-    /// "HomeActionRegion" (068's HomeRegionNames); each shows its region's active view.
+    /// "HomeActionRegion" (068's HomeRegionNames); each shows its region's active view. Home leads to the home
+    /// view, beneath which alone the home action region shows.
     /// </summary>
     [Export]
     public partial class Shell : Window
@@ -23,8 +25,24 @@ namespace BackItUp
         public Shell(IRegionManager regionManager)
         {
             InitializeComponent();
-            AddRegion(regionManager, RegionNames.MainRegion, mainRegion);
+            AddRegion(regionManager, RegionNames.MainRegion, mainRegion).ActiveViewChanged += OnMainViewChanged;
             AddRegion(regionManager, "HomeActionRegion", homeActionRegion);
+        }
+
+        /// <summary>
+        /// The main region's view (its view model) is the ViewController's current view; the home action region
+        /// shows beneath the home view only.
+        /// </summary>
+        private void OnMainViewChanged(object sender, EventArgs e)
+        {
+            var view = mainRegion.Content as FrameworkElement;
+            ViewController.Instance.CurrentView = view == null ? null : view.DataContext as IViewInfo;
+            homeActionRegion.Visibility = ViewController.Instance.CurrentView != null && ViewController.Instance.CurrentView.ViewName == "HomeView" ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+        private void Home_Click(object sender, RoutedEventArgs e)
+        {
+            ViewController.Instance.GotoHomeView(null);
         }
 
         /// <summary>Whether the user has said yes to closing (the shell then closes once the stopped job has ended).</summary>
@@ -65,11 +83,12 @@ namespace BackItUp
             base.OnClosing(e);
         }
 
-        private static void AddRegion(IRegionManager regionManager, string name, ContentControl host)
+        private static Region AddRegion(IRegionManager regionManager, string name, ContentControl host)
         {
             var region = new Region(name);
             region.ActiveViewChanged += (sender, e) => host.Content = region.ActiveViews.FirstOrDefault();
             regionManager.Regions.Add(region);
+            return region;
         }
     }
 }
