@@ -118,7 +118,8 @@ namespace BackItUp.Modules.Restore
                 }
                 target = dialog.Result.NewRootFolder;
             }
-            BackupSetFile = Path.Combine(target, job.IsSnapshotBackup ? job.JobName : job.JobID, job.JobName + ".nbi");
+            string set = job.IsSnapshotBackup ? job.JobName : job.JobID;
+            BackupSetFile = Path.Combine(target, set, set + ".nbi");
             Show(DataFileParser.Parse(BackupSetFile), ErrorCode.E_CatalogLoad_BadFormat);
         }
 

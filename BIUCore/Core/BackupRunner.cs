@@ -2,7 +2,8 @@
 // set in the layout RestoreRunner reads: the files uncompressed in the set's data folder
 // <TargetPath>\<JobID> (a snapshot's <TargetPath>\<JobName>), each under its original path with the drive colon and leading separators
 // dropped (C:\Docs\a.txt is stored as <data folder>\C\Docs\a.txt), and the job's settings beside
-// them as the set's index (<JobName>.nbi, the Job-format index that 042's parser and restore read).
+// them as the set's index (named as its folder: <JobID>.nbi, a snapshot's <JobName>.nbi; the Job-format index
+// that 042's parser and restore read).
 // A run writes over the set of the run before. An online job to the maker's cloud uploads its files in the
 // same layout to the folder named after the job in the signed-in account's storage (without the index).
 // It neither compresses nor encrypts: a job that asks for an archive or a password is not run here.
@@ -134,7 +135,7 @@ namespace BIUCore.Core
 
             // The set's index: the job's settings, as the restore reads a backup set of the Job format.
             string jobFilePath = job.JobFilePath;
-            string indexFile = Path.Combine(dataFolder, job.JobName + ".nbi");
+            string indexFile = Path.Combine(dataFolder, Path.GetFileName(dataFolder) + ".nbi");
             try
             {
                 new JobLoader().Save(job, indexFile);

@@ -1,6 +1,6 @@
 // Stand-in for WPF's Window (PresentationFramework) where nothing is drawn: Show makes the window visible,
 // Activate makes it the active window, and its state (minimized or not) is kept, as the backup program's pipe asks
-// of its main window.
+// of its main window. A dialog is shown to no one, so it closes unanswered.
 namespace System.Windows
 {
     public class Window : UIElement
@@ -18,6 +18,11 @@ namespace System.Windows
         {
             IsActive = true;
             return true;
+        }
+
+        public bool? ShowDialog()
+        {
+            return null;
         }
     }
 }

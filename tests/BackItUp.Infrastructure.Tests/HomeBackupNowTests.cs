@@ -22,6 +22,8 @@ namespace BackItUp.Infrastructure.Tests
     /// <summary>
     /// Home's backup now: the job chosen in the home list reaches its action view, whose backup now runs it.
     /// </summary>
+    // The program runs one job at a time: a job started while another runs stops it.
+    [Collection("Job manager")]
     public class HomeBackupNowTests : IDisposable
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "HomeBackupNow_" + Guid.NewGuid().ToString("N"));
