@@ -253,21 +253,23 @@ namespace RecodeCore.Tests
         /// </summary>
         private static MediaContentJobVM ImportedJob(RecodeJobStack stack, string clip, Action<RecodeBaseProfile> changeProfile = null)
         {
-            var job = ImportedJob(stack, RecodeJobType.VideoFileTranscodingJob, MediaSourceType.VideoFile, clip, () =>
-            {
-                var transcoder = ((INMTranscoderManager)new NMTranscoderManagerOutProcClass()).CreateTranscoder("NMT.TranscoderId.File..{3E857FFE-9C32-4BC5-A1A7-016B2C4926EB}");
-                TranscodeHelper.AddSourceFile(transcoder, clip);
-                return PttFileMediaSource.Create(transcoder, clip);
-            }, changeProfile);
+            var job = ImportedJob(stack, RecodeJobType.VideoFileTranscodingJob, MediaSourceType.VideoFile, clip, () => FileSource(clip), changeProfile);
             job.MediaInfo = new MediaInfoFile((PttFileMediaSource)job.MediaSource);
             return job;
         }
 
+        /// <summary>The file import task's source of the clip: a file transcoder with the clip as its source.</summary>
+        internal static PttFileMediaSource FileSource(string clip)
+        {
+            var transcoder = ((INMTranscoderManager)new NMTranscoderManagerOutProcClass()).CreateTranscoder("NMT.TranscoderId.File..{3E857FFE-9C32-4BC5-A1A7-016B2C4926EB}");
+            TranscodeHelper.AddSourceFile(transcoder, clip);
+            return PttFileMediaSource.Create(transcoder, clip);
+        }
+
         /// <summary>
         /// The job an import's list makes on the stack for the source at <paramref name="path"/> (its device's
-        /// preselected profile, which <paramref name="changeProfile"/> may change as the profile views do); the import
-        /// task's hand-over: the source it imports to the job; then UpdateEncoder's lines: the streams' audio from the
-        /// profile, the encoder, each title's profile.
+        /// preselected profile, which <paramref name="changeProfile"/> may change as the profile views do), and the source it
+        /// imports handed over (<see cref="Imported"/>).
         /// </summary>
         internal static MediaContentJobVM ImportedJob(RecodeJobStack stack, RecodeJobType jobType, MediaSourceType mediaType, string path, Func<IMediaSource> import, Action<RecodeBaseProfile> changeProfile = null)
         {
@@ -278,8 +280,16 @@ namespace RecodeCore.Tests
             {
                 changeProfile(job.CurrentBaseProfileInfo);
             }
+            Imported(job, import());
+            return job;
+        }
 
-            var source = import();
+        /// <summary>
+        /// The import task's hand-over of the source to the job, then UpdateEncoder's lines: the streams' audio from the
+        /// job's profile, the encoder, each title's profile.
+        /// </summary>
+        internal static void Imported(MediaContentJobVM job, IMediaSource source)
+        {
             job.MediaSource = source;
 
             var profile = job.CurrentBaseProfileInfo;
@@ -290,7 +300,6 @@ namespace RecodeCore.Tests
             {
                 job.Encoder[title].SetEncoderProperties(profile, title as IStreamContainer);
             }
-            return job;
         }
 
         /// <summary>

@@ -25,11 +25,11 @@ namespace Ellemex.Recode.CommonContracts
         }
 
         /// <summary>
-        /// The item's children, first to last.
+        /// The item's children, first to last (none for no item: a job's source before its import).
         /// </summary>
         public static IEnumerable<IItem> ImmediateChildren(this IItem item)
         {
-            for (IItem child = item.FirstChild; child != null; child = child.Next)
+            for (IItem child = item == null ? null : item.FirstChild; child != null; child = child.Next)
             {
                 yield return child;
             }

@@ -13,6 +13,7 @@ namespace Ellemex.Recode.JobManager
     public class RecodeJob
     {
         private readonly Dictionary<string, JobMediaSourceItem> _mediaSourceItems = new Dictionary<string, JobMediaSourceItem>();
+        private string _targetPath;
 
         public RecodeJob()
         {
@@ -41,7 +42,15 @@ namespace Ellemex.Recode.JobManager
 
         public RecodeDevice Device { get; set; }
 
-        public string TargetPath { get; set; }
+        /// <summary>
+        /// Where the job writes; until set, the name of its source without the extension (the job list moves it
+        /// into its folder, and the task adds the container's extension).
+        /// </summary>
+        public string TargetPath
+        {
+            get { return _targetPath ?? System.IO.Path.GetFileNameWithoutExtension(MediaSourcePath); }
+            set { _targetPath = value; }
+        }
 
         /// <summary>
         /// A path the job removes when it is cancelled or fails.

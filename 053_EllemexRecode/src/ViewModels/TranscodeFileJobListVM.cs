@@ -353,13 +353,14 @@ namespace Ellemex.Recode.ViewModels
 				}
 
 				var countOfJob = 0;
+				var importedJobs = new List<MediaContentJobVM>();
 				foreach(var sPath in e.FoundPaths)
 				{
 					// This stops once the allowed number of jobs has been added. The remaining
 					// paths are never queued.
 					if(countOfJob >= countOfImportedFiles)
 					{
-						return;
+						break;
 					}
 					
                     countOfJob++;
@@ -374,6 +375,7 @@ namespace Ellemex.Recode.ViewModels
 						tempViewModel.Job.MediaSourcePath = sPath;
 
 						JobStack.EditStackItem(tempViewModel, insertIndex);
+						importedJobs.Add(tempViewModel);
 						// An index of -1 means append. Otherwise the index moves forward so the
 						// files keep their scan order at the insert position.
 						if(insertIndex != -1)
@@ -382,6 +384,8 @@ namespace Ellemex.Recode.ViewModels
 						}
 					}
 				}
+				// The added jobs' files are read in by the list's import, one after another.
+				ImportViewModels(importedJobs);
 			});
 		}
 
