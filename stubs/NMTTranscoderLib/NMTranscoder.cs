@@ -5,10 +5,11 @@
 // item's length that ffmpeg reports done; any other item is copied, and progress is the share of
 // its bytes copied. Where ffmpeg is absent or fails, the run fails (NMT_ERROR_BUILD_ENCODER_GRAPH).
 // A timeline transcoder's root, with an output name, writes its used files one after another into
-// that output (ffmpeg's concat filter), each with its range and crop. An item's embedded subtitle
-// files become subtitle streams of its output where its container takes them (text subtitles:
-// Matroska, MP4, QuickTime, WebM), its forced ones are burned into the picture (ffmpeg's subtitles
-// filter). A timeline item (which the editing
+// that output (ffmpeg's concat filter), each with its range and crop. An encoded file writes the
+// streams of it that it uses. An item's embedded subtitle files become subtitle streams of its
+// output where its container takes them (text subtitles: Matroska, MP4, QuickTime, WebM), its forced
+// ones are burned into the picture (ffmpeg's subtitles filter); each subtitle is taken for the range
+// of its file that the picture is taken from. A timeline item (which the editing
 // engine's renderer composes) fails the run the same way before anything is written. Cancel ends
 // the job as aborted, its output closed; a missing source or an unwritable output fails it.
 // Subscribers get the named events "started" and "completed" of each run.
@@ -306,9 +307,9 @@ namespace NMTTranscoderLib
         /// <summary>
         /// Encodes the item's source (its files joined by ffmpeg's concat protocol where there are
         /// several; a sequence's used files one after another) by ffmpeg into target: the range
-        /// (see Range), the crop (pixels off each edge), and the profile's size, bit rates and codecs
-        /// where they are set (an audio profile writes no video). False when the run ended here,
-        /// failed or aborted.
+        /// (see Range), the crop (pixels off each edge), the profile's size, bit rates and codecs
+        /// where they are set (an audio profile writes no video), a file's streams that it uses (see
+        /// Maps) and the subtitles (see Cut). False when the run ended here, failed or aborted.
         /// </summary>
         private bool Encode(NMTranscoderItem item, string target, NMTranscoderProgress child)
         {
@@ -321,6 +322,7 @@ namespace NMTTranscoderLib
             item.GetCropRect(out top, out left, out bottom, out right);
             bool failed = false;
             FFMpegResult result = null;
+            var cuts = new List<string>();
             _encoding = true;
             try
             {
@@ -334,12 +336,19 @@ namespace NMTTranscoderLib
                 var source = sources[0];
                 var start = starts[0];
                 var length = lengths.Aggregate(TimeSpan.Zero, (sum, part) => sum + part);
-                var embedded = Embedded(item, target);
+                bool audioProfile = item.Profile != null && IsAudioProfile(item.Profile);
+                // The output's subtitle streams: the file's own that the item uses, then its embedded subtitle files.
+                var subtitles = new List<OutputSubtitle>();
+                var maps = item.IsSequence ? "" : Maps(item, source, target, !audioProfile, start, lengths[0], subtitles, cuts);
+                string codec;
+                SubtitleCodecs.TryGetValue(Path.GetExtension(target), out codec);
+                subtitles.AddRange(Embedded(item, target).Select(s => Cut(item, s, starts, lengths, codec, cuts)));
+                var burn = item.Subtitles.Where(s => s.Forced).Select(s => Burn(Cut(item, s, starts, lengths, null, cuts))).ToList();
                 Action cancel;
-                var processor = item.IsSequence ? Join(item, parts, sources, starts, lengths, embedded, target).CancellableThrough(out cancel)
+                var processor = item.IsSequence ? Join(item, parts, sources, starts, lengths, subtitles, burn, target).CancellableThrough(out cancel)
                     : WithSubtitleInputs(item.SourceFiles.Count == 1
                         ? FFMpegArguments.FromFileInput(item.SourcePath, true, input => input.WithStartTime(start))
-                        : FFMpegArguments.FromConcatProtocolInput(item.SourceFiles, input => input.WithStartTime(start)), embedded)
+                        : FFMpegArguments.FromConcatProtocolInput(item.SourceFiles, input => input.WithStartTime(start)), subtitles)
                     .OutputToFile(target, true, output =>
                     {
                         if (item.RangeEnd > 0)
@@ -361,15 +370,15 @@ namespace NMTTranscoderLib
                         {
                             filters.Add(Invariant("scale={0}:{1}", width, height));
                         }
-                        if (video != null && (item.Profile == null || !IsAudioProfile(item.Profile)))
+                        if (video != null && !audioProfile)
                         {
-                            filters.AddRange(item.Subtitles.Where(s => s.Forced).Select(Burn));
+                            filters.AddRange(burn);
                         }
                         if (filters.Count > 0)
                         {
                             output.WithCustomArgument("-vf \"" + string.Join(",", filters) + "\"");
                         }
-                        MapSubtitles(output, embedded, 1, target, "-map 0:v:0? -map 0:a:0?");
+                        MapSubtitles(output, subtitles, 1, maps);
                     })
                     .CancellableThrough(out cancel);
                 // A source of unknown length reports no share done until its end.
@@ -385,13 +394,17 @@ namespace NMTTranscoderLib
             }
             catch (Exception)
             {
-                // ffmpeg or ffprobe is absent, can't read the source, or the range is empty.
+                // ffmpeg or ffprobe is absent, can't read the source or a subtitle, or the range is empty.
                 failed = true;
             }
             finally
             {
                 _cancelEncode = null;
                 _encoding = false;
+                foreach (var cut in cuts.Where(File.Exists))
+                {
+                    File.Delete(cut);
+                }
             }
             if (_cancelled)
             {
@@ -432,10 +445,10 @@ namespace NMTTranscoderLib
         /// The sequence's parts written one after another into target by ffmpeg's concat filter, each
         /// its range of its file: video where every part has some and the profile is no audio
         /// profile, each part cropped, then scaled to the profile's size (else the first part's) at
-        /// the first part's frame rate, the sequence's forced subtitles burned in; audio where every
-        /// part has some; the embedded subtitles.
+        /// the first part's frame rate, the burn filters drawn on it; audio where every part has some;
+        /// the subtitle streams.
         /// </summary>
-        private static FFMpegArgumentProcessor Join(NMTranscoderItem sequence, IList<NMTranscoderItem> parts, IList<IMediaAnalysis> sources, IList<TimeSpan> starts, IList<TimeSpan> lengths, IList<NMTranscoderItem.Subtitle> embedded, string target)
+        private static FFMpegArgumentProcessor Join(NMTranscoderItem sequence, IList<NMTranscoderItem> parts, IList<IMediaAnalysis> sources, IList<TimeSpan> starts, IList<TimeSpan> lengths, IList<OutputSubtitle> subtitles, IList<string> burn, string target)
         {
             var profile = sequence.Profile;
             FFMpegArguments arguments = null;
@@ -453,7 +466,7 @@ namespace NMTTranscoderLib
                 };
                 arguments = arguments == null ? FFMpegArguments.FromFileInput(parts[i].SourcePath, true, input) : arguments.AddFileInput(parts[i].SourcePath, true, input);
             }
-            return WithSubtitleInputs(arguments, embedded).OutputToFile(target, true, output =>
+            return WithSubtitleInputs(arguments, subtitles).OutputToFile(target, true, output =>
             {
                 int width = 0, height = 0;
                 if (profile != null)
@@ -490,14 +503,13 @@ namespace NMTTranscoderLib
                         streams.AppendFormat("[{0}:a:0]", i);
                     }
                 }
-                var burn = video ? sequence.Subtitles.Where(s => s.Forced).Select(Burn).ToList() : new List<string>();
                 filter.AppendFormat("{0}concat=n={1}:v={2}:a={3}{4}{5}", streams, parts.Count, video ? 1 : 0, audio ? 1 : 0, video ? (burn.Count > 0 ? "[joined]" : "[v]") : "", audio ? "[a]" : "");
-                if (burn.Count > 0)
+                if (video && burn.Count > 0)
                 {
                     filter.Append(";[joined]" + string.Join(",", burn) + "[v]");
                 }
                 output.WithCustomArgument("-filter_complex \"" + filter + "\"" + (video ? " -map \"[v]\"" : "") + (audio ? " -map \"[a]\"" : ""));
-                MapSubtitles(output, embedded, parts.Count, target, "");
+                MapSubtitles(output, subtitles, parts.Count, "");
             });
         }
 
@@ -524,7 +536,61 @@ namespace NMTTranscoderLib
         };
 
         /// <summary>
-        /// The item's embedded subtitles in their stream order; none where the target's container
+        /// Subtitle codecs of pictures, not text, which no output takes here.
+        /// </summary>
+        private static readonly HashSet<string> PictureSubtitleCodecs = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "dvd_subtitle", "dvb_subtitle", "hdmv_pgs_subtitle", "xsub"
+        };
+
+        /// <summary>
+        /// A subtitle stream of the output: a subtitle cut to the range that the output takes of its
+        /// part (see CutSubtitle), the place in the output where that range starts, its codec in the
+        /// output and its language tag.
+        /// </summary>
+        private sealed class OutputSubtitle
+        {
+            public string File;
+            public TimeSpan Place;
+            public string Codec;
+            public string Tag;
+        }
+
+        /// <summary>
+        /// The maps of the output's streams from the item's file, in the file's order: the streams it
+        /// uses (video where the output has video, audio, and text subtitles where the target's
+        /// container takes them, each cut to the item's range and added to subtitles in the container's
+        /// subtitle codec); its first video and audio stream where it lists none by the file's index (a
+        /// DVD title's streams).
+        /// </summary>
+        private static string Maps(NMTranscoderItem item, IMediaAnalysis source, string target, bool video, TimeSpan start, TimeSpan length, IList<OutputSubtitle> subtitles, IList<string> cuts)
+        {
+            var streams = item.Children.Where(s => s.StreamIndex >= 0).ToList();
+            if (streams.Count == 0)
+            {
+                return "-map 0:v:0? -map 0:a:0?";
+            }
+            var maps = new System.Text.StringBuilder();
+            foreach (var stream in streams.Where(s => s.IsUsed))
+            {
+                var type = (string)stream.MetaInformation[NMTranscoderItem.ItemTypeKey];
+                if ((type == "VIDEO" && video) || type == "AUDIO")
+                {
+                    maps.AppendFormat(" -map 0:{0}", stream.StreamIndex);
+                    continue;
+                }
+                var probed = source.SubtitleStreams.FirstOrDefault(s => s.Index == stream.StreamIndex);
+                string codec;
+                if (probed != null && !PictureSubtitleCodecs.Contains(probed.CodecName ?? "") && SubtitleCodecs.TryGetValue(Path.GetExtension(target), out codec))
+                {
+                    subtitles.Add(new OutputSubtitle { File = CutSubtitle(item.SourcePath, stream.StreamIndex.ToString(), 1, TimeSpan.Zero, start, length, cuts), Codec = codec, Tag = probed.Language });
+                }
+            }
+            return maps.ToString().Trim();
+        }
+
+        /// <summary>
+        /// The item's embedded subtitle files in their stream order; none where the target's container
         /// takes no subtitle stream.
         /// </summary>
         private static IList<NMTranscoderItem.Subtitle> Embedded(NMTranscoderItem item, string target)
@@ -535,60 +601,90 @@ namespace NMTTranscoderLib
         }
 
         /// <summary>
-        /// Each embedded subtitle file as an input after the sources: moved to its start and by its
-        /// delay, read for its length, its timing converted from its frame rate to the other.
+        /// A subtitle file of the item, taken as the picture of its part is: its times converted from
+        /// its frame rate to the other and moved by its delay, then cut to the range that the output
+        /// takes of the part, and placed where that range starts in the output. A file's subtitle is
+        /// its own, placed from its start; a sequence's is that of the part whose place in the output
+        /// is nearest its start, and it follows that part's place.
         /// </summary>
-        private static FFMpegArguments WithSubtitleInputs(FFMpegArguments arguments, IEnumerable<NMTranscoderItem.Subtitle> embedded)
+        private static OutputSubtitle Cut(NMTranscoderItem item, NMTranscoderItem.Subtitle subtitle, IList<TimeSpan> starts, IList<TimeSpan> lengths, string codec, IList<string> cuts)
         {
-            foreach (var subtitle in embedded)
+            var places = new TimeSpan[lengths.Count];
+            for (int i = 1; i < places.Length; i++)
             {
-                var scale = subtitle.FromFramerate > 0 && subtitle.ToFramerate > 0 ? subtitle.FromFramerate / subtitle.ToFramerate : 1;
-                var offset = TimeSpan.FromTicks(subtitle.Begin) + TimeSpan.FromMilliseconds(subtitle.Delay);
-                arguments = arguments.AddFileInput(subtitle.Path, true, input =>
-                {
-                    input.WithCustomArgument(Invariant("-itsscale {0} -itsoffset {1}", scale, offset.TotalSeconds));
-                    if (subtitle.End > subtitle.Begin)
-                    {
-                        input.WithDuration(TimeSpan.FromTicks(subtitle.End - subtitle.Begin));
-                    }
-                });
+                places[i] = places[i - 1] + lengths[i - 1];
+            }
+            var begin = TimeSpan.FromTicks(subtitle.Begin);
+            int part = Enumerable.Range(0, places.Length).OrderBy(i => (places[i] - begin).Duration()).First();
+            var scale = subtitle.FromFramerate > 0 && subtitle.ToFramerate > 0 ? subtitle.FromFramerate / subtitle.ToFramerate : 1;
+            return new OutputSubtitle
+            {
+                File = CutSubtitle(subtitle.Path, "s:0", scale, TimeSpan.FromMilliseconds(subtitle.Delay), starts[part], lengths[part], cuts),
+                Place = item.IsSequence ? places[part] : begin,
+                Codec = codec,
+                Tag = subtitle.Tag
+            };
+        }
+
+        /// <summary>
+        /// The subtitle stream of path that ffmpeg's map names, its times scaled and moved by delay,
+        /// cut from start for length (to its end where length is 0) by ffmpeg into a temporary ASS
+        /// file (added to cuts, which the run deletes).
+        /// </summary>
+        private static string CutSubtitle(string path, string stream, double scale, TimeSpan delay, TimeSpan start, TimeSpan length, IList<string> cuts)
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".ass");
+            cuts.Add(file);
+            FFMpegArguments.FromFileInput(path, true, input => input.WithCustomArgument(Invariant("-itsscale {0} -itsoffset {1}", scale, delay.TotalSeconds / scale)))
+                .OutputToFile(file, true, output => output.WithCustomArgument(Invariant("-map 0:{0} -ss {1}", stream, start.TotalSeconds)
+                    + (length > TimeSpan.Zero ? Invariant(" -t {0}", length.TotalSeconds) : "") + " -c:s ass"))
+                .ProcessSynchronously();
+            return file;
+        }
+
+        /// <summary>
+        /// Each output subtitle as an input after the sources, placed in the output.
+        /// </summary>
+        private static FFMpegArguments WithSubtitleInputs(FFMpegArguments arguments, IEnumerable<OutputSubtitle> subtitles)
+        {
+            foreach (var subtitle in subtitles)
+            {
+                var place = subtitle.Place;
+                arguments = arguments.AddFileInput(subtitle.File, true, input => input.WithCustomArgument(Invariant("-itsoffset {0}", place.TotalSeconds)));
             }
             return arguments;
         }
 
         /// <summary>
-        /// The output's streams (the given maps, where there are embedded subtitles) and the
-        /// embedded subtitles (inputs from firstInput on) as its subtitle streams, each tagged with
-        /// its language.
+        /// The output's streams (the given maps) and its subtitle streams (inputs from firstInput on),
+        /// each in its codec and tagged with its language.
         /// </summary>
-        private static void MapSubtitles(FFMpegOutputOptions output, IList<NMTranscoderItem.Subtitle> embedded, int firstInput, string target, string maps)
+        private static void MapSubtitles(FFMpegOutputOptions output, IList<OutputSubtitle> subtitles, int firstInput, string maps)
         {
-            if (embedded.Count == 0)
-            {
-                return;
-            }
             var arguments = new System.Text.StringBuilder(maps);
-            for (int i = 0; i < embedded.Count; i++)
+            for (int i = 0; i < subtitles.Count; i++)
             {
-                arguments.AppendFormat(" -map {0}:s:0", firstInput + i);
-                if (!string.IsNullOrEmpty(embedded[i].Tag))
+                arguments.AppendFormat(" -map {0}:s:0 -c:s:{1} {2}", firstInput + i, i, subtitles[i].Codec);
+                if (!string.IsNullOrEmpty(subtitles[i].Tag))
                 {
-                    arguments.AppendFormat(" -metadata:s:s:{0} language={1}", i, embedded[i].Tag.ToLowerInvariant());
+                    arguments.AppendFormat(" -metadata:s:s:{0} language={1}", i, subtitles[i].Tag.ToLowerInvariant());
                 }
             }
-            output.WithCustomArgument(arguments.Append(" -c:s " + SubtitleCodecs[Path.GetExtension(target)]).ToString().Trim());
+            if (arguments.Length > 0)
+            {
+                output.WithCustomArgument(arguments.ToString().Trim());
+            }
         }
 
         /// <summary>
-        /// ffmpeg's subtitles filter for a forced subtitle: the picture's times are moved back to the
-        /// file's (its start and delay, its frame rate conversion) while it is drawn.
+        /// ffmpeg's subtitles filter for a forced subtitle: the picture's times are moved back by its
+        /// place in the output while it is drawn.
         /// </summary>
-        private static string Burn(NMTranscoderItem.Subtitle subtitle)
+        private static string Burn(OutputSubtitle subtitle)
         {
-            var scale = subtitle.FromFramerate > 0 && subtitle.ToFramerate > 0 ? subtitle.FromFramerate / subtitle.ToFramerate : 1;
-            var offset = (TimeSpan.FromTicks(subtitle.Begin) + TimeSpan.FromMilliseconds(subtitle.Delay)).TotalSeconds;
-            var file = subtitle.Path.Replace('\\', '/').Replace(":", "\\:");
-            return Invariant("setpts=(PTS-{0}/TB)/{1},subtitles='{2}',setpts=PTS*{1}+{0}/TB", offset, scale, file);
+            var place = subtitle.Place.TotalSeconds;
+            var file = subtitle.File.Replace('\\', '/').Replace(":", "\\:");
+            return Invariant("setpts=PTS-{0}/TB,subtitles='{1}',setpts=PTS+{0}/TB", place, file);
         }
 
         private static bool IsAudioProfile(INMTranscoderProfileGeneric profile)

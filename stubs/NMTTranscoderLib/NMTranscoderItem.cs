@@ -1,11 +1,12 @@
 // Stand-in for the NMT transcoder COM library: one item of a transcoder's tree. An item with a
-// source path is a file the transcoder reads, or a DVD title whose files it reads one after the
-// other (see DvdSource); its options say whether it is used, where its output goes, and the
-// profile, range, crop and subtitle files it is written with.
+// source path is a file the transcoder reads (its children are its streams, as ffprobe lists them),
+// or a DVD title whose files it reads one after the other (see DvdSource); its options say whether it
+// is used, where its output goes, and the profile, range, crop and subtitle files it is written with.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using FFMpegCore;
 
 namespace NMTTranscoderLib
 {
@@ -41,6 +42,8 @@ namespace NMTTranscoderLib
             Id = id;
             SourcePath = sourcePath;
             SourceFiles = sourcePath == null ? new string[0] : new[] { sourcePath };
+            RangeEnd = -1;
+            StreamIndex = -1;
         }
 
         public string Id { get; private set; }
@@ -56,6 +59,12 @@ namespace NMTTranscoderLib
         public IList<string> SourceFiles { get; set; }
 
         public string OutputFileName { get; private set; }
+
+        /// <summary>
+        /// A file's stream: its index among the file's streams (as ffprobe numbers them); -1 for any
+        /// other item.
+        /// </summary>
+        public int StreamIndex { get; private set; }
 
         /// <summary>
         /// Whether the item is a timeline (added through the timeline configurator).
@@ -184,7 +193,8 @@ namespace NMTTranscoderLib
         }
 
         /// <summary>
-        /// The part of the source that is transcoded, in 100 ns ticks; an end of 0 or below is the source's end.
+        /// The part of the source that is transcoded, in 100 ns ticks; an end of 0 or below is the source's end
+        /// (-1 until a range is set: the whole source).
         /// </summary>
         public long RangeStart { get; private set; }
 
@@ -224,16 +234,17 @@ namespace NMTTranscoderLib
 
         /// <summary>
         /// A subtitle file written with the item's output: embedded as a subtitle stream (at its
-        /// index among them), or forced (burned into the picture). Its times (100 ns ticks) place
-        /// it in the output from Begin for its length (to End; none at 0 or below), moved by its
-        /// delay (ms); its timing is converted from one frame rate to the other where both are set.
+        /// index among them), or forced (burned into the picture). It starts in the output at Begin
+        /// (100 ns ticks), moved by its delay (ms), its timing converted from one frame rate to the
+        /// other where both are set; the output takes it for the range it takes of the picture (its
+        /// end is that range's).
         /// </summary>
         internal sealed class Subtitle
         {
             public uint Index;
             public string Path;
             public string Tag;
-            public long Begin, End;
+            public long Begin;
             public int Delay;
             public double FromFramerate, ToFramerate;
             public bool Forced;
@@ -255,12 +266,12 @@ namespace NMTTranscoderLib
 
         public void AddEmbeddedSubtitle(uint index, string subtitlePath, string tag, long beginTime, long endTime, int delay, double fromFramerate, double toFramerate)
         {
-            _subtitles.Add(new Subtitle { Index = index, Path = subtitlePath, Tag = tag, Begin = beginTime, End = endTime, Delay = delay, FromFramerate = fromFramerate, ToFramerate = toFramerate });
+            _subtitles.Add(new Subtitle { Index = index, Path = subtitlePath, Tag = tag, Begin = beginTime, Delay = delay, FromFramerate = fromFramerate, ToFramerate = toFramerate });
         }
 
         public void SetForcedSubtitle(string subtitlePath, long beginTime, long endTime, int delay, double fromFramerate, double toFramerate)
         {
-            _subtitles.Add(new Subtitle { Path = subtitlePath, Begin = beginTime, End = endTime, Delay = delay, FromFramerate = fromFramerate, ToFramerate = toFramerate, Forced = true });
+            _subtitles.Add(new Subtitle { Path = subtitlePath, Begin = beginTime, Delay = delay, FromFramerate = fromFramerate, ToFramerate = toFramerate, Forced = true });
         }
 
         public void GetOutputMode(ref uint outputMode)
@@ -295,12 +306,31 @@ namespace NMTTranscoderLib
         }
 
         /// <summary>
-        /// The file becomes a child item; its streams are its children, as far as the file tells
-        /// them: a RIFF/WAVE file has one audio stream, any other file one video and one audio stream.
+        /// The file becomes a child item; its streams are its children: its video, audio and subtitle
+        /// streams in the file's order, as ffprobe (through FFMpegCore) reads them. Where ffprobe can't
+        /// read the file or finds none of them, a RIFF/WAVE file has one audio stream, any other file
+        /// one video and one audio stream.
         /// </summary>
         public void AddSourceFile(string path)
         {
             var file = new NMTranscoderItem("File" + _children.Count, path);
+            try
+            {
+                var analysis = FFProbe.Analyse(path);
+                foreach (var probed in analysis.VideoStreams.Cast<MediaStream>().Concat(analysis.AudioStreams).Concat(analysis.SubtitleStreams).OrderBy(s => s.Index))
+                {
+                    file.AddStream(probed is VideoStream ? "VIDEO" : probed is AudioStream ? "AUDIO" : "SUBPICTURE").StreamIndex = probed.Index;
+                }
+            }
+            catch (Exception)
+            {
+                // No ffprobe, or a file it can't read.
+            }
+            if (file.Children.Any())
+            {
+                _children.Add(file);
+                return;
+            }
             bool isWave = false;
             if (System.IO.File.Exists(path))
             {
@@ -335,11 +365,12 @@ namespace NMTTranscoderLib
             AddSourceFile(path);
         }
 
-        private void AddStream(string type)
+        private NMTranscoderItem AddStream(string type)
         {
             var stream = new NMTranscoderItem(Id + ".Stream" + _children.Count, null);
             stream.MetaInformation[ItemTypeKey] = type;
             _children.Add(stream);
+            return stream;
         }
 
         public INMMetaInformation GetItemMetaInformation()

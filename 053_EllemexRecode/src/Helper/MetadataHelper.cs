@@ -29,10 +29,11 @@ namespace Ellemex.Recode.Helper
         /// <summary>
         /// The metadata of a file: the metadata stored for it when there is some, else what can be
         /// read from the file itself. A RIFF/WAVE file has one PCM audio stream (channels, sampling
-        /// rate, bits per sample from its format chunk); any other file has the video and audio
-        /// streams ffprobe finds (through FFMpegCore), with their duration, a video's size and an
-        /// audio's codec and bits per sample, or, where ffprobe can't read it, is taken as one
-        /// video and one audio stream whose codecs are unknown. Null when the file does not exist.
+        /// rate, bits per sample from its format chunk); any other file has the video, audio and
+        /// subtitle streams ffprobe finds (through FFMpegCore), with their duration, a video's size,
+        /// an audio's codec and bits per sample and a subtitle's format, or, where ffprobe can't read
+        /// it, is taken as one video and one audio stream whose codecs are unknown. Null when the
+        /// file does not exist.
         /// There is no thumbnail.
         /// </summary>
         public static IObjectMetadata GetFileMetaDataAndThumbnail(string path, PropertySets propertySets, out System.Drawing.Bitmap thumbnail)
@@ -135,8 +136,8 @@ namespace Ellemex.Recode.Helper
         }
 
         /// <summary>
-        /// Reads the file's video and audio streams, in their order, by ffprobe; false when ffprobe
-        /// is absent, can't read the file or finds neither.
+        /// Reads the file's video, audio and subtitle streams, in their order, by ffprobe; false when
+        /// ffprobe is absent, can't read the file or finds none of them.
         /// </summary>
         private static bool Probe(string path, ObjectMetadata metaData)
         {
@@ -150,16 +151,21 @@ namespace Ellemex.Recode.Helper
                 return false;
             }
             metaData.GeneralMetadata.SetDouble(PropertyKeyFactory.Create(PredefinedPropertyKey.Duration), analysis.Duration.Ticks);
-            foreach (var probed in analysis.VideoStreams.Cast<MediaStream>().Concat(analysis.AudioStreams).OrderBy(s => s.Index))
+            foreach (var probed in analysis.VideoStreams.Cast<MediaStream>().Concat(analysis.AudioStreams).Concat(analysis.SubtitleStreams).OrderBy(s => s.Index))
             {
                 var stream = metaData.AddStream();
                 var video = probed as VideoStream;
-                stream.SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.ObjectMetadataStreamType), video != null ? "VIDEO" : "AUDIO");
+                stream.SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.ObjectMetadataStreamType), video != null ? "VIDEO" : probed is AudioStream ? "AUDIO" : "SUBPICTURE");
                 // In 100 ns units; a stream without a length of its own lasts as long as the file.
                 stream.SetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.Duration), (probed.Duration > TimeSpan.Zero ? probed.Duration : analysis.Duration).Ticks);
                 if (video != null)
                 {
                     stream.SetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.SourceResolution), new Dimension { Width = video.Width ?? 0, Height = video.Height ?? 0 });
+                }
+                else if (probed is SubtitleStream)
+                {
+                    string format;
+                    stream.SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.CodecName), SubtitleFormats.TryGetValue(probed.CodecName ?? "", out format) ? format : probed.CodecName);
                 }
                 else
                 {
@@ -176,6 +182,15 @@ namespace Ellemex.Recode.Helper
             }
             return metaData.StreamCount > 0;
         }
+
+        /// <summary>
+        /// The subtitle formats (the names the file sources read) of ffprobe's subtitle codecs.
+        /// </summary>
+        private static readonly Dictionary<string, string> SubtitleFormats = new Dictionary<string, string>
+        {
+            { "subrip", "Text_Srt" }, { "srt", "Text_Srt" }, { "ssa", "Text_Ssa" }, { "ass", "Text_Ass" },
+            { "text", "Text_Utf8" }, { "mov_text", "Text_Utf8" }, { "webvtt", "Text_Utf8" }, { "dvd_subtitle", "Dvd_Subpicture" }
+        };
 
         /// <summary>
         /// The bits of an audio stream's samples: as stored, else as decoded (the sample format:
