@@ -16,6 +16,10 @@ namespace Ellemex.Recode
         public MainWindow()
         {
             DataContext = Locator.Instance.MasterVM;
+            // The window hosts the playback screen whole: its view models are the full-screen player's
+            // (rotation previewed while editing, the edits kept at activation for Cancel to restore).
+            Locator.Instance.VideoPlaybackVM.IsFullScreenPlayer = true;
+            Locator.Instance.BDPlaybackVM.IsFullScreenPlayer = true;
             InitializeComponent();
         }
 
