@@ -60,25 +60,21 @@ namespace Ellemex.Framework.MediaLibrary
         /// </summary>
         FromShareFace = 9,
 
-        /// <summary>
-        /// A confirmed face no longer linked to its person.
-        /// </summary>
-        Face_ConfirmUnlinked = 10,
-
         // The names the face views use for the states above.
         Face = Confirmed,
         Face_Confirm = Confirmed,
         Named = Confirmed,
         NamePerson = Confirmed,
         OutFace = Confirmed,
+        Face_ConfirmUnlinked = FromShareFace,
         CandidateFace = Suggested,
         FaceCandidate = Suggested,
         Face_Suggest = Suggested,
+        Face_Any = Suggested,
         SuggestedPerson = Suggested,
         UnnamedPerson = Unnamed,
         UnConfirmed = Unnamed,
         UnnamedFace = Unnamed,
-        Face_Any = Unnamed,
         NoMatch = Ignored,
         NoFace = Undefined,
         // The names the face scanner uses: a new face row (state 0) waits for recognition.
