@@ -1,7 +1,8 @@
 using System;
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Data;
-using Ellemex.Library.Helper;
 using Elnolin.Sdk.Helper;
 
 namespace Elnolin.Converters
@@ -14,8 +15,15 @@ namespace Elnolin.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            LocalizableDescriptionAttribute description;
-            return EnumAttributeHelper.TryGetAttribute(value, out description) ? description.Description : value;
+            // A value of an enum with aliases names one of its fields (ToString): the description is the one that a
+            // field holding the value carries.
+            var description = value is Enum
+                ? value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static)
+                    .Where(field => value.Equals(field.GetValue(null)))
+                    .SelectMany(field => field.GetCustomAttributes(typeof(LocalizableDescriptionAttribute), false).OfType<LocalizableDescriptionAttribute>())
+                    .FirstOrDefault()
+                : null;
+            return description != null ? description.Description : value;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
