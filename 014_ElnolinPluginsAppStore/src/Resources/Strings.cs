@@ -220,11 +220,12 @@ namespace Elnolin.Plugins.AppStore.Resources
             }
         }
 
-        public static string IDS_PLUGIN_APP_STORE_UPDATE_INFO_CLOSE
+        // The update notice's close: the photo editor's table holds the key.
+        public static string IDS_CLOSE
         {
             get
             {
-                return StringLoader.LoadString("IDS_PLUGIN_APP_STORE_UPDATE_INFO_CLOSE");
+                return StringLoader.LoadString("IDS_CLOSE");
             }
         }
     }

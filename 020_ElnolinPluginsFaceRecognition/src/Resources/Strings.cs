@@ -141,7 +141,8 @@ namespace Elnolin.Plugins.FaceRecognition.Resources
         }
 
         // The captions of the face view's and the Faces category's commands: the keys that MediaBrowser's face
-        // view (faces only, full photo) and the hub (name person, demo view) name; the rest are this table's.
+        // view (faces only, full photo), the hub (name person, demo view) and the duplicate finder (cancel
+        // detecting) name; the rest are this table's.
         public static string IDS_FACES_ONLY_TOOLTIP
         {
             get
@@ -171,6 +172,14 @@ namespace Elnolin.Plugins.FaceRecognition.Resources
             get
             {
                 return StringLoader.LoadString("IDS_DEMO_VIEW");
+            }
+        }
+
+        public static string IDS_CANCEL_DETECT
+        {
+            get
+            {
+                return StringLoader.LoadString("IDS_CANCEL_DETECT");
             }
         }
 
@@ -211,14 +220,6 @@ namespace Elnolin.Plugins.FaceRecognition.Resources
             get
             {
                 return StringLoader.LoadString("IDS_PLUGIN_FACES_LICENSE_SETUP");
-            }
-        }
-
-        public static string IDS_PLUGIN_FACES_CANCEL_DETECTING
-        {
-            get
-            {
-                return StringLoader.LoadString("IDS_PLUGIN_FACES_CANCEL_DETECTING");
             }
         }
     }
