@@ -43,12 +43,22 @@ namespace Ellemex.Recode.JobManager
         public RecodeDevice Device { get; set; }
 
         /// <summary>
-        /// Where the job writes; until set, the name of its source without the extension (the job list moves it
-        /// into its folder, and the task adds the container's extension).
+        /// Where the job writes; until set, the name of its source (the job list moves it into its folder, and the
+        /// task adds the container's extension): a file's without the extension, a disc folder's, and a disc at a
+        /// drive's root its volume label, as the DVD source names itself.
         /// </summary>
         public string TargetPath
         {
-            get { return _targetPath ?? System.IO.Path.GetFileNameWithoutExtension(MediaSourcePath); }
+            get
+            {
+                if (_targetPath != null || string.IsNullOrEmpty(MediaSourcePath))
+                {
+                    return _targetPath;
+                }
+                var folder = new System.IO.DirectoryInfo(MediaSourcePath);
+                return !folder.Exists ? System.IO.Path.GetFileNameWithoutExtension(MediaSourcePath)
+                    : folder.Parent == null ? new System.IO.DriveInfo(folder.Name).VolumeLabel : folder.Name;
+            }
             set { _targetPath = value; }
         }
 
