@@ -289,7 +289,8 @@ namespace Elnolin.Sdk.ViewModels
 
         public virtual string Subtitle => string.Empty;
 
-        public virtual string BackButtonText => string.Empty;
+        // The caption of the way back: the header's back button (the hub's table) unless the view names its own.
+        public virtual string BackButtonText => Resources.StringLoader.LoadString("IDS_HEADER_VIEW_BUTTON_BACK");
 
         public virtual bool CanGoBack => false;
 
