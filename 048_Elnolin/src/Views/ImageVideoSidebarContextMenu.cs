@@ -7,8 +7,8 @@ using Elnolin.Sdk.Helper;
 namespace Elnolin.Views
 {
     /// <summary>
-    /// The context menu of a sidebar entry: each time it opens it shows the menu items exported for its id
-    /// (e.g. "SidebarContextMenuId.MovieCreateNew"), so items that plug-ins add later are shown too.
+    /// The context menu of a sidebar entry: each time it opens it shows the items of the menu containers exported for
+    /// its id (e.g. "SidebarContextMenuId.MovieCreateNew"), so items that plug-ins add later are shown too.
     /// </summary>
     public class ImageVideoSidebarContextMenu : ContextMenu
     {
@@ -25,7 +25,7 @@ namespace Elnolin.Views
 
         protected override void OnOpened(RoutedEventArgs e)
         {
-            ItemsSource = string.IsNullOrEmpty(ContextMenuId) ? Enumerable.Empty<Control>() : ContextMenuHelper.GetMenuItems(ContextMenuId);
+            ItemsSource = string.IsNullOrEmpty(ContextMenuId) ? Enumerable.Empty<Control>() : ContextMenuHelper.GetContainerItems(ContextMenuId);
             base.OnOpened(e);
         }
     }
