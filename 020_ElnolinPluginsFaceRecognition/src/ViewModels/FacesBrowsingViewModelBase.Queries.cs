@@ -6,12 +6,13 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
 {
     /// <summary>
     /// The face queries of the face views. A face is shown while its state is one of the states
-    /// the views count as visible (unnamed, named, not yet matched, no match); each face item
-    /// carries its photo's file, folder and drive and its person.
+    /// the views count as visible (unnamed, named, not yet matched, no match) or suggested for its
+    /// person, which the person's detail confirms (the group view shows no suggested face); each face
+    /// item carries its photo's file, folder and drive and its person.
     /// </summary>
     public partial class FacesBrowsingViewModelBase
     {
-        private static readonly int[] VisibleFaceStates = { (int)FaceState.Unnamed, (int)FaceState.Named, (int)FaceState.NoFace, (int)FaceState.NoMatch };
+        private static readonly int[] VisibleFaceStates = { (int)FaceState.Unnamed, (int)FaceState.Named, (int)FaceState.NoFace, (int)FaceState.NoMatch, (int)FaceState.Suggested };
 
         /// <summary>
         /// The faces of the given keys (only those on files that are online when offline files
@@ -54,7 +55,7 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
         private IQueryable<FaceItemViewModel> GroupFacesQuery(Entities entities, long groupKey)
         {
             var personKeys = GetGroupPersons(entities, groupKey).ToList();
-            return FaceItems(entities, VisibleFaces(entities).Where(face => personKeys.Contains(face.FKPerson)), HideOfflineFiles);
+            return FaceItems(entities, VisibleFaces(entities).Where(face => personKeys.Contains(face.FKPerson) && face.StateInternal != (int)FaceState.Suggested), HideOfflineFiles);
         }
 
         /// <summary>
