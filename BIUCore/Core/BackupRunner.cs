@@ -63,12 +63,6 @@ namespace BIUCore.Core
             return job.Option != null && !string.IsNullOrEmpty(job.Option.OnlineUserEmail);
         }
 
-        /// <summary>The data folder of the job's backup set.</summary>
-        public static string DataFolder(BackupJob job)
-        {
-            return RestorePointManager.GetBackupDataFolder(job);
-        }
-
         public void Stop()
         {
             stopped = true;
@@ -80,7 +74,7 @@ namespace BIUCore.Core
             status.SucceededCount = 0;
             status.SucceededSize = 0;
             bool online = IsOnline(job);
-            string dataFolder = online ? job.JobName : DataFolder(job);
+            string dataFolder = online ? job.JobName : RestorePointManager.GetBackupDataFolder(job);
 
             // Each file to back up, with the place it goes to.
             var items = new List<KeyValuePair<string, string>>();
