@@ -176,10 +176,10 @@ namespace Elnolin.Views.CompositionItems
         // The device's items: their More menu (the item menu of the mode, for the selection), the advertisement's
         // information (shown while the hub can't browse videos) and the reload of a Wi-Fi device.
         [ExportTaskbarItem("Moveit.DeviceImageBrowsing")]
-        internal static ITaskbarItem DeviceImageMoreOptions => MenuButton(195, "Moveit.DeviceImageBrowsing", SdkStrings.IDS_BUTTON_MORE, "MoreOptionsCommand");
+        internal static ITaskbarItem DeviceImageMoreOptions => MoreButton(195, "Moveit.DeviceImageBrowsing", "MoreOptionsCommand");
 
         [ExportTaskbarItem("Moveit.DeviceVideoBrowsing")]
-        internal static ITaskbarItem DeviceVideoMoreOptions => MenuButton(195, "Moveit.DeviceVideoBrowsing", SdkStrings.IDS_BUTTON_MORE, "MoreOptionsCommand");
+        internal static ITaskbarItem DeviceVideoMoreOptions => MoreButton(195, "Moveit.DeviceVideoBrowsing", "MoreOptionsCommand");
 
         [ExportTaskbarItem("Moveit.DeviceImageBrowsing")]
         [ExportTaskbarItem("Moveit.DeviceVideoBrowsing")]
@@ -244,11 +244,7 @@ namespace Elnolin.Views.CompositionItems
             };
         }
 
-        /// <summary>
-        /// A button opening the menu containers exported for its id (an add-to menu unless another caption is given);
-        /// with a command, it opens while the command can run.
-        /// </summary>
-        private static ITaskbarItem MenuButton(int priority, string buttonId, string caption = null, string command = null)
+        private static ITaskbarItem MenuButton(int priority, string buttonId)
         {
             return new TaskbarItem
             {
@@ -257,13 +253,22 @@ namespace Elnolin.Views.CompositionItems
                     Priority = priority,
                     Factory = new MenuButtonFactory
                     {
-                        Caption = caption ?? SdkStrings.IDS_ADD_TO,
+                        Caption = SdkStrings.IDS_ADD_TO,
                         ButtonId = buttonId,
-                        ContextMenuStyle = Application.Current.Resources["TaskbarContextMenuStyle"] as Style,
-                        Bindings = command == null ? null : new Dictionary<DependencyProperty, BindingBase> { { ButtonBase.CommandProperty, new Binding(command) } }
+                        ContextMenuStyle = Application.Current.Resources["TaskbarContextMenuStyle"] as Style
                     }
                 }
             };
+        }
+
+        /// <summary>
+        /// The SDK's More button for the id, open while the command can run.
+        /// </summary>
+        private static ITaskbarItem MoreButton(int priority, string buttonId, string command)
+        {
+            var item = (TaskbarItem)TaskbarItems.BuildCreateMoreTaskbarItem(priority, buttonId);
+            ((ButtonFactory)item.Prio1.Factory).Bindings = new Dictionary<DependencyProperty, BindingBase> { { ButtonBase.CommandProperty, new Binding(command) } };
+            return item;
         }
     }
 }
