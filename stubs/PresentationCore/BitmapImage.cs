@@ -5,10 +5,6 @@ namespace System.Windows.Media.Imaging
 {
     public sealed class BitmapImage : ImageSource
     {
-        public BitmapImage()
-        {
-        }
-
         public BitmapImage(Uri uriSource)
         {
         }
