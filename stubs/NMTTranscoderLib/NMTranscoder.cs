@@ -1,6 +1,6 @@
 // Stand-in for the NMT transcoder COM library: a transcoder. Each used item with a source file (or
 // a DVD title's files, read one after the other) and an output name is written to its output: an
-// item with an output profile, a range or a crop is encoded by the ffmpeg program (through
+// item with an output profile, a range, a crop or subtitle files is encoded by the ffmpeg program (through
 // FFMpegCore) into the file and format its output name gives, and progress is the share of the
 // item's length that ffmpeg reports done; any other item is copied, and progress is the share of
 // its bytes copied. Where ffmpeg is absent or fails, the run fails (NMT_ERROR_BUILD_ENCODER_GRAPH).
