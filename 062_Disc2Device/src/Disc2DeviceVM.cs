@@ -207,8 +207,13 @@ namespace Disc2Device
       }
     }
 
+    /// <summary>
+    /// Closes the match list, handing the match picked in it to the engine.
+    /// </summary>
     public void CloseGracenoteWindow()
     {
+      if (_controller != null && Gracenote != null && Gracenote.SelectedCDInfo != null)
+        _controller.SelectMatch(Gracenote.SelectedCDInfo.DiscInfo);
       Gracenote = null;
       ReportPropertyChanged("Gracenote");
     }

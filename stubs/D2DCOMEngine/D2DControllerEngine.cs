@@ -178,8 +178,17 @@ namespace D2DCOMEngine
             _running.Set();
         }
 
+        /// <summary>
+        /// The chosen album match names the titles: track n's title (less the characters a file
+        /// name can't hold) becomes the output name of the disc's n-th title.
+        /// </summary>
         public void SelectMatch(IDiskInfo diskInfo)
         {
+            lock (_sync)
+            {
+                foreach (var track in diskInfo.Tracks.OfType<ITrackInfo>().Where(t => t.Number >= 1 && t.Number <= _items.Count))
+                    _items[track.Number - 1].SetOutputName(string.Concat(track.title.Split(Path.GetInvalidFileNameChars())));
+            }
         }
 
         private void Detect()
