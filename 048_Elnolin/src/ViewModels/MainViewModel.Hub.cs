@@ -224,6 +224,7 @@ namespace Elnolin.ViewModels
 
             ViewMode = viewMode;
             CurrentViewModel = newViewModel;
+            ReportPropertyChanged(nameof(SelectionViewModel));
             newViewModel.Activate(viewMode);
 
             if (newViewModel is IPlaybackViewModel)
@@ -273,12 +274,14 @@ namespace Elnolin.ViewModels
         private void OnCurrentContentViewModelChanged()
         {
             CurrentItemInfoSupportingViewModel = (CurrentContentViewModel ?? CurrentViewModel) as IItemInfoSupportingViewModel;
+            ReportPropertyChanged(nameof(SelectionViewModel));
         }
 
         /// <summary>
-        /// The view model whose selection the commands act on: the content shown inside the current view, or the view.
+        /// The view model shown: the content shown inside the current view, or the view. The commands act on its
+        /// selection, and the main window's back is its own.
         /// </summary>
-        private MainViewModelBase SelectionViewModel
+        public MainViewModelBase SelectionViewModel
         {
             get { return CurrentContentViewModel ?? CurrentViewModel; }
         }
