@@ -110,6 +110,11 @@ namespace Elnolin.ViewModels
             }
         }
 
+        public ICommand CreateVirtualAlbumCommand
+        {
+            get { return MainView.CreateTVShowAlbumCommand; }
+        }
+
         ILastView ILastViewSupport.LastView
         {
             get
