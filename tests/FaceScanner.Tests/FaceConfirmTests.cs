@@ -22,14 +22,15 @@ namespace FaceScanner.Tests
         /// <summary>
         /// A face that the recognition suggested for a named person (stored as FaceCandidate), read as
         /// the face views read it and selected in the person's face detail view: the view model's
-        /// confirm command (its Confirm menu item) takes it and confirms it to its person in the
-        /// library. The command queues that work (FaceOperations.ConfirmFaces) on the library's
-        /// database thread, whose dispatcher calls (Dispatcher.BeginInvoke(Delegate, ...)) Mono lacks,
-        /// so it runs here on the library opened on the test's thread; the view model is made without
-        /// its constructor (which composes the hub's parts), in the detail view with the face selected.
+        /// confirm command (its Confirm menu item) can execute on it, and FaceOperations.ConfirmFaces,
+        /// run here itself on the face and its person, confirms it to its person in the library. The
+        /// command's Execute is not run: it queues that work on the library's database thread, whose
+        /// dispatcher calls (Dispatcher.BeginInvoke(Delegate, ...)) Mono lacks, so ConfirmFaces runs on
+        /// the library opened on the test's thread; the view model is made without its constructor
+        /// (which composes the hub's parts), in the detail view with the face selected.
         /// </summary>
         [Fact]
-        public void ASuggestedFaceConfirmedThroughTheConfirmCommand_IsConfirmedToItsPerson()
+        public void TheConfirmCommandCanExecuteOnASuggestedFace_AndConfirmFacesConfirmsItToItsPerson()
         {
             var folder = Path.Combine(Path.GetTempPath(), "facetest-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
