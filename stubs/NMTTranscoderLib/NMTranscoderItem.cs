@@ -309,7 +309,7 @@ namespace NMTTranscoderLib
         /// The file becomes a child item; its streams are its children: its video, audio and subtitle
         /// streams in the file's order, as ffprobe (through FFMpegCore) reads them. Where ffprobe can't
         /// read the file or finds none of them, a RIFF/WAVE file has one audio stream, any other file
-        /// one video and one audio stream.
+        /// none.
         /// </summary>
         public void AddSourceFile(string path)
         {
@@ -341,11 +341,10 @@ namespace NMTTranscoderLib
                              && System.Text.Encoding.ASCII.GetString(header, 8, 4) == "WAVE";
                 }
             }
-            if (!isWave)
+            if (isWave)
             {
-                file.AddStream("VIDEO");
+                file.AddStream("AUDIO");
             }
-            file.AddStream("AUDIO");
             _children.Add(file);
         }
 

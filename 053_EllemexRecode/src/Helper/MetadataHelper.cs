@@ -31,9 +31,8 @@ namespace Ellemex.Recode.Helper
         /// read from the file itself. A RIFF/WAVE file has one PCM audio stream (channels, sampling
         /// rate, bits per sample from its format chunk); any other file has the video, audio and
         /// subtitle streams ffprobe finds (through FFMpegCore), with their duration, a video's size,
-        /// an audio's codec and bits per sample and a subtitle's format, or, where ffprobe can't read
-        /// it, is taken as one video and one audio stream whose codecs are unknown. Null when the
-        /// file does not exist.
+        /// an audio's codec and bits per sample and a subtitle's format, or none where ffprobe can't
+        /// read it (its import fails). Null when the file does not exist.
         /// There is no thumbnail.
         /// </summary>
         public static IObjectMetadata GetFileMetaDataAndThumbnail(string path, PropertySets propertySets, out System.Drawing.Bitmap thumbnail)
@@ -53,10 +52,9 @@ namespace Ellemex.Recode.Helper
             }
             var metaData = new ObjectMetadata();
             metaData.GeneralMetadata.SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.Title), Path.GetFileNameWithoutExtension(path));
-            if (!ReadWave(path, metaData) && !Probe(path, metaData))
+            if (!ReadWave(path, metaData))
             {
-                metaData.AddStream().SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.ObjectMetadataStreamType), "VIDEO");
-                metaData.AddStream().SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.ObjectMetadataStreamType), "AUDIO");
+                Probe(path, metaData);
             }
             return metaData;
         }
