@@ -45,6 +45,14 @@ namespace BackItUp.Modules.Home.RegionVIews
                 mouseWheelEvent.Source = sender;
                 listBoxPopup.RaiseEvent(mouseWheelEvent);
             };
+
+            // A click on the error entry opens the failed-files list as the button is released: the list closes on
+            // a click outside it, which a release after opening on the press would be.
+            MainInfo.MouseLeftButtonUp += (sender, e) =>
+            {
+                if (ViewModel.ErrorEnterExecutionCommand.CanExecute(null))
+                    ViewModel.ErrorEnterExecutionCommand.Execute(null);
+            };
         }
 
         private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
