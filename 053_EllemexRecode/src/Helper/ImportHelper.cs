@@ -6,18 +6,20 @@ using Microsoft.Win32;
 namespace Ellemex.Recode.Helper
 {
     /// <summary>
-    /// Asks for media files and imports them through the home view model.
+    /// Asks for media files and imports them through the home view model, under the kinds that its
+    /// import hands on (HomeVM.OnImportScanFinished): AVMMediaFile to the video file list, MediaFile
+    /// to the audio file list.
     /// </summary>
     public static class ImportHelper
     {
         public static void ImportVideo(AddingStrategy addingStrategy)
         {
-            Import(MediaSourceType.VIDEO, ImportPathScanner.SupportedVideoExtensions, addingStrategy);
+            Import(MediaSourceType.AVMMediaFile, ImportPathScanner.SupportedVideoExtensions, addingStrategy);
         }
 
         public static void ImportAudio(AddingStrategy addingStrategy)
         {
-            Import(MediaSourceType.AudioFile, ImportPathScanner.SupportedAudioExtensions, addingStrategy);
+            Import(MediaSourceType.MediaFile, ImportPathScanner.SupportedAudioExtensions, addingStrategy);
         }
 
         private static void Import(MediaSourceType mediaType, string[] extensions, AddingStrategy addingStrategy)

@@ -64,9 +64,11 @@ namespace Ellemex.Recode.Helper
                 case MediaSourceType.AudioFile:
                 case MediaSourceType.MediaSourceAudio:
                 case MediaSourceType.MusicOnlyFile:
+                case MediaSourceType.MediaFile:
                     return SupportedAudioExtensions;
                 case MediaSourceType.VideoFile:
                 case MediaSourceType.VIDEO:
+                case MediaSourceType.AVMMediaFile:
                     return SupportedVideoExtensions;
                 default:
                     return SupportedVideoExtensions.Concat(SupportedAudioExtensions);

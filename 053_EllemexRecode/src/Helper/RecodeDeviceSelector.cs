@@ -68,7 +68,7 @@ namespace Ellemex.Recode.Helper
 
         private static bool IsAudio(MediaSourceType mediaType)
         {
-            return mediaType == MediaSourceType.AudioFile || mediaType == MediaSourceType.MusicCd || mediaType == MediaSourceType.MusicCdTrack;
+            return mediaType == MediaSourceType.AudioFile || mediaType == MediaSourceType.MediaFile || mediaType == MediaSourceType.MusicCd || mediaType == MediaSourceType.MusicCdTrack;
         }
 
         private static bool HasVideo(RecodeBaseProfile profile)
