@@ -45,7 +45,8 @@ namespace Ellemex.Recode.JobManager
         /// <summary>
         /// Where the job writes; until set, the name of its source (the job list moves it into its folder, and the
         /// task adds the container's extension): a file's without the extension, a disc folder's, and a disc at a
-        /// drive's root its volume label, as the DVD source names itself.
+        /// drive's root its volume label, as the DVD source names itself; without a label, the name that
+        /// PttDvdMediaSourceFactory leaves the disc then, the DVD source's own "DVD".
         /// </summary>
         public string TargetPath
         {
@@ -56,8 +57,12 @@ namespace Ellemex.Recode.JobManager
                     return _targetPath;
                 }
                 var folder = new System.IO.DirectoryInfo(MediaSourcePath);
-                return !folder.Exists ? System.IO.Path.GetFileNameWithoutExtension(MediaSourcePath)
-                    : folder.Parent == null ? new System.IO.DriveInfo(folder.Name).VolumeLabel : folder.Name;
+                if (!folder.Exists || folder.Parent != null)
+                {
+                    return !folder.Exists ? System.IO.Path.GetFileNameWithoutExtension(MediaSourcePath) : folder.Name;
+                }
+                var volumeLabel = new System.IO.DriveInfo(folder.Name).VolumeLabel;
+                return string.IsNullOrEmpty(volumeLabel) ? "DVD" : volumeLabel;
             }
             set { _targetPath = value; }
         }
