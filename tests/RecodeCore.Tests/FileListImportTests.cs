@@ -22,11 +22,14 @@ namespace RecodeCore.Tests
         // Dispatcher.BeginInvoke(Delegate, params object[]), which Mono's WindowsBase throws NotImplementedException for;
         // and past a shim for that, the list's import state (IsImporting, ImportProgress, through DispatcherHelper), its
         // FileImportTask and the job's UpdateEncoder call Dispatcher.Invoke(Action), which Mono's WindowsBase lacks (the
-        // calling method fails as a whole; no shim in a test can add the method). So the list's own lines are run here on
-        // the scan's result: StartImport's (each file a job on the stack, importing, its source path set; the job's target
-        // is then its file's name), then those of the import it hands the jobs on to: ImportViewModel's
-        // (SetJobViewModelProperties: the target moved into the list's folder, the list's profile set on the job before
-        // its source is read) and FileImportTask's (the file source, the encoder made from the profile).
+        // calling method fails as a whole; no shim in a test can add the method). So the list's lines are not run here:
+        // the scan is, and on its result the test runs copies of the list's lines, typed out below: StartImport's loop
+        // (each file a job on the stack, importing, its source path set; the job's target is then its file's name),
+        // SetJobViewModelProperties' target and profile lines (the target moved into the list's folder, the list's
+        // profile set on the job before its source is read) and FileImportTask's lines (the file source; the encoder
+        // made from the profile, UpdateEncoder's lines as TrimJobTests.Imported copies them). The hand-overs between those lines are not copied, and no test reaches them:
+        // StartImport's hand-over of the scan's jobs to ImportViewModels (which hands them on to ImportViewModel and
+        // the FileImportTask), and the import limit's break (the files past the limit left out).
         [Fact]
         public void TwoScannedClipsBecomeJobsWithTheirSourcesAndTargetsAndOneRunsToAnOutput()
         {
