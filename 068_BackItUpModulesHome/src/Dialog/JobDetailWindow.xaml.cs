@@ -138,6 +138,14 @@ namespace BackItUp.Modules.Home.Dialog
         }
 
         /// <summary>
+        /// Only for Backup job: whether GetTargetFolderPath gives it a folder or address (a copy set's folder, a cloud job's address)
+        /// </summary>
+        public bool HasTargetFolder
+        {
+            get { return !string.IsNullOrEmpty(Job.GetTargetFolderPath()); }
+        }
+
+        /// <summary>
         /// Only for Sync job
         /// </summary>
         public string SyncLeftFolder
