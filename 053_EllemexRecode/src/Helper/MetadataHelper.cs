@@ -134,10 +134,10 @@ namespace Ellemex.Recode.Helper
         }
 
         /// <summary>
-        /// Reads the file's video, audio and subtitle streams, in their order, by ffprobe; false when
-        /// ffprobe is absent, can't read the file or finds none of them.
+        /// Reads the file's video, audio and subtitle streams, in their order, by ffprobe; none when
+        /// ffprobe is absent or can't read the file.
         /// </summary>
-        private static bool Probe(string path, ObjectMetadata metaData)
+        private static void Probe(string path, ObjectMetadata metaData)
         {
             IMediaAnalysis analysis;
             try
@@ -146,7 +146,7 @@ namespace Ellemex.Recode.Helper
             }
             catch (Exception)
             {
-                return false;
+                return;
             }
             metaData.GeneralMetadata.SetDouble(PropertyKeyFactory.Create(PredefinedPropertyKey.Duration), analysis.Duration.Ticks);
             foreach (var probed in analysis.VideoStreams.Cast<MediaStream>().Concat(analysis.AudioStreams).Concat(analysis.SubtitleStreams).OrderBy(s => s.Index))
@@ -178,7 +178,6 @@ namespace Ellemex.Recode.Helper
                     stream.SetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.SamplingRate), audio.SampleRateHz);
                 }
             }
-            return metaData.StreamCount > 0;
         }
 
         /// <summary>
