@@ -27,9 +27,10 @@ namespace RecodeCore.Tests
         // (each file a job on the stack, importing, its source path set; the job's target is then its file's name),
         // SetJobViewModelProperties' target and profile lines (the target moved into the list's folder, the list's
         // profile set on the job before its source is read) and FileImportTask's lines (the file source; the encoder
-        // made from the profile, UpdateEncoder's lines as TrimJobTests.Imported copies them). The hand-overs between those lines are not copied, and no test reaches them:
-        // StartImport's hand-over of the scan's jobs to ImportViewModels (which hands them on to ImportViewModel and
-        // the FileImportTask), and the import limit's break (the files past the limit left out).
+        // made from the profile, UpdateEncoder's lines as TrimJobTests.Imported copies them). The hand-overs between
+        // those lines are not copied, and no test reaches them: StartImport's hand-over of the scan's jobs to
+        // ImportViewModels (which hands them on to ImportViewModel and the FileImportTask), and the import limit's break
+        // (the files past the limit left out).
         [Fact]
         public void TwoScannedClipsBecomeJobsWithTheirSourcesAndTargetsAndOneRunsToAnOutput()
         {
