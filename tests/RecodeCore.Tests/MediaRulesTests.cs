@@ -86,7 +86,7 @@ namespace RecodeCore.Tests
         {
             var manager = new RecodeJobManager();
 
-            Assert.Equal(new[] { "Video for PC" }, DeviceHelper.SelectableDevices(manager).Select(d => d.Name).ToArray());
+            Assert.Equal(new[] { "Video for PC", "Audio for PC" }, DeviceHelper.SelectableDevices(manager).Select(d => d.Name).ToArray());
 
             foreach (var profile in manager.AllBaseProfiles)
             {
