@@ -322,8 +322,10 @@ namespace Ellemex.DeviceManagerLibrary
                     // This is called on every pass, so a change flagged by ProcessMessage is
                     // raised within about a second. Handlers run on this background thread.
                     this.OnDeviceChanged();
-                    Thread.Sleep(1000);
                 }
+
+                // The wait is outside the lock, so ProcessMessage can take it in between passes.
+                Thread.Sleep(1000);
             }
         }
 
