@@ -272,6 +272,8 @@ namespace Disc2Device
       IsDirty = true;
       TranscodingState = TranscodingState.Running;
       ReportPropertyChanged("Progress");
+      if (Gracenote != null)
+        CloseGracenoteWindow();
       _controller.StartTranscode(target);
     }
 
