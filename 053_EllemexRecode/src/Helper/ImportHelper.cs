@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Ellemex.Recode.CommonContracts;
 using Microsoft.Win32;
@@ -32,7 +33,14 @@ namespace Ellemex.Recode.Helper
             };
             if (dialog.ShowDialog() == true && dialog.FileNames.Length > 0)
             {
-                Locator.Instance.HomeVM.ImportMedia(mediaType, dialog.FileNames, addingStrategy);
+                // Only files of a supported kind are handed on; with none, Home's message for no media.
+                var files = dialog.FileNames.Where(f => extensions.Contains(Path.GetExtension(f), StringComparer.OrdinalIgnoreCase)).ToArray();
+                if (files.Length == 0)
+                {
+                    RecodeMessageBox.ShowLocalized("idsDlgMessageNoMediaFilesOrDVDFound", "idsDlgCaptionError");
+                    return;
+                }
+                Locator.Instance.HomeVM.ImportMedia(mediaType, files, addingStrategy);
             }
         }
     }

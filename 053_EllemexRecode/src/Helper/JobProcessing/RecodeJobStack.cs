@@ -137,20 +137,21 @@ namespace Ellemex.Recode.Helper.JobProcessing
         }
 
         /// <summary>
-        /// Makes a new job of the given kind with the profile preselected for the first device, and
-        /// its view model; null when no device has a profile.
+        /// Makes a new job of the given kind with the default device of its media type and that device's
+        /// preselected profile, and its view model; null when that device has no profile.
         /// </summary>
         public MediaContentJobVM AddStackItem(RecodeJobType jobType, MediaSourceType mediaType, bool deleteSourceWhenNotNeeded)
         {
-            var device = JobManager.AllDevices.FirstOrDefault(d => JobManager.GetProfileByGUID(d.PreselectedProfileGUID) != null);
-            if (device == null)
+            var device = RecodeDeviceSelector.GetDefaultDevice(JobManager, mediaType);
+            var profile = device == null ? null : JobManager.GetProfileByGUID(device.PreselectedProfileGUID);
+            if (profile == null)
             {
                 return null;
             }
             var job = new RecodeJob();
             job.MediaType = mediaType;
             job.Device = device;
-            job.BaseProfile.CopyFrom(JobManager.GetProfileByGUID(device.PreselectedProfileGUID), true, true);
+            job.BaseProfile.CopyFrom(profile, true, true);
             switch (jobType)
             {
                 case RecodeJobType.VideoFileTranscodingJob:
