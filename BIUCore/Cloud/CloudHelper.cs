@@ -125,18 +125,19 @@ namespace BIUCore.Cloud
 
         /// <summary>
         /// The link-service address of the page; isSignedInUser asks for the page of the user
-        /// signed in here rather than the sign-in page.
+        /// signed in here rather than the sign-in page. Both are in the path, so the callers'
+        /// "?email=" begins the query.
         /// </summary>
         public static string GetShortenerUrl(ShortenerUrlKeyword keyword, bool isSignedInUser)
         {
-            return "https://www.vendor.example/redir.php?keyword=" + keyword + (isSignedInUser ? "&signedin=1" : string.Empty);
+            return "https://www.vendor.example/redir.php/" + keyword + (isSignedInUser ? "/signedin" : string.Empty);
         }
 
         /// <summary>As above; withEmail adds the signed-in user's e-mail to the address.</summary>
         public static string GetShortenerUrl(ShortenerUrlKeyword keyword, bool isSignedInUser, bool withEmail)
         {
             string email = DataManager.MyCloudInstance.GetEmail();
-            return GetShortenerUrl(keyword, isSignedInUser) + (withEmail && !string.IsNullOrEmpty(email) ? "&email=" + Uri.EscapeDataString(email) : string.Empty);
+            return GetShortenerUrl(keyword, isSignedInUser) + (withEmail && !string.IsNullOrEmpty(email) ? "?email=" + Uri.EscapeDataString(email) : string.Empty);
         }
     }
 }
