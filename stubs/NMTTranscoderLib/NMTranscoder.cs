@@ -627,17 +627,18 @@ namespace NMTTranscoderLib
         }
 
         /// <summary>
-        /// The subtitle stream of path that ffmpeg's map names, its times scaled and moved by delay,
-        /// written by ffmpeg into a temporary ASS file (added to cuts, which the run deletes); then
-        /// each cue is cut to the range from start for length (to its end where length is 0) and
-        /// moved back by start, a cue outside it dropped (ffmpeg's -ss and -t would drop a cue that
-        /// starts before the range and keep a cue's end past it).
+        /// The subtitle stream of path that ffmpeg's map names, written by ffmpeg into a temporary ASS
+        /// file (added to cuts, which the run deletes); then each cue's start and end are scaled and
+        /// moved by delay (ffmpeg's -itsscale would move a cue's start but not its end), cut to the
+        /// range from start for length (to its end where length is 0) and moved back by start, a cue
+        /// outside it dropped (ffmpeg's -ss and -t would drop a cue that starts before the range and
+        /// keep a cue's end past it).
         /// </summary>
         private static string CutSubtitle(string path, string stream, double scale, TimeSpan delay, TimeSpan start, TimeSpan length, IList<string> cuts)
         {
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".ass");
             cuts.Add(file);
-            FFMpegArguments.FromFileInput(path, true, input => input.WithCustomArgument(Invariant("-itsscale {0} -itsoffset {1}", scale, delay.TotalSeconds / scale)))
+            FFMpegArguments.FromFileInput(path)
                 .OutputToFile(file, true, output => output.WithCustomArgument(Invariant("-map 0:{0} -c:s ass", stream)))
                 .ProcessSynchronously();
             var end = length > TimeSpan.Zero ? start + length : TimeSpan.MaxValue;
@@ -651,7 +652,7 @@ namespace NMTTranscoderLib
                     lines.Add(line);
                     continue;
                 }
-                var times = fields.Skip(1).Take(2).Select(t => t.Split(':', '.').Select(int.Parse).ToArray()).Select(t => new TimeSpan(0, t[0], t[1], t[2], t[3] * 10)).ToArray();
+                var times = fields.Skip(1).Take(2).Select(t => t.Split(':', '.').Select(int.Parse).ToArray()).Select(t => TimeSpan.FromTicks((long)(new TimeSpan(0, t[0], t[1], t[2], t[3] * 10).Ticks * scale)) + delay).ToArray();
                 var from = (times[0] < start ? start : times[0]) - start;
                 var to = (times[1] > end ? end : times[1]) - start;
                 if (to > from)
