@@ -49,7 +49,7 @@ namespace RecodeCore.Tests
                 var scanned = new ManualResetEvent(false);
                 var scanner = new ThreadedPathScanner();
                 scanner.OnFinish += (sender, e) => { found = e; scanned.Set(); };
-                scanner.Scan(MediaSourceType.VIDEO, new[] { media }, null, AddingStrategy.Replace);
+                scanner.Scan(MediaSourceType.AVMMediaFile, new[] { media }, null, AddingStrategy.Replace);
                 Assert.True(scanned.WaitOne(30000), "the scan does not end");
 
                 var stack = new RecodeJobStack(Path.Combine(folder, "Jobs.xml"));
