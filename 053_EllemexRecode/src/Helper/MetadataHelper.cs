@@ -30,9 +30,9 @@ namespace Ellemex.Recode.Helper
         /// The metadata of a file: the metadata stored for it when there is some, else what can be
         /// read from the file itself. A RIFF/WAVE file has one PCM audio stream (channels, sampling
         /// rate, bits per sample from its format chunk); any other file has the video, audio and
-        /// subtitle streams ffprobe finds (through FFMpegCore), with their duration, a video's size,
-        /// an audio's codec and bits per sample and a subtitle's format, or none where ffprobe can't
-        /// read it (its import fails). Null when the file does not exist.
+        /// subtitle streams ffprobe finds (through FFMpegCore), with their duration, a video's size
+        /// and frame rate, an audio's codec and bits per sample and a subtitle's format, or none where
+        /// ffprobe can't read it (its import fails). Null when the file does not exist.
         /// There is no thumbnail.
         /// </summary>
         public static IObjectMetadata GetFileMetaDataAndThumbnail(string path, PropertySets propertySets, out System.Drawing.Bitmap thumbnail)
@@ -159,6 +159,9 @@ namespace Ellemex.Recode.Helper
                 if (video != null)
                 {
                     stream.SetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.SourceResolution), new Dimension { Width = video.Width ?? 0, Height = video.Height ?? 0 });
+                    // Frames per second, ffprobe's avg_frame_rate (25/1, 24000/1001); 0 where it gives
+                    // none (0/0, as a cover picture).
+                    stream.SetDouble(PropertyKeyFactory.Create(PredefinedPropertyKey.FrameRate), video.AverageFrameRate > 0 ? video.AverageFrameRate : 0);
                 }
                 else if (probed is SubtitleStream)
                 {
