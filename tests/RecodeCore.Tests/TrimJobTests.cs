@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Xml.Linq;
 using Ellemex.Recode;
 using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.CommonContracts.Encoding;
@@ -162,6 +164,57 @@ namespace RecodeCore.Tests
 
                 Assert.True(task.TaskState == TaskState.Done, task.ErrorMessage);
                 Assert.Single(FFProbe.Analyse(Path.Combine(folder, "subtitled.mkv")).SubtitleStreams);
+            }
+            finally
+            {
+                app.ApplicationPolicy.Uninitialize();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // A file job with a subtitle file delayed by 1000 ms, kept by the stack (Save) and made again by the next start's stack
+        // with Load's lines behind its licence check, which the licence refuses (LoadJob); once its source is handed over
+        // (as its import does; Mono lacks the Dispatcher.Invoke(Action) that the import task calls), its task writes the cue
+        // 1 s later.
+        [Fact]
+        public void AKeptJobKeepsItsDelayedSubtitleFile()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var app = StartedApp(folder);
+            try
+            {
+                var clip = Path.Combine(folder, "clip.mkv");
+                Ffmpeg("-f lavfi -i testsrc=duration=3:size=160x120:rate=10 -f lavfi -i sine=duration=3 -c:a libvorbis \"" + clip + "\"");
+                var subtitle = Path.Combine(folder, "clip.srt");
+                File.WriteAllText(subtitle, "1\n00:00:00,500 --> 00:00:01,500\nclip\n");
+                var kept = new RecodeJobStack(Path.Combine(folder, "Jobs.xml"));
+                var job = ImportedJob(kept, clip, profile =>
+                {
+                    profile.ContainerID.ID = ContainerFormats.MKV;
+                    profile.VideoFormatID.ID = VideoEncoding.Mpeg4;
+                    profile.Audio.AudioFormatID.ID = AudioEncoding.MPEG;
+                });
+                job.AddSubtitle(subtitle);
+                job.SubtitlesItems[0].IsSubtitleDelayEnabled = true;
+                job.SubtitlesItems[0].SubtitleDelay = 1000;
+                job.Job.TargetPath = Path.Combine(folder, "subtitled");
+                kept.Items.Add(Container(kept, job));
+                kept.Save(false);
+
+                var stack = new RecodeJobStack(Path.Combine(folder, "Jobs.xml"));
+                var loaded = (MediaContentJobVM)typeof(RecodeJobStack).GetMethod("LoadJob", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(stack, new object[] { XDocument.Load(stack.FilePath).Root.Element("Container").Element("Job") });
+                Imported(loaded, FileSource(clip));
+                loaded.MediaInfo = new MediaInfoFile((PttFileMediaSource)loaded.MediaSource);
+                stack.CurrentMode = JobStackMode.Running;
+                stack.Items.Add(Container(stack, loaded));
+                var task = stack.CurrentTask;
+                Assert.True(SpinWait.SpinUntil(() => task.TaskState != TaskState.Running, 120000), "the job does not end");
+
+                Assert.True(task.TaskState == TaskState.Done, task.ErrorMessage);
+                Ffmpeg("-i \"" + Path.Combine(folder, "subtitled.mkv") + "\" -map 0:s:0 \"" + Path.Combine(folder, "out.srt") + "\"");
+                Assert.Matches(@"00:00:01,5\d\d --> 00:00:02,5\d\d", File.ReadAllText(Path.Combine(folder, "out.srt")));
             }
             finally
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
@@ -140,7 +141,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
         /// Makes a new job of the given kind with the default device of its media type and that device's
         /// preselected profile, and its view model; null when that device has no profile.
         /// </summary>
-        public MediaContentJobVM AddStackItem(RecodeJobType jobType, MediaSourceType mediaType, bool deleteSourceWhenNotNeeded)
+        public MediaContentJobVM AddStackItem(RecodeJobType jobType, MediaSourceType mediaType, bool deleteSourceWhenNotNeeded,
+                                              IEnumerable<ProfileSubtitleAttributes> subtitles = null)
         {
             var device = RecodeDeviceSelector.GetDefaultDevice(JobManager, mediaType);
             var profile = device == null ? null : JobManager.GetProfileByGUID(device.PreselectedProfileGUID);
@@ -152,6 +154,11 @@ namespace Ellemex.Recode.Helper.JobProcessing
             job.MediaType = mediaType;
             job.Device = device;
             job.BaseProfile.CopyFrom(profile, true, true);
+            // A kept job's subtitle files, from which the job's view model makes its subtitle items.
+            if (subtitles != null)
+            {
+                job.JobSubtitles.AddRange(subtitles);
+            }
             switch (jobType)
             {
                 case RecodeJobType.VideoFileTranscodingJob:
@@ -174,7 +181,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
         /// <summary>
         /// Puts the jobs kept from the last run back on the stack, each container with its jobs (a
         /// merged job with the jobs merged into it), each job that its licence limitation allows
-        /// with its profile, its item entries and its source and encoder again, and starts the job
+        /// with its profile, its item entries, its subtitle files and its source and encoder again, and starts the job
         /// loop.
         /// </summary>
         public void Load()
@@ -234,13 +241,14 @@ namespace Ellemex.Recode.Helper.JobProcessing
 
         /// <summary>
         /// A kept job made again, pending: its profile (the preset it was made from, its own
-        /// settings over it), its item entries, and its source and encoder again (none when they
+        /// settings over it), its subtitle files, its item entries, and its source and encoder again (none when they
         /// can't be made, as for an import that fails); null when no device has a profile.
         /// </summary>
         private MediaContentJobVM LoadJob(XElement jobElement)
         {
             var jobVM = AddStackItem(jobElement.GetEnumAttribute("JobType", RecodeJobType.VideoFileTranscodingJob),
-                                     jobElement.GetEnumAttribute("MediaType", MediaSourceType.VideoFile), false);
+                                     jobElement.GetEnumAttribute("MediaType", MediaSourceType.VideoFile), false,
+                                     jobElement.Elements("Subtitle").Select(LoadSubtitle));
             if (jobVM == null)
             {
                 return null;
@@ -295,7 +303,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 
         /// <summary>
         /// Keeps the jobs of the stack for the next run: each with its profile's settings, its
-        /// item entries and the jobs merged into it.
+        /// item entries, its subtitle files and the jobs merged into it.
         /// </summary>
         public void Save(bool finalSave)
         {
@@ -318,7 +326,38 @@ namespace Ellemex.Recode.Helper.JobProcessing
                 new XAttribute("ProfileGUID", jobVM.Job.BaseProfile.GUID ?? ""),
                 RecodeJobManager.WriteProfile(jobVM.Job.BaseProfile),
                 jobVM.Job.AllJobMediaSourceItems.Select(item => item.XmlSerialize("Item")),
+                jobVM.Job.JobSubtitles.Select(SaveSubtitle),
                 jobVM.EmbeddedJobs == null ? null : jobVM.EmbeddedJobs.Select(SaveJob));
+        }
+
+        private static XElement SaveSubtitle(ProfileSubtitleAttributes subtitle)
+        {
+            return new XElement("Subtitle",
+                new XAttribute("Path", subtitle.Path ?? ""),
+                new XAttribute("Index", subtitle.Index),
+                new XAttribute("CombineIndex", subtitle.CombineIndex),
+                new XAttribute("SubtitleTagIndex", subtitle.SubtitleTagIndex),
+                new XAttribute("IsForceSubtitle", subtitle.IsForceSubtitle),
+                new XAttribute("DelayEnable", subtitle.DelayEnable),
+                new XAttribute("Delay", subtitle.Delay),
+                new XAttribute("FramerateEnable", subtitle.FramerateEnable),
+                new XAttribute("SourceFramerate", subtitle.SourceFramerate),
+                new XAttribute("OldFramerateIndex", subtitle.OldFramerateIndex));
+        }
+
+        private static ProfileSubtitleAttributes LoadSubtitle(XElement subtitleElement)
+        {
+            return new ProfileSubtitleAttributes(subtitleElement.GetAttribute("Index", 0), subtitleElement.GetAttribute("Path", ""),
+                                                 subtitleElement.GetAttribute("CombineIndex", 0))
+            {
+                SubtitleTagIndex = subtitleElement.GetAttribute("SubtitleTagIndex", 0),
+                IsForceSubtitle = subtitleElement.GetAttribute("IsForceSubtitle", false),
+                DelayEnable = subtitleElement.GetAttribute("DelayEnable", false),
+                Delay = subtitleElement.GetAttribute("Delay", 0),
+                FramerateEnable = subtitleElement.GetAttribute("FramerateEnable", false),
+                SourceFramerate = subtitleElement.GetAttribute("SourceFramerate", -1.0),
+                OldFramerateIndex = subtitleElement.GetAttribute("OldFramerateIndex", -1)
+            };
         }
 
         private static bool IsActive(TaskState state)
