@@ -154,6 +154,15 @@ namespace SelleVan.AssetsManager
             catch (NotSupportedException)
             {
             }
+            catch (XmlException)
+            {
+            }
+            catch (IOException)
+            {
+            }
+            catch (UnauthorizedAccessException)
+            {
+            }
             finally
             {
                 if (reader != null)
