@@ -564,13 +564,14 @@ namespace SelleVan.AssetsManager.AssetsLoader
                         }
 
                         //Load thumbnail
-                        if (reader.ReadToDescendant("Thumbnail") && reader.HasAttributes)
+                        bool onChild = ReadToFirstChildElement(reader);
+                        if (onChild && reader.Name == "Thumbnail" && reader.HasAttributes)
                         {
                             thumbnail = TryLoadImageFromFile(Path.Combine(folderName, reader.GetAttribute("uri")), true);
                         }
 
                         // Load properties
-                        if (reader.ReadToNextSibling("Properties") && reader.ReadToDescendant("Property"))
+                        if (onChild && (reader.Name == "Properties" || reader.ReadToNextSibling("Properties")) && reader.ReadToDescendant("Property"))
                         {
                             do
                             {
@@ -592,9 +593,9 @@ namespace SelleVan.AssetsManager.AssetsLoader
                             } while (reader.ReadToNextSibling("Property"));
                             reader.ReadEndElement();
                         }
-                        // Closes the current Effect element so ReadToNextSibling finds the next
-                        // one.
-                        reader.ReadEndElement();
+                        // Stays on the Effect's end tag (or on an empty Effect), so ReadToNextSibling
+                        // finds the next one even with no whitespace between them.
+                        reader.MoveToContent();
                         
                         // Adds this effect
                         if (effectName != null && effectId != Guid.Empty && subId >= 0)
@@ -690,6 +691,26 @@ namespace SelleVan.AssetsManager.AssetsLoader
         {
             Strings.AssetsManagerAudioEffectTemplatesGroupName
         };
+
+        private static bool ReadToFirstChildElement(XmlReader reader)
+        {
+            if (reader.IsEmptyElement)
+            {
+                return false;
+            }
+            while (reader.Read())
+            {
+                if (reader.NodeType == XmlNodeType.Element)
+                {
+                    return true;
+                }
+                if (reader.NodeType == XmlNodeType.EndElement)
+                {
+                    return false;
+                }
+            }
+            return false;
+        }
 
         private static class Const
         {
