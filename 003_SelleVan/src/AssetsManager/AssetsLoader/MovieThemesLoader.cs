@@ -73,6 +73,10 @@ namespace SelleVan.AssetsManager.AssetsLoader
             {
                 this.RunWorkerCompleted(false, unauthorizedAccessException);
             }
+            catch (Exception exception)
+            {
+                this.RunWorkerCompleted(false, exception);
+            }
         }
 
         private void ProgressChanged(int progressPercentage, MovieThemeAsset asset)
