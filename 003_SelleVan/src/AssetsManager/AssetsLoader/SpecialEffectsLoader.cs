@@ -316,9 +316,9 @@ namespace SelleVan.AssetsManager.AssetsLoader
             if (string.Compare(firstGroupName, secondGroupName, StringComparison.OrdinalIgnoreCase) == 0)
                 return 0;
 
-            // Relies on _metaInfo being set. After ResetLoader it is null, and this line would
-            // throw.
-            if (_metaInfo.CategoryOrder == null)
+            // Relies on _metaInfo being set. After ResetLoader it is null, and no category order
+            // is applied.
+            if (_metaInfo == null || _metaInfo.CategoryOrder == null)
                 return 0;
 
             int firstOrder = -1;
@@ -340,7 +340,7 @@ namespace SelleVan.AssetsManager.AssetsLoader
             if (firstOrder < 0 && secondOrder < 0) // use ordinal string compare
                 return string.Compare(firstGroupName, secondGroupName, StringComparison.OrdinalIgnoreCase);
             if (firstOrder < 0)
-                return -1;
+                return 1;
             if (secondOrder < 0)
                 return -1;
             if (firstOrder > secondOrder)
