@@ -201,8 +201,8 @@ namespace SelleVan.AssetsManager
         }
 
         /// <summary>
-        /// Reading the album back does not reverse the hex encoding done on save, so a loaded Album
-        /// holds the hex text.
+        /// Reading the album back reverses the hex encoding done on save; text that is not in that
+        /// form is kept as it was read.
         /// </summary>
         internal override void CloneFromXMLFile(SelleVan.AssetsManager.Serialization.MediaFile xmlFile)
         {
@@ -214,8 +214,23 @@ namespace SelleVan.AssetsManager
                 this.GroupName = audio.GroupName;
                 this.Artist = audio.Artist;
                 this.Genre = audio.Genre;
-                this.Album = audio.Album;
+                this.Album = DecodeAlbum(audio.Album);
             }
+        }
+
+        private static string DecodeAlbum(string text)
+        {
+            if (string.IsNullOrEmpty(text) || text.Length % 3 != 2) return text;
+            byte[] bytes = new byte[(text.Length + 1) / 3];
+            if (bytes.Length % 2 != 0) return text;
+            for (int i = 0; i < bytes.Length; i++)
+            {
+                int p = i * 3;
+                if (i > 0 && text[p - 1] != '-') return text;
+                if (!Uri.IsHexDigit(text[p]) || !Uri.IsHexDigit(text[p + 1])) return text;
+                bytes[i] = Convert.ToByte(text.Substring(p, 2), 16);
+            }
+            return Encoding.Unicode.GetString(bytes);
         }
 
         internal override SelleVan.AssetsManager.Serialization.MediaFile CloneToXMLFile()
