@@ -153,14 +153,16 @@ namespace SelleVan.AssetsManager
         }
 
         /// <summary>
-        /// Unhooks and forgets the watcher but neither disables nor disposes it.
+        /// Unhooks, disables, disposes and forgets the watcher.
         /// </summary>
         private void Remove(FileSystemWatcher watcher)
         {
+            watcher.EnableRaisingEvents = false;
             watcher.Changed -= OnChanged;
             watcher.Renamed -= OnChanged;
             watcher.Deleted -= OnChanged;
             workingWatchers.Remove(watcher);
+            watcher.Dispose();
         }
 
         /// <summary>
