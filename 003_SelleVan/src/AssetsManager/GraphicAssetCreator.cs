@@ -56,7 +56,7 @@ namespace SelleVan.AssetsManager
                 // A null result here, or a non-PNG picture, leaves the blank asset created by New
                 // in place.
                 PictureFile picture = MediaAssetManager.Instant.TryGetMediaAsset(fullName, false) as PictureFile;
-                if (picture != null)
+                if (picture != null && picture.MimeType.IsPng)
                 {
                     _currentAsset = GraphicAssetCreator.CreateAssetByPNGPictureFile(picture);
                     // This overrides the 16:9 default set by CreateAssetByPNGPictureFile.
