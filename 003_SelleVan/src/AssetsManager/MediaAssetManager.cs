@@ -55,6 +55,10 @@ namespace SelleVan.AssetsManager
             /// indicate whether make the add operation stop when errors occurs
             /// </summary>
             private bool _errorAbort;
+            /// <summary>
+            /// true when the last worker run ended because the queue was empty
+            /// </summary>
+            private bool _queueDrained;
 
             public MediaAssetFactory()
             {
@@ -98,6 +102,7 @@ namespace SelleVan.AssetsManager
                 InternalClearUnhandledRequsts();
                 if (_addMediaWorker != null && _addMediaWorker.IsBusy)
                     _addMediaWorker.CancelAsync();
+                _addMediaEvent.Set();
             }
 
             /// <summary>
@@ -281,6 +286,7 @@ namespace SelleVan.AssetsManager
             private void addMediaFiles_DoWork(object sender, DoWorkEventArgs e)
             {
                 MediaFilesAddingUnit mediaFilesAddingUnit = null;
+                _queueDrained = false;
 
                 // Drains the queue until it is empty, so requests queued while running are handled
                 // by the same run.
@@ -434,11 +440,18 @@ namespace SelleVan.AssetsManager
                         _addMediaWorker.ReportProgress(100, new ProgressArgs(mediaFilesAddingUnit, addCompArg));
                     }
                 }
+                _queueDrained = true;
             }
 
             private void addMediaFiles_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
             {
-    
+                bool pending;
+                lock (_gsLocker)
+                {
+                    pending = _addAssetRequests.Count > 0;
+                }
+                if (_queueDrained && pending && !_addMediaWorker.IsBusy)
+                    _addMediaWorker.RunWorkerAsync();
             }
 
             #region MemoryCache operation
