@@ -805,7 +805,7 @@ namespace SelleVan.AssetsManager
             {
                 // When the file is already in its visible group, the existing asset is reported
                 // and no second copy is added. The notification then carries the existing AssetID.
-                FileAsset tmp = GetMediaFileAssetSearchVisible(asset.FullName, asset.MediaType);
+                FileAsset tmp = GetMediaFileAssetSearchVisible(asset.FullName, AssetTypeToGroupType(asset.MediaType));
                 if (tmp != null)
                 {
                     asset = tmp;
