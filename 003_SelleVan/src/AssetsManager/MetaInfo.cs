@@ -58,7 +58,8 @@ namespace SelleVan.AssetsManager
             // through everything after it.
             if (reader != null && reader.Read())
             {
-                while (reader.Read())
+                _packLocalizer = null;
+                while (!reader.EOF)
                 {
                     if (System.Xml.XmlNodeType.Element == reader.NodeType)
                     {
@@ -84,11 +85,11 @@ namespace SelleVan.AssetsManager
                                     // The localization path is resolved relative to the folder of
                                     // the XML document being read.
                                     LocalizationFile = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(new Uri(reader.BaseURI).LocalPath), reader.ReadElementContentAsString());
-                                    // The localizer is static, so the most recently read
-                                    // LocalizationFile is used for every MetaInfo, including ones
-                                    // read later.
+                                    // The localizer is static, so GetLocalizeString uses the most
+                                    // recently read LocalizationFile.
                                     _localizer = new NlotLocalizer();
                                     _localizer.LocalizationFile = LocalizationFile;
+                                    _packLocalizer = _localizer;
                                 }
                                 break;
                             case "PackID":
@@ -102,10 +103,10 @@ namespace SelleVan.AssetsManager
                                 break;
                             case "Category":
                                 {
-                                    // LocalizationFile must come before any Category element,
-                                    // because _localizer is null until a LocalizationFile has been
-                                    // read.
-                                    string localizedCategory = GetLocalizeString(reader.ReadElementContentAsString());
+                                    // Only a LocalizationFile read earlier in this pack localizes
+                                    // the category; otherwise the text is kept as it is.
+                                    string categoryText = reader.ReadElementContentAsString();
+                                    string localizedCategory = _packLocalizer != null ? _packLocalizer.GetLocalText(categoryText) : categoryText;
 
                                     if (Categories == null)
                                     {
@@ -115,13 +116,22 @@ namespace SelleVan.AssetsManager
                                     Categories.Add(localizedCategory);
                                 }
                                 break;
+                            default:
+                                reader.Read();
+                                break;
                         }
+                    }
+                    else
+                    {
+                        reader.Read();
                     }
                 }
             }
         }
 
         private static NlotLocalizer _localizer;
+
+        private NlotLocalizer _packLocalizer;
 
         public static string GetLocalizeString(string input)
         {
