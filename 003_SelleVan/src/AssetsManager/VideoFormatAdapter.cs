@@ -137,6 +137,7 @@ namespace SelleVan.AssetsManager
             _sampleFileProvider = sampleFileProvider;
             _graphicObjectProvider = graphicProvider;
             //Adapter can only load one format sample and graphics
+            _worker.WorkerSupportsCancellation = true;
             _worker.DoWork += VideoFormatAdapter_DoWork;
             _worker.RunWorkerCompleted += VideoFormatAdapter_RunWorkerCompleted;
         }
@@ -177,9 +178,16 @@ namespace SelleVan.AssetsManager
         /// </summary>
         private void VideoFormatAdapter_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            HasApplied = true;
             _previous = null;
-            _next = null;
+            lock (_stateLocker)
+            {
+                if (_next != null)
+                {
+                    _worker.RunWorkerAsync();
+                    return;
+                }
+            }
+            HasApplied = true;
         }
 
         /// <summary>
