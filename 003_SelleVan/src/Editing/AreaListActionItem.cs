@@ -206,11 +206,21 @@ namespace SelleVan.Editing
             AreaActions.Insert(index, item);
             if (item.VOSTracker != null)
             {
-                NEEPro.TLPoint2D pt;
-                pt.x = item.X;
-                pt.y = item.Y;
-                // FrameIndex is cast to uint, so a negative frame wraps around.
-                item.VOSTracker.AddPoints(pt, (item.Category == "Add" ? 1 : 0), (uint)item.FrameIndex);
+                var sameFrame = GetActions(item.FrameIndex);
+                int position = FindIndexByFrameIndex(item);
+                // Points after this one are taken out of the tracker and added again, so the tracker keeps list order.
+                for (int i = position + 1; i < sameFrame.Count; i++)
+                {
+                    item.VOSTracker.RemovePoints((uint)item.FrameIndex, position);
+                }
+                for (int i = position; i < sameFrame.Count; i++)
+                {
+                    NEEPro.TLPoint2D pt;
+                    pt.x = sameFrame[i].X;
+                    pt.y = sameFrame[i].Y;
+                    // FrameIndex is cast to uint, so a negative frame wraps around.
+                    item.VOSTracker.AddPoints(pt, (sameFrame[i].Category == "Add" ? 1 : 0), (uint)item.FrameIndex);
+                }
             }
         }
 
