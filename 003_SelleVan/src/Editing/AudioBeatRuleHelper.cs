@@ -493,7 +493,7 @@ namespace SelleVan.Editing
 
                     if (TransitionItem.QueryLimitedTime(ref maxStartTimeFadeOut, ref maxEndTimeFadeOut, sItem, TransitionType.FadeOut))
                     {
-                        long fadeInDuration = Math.Min(transItem.Duration, maxEndTimeFadeOut - maxStartTimeFadeOut);
+                        long fadeInDuration = Math.Min((existTransItem ?? transItem).Duration, maxEndTimeFadeOut - maxStartTimeFadeOut);
 
                         if (fadeInDuration > 0)
                         {
@@ -528,8 +528,6 @@ namespace SelleVan.Editing
 
                     long curDurationCross = maxEndTimeCurCross - maxStartTimeCurCross;
                     long preDurationCross = maxEndTimePreCross - maxStartTimePreCross;
-                    long crossDuration = Math.Min(Math.Min(curDurationCross, preDurationCross), transItem.Duration);
-
                     if (existTransItem != null)
                     {
                         transItem = existTransItem;
@@ -540,6 +538,8 @@ namespace SelleVan.Editing
                         // on the previous item below, so the same object is not attached twice.
                         transItem = preItem.FadeOutTransition;
                     }
+
+                    long crossDuration = Math.Min(Math.Min(curDurationCross, preDurationCross), transItem.Duration);
 
                     if (crossDuration > 0)
                     {
