@@ -184,8 +184,8 @@ namespace SelleVan.Editing
             }
             foreach (EditTitle current in this.movieTitles)
             {
-                // EasyMovie is read without a null check here, unlike GetEditItem.
-                if (current.AdvMovie.Movie.Id == item.Movie.Id || current.EasyMovie.Movie.Id == item.Movie.Id)
+                // EasyMovie is checked for null here, as in GetEditItem.
+                if (current.AdvMovie.Movie.Id == item.Movie.Id || (current.EasyMovie != null && current.EasyMovie.Movie.Id == item.Movie.Id))
                 {
                     return current;
                 }
