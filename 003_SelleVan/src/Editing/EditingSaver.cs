@@ -21,8 +21,8 @@ namespace SelleVan.Editing
     public class EditingSaver
     {
         /// <summary>
-        /// Fills info from the active mode's item. It always returns true, and when the id is
-        /// unknown it leaves info untouched.
+        /// Fills info from the active mode's item. It returns false when the title cannot be
+        /// serialized; when the id is unknown it leaves info untouched and returns true.
         /// </summary>
         public bool SaveTitle(int titleId, ref TitleLoadInfo info, bool selection = false)
         {
@@ -37,6 +37,10 @@ namespace SelleVan.Editing
                     info.SelectedTimelines = ToNEEStreamSelected(item);
                 }
                 info.NVStream = ToNVStream(title);
+                if (info.NVStream == null)
+                {
+                    return false;
+                }
                 info.Options = GetOptions(item);
                 info.ViewMode = title.ActiveMode == MovieMode.AdvancedMode ? TitleViewMode.Advanced : TitleViewMode.Easy;
                 // Assumes item.Movie is a Timeline; any other type throws here.
@@ -62,8 +66,7 @@ namespace SelleVan.Editing
             {
                 return string.Empty;
             }
-            // On failure outside debug mode, the stream may be empty or partial. Its content is
-            // still compressed and returned.
+            // On failure outside debug mode, null is returned, so the title is not saved.
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 try
@@ -80,6 +83,7 @@ namespace SelleVan.Editing
                     {
                         throw ex;
                     }
+                    return null;
                 }
                 return Compression.CompressStream(memoryStream);
             }
