@@ -229,7 +229,7 @@ namespace SelleVan.Editing
         /// <summary>
         /// The handler goes into _handlers before the native call and is taken out after
         /// completion, so the callback stays rooted while it is pending. If EditingEngine is null,
-        /// nothing is ever going to complete tcs, and the await never returns.
+        /// tcs is completed at once with a failure HRESULT.
         /// </summary>
         public static async Task<int> CreateVosEngineAsync()
         {
@@ -244,7 +244,11 @@ namespace SelleVan.Editing
             if (EditingSolution.EngineManager.EditingEngine != null)
             {
                 EditingSolution.EngineManager.EditingEngine.CreateVosEngine(handler);
-            }   
+            }
+            else
+            {
+                tcs.SetResult(System.Runtime.InteropServices.Marshal.GetHRForException(new InvalidOperationException()));
+            }
 
             int hr = await tcs.Task;
 
@@ -540,7 +544,7 @@ namespace SelleVan.Editing
             NEEPro.TLVideoFormat srcvFormat = new NEEPro.TLVideoFormat();
             srcvFormat = exportTimeline.GetVideoStream().GetMediaType();
             EncLimit limit = EditingSolution.EncodingConfig.GetProperExportLimit(srcvFormat.width, srcvFormat.height, srcvFormat.frameRateNumerator, srcvFormat.frameRateDenominator);
-            SelleVan.Common.NVTrace.TraceOutput("Get Enc profile: width:{0} heigth:{1} frameNum:{2} frameDemo:{3}", limit.MaxWidth, limit.MaxHeight, limit.MaxFrameRateNumerator, limit.MaxFrameRateDemomerator);
+            SelleVan.Common.NVTrace.TraceOutput("Get Enc profile: width:{0} heigth:{1} frameNum:{2} frameDemo:{3}", limit?.MaxWidth, limit?.MaxHeight, limit?.MaxFrameRateNumerator, limit?.MaxFrameRateDemomerator);
             
             bool useH265Enc = false;
             if (limit != null)
@@ -654,7 +658,7 @@ namespace SelleVan.Editing
                             gpuDeviceName = name;
                             _neTimelineExporter.EnableHardwareEncoding(isHardwareEnc);
                             _neTimelineExporter.SetGPUDevice(i);
-                            SelleVan.Common.NVTrace.DebugOutput("Find Gpu Enc:{0} luid:{1} name:{2} frameDemo:{3}", i, luid, name);
+                            SelleVan.Common.NVTrace.DebugOutput("Find Gpu Enc:{0} luid:{1} name:{2}", i, luid, name);
                             break;
                         }
                     }
@@ -1811,8 +1815,8 @@ namespace SelleVan.Editing
                 // FileShare.None makes a second open of the sentinel fail, so a second instance
                 // that uses the same folder gets false and falls back to the default folder. The
                 // handle stays in _lockStream until UnlockCacheFolder, so it must not be disposed
-                // earlier. A second call overwrites _lockStream without closing the earlier
-                // stream.
+                // earlier. A second call closes the earlier stream before opening a new one.
+                UnlockCacheFolder();
                 _lockStream = new FileStream(
                     lockFilePath,
                     FileMode.Open,
