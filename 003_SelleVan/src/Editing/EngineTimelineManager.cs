@@ -283,6 +283,7 @@ namespace SelleVan.Editing
             uint frameRateD = option.timeline.frameRateDenominator;
             if (frameRateD == 0)
                 frameRateD = 1;
+            format.videoFmt.frameRateNumerator = option.timeline.frameRateNumerator;
             format.videoFmt.frameRateDenominator = frameRateD;
             format.videoFmt.frameDuration = (uint)RefTime.FrameCountToDuration(1, (double)option.timeline.frameRateNumerator / frameRateD);
             return format;
