@@ -313,7 +313,7 @@ namespace SelleVan.Editing
                     {
                         if (_td < 0)
                         {
-                            _preTransition.TranItem.Trim(false, -_td, false);
+                            _preTransition.TranItem.Trim(false, _td, false);
                         }
                         _preTransition.TranItem.CrossItem = _uItem;
                         _dItem.FadeInTransition = _preTransition.TranItem;
@@ -696,7 +696,7 @@ namespace SelleVan.Editing
                         }
 
                         trkDic.Add(track, lst);
-                        tracksDic.Add(item, trkDic);
+                        tracksDic[item] = trkDic;
                         // This bookkeeping only happens when there is exactly one overlay track
                         // and its first matching piece is text.
                         if (OverlayTracks.Count == 1 && lst[0] is TextItem)
@@ -760,6 +760,9 @@ namespace SelleVan.Editing
                 {
                     foreach (var kv in trkDic)
                     {
+                        // Room is opened on the overlay track once, before its pieces are
+                        // inserted, so they do not overlap what follows.
+                        kv.Key.Shift(_offset, item.Duration);
                         foreach (var vItem in kv.Value)
                         {
                             // The cloned overlay pieces are clipped to the moved clip's range
@@ -787,10 +790,6 @@ namespace SelleVan.Editing
                                 long _ttOffset = vItem.StartTime - item.StartTime;
                                 vItem.StartTime = _offset + _ttOffset;
                             }
-
-                            // Room is opened on the overlay track before the piece is inserted, so
-                            // it does not overlap what follows.
-                            kv.Key.Shift(_offset, item.Duration);
 
                             kv.Key.Insert(vItem, TrackOperateMode.None);
                         }
@@ -1121,7 +1120,7 @@ namespace SelleVan.Editing
                     {
                         _tItem.TransitionType = TransitionType.FadeOut;
                         sItem.FadeOutTransition = _tItem;
-                        return;
+                        continue;
                     }
                     else if (_tItem.StartTime == sItem.StartTime
                         && sItem.StartTime == item.StartTime
@@ -1129,7 +1128,7 @@ namespace SelleVan.Editing
                     {
                         _tItem.TransitionType = TransitionType.FadeIn;
                         sItem.FadeInTransition = _tItem;
-                        return;
+                        continue;
                     }
                     else if (previousItem != null)
                     {
@@ -1170,7 +1169,7 @@ namespace SelleVan.Editing
                         _tItem.TransitionType = TransitionType.Cross;
                         _tItem.CrossItem = sItem1;
                         sItem2.FadeInTransition = _tItem;
-                        return;
+                        continue;
                     }
                     else if (sItem2.StartTime + sItem2.Duration == _tItem.StartTime + _tItem.Duration
                         && sItem2.StartTime + sItem2.Duration == item.StartTime + item.Duration
@@ -1178,7 +1177,7 @@ namespace SelleVan.Editing
                     {
                         _tItem.TransitionType = TransitionType.FadeOut;
                         sItem2.FadeOutTransition = _tItem;
-                        return;
+                        continue;
                     }
                     else if (previousItem != null)
                     {
