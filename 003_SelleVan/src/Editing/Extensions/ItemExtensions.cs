@@ -119,9 +119,9 @@ namespace SelleVan.Editing.Extensions
                         bool isSDToSDVideo = false;
                         if (movieSetting.Resolution.Width == 720 || movieSetting.Resolution.Width == 704)
                         {
-                            // mediaAsset is dereferenced here without a null check, even though
-                            // the branches above allow it to be null.
-                            if (mediaAsset.Resolution.Width == 720 || mediaAsset.Resolution.Width == 704)
+                            // mediaAsset is checked for null here, since the branches above allow
+                            // it to be null.
+                            if (mediaAsset != null && (mediaAsset.Resolution.Width == 720 || mediaAsset.Resolution.Width == 704))
                             {
                                 isSDToSDVideo = true;
                             }
@@ -138,7 +138,7 @@ namespace SelleVan.Editing.Extensions
                             {
                                 sscale.Horizontal = fldoubleToScaleX;
                             }
-                            else
+                            else if (mediaAsset != null)
                             {
                                 double fldoubleMovieDisplayAspectRatio = VMDHelper.GetRealDisplayAspectRatio(movieSetting.Resolution, movieSetting.AspectRatio);
                                 double fldoubleMediaSquarePixelDar;
@@ -288,7 +288,9 @@ namespace SelleVan.Editing.Extensions
                         double fldoubleMovieDisplayAspectRatio = VMDHelper.GetRealDisplayAspectRatio(movieSetting.Resolution, movieSetting.AspectRatio);
                         double fldoubleMediaSquarePixelDar;
                         double fldoubleMediaDisplayAspectRatio;
-                        // mediaAsset is used here without a null check.
+                        if (mediaAsset == null)
+                            return;
+                        // mediaAsset is non-null from here on.
                         if (mediaAsset.Type == AssetType.Image)
                         {
                             fldoubleMediaSquarePixelDar = fldoubleMediaDAR;
@@ -415,7 +417,8 @@ namespace SelleVan.Editing.Extensions
             {
                 // itemParent is null when the item is not directly on a track, for example when it
                 // is nested in a composite.
-                itemParent.Remove(avItem, trackMode);
+                if (itemParent != null)
+                    itemParent.Remove(avItem, trackMode);
                 SelleVan.Common.NVTrace.TraceOutput("Load Audio/Video file {0} failed!", avfileItem.FullName);
                 return false;
             }
@@ -444,7 +447,8 @@ namespace SelleVan.Editing.Extensions
             }
             else
             {
-                itemParent.Remove(imageItem, trackMode);
+                if (itemParent != null)
+                    itemParent.Remove(imageItem, trackMode);
                 SelleVan.Common.NVTrace.TraceOutput("Load image file {0} failed!", imageItem.FullName);
                 return false;
             }       
@@ -540,7 +544,8 @@ namespace SelleVan.Editing.Extensions
                     return (placeholderItem.ProxyItem as CompositeItem).CheckItemAssetID(timeline);
                 }
 
-                itemParent.Remove(placeholderItem, trackMode);
+                if (itemParent != null)
+                    itemParent.Remove(placeholderItem, trackMode);
                 SelleVan.Common.NVTrace.TraceOutput("Load placeholder file {0} failed!", placeholderItem.FullName);
                 return false;
             }       
