@@ -54,8 +54,8 @@ namespace SelleVan.Editing
             set
             {
                 // Only indexes below the item count are accepted; negative values are not rejected
-                // here. _items must be loaded, since it is read directly and throws if null.
-                if (_valueIndex != value && value < _items.Count)
+                // here. Items is loaded on demand and throws if it is still null.
+                if (_valueIndex != value && value < Items.Count)
                 {
                     ObjectUndoUnit.SetProperty(this, "ValueIndex", _valueIndex, value);
                     _valueIndex = value;
@@ -340,6 +340,8 @@ namespace SelleVan.Editing
             private List<string> _bitmapPortraitList = new List<string>();
             private List<string> _thumbnailPortraitList = new List<string>();
 
+            private bool _isLoaded = false;
+
             internal PropertyValueLoader(string xmlSubFolder, string xmlFileName)
             {
                 _xmlSubFolder = xmlSubFolder;
@@ -348,6 +350,12 @@ namespace SelleVan.Editing
 
             private void LoadXmlConfigFile()
             {
+                if (_isLoaded)
+                {
+                    return;
+                }
+                _isLoaded = true;
+
                 try
                 {
                     XmlTextReader reader = new XmlTextReader(AppData.EffectsConfigFolder + _xmlSubFolder + _xmlFileName);
@@ -425,9 +433,8 @@ namespace SelleVan.Editing
 
             internal string GetBitmap(int index, bool isSD)
             {
-                // A reload happens whenever either list is empty, and the lists are appended to
-                // rather than cleared, so a file lacking SD or HD entries is read again on every
-                // call and builds up duplicates.
+                // A load is requested whenever either list is empty, but the file is read only
+                // once, so a file lacking SD or HD entries does not build up duplicates.
                 if (_bitmapHDList.Count == 0 || _bitmapSDList.Count == 0)
                 {
                     LoadXmlConfigFile();
