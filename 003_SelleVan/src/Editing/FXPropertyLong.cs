@@ -127,6 +127,8 @@ namespace SelleVan.Editing
             _min = fxLong.Min;
             
             _step = fxLong.Step;
+
+            _percentToFloat = fxLong.PercentToFloat;
         }
 
         internal override void LoadFromNee()
