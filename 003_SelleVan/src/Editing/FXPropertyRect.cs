@@ -167,6 +167,8 @@ namespace SelleVan.Editing
 
             _valueX = rect.x;
             _valueY = rect.y;
+            _defaultValueX = rect.x;
+            _defaultValueY = rect.y;
             _width = rect.width;
             _height = rect.height;
         }
