@@ -153,6 +153,7 @@ namespace SelleVan.Editing
             _defaultVertical = scale.DefaultVertical;
             _horizontal = (FXPropertyDouble) scale.GetHorizontal().Clone();
             _vertical = (FXPropertyDouble) scale.GetVertical().Clone();
+            _isProportion = scale.IsProportion;
             _horizontal.PropertyChanged += _horizontal_PropertyChanged;
             _vertical.PropertyChanged += _vertical_PropertyChanged;
         }
