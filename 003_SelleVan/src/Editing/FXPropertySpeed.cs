@@ -83,6 +83,10 @@ public class FXPropertySpeed : FXProperty
 		: base(from)
 	{
 		_type = FXPropertyType.Speed;
+		_fillMode = from._fillMode;
+		_linkedAudioBehavior = from._linkedAudioBehavior;
+		IsLinkedAudioBehaviorChanged = from.IsLinkedAudioBehaviorChanged;
+		IsAutoFillGap = from.IsAutoFillGap;
 	}
 
 	internal override void SyncValueFrom(FXProperty property)
