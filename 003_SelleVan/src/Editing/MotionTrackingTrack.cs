@@ -597,9 +597,10 @@ namespace SelleVan.Editing
                 else
                 {
                     IKeyframeList trackedData = this._neMotionTrackerEffect.AsMotionTracker().GetTrackedBox();
-                    // Auto tracking records only the new head-to-tail range. It assumes the list
-                    // is not empty, since Head and Tail are dereferenced.
-                    TrackedDataUndoUnit.AddData(this, this._neMotionTrackerEffect.AsMotionTracker(), trackedData.Head.Pos, trackedData.Tail.Pos, trackedData);
+                    // Auto tracking records only the new head-to-tail range. Nothing is recorded
+                    // when the list is empty.
+                    if (trackedData != null && trackedData.Head != null && trackedData.Tail != null)
+                        TrackedDataUndoUnit.AddData(this, this._neMotionTrackerEffect.AsMotionTracker(), trackedData.Head.Pos, trackedData.Tail.Pos, trackedData);
                 }
             }
             return rect;
@@ -819,7 +820,7 @@ namespace SelleVan.Editing
                     var effectAsset = assetId.EffectAsset;
                     // The engine span is in duration units and is converted to frame positions for
                     // the item at the project frame rate.
-                    EffectItem effectItem = new EffectItem(assetId, effectAsset.NeeGuid, RefTime.DurationToFrameCount((long)start, durationUnit), RefTime.DurationToFrameCount((long)end, durationUnit), durationUnit);
+                    EffectItem effectItem = new EffectItem(assetId, effectAsset.NeeGuid, RefTime.DurationToFrameCount((long)start, durationUnit), RefTime.DurationToFrameCount((long)(end - start), durationUnit), durationUnit);
 
                     effectItem.NeEffectTrack = iTimelineEffectTrack;
                     effectItem.NeEffectCom = iTimelineEffect;
