@@ -258,7 +258,7 @@ namespace SelleVan.Editing
 
 		public void LoadFirstFrame(int width, int height)
 		{
-			if (_proxyItem != null)
+			if (_proxyItem != null && _proxyItem is IVideoTrackItem)
 			{
 				(_proxyItem as IVideoTrackItem).LoadFirstFrame(width, height);
 			}
@@ -270,7 +270,7 @@ namespace SelleVan.Editing
 
 		public void LoadLastFrame(int width, int height)
 		{
-			if (_proxyItem != null)
+			if (_proxyItem != null && _proxyItem is IVideoTrackItem)
 			{
 				(_proxyItem as IVideoTrackItem).LoadLastFrame(width, height);
 			}
@@ -282,7 +282,7 @@ namespace SelleVan.Editing
 
 		public void LoadSerialFrames(int width, int height, long start, long span, int count)
 		{
-			if (_proxyItem != null)
+			if (_proxyItem != null && _proxyItem is IVideoTrackItem)
 			{
 				(_proxyItem as IVideoTrackItem).LoadSerialFrames(width, height, start, span, count);
 			}
