@@ -580,9 +580,9 @@ namespace SelleVan.Editing
 
                 for (int i = 0; i < effectProperty.Properties.Length; i++)
                 {
-                    // A slot is restored only when it exists and its type matches. This assumes no
-                    // null entries in the array.
-                    if (_properties.Count > i && _properties[i].Type == effectProperty.Properties[i].Type)
+                    // A slot is restored only when it exists, is not null and its type matches.
+                    if (_properties.Count > i && effectProperty.Properties[i] != null
+                        && _properties[i].Type == effectProperty.Properties[i].Type)
                     {
                         _properties[i].Deserialize(effectProperty.Properties[i]);
                     }
