@@ -603,7 +603,7 @@ namespace SelleVan.Editing
         {
             get
             {
-                if (_tracks.Count > 0)
+                if (_tracks.Count > 1)
                 {
                     AudioTrack music = _tracks[_tracks.Count - 2] as AudioTrack;
                     if (music != null && music.IsVisible)
@@ -1963,7 +1963,7 @@ namespace SelleVan.Editing
         /// </summary>
         public void AddTrack(bool hasVideo, bool hasAudio)
         {
-            this.AddTrack(hasVideo, hasAudio, 0);
+            this.AddTrack(hasVideo, hasAudio, 1);
         }
 
         public EffectTrack AddNewEffectTrack(bool bAddNeeTrack = true)
@@ -3319,7 +3319,9 @@ namespace SelleVan.Editing
             {
                 foreach (Track track in _tracks)
                 {
-                    (track as EffectTrack).Dispose();
+                    EffectTrack effectTrack = track as EffectTrack;
+                    if (effectTrack != null)
+                        effectTrack.Dispose();
                 }
 
                 ReleaseEngineTimeline();
@@ -3332,7 +3334,10 @@ namespace SelleVan.Editing
         {
             foreach (Track track in _tracks)
             {
-                (track as EffectTrack).ClearAll();
+                if (track is EffectTrack)
+                {
+                    (track as EffectTrack).ClearAll();
+                }
             }
 
             ReleaseEngineTimeline();
