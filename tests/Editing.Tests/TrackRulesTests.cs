@@ -106,5 +106,15 @@ namespace Editing.Tests
             Assert.Equal(new long[] { 0, 40, 100, 50 }, Spans(track));
             Assert.True(durationChanges > 0);
         }
+
+        [Fact]
+        public void ShiftMoveWithCopyPlacesACopyOfAnEffectClip()
+        {
+            // A copy-drag of an effect clip to a later time on its own track.
+            EffectTrack track = NewTrack(0, 50);
+            track.ShiftMove(track, new[] { track.Items[0] }, 100, 0, 0, new VisualItem[0], true);
+
+            Assert.Equal(new long[] { 0, 50, 100, 50 }, Spans(track));
+        }
     }
 }

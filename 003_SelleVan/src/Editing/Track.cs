@@ -663,7 +663,7 @@ namespace SelleVan.Editing
 
                 foreach (VisualItem item in items)
                 {
-                    SourceItem sourceItem = item.Clone() as SourceItem;
+                    VisualItem sourceItem = item.Clone() as VisualItem;
                     tempList.Add(sourceItem);
                 }
                 items = tempList;
