@@ -155,13 +155,13 @@ namespace SelleVan.Editing
 
                 AllEffectItems.Clear();
 
-                // AddEffectItem can return null, so the list may hold null entries. The other
-                // methods here read items without a null check.
-                AllEffectItems.Add(AddEffectItem(tracker, vosEffectTrack, EffectGuids.VOSBlur, span, background));
-                AllEffectItems.Add(AddEffectItem(tracker, vosEffectTrack, EffectGuids.VOSMosaic, span, background));
-                AllEffectItems.Add(AddEffectItem(tracker, vosEffectTrack, EffectGuids.VOSColor, span, background));
-                AllEffectItems.Add(AddEffectItem(tracker, vosEffectTrack, EffectGuids.VOSImage, span, background));
-                AllEffectItems.Add(AddEffectItem(tracker, vosEffectTrack, EffectGuids.VOSSaturation, span, background));
+                // AddEffectItem can return null; such results are not added, so the list holds
+                // no null entries.
+                AddIfNotNull(AddEffectItem(tracker, vosEffectTrack, EffectGuids.VOSBlur, span, background));
+                AddIfNotNull(AddEffectItem(tracker, vosEffectTrack, EffectGuids.VOSMosaic, span, background));
+                AddIfNotNull(AddEffectItem(tracker, vosEffectTrack, EffectGuids.VOSColor, span, background));
+                AddIfNotNull(AddEffectItem(tracker, vosEffectTrack, EffectGuids.VOSImage, span, background));
+                AddIfNotNull(AddEffectItem(tracker, vosEffectTrack, EffectGuids.VOSSaturation, span, background));
             }
             catch (Exception ex)
             {
@@ -169,6 +169,14 @@ namespace SelleVan.Editing
             }
 
             return true;
+        }
+
+        private void AddIfNotNull(EffectItem item)
+        {
+            if (item != null)
+            {
+                AllEffectItems.Add(item);
+            }
         }
 
         public void ClearAll()
