@@ -90,9 +90,9 @@ namespace Ellemex.Framework.Burn.ViewModel
         private void InitBurnEngine()
         {
             Status = BurnEngineStatus.NotInitialized;
-            // Status stays NotInitialized until the provider's collection first changes, because
-            // the state is not computed here.
+            // The state is computed once here and then again whenever the provider's collection changes.
             _burnModel.OpticalDevicesProvider.CollectionChanged += UpdateEngineState;
+            UpdateEngineState(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 
             try
             {
