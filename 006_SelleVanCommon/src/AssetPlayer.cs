@@ -43,6 +43,11 @@ namespace SelleVan.Common
             param.SetSize((int)playerWidth, (int)playerHeight);
 
             _source = new HwndSource(param);
+            // A clip rectangle set before the window existed is applied to it now.
+            if (_rect.Right > _rect.Left && _rect.Bottom > _rect.Top)
+            {
+                UpdateRgn();
+            }
             // Subscribed here, not in a constructor, so the handler only runs once _source exists.
             this.IsVisibleChanged += AssetPlayer_IsVisibleChanged;
 
@@ -86,7 +91,13 @@ namespace SelleVan.Common
             int x2 = _rect.Right;
             int y2 = _rect.Bottom;
 
-            System.Windows.Media.Matrix m = PresentationSource.FromVisual(this).CompositionTarget.TransformToDevice;
+            PresentationSource presentationSource = PresentationSource.FromVisual(this);
+            if (_source == null || presentationSource == null || presentationSource.CompositionTarget == null)
+            {
+                return;
+            }
+
+            System.Windows.Media.Matrix m = presentationSource.CompositionTarget.TransformToDevice;
             double DpiWidthFactor = m.M11;
             double DpiHeightFactor = m.M22;
 
@@ -139,7 +150,7 @@ namespace SelleVan.Common
             // value ranges from 0.0 to 1.0 and maps to alpha 0 to 255; 0.0 makes the window fully
             // transparent.
             return NativeMethods.SetLayeredWindowAttributes(_source.Handle, 0, (byte)(255 * value),
-                (uint)(NativeMethods.LWA.LWA_COLORKEY | NativeMethods.LWA.LWA_ALPHA));
+                (uint)NativeMethods.LWA.LWA_ALPHA);
         }
 
         private static void OnIsVisibleValueChanged(DependencyObject sender,
