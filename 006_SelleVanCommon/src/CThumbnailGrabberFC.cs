@@ -894,14 +894,14 @@ namespace SelleVan.Common
                 }
 
                 fileSrc = this.CreateNeFileSrcXFilter(filePath, hasVideo, speedRatio, outSize, mediaSetDuration, audioIndex, isInterlacedVideo);
-                bool isVideoOk = true;
-                bool isAudioOk = true;
+                bool isVideoOk = false;
+                bool isAudioOk = false;
 
                 if (hasVideo)
                 {
                     uyvyCvr = ConnectColorCvrtFilter(fileSrc);
                     // If neither the video nor the audio stream connects, the graph is not set up
-                    // and MediaOpened is never raised. No failure event is raised either.
+                    // and the open fails through NotifyMediaFailed.
                     isVideoOk = ConnectVMR9CusAllc(uyvyCvr);
 
                     // The source's first output pin is kept so GetPosition can query it for the
@@ -918,6 +918,10 @@ namespace SelleVan.Common
                 {
                     this.SetupFilterGraph();
                     this.NotifyMediaOpened();
+                }
+                else
+                {
+                    throw new InvalidOperationException();
                 }
             }
             catch (Exception ex)
@@ -1026,8 +1030,8 @@ namespace SelleVan.Common
                 }
 
                 fileSrc = this.CreateNeFileSrcXFilter(filePath, hasVideo, speedRatio, outSize, mediaSetDuration, audioIndex, isInterlacedVideo);
-                bool isVideoOk = true;
-                bool isAudioOk = true;
+                bool isVideoOk = false;
+                bool isAudioOk = false;
 
                 if (hasVideo)
                 {
@@ -1044,6 +1048,10 @@ namespace SelleVan.Common
                 {
                     this.SetupFilterGraph();
                     this.NotifyMediaOpened();
+                }
+                else
+                {
+                    throw new InvalidOperationException();
                 }
             }
             catch (Exception ex)
@@ -1096,8 +1104,8 @@ namespace SelleVan.Common
                 }
 
                 fileSrc = this.CreateNeFileSrcXFilter(filePath, hasVideo, speedRatio, outSize, mediaSetDuration, audioIndex, isInterlacedVideo);
-                bool isVideoOk = true;
-                bool isAudioOk = true;
+                bool isVideoOk = false;
+                bool isAudioOk = false;
 
                 if (hasVideo)
                 {
@@ -1118,6 +1126,10 @@ namespace SelleVan.Common
                 {
                     this.SetupFilterGraph();
                     this.NotifyMediaOpened();
+                }
+                else
+                {
+                    throw new InvalidOperationException();
                 }
             }
             catch (Exception ex)
