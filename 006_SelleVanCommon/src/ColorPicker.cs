@@ -139,7 +139,7 @@ namespace SelleVan.Common
         {
             var colorPicker = (ColorPicker)d;
             // The cast to byte is safe only because RGBCoerce keeps each part within 0 to 255.
-            var col = Color.FromRgb((byte)colorPicker.R, (byte)colorPicker.G, (byte)colorPicker.B);
+            var col = Color.FromArgb(colorPicker.CurrentColor.A, (byte)colorPicker.R, (byte)colorPicker.G, (byte)colorPicker.B);
             // Flag set so the nested OnCurrentColorChanged leaves R/G/B alone while still updating
             // H/S/L.
             colorPicker.isUpdateColorFromInternalRGB = true;
@@ -204,6 +204,7 @@ namespace SelleVan.Common
         {
             var colorPicker = (ColorPicker)d;
             Color color = ColorPickerUtil.ColorFromHSL(colorPicker.H, colorPicker.S, colorPicker.L);
+            color.A = colorPicker.CurrentColor.A;
             // Same guard as for RGB: H/S/L are not rewritten, but R/G/B are updated from the new
             // colour.
             colorPicker.isUpdateColorFromInternalHSL = true;
