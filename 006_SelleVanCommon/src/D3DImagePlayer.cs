@@ -234,8 +234,14 @@ namespace SelleVan.Common
                     try
                     {
                         _d3dImage.Lock();
-                        _d3dImage.SetBackBuffer(D3DResourceType.IDirect3DSurface9, backBuffer);
-                        _d3dImage.Unlock();
+                        try
+                        {
+                            _d3dImage.SetBackBuffer(D3DResourceType.IDirect3DSurface9, backBuffer);
+                        }
+                        finally
+                        {
+                            _d3dImage.Unlock();
+                        }
                     }
                     catch (Exception)
                     {
@@ -277,9 +283,15 @@ namespace SelleVan.Common
                         try
                         {
                             _d3dImage.Lock();
-                            _d3dImage.SetBackBuffer(D3DResourceType.IDirect3DSurface9, surfaceInfo.Surface);
-                            _d3dImage.AddDirtyRect(new Int32Rect(0, 0, _d3dImage.PixelWidth, _d3dImage.PixelHeight));
-                            _d3dImage.Unlock();
+                            try
+                            {
+                                _d3dImage.SetBackBuffer(D3DResourceType.IDirect3DSurface9, surfaceInfo.Surface);
+                                _d3dImage.AddDirtyRect(new Int32Rect(0, 0, _d3dImage.PixelWidth, _d3dImage.PixelHeight));
+                            }
+                            finally
+                            {
+                                _d3dImage.Unlock();
+                            }
                         }
                         catch (Exception ex)
                         {
