@@ -417,8 +417,15 @@ namespace SelleVan.Common
 				{
 					// The as-cast gives null when the object does not expose IBaseFilter, and
 					// AudioRender is then tried.
-					audioRender = new NeAudioRender() as IBaseFilter;					   
+					try
+					{
+						audioRender = new NeAudioRender() as IBaseFilter;					   
                             
+					}
+					catch (COMException)
+					{
+						audioRender = null;
+					}
 					if (audioRender == null)
 					{
 						audioRender = new AudioRender() as IBaseFilter;
