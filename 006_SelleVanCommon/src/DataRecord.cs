@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace SelleVan.Common
 {
@@ -16,7 +17,7 @@ namespace SelleVan.Common
 
         public void Write(bool value)
         {
-            // Convert.ToString without a culture uses the current culture, so dates and decimals
+            // Convert.ToString without a culture uses the current culture, so decimals
             // written here may not parse under another culture.
             Add(new DataRecordUnit(typeof(bool), Convert.ToString(value)));
         }
@@ -33,7 +34,7 @@ namespace SelleVan.Common
 
         public void Write(DateTime value)
         {
-            Add(new DataRecordUnit(typeof(DateTime), Convert.ToString(value)));
+            Add(new DataRecordUnit(typeof(DateTime), value.ToString("o", CultureInfo.InvariantCulture)));
         }
 
         public void Write(decimal value)
