@@ -199,7 +199,8 @@ namespace SelleVan.Common
                 while (!firstLineTask.IsCompleted && !p.HasExited)
                 
                     System.Threading.Thread.Sleep(15);
-                // A faulted or unfinished read yields null, which leads to the exit-code fallback.
+                firstLineTask.Wait();
+                // A faulted read yields null, which leads to the exit-code fallback.
                 var first = firstLineTask.Status == TaskStatus.RanToCompletion
                     ? firstLineTask.Result
                     : null;
@@ -410,6 +411,7 @@ namespace SelleVan.Common
                     while (!firstLineTask.IsCompleted && !p.HasExited)
 
                         System.Threading.Thread.Sleep(15);
+                    firstLineTask.Wait();
                     var first =firstLineTask.Status == TaskStatus.RanToCompletion ? firstLineTask.Result : null;
 
                     int? intent = ExtractIntent(first);
@@ -464,6 +466,16 @@ namespace SelleVan.Common
                     }
 
                     {
+                        var rest = new StringBuilder();
+                        try
+                        {
+                            string restLine;
+                            while ((restLine = p.StandardOutput.ReadLine()) != null)
+                                rest.AppendLine(restLine);
+                        }
+                        catch
+                        {
+                        }
                         p.WaitForExit();
                         _ = string.Empty;
 
@@ -475,6 +487,7 @@ namespace SelleVan.Common
                                 var sb = new StringBuilder();
                                 if (!string.IsNullOrEmpty(first))
                                     sb.AppendLine(first);
+                                sb.Append(rest);
                                 string line;
                                 while ((line = p.StandardOutput.ReadLine()) != null)
                                     sb.AppendLine(line);
