@@ -100,7 +100,7 @@ namespace SelleVan.Common
                     active = _pending || (_currentTask != null && !_currentTask.IsCompleted);
                 }
                 if (!active) break;
-                if (t != null)
+                if (t != null && !t.IsCompleted)
                 {
                     try { await t; }
                     catch { }
