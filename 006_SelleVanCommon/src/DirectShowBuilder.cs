@@ -1692,7 +1692,10 @@ namespace SelleVan.Common
 
                     while (state != FilterState.Stopped)
                     {
-                        (_graph as IMediaControl).GetState(2, out state);
+                        if ((_graph as IMediaControl).GetState(2, out state) < 0)
+                        {
+                            break;
+                        }
                     }
                 }
             }
