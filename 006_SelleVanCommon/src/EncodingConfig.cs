@@ -397,9 +397,9 @@ namespace SelleVan.Common
                 if (forceSoftware && encLimit.GPUName != "SOFTWARE")
                     continue;
 
-                // This division is integer division on uints, so 60000/1001 gives 59. It also
-                // throws DivideByZeroException if the denominator is 0.
-                if (encLimit.MaxWidth >= width && encLimit.MaxHeight >= height && encLimit.MaxFrameRateNumerator / encLimit.MaxFrameRateDemomerator - framerate > 0.00001)
+                // This division is integer division on uints, so 60000/1001 gives 59. Entries whose
+                // denominator is 0 are skipped here.
+                if (encLimit.MaxFrameRateDemomerator != 0 && encLimit.MaxWidth >= width && encLimit.MaxHeight >= height && encLimit.MaxFrameRateNumerator / encLimit.MaxFrameRateDemomerator - framerate > 0.00001)
                 {
                     enc = encLimit;
                     return enc;
@@ -447,10 +447,10 @@ namespace SelleVan.Common
             }
 
             //we only remain the largest one
-            enc = encLimitsList.OrderByDescending(resel =>  resel.MaxWidth * resel.MaxHeight + resel.MaxFrameRateNumerator * 1.0 / resel.MaxFrameRateDemomerator).First();
+            enc = encLimitsList.OrderByDescending(resel =>  resel.MaxWidth * resel.MaxHeight + resel.MaxFrameRateNumerator * 1.0 / resel.MaxFrameRateDemomerator).FirstOrDefault();
             // With forceSoftware set, the earlier loops skip non-software entries, but this step
             // does not, so it checks the result afterwards.
-            if (forceSoftware && enc.GPUName != "SOFTWARE")
+            if (forceSoftware && enc != null && enc.GPUName != "SOFTWARE")
                 return null;
             return enc;
         }
