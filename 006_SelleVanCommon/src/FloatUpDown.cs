@@ -48,8 +48,8 @@ namespace SelleVan.Common
             // Value is coerced on every set, so both the arrow keys and bindings pass through the
             // snap and clamp.
             ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(FloatUpDown), new FrameworkPropertyMetadata((double)0, new PropertyChangedCallback(OnValueChanged), new CoerceValueCallback(ValueCoerceCallback)));
-            MinValueProperty = DependencyProperty.Register("MinValue", typeof(double), typeof(FloatUpDown), new UIPropertyMetadata(0.0));
-            MaxValueProperty = DependencyProperty.Register("MaxValue", typeof(double), typeof(FloatUpDown), new UIPropertyMetadata(double.MaxValue));
+            MinValueProperty = DependencyProperty.Register("MinValue", typeof(double), typeof(FloatUpDown), new UIPropertyMetadata(0.0, new PropertyChangedCallback(OnRangeChanged)));
+            MaxValueProperty = DependencyProperty.Register("MaxValue", typeof(double), typeof(FloatUpDown), new UIPropertyMetadata(double.MaxValue, new PropertyChangedCallback(OnRangeChanged)));
             IncrementProperty = DependencyProperty.Register("Increment", typeof(double), typeof(FloatUpDown), new UIPropertyMetadata(1.0));
             IsIncreasableProperty = DependencyProperty.Register("IsIncreasable", typeof(bool), typeof(FloatUpDown), new UIPropertyMetadata(true));
             IsDecreasableProperty = DependencyProperty.Register("IsDecreasable", typeof(bool), typeof(FloatUpDown), new UIPropertyMetadata(true));
@@ -132,7 +132,7 @@ namespace SelleVan.Common
                 // asymmetrically. An increment of 0 gives NaN and leaves the value NaN.
                 double deviation = newValue % increment;
                 if (deviation != 0)
-                    newValue += deviation >= (increment + 1) / 2 ? increment - deviation : -deviation;
+                    newValue += deviation >= increment / 2 ? increment - deviation : -deviation;
             }
 
             // Clamping runs after snapping, so a limit that is not a multiple of Increment can
@@ -148,6 +148,13 @@ namespace SelleVan.Common
             }
 
             return newValue;
+        }
+
+        private static void OnRangeChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
+        {
+            FloatUpDown numericUpDown = (FloatUpDown)obj;
+            numericUpDown.CoerceValue(ValueProperty);
+            numericUpDown.CheckUpDownStatus();
         }
 
         public double MinValue
@@ -322,8 +329,7 @@ namespace SelleVan.Common
 
         private void CheckUpDownStatus()
         {
-            // Recomputed on every value change; changing MinValue or MaxValue alone does not
-            // refresh these flags.
+            // Recomputed on every value change and on every MinValue or MaxValue change.
             IsIncreasable = Value < MaxValue;
             IsDecreasable = Value > MinValue;
         }
