@@ -61,8 +61,8 @@ namespace SelleVan.Common
         }
 
         /// <summary>
-        /// Paint and size messages are handled on the builder's dispatcher, which draws with the
-        /// window's device context.
+        /// Paint and size messages take the window's device context on the window's thread, and the
+        /// builder's dispatcher draws with it before the paint ends.
         /// </summary>
         private void _host_WndProcEvent(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam)
         {
@@ -70,22 +70,22 @@ namespace SelleVan.Common
             {
                 if (_builder != null)
                 {
-                    _builder.Dispatcher.BeginInvoke(
+                    PAINTSTRUCT paintStruct = new PAINTSTRUCT();
+
+                    IntPtr hdc = BeginPaint(hwnd, out paintStruct);
+
+                    _builder.Dispatcher.Invoke(
                  new Action(() =>
                  {
-                     PAINTSTRUCT paintStruct = new PAINTSTRUCT();
-
-                     IntPtr hdc = BeginPaint(hwnd, out paintStruct);
-
                      if (_builder != null)
                      {
                          _builder.RepaintVideo(hwnd, hdc);
                      }                    
-
-                     EndPaint(hwnd, ref paintStruct);
                  }
 
                  ));
+
+                    EndPaint(hwnd, ref paintStruct);
                 }
             }
         }
