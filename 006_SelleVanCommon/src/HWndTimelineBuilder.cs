@@ -50,6 +50,10 @@ namespace SelleVan.Common
                     NotifyMediaUpdated();
                     SetEditingMode(true);
                 }
+                else
+                {
+                    throw new InvalidOperationException();
+                }
             }
             catch (OutOfMemoryException ex)
             {
