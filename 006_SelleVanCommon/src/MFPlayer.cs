@@ -452,10 +452,14 @@ namespace SelleVan.Common
         {
             if (_control != null)
             {
-                // The old control is removed from the new panel, not from the panel it was in, so
-                // it stays in a previous panel.
-                newPanel.Children.Remove(_control);
-                newPanel.SizeChanged -= renderingPanel_SizeChanged;
+                // The old control is removed from the panel it was in, along with that panel's
+                // resize handler.
+                var oldPanel = _control.Parent as Panel;
+                if (oldPanel != null)
+                {
+                    oldPanel.Children.Remove(_control);
+                    oldPanel.SizeChanged -= renderingPanel_SizeChanged;
+                }
                 _control = null;
             }
 
