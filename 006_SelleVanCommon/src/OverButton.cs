@@ -24,8 +24,21 @@ namespace SelleVan.Common
         public OverButton()
         {
             // Handlers attached through DependencyPropertyDescriptor hold a strong reference to
-            // the button and are never removed here.
-            DependencyPropertyDescriptor.FromProperty(OverButton.IsMouseOverProperty, typeof(OverButton)).AddValueChanged(this, OnIsMouseOverChanged);
+            // the button, so they are attached while loaded and removed when unloaded.
+            this.Loaded += OnLoaded;
+            this.Unloaded += OnUnloaded;
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs args)
+        {
+            var descriptor = DependencyPropertyDescriptor.FromProperty(OverButton.IsMouseOverProperty, typeof(OverButton));
+            descriptor.RemoveValueChanged(this, OnIsMouseOverChanged);
+            descriptor.AddValueChanged(this, OnIsMouseOverChanged);
+        }
+
+        private void OnUnloaded(object sender, RoutedEventArgs args)
+        {
+            DependencyPropertyDescriptor.FromProperty(OverButton.IsMouseOverProperty, typeof(OverButton)).RemoveValueChanged(this, OnIsMouseOverChanged);
         }
 
         private void OnIsMouseOverChanged(object sender, EventArgs args)
