@@ -22,6 +22,8 @@ namespace SelleVan.Common
         /// </summary>
         private List<string> allTablesName = new List<string>();
 
+        private static long lastKey;
+
         public void Create()
         {
             // Unlike SqliteDatabaseAdapter, this does not create the cache folder, so the file
@@ -63,14 +65,24 @@ namespace SelleVan.Common
             var sbSql = new StringBuilder();
             var parameters = new List<SQLiteParameter>();
             sbSql.AppendFormat(CultureInfo.CurrentCulture, "INSERT INTO [{0}] VALUES(\n", tableName);
-            // The key is the current tick count, so two inserts in the same tick collide on the
-            // primary key and throw.
-            string key = Convert.ToString(DateTime.Now.Ticks);
+            // The key is the current tick count, raised past the last key when the clock has not moved on.
+            long ticks = DateTime.Now.Ticks;
+            if (ticks <= lastKey)
+            {
+                ticks = lastKey + 1;
+            }
+            lastKey = ticks;
+            string key = Convert.ToString(ticks);
             sbSql.AppendFormat("{0},\n", key);
             // Values follow dataPool order; units whose type maps to no SQL type have no column,
-            // so later values shift.
+            // so they are skipped.
             foreach (var unit in dataPool)
             {
+                if (string.IsNullOrEmpty(ConvertFieldTypeToDataType(unit.TargetType)))
+                {
+                    continue;
+                }
+
                 if (unit.Content == null)
                 {
                     sbSql.Append("NULL,\n");
@@ -128,14 +140,20 @@ namespace SelleVan.Common
         /// </summary>
         private bool TryWashTable(Type type)
         {
-            // Compares raw field names, while CreateTable names columns "(type)(name)", so matches
-            // only happen on tables built with plain names.
+            // Compares the "(type)(name)" column names that CreateTable uses.
             string tableName = type.ToString();
             var columns = GetTableColums(tableName);
             var fields = type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             var matchedColumns = new List<int>(columns.Count);
             foreach (var field in fields)
             {
+                string dataType = ConvertFieldTypeToDataType(field.FieldType);
+                if (string.IsNullOrEmpty(dataType))
+                {
+                    continue;
+                }
+
+                string propertyName = FieldToPropertyConvert.GetPropertyName(field.FieldType, field.Name);
                 bool found = false;
                 for (int i = 0; i < columns.Count; i++)
                 {
@@ -151,7 +169,7 @@ namespace SelleVan.Common
                     {
                         matchedColumns.Add(i);
                     }
-                    else if (string.Compare(columnName, field.Name, StringComparison.OrdinalIgnoreCase) == 0)
+                    else if (string.Compare(columnName, propertyName, StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         matchedColumns.Add(i);
                         found = true;
@@ -163,9 +181,8 @@ namespace SelleVan.Common
                 {
                     var sbSql = new StringBuilder();
                     sbSql.AppendFormat("ALTER TABLE [{0}]\n", tableName);
-                    // Fields whose type maps to no SQL type produce an ALTER with no type name,
-                    // which SQLite accepts.
-                    sbSql.AppendFormat("ADD [{0}] {1}", field.Name, ConvertFieldTypeToDataType(field.FieldType));
+                    // Fields whose type maps to no SQL type are skipped above, as in CreateTable.
+                    sbSql.AppendFormat("ADD [{0}] {1}", propertyName, dataType);
                     new SQLiteCommand(sbSql.ToString(), _conn).ExecuteNonQuery();
                 }
             }
@@ -192,8 +209,8 @@ namespace SelleVan.Common
                 string dataType = ConvertFieldTypeToDataType(fieldType);
                 if (!string.IsNullOrEmpty(dataType))
                 {
-                    // Every column is NOT NULL, so inserting a unit with null content fails.
-                    sbSql.AppendFormat("\t[{0}] {1} NOT NULL,\n", FieldToPropertyConvert.GetPropertyName(fieldType, unit.FriendlyName), dataType);
+                    // Data columns accept NULL, so units with null content can be inserted.
+                    sbSql.AppendFormat("\t[{0}] {1},\n", FieldToPropertyConvert.GetPropertyName(fieldType, unit.FriendlyName), dataType);
                 }
             }
             // remove last comma
@@ -233,7 +250,7 @@ namespace SelleVan.Common
                 string dataType = ConvertFieldTypeToDataType(fieldType);
                 if (!string.IsNullOrEmpty(dataType))
                 {
-                    sbSql.AppendFormat("\t[{0}] {1} NOT NULL,\n", FieldToPropertyConvert.GetPropertyName(fieldType, field.Name), dataType);
+                    sbSql.AppendFormat("\t[{0}] {1},\n", FieldToPropertyConvert.GetPropertyName(fieldType, field.Name), dataType);
                 }
             }
             // remove last comma
