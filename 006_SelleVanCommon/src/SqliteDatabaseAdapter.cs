@@ -371,13 +371,14 @@ namespace SelleVan.Common
             sbQueryString.Append("1");
 
             SQLiteCommand cmd = null;
+            SQLiteDataReader reader = null;
             try
             {
                 cmd = new SQLiteCommand(sbQueryString.ToString(), _conn);
                 cmd.Parameters.AddRange(parameters.ToArray());
-                // The reader is left to be released together with the command; only HasRows is
+                // The reader is closed before the command is disposed; only HasRows is
                 // used.
-                var reader = cmd.ExecuteReader();
+                reader = cmd.ExecuteReader();
                 if (reader.HasRows)
                 {
                     return true;
@@ -388,6 +389,7 @@ namespace SelleVan.Common
             }
             finally
             {
+                if (reader != null) reader.Close();
                 if (cmd != null) cmd.Dispose();
             }
 
