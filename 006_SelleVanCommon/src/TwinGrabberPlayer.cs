@@ -120,9 +120,8 @@ namespace SelleVan.Common
                             _leftImage.Source = _leftBitmapSouce;
                             _rightImage.Source = _rightBitmapSouce;
                             _isGettingRight = false;
-                            // Only the left position is compared, so a new request with the same
-                            // left but a different right is not grabbed.
-                            if (_currentPosition.Key != _waitingPosition.Key)
+                            // Both positions are compared, so any new request is grabbed next.
+                            if (_currentPosition.Key != _waitingPosition.Key || _currentPosition.Value != _waitingPosition.Value)
                             {
                                 _currentPosition = _waitingPosition;
                                 Seek(_currentPosition.Key);
