@@ -3,6 +3,7 @@ using System.Windows;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace SelleVan.Common
 {
@@ -47,9 +48,9 @@ namespace SelleVan.Common
 
         public override string ToString()
         {
-            // A null value is never replaced here, so FromString(null) leads to a
-            // NullReferenceException when this is called.
-            return this.value.ToString();
+            // A null value is never replaced here, so FromString(null) gives a null
+            // display string.
+            return this.value;
         }
 
         /// <summary>
@@ -266,11 +267,11 @@ namespace SelleVan.Common
         //     A VMDAspectRatio object that initialized with string value
         public static VMDAspectRatio FromString(string aspectRatio)
         {
-            // Parses with the current culture, so "1.778" can fail or misread where comma is the
-            // decimal separator. Null parses to 0 and non-numeric text throws.
+            // Parses with the invariant culture, so "1.778" reads the same whatever the
+            // machine's decimal separator. Null parses to 0 and non-numeric text throws.
             return new VMDAspectRatio
             {
-                value = Convert.ToDouble(aspectRatio)
+                value = Convert.ToDouble(aspectRatio, CultureInfo.InvariantCulture)
             };
         }
 
@@ -597,7 +598,7 @@ namespace SelleVan.Common
         {
             return new VMDFrameRate
             {
-                value = Math.Round(Convert.ToDouble(frameRate), 3)
+                value = Math.Round(Convert.ToDouble(frameRate, CultureInfo.InvariantCulture), 3)
             };
         }
 
