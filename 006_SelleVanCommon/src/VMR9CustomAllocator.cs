@@ -208,6 +208,7 @@ namespace SelleVan.Common
                     this.FreeSurfaces();
                     this.DxSurfaces = new nint[lpNumBuffers];
                     hr = _allocatorNotify.AllocateSurfaceHelper(ref lpAllocInfo, ref lpNumBuffers, this.DxSurfaces);
+                    DsError.ThrowExceptionForHR(hr);
                     int count = this.PresentHelper.SurfaceNum;
                     nint[] surfaces = new nint[count];
                     hr = _allocatorNotify.AllocateSurfaceHelper(ref lpAllocInfo, ref count, surfaces);
@@ -281,7 +282,7 @@ namespace SelleVan.Common
 
         ~VMR9CustomAllocator()
         {
-            Dispose();
+            Dispose(false);
         }
 
         private static bool IsVistaOrBetter
