@@ -65,13 +65,18 @@ namespace SelleVan.Common
         {
 			try
             {
+				// The document is written to a temporary file first, so a failed save leaves the
+				// old file in place.
+				string tempFile = file + ".tmp";
+				xmlDocument.Save(tempFile);
 				if (File.Exists(file))
                 {
-					// The old file is removed first, so a failed save afterwards leaves no file at
-					// all.
-					File.Delete(file);
+					File.Replace(tempFile, file, null);
 				}
-				xmlDocument.Save(file);
+				else
+				{
+					File.Move(tempFile, file);
+				}
 			}
 			catch(Exception exception)
             {
