@@ -26,6 +26,7 @@ namespace SelleVan.Common
         public XmlDoc(XElement xElement)
         {
             Xml = xElement;
+            Namespace = (xElement != null) ? xElement.GetDefaultNamespace() : XNamespace.None;
         }
 
         /// <summary>
@@ -97,7 +98,7 @@ namespace SelleVan.Common
             XElement element = GetElement(path, Xml);
             if (element != null)
             {
-                foreach (XElement e in element.Elements(elementName))
+                foreach (XElement e in element.Elements(Namespace + elementName))
                 {
                     yield return e;
                 }
