@@ -117,11 +117,11 @@ namespace Ellemex.DeviceMonitorLib
                             }
                         case NMDevS_EVENT_TYPE.DeviceFileMove:
                             {
-                                // A move is dropped whenever any change for its source path is
-                                // already pending. In that case the new path is never reported.
+                                // A move replaces any change for its source path that is already
+                                // pending, so the new path is always reported.
                                 if (accumulatedChanges.TryGetValue(e.FilePath, out previousChange))
                                 {
-                                    return;
+                                    accumulatedChanges.Remove(e.FilePath);
                                 }
                                 break;
                             }

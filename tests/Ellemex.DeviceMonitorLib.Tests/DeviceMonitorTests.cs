@@ -88,7 +88,7 @@ namespace Ellemex.DeviceMonitorLib.Tests
                 Change(NMDevS_EVENT_TYPE.DeviceFileDelete, "usb:///E:/DCIM/c.jpg");     // a delete replaces the create
                 Change(NMDevS_EVENT_TYPE.DeviceFileDelete, "usb:///E:/DCIM/c.jpg");     // a second delete is dropped
                 Change(NMDevS_EVENT_TYPE.DeviceFileModified, "usb:///E:/DCIM/d.jpg");
-                Change(NMDevS_EVENT_TYPE.DeviceFileMove, "usb:///E:/DCIM/d.jpg", "usb:///E:/DCIM/e.jpg"); // pending change: dropped
+                Change(NMDevS_EVENT_TYPE.DeviceFileMove, "usb:///E:/DCIM/d.jpg", "usb:///E:/DCIM/e.jpg"); // replaces the pending change
                 Change(NMDevS_EVENT_TYPE.DeviceFileMove, "usb:///E:/DCIM/f.jpg", "usb:///E:/DCIM/g.jpg");
                 Change(NMDevS_EVENT_TYPE.DeviceFileCreate, "usb:///E:/DCIM/~work.TMP");   // temporary: discarded
 
@@ -101,7 +101,8 @@ namespace Ellemex.DeviceMonitorLib.Tests
                 Assert.Equal(NMDevS_EVENT_TYPE.DeviceFileCreate, byPath["usb:///e:/dcim/a.jpg"].FileState);
                 Assert.Equal(NMDevS_EVENT_TYPE.DeviceFileCreate, byPath["usb:///e:/dcim/b.jpg"].FileState);
                 Assert.Equal(NMDevS_EVENT_TYPE.DeviceFileDelete, byPath["usb:///e:/dcim/c.jpg"].FileState);
-                Assert.Equal(NMDevS_EVENT_TYPE.DeviceFileModified, byPath["usb:///e:/dcim/d.jpg"].FileState);
+                Assert.Equal(NMDevS_EVENT_TYPE.DeviceFileMove, byPath["usb:///e:/dcim/d.jpg"].FileState);
+                Assert.Equal("usb:///E:/DCIM/e.jpg", byPath["usb:///e:/dcim/d.jpg"].NewFilePath);
                 Assert.Equal("usb:///E:/DCIM/g.jpg", byPath["usb:///e:/dcim/f.jpg"].NewFilePath);
             }
             finally
