@@ -157,8 +157,11 @@ namespace Ellemex.DeviceMonitorLib
                             {
                                 // BeginInvoke hands the event to the thread pool, so subscribers
                                 // never block the connector's thread. It works only for a
-                                // single-subscriber delegate and throws for multicast delegates.
-                                eventHandler.BeginInvoke(this, dcea, null, null);
+                                // single-subscriber delegate, so each subscriber is queued on its own.
+                                foreach (EventHandler<DeviceChangedEventArgs> handler in eventHandler.GetInvocationList())
+                                {
+                                    handler.BeginInvoke(this, dcea, null, null);
+                                }
                             }
                         }
                         //is the event for a device content change ?
@@ -188,7 +191,10 @@ namespace Ellemex.DeviceMonitorLib
                                 EventHandler<FileChangedEventArgs> eventHandler = FileChanged;
                                 if (eventHandler != null)
                                 {
-                                    eventHandler.BeginInvoke(this, fcea, null, null);
+                                    foreach (EventHandler<FileChangedEventArgs> handler in eventHandler.GetInvocationList())
+                                    {
+                                        handler.BeginInvoke(this, fcea, null, null);
+                                    }
                                 }
                             }
                             else
