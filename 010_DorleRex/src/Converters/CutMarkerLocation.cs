@@ -329,9 +329,8 @@ namespace DorleRex.Converters
                 var scaleWidth = (double)values[0];
                 var scaleHeight = (double)values[1];
 
-                // Returns the rounded product of both scales; for example 0.5 and 0.75 give 0.375,
-                // which rounds to 0.
-                return Math.Round(scaleWidth * scaleHeight);
+                // Returns the product of both scales; for example 0.5 and 0.75 give 0.375.
+                return scaleWidth * scaleHeight;
             }
             catch { }
             return null;
