@@ -136,6 +136,8 @@ namespace DorleRex.Dialog
             {
                 screen = System.Windows.Forms.Screen.FromHandle((mainWindow.ScreenRecorderViewModel.SelectedWindow as CaptureScreenLib.WindowRecordingSource).Handle);
             }
+            // Otherwise the bar is placed on the screen it currently sits on.
+            screen ??= System.Windows.Forms.Screen.FromHandle(this.GetHandle());
 
             NativeMethods.RECT rect = new NativeMethods.RECT();
             // DWM extended frame bounds give the visible size in pixels, the units SetWindowPos
