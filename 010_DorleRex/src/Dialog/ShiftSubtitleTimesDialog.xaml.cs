@@ -163,7 +163,8 @@ namespace DorleRex.Dialog
                                 newStart = item.StartTimeFrame - ShiftTime;
                                 newEnd = item.EndTimeFrame - ShiftTime;
 
-                                // Only unselected lines before the last selected one are tested,
+                                // Only unselected lines before the last selected one are tested
+                                // (before the first selected one when all following lines move),
                                 // because moving earlier can only run into lines that come before
                                 // it.
                                 var lastSelectedItem = mw.TimelineViewModel.SubtitleTrack.Items.LastOrDefault(it => it.IsSelected);
@@ -178,6 +179,7 @@ namespace DorleRex.Dialog
                                 // 20..30 do not.
                                 if (mw.TimelineViewModel.SubtitleTrack.Items.Any(it => (
                                             !it.IsSelected && it.Position - 1 < lastSelectedIndex
+                                            && (ShiftType == ShiftSubtitleTimeType.SelectedLine || it.Position - 1 < start)
                                             && it.StartTimeFrame < newEnd && it.EndTimeFrame > newStart)))//时间段重叠表示冲突：newStart < CurStartTime < newEnd || newStart < nextStartTime < newEnd
                                 {
                                     //Conflict
@@ -220,12 +222,12 @@ namespace DorleRex.Dialog
                     }
 
                     //再检查是否越界（预期时间小于0或者大于视频长度），询问
-                    if (IsEarlier)
+                    if (IsEarlier && end >= 0)
                     {
                         var item = mw.TimelineViewModel.SubtitleTrack.Items.ElementAt(start);
                         newStart = item.StartTimeFrame - ShiftTime;
                     }
-                    else
+                    else if (end >= 0)
                     {
                         var item = mw.TimelineViewModel.SubtitleTrack.Items.ElementAt(end);
                         newEnd = item.EndTimeFrame + ShiftTime;
