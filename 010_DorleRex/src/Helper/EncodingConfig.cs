@@ -274,6 +274,10 @@ namespace DorleRex.Helper
                     return false;
                 }
             }
+            else
+            {
+                return false;
+            }
 
             return true;
         }
