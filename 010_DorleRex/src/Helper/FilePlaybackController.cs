@@ -570,11 +570,15 @@ namespace DorleRex.Helper
 				return;
 			}
 
-			PlaybackErrorToErrorState(e.PlaybackError);
+			ErrorState errorState = PlaybackErrorToErrorState(e.PlaybackError);
 
 			if (e.RefersToCurrentItem && CurrentItem == null)
 			{
 				Trace.TraceWarning("current item is null, cannot set error state!");
+			}
+			else if (e.RefersToCurrentItem)
+			{
+				CurrentItem.SetErrorState(errorState);
 			}
 
 			// Order is fixed: pre-hook, then subscribers, then post-hook. Subscribers receive the
