@@ -393,8 +393,15 @@ namespace DorleRex.Helper
             this.nsrProject.HasExtensionAudio = mainWindow.AudioViewModel.IsAudioTrackAdded;
 
             string targetRoot = Path.GetPathRoot(this.CurrentProjectName);
-            DriveInfo di = new DriveInfo(targetRoot);
-            long availableFreeSpace = di.AvailableFreeSpace;
+            DriveInfo di = null;
+            try
+            {
+                di = new DriveInfo(targetRoot);
+            }
+            catch (ArgumentException)
+            {
+            }
+            long availableFreeSpace = di != null ? di.AvailableFreeSpace : long.MaxValue;
 
             // Drive roots are compared as strings ignoring case, so "c:\" and "C:\" count as the
             // same disk. A UNC or relative target root never matches the system root.
@@ -405,7 +412,7 @@ namespace DorleRex.Helper
             // free; on any other drive it needs only 2,097,152 bytes.
             long requiredSpace = isSameDisk ? systemPartitionWarningSpace + estimatedProjectSize : estimatedProjectSize;
 
-            if (di.AvailableFreeSpace < requiredSpace)
+            if (availableFreeSpace < requiredSpace)
             {
                 UXMessageBox.Show(Strings.IDS_RECORD_ERROR_SPACE, Strings.IDS_APPLICATION_TITLE, MessageBoxButton.OK);
                 this.CurrentProjectName = oldProjectPath;
@@ -466,15 +473,22 @@ namespace DorleRex.Helper
 
 
             string targetRoot = Path.GetPathRoot(projectName);
-            DriveInfo di = new DriveInfo(targetRoot);
-            long availableFreeSpace = di.AvailableFreeSpace;
+            DriveInfo di = null;
+            try
+            {
+                di = new DriveInfo(targetRoot);
+            }
+            catch (ArgumentException)
+            {
+            }
+            long availableFreeSpace = di != null ? di.AvailableFreeSpace : long.MaxValue;
 
             string systemRoot = Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.System));
             bool isSameDisk = string.Equals(targetRoot, systemRoot, StringComparison.OrdinalIgnoreCase);
             long estimatedProjectSize = ProjectBinaryStorage.EstimateObjectSize(autoSaveProject);
             long requiredSpace = isSameDisk ? systemPartitionWarningSpace + estimatedProjectSize : estimatedProjectSize;
 
-            if (di.AvailableFreeSpace < requiredSpace)
+            if (availableFreeSpace < requiredSpace)
             {
                 return false;
             }
