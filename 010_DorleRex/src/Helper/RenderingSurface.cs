@@ -138,6 +138,9 @@ namespace DorleRex.Helper
         {
             if (disposing)
             {
+                Panel parentPanel = renderTarget?.Parent as Panel;
+                if (parentPanel != null) parentPanel.SizeChanged -= new SizeChangedEventHandler(renderingPanel_SizeChanged);
+
                 IDisposable disposableTarget = renderTarget as IDisposable;
                 if (disposableTarget != null) disposableTarget.Dispose();
 
