@@ -654,7 +654,12 @@ namespace DorleRex.Playback
             }
             catch (Exception ex)
             {
+                // As on the open failure above, isInitializing stays set, so a later stop skips
+                // timelinePlayer.Stop on the player that failed here.
+                isFaied = true;
                 MHStackTrace.Instance.Trace(ex);
+                owner.ReportPlaybackFailed(PlaybackError.PlaybackStartFileCorrupt);
+                return;
             }
 
             // Check for cancellation before final initialization
@@ -1528,7 +1533,7 @@ namespace DorleRex.Playback
                 if (value1_AVC != null && value1_AVC.ResolutionStep > 0)
                 {
                     exportInfo.SoftMaxWidth = value1_AVC.MaxWidth;
-                    exportInfo.SoftMaxWidth = value1_AVC.MaxHeight;
+                    exportInfo.SoftMaxHeight = value1_AVC.MaxHeight;
                     exportInfo.SoftMinWidth = value1_AVC.MinWidth;
                     exportInfo.SoftMinHeight = value1_AVC.MinHeight;
                     exportInfo.SoftResolutionStep = value1_AVC.ResolutionStep;
