@@ -854,6 +854,7 @@ namespace DorleRex.Playback
             // The worker hosts its own dispatcher and COM playback objects, so it runs in a
             // single-threaded apartment.
             thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
             thread.Start();
             // Blocks the caller until the worker's dispatcher has run its first queued item, so
             // Dispatcher.FromThread(thread) in the callers finds a dispatcher that is already
@@ -923,9 +924,10 @@ namespace DorleRex.Playback
 
             System.IntPtr windowHandle = targetWindow.Handle;
             bool isNewThread = false;
-            // A worker thread is created once and reused; a new one is made only if none exists or
-            // the previous one has ended.
-            if ((thread == null) || (!thread.IsAlive))
+            // A worker thread is created once and reused; a new one is made if none exists, the
+            // previous one has ended, or no playback object is attached: Stop disposes that object,
+            // which shuts its worker's dispatcher down.
+            if ((thread == null) || (!thread.IsAlive) || (playbackThread == null))
             {
                 isNewThread = true;
                 CreatePlaybackThread();
