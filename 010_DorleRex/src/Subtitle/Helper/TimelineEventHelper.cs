@@ -67,7 +67,7 @@ namespace DorleRex.Subtitle.Helper
 		/// </summary>
 		private void timeCursor_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
-			Grid timeTickGrid = this.timeline.FindName("TimelineGrid") as Grid;
+			Grid timeTickGrid = this.timeline.FindName("TimeTickGrid") as Grid;
 			if (timeTickGrid == null)
 			{
 				return;
