@@ -957,7 +957,7 @@ namespace DorleRex.Subtitle
 			{
 				// A new step after one or more undos drops the redo tail. With five steps and
 				// index 2, steps 3 and 4 are removed before the new one is added.
-				if (index >= 0 && index < undoActions.Count - 1)
+				if (index < undoActions.Count - 1)
 				{
 					undoActions.RemoveRange(index + 1, undoActions.Count - index - 1);
 				}
