@@ -68,7 +68,10 @@ namespace DorleRex.Subtitle.View
             {
                 item.StartAction(UndoType.PropertyChanged);
             }
-            itemViewModel.IsUpdate = true;
+            if (itemViewModel != null)
+            {
+                itemViewModel.IsUpdate = true;
+            }
         }
 
         /// <summary>
@@ -82,9 +85,9 @@ namespace DorleRex.Subtitle.View
             _isMoving = false;
             var timelineViewModel = this.DataContext as TimelineViewModel;
             SubtitleItem currentItem = timelineViewModel.SelectItem;
-            currentItem.IsUpdate = false;
             if (currentItem != null)
             {
+                currentItem.IsUpdate = false;
                 // Offsets are measured from the frame centre, so this is the gap to the top edge.
                 // Example: height 1080, box 100 and OffsetY -485 give 540 - 485 - 50 = 5. That is
                 // within 10, so OffsetY snaps to -490 and the box touches the top.
@@ -299,7 +302,7 @@ namespace DorleRex.Subtitle.View
             {
                 itemViewModel.IsSelected = true;
             }
-            if (itemViewModel.CurrentStatus == EditStatus.Open)
+            if (itemViewModel != null && itemViewModel.CurrentStatus == EditStatus.Open)
             {
                 itemViewModel.CurrentStatus = EditStatus.Close;
             }
@@ -311,7 +314,10 @@ namespace DorleRex.Subtitle.View
             {
                 item.StartAction(UndoType.PropertyChanged);
             }
-            itemViewModel.IsUpdate = true;
+            if (itemViewModel != null)
+            {
+                itemViewModel.IsUpdate = true;
+            }
         }
         /// <summary>
         /// Copies the selected subtitle's Scale to every subtitle and records those whose EndAction
