@@ -29,7 +29,7 @@ namespace DorleRex.Subtitle.View
         //人物模式，时间轨道高度
         public static readonly double STORYBOARD_PORTRAIT_HEIGHT = 80;
         //时间轨道最大化
-        public static readonly double MAX_TIMELINE_HEIGHT = -267;     
+        public static readonly double MAX_TIMELINE_HEIGHT = 267;     
         //时间轨道最大化，storyboard最大化
         public static readonly double MAX_STORYBOARD_HEIGHT = 363;
 
