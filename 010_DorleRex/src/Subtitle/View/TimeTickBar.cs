@@ -403,10 +403,10 @@ namespace DorleRex.Subtitle.View
                     );
 
                     //时间文本右边的位置在界面内部时，居中
-                    if (ui + text.Width / 2 > rightPosition)
+                    if (ui + text.Width / 2 > HorizontalOffset + rightPosition)
                     {
-                        // A label whose centred right half would pass rightPosition is drawn
-                        // ending at the tick instead.
+                        // A label whose centred right half would pass the visible right edge is
+                        // drawn ending at the tick instead.
                         dc.DrawText(text, new Point(ui - text.Width, 17));
                     }
                     else
