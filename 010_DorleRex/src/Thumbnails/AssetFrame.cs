@@ -193,7 +193,7 @@ namespace DorleRex.Thumbnails
                 JpegBitmapEncoder encoder = new JpegBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(bmp));
 
-                stream = File.Open(framePath, FileMode.OpenOrCreate);
+                stream = File.Open(framePath, FileMode.Create);
                 encoder.Save(stream);
                 // Closed here so the JPEG is fully written before its path is handed out; the
                 // Close in finally is then a no-op.
@@ -232,7 +232,7 @@ namespace DorleRex.Thumbnails
                 JpegBitmapEncoder encoder = new JpegBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(bmp));
 
-                stream = File.Open(framePath, FileMode.OpenOrCreate);
+                stream = File.Open(framePath, FileMode.Create);
                 encoder.Save(stream);
                 stream.Close();
                 fs = new FrameSource(framePath, position);
@@ -409,9 +409,9 @@ namespace DorleRex.Thumbnails
             string folder = Path.GetDirectoryName(filePath);
 
             string title = Path.GetFileNameWithoutExtension(filePath);
-            // Cuts at the first underscore of the file name, never the folder, e.g.
-            // "C:\rec\my_clip_0" gives "C:\rec\my".
-            int index = title.IndexOf('_');
+            // Cuts at the last underscore of the file name, never the folder, e.g.
+            // "C:\rec\my_clip_0" gives "C:\rec\my_clip".
+            int index = title.LastIndexOf('_');
             // Without an underscore the path returns unchanged, extension included; otherwise the
             // extension is always dropped.
             if (index < 0)
