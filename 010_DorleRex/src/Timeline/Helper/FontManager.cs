@@ -95,10 +95,11 @@ namespace DorleRex.Timeline.Helper
                     for (uint i = 0; i < family_count; i++)
                     {
                         string m_bstrFontFamiliy = EffectManager.GetFontNameByIndex(i);
-                        // Add throws ArgumentException on a duplicate name. The general catch
-                        // below then keeps only the fonts added before the duplicate, and the skip
-                        // list and sort still run.
-                        _fontFamilies.Add(m_bstrFontFamiliy, new FontFamily(m_bstrFontFamiliy));
+                        // A name reported more than once is added only the first time.
+                        if (!_fontFamilies.ContainsKey(m_bstrFontFamiliy))
+                        {
+                            _fontFamilies.Add(m_bstrFontFamiliy, new FontFamily(m_bstrFontFamiliy));
+                        }
                     }
                 }
             }
