@@ -152,6 +152,7 @@ namespace DorleRex.Timeline.Helper
                 if ((Keyboard.Modifiers & ModifierKeys.Shift) != 0)
                 {
                     AddShiftSelect(item);
+                    preSelected = false;
                 }
                 else
                 {
