@@ -978,6 +978,7 @@ namespace DorleRex.Timeline.Helper
                         ((item.StartTimeFrame <=this.timelineVM.CurrentTime && item.EndTimeFrame >this.timelineVM.CurrentTime) ||
                         (item.StartTimeFrame <this.timelineVM.CurrentTime + duration && item.EndTimeFrame >this.timelineVM.CurrentTime))).ToList().IsNullOrEmpty();
                        
+                        this.timelineVM.IsSnapped = snapped;
                         if(snapped)
                         {
                             start = this.timelineVM.CurrentTime;
@@ -994,6 +995,7 @@ namespace DorleRex.Timeline.Helper
                         ((item.StartTimeFrame <= this.timelineVM.CurrentTime - duration && item.EndTimeFrame > this.timelineVM.CurrentTime - duration) ||
                         (item.StartTimeFrame < this.timelineVM.CurrentTime && item.EndTimeFrame > this.timelineVM.CurrentTime - duration))).ToList().IsNullOrEmpty();
 
+                        this.timelineVM.IsSnapped = snapped;
                         if (snapped)
                         {
                             end = this.timelineVM.CurrentTime;
