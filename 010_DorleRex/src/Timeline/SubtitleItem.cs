@@ -1175,9 +1175,8 @@ namespace DorleRex.Timeline
                             this.IsUpdateTimeSpan = false;
                             propertyInfo.SetValue(this, newValue);
                             this.IsUpdateTimeSpan = true;
-                            // The view model is given oldValue here, while the entry itself
-                            // receives newValue.
-                            this.propertyViewModel.UpdateProperty(propertyName, oldValue, true);
+                            // The view model is given newValue here, as is the entry itself.
+                            this.propertyViewModel.UpdateProperty(propertyName, newValue, true);
                         }
                         else
                         {
@@ -1307,7 +1306,7 @@ namespace DorleRex.Timeline
             }
             if (isAdd)
             {
-                if (this.index >= 0 && this.index < this.undoActions.Count - 1)
+                if (this.index < this.undoActions.Count - 1)
                 {
                     this.undoActions.RemoveRange(this.index + 1, this.undoActions.Count - this.index - 1);
                 }
