@@ -19,7 +19,7 @@ namespace DorleRex.Timeline.Helper
         public static readonly double MIN_TIMELINE_HEIGHT = 233;
         public static readonly double MIN_STORYBOARD_HEIGHT = 266;
         public static readonly double STORYBOARD_PORTRAIT_HEIGHT = 80;
-		public static readonly double MAX_TIMELINE_HEIGHT = -267;
+		public static readonly double MAX_TIMELINE_HEIGHT = 267;
         public static readonly double MAX_STORYBOARD_HEIGHT = 363;
 
         public static long GetMinTime(double frameRate)
