@@ -255,6 +255,7 @@ namespace DorleRex.Timeline.ViewModels
             cursorStyle = CursorStyle.Normal;
             cursorSize = 100;
             animationStyle = AnimationStyle.None;
+            animationStyleValue = 0;
             undoPropertys.Clear();
             index = -1;
         }
@@ -268,7 +269,7 @@ namespace DorleRex.Timeline.ViewModels
                 return;
             if(IsInit)
                 return;
-            if (index >= 0)
+            if (undoPropertys.Count > 0)
             {
                 if (index < undoPropertys.Count - 1)
                 {
