@@ -430,7 +430,7 @@ namespace DorleRex.Timeline.ViewModels
 
             // A new change after an undo discards every entry after the current position, which
             // ends the redo branch.
-            if (index >= 0 && index < undoPropertys.Count - 1)
+            if (index < undoPropertys.Count - 1)
                 undoPropertys.RemoveRange(index + 1, undoPropertys.Count - index - 1);
 
             this.AddUndoProperty(new UndoProperty(UndoType.PropertyChanged, propertyName, oldValue, newValue));
@@ -464,6 +464,10 @@ namespace DorleRex.Timeline.ViewModels
             // stops the setter from adding new history.
             this.GetType().GetProperty(propertyName).SetValue(this, oldValue); ;
 
+            oldSystemVolume = -1;
+            oldMicrophoneVolume = -1;
+            oldAudioTrackVolume = -1;
+
             isUndoRedo = false;
         }
 
@@ -481,6 +485,10 @@ namespace DorleRex.Timeline.ViewModels
 
             this.GetType().GetProperty(propertyName).SetValue(this, newValue);
 
+            oldSystemVolume = -1;
+            oldMicrophoneVolume = -1;
+            oldAudioTrackVolume = -1;
+
             isUndoRedo = false;
         }
 
@@ -492,6 +500,7 @@ namespace DorleRex.Timeline.ViewModels
         public void ClearUndoProperty()
         {
             undoPropertys.Clear();
+            index = -1;
         }
 
         public void StartAction(UndoType type)
