@@ -1559,6 +1559,7 @@ namespace DorleRex.Timeline.ViewModels
             IsChangable = false;
             NotifyPreviewUI = false;
             textPreviewItem = null;
+            _isInitProperty = true;
 
             // A translation panel starts linked to the main style, and a main panel never is.
             IsSameAsSubtitle = isTranslate;
@@ -1591,6 +1592,7 @@ namespace DorleRex.Timeline.ViewModels
             IsOffsetYChanged = false;
             defaultOffsetY = 0;
 
+            _isInitProperty = false;
             NotifyPreviewUI = true;
 
             OnPropertyChanged("TextColor");
