@@ -506,7 +506,7 @@ namespace DorleRex.Timeline.ViewModels
                     deleteTime += trimDuration;
                 }
 
-                if (item.StartTimeFrame != startTime2 || item.EndTimeFrame != endTime2)
+                if (!deleteItems.Contains(item) && (item.StartTimeFrame != startTime2 || item.EndTimeFrame != endTime2))
                 {
                     // An item trimmed down to zero length is deleted instead of kept empty.
                     if (startTime2 == endTime2)
