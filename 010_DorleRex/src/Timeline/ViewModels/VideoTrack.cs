@@ -109,6 +109,7 @@ namespace DorleRex.Timeline.ViewModels
 			// num is the playhead in ticks, moved here so it stays on the same content after the
 			// deleted clips are removed.
 			long num = DorleRex.Helper.RefTime.FrameCountToDuration(this.timelineViewModel.CurrentTime, this.timelineViewModel.FrameRate);
+			long num3 = num;
 			foreach (VisualItem item in deleteItems)
 			{
 				this.Items.Remove(item);
@@ -119,15 +120,15 @@ namespace DorleRex.Timeline.ViewModels
 				{
 					ticks2 = this.playbackController.MediaPlayer.Duration.Ticks;
 				}
-				if (num > ticks2)
+				if (num3 > ticks2)
 				{
 					// If the playhead is after a removed clip, it moves back by that clip's
 					// length. If it is inside the clip, it lands just after the clip's start.
 					num -= ticks2 - ticks;
 				}
-				else if (ticks <= num && num <= ticks2)
+				else if (ticks <= num3 && num3 <= ticks2)
 				{
-					num = ticks + 1L;
+					num = ticks + 1L - (num3 - num);
 				}
 			}
 			// Remaining clips are packed left so the timeline has no gaps. For example, clips
