@@ -56,7 +56,7 @@ namespace DorleRex.View
                 var bounds = NativeMethods.GetWindowRect(new System.Windows.Interop.WindowInteropHelper(Owner).Handle);
                 this.Left = NativeMethods.ConvertPixelToDIU((int)bounds.Left, screen);
                 this.Top = NativeMethods.ConvertPixelToDIU((int)bounds.Top, screen) + 80;//菜单栏60+边界20
-                this.Width = NativeMethods.ConvertPixelToDIU((int)Owner.Width, screen);
+                this.Width = Owner.Width;
             }
             // Owner must be set before the window loads; the lines above and these subscriptions
             // use it without a null check.
