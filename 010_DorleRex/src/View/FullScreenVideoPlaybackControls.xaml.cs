@@ -28,11 +28,11 @@ namespace DorleRex.View
             InitializeComponent();
 
             // Spans the main window's screen and sits at its bottom, matching the 120-high window
-            // in the XAML. For example, a screen 1080 pixels high gives Top = 960 pixels before
-            // conversion.
+            // in the XAML. For example, a screen 1080 pixels high is converted to DIUs first, and
+            // Top is that height less 120.
             DrawingRectangle bounds = Screen.FromHandle(Application.Current.MainWindow.GetHandle()).Bounds;
             this.Width = DpiHelpers.ConvertPixelToDIU(bounds.Width);
-            this.Top = DpiHelpers.ConvertPixelToDIU((bounds.Height - 120));
+            this.Top = DpiHelpers.ConvertPixelToDIU(bounds.Height) - 120;
         }
 
         protected override void OnLoaded(RoutedEventArgs args)
