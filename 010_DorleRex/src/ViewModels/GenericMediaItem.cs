@@ -97,10 +97,10 @@ namespace DorleRex.ViewModels
 
         public GenericMediaItem(IUIMediaItem other, ImageSource thumbnail) : this(other)
         {
-            // A null thumbnail keeps the field unset instead of overwriting it.
+            // A null thumbnail keeps the property unset instead of overwriting it.
             if (thumbnail != null)
             {
-                this.thumbnail = thumbnail;
+                Thumbnail = thumbnail;
             }
         }
 
@@ -112,7 +112,7 @@ namespace DorleRex.ViewModels
             Initialize(this.Uri, true);
             // The cached thumbnail is cleared before notifying, so listeners that rebuild it do
             // not reuse the old image.
-            thumbnail = null;
+            Thumbnail = null;
             ReportAllPropertiesChanged();
         }
 
