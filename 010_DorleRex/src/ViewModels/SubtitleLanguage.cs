@@ -29,7 +29,7 @@ namespace DorleRex.ViewModels
         Danish = 2, 
 
         [Description("Deutsch")]
-        [Generic("de-GR")]
+        [Generic("de-DE")]
         German = 3,
 
         [Description("Ελληνικά")]
