@@ -404,6 +404,9 @@ namespace DorleRex.ViewModels
                 // 3. Với mỗi click: tạo keyframes zoomIn/zoomOut
                 for (int i = 0; i < clickEvents.Count; i++)
                 {
+                    if (IsAutoZoomCanceled)
+                        break;
+
                     MouseEventInfo click = clickEvents[i];
                     long clickTime = click.TimeStamp;
 
@@ -440,6 +443,16 @@ namespace DorleRex.ViewModels
                     });
                 }
 
+                if (IsAutoZoomCanceled)
+                {
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        IsAutoZoomInprogress = false;
+                    }));
+
+                    return;
+                }
+
                 // Convert & sort keyframes
                 keyframes = keyframes.OrderBy(k => k.Time).ToList();
 
@@ -447,6 +460,9 @@ namespace DorleRex.ViewModels
                 int count = 0;
                 for (int i = 0; i < keyframes.Count(); i += 4)
                 {
+                    if (IsAutoZoomCanceled)
+                        break;
+
                     count++;
                     // Tính thời gian của keyframe
                     long tStart = keyframes[i].Time;
