@@ -250,9 +250,9 @@ namespace DorleRex.control
             var clippingElement = hostingControl.ClippingElement;
             if (clippingElement != null)
             {
-                var min = clippingElement.PointToScreen(new Point(screen.Bounds.Left, screen.Bounds.Top));
-                var max = clippingElement.PointToScreen(
-                  new Point(clippingElement.ActualWidth, clippingElement.ActualHeight));
+                var min = NativeMethods.ConvertPixelToDIU(clippingElement.PointToScreen(new Point(0, 0)), screen);
+                var max = NativeMethods.ConvertPixelToDIU(clippingElement.PointToScreen(
+                  new Point(clippingElement.ActualWidth, clippingElement.ActualHeight)), screen);
 
                 // Clamps into [min, max - size]. If the balloon is larger than that range,
                 // Math.Max wins and the edge sits at min.
