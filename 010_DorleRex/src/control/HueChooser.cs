@@ -111,7 +111,7 @@ namespace DorleRex.control
             // matching the H = 1 - y/height mapping.
             gradientBrush.GradientStops.Add(new GradientStop(Color.FromRgb(255, 0, 0), 1));
             gradientBrush.GradientStops.Add(new GradientStop(Color.FromRgb(255, 255, 0), 0.85));
-            gradientBrush.GradientStops.Add(new GradientStop(Color.FromRgb(0, 255, 0), 0.76));
+            gradientBrush.GradientStops.Add(new GradientStop(Color.FromRgb(0, 255, 0), 0.67));
             gradientBrush.GradientStops.Add(new GradientStop(Color.FromRgb(0, 255, 255), 0.5));
             gradientBrush.GradientStops.Add(new GradientStop(Color.FromRgb(0, 0, 255), 0.33));
             gradientBrush.GradientStops.Add(new GradientStop(Color.FromRgb(255, 0, 255), 0.16));
