@@ -26,7 +26,7 @@ namespace BackItUp.Infrastructure.CommonUtility
     public class ApplicationUtility
     {
         private static readonly string Key_ErrorCode = ResourceProvider.LoadString("IDS_ERRORCODE_FORMAT");
-        private static readonly string NEWLINE = @"\r\n";
+        private static readonly string NEWLINE = "\r\n";
         private static readonly string PROTOCOL_WINDOWS_STORE = "backitupautostart";
 
         /// <summary>
