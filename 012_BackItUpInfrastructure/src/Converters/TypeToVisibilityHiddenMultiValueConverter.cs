@@ -28,7 +28,7 @@ namespace BackItUp.Infrastructure.Converters
             }
 
             var defaultbackup = BIUCore.DataManager.UIJobManagerInstance.DefaultBackupJob;
-            string selectedJobId = (string)values[0];
+            string selectedJobId = values[0] as string;
             // The default backup job is always Hidden, keeping its layout space, whatever the
             // parameter or type.
             if ((defaultbackup != null) && (defaultbackup.JobID == selectedJobId))
