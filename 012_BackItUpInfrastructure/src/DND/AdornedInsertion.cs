@@ -43,7 +43,7 @@ namespace BackItUp.Infrastructure.DND
                     this.ShowAdorner();
                 }
 
-                this.insertionAdorner.InvalidateVisual();
+                this.insertionAdorner?.InvalidateVisual();
             }
         }
 
