@@ -1060,6 +1060,7 @@ namespace BackItUp.Infrastructure.DND
 					scrollStoryboard.Pause(scroller as FrameworkElement);
 				}
 
+				scrollVelocity = default(Vector);
 				return;
 			}
 
@@ -1080,12 +1081,24 @@ namespace BackItUp.Infrastructure.DND
 				itemContainer = DragDropUtilities.GetNearestContainer(targetItemsControl, e);
 			}
 
+			if (itemContainer == null)
+			{
+				scrollVelocity = default(Vector);
+				return;
+			}
+
 			// The scroller is the container's parent panel. It is expected to implement
 			// IScrollInfo.
 			scroller = VisualTreeHelper.GetParent(itemContainer);
 
 
 			IScrollInfo scrollProxy = scroller as IScrollInfo;
+
+			if (scrollProxy == null)
+			{
+				scrollVelocity = default(Vector);
+				return;
+			}
 
 			// Calculate the destination and time of the animation.
 			double velocityComponent;
@@ -1185,6 +1198,7 @@ namespace BackItUp.Infrastructure.DND
 
 			scrollStoryboard.Children.Remove(scrollHorizontalAnimation);
 			scrollStoryboard.Children.Remove(scrollVerticalAnimation);
+			scrollVelocity = default(Vector);
 		}
 	}
 }
