@@ -19,7 +19,7 @@ namespace BackItUp.Infrastructure.Models
 {
 	/// <summary>
 	/// MEF-exported view model for one Job in the job list. It listens to the job's status events
-	/// and the shared DateEvent, and Dispose removes the start, end and date handlers.
+	/// and the shared DateEvent, and Dispose removes the status, start, end and date handlers.
 	/// </summary>
 	[Export]
 	public class UIJobItem : NotificationObject, IDisposable
@@ -548,6 +548,7 @@ namespace BackItUp.Infrastructure.Models
 			{
 				innerJobUtility.JobStatus.JobStartEventHandler -= this.JobStatus_JobStartEventHandler;
 				innerJobUtility.JobStatus.JobEndEventHandler -= this.JobStatus_JobEndEventHandler;
+				innerJobUtility.JobStatus.PropertyChanged -= this.JobStatus_PropertyChanged;
 
 				DateEvent.SharedInstance.removeEventHandler(DateEventHandler);
 			}
