@@ -257,17 +257,21 @@ namespace BackItUp.Infrastructure.Threads
                 {
                     // Enumerating a stack runs from top to bottom, so pushing the survivors in
                     // that order leaves them reversed. The oldest remaining order is popped next.
-                    var newOrders = new Stack<IPipelineOrder>();
+                    var newOrders = new List<IPipelineOrder>();
 
                     foreach (var order in this._orders)
                     {
                         if (order.Name != name)
                         {
-                            newOrders.Push(order);
+                            newOrders.Add(order);
                         }
                     }
 
-                    this._orders = newOrders;
+                    this._orders.Clear();
+                    foreach (var order in newOrders)
+                    {
+                        this._orders.Push(order);
+                    }
                 }
                 else
                 {
