@@ -131,7 +131,7 @@ namespace BackItUp.Infrastructure.Threads
                 ErrorCode result;
                 BackItUpResult orderOutMesage = null;
 
-                while (this._isRunning)
+                while (this._isRunning && IsOwner())
                 {
                     // TryEnter keeps this loop from blocking while Assign holds the lock. It
                     // simply polls again 5 ms later.
@@ -168,7 +168,7 @@ namespace BackItUp.Infrastructure.Threads
                         {
                             this._myOrderItem = item;
                             // 遇到 Abort、cancel 暂停的时候，就中断整条流水线
-                            if (!this._isRunning || this._isCanceling)
+                            if (!this._isRunning || !IsOwner() || this._isCanceling)
                             {
                                 result = ErrorCode.PipelineOrderWasCanceled;
                                 break;
@@ -184,7 +184,7 @@ namespace BackItUp.Infrastructure.Threads
 
                             // A step may return a result with IsCompleted false and finish it
                             // later from another thread. Waiting ends early on stop or cancel.
-                            while (this._isRunning &&
+                            while (this._isRunning && IsOwner() &&
                                     !_isCanceling &&
                                     orderOutMesage != null && 
                                     !orderOutMesage.IsCompleted)
@@ -193,7 +193,7 @@ namespace BackItUp.Infrastructure.Threads
                             }
 
                             // 遇到 Abort、cancel 暂停的时候，就中断整条流水线
-                            if (!this._isRunning || this._isCanceling)
+                            if (!this._isRunning || !IsOwner() || this._isCanceling)
                             {
                                 result = ErrorCode.PipelineOrderWasCanceled;
                                 break;
@@ -248,11 +248,14 @@ namespace BackItUp.Infrastructure.Threads
                     // State is reset only after the order's Completed handlers return, so
                     // IsWorking stays true while they run.
                     Monitor.Enter(this);
-                    _isCanceling = false;
-                    _myOrder = null;
-                    _myOrderItem = null;
+                    if (IsOwner())
+                    {
+                        _isCanceling = false;
+                        _myOrder = null;
+                        _myOrderItem = null;
 
-                    this.IsWorking = false;
+                        this.IsWorking = false;
+                    }
                     Monitor.Exit(this);
                 }
             }
@@ -269,13 +272,22 @@ namespace BackItUp.Infrastructure.Threads
                 // Clearing _worker lets a later Assign start a new thread.
                 Monitor.Enter(this);
 
-                _isRunning = false;
-                _isCanceling = false;
-                IsWorking = false;
-                _worker = null;
+                if (IsOwner())
+                {
+                    _isRunning = false;
+                    _isCanceling = false;
+                    IsWorking = false;
+                    _worker = null;
+                }
 
                 Monitor.Exit(this);
             }
+        }
+
+        private bool IsOwner()
+        {
+            Thread worker = this._worker;
+            return worker == null || worker == Thread.CurrentThread;
         }
 
         private void OnApplicationExitEvent(object sender, ExitEventArgs e)
