@@ -30,6 +30,7 @@ namespace BackItUp.Infrastructure.UPnP
         private const string LOG_TAG = "UPnPSearcher";
         private readonly ILog _logger = LogManager.GetLogger(LOG_TAG);
         private AutoEventedDiscoveryServices<ManagedUPnP.Service> _services;
+        private readonly object _servicesLock = new object();
 
         /// <summary>
         /// Cleared whenever the network address changes.
@@ -101,45 +102,58 @@ namespace BackItUp.Infrastructure.UPnP
         public async void BeginSearchAsync()
         {
             // The setup runs on a pool thread. Callers cannot await this method.
-            await System.Threading.Tasks.Task.Run(() =>
+            try
             {
-                _logger.Debug("BeginSearch");
-
-                if (_services == null)
+                await System.Threading.Tasks.Task.Run(() =>
                 {
-                    // Built lazily, and built again after StopAsync sets it to null, so the
-                    // handlers are attached once per discovery object.
-                    _services = new AutoEventedDiscoveryServices<Service>(SERVICE_IDENTIFIER);
-                    // Accepts every discovered service and uses it unchanged as the auto service.
-                    _services.CanCreateServiceFor += (object sender, AutoEventedDiscoveryServices<Service>.CanCreateServiceForEventArgs a) =>
-                    {
-                        a.CanCreate = true;
-                    };
-                    _services.CreateServiceFor += (object sender, AutoEventedDiscoveryServices<Service>.CreateServiceForEventArgs a) =>
-                    {
-                        a.CreatedAutoService = a.Service;
-                    };
+                    _logger.Debug("BeginSearch");
 
-                    _services.StatusNotifyAction += OnStatusNotifyAction;
-                    _services.SearchComplete += OnServicesSearchComplete;
-                }
+                    lock (_servicesLock)
+                    {
+                        if (_services == null)
+                        {
+                            // Built lazily, and built again after StopAsync sets it to null, so the
+                            // handlers are attached once per discovery object.
+                            _services = new AutoEventedDiscoveryServices<Service>(SERVICE_IDENTIFIER);
+                            // Accepts every discovered service and uses it unchanged as the auto service.
+                            _services.CanCreateServiceFor += (object sender, AutoEventedDiscoveryServices<Service>.CanCreateServiceForEventArgs a) =>
+                            {
+                                a.CanCreate = true;
+                            };
+                            _services.CreateServiceFor += (object sender, AutoEventedDiscoveryServices<Service>.CreateServiceForEventArgs a) =>
+                            {
+                                a.CreatedAutoService = a.Service;
+                            };
 
-                // Does not restart while a search is still running.
-                if (!_services.AsyncRunning)
-                {
-                    _services.ReStartAsync();
-                }
-            });
+                            _services.StatusNotifyAction += OnStatusNotifyAction;
+                            _services.SearchComplete += OnServicesSearchComplete;
+                        }
+
+                        // Does not restart while a search is still running.
+                        if (!_services.AsyncRunning)
+                        {
+                            _services.ReStartAsync();
+                        }
+                    }
+                });
+            }
+            catch (Exception ex)
+            {
+                _logger.Error("BeginSearch exception", ex);
+            }
         }
 
         public void StopAsync()
         {
-            if (_services != null)
+            lock (_servicesLock)
             {
-                _services.StopAsync();
-                // Setting this to null makes the next BeginSearchAsync build a fresh discovery
-                // object.
-                _services = null;
+                if (_services != null)
+                {
+                    _services.StopAsync();
+                    // Setting this to null makes the next BeginSearchAsync build a fresh discovery
+                    // object.
+                    _services = null;
+                }
             }
         }
 
