@@ -83,9 +83,10 @@ namespace BraveRex
         public byte[] GetRotatedImage(string fileName)
         {
             MemoryStream ms = new MemoryStream();
+            Image image = null;
             try
             {
-                Image image = Image.FromFile(fileName);
+                image = Image.FromFile(fileName);
 
                 // Only the first byte of the orientation value is read; values 1 to 8 map to the
                 // flips and rotations below, and any other value leaves the image as it is.
@@ -133,6 +134,13 @@ namespace BraveRex
             {
                 ms = null;
                 return null;
+            }
+            finally
+            {
+                if (image != null)
+                {
+                    image.Dispose();
+                }
             }
 
             return ms.ToArray();
