@@ -45,10 +45,9 @@ namespace BraveRex
             try
             {
                 string apptr = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
-                // The folder is found by cutting a fixed 13 characters off the end of the
-                // executable path, so the prefix used for eula.txt depends on the length of the
-                // executable's file name.
-                string appPath = apptr.Substring(0, apptr.Length - 13); // "braverex.exe".length = 13
+                // The folder is found by cutting the executable's file name off the end of the
+                // executable path, keeping the trailing separator as the prefix used for eula.txt.
+                string appPath = apptr.Substring(0, apptr.Length - Path.GetFileName(apptr).Length);
                 using (FileStream stream = new FileStream(appPath + "eula.txt", System.IO.FileMode.Open, System.IO.FileAccess.Read))
                 {
                     stream.Seek(0, System.IO.SeekOrigin.Begin);
