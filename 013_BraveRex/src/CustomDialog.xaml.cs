@@ -86,7 +86,8 @@ namespace BraveRex
         private void TitleBar_MouseDown(object sender, MouseButtonEventArgs e)
         {
             // DragMove throws InvalidOperationException unless the left mouse button is held down.
-            this.DragMove();
+            if (e.ChangedButton == MouseButton.Left && e.LeftButton == MouseButtonState.Pressed)
+                this.DragMove();
         }
 
         private void button1_Click(object sender, RoutedEventArgs e)
