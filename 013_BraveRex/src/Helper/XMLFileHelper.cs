@@ -75,8 +75,6 @@ namespace BraveRex.helper
                 if (xmlDocument != null && xmlFilesNode != null)
                 {
                     XmlElement fileItem = xmlDocument.CreateElement("File");
-                    file = file.Replace("<", "&lt;");
-                    file = file.Replace("&", "&amp;");
                     fileItem.SetAttribute("path", file);
                     if (tags.Item1 != null)
                     {
