@@ -158,7 +158,9 @@ namespace BraveRex
                 }
             }
             catch (Exception)
-            {                
+            {
+                var commonMessageBox = new CommonMessageBox(mainWindow, BraveRex.Resources.Strings.IDS_SAVE_FAILED, null, BraveRex.Resources.Strings.IDS_APPLICATION_TITLE, MessageBoxButtons.Ok);
+                commonMessageBox.ShowDialog();
             }
         }
 
@@ -258,6 +260,8 @@ namespace BraveRex
                 }
                 catch (Exception)
                 {
+                    var commonMessageBox = new CommonMessageBox(mainWindow, BraveRex.Resources.Strings.IDS_SAVE_FAILED, null, BraveRex.Resources.Strings.IDS_APPLICATION_TITLE, MessageBoxButtons.Ok);
+                    commonMessageBox.ShowDialog();
                 }
             }
 
