@@ -105,31 +105,37 @@ namespace BraveRex
             if (image.Width < image.Height)
             {
                 BitmapSource process = null;
+                IntPtr buffer = IntPtr.Zero;
                 try
                 {
-                    var sy = image.Height * 0.1;
-                    var sh = image.Height - image.Height * 0.2;
+                    var sy = image.PixelHeight * 0.1;
+                    var sh = image.PixelHeight - image.PixelHeight * 0.2;
 
                     // Row bytes are the pixel width times whole bytes per pixel. For example, 500
                     // pixels wide at 32 bits per pixel gives a stride of 2000, so 800 rows need
                     // 1,600,000 bytes.
                     int stride = image.PixelWidth * ((image.Format.BitsPerPixel + 7) / 8);
                     int bufferSize = ((int)sh) * stride;
-                    IntPtr buffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(bufferSize);
+                    buffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(bufferSize);
                     image.CopyPixels(new Int32Rect(0, ((int)sy), image.PixelWidth, (int)sh), buffer, bufferSize, stride);
 
-                    process = BitmapSource.Create((int)image.Width,
+                    process = BitmapSource.Create(image.PixelWidth,
                         (int)sh, ImageProvider.Dpi.X, ImageProvider.Dpi.Y, image.Format, image.Palette, buffer, bufferSize, stride);
                     // Frozen so the bitmap is immutable and can be shared across threads. The
                     // unmanaged buffer is released only after Create has read it.
                     process.Freeze();
-
-                    System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
                 }
                 catch (Exception)
                 {
                     // Any failure shows the uncropped image instead.
                     return image;
+                }
+                finally
+                {
+                    if (buffer != IntPtr.Zero)
+                    {
+                        System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
+                    }
                 }
                 return process;
             }
