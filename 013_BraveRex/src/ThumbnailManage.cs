@@ -276,7 +276,10 @@ namespace BraveRex
                                     {
                                         // Add throws if fileID is already present. The catch below
                                         // logs that, and the file is still removed from the queue.
-                                        thumbnailStreamDictionary.Add(fileID, strmWrite);
+                                        lock (ThumbnailLock)
+                                        {
+                                            thumbnailStreamDictionary.Add(fileID, strmWrite);
+                                        }
                                     }
 
                                     strmWrite = null;
@@ -325,9 +328,12 @@ namespace BraveRex
                 }
                 else
                 {
-                    if (thumbnailStreamDictionary != null)
+                    lock (ThumbnailLock)
                     {
-                        thumbnailStreamDictionary.TryGetValue(fileID, out stream);
+                        if (thumbnailStreamDictionary != null)
+                        {
+                            thumbnailStreamDictionary.TryGetValue(fileID, out stream);
+                        }
                     }
                 }
 
