@@ -31,6 +31,7 @@ namespace Elnolin.Plugins.AppStore.ViewModels
         {
             CustomThreadPool.QueueUserWorkItem(() =>
                 {
+                    var registered = false;
                     try
                     {
                         lock (this.installingProducts)
@@ -41,6 +42,7 @@ namespace Elnolin.Plugins.AppStore.ViewModels
                             }
 
                             this.installingProducts[localPath] = productInformation;
+                            registered = true;
                         }
 
                         var process = Process.Start(localPath);
@@ -62,7 +64,7 @@ namespace Elnolin.Plugins.AppStore.ViewModels
                     {
                         lock (this.installingProducts)
                         {
-                            if (this.installingProducts.ContainsKey(localPath))
+                            if (registered && this.installingProducts.ContainsKey(localPath))
                             {
                                 this.installingProducts.Remove(localPath);
                             }
