@@ -24,6 +24,7 @@ namespace Elnolin.Plugins.AppStore.Views
         {
             this.InitializeComponent();
             this.Unloaded += this.AppStoreView_Unloaded;
+            this.Loaded += this.AppStoreView_Loaded;
 
             this.PagesContainer.AllowWebBrowserDrop = Settings.Default.WebBrowser_AllowWebBrowserDrop;
             this.PagesContainer.ScriptErrorsSuppressed = Settings.Default.WebBrowser_ScriptErrorsSuppressed;
@@ -78,6 +79,17 @@ namespace Elnolin.Plugins.AppStore.Views
         private void PagesContainer_NewWindow(object sender, CancelEventArgs e)
         {
             e.Cancel = Settings.Default.WebBrowser_BlockNewWindow;
+        }
+
+        private void AppStoreView_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.PagesContainer.PreviewKeyDown -= this.PagesContainer_PreviewKeyDown;
+            this.PagesContainer.PreviewKeyDown += this.PagesContainer_PreviewKeyDown;
+
+            if (!ReferenceEquals(this.ViewModel.PagesContainer, this.PagesContainer))
+            {
+                this.ViewModel.PagesContainer = this.PagesContainer;
+            }
         }
 
         private void AppStoreView_Unloaded(object sender, RoutedEventArgs e)
