@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Forms;
+using Orientation = System.Windows.Controls.Orientation;
 using System.Windows.Media;
 
 namespace BackItUp.Theme.CustomControl
