@@ -86,6 +86,11 @@ namespace BackItUp.Theme.CustomControl.WebBrowser
         /// </summary>
         private void RepaintFrame()
         {
+            if (_alreadyDisposed)
+            {
+                return;
+            }
+
             var source = PresentationSource.FromVisual(targetWindow) as System.Windows.Interop.HwndSource;
             var t = source.CompositionTarget;
             var loc = t.TransformToDevice
@@ -128,8 +133,10 @@ namespace BackItUp.Theme.CustomControl.WebBrowser
                 frame.Navigated -= frame_Navigated;
                 frame.NavigationFailed -= frame_NavigationFailed;
                 frame.LoadCompleted -= frame_LoadCompleted;
+                targetWindow.Loaded -= WindowLoad;
                 w.Owner = null;
                 w.Content = null;
+                w.Close();
                 frame = null;
             }
 
