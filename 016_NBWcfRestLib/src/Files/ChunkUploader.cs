@@ -101,7 +101,12 @@ namespace NBWcfRestLib.Files
             using (FileStream chunkFileStream = File.Open(GetChunkFileName(CurrentChunkInfo.UploadID, false), FileMode.Append, FileAccess.Write, FileShare.None))
             {
                 byte[] bytes = new byte[TheServiceInfo.MaxChunkSize];
-                int read = stream.Read(bytes, 0, TheServiceInfo.MaxChunkSize);
+                int read = 0;
+                int n;
+                while (read < TheServiceInfo.MaxChunkSize && (n = stream.Read(bytes, read, TheServiceInfo.MaxChunkSize - read)) > 0)
+                {
+                    read += n;
+                }
                 chunkFileStream.Write(bytes, 0, read);
                 CurrentChunkInfo.Offset += read;
             }
