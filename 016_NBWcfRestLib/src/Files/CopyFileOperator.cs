@@ -79,14 +79,26 @@ namespace NBWcfRestLib.Files
             DirectoryInfo directoryToCopy = new DirectoryInfo(fromPath);
             string newFolderPath = UtilityFunctions.CreateDirectory(toPath).FullName;
 
+            string targetRootPath = new DirectoryInfo(ToFullPath).FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+
             foreach (DirectoryInfo childDirectory in directoryToCopy.GetDirectories())
             {
-                CopyFolder(childDirectory.FullName, Path.Combine(newFolderPath, childDirectory.Name));
+                if (string.Compare(childDirectory.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar), targetRootPath, true) == 0)
+                {
+                    continue;
+                }
+                if (!CopyFolder(childDirectory.FullName, Path.Combine(newFolderPath, childDirectory.Name)))
+                {
+                    return false;
+                }
             }
 
             foreach (FileInfo file in directoryToCopy.GetFiles())
             {
-                CopyFile(file.FullName, Path.Combine(newFolderPath, file.Name));
+                if (!CopyFile(file.FullName, Path.Combine(newFolderPath, file.Name)))
+                {
+                    return false;
+                }
             }
 
             return true;
