@@ -38,9 +38,11 @@ namespace NBWcfRestLib.Files
                 StreamReader reader = new StreamReader(requestBody, Encoding.UTF8);
                 char[] buffer = new char[Constant.MaxMessageSize];
 
-                // A single Read of at most Constant.MaxMessageSize characters. Only what this call
-                // returns is parsed.
-                int size = reader.Read(buffer, 0, Constant.MaxMessageSize);
+                // Reads until the body ends or Constant.MaxMessageSize characters are held. Only
+                // what was read is parsed.
+                int size = 0, read;
+                while (size < Constant.MaxMessageSize && (read = reader.Read(buffer, size, Constant.MaxMessageSize - size)) > 0)
+                    size += read;
                 queryParamters = JsonMapper.ToObject(new String(buffer, 0, size));
             }
 
