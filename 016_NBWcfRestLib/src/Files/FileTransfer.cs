@@ -348,13 +348,14 @@ namespace NBWcfRestLib.Files
 
                 // The open stream is returned and not disposed here, so the file stays open until
                 // the caller closes it.
-                FileStream fileStream = File.Open(fullPath, FileMode.Open);
+                FileStream fileStream = File.Open(fullPath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 OutgoingResponse.ContentType = ".*";
 
                 return fileStream;
             }
             catch (Exception)
             {
+                WriteWebReponseStatus(ErrorCode.Unknown);
             }
 
             return null;
@@ -400,13 +401,14 @@ namespace NBWcfRestLib.Files
                     return null;
                 }
 
-                FileStream fileStream = File.Open(fullPath, FileMode.Open);
+                FileStream fileStream = File.Open(fullPath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 OutgoingResponse.ContentType = ".*";
 
                 return fileStream;
             }
             catch (Exception)
             {
+                WriteWebReponseStatus(ErrorCode.Unknown);
             }
 
             return null;
@@ -456,6 +458,7 @@ namespace NBWcfRestLib.Files
             }
             catch (Exception)
             {
+                WriteWebReponseStatus(ErrorCode.Unknown);
             }
         }
 
@@ -538,8 +541,8 @@ namespace NBWcfRestLib.Files
             }
             catch (Exception ex)
             {
-                // Logged only. The caller gets null with no status.
                 ServiceLogImpl.DefaultLogger.Debug("Exception", ex);
+                WriteWebReponseStatus(ErrorCode.Unknown);
                 return null;
             }
 
@@ -667,7 +670,7 @@ namespace NBWcfRestLib.Files
                     return GetMetadata(opParams.DeviceName, opParams.ToPath, false);
                 }
 
-                // A failed copy returns null with no status written.
+                WriteWebReponseStatus(ErrorCode.Unknown);
                 return null;
             }
             catch (Exception)
@@ -722,6 +725,7 @@ namespace NBWcfRestLib.Files
                     return GetMetadata(opParams.DeviceName, opParams.ToPath, false);
                 }
 
+                WriteWebReponseStatus(ErrorCode.Unknown);
                 return null;
             }
             catch (Exception)
