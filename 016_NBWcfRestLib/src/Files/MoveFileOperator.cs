@@ -51,6 +51,7 @@ namespace NBWcfRestLib.Files
             catch (Exception ex)
             {
                 ServiceLogImpl.DefaultLogger.Debug("Exception", ex);
+                return false;
             }
             
 
