@@ -200,9 +200,14 @@ namespace NorveBex.EllemexLicenseWrapper
             {
                 // The session is ended before the lock is released, so the next holder starts from
                 // a closed session.
-                this.provider.EndAdvertisingSession();
-
-                System.Threading.Monitor.Exit(this.sessionLock);
+                try
+                {
+                    this.provider.EndAdvertisingSession();
+                }
+                finally
+                {
+                    System.Threading.Monitor.Exit(this.sessionLock);
+                }
             }
 
             this.disposed = true;
@@ -224,9 +229,17 @@ namespace NorveBex.EllemexLicenseWrapper
 
             // The session starts only after the lock is held. On timeout nothing is started and no
             // lock needs releasing.
-            this.provider.StartAdvertisingSession();
-            this.session = this.provider.AdvertisingSession;
-            this.mode = this.provider.AdvertisingSessionMode;
+            try
+            {
+                this.provider.StartAdvertisingSession();
+                this.session = this.provider.AdvertisingSession;
+                this.mode = this.provider.AdvertisingSessionMode;
+            }
+            catch
+            {
+                System.Threading.Monitor.Exit(this.sessionLock);
+                throw;
+            }
         }
     }
 }
