@@ -34,10 +34,10 @@ namespace NorveBex.Model
         public override string ToString()
         {
             // Drive|Phase Time|Phase Time|Phase Time
-            // Phase time is in hh:mm:ss format.
+            // Phase time is in HH:mm:ss (24-hour) format.
 
             string content = string.Join("|",
-                _timeKeeper.Select(p=>string.Format("{0} {1}", p.Key, p.Value.ToString("hh:mm:ss"))));
+                _timeKeeper.Select(p=>string.Format("{0} {1}", p.Key, p.Value.ToString("HH:mm:ss"))));
 
             // Keeps only the first character, so "E:\" gives "E"; an empty label throws.
             return (driveLabel?.Substring(0, 1) ?? "null") + "|" + content;
