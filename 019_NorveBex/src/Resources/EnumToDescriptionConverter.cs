@@ -47,8 +47,8 @@ namespace NorveBex.Resources
 
         public static string Parse(object value)
         {
-            // This cast fails when Convert returns the original non-string value.
-            return (string)new EnumToDescriptionConverter().Convert(value, null, null, CultureInfo.InvariantCulture);
+            // Convert may return the original non-string value, which is then turned into text.
+            return System.Convert.ToString(new EnumToDescriptionConverter().Convert(value, null, null, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
         }
 
         public static string GetDescription(ICustomAttributeProvider item)
