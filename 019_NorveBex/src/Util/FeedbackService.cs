@@ -105,9 +105,10 @@ namespace NorveBex.Util
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                return;
             }
-            // Runs even when building the body failed, so a partial or unsent request can still
-            // reach GetResponse.
+            // Runs only when the body was built in full, so a partial request never reaches
+            // GetResponse.
             try
             {
                 System.Console.WriteLine("Submitting Request");
