@@ -86,8 +86,11 @@ namespace NorveBex.View
         protected override void OnMouseLeave(MouseEventArgs e)
         {
             // Clearing both origins makes any move or resize handler still attached do nothing
-            // until the next press.
-            Cleanup();
+            // until the next press. A move in progress is left running, as it tracks on the canvas.
+            if (!moveOrigin.HasValue)
+            {
+                Cleanup();
+            }
             base.OnMouseLeave(e);
         }
 
@@ -132,7 +135,14 @@ namespace NorveBex.View
 
         private void OnItemMove(object sender, MouseEventArgs e)
         {
-            if (moveOrigin.HasValue && e.LeftButton == MouseButtonState.Pressed)
+            if (moveOrigin.HasValue && e.LeftButton != MouseButtonState.Pressed)
+            {
+                // The button was let go off the canvas, where ItemMoveEnded does not run.
+                moveOrigin = null;
+                _canvas.MouseMove -= OnItemMove;
+                _canvas.MouseLeftButtonUp -= ItemMoveEnded;
+            }
+            else if (moveOrigin.HasValue && e.LeftButton == MouseButtonState.Pressed)
             {
                 Point mouse = e.GetPosition(_canvas);
                 // Example: grabbed at (10,5) inside the item, pointer at canvas (110,55), gives
