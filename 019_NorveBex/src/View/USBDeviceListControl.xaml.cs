@@ -194,6 +194,7 @@ namespace NorveBex.View
                 if (listItem != null)
                 {
                     ContentPresenter myContentPresenter = FindVisualChild<ContentPresenter>(listItem);
+                    if (myContentPresenter == null) continue;
                     // Finding textBlock from the DataTemplate that is set on that ContentPresenter
                     DataTemplate myDataTemplate = myContentPresenter.ContentTemplate;
 
