@@ -86,6 +86,10 @@ namespace NorveBex.View
                             this.CopyFile(reader, "", this.target, startTime, reader.ClusterSize * reader.TotalClusters);
                         }
                     }
+                    else if (!this.stopped)
+                    {
+                        this.Error = 1;
+                    }
                 }
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
@@ -132,7 +136,7 @@ namespace NorveBex.View
                             }
                             copiedSize += count;
                         }
-                        while (count == 1024 * 1024 && !stopped);
+                        while (count > 0 && !stopped);
                     }
                 }
                 if (stopped)
