@@ -174,5 +174,18 @@ namespace NorveBex.Tests
             Assert.DoesNotContain(WorkerPhase.Finished, port.Phases.ToArray());
             Assert.True(Directory.GetFiles(port.Target, "*", SearchOption.AllDirectories).Length < 3);
         }
+
+        [Fact]
+        public void TheCheckBeforeTheCycleRefusesASourceMovedAfterItWasPicked()
+        {
+            // As USBListViewModel.StartCopy checks the config before any port starts; the view
+            // model is made without its constructor, which reads and saves the user's settings.
+            var config = (NorveBex.ViewModel.ConfigViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(NorveBex.ViewModel.ConfigViewModel));
+            config.VolumeLable = "Ellemex USB";
+            config.IsSelectISO = true;
+            config.RootDir = Path.Combine(root, "moved.iso");
+
+            Assert.False(config.Santialize());
+        }
     }
 }

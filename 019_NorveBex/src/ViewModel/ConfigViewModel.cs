@@ -628,6 +628,10 @@ namespace NorveBex.ViewModel
 
             else if (CopyFiles && IsSelectFolder ||IsSelectImage ||isSelectISO)
             {
+                if (!Directory.Exists(RootDir) && !File.Exists(RootDir))
+                {
+                    return false;
+                }
                 // Picks the existence check that matches whether the source path is a directory or
                 // a file.
                 if ((File.GetAttributes(RootDir) & FileAttributes.Directory) == FileAttributes.Directory)
