@@ -18,6 +18,7 @@ using System.IO;
 using System.IO.Pipes;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
@@ -424,13 +425,13 @@ namespace NorveBex.ViewModel
             // only reads here. The pipe allows one instance, so a second cleanup run cannot create
             // it while this one still exists.
             usbtoolreadPipe = new NamedPipeServerStream("usbtoolwrite", PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
-            // Blocks this thread until the tool connects, so the loop below only starts once the
-            // tool is attached.
-            usbtoolreadPipe.WaitForConnection();
             long count = 0;
 
             try
             {
+                // Blocks this thread until the tool connects, so the loop below only starts once the
+                // tool is attached.
+                usbtoolreadPipe.WaitForConnection();
                 using (StreamReader reader = new StreamReader(usbtoolreadPipe))
                 {
                     while (usbtoolreadPipe.IsConnected)
@@ -622,11 +623,23 @@ namespace NorveBex.ViewModel
                 string path = Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), tool);
                 DateTimeOffset timeStart = DateTimeOffset.Now;
                 // The "runas" verb requests elevation. If the user declines, Process.Start throws,
-                // and the catch below closes the write pipe. The read thread is left waiting for a
-                // connection.
-                Process.Start(new ProcessStartInfo(path) { CreateNoWindow = true, Verb = "runas", WindowStyle = ProcessWindowStyle.Hidden });
-                // This blocks the UI thread until the tool connects.
-                usbtoolwritePipe.WaitForConnection();
+                // and the catch below closes the write pipe and the read pipe, which ends the read
+                // thread's wait for a connection.
+                Process toolProcess = Process.Start(new ProcessStartInfo(path) { CreateNoWindow = true, Verb = "runas", WindowStyle = ProcessWindowStyle.Hidden });
+                // This blocks the UI thread until the tool connects or exits.
+                Task connectTask = Task.Factory.FromAsync(usbtoolwritePipe.BeginWaitForConnection, usbtoolwritePipe.EndWaitForConnection, null);
+                if (toolProcess != null)
+                {
+                    Task.WaitAny(connectTask, Task.Run(() => toolProcess.WaitForExit()));
+                }
+                else
+                {
+                    connectTask.Wait();
+                }
+                if (!usbtoolwritePipe.IsConnected)
+                {
+                    throw new IOException("The cleanup tool exited before connecting.");
+                }
                 // Gives the tool a short time to send its "Total:" line, so an empty run can skip
                 // the dialog.
                 Thread.Sleep(500);
@@ -669,6 +682,16 @@ namespace NorveBex.ViewModel
                     usbtoolwritePipe.Close();
                     usbtoolwritePipe.Dispose();
                     usbtoolwritePipe = null;
+                }
+                // Closing the read pipe ends the read thread's wait; the read thread clears the field.
+                while (readPipeThread != null && readPipeThread.IsAlive && usbtoolreadPipe == null)
+                {
+                    Thread.Yield();
+                }
+                NamedPipeServerStream readPipe = usbtoolreadPipe;
+                if (readPipe != null)
+                {
+                    readPipe.Dispose();
                 }
             }
 
