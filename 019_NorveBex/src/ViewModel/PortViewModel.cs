@@ -262,7 +262,7 @@ namespace NorveBex.ViewModel
             }
             finally
             {
-                ShowVerifyResult = config.CopyFiles && config.Verify;
+                ShowVerifyResult = config.CopyFiles && config.IsSelectFolder && config.Verify;
                 RaisePropertyChanged(nameof(ShowVerifyResult));
                 // A cancelled run returns the port to stand-by with empty progress, and the cancel
                 // flag is cleared for the next run either way.
