@@ -429,7 +429,7 @@ namespace NorveBex.ViewModel
                     var errors = string.Join(
                         Environment.NewLine,
                         exceptions
-                            .Cast<FormatFailedException>().Select(i => i.UserFriendlyString()));
+                            .OfType<FormatFailedException>().Select(i => i.UserFriendlyString()));
                     var details = string.Join(Environment.NewLine, exceptions);
 
                     System.Windows.MessageBox.Show(
