@@ -256,7 +256,7 @@ namespace Elnolin.Plugins.FaceRecognition.Controls
         return;
 
       var filtered = persons.Select(p => p.Value)
-                            .Where(p => p.PersonName.StartsWith(searchingText, StringComparison.CurrentCultureIgnoreCase)).ToList();
+                            .Where(p => p.PersonName != null && p.PersonName.StartsWith(searchingText, StringComparison.CurrentCultureIgnoreCase)).ToList();
 
       if (filtered.Any())
       {
