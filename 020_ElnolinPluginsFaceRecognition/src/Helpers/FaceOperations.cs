@@ -651,6 +651,13 @@ namespace Elnolin.Plugins.FaceRecognition.Helpers
                         return;
                     }
 
+                    // This throw happens inside the queued delegate, not on the caller's thread.
+                    // It comes before any face is moved.
+                    if (string.IsNullOrEmpty(person.PersonName))
+                    {
+                        throw new NotSupportedException("Set key face for an unamed person is forbidden");
+                    }
+
                     // A face that is not yet confirmed is confirmed and moved to the person before
                     // it becomes the key face.
                     if (faceKind != FaceState.Face)
@@ -658,13 +665,7 @@ namespace Elnolin.Plugins.FaceRecognition.Helpers
                         MoveFaceToPerson(mediaLibrary.Entities, personFaceKey, personKey, FaceState.Face);
                     }
 
-                    // This throw happens inside the queued delegate, not on the caller's thread.
-                    // The face move above is left unsaved.
-                    if (string.IsNullOrEmpty(person.PersonName))
-                    {
-                        throw new NotSupportedException("Set key face for an unamed person is forbidden");
-                    }
-                    else if (Face2.GetFace(mediaLibrary.Entities, personFaceKey) == null)
+                    if (Face2.GetFace(mediaLibrary.Entities, personFaceKey) == null)
                     {
                         return;
                     }
