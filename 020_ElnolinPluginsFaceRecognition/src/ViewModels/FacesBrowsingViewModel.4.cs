@@ -349,22 +349,30 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
                     FacesGroupPersonViewModel person = group == null ? null : group.GroupPersons.FirstOrDefault(item => item.PersonKey == personKey);
 
                     int faceCount = 0, photoCount = 0, videoCount = 0;
-                    faceCount = this.HideOfflineFiles ? this.OnlineFacesQuery(mediaLibrary.Entities, personKeys, personFaceKeys, false).Count() : personFaceKeys.Count();
+                    List<long> ownPersonKeys = new List<long> { personKey };
+                    List<long> ownFaceKeys = mediaLibrary.Entities.Face2.Where(face => face.FKPerson == personKey && personFaceKeys.Contains(face.PKFace)).Select(item => item.PKFace).ToList();
+                    faceCount = this.HideOfflineFiles ? this.OnlineFacesQuery(mediaLibrary.Entities, ownPersonKeys, ownFaceKeys, false).Count() : ownFaceKeys.Count();
 
                     // When face grading is on
                     if (this.ShowFaceByGrade)
                     {
-                        faceCount = this.HideOfflineFiles ? this.OnlineFacesQuery(mediaLibrary.Entities, personKeys, personFaceKeys, true).Count() : faceGradeSelector(personFaceKeys, 0).Count();
-                        var unNamedFaceCount = this.HideOfflineFiles ? this.OnlineFacesQuery(mediaLibrary.Entities, personKeys, personFaceKeys, false).Count() - this.OnlineFacesQuery(mediaLibrary.Entities, personKeys, personFaceKeys, true).Count() : faceGradeSelector(personFaceKeys, 0).Count() - faceCount;
-                        this.LibraryAdapter.BeginInvoke(mlInner => person.UnNamedFaceCount = unNamedFaceCount);
+                        faceCount = this.HideOfflineFiles ? this.OnlineFacesQuery(mediaLibrary.Entities, ownPersonKeys, ownFaceKeys, true).Count() : faceGradeSelector(ownFaceKeys, 0).Count();
+                        var unNamedFaceCount = this.HideOfflineFiles ? this.OnlineFacesQuery(mediaLibrary.Entities, ownPersonKeys, ownFaceKeys, false).Count() - this.OnlineFacesQuery(mediaLibrary.Entities, ownPersonKeys, ownFaceKeys, true).Count() : ownFaceKeys.Count() - faceCount;
+                        this.LibraryAdapter.BeginInvoke(mlInner =>
+                        {
+                            if (person != null)
+                            {
+                                person.UnNamedFaceCount = unNamedFaceCount;
+                            }
+                        });
                     }
 
                     // Handle person photo count
-                    IEnumerable<global::Ellemex.Framework.MediaLibrary.FileRevision2> images = this.GetPhotoListIsLoadAll(mediaLibrary.Entities, personKeys, personFaceKeys);
+                    IEnumerable<global::Ellemex.Framework.MediaLibrary.FileRevision2> images = this.GetPhotoListIsLoadAll(mediaLibrary.Entities, ownPersonKeys, ownFaceKeys);
                     photoCount = this.FaceItemViewMode == FaceItemViewMode.Description ? this.HideOfflineFiles ? images.Where(item => item.File.FileState == (int)FileState.Online).Count() : images.Count() : 0;
 
                     // Handle person video count
-                    IEnumerable<global::Ellemex.Framework.MediaLibrary.FileRevision2> videos = this.GetVideoList(mediaLibrary.Entities, personKeys, personFaceKeys);
+                    IEnumerable<global::Ellemex.Framework.MediaLibrary.FileRevision2> videos = this.GetVideoList(mediaLibrary.Entities, ownPersonKeys, ownFaceKeys);
                     videoCount = this.HideOfflineFiles ? videos.Where(item => item.File.FileState == (int)FileState.Online).Count() : videos.Count();
 
                     this.LibraryAdapter.BeginInvoke(m =>
@@ -390,13 +398,18 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
                 // Update UI
                 this.LibraryAdapter.BeginInvoke(mediaLib =>
                 {
+                    if (group == null)
+                    {
+                        return;
+                    }
+
                     foreach (var item in groupPersonUnNamedCount.Where(item => !group.UnNamedFacesCount.ContainsKey(item.Key) || group.UnNamedFacesCount[item.Key] != item.Value))
                     {
                         group.UnNamedFacesCount.Remove(item.Key);
                         group.UnNamedFacesCount.Add(item.Key, item.Value);
                     }
 
-                    foreach (var item in groupNamedFaceKeys.Where(item => !group.NamedFacesCount.ContainsKey(item.Key) || !item.Value.Any(face => group.NamedFacesCount[item.Key].Contains(face))))
+                    foreach (var item in groupNamedFaceKeys.Where(item => !group.NamedFacesCount.ContainsKey(item.Key) || !new HashSet<long>(item.Value).SetEquals(group.NamedFacesCount[item.Key])))
                     {
                         group.NamedFacesCount.Remove(item.Key);
                         group.NamedFacesCount.Add(item.Key, item.Value);
