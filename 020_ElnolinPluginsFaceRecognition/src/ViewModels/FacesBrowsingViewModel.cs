@@ -562,6 +562,11 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
                     if (person != null)
                     {
                         person.UpdateName(personData.PersonName);
+                        if (this.StackCollection == null)
+                        {
+                            return;
+                        }
+
                         foreach (var faceMetaData in facesMetadata)
                         {
                             foreach (var groupItem in this.StackCollection)
