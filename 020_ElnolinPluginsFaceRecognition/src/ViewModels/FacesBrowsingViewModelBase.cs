@@ -2035,9 +2035,10 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
                 {
                     Person2 person = Person2.GetPerson(mediaLibrary.Entities, personKey);
                     // If the person no longer exists, no chunks are added. QueryStarted above is
-                    // then never matched by QueryFinished.
+                    // then matched by the QueryFinished posted here.
                     if (person == null)
                     {
+                        Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)(QueryFinished));
                         return;
                     }
 
