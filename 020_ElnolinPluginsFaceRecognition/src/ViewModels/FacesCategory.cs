@@ -698,7 +698,8 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
         private FaceItemViewModel keyItem;
 
         /// <summary>
-        /// Counts the item containers currently rendering this person. Only the 0→1 and 1→0
+        /// Counts the reference taken at creation plus the item containers currently rendering
+        /// this person. Only the 0→1 and 1→0
         /// transitions are forwarded to the key face.
         /// </summary>
         private long referenceCount;
@@ -718,6 +719,7 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
             if (this.keyItem != null)
             {
                 this.keyItem.RenderingStarted(null);
+                Interlocked.Increment(ref referenceCount);
                 this.keyItem.PropertyChanged += keyItem_PropertyChanged;
             }
             viewModel.PropertyChanged += viewModel_PropertyChanged;
