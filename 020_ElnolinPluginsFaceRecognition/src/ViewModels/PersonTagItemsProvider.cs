@@ -136,9 +136,13 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
             var changedPersons = new List<PersonTagItem>();
             if (newlyRemovedKeys.Any())
             {
+                var removedFaceKeys = library.Entities.Face2
+                    .Where(face => newlyRemovedKeys.Contains(face.FKFile))
+                    .Select(face => face.PKFace)
+                    .ToList();
                 foreach (var pair in persons)
                 {
-                    if (pair.Value.RemoveRelatedFiles(newlyRemovedKeys))
+                    if (pair.Value.RemoveRelatedFiles(removedFaceKeys))
                     {
                         changedPersons.Add(pair.Value);
                     }
@@ -419,9 +423,10 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
             var changedPersons = new List<PersonTagItem>();
             foreach (var item in facesGroup)
             {
-                // Indexes without TryGetValue, so every person key in the result has to be in
-                // persons.
-                var person = persons[item.Key];
+                // Person keys no longer in persons, for example deleted or unnamed ones, are
+                // skipped.
+                PersonTagItem person;
+                if (!persons.TryGetValue(item.Key, out person) || person == null) continue;
                 changedPersons.Add(person);
 
                 // Replaces the whole face-to-file map. This also moves the item off the shared
