@@ -309,6 +309,8 @@ namespace MellaTro
                     _currentDictionary = nl;
                     break;
                 case "NO":
+                case "NB":
+                case "NN":
                     _currentDictionary = no;
                     break;
                 case "PL":
