@@ -654,7 +654,7 @@ namespace Ellemex.DeviceManagerLibrary
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (null != DeviceUri) ? DeviceUri.GetHashCode() : 0;
         }
 
         public abstract string CopyFile(Uri sourceUri, Uri targetUri, IUIMediaItem mediaItem, int options, NMDataServicesLib.INMDSProgressCallback callback);
