@@ -303,6 +303,29 @@ namespace Ellemex.DeviceManagerLibrary
                     this.LibraryAdapter.SmmThumbnailUpgrade(SmmComponents.GlobalThumbnailProvider);
                 }
 
+                // A device that yielded no scan root leaves the queue so the next device is scheduled.
+                if (!this.volumesUri.Any())
+                {
+                    DeviceItem nextDevice = null;
+                    lock (this.devicesToScan)
+                    {
+                        this.devicesToScan.Remove(deviceItem);
+                        if (this.devicesToScan.Count > 0)
+                        {
+                            nextDevice = this.devicesToScan[0];
+                        }
+                    }
+
+                    if (nextDevice != null && settings != null)
+                    {
+                        var nextVolumes = nextDevice.Volumes.Select(item => item.Uri).ToArray();
+                        if (nextVolumes.Length > 0)
+                        {
+                            this.ScheduleTask(nextVolumes, nextDevice, settings);
+                        }
+                    }
+                }
+
                 // Cleanup entries.
                 this.StartTask(new CleanupTask(this.LibraryAdapter, LocalFileSystem.Instance));
             });
@@ -526,14 +549,15 @@ namespace Ellemex.DeviceManagerLibrary
                         continue;
                     }
                     
-                    // The folder is recorded as a scan root, so its completion is counted in
-                    // OnTaskCompleted.
-                    this.volumesUri.Add(folderUri);
                     var drive = mediaLibrary.ForceDrive(driveName, deviceItem.DeviceType != DeviceType.DataDisc && !deviceItem.IsUSBDevice);
                     if (drive == null)
                     {
                         continue;
                     }
+
+                    // The folder is recorded as a scan root, so its completion is counted in
+                    // OnTaskCompleted.
+                    this.volumesUri.Add(folderUri);
 
                     drive.IsSlowDevice = deviceItem.IsSlowDevice;
                     this.StartTask(new FileScannerTask(this.LibraryAdapter, drive, folderUri, GenericFileSystem.Instance, this.FileScannerSettings));
@@ -584,6 +608,11 @@ namespace Ellemex.DeviceManagerLibrary
                     foreach (var folderUri in foldersUri)
                     {
                         var drive = mediaLibrary.ForceDrive(driveName, deviceItem.DeviceType != DeviceType.DataDisc && !deviceItem.IsUSBDevice);
+                        if (drive == null)
+                        {
+                            continue;
+                        }
+
                         var folderName = LibraryPathHelper.GetFolderNamePart(driveName, folderUri);
                         // Each folder is removed together with all the subfolders the drive holds
                         // beneath it.
