@@ -51,6 +51,7 @@ namespace Ellemex.FileScannerLib
             catch (System.Exception e)
             {
                 MHStackTrace.Instance.Trace(e);
+                activeSubTask = QueryPlaylist;
             }
 
             return activeSubTask != null;
@@ -231,6 +232,11 @@ namespace Ellemex.FileScannerLib
                             {
                                 Tag tagforvideosubtype = mediaLibrary.Entities.Tag.Where(tag => tag.TagType == (long)TagTypeValue.NewVideoKeyWhileImport).Where(tag => tag.TagName == playlist.Name).ToList().FirstOrDefault();
                                 Tag tagforalbumsubtype = mediaLibrary.Entities.Tag.Where(t => t.TagType == (long)TagTypeValue.AlbumKeyWhileImport).Where(tag => tag.TagName == playlist.Name).ToList().FirstOrDefault();
+                                if (tagforvideosubtype == null)
+                                {
+                                    continue;
+                                }
+
                                 smartAlbumTag.Subtype = (long)TagTypeValue.NewVideoKeyWhileImport;
                                 smartAlbumTag.FKTagorPerson = tagforvideosubtype.PKTag;
                                 SmartAlbumTag.CreateNewSmartAlbumTag(mediaLibrary.Entities, smartAlbumTag.FKSmartAlbum, tagforalbumsubtype.PKTag, smartAlbumTag.SmartAlbumTagType, smartAlbumTag.TagName, (long)TagTypeValue.AlbumKeyWhileImport, (SmartAlbumTagState)smartAlbumTag.TagState);
