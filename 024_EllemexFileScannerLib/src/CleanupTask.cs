@@ -83,7 +83,7 @@ namespace Ellemex.FileScannerLib
         private void Initialize()
         {
             // The guid snapshot is taken on the library's dispatcher. Entities added later are
-            // missing from it, so their files could count as orphans.
+            // missing from it, so each candidate is checked again before it is deleted.
             this.libraryAdapter.Invoke(mediaLibrary => { this.guidLookUp = new HashSet<string>(CleanUpQuery.Invoke(mediaLibrary.Entities)); }, System.Windows.Threading.DispatcherPriority.Normal);
 
             var directories = this.libraryAdapter.AllFileStorageFolders.SelectMany(item => this.fileSystem.GetDirectoriesRecursive(new Uri(item)));
@@ -116,6 +116,14 @@ namespace Ellemex.FileScannerLib
                 {
                     try
                     {
+                        var known = false;
+                        this.libraryAdapter.Invoke(mediaLibrary => { known = CleanUpQuery.Invoke(mediaLibrary.Entities).Contains(fileGuid); }, System.Windows.Threading.DispatcherPriority.Normal);
+                        if (known)
+                        {
+                            this.guidLookUp.Add(fileGuid);
+                            continue;
+                        }
+
                         file.Delete();
                         // Count grows only on a delete that succeeds, so a failed delete is traced
                         // and skipped without stopping the directory.
