@@ -59,6 +59,7 @@ namespace Ellemex.FileScannerLib
         private Stopwatch indexingWatcher = new Stopwatch();
         private IIndexedFolder indexedFolder;
         private bool whitelistFinished;
+        private bool hasScanErrors;
         private IFileSystem fileSystem;
 
         public static event EventHandler<EventArgs> FileScannerProgressChanged;
@@ -308,7 +309,11 @@ namespace Ellemex.FileScannerLib
                         }
                         else
                         {
-                            this.RemoveDeletedFolders();
+                            if (!this.hasScanErrors)
+                            {
+                                this.RemoveDeletedFolders();
+                            }
+
                             this.activeSubtask = null;
                         }
                     }
@@ -352,6 +357,7 @@ namespace Ellemex.FileScannerLib
             }
             catch (Exception exception)
             {
+                this.hasScanErrors = true;
                 MHStackTrace.Instance.Trace(exception);
             }
         }
