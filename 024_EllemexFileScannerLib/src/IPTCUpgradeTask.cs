@@ -140,59 +140,70 @@ namespace Ellemex.FileScannerLib
                 {
                     foreach (File file in files)
                     {
-                        if (file.MediaKind == MediaKind.Image)
+                        // A file that fails, e.g. on a value that is not a string, is traced
+                        // and marked like a file whose metadata could not be read, and the rest
+                        // of the chunk goes on.
+                        try
                         {
-                            // The MIME type decides when present; the extension is checked only
-                            // when the MIME type is null, case-insensitively.
-                            if ((
-                                ((file.MimeType != null) && (file.MimeType.Contains("jpg") || file.MimeType.Contains("jpeg"))) ||
-                                ((file.MimeType == null) && (file.Extension != null) && (string.Compare(file.Extension, ".JPG", StringComparison.OrdinalIgnoreCase) == 0 || string.Compare(file.Extension, ".JPEG", StringComparison.OrdinalIgnoreCase) == 0))
-                                )
-                                || (
-                                ((file.MimeType != null) && (file.MimeType.Contains("tiff") || file.MimeType.Contains("tif"))) ||
-                                ((file.MimeType == null) && (file.Extension != null) && (string.Compare(file.Extension, ".TIFF", StringComparison.OrdinalIgnoreCase) == 0 || string.Compare(file.Extension, ".TIF", StringComparison.OrdinalIgnoreCase) == 0))
-                            ))
+                            if (file.MediaKind == MediaKind.Image)
                             {
-                                IObjectMetadata metaData = GetMetaData(file);
-                                if (null != metaData)
+                                // The MIME type decides when present; the extension is checked only
+                                // when the MIME type is null, case-insensitively.
+                                if ((
+                                    ((file.MimeType != null) && (file.MimeType.Contains("jpg") || file.MimeType.Contains("jpeg"))) ||
+                                    ((file.MimeType == null) && (file.Extension != null) && (string.Compare(file.Extension, ".JPG", StringComparison.OrdinalIgnoreCase) == 0 || string.Compare(file.Extension, ".JPEG", StringComparison.OrdinalIgnoreCase) == 0))
+                                    )
+                                    || (
+                                    ((file.MimeType != null) && (file.MimeType.Contains("tiff") || file.MimeType.Contains("tif"))) ||
+                                    ((file.MimeType == null) && (file.Extension != null) && (string.Compare(file.Extension, ".TIFF", StringComparison.OrdinalIgnoreCase) == 0 || string.Compare(file.Extension, ".TIF", StringComparison.OrdinalIgnoreCase) == 0))
+                                ))
                                 {
-                                    // Each value is written only when present, so an existing
-                                    // value is never overwritten with null. The cast expects the
-                                    // metadata value to be a string.
-                                    object copyright = metaData.GeneralMetadata.TryGetObject(PropertyKeyFactory.Create(ExtendedPropertyKey.Copyright));
-                                    if (copyright != null)
+                                    IObjectMetadata metaData = GetMetaData(file);
+                                    if (null != metaData)
                                     {
-                                        string cr = (string)copyright;
-                                        file.Copyright = cr;
+                                        // Each value is written only when present, so an existing
+                                        // value is never overwritten with null. The cast expects the
+                                        // metadata value to be a string.
+                                        object copyright = metaData.GeneralMetadata.TryGetObject(PropertyKeyFactory.Create(ExtendedPropertyKey.Copyright));
+                                        if (copyright != null)
+                                        {
+                                            string cr = (string)copyright;
+                                            file.Copyright = cr;
+                                        }
+                                        object creator = metaData.GeneralMetadata.TryGetObject(PropertyKeyFactory.Create(ExtendedPropertyKey.Author));
+                                        if (creator != null)
+                                        {
+                                            string crt = (string)creator;
+                                            file.Creator = crt;
+                                        }
+                                        object city = metaData.GeneralMetadata.TryGetObject(PropertyKeyFactory.Create(ExtendedPropertyKey.City));
+                                        if (city != null)
+                                        {
+                                            string cit = (string)city;
+                                            file.City = cit;
+                                        }
+                                        object country = metaData.GeneralMetadata.TryGetObject(PropertyKeyFactory.Create(ExtendedPropertyKey.Country));
+                                        if (country != null)
+                                        {
+                                            string cnt = (string)country;
+                                            file.Country = cnt;
+                                        }
+                                        object countryCode = metaData.GeneralMetadata.TryGetObject(PropertyKeyFactory.Create(ExtendedPropertyKey.CountryIso));
+                                        if (countryCode != null)
+                                        {
+                                            string cntcd = (string)countryCode;
+                                            file.CountryCode = cntcd;
+                                        }
                                     }
-                                    object creator = metaData.GeneralMetadata.TryGetObject(PropertyKeyFactory.Create(ExtendedPropertyKey.Author));
-                                    if (creator != null)
-                                    {
-                                        string crt = (string)creator;
-                                        file.Creator = crt;
-                                    }
-                                    object city = metaData.GeneralMetadata.TryGetObject(PropertyKeyFactory.Create(ExtendedPropertyKey.City));
-                                    if (city != null)
-                                    {
-                                        string cit = (string)city;
-                                        file.City = cit;
-                                    }
-                                    object country = metaData.GeneralMetadata.TryGetObject(PropertyKeyFactory.Create(ExtendedPropertyKey.Country));
-                                    if (country != null)
-                                    {
-                                        string cnt = (string)country;
-                                        file.Country = cnt;
-                                    }
-                                    object countryCode = metaData.GeneralMetadata.TryGetObject(PropertyKeyFactory.Create(ExtendedPropertyKey.CountryIso));
-                                    if (countryCode != null)
-                                    {
-                                        string cntcd = (string)countryCode;
-                                        file.CountryCode = cntcd;
-                                    }
-                                }
 
+                                }
                             }
                         }
+                        catch (Exception e)
+                        {
+                            MHStackTrace.Instance.Trace(e);
+                        }
+
                         file.IsIPTCInfoUpgraded = true;
                     }
                     /* Save the changed states. */
