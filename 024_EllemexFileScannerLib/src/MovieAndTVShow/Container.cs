@@ -67,12 +67,12 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
             // The name is split on the same separators the regex below uses, so a container counts
             // only as a whole word.
             var words = fileName.Split(".,_- ()[]{}!@#$%^&+".ToArray());
-            foreach (var word in words)
+            foreach (var word in words.Reverse())
             {
                 foreach (var container in videoContainers)
                 {
-                    // The first word that matches any container wins, scanning words left to
-                    // right, not by position at the end of the name.
+                    // The last word that matches any container wins, scanning words right to
+                    // left, so the extension at the end of the name is preferred.
                     if (string.Compare(word, container, StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         this.VideoContainer = new MovieProperty("Container");
@@ -81,7 +81,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                         // Finds where the container sits in the name; group 2 holds the container
                         // text without its separators.
                         string pattern = @"(^|[\.,_\- \(\)\[\]\{\}!@#\$%\^&\+])(" + container + @")([\.,_\- \(\)\[\]\{\}!@#\$%\^&\+]|$)";
-                        var match = Regex.Match(fileName, pattern, RegexOptions.IgnoreCase);
+                        var match = Regex.Match(fileName, pattern, RegexOptions.IgnoreCase | RegexOptions.RightToLeft);
                         // If the regex finds no match, the property keeps its Value but no
                         // ValueGroup, and scanning goes on to later words.
                         if (match.Success)
