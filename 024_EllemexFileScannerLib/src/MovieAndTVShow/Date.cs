@@ -85,6 +85,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
             var finalDates = new List<Group>();
 
             string text = String.Empty;
+            string releaseText = String.Empty;
             foreach (var group in dateGroups)
             {
                 MatchCollection dayMatches = Regex.Matches(group.Value, @"\d{4}", RegexOptions.IgnoreCase);
@@ -177,11 +178,13 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                                     // we've got a smaller group, so remove it from list and add current item
                                     finalDates.Remove(greater);
                                     finalDates.Add(group);
+                                    releaseText = text;
                                 } // end if
                                 else if (greater == null && lesser == null)
                                 {
                                     // there are no concurrences, so it's safe to add the current segment
                                     finalDates.Add(group);
+                                    releaseText = text;
                                 } // end else
                             } // end if
                         }
@@ -192,9 +195,9 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
             if (finalDates.Count == 1)
             {
                 ReleaseDate = new MovieProperty("ReleaseDate");
-                // text holds the last year-based value built in the loop, which may not belong to
-                // the surviving group when several were checked.
-                ReleaseDate.Value = text;
+                // releaseText holds the value built for the group most recently added to the list,
+                // which is the surviving group when only one remains.
+                ReleaseDate.Value = releaseText;
                 ReleaseDate.ValueGroup = finalDates.ElementAt(0);
             }
 
