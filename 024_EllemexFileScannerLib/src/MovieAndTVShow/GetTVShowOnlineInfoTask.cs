@@ -496,10 +496,9 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                                         return;
                                     }
 
-                                    // The show's TMDBId is read back here. ProcessTVShow assigns
-                                    // it through BeginInvoke, so the value depends on that queued
-                                    // update having already run.
-                                    int tvShowId = Convert.ToInt32(tvShow.MovieAndTVShow.TMDBId, CultureInfo.CurrentCulture);
+                                    // The show id is taken from the online details, since
+                                    // ProcessTVShow assigns the show's TMDBId through BeginInvoke.
+                                    int tvShowId = tmdbTV.Id;
                                     var task6 = TMDbHelper.Client.GetTvSeasonDetailAsync(tvShowId, seasonNum);
                                     task6.Wait(cancelTokenSource.Token);
                                     season = task6.Result;
@@ -566,7 +565,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                                     return;
                                 }
 
-                                int tvShowId = Convert.ToInt32(tvShow.MovieAndTVShow.TMDBId, CultureInfo.CurrentCulture);
+                                int tvShowId = tmdbTV.Id;
                                 var task6 = TMDbHelper.Client.GetTvSeasonDetailAsync(tvShowId, 1);
                                 task6.Wait(cancelTokenSource.Token);
                                 season = task6.Result;
