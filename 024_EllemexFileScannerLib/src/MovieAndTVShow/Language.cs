@@ -12,8 +12,8 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
     {
         private string fileName;
         /// <summary>
-        /// Order matters: the first prefix that starts the word wins, so "sub" is tried before
-        /// "subs" and "subsfr" yields "sfr" as the language text.
+        /// Order matters: the first prefix that starts the word and leaves a known language wins,
+        /// so "subsfr" tries "sfr" after "sub", then "fr" after "subs".
         /// </summary>
         private List<string> subtitlePrefixes = new List<string>()
         {
@@ -75,10 +75,10 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                                                         || string.Compare(item.ThreeLetterISOLanguageName, wordLanguage, StringComparison.OrdinalIgnoreCase) == 0
                                                         || string.Compare(item.ThreeLetterWindowsLanguageName, wordLanguage, StringComparison.OrdinalIgnoreCase) == 0
                                                         || string.Compare(item.DisplayName, wordLanguage, StringComparison.OrdinalIgnoreCase) == 0);
-                            // An unknown language stops the prefix pass without trying longer
-                            // prefixes, then the suffix pass runs.
+                            // An unknown language moves on to the next prefix; if none matches,
+                            // the suffix pass runs.
                             if (language == null)
-                                break;
+                                continue;
 
                             bIsLanguage = true;
 
