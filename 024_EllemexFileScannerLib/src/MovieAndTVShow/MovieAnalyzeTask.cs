@@ -232,34 +232,43 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                 {
                     foreach (File file in files)
                     {
-                        var detector = new MoviePropertiesDetector(file.FileName, false);
-                        var properties = detector.DetectProperties();
-                        // When no title is detected, the title falls back to the stored title or
-                        // the file name, and the file itself is left unchanged.
-                        if (properties.Title.IsNullOrEmpty())
+                        // A file whose detection fails is traced and left unanalyzed, and the rest
+                        // of the chunk goes on.
+                        try
                         {
-                            properties.Title = file.Title.IsNullOrEmpty()
-                                ? file.FileName
-                                : file.Title;
+                            var detector = new MoviePropertiesDetector(file.FileName, false);
+                            var properties = detector.DetectProperties();
+                            // When no title is detected, the title falls back to the stored title or
+                            // the file name, and the file itself is left unchanged.
+                            if (properties.Title.IsNullOrEmpty())
+                            {
+                                properties.Title = file.Title.IsNullOrEmpty()
+                                    ? file.FileName
+                                    : file.Title;
+                            }
+                            else if (file.Title.IsNullOrEmpty())
+                            {
+                                file.Title = properties.Title;
+                                file.IsMetadataNeededWriteBack = true;
+                                file.OnlyWriteBackGmds = true;
+                            }
+                            var mtvShow = Ellemex.Framework.MediaLibrary.MovieAndTVShow.CreateMovieAndTVShow(mediaLibrary.Entities,
+                                                                           properties.Title, "",
+                                                                           "", properties.ReleaseDate,
+                                                                           "",
+                                                                           "",
+                                                                           properties.SubtitleLanguage,
+                                                                           properties.Language, "", "",
+                                                                           "", "", "", "", "", "", false);
+                            mtvShow.AddFile(file.PKFile, "", "");
+                            // Marked analyzed so that later runs can tell which files have already
+                            // been processed.
+                            file.IsMovieTVShowAnalyzed = true;
                         }
-                        else if (file.Title.IsNullOrEmpty())
+                        catch (Exception ex)
                         {
-                            file.Title = properties.Title;
-                            file.IsMetadataNeededWriteBack = true;
-                            file.OnlyWriteBackGmds = true;
+                            MHStackTrace.Instance.Trace(ex);
                         }
-                        var mtvShow = Ellemex.Framework.MediaLibrary.MovieAndTVShow.CreateMovieAndTVShow(mediaLibrary.Entities,
-                                                                       properties.Title, "",
-                                                                       "", properties.ReleaseDate,
-                                                                       "",
-                                                                       "",
-                                                                       properties.SubtitleLanguage,
-                                                                       properties.Language, "", "",
-                                                                       "", "", "", "", "", "", false);
-                        mtvShow.AddFile(file.PKFile, "", "");
-                        // Marked analyzed so that later runs can tell which files have already
-                        // been processed.
-                        file.IsMovieTVShowAnalyzed = true;
                     }
 
                     mediaLibrary.SaveAndStartWriteBack(StartWriteBack.OnlyForRelatedMetadataFiles);
