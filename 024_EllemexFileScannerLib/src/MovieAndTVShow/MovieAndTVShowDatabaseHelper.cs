@@ -53,7 +53,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                     {
                         // For a multi-season value only the first number is kept, so "3,4" adds 3
                         // and "3,4-5" also adds 3.
-                        if (season.Contains(','))
+                        if (season.Contains(',') || season.Contains('-'))
                         {
                             var seasonNum = season.Split(new[] { ',', '-' }).ElementAt(0);
 
@@ -351,7 +351,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
 
                 var seasons = mediaLibrary.Entities.TVShowSeason.Where(item => tvShow.PKMovieAndTVShow == item.FKMovieAndTVShow).ToList();
 
-                seasons = seasons.Where(i => i.Season.Split(',', '-').ElementAt(0).TrimStart('0') == seasonNum).ToList();
+                seasons = seasons.Where(i => i.Season.Split(',', '-').ElementAt(0).TrimStart('0').PadLeft(1, '0') == seasonNum).ToList();
 
                 // No match leaves the result null.
                 if (seasons.Count <= 0)
@@ -387,7 +387,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                 // episode "05,06" match season 2 and episode 5. A record without a season is
                 // matched on its episode alone.
                 episodes = episodes.Where(i => !i.Season.IsNullOrEmpty() ?
-                                        i.Season.Split(',', '-').ElementAt(0).TrimStart('0') == episodeSeasonNum
+                                        i.Season.Split(',', '-').ElementAt(0).TrimStart('0').PadLeft(1, '0') == episodeSeasonNum
                                             && episodeNum == i.Episode.Split(',', '-').ElementAt(0).TrimStart('0')
                                         : episodeNum == i.Episode.Split(',', '-').ElementAt(0).TrimStart('0')).ToList();
 
