@@ -87,10 +87,11 @@ namespace Elnolin.Sdk.Controls
             {
                 //resize image to remove black margins from verical video thumbnail (portrait orientation)
                 BitmapSource croppedBitmap = null;
+                IntPtr data = IntPtr.Zero;
                 try
                 {
-                    double thumbnailWidth = image.Height * 0.1;
-                    double thumbnailHeight = image.Height - thumbnailWidth * 2;
+                    double thumbnailWidth = image.PixelHeight * 0.1;
+                    double thumbnailHeight = image.PixelHeight - thumbnailWidth * 2;
 
                     // Bytes per row, with bits per pixel rounded up to whole bytes. For example,
                     // 100 pixels at 32 bpp gives 400.
@@ -98,26 +99,31 @@ namespace Elnolin.Sdk.Controls
                     int bitmapSize = (int)thumbnailHeight * stride;
 
                     //AllocHGlobal allocates memory outside the managed heap, but you are still responsible for freeing it at some point
-                    IntPtr data = Marshal.AllocHGlobal(bitmapSize);
+                    data = Marshal.AllocHGlobal(bitmapSize);
 
                     // The buffer must hold exactly the kept rows at this stride, or CopyPixels
                     // throws.
                     image.CopyPixels(new Int32Rect(0, (int)thumbnailWidth, image.PixelWidth, (int)thumbnailHeight), data, bitmapSize, stride);
 
-                    croppedBitmap = BitmapSource.Create((int)image.Width, (int)thumbnailHeight, ImageProvider.Dpi.X, ImageProvider.Dpi.Y,
+                    croppedBitmap = BitmapSource.Create(image.PixelWidth, (int)thumbnailHeight, ImageProvider.Dpi.X, ImageProvider.Dpi.Y,
                         image.Format, image.Palette, data, bitmapSize, stride);
                     // Freezing makes the bitmap usable across threads and stops it from changing
                     // after the buffer is freed.
                     croppedBitmap.Freeze();
-
-                    //free data
-                    Marshal.FreeHGlobal(data);
                 }
                 catch (Exception ex)
                 {
                     // On any failure the uncropped image is shown instead of none.
                     MHStackTrace.Instance.Trace(ex);
                     return image;
+                }
+                finally
+                {
+                    //free data
+                    if (data != IntPtr.Zero)
+                    {
+                        Marshal.FreeHGlobal(data);
+                    }
                 }
 
                 return croppedBitmap;
