@@ -39,11 +39,9 @@ namespace CalmeVan
             try
             {
                 System.String appPath = Process.GetCurrentProcess().MainModule.FileName;
-                // The last 17 characters of the executable path are cut off and replaced by
-                // "eula.txt", so the licence is only found when the executable file name is
-                // exactly 17 characters long. A missing file or a shorter path lands in the catch
-                // below and leaves only the version line.
-                using(System.IO.FileStream fs = new System.IO.FileStream(appPath.Substring(0, appPath.Length - 17) + "eula.txt", System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                // The executable's file name is cut off the end of its path and replaced by
+                // "eula.txt". A missing file lands in the catch below and leaves only the version line.
+                using(System.IO.FileStream fs = new System.IO.FileStream(appPath.Substring(0, appPath.Length - System.IO.Path.GetFileName(appPath).Length) + "eula.txt", System.IO.FileMode.Open, System.IO.FileAccess.Read))
                 {
                     fs.Seek(0, System.IO.SeekOrigin.Begin);
                     System.IO.TextReader reader = new System.IO.StreamReader(fs, System.Text.Encoding.UTF8);
