@@ -281,10 +281,9 @@ namespace Ellemex.Duplicate.Controls
             var clippingElement = this.hostingControl.ClippingElement;
             if (clippingElement != null)
             {
-                // These corners are in device pixels and are not converted, unlike the anchor
-                // point above.
-                var rectTopLeft = clippingElement.PointToScreen(new Point(0, 0));
-                var rectBottomRight = clippingElement.PointToScreen(new Point(clippingElement.ActualWidth, clippingElement.ActualHeight));
+                // These corners are converted from device pixels, like the anchor point above.
+                var rectTopLeft = NativeMethods.ConvertPixelToDIU(clippingElement.PointToScreen(new Point(0, 0)));
+                var rectBottomRight = NativeMethods.ConvertPixelToDIU(clippingElement.PointToScreen(new Point(clippingElement.ActualWidth, clippingElement.ActualHeight)));
                 // Keeps the balloon inside the clipping element, with the left edge taking
                 // priority when the balloon is wider than the element.
                 left = Math.Max(rectTopLeft.X, Math.Min(left, rectBottomRight.X - this.ActualWidth));
