@@ -240,13 +240,13 @@ namespace SelleVan.EditingUI.UICommon
             var clippingElement = hostingControl.ClippingElement;
             if (clippingElement != null)
             {
-                var clippingTopLeft = clippingElement.PointToScreen(new System.Windows.Point(0, 0));
-                var clippingBottomRight = clippingElement.PointToScreen(
-                    new System.Windows.Point(clippingElement.ActualWidth, clippingElement.ActualHeight));
+                var clippingTopLeft = NativeMethods.ConvertPixelToDIU(clippingElement.PointToScreen(new System.Windows.Point(0, 0)));
+                var clippingBottomRight = NativeMethods.ConvertPixelToDIU(clippingElement.PointToScreen(
+                    new System.Windows.Point(clippingElement.ActualWidth, clippingElement.ActualHeight)));
 
                 // Clamps the balloon inside the clipping element's screen bounds, the top-left
-                // winning if the balloon is larger; these bounds are taken straight from
-                // PointToScreen without unit conversion.
+                // winning if the balloon is larger; these bounds are converted from device pixels
+                // like the anchor point.
                 left = Math.Max(clippingTopLeft.X, Math.Min(left, clippingBottomRight.X - ActualWidth));
                 top = Math.Max(clippingTopLeft.Y, Math.Min(top, clippingBottomRight.Y - ActualHeight));
             }
