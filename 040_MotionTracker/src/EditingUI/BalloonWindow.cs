@@ -217,8 +217,8 @@ namespace MotionTracker.EditingUI
             FrameworkElement clippingElement = hostingControl.ClippingElement;
             if (clippingElement != null)
             {
-                Point clipTopLeft = clippingElement.PointToScreen(new Point(0, 0));
-                Point clipBottomRight = clippingElement.PointToScreen(new Point(clippingElement.ActualWidth, clippingElement.ActualHeight));
+                Point clipTopLeft = NativeMethods.ConvertPixelToDIU(clippingElement.PointToScreen(new Point(0, 0)));
+                Point clipBottomRight = NativeMethods.ConvertPixelToDIU(clippingElement.PointToScreen(new Point(clippingElement.ActualWidth, clippingElement.ActualHeight)));
                 left = Math.Max(clipTopLeft.X, Math.Min(left, clipBottomRight.X - ActualWidth));
                 top = Math.Max(clipTopLeft.Y, Math.Min(top, clipBottomRight.Y - ActualHeight));
             }
