@@ -467,7 +467,7 @@ namespace CalmeVan.ViewModels
             if (changed)
             {
                 // A new step made after undos drops the redoable steps beyond index.
-                if (index >= 0 && index < undoActions.Count - 1)
+                if (index < undoActions.Count - 1)
                     undoActions.RemoveRange(index + 1, undoActions.Count - index - 1);
                 
                 undoActions.Add(action);
