@@ -341,7 +341,7 @@ namespace Elnolin.Sdk.Helper
             jsObject["mime_type"] = mimeType;
             jsObject["path"] = "Ellemex MediaHome";
             jsObject["name"] = name;
-            jsObject["modification_date"] = modificationDate.ToString("yyyy-MM-dd hh:mm:ss", CultureInfo.CurrentCulture);
+            jsObject["modification_date"] = modificationDate.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.CurrentCulture);
 
             string transferInfo = string.Empty;
             using (StringWriter strWriter = new StringWriter(CultureInfo.CurrentCulture))
