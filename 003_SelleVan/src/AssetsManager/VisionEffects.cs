@@ -71,7 +71,12 @@ namespace SelleVan.AssetsManager
             if (string.IsNullOrEmpty(reader.GetAttribute("textid")))
             {
                 this.Name = reader.GetAttribute("name");
-                this.Name = MetaInfo.GetLocalizeString(this.Name);
+                // Only this pack's own LocalizationFile, read with its MetaInfo, localizes the name.
+                EffectGroup group = this.Parent as EffectGroup;
+                if (group != null && group.MetaInfo != null && group.MetaInfo.LocalizationFile != null)
+                {
+                    this.Name = MetaInfo.GetLocalizeString(this.Name);
+                }
             }
             // The Guid constructor throws on a missing or malformed "guid" attribute, and the
             // exception reaches the caller of ReadEffectsFrom.
