@@ -35,6 +35,17 @@ namespace SelleVan.AssetsManager
             }
         }
 
+        public bool HasTasks
+        {
+            get
+            {
+                lock (_locker)
+                {
+                    return _tasks.Count > 0;
+                }
+            }
+        }
+
         public void AddTask(DeserializeMediaTask task)
         {
             lock (_locker)

@@ -973,6 +973,12 @@ namespace SelleVan.AssetsManager
             // Favourites are applied after restoring, so restored assets get their favourite flags
             // and marks.
             AddFavoriteFiles();
+            // A task queued after the loop found none, while the worker was still busy, starts it
+            // again.
+            if (_deserializeManager.HasTasks && !_deserializeMediaFiles.IsBusy)
+            {
+                _deserializeMediaFiles.RunWorkerAsync();
+            }
         }
 
         private void OnMediaFileChanged(object sender, FileChangedEventArgs e)
