@@ -104,7 +104,7 @@ namespace SelleVan.Editing
             }
             // Each mode is written only if its timeline exists, so a project can hold one or both
             // timelines.
-            if (title.EasyMovie.Movie != null)
+            if (title.EasyMovie != null && title.EasyMovie.Movie != null)
             {
                 title.EasyMovie.Movie.SerializeTo(out editingProject.ExpressTimeline);
                 editingProject.ExpressTimeline.MediaData = title.EasyMovie.Library.Serialize();
