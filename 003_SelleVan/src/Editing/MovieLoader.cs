@@ -97,7 +97,7 @@ public class MovieLoader
 				EditTitle currentTitle = EditingSolution.Manager.CurrentTitle;
 				// Both checks run so one event can only complete the library whose ID it carries;
 				// the other mode's flag is left as it was.
-				if (args.LibraryId == currentTitle.EasyMovie.Library.ID)
+				if (currentTitle.EasyMovie != null && args.LibraryId == currentTitle.EasyMovie.Library.ID)
 				{
 					if (_editingProject != null && _editingProject.Version >= 2 && _editingProject.ExpressTimeline != null)
 					{
