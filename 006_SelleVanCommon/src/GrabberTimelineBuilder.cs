@@ -38,6 +38,10 @@ namespace SelleVan.Common
                     NotifyMediaUpdated();
                     SetEditingMode(true);
                 }
+                else
+                {
+                    throw new InvalidOperationException();
+                }
             }
             catch (OutOfMemoryException ex)
             {
