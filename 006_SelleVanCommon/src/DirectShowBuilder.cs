@@ -963,7 +963,14 @@ namespace SelleVan.Common
                 IPin outputPin = DsFindPin.ByMediaType(source, PinDirection.Output, MediaType.Audio);
                 if (outputPin != null)
                 {
-                    IBaseFilter render = new NeAudioRender() as IBaseFilter;
+                    IBaseFilter render = null;
+                    try
+                    {
+                        render = new NeAudioRender() as IBaseFilter;
+                    }
+                    catch (COMException)
+                    {
+                    }
                     if (render == null)
                     {
                         render = new AudioRender() as IBaseFilter;
