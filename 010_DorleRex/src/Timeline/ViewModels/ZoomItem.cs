@@ -684,7 +684,7 @@ namespace DorleRex.Timeline.ViewModels
       if (bProperty == true)
       {
         // A new action drops every action after index, so redo is no longer possible past it.
-        if (index >= 0)
+        if (undoActions.Count > 0)
         {
           if (index < undoActions.Count - 1)
           {
