@@ -299,6 +299,7 @@ namespace DorleRex.Timeline.ViewModels
 
             var propertyInfo = this.GetType().GetProperty(name);
             propertyInfo.SetValue(this, value);
+            oldCursorSize = 0;
             
             isUndoRedo = false;
         }
@@ -317,6 +318,7 @@ namespace DorleRex.Timeline.ViewModels
 
             var propertyInfo = this.GetType().GetProperty(name);
             propertyInfo.SetValue(this, value);
+            oldCursorSize = 0;
 
             isUndoRedo = false;
         }
@@ -327,6 +329,7 @@ namespace DorleRex.Timeline.ViewModels
         public void ClearUndoProperty()
         {
             undoPropertys.Clear();
+            index = -1;
         }
         /// <summary>
         /// Undo grouping is not used; every property change is recorded on its own.
