@@ -21,7 +21,7 @@ namespace DorleRex.ViewModels
         Danish = 1,
 
         [Description("Deutsch")]
-        [Generic("de-GR")]
+        [Generic("de-DE")]
         German = 2,
 
         [Description("Ελληνικά")]
