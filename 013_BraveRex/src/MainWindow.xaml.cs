@@ -3632,6 +3632,7 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 		}
 		progress = 0.0;
 		isFinished = false;
+		bool saveFailed = false;
 		dialog = new ProgressDialog(Strings.IDS_PANEL_SAVE_TAGS);
 		dialog.text.Text = Strings.IDS_PANEL_SAVE_TAGS;
 		dialog.progressBar.Value = 0.0;
@@ -3663,12 +3664,16 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 							if (jpegMetadataAdapter.Metadata != null && jpegMetadataAdapter.Metadata.Keywords != null)
 							{
 								jpegMetadataAdapter.Metadata.Keywords.Add(tagFile.Key);
-								jpegMetadataAdapter.Save();
+								if (!jpegMetadataAdapter.Save())
+								{
+									saveFailed = true;
+								}
 							}
 						}
 						catch (Exception exception)
 						{
 							MHStackTrace.Instance.Trace(exception);
+							saveFailed = true;
 						}
 					}
 					processedCount++;
@@ -3679,6 +3684,11 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 		thread.Start();
 		updateTimer.Start();
 		dialog.ShowDialog();
+		if (saveFailed)
+		{
+			CommonMessageBox commonMessageBox = new CommonMessageBox(this, Strings.IDS_SAVE_FAILED, null, Strings.IDS_APPLICATION_TITLE, MessageBoxButtons.Ok);
+			commonMessageBox.ShowDialog();
+		}
 		isSaved = true;
 		if (saveAll)
 		{
@@ -3735,6 +3745,7 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 		}
 		progress = 0.0;
 		isFinished = false;
+		bool saveFailed = false;
 		dialog = new ProgressDialog(Strings.IDS_BUTTON_REMOVE_TAGS);
 		dialog.text.Text = Strings.IDS_BUTTON_REMOVE_TAGS;
 		dialog.progressBar.Value = 0.0;
@@ -3771,13 +3782,17 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 								if (!string.IsNullOrEmpty(keyword))
 								{
 									jpegMetadataAdapter.Metadata.Keywords.Remove(keyword);
-									jpegMetadataAdapter.Save();
+									if (!jpegMetadataAdapter.Save())
+									{
+										saveFailed = true;
+									}
 								}
 							}
 						}
 						catch (Exception exception)
 						{
 							MHStackTrace.Instance.Trace(exception);
+							saveFailed = true;
 						}
 					}
 					processedCount++;
@@ -3788,6 +3803,11 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 		thread.Start();
 		updateTimer.Start();
 		dialog.ShowDialog();
+		if (saveFailed)
+		{
+			CommonMessageBox commonMessageBox = new CommonMessageBox(this, Strings.IDS_SAVE_FAILED, null, Strings.IDS_APPLICATION_TITLE, MessageBoxButtons.Ok);
+			commonMessageBox.ShowDialog();
+		}
 		isSaved = true;
 		if (saveAll)
 		{
