@@ -764,7 +764,11 @@ namespace NBWcfRestLib.Files
                     // Metadata must be read before deleting, since the path no longer exists
                     // afterwards. The response describes the item as it was.
                     fileInfo = GetMetadata(opParams.DeviceName, opParams.WorkingPath, false);
-                    deleteFileOp.PerformOperation();
+                    if (!deleteFileOp.PerformOperation())
+                    {
+                        fileInfo = null;
+                        WriteWebReponseStatus(ErrorCode.Unknown);
+                    }
                 }
                 else
                 {
@@ -774,6 +778,8 @@ namespace NBWcfRestLib.Files
             }
             catch (Exception)
             {
+                fileInfo = null;
+                WriteWebReponseStatus(ErrorCode.Unknown);
             }
 
             return fileInfo;
