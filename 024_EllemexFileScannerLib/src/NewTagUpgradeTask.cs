@@ -59,8 +59,10 @@ namespace Ellemex.FileScannerLib
       }
       catch (Exception e)
       {
-        // Errors are traced and swallowed so one bad tag does not end the task.
+        // Errors are traced and swallowed so one bad tag does not end the task; the next tag is
+        // queried.
         MHStackTrace.Instance.Trace(e);
+        this.activeSubTask = this.QueryTag;
       }
 
       return this.activeSubTask != null;
