@@ -61,9 +61,9 @@ namespace Ellemex.FileScannerLib
             }
             catch (Exception exception)
             {
-                // The exception is only traced. activeSubTask is left unchanged, so the same step
-                // runs again on the next chunk.
+                // The exception is traced and the next smart album is queried.
                 MHStackTrace.Instance.Trace(exception);
+                this.activeSubTask = this.QuerySmartAlbum;
             }
 
             // Check for the next step
