@@ -79,8 +79,8 @@ namespace Ellemex.FileScannerLib
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
     protected override bool ProcessChunk()
     {
-      // Exceptions are only traced, and the active step stays the same, so a failing step runs
-      // again on the next chunk.
+      // Exceptions are only traced. A place that fails is left and the next one is queried;
+      // any other failing step runs again on the next chunk.
       try
       {
         // ReSharper disable once ConstantConditionalAccessQualifier
@@ -89,6 +89,10 @@ namespace Ellemex.FileScannerLib
       catch (Exception exception)
       {
         MHStackTrace.Instance.Trace(exception);
+        if (activeSubTask == (Action)ProcessPlace)
+        {
+          activeSubTask = QueryPlace;
+        }
       }
 
       // ReSharper disable once ConstantConditionalAccessQualifier
