@@ -117,8 +117,17 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
             IDictionary<File, MoviePropertyValues> detectedFiles = new Dictionary<File, MoviePropertyValues>();
             foreach (var file in this.itemEnumerator.Take(this.chunkSize))
             {
-                MoviePropertiesDetector moviePropertiesDetector = new MoviePropertiesDetector(file.FileName, true);
-                detectedFiles[file] = moviePropertiesDetector.DetectProperties();
+                // A file whose detection fails is traced and left unanalyzed, and the rest of the
+                // chunk goes on.
+                try
+                {
+                    MoviePropertiesDetector moviePropertiesDetector = new MoviePropertiesDetector(file.FileName, true);
+                    detectedFiles[file] = moviePropertiesDetector.DetectProperties();
+                }
+                catch (Exception ex)
+                {
+                    MHStackTrace.Instance.Trace(ex);
+                }
             }
             LibraryAdapter.Invoke(delegate(Ellemex.Framework.MediaLibrary.MediaLibrary mediaLibrary)
             {
