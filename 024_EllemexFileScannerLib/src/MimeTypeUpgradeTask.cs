@@ -129,17 +129,26 @@ namespace Ellemex.FileScannerLib
                 // Metadata is read on the library's dispatcher for each file in the batch.
                 foreach (var file in files)
                 {
-                    IObjectMetadata metaData = GetMetaData(file);
-
-                    if (metaData != null)
+                    // A file that fails, e.g. on a value that is not a string, is traced and
+                    // left unchanged, and the rest of the batch goes on.
+                    try
                     {
-                        object mimeType = metaData.GeneralMetadata.TryGetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.MimeType));
-                        // Files whose metadata has no MIME type stay unchanged.
-                        if (mimeType != null)
+                        IObjectMetadata metaData = GetMetaData(file);
+
+                        if (metaData != null)
                         {
-                            string s = (string)mimeType;
-                            file.MimeType = s;
+                            object mimeType = metaData.GeneralMetadata.TryGetObject(PropertyKeyFactory.Create(PredefinedPropertyKey.MimeType));
+                            // Files whose metadata has no MIME type stay unchanged.
+                            if (mimeType != null)
+                            {
+                                string s = (string)mimeType;
+                                file.MimeType = s;
+                            }
                         }
+                    }
+                    catch (Exception ex)
+                    {
+                        MHStackTrace.Instance.Trace(ex);
                     }
 
                 }
