@@ -209,8 +209,8 @@ namespace SelleVan.Common
                 string dataType = ConvertFieldTypeToDataType(fieldType);
                 if (!string.IsNullOrEmpty(dataType))
                 {
-                    // Data columns accept NULL, so units with null content can be inserted.
-                    sbSql.AppendFormat("\t[{0}] {1},\n", FieldToPropertyConvert.GetPropertyName(fieldType, unit.FriendlyName), dataType);
+                    // Every column is NOT NULL, so inserting a unit with null content fails.
+                    sbSql.AppendFormat("\t[{0}] {1} NOT NULL,\n", FieldToPropertyConvert.GetPropertyName(fieldType, unit.FriendlyName), dataType);
                 }
             }
             // remove last comma
@@ -250,7 +250,7 @@ namespace SelleVan.Common
                 string dataType = ConvertFieldTypeToDataType(fieldType);
                 if (!string.IsNullOrEmpty(dataType))
                 {
-                    sbSql.AppendFormat("\t[{0}] {1},\n", FieldToPropertyConvert.GetPropertyName(fieldType, field.Name), dataType);
+                    sbSql.AppendFormat("\t[{0}] {1} NOT NULL,\n", FieldToPropertyConvert.GetPropertyName(fieldType, field.Name), dataType);
                 }
             }
             // remove last comma
