@@ -34,9 +34,9 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
         {
             // The following 4 lines for `S01E02`.
             @"(?:s(?<season>\d+))?[" + discreteSeparatePattern + "]?(?:xE|Ex|EP|E|x)(?<episode>\\d+)((?:[" + discreteSeparatePattern + "]?" + rangeSeparators + "[" + discreteSeparatePattern + "]?(?:xE|Ex|EP|E|x)?(\\d+))+)",
-            @"(?:s(?<season>\d+))?[" + discreteSeparatePattern + "]?(?:xE|Ex|EP|E|x)(?<episode>\\d+)((?:[" + discreteSeparatePattern + "]?(?:and|et)?[" + discreteSeparatePattern + "]?(?:xE|Ex|EP|E|x)?(\\d+))*)",
+            @"(?:s(?<season>\d+))?[" + discreteSeparatePattern + "]?(?:xE|Ex|EP|E|x)(?<episode>\\d+)((?:[" + discreteSeparatePattern + "]?(?:(?:and|et)[" + discreteSeparatePattern + "]?(?:xE|Ex|EP|E|x)?|(?:xE|Ex|EP|E|x))(\\d+))*)",
             @"s(?<season>\d+)((?:[" + discreteSeparatePattern + "]?" + rangeSeparators + "[" + discreteSeparatePattern + "]?s?(\\d+))+)",
-            @"s(?<season>\d+)((?:[" + discreteSeparatePattern + "]?(?:and|et)?[" + discreteSeparatePattern + "]?s?(\\d+))*)",
+            @"s(?<season>\d+)((?:[" + discreteSeparatePattern + "]?(?:(?:and|et)[" + discreteSeparatePattern + "]?s?|s)(\\d+))*)",
             @"(season|saison|serie|seasons|saisons|series)[\.,_\- \(\)\[\]\{\}!@#\$%\^&\+]?(?<season>\d+)[\.,_\- \(\)\[\]\{\}!@#\$%\^&\+]?(of|sur)?[\.,_\- \(\)\[\]\{\}!@#\$%\^&\+]?(?<count>\d+)?",
             @"(episode|episodes|ep)[\.,_\- \(\)\[\]\{\}!@#\$%\^&\+]?(?<episode>\d+)[\.,_\- \(\)\[\]\{\}!@#\$%\^&\+]?(of|sur)?[\.,_\- \(\)\[\]\{\}!@#\$%\^&\+]?(?<count>\d+)?",
             @"s?(?<season>\d+)[\.,_\- \(\)\[\]\{\}!@#\$%\^&\+]?(?:xE|Ex|EP|E|x)-?(?<all>(All))",
@@ -244,18 +244,18 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
         private string Parse(string seasonEpisodes)
         {
             // Upper-cases the text and splits it on the marker words and separator characters. If
-            // the raw text holds any of '-', '~', 't', 'o' or 'a' (lower case only, since the test
-            // runs on the text before upper-casing), the result is the first and last piece joined
+            // the text, with the words AND and ET taken out, holds '-', '~', 'TO' or 'A' in any
+            // case, the result is the first and last piece joined
             // by '-'. Otherwise all pieces are joined by commas, so "02.03.04" gives "02,03,04".
             // When that yields nothing, as with a range of one piece, the input is returned
             // unchanged.
             var result = string.Empty;
 
             // FYI: http://regex101.com/
-            string ranges = "-~toa";
-            string[] items = new[] { "S", "XE", "EX", "EP", "E", "X", "AND", "ET", "-", "~", "TO", "A", ".", ",", "_", "(", ")", "[", "]", "{", "}", "!", "@", "#", "$", "%", "^", "&" };
+            string[] ranges = new[] { "-", "~", "TO", "A" };
+            string[] items = new[] { "S", "XE", "EX", "EP", "ET", "E", "X", "AND", "-", "~", "TO", "A", ".", ",", "_", "(", ")", "[", "]", "{", "}", "!", "@", "#", "$", "%", "^", "&" };
             var tempNames = seasonEpisodes.ToUpperInvariant().Split(items, StringSplitOptions.RemoveEmptyEntries);
-            if (seasonEpisodes.Any(item => ranges.Contains(item)))
+            if (ranges.Any(item => seasonEpisodes.ToUpperInvariant().Replace("AND", string.Empty).Replace("ET", string.Empty).Contains(item)))
             {
                 // The current pattern is a ranging type, such as 01-04
                 if (tempNames.Count() > 1)
