@@ -550,10 +550,9 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
 
                     if (episode.AirDate.HasValue) episodesSaving.DateReleased = episode.AirDate.Value.ToShortDateString();
                     episodesSaving.Name = episode.Name;
-                    // The rating keeps one decimal only when the current-culture text of the value
-                    // contains ".". Under a culture that uses "," as the decimal separator, 7.5
-                    // takes the "{0:0}" branch and is rounded to "8".
-                    if (episode.VoteAverage.ToString(System.Globalization.CultureInfo.CurrentCulture).Contains("."))
+                    // The rating keeps one decimal only when the invariant-culture text of the value
+                    // contains ".", so a whole number such as 8 is stored as "8".
+                    if (episode.VoteAverage.ToString(System.Globalization.CultureInfo.InvariantCulture).Contains("."))
                     {
                         episodesSaving.Rating = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.0}", episode.VoteAverage);
                     }
@@ -723,7 +722,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                         tvShow.ContentRating = string.Join(";", contentRatings.ToArray());
 
                         tvShow.Name = tmdbTV.Name;
-                        if (tmdbTV.VoteAverage.ToString(System.Globalization.CultureInfo.CurrentCulture).Contains("."))
+                        if (tmdbTV.VoteAverage.ToString(System.Globalization.CultureInfo.InvariantCulture).Contains("."))
                         {
                             tvShow.Rating = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.0}", tmdbTV.VoteAverage);
                         }
