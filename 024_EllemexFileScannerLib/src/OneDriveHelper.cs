@@ -426,7 +426,7 @@ namespace Ellemex.FileScannerLib
                     {
                         try
                         {
-                            using (var fs = new FileStream(path, FileMode.Open))
+                            using (var fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                             {
                                 var data = new byte[1024];
                                 var readS = fs.ReadAsync(data, 0, 1024);
