@@ -247,11 +247,11 @@ namespace Ellemex.FileScannerLib
             var groupPlaceList = mediaLibrary.Entities.FaceGroupPerson.Where(groupPlace => groupPlace.FKGroup == groupId).ToList();
             // All() is true for a group with no members, so an empty group becomes a photo group
             // (type 0).
-            if(groupPlaceList.All(groupPlace => placeInfos.FirstOrDefault(item => item.PKPlace == groupPlace.FKPerson).PlaceFilesType == PlaceFilesType.Photo))
+            if(groupPlaceList.All(groupPlace => placeInfos.FirstOrDefault(item => item.PKPlace == groupPlace.FKPerson)?.PlaceFilesType == PlaceFilesType.Photo))
             {
               placeGroup.GroupType = 0;
             }
-            else if (groupPlaceList.All(groupPlace => placeInfos.FirstOrDefault(item => item.PKPlace == groupPlace.FKPerson).PlaceFilesType == PlaceFilesType.Video))
+            else if (groupPlaceList.All(groupPlace => placeInfos.FirstOrDefault(item => item.PKPlace == groupPlace.FKPerson)?.PlaceFilesType == PlaceFilesType.Video))
             {
               placeGroup.GroupType = 1;
             }
