@@ -148,11 +148,15 @@ namespace Ellemex.FileScannerLib {
           var oldObjectId = MediaLibrary.ObjectIdPathMapper.GetObjectIdFromWindowsBaseName(folderEntity.MediaObjectFolderId, oldFileName);
           var newObjectId = MediaLibrary.ObjectIdPathMapper.GetObjectIdFromWindowsBaseName(folderEntity.MediaObjectFolderId, newFileName);
 
-          using (var thumbilFileStream = new System.IO.MemoryStream()) {
-            var streamExists = ThumbnailExtractor.GetThumbnailStreamFromSmm(oldObjectId, ThumbnailSize.New, existingFileEntity.FileModificationTime, ThumbnailExtraction.CreateIfNotAvalible | ThumbnailExtraction.UseFileSystemFriendlyName) != null;
+          using (var thumbilFileStream = new System.IO.MemoryStream())
+          using (var existingThumbnailStream = ThumbnailExtractor.GetThumbnailStreamFromSmm(oldObjectId, ThumbnailSize.New, existingFileEntity.FileModificationTime, ThumbnailExtraction.CreateIfNotAvalible | ThumbnailExtraction.UseFileSystemFriendlyName)) {
+            var streamExists = existingThumbnailStream != null;
             if (streamExists) {
+              existingThumbnailStream.CopyTo(thumbilFileStream);
               // Put the stream with the new name.
+              thumbilFileStream.Position = 0;
               ThumbnailExtractor.PutThumbnailStream(newObjectId, ThumbnailSize.New, existingFileEntity.FileModificationTime, thumbilFileStream);
+              thumbilFileStream.Position = 0;
               ThumbnailExtractor.PutThumbnailStream(newObjectId, ThumbnailSize.NewAlt, existingFileEntity.FileModificationTime, thumbilFileStream);
             }
           }
