@@ -70,12 +70,14 @@ namespace Ellemex.FileScannerLib {
                            Drive = fileAlias.Folder.Drive,
                          };
         // After a device change, deleted virtual files are added too. Their FileInformation
-        // carries only File, so Folder must still resolve through the navigation property.
+        // carries the same File, Folder and Drive projections as the main query.
         if (isDeviceChanged) {
                   var deletedYearWiseVideoFile = from file in mediaLibrary.Entities.File
-                     where file.FileAttributes == (Int32)StorageAttribute.VirtualFile && file.IsDeleted == true
+                     where file.FileAttributes == (Int32)StorageAttribute.VirtualFile && file.IsDeleted == true && file.ThumbnailState != ThumbnailState.None
                      select new FileInformation {
                         File = file,
+                        Folder = file.Folder,
+                        Drive = file.Folder.Drive,
                       };
 
 
@@ -101,10 +103,9 @@ namespace Ellemex.FileScannerLib {
 
     [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
     private void UpdateMediaLibrary() {
-      // The deferred Take is enumerated twice, once by Any and again inside the adapter call, and
-      // each pass advances the shared enumerator. Any consumes the first item, so the loop sees
-      // the following items.
-      var chunk = this.processEnumerator.Take(ResetThumbnailStateTask.saveChunkSize);
+      // The Take is read into a list once, so Any and the loop inside the adapter call see the
+      // same items from the shared enumerator.
+      var chunk = this.processEnumerator.Take(ResetThumbnailStateTask.saveChunkSize).ToList();
       if (!chunk.Any()) {
         // An empty chunk sends control back to a fresh query instead of ending the task directly.
         this.activeSubTask = QueryItems;
