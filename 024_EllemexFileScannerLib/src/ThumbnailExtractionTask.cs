@@ -322,7 +322,7 @@ namespace Ellemex.FileScannerLib
         }
         else
         {
-          this.activeSubTask = null;
+          this.activeSubTask = this.nextItems != null ? (Action)QueryFiles : null;
         }
       }
       else
