@@ -107,9 +107,9 @@ namespace Ellemex.FileScannerLib
     private void LookupFiles()
     {
       // Take on the shared enumerator moves it forward, so each call handles the next 256 entries.
-      var chunk = FileUpdateInfoEnumerator.Take(lookupChunkSize);
-      // Any() and the later Where calls each enumerate the chunk again; because the source
-      // enumerator moves forward each time, later passes may see different entries than the first.
+      var chunk = FileUpdateInfoEnumerator.Take(lookupChunkSize).ToArray();
+      // The chunk is read into an array once, so Any() and the later Where calls all see the
+      // same entries.
       if (chunk.Any())
       {
         // Schedule new file scan tasks for directories
@@ -215,7 +215,7 @@ namespace Ellemex.FileScannerLib
     [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
     private void ExtractMetaData()
     {
-      var chunk = processEnumerator.Take(updateChunkSize);
+      var chunk = processEnumerator.Take(updateChunkSize).ToArray();
       if (chunk.Any())
       {
         foreach (var fileUpdateInfo in chunk)
