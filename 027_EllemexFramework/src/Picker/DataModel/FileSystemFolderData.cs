@@ -269,8 +269,8 @@ namespace Ellemex.Framework.Picker.DataModel
                                     var isFileSystem = (attrs & NativeMethods.SFGAO.FILESYSTEM) != 0;
                                     var isFolder = (attrs & NativeMethods.SFGAO.FOLDER) != 0;
                                     // ILCombine makes a new absolute PIDL, so the child PIDL can
-                                    // be freed in the finally block while the new object keeps the
-                                    // combined one.
+                                    // be freed in the finally block while a new folder object keeps
+                                    // the combined one.
                                     var pidl = new ItemIdentifierCollection(ItemIdentifierCollection.ILCombine(this.pidl.Ptr, itemPtr));
 
                                     var shfi = new NativeMethods.SHFILEINFO();
@@ -311,6 +311,11 @@ namespace Ellemex.Framework.Picker.DataModel
                                         file.SmallIconOpen = IconCache.GetIcon(hSysImgList, shfi.iIcon);
 
                                         cache.Add(file);
+                                    }
+
+                                    if (!(file is FileSystemFolderData))
+                                    {
+                                        pidl.Free();
                                     }
                                 }
                             }
@@ -465,6 +470,7 @@ namespace Ellemex.Framework.Picker.DataModel
                         }
                     }
                     ret = (IShellFolder)Marshal.GetTypedObjectForIUnknown(rawPsf, typeof(IShellFolder));
+                    Marshal.Release(rawPsf);
                 }
             }
 
