@@ -225,6 +225,11 @@ namespace Ellemex.Framework.Picker.DataModel
 				catch (Exception ex7) 
 				{
 					Trace.TraceInformation(ex7.ToString()); 
+					Dispatcher.BeginInvoke(DispatcherPriority.DataBind, new Action(() =>
+					{
+						children.Clear();
+						State = FolderItemState.Invalid;
+					}));
 				}
                 finally
                 {
