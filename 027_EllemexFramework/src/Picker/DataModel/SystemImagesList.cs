@@ -233,7 +233,8 @@ namespace Ellemex.Framework.Picker.DataModel
 
             for (int i = images.Count; i < iconCount; i++)
             {
-                using (Icon icon = Icon.FromHandle(NativeMethods.ImageList_GetIcon(hIcon, i, NativeMethods.ILD.NORMAL)))
+                IntPtr iconHandle = NativeMethods.ImageList_GetIcon(hIcon, i, NativeMethods.ILD.NORMAL);
+                using (Icon icon = Icon.FromHandle(iconHandle))
                 {
                     MemoryStream memStream = new MemoryStream();
                     icon.ToBitmap().Save(memStream, ImageFormat.Png);
@@ -254,6 +255,7 @@ namespace Ellemex.Framework.Picker.DataModel
                     brush.Freeze();
                     brushes.Add(brush);
                 }
+                NativeMethods.DestroyIcon(iconHandle);
             }
 
             return iconIndex < this.images.Count;
