@@ -32,7 +32,7 @@ namespace Ellemex.Framework.Picker
 
         /// <summary>
         /// indexedFolders holds folders already in the library, keyed by local path. A null
-        /// argument leaves IndexedFolders unset, and selection handling later dereferences it.
+        /// argument leaves IndexedFolders unset, and selection handling then treats no folder as indexed.
         /// </summary>
         public TreePickerForAddFolder(Dictionary<string, IEnumerable<string>> indexedFolders,
             bool isMovieTVShowSupported, String defaultType)
@@ -97,7 +97,7 @@ namespace Ellemex.Framework.Picker
             {
                 // Indexed folders keep their stored media kinds. Only new folders get the default,
                 // and the default clears every other kind.
-                if (!IndexedFolders.ContainsKey(currentViewModel.Uri.LocalPath))
+                if (IndexedFolders == null || !IndexedFolders.ContainsKey(currentViewModel.Uri.LocalPath))
                 {
                     if (string.Compare(defaultType, "movie", StringComparison.OrdinalIgnoreCase) == 0)
                     {
