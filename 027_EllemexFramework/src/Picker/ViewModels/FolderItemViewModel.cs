@@ -380,6 +380,10 @@ namespace Ellemex.Framework.Picker.ViewModels
                                 }
                             }
                         }
+                        else
+                        {
+                            files.Add(new FileItemViewModel(item, this));
+                        }
                     }
                 }
                 else if (e.Action == NotifyCollectionChangedAction.Remove)
@@ -392,10 +396,11 @@ namespace Ellemex.Framework.Picker.ViewModels
                             int index = subfolders.IndexOf(item);
                             if (index != -1)
                             {
+                                FolderItemViewModel removedFolder = subfolders[index];
                                 subfolders.RemoveAt(index);
                                 if (IsExpanded)
                                 {
-                                    foldersTree.Content.RemoveAt(index + 1);
+                                    foldersTree.Content.Remove(removedFolder.foldersTree);
                                 }
                             }
                         }
