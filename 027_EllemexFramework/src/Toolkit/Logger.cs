@@ -90,8 +90,8 @@ namespace Ellemex.Framework.Toolkit
         {
             Sw.Start();
             MethodBase method = null;
-            // Internal Log functions: level0, Debug/Error functions: level 1, calling function: level 2
-            for (uint level = 0; level <= 2; level++)
+            // Internal Log functions: level0, Debug/Error functions: level 1, Format functions or calling function: level 2, calling function of Format functions: level 3
+            for (uint level = 0; level <= 3; level++)
             {
                 method = new StackFrame((int) level, false).GetMethod();
                 if (method != null && method.ReflectedType.Name != "Logger")
