@@ -170,7 +170,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
         /// </summary>
         private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (e.NewItems != null)
+            if (e.NewItems != null && e.Action != NotifyCollectionChangedAction.Move)
             {
                 foreach (var obj in e.NewItems)
                 {
@@ -186,7 +186,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
                 }
             }
 
-            if (e.OldItems != null)
+            if (e.OldItems != null && e.Action != NotifyCollectionChangedAction.Move)
             {
                 foreach (var obj in e.OldItems)
                 {
