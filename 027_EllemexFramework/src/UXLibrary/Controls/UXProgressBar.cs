@@ -49,16 +49,16 @@ namespace Ellemex.Framework.UXLibrary.Controls
 
         private double ValuePerThumb
         {
-            // Thumbs are spaced over Maximum alone, not Maximum minus Minimum. For example,
+            // Thumbs are spaced over Maximum minus Minimum. For example, Minimum 0 and
             // Maximum 100 with 8 thumbs gives 12.5 per thumb. Zero thumbs give an infinite result.
-            get { return Maximum / NumberOfThumbs; }
+            get { return (Maximum - Minimum) / NumberOfThumbs; }
         }
 
         private double ThumbValue(int i)
         {
             //the 0.5 states in which state the thumb should be with respect to the progressbar's current value:
             //a thumb is illuminated once the value reaches the middle of the range the thumb stands for.
-            return ValuePerThumb * (i + 0.5);
+            return Minimum + ValuePerThumb * (i + 0.5);
         }
 
         private int NumberOfAnimatedThumbsForIndeterminate
@@ -105,6 +105,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
         {
             if (IsIndeterminatePropertyDescriptor != null)
                 IsIndeterminatePropertyDescriptor.RemoveValueChanged(this, OnIsIndeterminateChanged);
+            StopIndeterminateAnimation();
         }
 
         private void OnIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -178,7 +179,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
             value = value/100.0d*(Maximum - Minimum) + Minimum;
 
             // Controls the start of the gap.
-            var nMaxThumb = (int) (value/ValuePerThumb) + NumberOfAnimatedThumbsForIndeterminate;
+            var nMaxThumb = (int) ((value - Minimum)/ValuePerThumb) + NumberOfAnimatedThumbsForIndeterminate;
 
             // Controls the end of the gap.
             var nMinThumb = nMaxThumb - NumberOfAnimatedThumbsForIndeterminate;
