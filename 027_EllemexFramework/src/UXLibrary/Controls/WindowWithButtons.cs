@@ -55,7 +55,17 @@ namespace Ellemex.Framework.UXLibrary.Controls
             set { SetValue(PredefinedButtonsProperty, value); }
         }
 
-        public PredefinedButtonId? DefaultPredefinedButton { get; set; }
+        private PredefinedButtonId? defaultPredefinedButton;
+
+        public PredefinedButtonId? DefaultPredefinedButton
+        {
+            get { return defaultPredefinedButton; }
+            set
+            {
+                defaultPredefinedButton = value;
+                UpdateInternalButtons();
+            }
+        }
 
         private static void OnButtonsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -79,8 +89,9 @@ namespace Ellemex.Framework.UXLibrary.Controls
                 {
                     if (button.Tag is PredefinedButtonId)
                     {
-                        // This hooks the click again on every rebuild, so a custom button clicked
-                        // after several rebuilds raises the event more than once.
+                        // The handler is detached first so that it stays hooked only once across
+                        // rebuilds.
+                        button.Click -= OnPredefinedButtonClick;
                         button.Click += OnPredefinedButtonClick;
                     }
                     InternalButtons.Add(button);
@@ -151,7 +162,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
         {
             // e.Source is used instead of sender because custom buttons carry their id in Tag as
             // well.
-            var id = (PredefinedButtonId) ((Button) e.Source).Tag;
+            var id = (PredefinedButtonId) ((ButtonBase) e.Source).Tag;
 
             RaisePredefinedButtonClickEvent(id);
             // The event is raised before DialogResultPredefined is set, so handlers still see the
