@@ -19,7 +19,7 @@ namespace Ellemex.Framework.UXLibrary.Helper.Bbcode.Tags
                     throw new BbcodeException("Argument already defined: " + argRaw);
                 }
 
-                arguments[argRaw] = null;
+                arguments[argName] = null;
             }
         }
 
@@ -53,7 +53,7 @@ namespace Ellemex.Framework.UXLibrary.Helper.Bbcode.Tags
                 {
                     throw new BbcodeException("Cannot parse argument: " + rawPart);
                 }
-                var argName = rawPart.Remove(idx).Trim();
+                var argName = rawPart.Remove(idx).Trim().ToUpper(System.Globalization.CultureInfo.InvariantCulture);
 
                 if (!arguments.ContainsKey(argName))
                 {
