@@ -180,6 +180,11 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
                 ReportProgress();
             }
 
+            if (cb > 0)
+            {
+                pstm.SetSize(originalPosition + cnt);
+            }
+
             if (pcbRead != IntPtr.Zero)
             {
                 // Read and written counts are the same because every byte read is written in full.
