@@ -33,6 +33,7 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
         static byte[] readProcidBytes = new byte[2];
         byte[] hashReadBuffer = new byte[16];
         int changes;
+        uint replayedChangeIndex;
 
         FileStream storage;
         bool isReading;
@@ -218,7 +219,7 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
                 {
                     IsPoisoned = true,
                     FileModificationTimeUtc = fileModificationTimeUtc,
-                    ChangeIndex = (uint)++LastChangeIndex
+                    ChangeIndex = (isUpdating || isReading) ? replayedChangeIndex : (uint)++LastChangeIndex
                 };
                 InnerAdd(hash, te);
             }
@@ -649,6 +650,7 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
                         break;
                     case CatalogEntry.Poison:
                         hash = ThumbnailEntry.ReadThumbnailEntry(s, out te);
+                        replayedChangeIndex = te.ChangeIndex;
                         Poison(hash, te.FileModificationTimeUtc);
                         break;
                     case CatalogEntry.DetoxifyAll:
