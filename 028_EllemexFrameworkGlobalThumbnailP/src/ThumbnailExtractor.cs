@@ -142,7 +142,7 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
         {
             // The slot length includes the hash prefix, e.g. a 10000-byte thumbnail needs 10004
             // bytes.
-            target = StorageSlots.FindSlot(slots, (ushort)(streamLength + ThumbnailTarget.NumberSecurityBytes));
+            target = StorageSlots.FindSlot(slots, checked((ushort)(streamLength + ThumbnailTarget.NumberSecurityBytes)));
 
             // Opened shared and without truncation so other slots in the same file stay intact
             // while other writers use them.
