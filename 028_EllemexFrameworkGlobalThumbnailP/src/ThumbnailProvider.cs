@@ -504,7 +504,7 @@ public class ThumbnailProvider : ThumbnailProviderBase, IGlobalThumbnailProvider
 		// Returns null when no thumbnail is available. FileMode.Open throws if the file is
 		// missing. The caller owns the stream and must close it.
 		if (thumbnail != null)
-			thumbnailStream = new FileStream(thumbnail.FindUri().LocalPath, FileMode.Open);
+			thumbnailStream = new FileStream(thumbnail.FindUri().LocalPath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
 		return thumbnailStream;
 	}
