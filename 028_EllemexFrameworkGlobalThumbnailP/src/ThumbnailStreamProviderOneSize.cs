@@ -203,6 +203,7 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
                                                                                     0);
 
             List<ThumbnailFileAndSize> tfaasList = new List<ThumbnailFileAndSize>();
+            List<string> tempFiles = new List<string> { tempSource };
 
             // Walks down from MySize one enum step at a time and stops before S128x128, so that
             // size is never tried. If MySize is already S128x128 the list stays empty and the
@@ -210,24 +211,37 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
             for (ThumbnailSize item = MySize; item != ThumbnailSize.S128x128; item = item - 1)
             {
                 // Create a temporary path for the thumbnail of this size
-                ThumbnailFileAndSize tfaas = new ThumbnailFileAndSize(Path.GetTempFileName() + ".jpg", item);
+                string tempBase = Path.GetTempFileName();
+                tempFiles.Add(tempBase);
+                tempFiles.Add(tempBase + ".jpg");
+                ThumbnailFileAndSize tfaas = new ThumbnailFileAndSize(tempBase + ".jpg", item);
                 tfaasList.Add(tfaas);
             }
 
             invokeData.FilesAndSizes = tfaasList;
 
-            ThumbnailExtractor.ExtractThumbnail(invokeData);
-
             Stream retVal = null;
-            foreach (ThumbnailFileAndSize tf in invokeData.FilesAndSizes)
+            try
             {
-                // The check is strict, so a result of exactly maxLength bytes is rejected. The
-                // first entry in the list that fits wins, and the list starts with the largest
-                // size.
-                if (tf.StoredSize < (maxLength))
+                ThumbnailExtractor.ExtractThumbnail(invokeData);
+
+                foreach (ThumbnailFileAndSize tf in invokeData.FilesAndSizes)
                 {
-                    retVal = new FileStream(tf.ThumbnailFile, FileMode.Open, FileAccess.Read);
-                    break;
+                    // The check is strict, so a result of exactly maxLength bytes is rejected. The
+                    // first entry in the list that fits wins, and the list starts with the largest
+                    // size.
+                    if (tf.StoredSize < (maxLength))
+                    {
+                        retVal = new MemoryStream(File.ReadAllBytes(tf.ThumbnailFile));
+                        break;
+                    }
+                }
+            }
+            finally
+            {
+                foreach (string tempFile in tempFiles)
+                {
+                    DeleteTempFile(tempFile);
                 }
             }
 
@@ -237,6 +251,20 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
             }
 
             return retVal;
+        }
+
+        private static void DeleteTempFile(string path)
+        {
+            try
+            {
+                File.Delete(path);
+            }
+            catch (IOException)
+            {
+            }
+            catch (UnauthorizedAccessException)
+            {
+            }
         }
 
         ExtractThumbnailInvokeData GetExtractThumbnailInvokeData(IThumbnailQuery query, out IObjectMetadata metadata)
@@ -594,15 +622,18 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
             byte[] array = new byte[te.Size];
             s = null;
 
-            // seek has to succeed
-            if (thumbFile.Seek(te.ThumbnailPosition, SeekOrigin.Begin) != te.ThumbnailPosition)
+            lock (thumbFile)
             {
-                return;
-            }
+                // seek has to succeed
+                if (thumbFile.Seek(te.ThumbnailPosition, SeekOrigin.Begin) != te.ThumbnailPosition)
+                {
+                    return;
+                }
 
-            if (thumbFile.Read(array, 0, te.Size) != te.Size)
-            {
-                return;
+                if (thumbFile.Read(array, 0, te.Size) != te.Size)
+                {
+                    return;
+                }
             }
 
             if (BitConverter.ToInt32(array, 0) == (int)(hash & 0xffffffff))
