@@ -194,7 +194,7 @@ namespace CommonUI.Assists
 
         private static void ApplyIconOnlyButtonSize(Button button)
         {
-            if (button == null || GetIconGlyphSize(button) <= 0)
+            if (button == null || (double)button.GetValue(IconGlyphSizeProperty) <= 0)
             {
                 return;
             }
