@@ -335,6 +335,8 @@ namespace CommonUI.Controls
         /// </summary>
         private static void CollectVisibleButtons(DependencyObject root, IList<Button> output)
         {
+            if (root is UIElement uiElement && uiElement.Visibility != Visibility.Visible)
+                return;
             if (root is Button button && button.Visibility == Visibility.Visible)
             {
                 output.Add(button);
