@@ -44,7 +44,7 @@ namespace CommonUI.Controls
 
         protected void EnsureDialogOwner()
         {
-            if (this.Owner == null)
+            if (this.Owner == null && Application.Current?.MainWindow != this)
             {
                 // With no current application or main window the owner stays null and the dialog
                 // centers on nothing.
