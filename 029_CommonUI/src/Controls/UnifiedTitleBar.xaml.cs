@@ -185,6 +185,16 @@ namespace CommonUI.Controls
         private void UnifiedTitleBar_Loaded(object sender, RoutedEventArgs e)
         {
             AttachOwnerWindowHandler();
+            // Unloaded released the title parts; they are looked up again so a reload without a
+            // new template keeps title width capping and title dragging.
+            DetachTitleLayoutHandlers();
+            _titleBarRootGrid = Template?.FindName("RootGrid", this) as FrameworkElement;
+            _leftFlank = Template?.FindName("LeftFlank", this) as FrameworkElement;
+            _rightFlank = Template?.FindName("RightFlank", this) as FrameworkElement;
+            _titleText = Template?.FindName("TitleText", this) as TextBlock;
+            AttachTitleLayoutHandlers();
+            AttachDragHandler(_titleText);
+            UpdateTitleMaxWidth();
             // The window may already be maximized when the bar loads, so the state is read rather
             // than assumed.
             SyncIsMaximizedFromOwnerWindow();
@@ -193,8 +203,7 @@ namespace CommonUI.Controls
 
         private void UnifiedTitleBar_Unloaded(object sender, RoutedEventArgs e)
         {
-            // Unloaded detaches everything; a reload that does not reapply the template leaves the
-            // title layout handlers and title drag handler unhooked.
+            // Unloaded detaches everything; Loaded looks the title parts up again and rehooks them.
             DetachTitleLayoutHandlers();
             DetachOwnerWindowHandler();
         }
@@ -771,9 +780,9 @@ namespace CommonUI.Controls
             }
 
             var showText = showToken.ToString().ToUpperInvariant();
-            // Only "true" (any case) or the text "0" enable the badge; any other value, including
-            // "1", disables it.
-            return (showText == "TRUE" || showText == "0") ? 1 : 0;
+            // Only "true" (any case) or the text "1" enable the badge; any other value, including
+            // "0", disables it.
+            return (showText == "TRUE" || showText == "1") ? 1 : 0;
         }
 
         private sealed class BrandBadgeDownloadResult
