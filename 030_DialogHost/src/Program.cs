@@ -760,7 +760,7 @@ namespace DialogHost
             internal static extern void SHCreateItemFromParsingName(
                 [MarshalAs(UnmanagedType.LPWStr)] string pszPath,
                 IntPtr pbc,
-                Guid riid,
+                [MarshalAs(UnmanagedType.LPStruct)] Guid riid,
                 out IShellItem ppv);
         }
 
