@@ -226,6 +226,7 @@ namespace SelleVan
                         // the pipe. Then this process shuts down.
                         NativeMethods.SwitchToAlreadyRunningInstance();
                         TryConnectExistedNV();
+                        _startupPassed.Set();
                         Application.Current.Shutdown();
                         return;
                     }
@@ -234,6 +235,7 @@ namespace SelleVan
                 {
                     // A failure during the handoff also ends this process, so two instances do not
                     // both start.
+                    _startupPassed.Set();
                     Application.Current.Shutdown();
                     return;
                 }
@@ -385,7 +387,6 @@ namespace SelleVan
             }
 
             e.Handled = true;
-            e.Handled = false;
         }
 
         [HandleProcessCorruptedStateExceptions]
