@@ -830,14 +830,16 @@ namespace SelleVan
                 case WM_HIDE_IN_TRAY:
                     {
                         this.ShowWindow(0);
-                        shadowWindow.ShowWindow(0);
+                        if (shadowWindow != null)
+                            shadowWindow.ShowWindow(0);
                     }
                     break;
 
                 case WM_RESTORE_FROM_TRAY:
                     {
                         this.ShowWindow(5);
-                        shadowWindow.ShowWindow(5);
+                        if (shadowWindow != null)
+                            shadowWindow.ShowWindow(5);
                     }
                     break;
 
@@ -1012,8 +1014,8 @@ namespace SelleVan
         int OnNcHitTest(IntPtr windowHandle, IntPtr lParam)
         {
             NativeMethods.NativePoint pt = new NativeMethods.NativePoint();
-            pt.X = (short)(int)(IntPtr)lParam;
-            pt.Y = (short)((int)(IntPtr)lParam >> 16);
+            pt.X = (short)(lParam.ToInt64() & 0xFFFF);
+            pt.Y = (short)((lParam.ToInt64() >> 16) & 0xFFFF);
 
             NativeMethods.RECT rect;
             NativeMethods.GetWindowRect(windowHandle, out rect);
@@ -1622,7 +1624,10 @@ namespace SelleVan
                     pipeServer = null;
 
 
-                    ((App)System.Windows.Application.Current).Shutdown();
+                    System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        ((App)System.Windows.Application.Current).Shutdown();
+                    }));
                     return;
                 }
 
