@@ -339,10 +339,11 @@ namespace SelleVan
                 long spaceNeeded = MIN_SPACE_SIZE;
                 foreach (var fi in mNeedCopyFiles)
                 {
-                    // FileInfo.Length throws if a source file is missing, and nothing here catches
-                    // that exception.
+                    // A missing source file adds nothing here. The copy step records it as a
+                    // failed copy.
                     var objfile = new FileInfo(fi.OriFilePath);
-                    spaceNeeded += objfile.Length;
+                    if (objfile.Exists)
+                        spaceNeeded += objfile.Length;
                 }
                 // A free-space result of -1 means the drive was not found or the query failed. In
                 // that case the check is skipped and the copy goes ahead.
