@@ -50,7 +50,16 @@ namespace SelleVan
                 if (len > 0)
                 {
                     var inBuffer = new byte[len];
-                    ioStream.Read(inBuffer, 0, len);
+                    int total = 0;
+                    while (total < len)
+                    {
+                        int n = ioStream.Read(inBuffer, total, len - total);
+                        if (n <= 0)
+                        {
+                            return "";
+                        }
+                        total += n;
+                    }
 
                     return streamEncoding.GetString(inBuffer);
                 }
