@@ -87,7 +87,7 @@ namespace MiniHub
 
 			//a "stop" argument asks the running instance to stop
 			if ((args != null)
-				&& (args.Any(ar => ar.IndexOf("stop", StringComparison.Ordinal) > 0)))
+				&& (args.Any(ar => ar.IndexOf("stop", StringComparison.Ordinal) >= 0)))
 			{
 				var curProc = Process.GetCurrentProcess();
                 var procs = Process.GetProcessesByName(curProc.ProcessName);
@@ -551,17 +551,22 @@ namespace MiniHub
 			}
 			#endregion
 
-            if (_smmPolicy.InitializedFail)//in case the UI can't be loaded
+            if (_smmPolicy == null || _smmPolicy.InitializedFail)//in case the UI can't be loaded
             {
-                MessageBoxDlg msdlg = new MessageBoxDlg(_smmPolicy.GetApplicationName(), GeneralErrorMessage);
+                MessageBoxDlg msdlg = new MessageBoxDlg(_smmPolicy != null ? _smmPolicy.GetApplicationName() : ApplicationName, GeneralErrorMessage);
                 msdlg.MinWidth = 300;
                 msdlg.Topmost = true;
 
                 msdlg.ShowDialog();
 
-                // Shutdown does not return from OnStartup; the rest of startup still runs, and the
-                // app ends when the dispatcher handles the request.
+                // Shutdown does not return from OnStartup; unless the policy was never created, the
+                // rest of startup still runs, and the app ends when the dispatcher handles the request.
                 System.Windows.Application.Current.Shutdown();
+                if (_smmPolicy == null)
+                {
+                    startupPassed.Set();
+                    return;
+                }
             }
 
 			// This repeats the condition of the OneDrive block above, so the folder stays empty
@@ -659,9 +664,8 @@ namespace MiniHub
 			base.OnExit(e);
 
 			MiniHub.Properties.Settings.Default.OnExit();
-			// Throws if _smmPolicy was never created, which can happen after a failure in the
-			// first startup block.
-			_smmPolicy.Uninitialize();
+			// The policy is missing when its creation failed in the first startup block.
+			_smmPolicy?.Uninitialize();
 			_smmPolicy = null;
 			if (advertisingThread != null)
 			{
@@ -669,8 +673,8 @@ namespace MiniHub
 				advertisingThread = null;
 			}
 			UserConfigThreadWithDispatcher.Instance.Dispose();
-            // Throws if SetUICulture never ran, because shmem is then still null.
-            shmem.Dispose();
+            // shmem is still null when SetUICulture never ran.
+            shmem?.Dispose();
             shmem = null;
 		}
 		#endregion
