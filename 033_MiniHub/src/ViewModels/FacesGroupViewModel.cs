@@ -135,7 +135,7 @@ namespace MiniHub.ViewModels
                 return;
             }
 
-            List<LibraryItemViewModel> newItems = this.Items.ToList();
+            List<LibraryItemViewModel> newItems = this.Items?.ToList() ?? new List<LibraryItemViewModel>();
             List<long> fileKeys = newItems.Select(f => f.FileKey).ToList();
 
             List<LibraryItemViewModel> addedItems = items.Where(item => !fileKeys.Contains(item.FileKey)).ToList();
@@ -357,7 +357,7 @@ namespace MiniHub.ViewModels
                     {
                         this.QueryStarted();
                         items = MainQuery(medialibrary).ToList();
-                        if (!items.SequenceEqual(this.Items))
+                        if (this.Items == null || !items.SequenceEqual(this.Items))
                         {
                             Dispatcher.BeginInvoke(new Action(() =>
                             {
