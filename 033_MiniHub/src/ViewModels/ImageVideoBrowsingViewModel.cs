@@ -30,7 +30,7 @@ namespace MiniHub.ViewModels
     public abstract class ImageVideoBrowsingViewModel : MiniHubTimelineBrowsingViewModel, IDragSource
     {
         private double scrollSpeed;
-        private readonly ImageVideoFilterModes[] rawFilterModes;
+        private readonly ImageVideoFilterModes[] rawFilterModes = { ImageVideoFilterModes.Photos | ImageVideoFilterModes.Videos, ImageVideoFilterModes.Photos, ImageVideoFilterModes.Videos };
         private ICollectionView filteringModes;
         private ImageVideoFilterModes currentFilterMode;
         private readonly System.Windows.Input.ICommand openInDefaultAppCommand;
