@@ -689,7 +689,7 @@ namespace MiniHub.ViewModels
                         {
                             bool isOneDriveClientRunning = OneDriveHelper.IsOneDriveClientRunning();
                             bool dialog = false;
-                            // Only online Document, Music and Video items qualify, plus OneDrive
+                            // Only online Document, Image, Music and Video items qualify, plus OneDrive
                             // online-only items while the OneDrive client is running. Online-only
                             // items found while the client is not running are dropped and set the
                             // flag for a single warning.
@@ -697,7 +697,7 @@ namespace MiniHub.ViewModels
                             {
                                 if(!item.IsFileOffline)
                                 {
-                                    if(item.MediaKind == MediaKind.Document || item.MediaKind == MediaKind.Music || item.MediaKind == MediaKind.Video)
+                                    if(item.MediaKind == MediaKind.Document || item.MediaKind == MediaKind.Image || item.MediaKind == MediaKind.Music || item.MediaKind == MediaKind.Video)
                                     {
                                         return true;
                                     }
@@ -730,18 +730,18 @@ namespace MiniHub.ViewModels
                                 }
                                 else
                                 {
-                                    // Non-music items go to the player for the first file's type
+                                    // Image and video items go to the player for the first file's type
                                     // all together in one call. If no player is found they are
-                                    // opened one by one, and music items are always opened one by
+                                    // opened one by one, and all other items are always opened one by
                                     // one.
-                                    IEnumerable<IUIMediaItem> imageVideoItems = items.Where(item => (item.MediaKind != MediaKind.Music));
+                                    IEnumerable<IUIMediaItem> imageVideoItems = items.Where(item => (item.MediaKind == MediaKind.Image || item.MediaKind == MediaKind.Video));
                                     bool isImageVideoPlayed = PlayMultipleItems(imageVideoItems);
                                     if(!isImageVideoPlayed)
                                     {
                                         OpenItems(imageVideoItems, false);
                                     }
 
-                                    IEnumerable<IUIMediaItem> mediaDocuments = items.Where(item => (item.MediaKind == MediaKind.Music));
+                                    IEnumerable<IUIMediaItem> mediaDocuments = items.Where(item => (item.MediaKind != MediaKind.Image && item.MediaKind != MediaKind.Video));
                                     if(mediaDocuments.Any())
                                     {
                                         OpenItems(mediaDocuments, false);
