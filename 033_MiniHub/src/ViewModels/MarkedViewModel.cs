@@ -39,9 +39,9 @@ namespace MiniHub.ViewModels
         private IList<IUIMediaItem> selectedItems = MainViewModelBase.EmptyItemsList;
         private event EventHandler selectionChanged = (sender, e) => { };
         private ICollectionView filteringModes;
-        private static IEnumerable<MediaKind> MediaKinds { get; set; }
+        private IEnumerable<MediaKind> MediaKinds { get; set; }
         private ImageVideoFilterModes currentFilterMode;
-        private static Playlist CurrentPlaylist { get; set; }
+        private Playlist CurrentPlaylist { get; set; }
         private readonly ImageVideoFilterModes[] rawFilterModes = new ImageVideoFilterModes[]
         {
             ImageVideoFilterModes.All,
