@@ -32,6 +32,7 @@ namespace MiniHub.ViewModels
         public static readonly DependencyProperty GroupingModeProperty = DependencyProperty.Register("GroupingMode", typeof(CalendarGroupingMode), typeof(MiniHubTimelineBrowsingViewModel), new UIPropertyMetadata((CalendarGroupingMode)0, GroupingMode_PropertyChanged));
         public static readonly DependencyProperty SortingModeProperty = DependencyProperty.Register("SortingMode", typeof(CalendarSortingMode), typeof(MiniHubTimelineBrowsingViewModel), new UIPropertyMetadata((CalendarSortingMode)0, SortingMode_PropertyChanged));
         private DispatcherTimer refreshTimer = new DispatcherTimer();
+        private EventHandler pendingRestore;
 
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         protected MiniHubTimelineBrowsingViewModel(ApplicationSettingsBase settings, IEnumerable<MediaItemGroupingMode> rawMediaItemGroupingModes)
@@ -178,14 +179,16 @@ namespace MiniHub.ViewModels
                              // Stopping first means a pending restore from an earlier update
                              // cannot fire before this one is set up.
                              refreshTimer.Stop();
-                             // A new Tick handler is added on every update and never removed, so
-                             // earlier handlers also run on each tick and restore their own
-                             // captured positions.
-                             refreshTimer.Tick += (sender, e) => {
+                             // The earlier Tick handler is removed before the new one is added, so
+                             // only the latest captured position is restored.
+                             if (pendingRestore != null)
+                                 refreshTimer.Tick -= pendingRestore;
+                             pendingRestore = (sender, e) => {
                                  CollectionView.TopItem = topItem;
                                  CollectionView.SelectItems(items);
                                  refreshTimer.Stop();
                              };
+                             refreshTimer.Tick += pendingRestore;
                              // The restore is put off by 200 ms, giving the rebuilt view time to
                              // settle before the top item and selection are applied again.
                              refreshTimer.Interval = new TimeSpan(0, 0, 0, 0, 200);
