@@ -155,10 +155,10 @@ namespace MiniHub.ViewModels
         {
             var prefixFilteredFiles = files;
 
-            // Only the first media kind filters, so a view exporting several kinds still shows
-            // files of one kind.
-            string mediaKindString = this.MediaKinds.First().ToString();
-            prefixFilteredFiles = prefixFilteredFiles.Where(file => file.MediaKindString == mediaKindString);
+            // Every media kind of the view filters, so a view exporting several kinds shows
+            // files of each of them.
+            var mediaKindStrings = this.MediaKinds.Select(kind => kind.ToString()).ToList();
+            prefixFilteredFiles = prefixFilteredFiles.Where(file => mediaKindStrings.Contains(file.MediaKindString));
 
             return prefixFilteredFiles;
         }
