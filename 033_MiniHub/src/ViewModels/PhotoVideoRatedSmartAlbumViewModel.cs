@@ -86,7 +86,14 @@ namespace MiniHub.ViewModels
 
                     if (value == 5)
                     {
-                        mediaItemsFilter.MoveCurrentToFirst();
+                        if (mediaItemsFilter.CurrentPosition != 0)
+                        {
+                            mediaItemsFilter.MoveCurrentToFirst();
+                        }
+                        else
+                        {
+                            UpdateData();
+                        }
                     }
                     else
                     {
