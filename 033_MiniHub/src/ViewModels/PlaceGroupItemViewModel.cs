@@ -30,8 +30,8 @@ namespace MiniHub.ViewModels
         public PlaceGroupItemViewModel()
         {
             // Device changes can take files offline or bring them back, so the offline state is
-            // re-raised for bindings.
-            MediaLibraries.LocalLibrary.DeviceChanged += LibraryAdapter_DeviceChanged;
+            // re-raised for bindings. The library event is joined only while PropertyChanged has
+            // subscribers.
         }
 
         private void LibraryAdapter_DeviceChanged(object sender, MediaLibraryDeviceChangedEventArgs e)
@@ -234,7 +234,29 @@ namespace MiniHub.ViewModels
 
         #region INotifyPropertyChanged
 
-        public event PropertyChangedEventHandler PropertyChanged;
+        private PropertyChangedEventHandler propertyChanged;
+
+        public event PropertyChangedEventHandler PropertyChanged
+        {
+            add
+            {
+                var before = propertyChanged;
+                propertyChanged += value;
+                if (before == null && propertyChanged != null)
+                {
+                    MediaLibraries.LocalLibrary.DeviceChanged += LibraryAdapter_DeviceChanged;
+                }
+            }
+            remove
+            {
+                var before = propertyChanged;
+                propertyChanged -= value;
+                if (before != null && propertyChanged == null)
+                {
+                    MediaLibraries.LocalLibrary.DeviceChanged -= LibraryAdapter_DeviceChanged;
+                }
+            }
+        }
 
         /// <summary>
         /// Raises PropertyChanged event.
@@ -244,7 +266,7 @@ namespace MiniHub.ViewModels
         {
             // The handler is copied to a local so it cannot become null between the check and the
             // calls.
-            var changedHandler = PropertyChanged;
+            var changedHandler = propertyChanged;
             if (changedHandler != null)
             {
                 // Null names throw only when there is at least one subscriber.
@@ -268,7 +290,7 @@ namespace MiniHub.ViewModels
         /// </summary>
         protected void ReportAllPropertiesChanged()
         {
-            var changedHandler = PropertyChanged;
+            var changedHandler = propertyChanged;
             if (changedHandler != null)
             {
                 // TypeDescriptor lists the runtime type's properties, so derived properties are
