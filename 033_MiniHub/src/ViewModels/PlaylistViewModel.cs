@@ -477,7 +477,7 @@ namespace MiniHub.ViewModels
 
         private void DeleteItemsFromCollection(IList<long> fileKeys)
         {
-            if(fileKeys.IsNullOrEmpty() == true)
+            if(fileKeys.IsNullOrEmpty() == true || this.Items == null)
                 return;
 
             // Only LibraryItemViewModel items carry a FileKey, so items of any other type are
@@ -500,7 +500,7 @@ namespace MiniHub.ViewModels
 
         private void AddItemsToCollection(IList<LibraryItemViewModel> items)
         {
-            if(items.IsNullOrEmpty() == true)
+            if(items.IsNullOrEmpty() == true || this.Items == null)
                 return;
 
             var newItems = this.Items.ToList();
