@@ -174,7 +174,8 @@ namespace MiniHub.ViewModels
                         };
                         // "C:\Videos\" becomes "C:\". A root such as "C:\" becomes "", which the
                         // Path setter stores as null.
-                        resultValue.Path = indexedFolder.TrimEnd(new char[] { '\\' }).Replace(name, "");
+                        string trimmedFolder = indexedFolder.TrimEnd(new char[] { '\\' });
+                        resultValue.Path = trimmedFolder.Substring(0, trimmedFolder.Length - name.Length);
                         folderResults[name] = resultValue;
                         // Only the deepest matching indexed folder counts for each item.
                         break;
