@@ -63,13 +63,16 @@ namespace MiniHub.Views
     }
 
     /// <summary>
-    /// Only SelectionChanged is removed; the mouse and key handlers added in Loaded stay, so each
-    /// reload adds another copy of them.
+    /// The selection, mouse and key handlers added in Loaded are removed, so each reload adds them
+    /// only once.
     /// </summary>
     private void self_Unloaded(object sender, RoutedEventArgs e)
     {
       // Unregister when the selection collection will be exchanged since else memory leaks accour.
       contentView.SelectionChanged -= contentView_SelectionChanged;
+      contentView.MouseDoubleClick -= contentView_MouseDoubleClick;
+      contentView.PreviewKeyDown -= ContentView_PreviewKeyDown;
+      contentView.KeyDown -= contentView_KeyDown;
 
       ISelectionProvider provider = this.DataContext as ISelectionProvider;
       if (provider != null)
