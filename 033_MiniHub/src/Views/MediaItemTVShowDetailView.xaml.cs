@@ -41,8 +41,8 @@ namespace MiniHub.Views
 			this.contentView.PreviewKeyDown += this.ContentView_PreviewKeyDown;
 			this.contentView.KeyDown += this.contentView_KeyDown;
 			
-			// Only the list's SelectionChanged and the provider subscription are detached on
-			// Unloaded; the mouse and key handlers are added again on every Loaded.
+			// The list handlers and the provider subscription are detached on Unloaded and
+			// added again on every Loaded.
 			ITVShowBrowsing vm = this.DataContext as ITVShowBrowsing;
 			if (vm != null)
 			{
@@ -60,6 +60,9 @@ namespace MiniHub.Views
 		private void self_Unloaded(object sender, RoutedEventArgs e)
 		{
 			this.contentView.SelectionChanged -= this.contentView_SelectionChanged;
+			this.contentView.MouseDoubleClick -= this.contentView_MouseDoubleClick;
+			this.contentView.PreviewKeyDown -= this.ContentView_PreviewKeyDown;
+			this.contentView.KeyDown -= this.contentView_KeyDown;
 
 			var provider = this.DataContext as ISelectionProvider;
 			if (provider != null)
