@@ -36,8 +36,7 @@ namespace MiniHub.Views
 
 		private void self_Loaded(object sender, RoutedEventArgs e)
 		{
-			// Handlers are attached on every Loaded, while Unloaded removes only the selection
-			// ones, so a view that is loaded again gets the mouse and key handlers a second time.
+			// Handlers are attached on every Loaded and removed again on Unloaded.
 			this.contentView.SelectionChanged += this.contentView_SelectionChanged;
 			this.contentView.MouseDoubleClick += this.contentView_MouseDoubleClick;
 			this.contentView.PreviewKeyDown += this.ContentView_PreviewKeyDown;
@@ -67,6 +66,9 @@ namespace MiniHub.Views
 		private void self_Unloaded(object sender, RoutedEventArgs e)
 		{
 			this.contentView.SelectionChanged -= this.contentView_SelectionChanged;
+			this.contentView.MouseDoubleClick -= this.contentView_MouseDoubleClick;
+			this.contentView.PreviewKeyDown -= this.ContentView_PreviewKeyDown;
+			this.contentView.KeyDown -= this.contentView_KeyDown;
 
 			// The DataContext at unload time must be the provider subscribed on Loaded, otherwise
 			// the old provider keeps its handler.
