@@ -166,12 +166,19 @@ namespace NetworkFileTransferLibrary.Download
                 if (NetworkInterface.GetIsNetworkAvailable() && ++retryCounter < Settings.Default.MaxTryConnectCount)
                 {
                     // A WebRequest cannot be sent again, so a new one is built from the same URI.
-                    var tempWebRequest = WebRequestHelper.CreateWebRequest(response.RequestUri);
-                    if (tempWebRequest != null)
+                    try
                     {
-                        // The event stays reset, so Stop keeps waiting for this retry.
-                        DoStart(tempWebRequest);
-                        return;
+                        var tempWebRequest = WebRequestHelper.CreateWebRequest(response.RequestUri);
+                        if (tempWebRequest != null)
+                        {
+                            // The event stays reset, so Stop keeps waiting for this retry.
+                            DoStart(tempWebRequest);
+                            return;
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        MHStackTrace.Instance.Trace(ex);
                     }
                 }
             }
