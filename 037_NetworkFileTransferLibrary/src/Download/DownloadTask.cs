@@ -54,7 +54,7 @@ namespace NetworkFileTransferLibrary.Download
             else if (!string.IsNullOrEmpty(this.Parameter.Title))
             {
                 defaultFileName = this.Parameter.Title;
-                foreach (char invalidChar in Path.GetInvalidPathChars())
+                foreach (char invalidChar in Path.GetInvalidFileNameChars())
                 {
                     defaultFileName = defaultFileName.Replace(invalidChar.ToString(CultureInfo.InvariantCulture), "");
                 }
@@ -176,8 +176,11 @@ namespace NetworkFileTransferLibrary.Download
 
             // Closes any open stream and leaves the field null. Data that arrives later is then
             // dropped.
-            using (Interlocked.Exchange(ref this.localFileStream, null))
+            lock (this.SyncObject)
             {
+                using (Interlocked.Exchange(ref this.localFileStream, null))
+                {
+                }
             }
 
             return true;
@@ -195,8 +198,11 @@ namespace NetworkFileTransferLibrary.Download
                 this.ReportCompleted(TaskCompletedCode.Stopped);
             }
 
-            using (Interlocked.Exchange(ref this.localFileStream, null))
+            lock (this.SyncObject)
             {
+                using (Interlocked.Exchange(ref this.localFileStream, null))
+                {
+                }
             }
         }
 
@@ -313,6 +319,8 @@ namespace NetworkFileTransferLibrary.Download
                             segment.Retry();
                             return;
                         }
+
+                        IsFinished = true;
                     }
                     else
                     {
@@ -513,7 +521,7 @@ namespace NetworkFileTransferLibrary.Download
                     else if (!string.IsNullOrEmpty(this.Parameter.Title))
                     {
                         this.targetFileName = this.Parameter.Title;
-                        foreach (char invalidChar in Path.GetInvalidPathChars())
+                        foreach (char invalidChar in Path.GetInvalidFileNameChars())
                         {
                             this.targetFileName = this.targetFileName.Replace(invalidChar.ToString(CultureInfo.InvariantCulture), "");
                         }
@@ -587,8 +595,11 @@ namespace NetworkFileTransferLibrary.Download
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         private void DeleteTempFiles()
         {
-            using (Interlocked.Exchange(ref this.localFileStream, null))
+            lock (this.SyncObject)
             {
+                using (Interlocked.Exchange(ref this.localFileStream, null))
+                {
+                }
             }
 
             try
