@@ -504,8 +504,8 @@ namespace NetworkFileTransferLibrary
             }
 
             // The flag is written before the move starts, so an interrupted move is resumed by the
-            // next Initialize. If writing it fails, the new directory stays saved and no files are
-            // moved.
+            // next Initialize. If writing it fails, the previous directory is saved back and no
+            // files are moved.
             string flagFilePath = Path.Combine(target, updatingFlagFileName);
 
             try
@@ -518,6 +518,9 @@ namespace NetworkFileTransferLibrary
             catch (Exception e)
             {
                 MHStackTrace.Instance.Trace(e);
+
+                Settings.Default.LocalDirectory = localDir;
+                Settings.Default.Save();
 
                 return false;
             }
