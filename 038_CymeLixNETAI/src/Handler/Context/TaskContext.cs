@@ -83,7 +83,7 @@ namespace CymeLix.NET.AI.Handler.Context
         {
             DownloadSuccessfulList.Clear();
             DownloadFailureList.Clear();
-            CancellationTokenSource = cancellationTokenSource;
+            CancellationTokenSource = cancellationTokenSource ?? new CancellationTokenSource();
             Result = ExecutionResult.Default();
         }
         #endregion
