@@ -22,7 +22,7 @@ namespace CymeLix.NET.AI
             QUERYCOSTRESPONSE queryResult = new QUERYCOSTRESPONSE();
             queryResult.CommonData = new RESPONSERESULT();
             Error error = new Error();
-            if (EllemexAI_QueryTaskCost(ref headers, "v1.0.0.1", (uint)types, ref error, ref queryResult))
+            if (EllemexAI_QueryTaskCost(ref headers, version, (uint)types, ref error, ref queryResult))
             {
                 IntPtr intPtr = queryResult.CostResultArray;
                 // The native side returns one contiguous block of COSTRESULT structs, so the
