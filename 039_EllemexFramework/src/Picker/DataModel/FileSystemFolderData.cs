@@ -77,9 +77,12 @@ namespace Ellemex.Framework.Picker.DataModel
 		{
 			Logger.Debug(1.0);
 			this.ForceStop();
-			if (this.pidl != null)
+			lock (this.syncObject)
 			{
-				this.pidl.Free();
+				if (this.pidl != null)
+				{
+					this.pidl.Free();
+				}
 			}
 			this.Stopper = null;
 			base.Dispose(disposing);
@@ -247,12 +250,16 @@ namespace Ellemex.Framework.Picker.DataModel
 										fileSystemFileData.SmallIconOpen = IconCache.GetIcon(intPtr3, shfileinfo.iIcon);
 										fileCache.Add(fileSystemFileData);
 									}
+									if (!(fileSystemFileData is FileSystemFolderData))
+									{
+										itemIdentifierCollection.Free();
+									}
 								}
 							}
 							finally
 							{
 								// The child ID is freed every iteration; the combined PIDL is a
-								// separate allocation owned by the new item.
+								// separate allocation kept only by a new folder item.
 								Marshal.FreeCoTaskMem(intPtr2);
 							}
 						}
@@ -477,7 +484,14 @@ namespace Ellemex.Framework.Picker.DataModel
 			if (intPtr != IntPtr.Zero)
 			{
 				ItemIdentifierCollection itemIdentifierCollection = new ItemIdentifierCollection(ItemIdentifierCollection.ILCombine(this.pidl.Ptr, intPtr));
-				return flag ? new FileSystemFolderData(name, itemIdentifierCollection, this.stopper) : new FileSystemFileData(name, FileSystemFolderData.RetrieveUri(itemIdentifierCollection, false));
+				Marshal.FreeCoTaskMem(intPtr);
+				if (flag)
+				{
+					return new FileSystemFolderData(name, itemIdentifierCollection, this.stopper);
+				}
+				Uri uri = FileSystemFolderData.RetrieveUri(itemIdentifierCollection, false);
+				itemIdentifierCollection.Free();
+				return new FileSystemFileData(name, uri);
 			}
 			return null;
 		}
