@@ -192,7 +192,7 @@ namespace Ellemex.Framework.Picker.DataModel
                 State = FolderItemState.Populating;
                 Data.Populate(PopulateCallback);
 
-                state = FolderItemState.Ready;
+                State = FolderItemState.Ready;
             }
         }
 
@@ -238,6 +238,15 @@ namespace Ellemex.Framework.Picker.DataModel
                 catch (Exception err)
                 {
                     Trace.TraceInformation(err.ToString());
+                    Dispatcher.BeginInvoke(DispatcherPriority.DataBind, new Action(() =>
+                                                                                       {
+                                                                                           if (State == FolderItemState.Populating)
+                                                                                           {
+                                                                                               children.Clear();
+                                                                                               State = FolderItemState.Initial;
+                                                                                           }
+                                                                                       })
+                                      );
                 }
                 finally
                 {
