@@ -140,7 +140,7 @@ namespace Ellemex.Framework.Picker.DataModel
             // For ".mp3" the queried name is "*.mp3".
             var handle = NativeMethods.SHGetFileInfo("*" + extension, 0, ref shfi, Marshal.SizeOf(shfi), NativeMethods.SHGFI.SYSICONINDEX | NativeMethods.SHGFI.USEFILEATTRIBUTES | iconSizeFlag);
 
-            var result = 0 < handle.ToInt32();
+            var result = handle != IntPtr.Zero;
             index = result ? shfi.iIcon : -1;
             extensionsHash[extension] = index;
             return result;
@@ -197,6 +197,7 @@ namespace Ellemex.Framework.Picker.DataModel
                     Bitmap bitmap = icon.ToBitmap();
                     // Converting through PNG keeps the icon's alpha channel.
                     bitmap.Save(ms, ImageFormat.Png);
+                    ms.Position = 0;
                     BitmapImage source;
                     source = new BitmapImage();
                     source.BeginInit();
