@@ -467,9 +467,10 @@ namespace Ellemex.Framework.Picker.ViewModels
                             int index = subfolders.IndexOf(oldItem);  
                             if (index != -1)
                             {
+                                FolderItemViewModel removedFolder = subfolders[index];
                                 subfolders.RemoveAt(index);
                                 if (IsExpanded)
-                                    foldersTree.Content.RemoveAt(index + 1);
+                                    foldersTree.Content.Remove(removedFolder.foldersTree);
                             }
                         }
                         else
