@@ -196,6 +196,8 @@ namespace Ellemex.Framework.Policy
 
 			if (checkAllowedLanguage != null)
 				CheckAllowedLanguage = checkAllowedLanguage;
+			else
+				CheckAllowedLanguage = c => true;
 		}
 
 		/// <summary>
