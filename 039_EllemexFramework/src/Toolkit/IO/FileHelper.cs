@@ -349,7 +349,9 @@ namespace Ellemex.Framework.Toolkit.IO
             // The start is treated as a directory and the end as a file, so "C:/a/b" to
             // "C:/a/c/d.txt" gives "..\c\d.txt". The buffer is sized to MAX_PATH for the native
             // call.
-            PathRelativePathTo(sb, startingPoint, FILE_ATTRIBUTE_DIRECTORY, endpoint, FILE_ATTRIBUTE_NORMAL);
+            // With no common root no relative path exists, so the full endpoint is returned.
+            if (PathRelativePathTo(sb, startingPoint, FILE_ATTRIBUTE_DIRECTORY, endpoint, FILE_ATTRIBUTE_NORMAL) == 0)
+                return endpoint;
             return sb.ToString();
         }
 
