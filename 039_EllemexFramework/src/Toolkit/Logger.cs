@@ -102,10 +102,10 @@ namespace Ellemex.Framework.Toolkit
             // logging. LogTimer reports that total with the call count n.
             Sw.Start();
             MethodBase m = null;
-            // Frames 0 to 2 are checked and the first one outside Logger is used. Frame 0 is this
-            // method and frame 1 is Debug, Warn or Error. If all three frames are Logger methods,
-            // the method of frame 2 is kept.
-            for (var i = 0; i <= 2; i++)
+            // Frames 0 to 3 are checked and the first one outside Logger is used. Frame 0 is this
+            // method and frame 1 is Debug, Warn or Error. If all four frames are Logger methods,
+            // the method of frame 3 is kept.
+            for (var i = 0; i <= 3; i++)
             {
                 var stackFrame = new StackFrame(i, false);
                 m = stackFrame.GetMethod();
