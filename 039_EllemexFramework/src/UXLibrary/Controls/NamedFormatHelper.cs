@@ -37,6 +37,8 @@ namespace Ellemex.Framework.UXLibrary.Controls
     private static readonly DependencyPropertyDescriptor NamedFormatParamKeyDescriptor;
     private static readonly DependencyPropertyDescriptor NamedFormatParamValueDescriptor;
 
+    private readonly List<NamedFormatArgument> hookedArguments = new List<NamedFormatArgument>();
+
     static NamedFormatHelper()
     {
       NamedFormatParamKeyDescriptor =
@@ -138,6 +140,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
           if(!(item is NamedFormatArgument))
             continue;
 
+          hookedArguments.Add((NamedFormatArgument)item);
           AddLogicalChild(item);
           AddVisualChild((NamedFormatArgument)item as Visual);
 
@@ -149,9 +152,10 @@ namespace Ellemex.Framework.UXLibrary.Controls
         }
       }
 
-      if(e.OldItems != null)
+      IList oldItems = e.Action == NotifyCollectionChangedAction.Reset ? hookedArguments.ToList() : e.OldItems;
+      if(oldItems != null)
       {
-        foreach(var item in e.OldItems)
+        foreach(var item in oldItems)
         {
           if(!(item is NamedFormatArgument))
             continue;
@@ -165,6 +169,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
 
           RemoveVisualChild(item as NamedFormatArgument);
           RemoveLogicalChild(item);
+          hookedArguments.Remove((NamedFormatArgument)item);
         }
       }
 
