@@ -24,6 +24,9 @@ namespace Ellemex.Framework.UXLibrary.Controls
 
     protected abstract ResourceDictionary PreparedDictionary { get; }
 
+    private Style _lastMerged;
+    private Style _lastScopeStyle;
+
     public object OverrideResourceKey
     {
       get { return GetValue(OverrideResourceKeyProperty); }
@@ -60,8 +63,13 @@ namespace Ellemex.Framework.UXLibrary.Controls
         return;
       // Without an explicit base, the style currently in scope for the key is used, which may be
       // null.
-      var baseStyle = BaseStyle ?? TryFindResource(key) as Style;
-      dic[key] = StyleMergeBackend.MergeStyles(baseStyle, MergedStyle);
+      var scopeStyle = TryFindResource(key) as Style;
+      if (scopeStyle != null && ReferenceEquals(scopeStyle, _lastMerged))
+        scopeStyle = _lastScopeStyle;
+      _lastScopeStyle = scopeStyle;
+      var baseStyle = BaseStyle ?? scopeStyle;
+      _lastMerged = StyleMergeBackend.MergeStyles(baseStyle, MergedStyle);
+      dic[key] = _lastMerged;
     }
   }
 }
