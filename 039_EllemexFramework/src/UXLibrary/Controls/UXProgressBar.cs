@@ -65,7 +65,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
 		{
 			// Example: with Maximum 100 and 20 thumbs each thumb covers 5. While NumberOfThumbs is
 			// 0 this divides by zero.
-			get { return Maximum / NumberOfThumbs; }
+			get { return (Maximum - Minimum) / NumberOfThumbs; }
 		}
 
 		/// <summary>
@@ -75,7 +75,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
 		{
 			// Each thumb is measured at its centre, e.g. thumb 3 with 5 per thumb gives 17.5. A
 			// thumb lights once the value reaches half of its share.
-			return ValuePerThumb * (i + 0.5);
+			return Minimum + ValuePerThumb * (i + 0.5);
 		}
 
 		/// <summary>
@@ -188,7 +188,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
 			// Example: range 0 to 100, 20 thumbs and 6 animated. A value of 50 gives nMax 16 and
 			// nMin 10, lighting thumbs 11 to 16. A value of 95 gives nMax 25, wrapped to 5, and
 			// nMin 19, lighting thumbs 0 to 5.
-			int nMax = (int)(value / ValuePerThumb) + NumberOfAnimatedThumbsForIndeterminate;
+			int nMax = (int)((value - Minimum) / ValuePerThumb) + NumberOfAnimatedThumbsForIndeterminate;
 			int nMin = nMax - NumberOfAnimatedThumbsForIndeterminate;
 			if (nMin < 0)
 				nMin += NumberOfThumbs;
