@@ -162,9 +162,9 @@ namespace Ellemex.Framework.UXLibrary.Controls
 
         private void OnPredefinedButtonClick(object sender, RoutedEventArgs e)
         {
-            // Source is expected to be a Button whose Tag holds the id, which holds for every
+            // Source is expected to be a ButtonBase whose Tag holds the id, which holds for every
             // button given this handler.
-            var button = (Button)e.Source;
+            var button = (ButtonBase)e.Source;
             var result = (PredefinedButtonId)button.Tag;
             // The routed event goes out before DialogResultPredefined is set and the window
             // closes, so handlers still see the old result.
