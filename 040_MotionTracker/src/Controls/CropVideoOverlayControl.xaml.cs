@@ -137,8 +137,14 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
             }
             Canvas.SetTop(CropFrame, num2);
             Canvas.SetLeft(CropFrame, num);
-            CropFrame.Width = num3;
-            CropFrame.Height = num4;
+            if (num3 >= 0.0)
+            {
+                CropFrame.Width = num3;
+            }
+            if (num4 >= 0.0)
+            {
+                CropFrame.Height = num4;
+            }
         }
     }
 
@@ -176,7 +182,7 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
     }
 
     /// <summary>
-    /// Same mapping as Tracker_Render but pushed by the caller, and a negative computed width or
+    /// Same mapping as Tracker_Render but pushed by the caller; a negative computed width or
     /// height leaves the old size in place.
     /// </summary>
     public void UpdateOverlayRect(TLRect rect)
@@ -386,7 +392,7 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
                 break;
             }
             // Cycles selection forward and wraps. With no track selected FindIndex gives -1, so
-            // index -1 is read and throws.
+            // the first track is selected.
             case Key.Tab:
             {
                 List<TrackViewModel> allTracks3 = EditingViewSolution.EditViewModel.CurrentTimeline.GetAllTracks();
@@ -395,7 +401,10 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
                 {
                     int currentTrackIndex = allTracks3.FindIndex((TrackViewModel iter) => iter.IsSelected);
                     int num5 = (currentTrackIndex + 1) % count;
-                    allTracks3[currentTrackIndex].IsSelected = false;
+                    if (currentTrackIndex >= 0)
+                    {
+                        allTracks3[currentTrackIndex].IsSelected = false;
+                    }
                     allTracks3[num5].IsSelected = true;
                 }
                 e.Handled = true;
@@ -928,7 +937,7 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
                 {
                     SetItemScale(num12 * _flipPos, 0.0, itemPreviewViewModel);
                 }
-                else if (rotationValue >= 270.0 - num || rotationValue <= -90.0 + num)
+                else if ((rotationValue >= 270.0 - num && rotationValue <= 270.0 + num) || (rotationValue >= -90.0 - num && rotationValue <= -90.0 + num))
                 {
                     SetItemScale(0.0 - num12 * _flipPos, 0.0, itemPreviewViewModel);
                 }
@@ -951,7 +960,7 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
                 {
                     SetItemScale(0.0, 0.0 - num13 * _flipPos, itemPreviewViewModel);
                 }
-                else if (rotationValue >= 270.0 - num || rotationValue <= -90.0 + num)
+                else if ((rotationValue >= 270.0 - num && rotationValue <= 270.0 + num) || (rotationValue >= -90.0 - num && rotationValue <= -90.0 + num))
                 {
                     SetItemScale(0.0, num13 * _flipPos, itemPreviewViewModel);
                 }
