@@ -59,8 +59,8 @@ namespace MotionTracker.Controls
         private void OverlayWindowHolder_Loaded(object sender, RoutedEventArgs e)
         {
             _hostWindow = Window.GetWindow(this) as MainWindow;
-            _host = (((DataContext as EditingUI.PreviewViewModel)._playbackPanel as EditingUI.PlaybackPanel)).SamplePlayer;
-            _previewGrid = (DataContext as EditingUI.PreviewViewModel).EditPreview;
+            _host = (((DataContext as EditingUI.PreviewViewModel)?._playbackPanel as EditingUI.PlaybackPanel))?.SamplePlayer;
+            _previewGrid = (DataContext as EditingUI.PreviewViewModel)?.EditPreview;
             // Without a player panel nothing is hooked up and no overlay is shown.
             if (_host == null)
                 return;
