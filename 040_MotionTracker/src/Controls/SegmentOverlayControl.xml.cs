@@ -224,12 +224,15 @@ namespace MotionTracker.Controls
                     // one track or none it does nothing.
                     if (count > 1)
                     {
-                        // FindIndex returns -1 when no track is selected, and that index is then
-                        // used directly.
+                        // FindIndex returns -1 when no track is selected, and the first track is
+                        // then selected.
                         int index = list.FindIndex(iter => iter.IsSelected);
                         //select next target
                         int nextIndex = (index + 1) % count;
-                        list[index].IsSelected = false;
+                        if (index >= 0)
+                        {
+                            list[index].IsSelected = false;
+                        }
                         list[nextIndex].IsSelected = true;
                     }
                     e.Handled = true;
