@@ -24,7 +24,7 @@ namespace MotionTracker.Converters
                 double trackDefaultWidth = (double)values[3];
 
                 width = TimeLineConstant.ConvertTimeToUIWidth(
-                    viewportWidth, totalTime);
+                    pixelsPerSecond, totalTime);
 
                 // The content is never narrower than the default width; values close to it also
                 // snap to it.
