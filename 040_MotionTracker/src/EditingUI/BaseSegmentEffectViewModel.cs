@@ -61,9 +61,10 @@ namespace MotionTracker.EditingUI
             {
                 if (_type != value)
                 {
-                    // All of the change, including storing _type, is posted to the dispatcher, so
-                    // the getter still returns the old type right after the setter returns, and a
-                    // second set before the queued work runs compares against that old value.
+                    // _type is stored at once so that a later set compares against the latest
+                    // choice; the rest of the change is posted to the dispatcher, and each posted
+                    // item stores its own value again before using it.
+                    _type = value;
                     this.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         _type = value;
