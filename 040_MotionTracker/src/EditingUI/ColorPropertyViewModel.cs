@@ -222,8 +222,8 @@ namespace MotionTracker.EditingUI
         /// </summary>
         internal void RememberOriginalColors()
         {
-            // This reads the model value with a different translator than SelectedColor uses.
-            _originalSelectedColor = ColorTranslator.TranslateWin32ColorToMediaColor((int)((FXPropertyColor)this.model).Value);
+            // This reads the model value with the same translator that SelectedColor uses.
+            _originalSelectedColor = ColorTranslator.TranslateRGBAWin32ColorToMediaColor((int)((FXPropertyColor)this.model).Value);
         }
 
         internal void ResetColor()
