@@ -108,7 +108,7 @@ namespace MotionTracker.EditingUI
                 {
                     var parentGrid = (((EditingViewSolution.PreivewView as PreviewViewModel) as PreviewViewModel)._playbackPanel as PlaybackPanel).SamplePlayer;
                     Point point = e.GetPosition(parentGrid as IInputElement);
-                    if (point.X <= parentGrid.ActualWidth && point.Y <= parentGrid.ActualHeight)
+                    if (point.X >= 0 && point.Y >= 0 && point.X <= parentGrid.ActualWidth && point.Y <= parentGrid.ActualHeight)
                     {
                         // Adding the clip art is wrapped in one history step so it can be undone
                         // as a single action.
