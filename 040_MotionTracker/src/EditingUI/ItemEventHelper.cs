@@ -1510,6 +1510,23 @@ namespace MotionTracker.EditingUI
                 }
             }
 
+            Thumb leftThumb = _view.FindName("ItemLeftThumb") as Thumb;
+            Thumb rightThumb = _view.FindName("ItemRightThumb") as Thumb;
+            if (leftThumb != null)
+            {
+                leftThumb.DragDelta -= new DragDeltaEventHandler(LeftThumb_DragDelta);
+                leftThumb.DragStarted -= new DragStartedEventHandler(LeftThumb_DragStarted);
+                leftThumb.DragCompleted -= new DragCompletedEventHandler(LeftThumb_DragCompleted);
+                leftThumb.MouseEnter -= new MouseEventHandler(LeftThumb_MouseEnter);
+            }
+            if (rightThumb != null)
+            {
+                rightThumb.DragDelta -= new DragDeltaEventHandler(RightThumb_DragDelta);
+                rightThumb.DragStarted -= new DragStartedEventHandler(RightThumb_DragStarted);
+                rightThumb.DragCompleted -= new DragCompletedEventHandler(RightThumb_DragCompleted);
+                rightThumb.MouseEnter -= new MouseEventHandler(RightThumb_MouseEnter);
+            }
+
             // After detach, thumbnail refresh and drag thumbnail creation do nothing because they
             // check for a null view.
             _view = null;
@@ -1618,6 +1635,10 @@ namespace MotionTracker.EditingUI
                 }
                 EditingSolution.GetEvent<ItemActionEvent>().Publish(new ItemActionEventArgs(ItemAction.TrimLeft, null, -1, -1));
                 CompleteLeftTrim(rightOffset);
+                if (LinkedItemViewModel != null)
+                {
+                    LinkedItemViewModel.ItemEventHelper.CompleteLeftTrim(rightOffset);
+                }
                 // The tracker range follows the new left edge, so CompleteLeftTrim must run first.
                 EditingViewSolution.EditViewModel.TrackerViewModel.StartTime = _itemViewModel.StartTime;               
                 UpdateLeftMarker(0, false);
@@ -1719,6 +1740,10 @@ namespace MotionTracker.EditingUI
 
                 EditingSolution.GetEvent<ItemActionEvent>().Publish(new ItemActionEventArgs(ItemAction.TrimLeft, null, -1, -1));
                 CompleteRightTrim(offset);
+                if (LinkedItemViewModel != null)
+                {
+                    LinkedItemViewModel.ItemEventHelper.CompleteRightTrim(offset);
+                }
                 EditingViewSolution.EditViewModel.TrackerViewModel.EndTime = _itemViewModel.StartTime + _itemViewModel.Duration;               
 
                 // The tracker end and the item are cut back so the item never ends past the
