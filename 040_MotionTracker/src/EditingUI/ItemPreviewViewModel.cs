@@ -1585,6 +1585,7 @@ namespace MotionTracker.EditingUI
             if(clipArt != null)
             {
                 clipArt.SetImagePath(uri);
+                this._clipartUrl = uri;
                 // Reading the scope after the new image path lets the size and bounding-box
                 // bindings below see the new image size.
                 clipArt.GetEffectScope();
@@ -1661,7 +1662,7 @@ namespace MotionTracker.EditingUI
                 }
             }
             // Text and clip-art values are read once here. Later changes reach TextValue only
-            // through the property view model, and ClipArtUrl is never set again.
+            // through the property view model, and ClipArtUrl changes only through UpdateClipArtUrl.
             if (EffectGuids.IsText(this._model.NeeGuid))
             {
                 NEEPro.ITextEffect neTextEffectItem = this._model.NeEffectCom.AsTextEffect();
