@@ -31,7 +31,7 @@ namespace MotionTracker.EditingUI
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // An unset binding source shows as empty.
-            if (value == DependencyProperty.UnsetValue) return null;
+            if (value == null || value == DependencyProperty.UnsetValue) return null;
             string rgbValue = ((string)value);
             // A 9-character value is taken as "#AARRGGBB"; the alpha pair is dropped, so
             // "#FF3DF516" shows as "#3DF516". Any other length is shown unchanged.
