@@ -605,7 +605,7 @@ namespace MotionTracker.EditingUI
 
                     if (topmost == null)
                     {
-                        hitResult = item.EventHelper.HitTest(position);
+                        hitResult = item.EventHelper != null && item.EventHelper.HitTest(position);
                     }
                     else if (topmost != null && topmost.EventHelper != null)
                     {
