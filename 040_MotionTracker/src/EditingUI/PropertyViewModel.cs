@@ -326,6 +326,10 @@ namespace MotionTracker.EditingUI
             {
                 _currentSelectTrack = _currentSelectTracks[0];
             }
+            else
+            {
+                _currentSelectTrack = null;
+            }
             RefreshSelectedStatus();
 
             timeline.PropertyChanged += new PropertyChangedEventHandler(_timeline_PropertyChanged);
@@ -488,8 +492,8 @@ namespace MotionTracker.EditingUI
             Dispatcher.BeginInvoke(new Action(() =>
             {
                 // This runs later on the dispatcher and reads the collections taken from the
-                // timeline; before SetDataSource both are null and the check throws.
-                if (_currentSelectItems.Count == 0 && _currentSelectTracks.Count == 0)
+                // timeline; before SetDataSource both are null and are treated as empty.
+                if ((_currentSelectItems == null || _currentSelectItems.Count == 0) && (_currentSelectTracks == null || _currentSelectTracks.Count == 0))
                 {
                     HasValidItems = false;
                     return;
