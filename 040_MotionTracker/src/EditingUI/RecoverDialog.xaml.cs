@@ -9,9 +9,11 @@ namespace MotionTracker.EditingUI
     /// <summary>
     /// Interaction logic for RecoverDialog.xaml
     /// </summary>
-    public partial class RecoverDialog : CommonUI.Controls.ShellDialogWindow
+    public partial class RecoverDialog : CommonUI.Controls.ShellDialogWindow, INotifyPropertyChanged
     {
         private String _msg = "";
+
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public RecoverDialog()
         {
@@ -32,6 +34,11 @@ namespace MotionTracker.EditingUI
                 if (value != _msg)
                 {
                     _msg = value;
+                    PropertyChangedEventHandler handler = PropertyChanged;
+                    if (handler != null)
+                    {
+                        handler(this, new PropertyChangedEventArgs("Message"));
+                    }
                 }
             }
         }
