@@ -105,6 +105,11 @@ namespace MotionTracker.EditingUI
             // The selected track's DataModel is assumed to be a SegmentTrackingTrack; with no
             // selection, _currentSelectTrack keeps whatever it held before, which is null on first
             // load.
+            if (_currentSelectTrack == null)
+            {
+                UpdateGeneralProperties();
+                return;
+            }
             SegmentTrackingTrack track = _currentSelectTrack.DataModel as SegmentTrackingTrack;
             _VOSNextStepEffects = track.VOSNextStepEffects;
             _ignoreGaTrack = true;
