@@ -74,8 +74,7 @@ namespace MotionTracker.EditingUI
             this.GetFreeCacheSpace();
             _maxCacheSize = EditingSolution.Configuration.Segment.CacheDiskLim;
 
-            // Index 0 is always the auto-select entry, so list positions are one above the
-            // checker's GPU indices.
+            // Index 0 is always the auto-select entry; the GPUs follow it, the best one first.
             _availableGpu.Add(MTResources.Strings.GetString("idsAutoSelect"));
 
             if (EngineTimeline.VosEngine != null)
@@ -196,15 +195,13 @@ namespace MotionTracker.EditingUI
                 if (value != _selectedGPUIndex)
                 {
                     _selectedGPUIndex = value;
-                    // Index 0 means auto-select and stores an empty name; higher values map to
-                    // checker index value - 1.
-                    if (value >= 1)
+                    // Index 0 means auto-select and stores an empty name; higher values take the
+                    // name shown at that list position.
+                    if (value >= 1 && value < _availableGpu.Count)
                     {
-                        // The name is read by list index minus one, while the best GPU was moved
-                        // to position 1, so the name can belong to a different card than the one
-                        // shown.
-                        TLGPUCapability cap = _gpuChecker.GetGPUCapability((uint)(_selectedGPUIndex - 1));
-                        _GPUName = cap.gpuName;
+                        // The name is read from the displayed list, so it matches the card shown
+                        // even though the best GPU was moved to position 1.
+                        _GPUName = _availableGpu[_selectedGPUIndex];
                     }
                     else
                     {
@@ -248,7 +245,15 @@ namespace MotionTracker.EditingUI
                     folder = System.IO.Path.Combine(folder, "Ellemex Motion Tracker Cache");
                     if (System.IO.Directory.Exists(folder) == false)
                     {
-                        System.IO.Directory.CreateDirectory(folder);
+                        try
+                        {
+                            System.IO.Directory.CreateDirectory(folder);
+                        }
+                        catch (Exception exc)
+                        {
+                            NVTrace.ExceptionOutput(exc);
+                            return;
+                        }
                     }
                 }
                 CacheFolder = folder;
