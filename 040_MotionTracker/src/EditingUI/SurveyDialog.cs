@@ -75,7 +75,10 @@ namespace MotionTracker.EditingUI
             if (this.DialogResult.HasValue == false)
             {
                 this.DialogResult = false;
-                Result = SurveyResult.Declined;
+                if (Result == SurveyResult.None)
+                {
+                    Result = SurveyResult.Declined;
+                }
             }
             base.OnClosing(e);
         }
