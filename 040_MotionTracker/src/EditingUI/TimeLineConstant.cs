@@ -68,7 +68,7 @@ namespace MotionTracker.EditingUI
         public static readonly double MIN_TIMELINE_HEIGHT = 233;
         public static readonly double MIN_STORYBOARD_HEIGHT = 266;
         public static readonly double STORYBOARD_PORTRAIT_HEIGHT = 80;
-        public static readonly double MAX_TIMELINE_HEIGHT = -267;
+        public static readonly double MAX_TIMELINE_HEIGHT = 267;
         public static readonly double MAX_STORYBOARD_HEIGHT = 363;
 
         /// <summary>
