@@ -4261,8 +4261,8 @@ namespace MotionTracker.EditingUI
                     var result = new List<IMovieItem>();
                     foreach (var item in @this.SelectItems)
                     {
-                        // Compares the cursor with Duration, not with StartTime + Duration.
-                        if (item.StartTime <= @this.CurrentTime && item.Duration >= @this.CurrentTime)
+                        // Compares the cursor with the item's end time, StartTime + Duration.
+                        if (item.StartTime <= @this.CurrentTime && item.StartTime + item.Duration >= @this.CurrentTime)
                         {
                             result.Add(item.DataModel);
                         }
@@ -4361,8 +4361,8 @@ namespace MotionTracker.EditingUI
                     var items = @this.GetAllItems();
                     foreach (var item in items)
                     {
-                        // Compares the cursor with the item's Duration, not its end time.
-                        if (this.CurrentTime >= item.StartTime && this.CurrentTime <= item.Duration)
+                        // Compares the cursor with the item's end time, StartTime + Duration.
+                        if (this.CurrentTime >= item.StartTime && this.CurrentTime <= item.StartTime + item.Duration)
                         {
                             result.Add(item.DataModel);
                         }
