@@ -53,7 +53,7 @@ namespace MotionTracker.EditingUI
                 this.posY = posY;
             }
             // Without this update the layer would not redraw at the new position.
-            AdornerLayer adornerLayer = this.Parent as AdornerLayer;
+            AdornerLayer adornerLayer = VisualTreeHelper.GetParent(this) as AdornerLayer;
             if (adornerLayer != null)
                 adornerLayer.Update(_adornedElement);
         }
