@@ -92,10 +92,11 @@ namespace MotionTracker.EditingUI
         /// </summary>
         private void UpdatePosition()
         {
-            AdornerLayer adorner = this.Parent as AdornerLayer;
+            AdornerLayer adorner = VisualTreeHelper.GetParent(this) as AdornerLayer;
             if (adorner != null)
             {
                 adorner.Update(element);
+                InvalidateVisual();
             }
         }
     }
