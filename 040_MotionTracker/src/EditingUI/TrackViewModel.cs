@@ -1227,7 +1227,7 @@ namespace MotionTracker.EditingUI
             if (_trackBorder == null)
                 return;
 
-            _trackBorder.IsEnabled = false;
+            _trackBorder.IsEnabled = true;
             FrameworkElement trackBoard = FrameworkElementExtension.FindChildByName(_trackBorder, "TrackBoard");
             if (trackBoard.RenderTransform != null)
             {
@@ -1666,6 +1666,8 @@ namespace MotionTracker.EditingUI
                 {
                     // Picture-in-picture groups spanning the gap's right edge are ungrouped first.
                     UnGroupPiPByCutTime(rightPoint);
+
+                    ShiftRemove(leftPoint, rightPoint - leftPoint);
 
                     // A playhead after the gap moves back by the gap's width (400 becomes 300 in
                     // the example above). A playhead inside the gap snaps to its left edge. One
