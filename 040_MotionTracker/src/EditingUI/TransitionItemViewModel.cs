@@ -882,6 +882,8 @@ namespace MotionTracker.EditingUI
                             desireDuration = Math.Min(desireDuration, parentItemUI.Duration / 2);
                         }
 
+                        duration = Math.Min(desireDuration, maxDuration);
+
                         if (isLooptitle || preItem == null)
                         {
                             // Default Audio cut cross transition start,
