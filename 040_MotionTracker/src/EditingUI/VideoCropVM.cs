@@ -165,7 +165,7 @@ namespace MotionTracker.EditingUI
             double width = _width;
             double height = _height;
 
-            if (resizeRect)
+            if (ApplyAspectRatio(ref width, ref height, HorEdge, VertEdge))
             {
                 // Which edge absorbs the size change: with no horizontal edge, the change is split
                 // evenly on both sides; in the matching edge cases it goes to the left margin. The
