@@ -48,9 +48,8 @@ namespace MotionTracker.EditingUI
         {
             get
             {
-                // Reads AudioTrack without a null check, so a track built without audio throws
-                // here.
-                return IsVisible && AudioTrack.IsVisible;
+                // A track built without audio depends on its own visibility alone.
+                return IsVisible && (AudioTrack == null || AudioTrack.IsVisible);
             }
         }
 
