@@ -103,7 +103,7 @@ namespace MotionTracker.EditingUI
                 // into real line breaks.
                 _errorMsg = Strings.GetString("EditingUI.ClearAllWarning").Replace("\\r\\n", "\r\n");
             }
-            else if (type == WarningType.ClearAllWarning)
+            else if (type == WarningType.SeekErrorWarning)
             {
                 NeedExtension = Visibility.Collapsed;
                 ConvertBtnVisibility = Visibility.Visible;
