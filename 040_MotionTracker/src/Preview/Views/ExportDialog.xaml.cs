@@ -493,7 +493,7 @@ namespace MotionTracker.Preview.Views
 							IntPtr ptrCopyData = NativeMethods.IntPtrAlloc(new NativeMethods.COPYDATASTRUCT()
 							{
 								dwData = (IntPtr)3154,
-								cbData = exportPath.Length * 3,
+								cbData = (exportPath.Length + 1) * Marshal.SystemDefaultCharSize,
 								lpData = Marshal.StringToHGlobalAuto(exportPath)
 							});
 							NativeMethods.SendMessage(parantWindowHwnd, NativeMethods.WM_COPYDATA, IntPtr.Zero, ptrCopyData);
