@@ -83,7 +83,10 @@ namespace LocalFileRestore
             if (parser != null)
             {
                 data = parser.Parse();
-                data.Parser = parser;
+                if (data != null)
+                {
+                    data.Parser = parser;
+                }
             }
 
             return data;
