@@ -75,6 +75,11 @@ namespace Ellemex.Duplicate.Controls
         /// </summary>
         private void Self_Loaded(object sender, RoutedEventArgs e)
         {
+            this.SizeChanged -= new SizeChangedEventHandler(this.Self_SizeChanged);
+            this.SizeChanged += new SizeChangedEventHandler(this.Self_SizeChanged);
+            this.IsVisibleChanged -= new DependencyPropertyChangedEventHandler(this.Self_IsVisibleChanged);
+            this.IsVisibleChanged += new DependencyPropertyChangedEventHandler(this.Self_IsVisibleChanged);
+
             this.leftProgressBarSlider = this.GetTemplateChild("LeftProgressBarSlider") as Grid;
             this.rightProgressBarSlider = this.GetTemplateChild("RightProgressBarSlider") as Grid;
             this.movedControl = this.GetTemplateChild("RightProgressBarGap") as Grid;
@@ -112,6 +117,10 @@ namespace Ellemex.Duplicate.Controls
         {
             this.SizeChanged -= new SizeChangedEventHandler(this.Self_SizeChanged);
             this.IsVisibleChanged -= new DependencyPropertyChangedEventHandler(this.Self_IsVisibleChanged);
+            if (this.moveTimer != null)
+            {
+                this.moveTimer.Stop();
+            }
         }
 
         /// <summary>
