@@ -8,7 +8,7 @@ namespace Ellemex.Duplicate.Controls
     /// <summary>
     /// Simple Interaction logic for Calendar.xaml
     /// </summary>
-    public partial class Calendar : UserControl
+    public partial class Calendar : UserControl, System.ComponentModel.INotifyPropertyChanged
     {
         private static readonly DependencyProperty IsOpenProperty =
             DependencyProperty.Register(
@@ -30,9 +30,13 @@ namespace Ellemex.Duplicate.Controls
             this.Loaded += this.Self_Loaded;
             this.Unloaded += this.Self_Unloaded;
 
-            // The control is its own DataContext, so the XAML bindings to DisplayDate and
-            // SelectDate resolve against these properties.
-            this.DataContext = this;
+            // The control's root element has the control as its DataContext, so the XAML bindings
+            // to DisplayDate and SelectDate resolve against these properties.
+            var root = this.Content as FrameworkElement;
+            if (root != null)
+            {
+                root.DataContext = this;
+            }
         }
 
         public bool IsOpen
@@ -266,7 +270,14 @@ namespace Ellemex.Duplicate.Controls
         {
             (d as Calendar).IsOpen = false;
             (d as Calendar).ClosePopup();
+            var handler = (d as Calendar).PropertyChanged;
+            if (handler != null)
+            {
+                handler(d, new System.ComponentModel.PropertyChangedEventArgs("DisplayDate"));
+            }
         }
+
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         public string DisplayDate
         {
