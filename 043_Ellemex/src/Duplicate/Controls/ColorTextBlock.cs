@@ -55,9 +55,8 @@ namespace Ellemex.Duplicate.Controls
             this.InitializeComponent();
 
             this.Loaded += this.ColorTextBlock_Loaded;
-            // The event is static, so every instance hears every GroupTitle change. The handler
+            // GroupTitle changes are routed to the owning instance by UpdateContent. The handler
             // filters by sender.
-            ColorTextBlock.ContentChanged += this.ColorTextBlock_ContentChanged;
         }
 
         private void ColorTextBlock_ContentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -125,6 +124,12 @@ namespace Ellemex.Duplicate.Controls
 
         private static void UpdateContent(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            ColorTextBlock block = d as ColorTextBlock;
+            if (block != null)
+            {
+                block.ColorTextBlock_ContentChanged(d, e);
+            }
+
             if (ColorTextBlock.ContentChanged != null)
             {
                 ColorTextBlock.ContentChanged(d, e);
