@@ -84,6 +84,12 @@ namespace Ellemex.Duplicate.Controls
             }
 
             // normalize
+            if (maxValue == 0 || this.listView.ActualHeight == 0)
+            {
+                this.listView.ItemsSource = this.Items;
+                return;
+            }
+
             for (int i = 0; i < this.Items.Count; i++)
             {
                 for (int j = 0; j < this.Items[i].Values.Length; j++)
@@ -94,6 +100,7 @@ namespace Ellemex.Duplicate.Controls
 
             // ItemsSource is set only after scaling, so the bars bind to the scaled heights.
             this.listView.ItemsSource = this.Items;
+            this.listView.Items.Refresh();
         }
 
         public class ColumnChartItem
