@@ -151,7 +151,9 @@ namespace Ellemex.Duplicate.Controls
                 e.Key != Key.D8 && e.Key != Key.D9 && e.Key != Key.NumPad0 && e.Key != Key.NumPad1 &&
                 e.Key != Key.NumPad2 && e.Key != Key.NumPad3 && e.Key != Key.NumPad4 && e.Key != Key.NumPad5 &&
                 e.Key != Key.NumPad6 && e.Key != Key.NumPad7 && e.Key != Key.NumPad8 && e.Key != Key.NumPad9 &&
-                e.Key != Key.Back)
+                e.Key != Key.OemQuestion && e.Key != Key.Divide && e.Key != Key.OemMinus && e.Key != Key.Subtract &&
+                e.Key != Key.OemPeriod && e.Key != Key.Decimal && e.Key != Key.Tab && e.Key != Key.Left &&
+                e.Key != Key.Right && e.Key != Key.Up && e.Key != Key.Down && e.Key != Key.Home && e.Key != Key.End)
                 e.Handled = true;
         }
     }
