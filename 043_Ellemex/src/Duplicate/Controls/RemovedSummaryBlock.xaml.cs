@@ -14,17 +14,18 @@ namespace Ellemex.Duplicate.Controls
     {
 
         /// <summary>
-        /// Takes the summary to show but only stores it; the text properties are filled by
-        /// Initialize, which nothing here calls, so they keep their empty defaults until it runs.
+        /// Takes the summary to show, stores it and fills the text properties through Initialize.
         /// </summary>
         public RemovedSummaryBlock(ISummary summary)
         {
             InitializeComponent();
+            DataContext = this;
             summaryview = summary;
+            Initialize();
         }
         /// <summary>
         /// Binds the control to itself, so its own dependency properties serve as binding sources.
-        /// The ISummary constructor does not set this.
+        /// The ISummary constructor sets this as well.
         /// </summary>
         public RemovedSummaryBlock()
         {
