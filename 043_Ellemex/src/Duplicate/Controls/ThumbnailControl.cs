@@ -92,12 +92,13 @@ namespace Ellemex.Duplicate.Controls
             if (image.Width < image.Height)
             {
                 BitmapSource target = null;
+                IntPtr ptr = IntPtr.Zero;
                 try
                 {
                     // The crop keeps the middle 80% of the height, starting 10% down from the top.
                     // Example: a 100x200 image keeps rows 20 to 179, which is 160 rows.
-                    double scaleY = image.Height*0.1;
-                    double newimageHeight = image.Height - (image.Height*0.2);
+                    double scaleY = image.PixelHeight*0.1;
+                    double newimageHeight = image.PixelHeight - (image.PixelHeight*0.2);
                     var height = (int) newimageHeight;
 
                     // Bytes per row are the pixel width times the bytes per pixel, rounded up.
@@ -105,23 +106,26 @@ namespace Ellemex.Duplicate.Controls
                     // bytes.
                     int stride = image.PixelWidth*((image.Format.BitsPerPixel + 7)/8);
                     int byteswide = height*stride;
-                    IntPtr ptr = System.Runtime.InteropServices.Marshal.AllocHGlobal(byteswide);
+                    ptr = System.Runtime.InteropServices.Marshal.AllocHGlobal(byteswide);
                     image.CopyPixels(new Int32Rect(0, (int) scaleY, image.PixelWidth, height), ptr, byteswide, stride);
 
-                    target = BitmapSource.Create((int) image.Width, height, Ellemex.MediaLibrary.ImageProvider.Dpi.X,
+                    target = BitmapSource.Create(image.PixelWidth, height, Ellemex.MediaLibrary.ImageProvider.Dpi.X,
                         Ellemex.MediaLibrary.ImageProvider.Dpi.Y, image.Format, image.Palette,
                         ptr, byteswide, stride);
                     // A frozen bitmap can be shared across threads and is not modified after this
                     // point.
                     target.Freeze();
-
-                    System.Runtime.InteropServices.Marshal.FreeHGlobal(ptr);
                 }
                 catch (Exception)
 
                 {
                     // If cropping fails, the uncropped image is shown instead.
                     return image;
+                }
+                finally
+                {
+                    if (ptr != IntPtr.Zero)
+                        System.Runtime.InteropServices.Marshal.FreeHGlobal(ptr);
                 }
 
 
