@@ -129,11 +129,21 @@ namespace Ellemex.Duplicate.Dialogs
                     CanExecuteCallback = (a) => true,
                     ExecuteCallback = (parameter) =>
                     {
-                        // ToTime is assigned first so it is checked against the old FromTime, then
-                        // FromTime is checked against the new ToTime; a pair with from after to
+                        // The side that moves away from the other is assigned first so a valid pair
+                        // is never checked against a stale bound; a pair with from after to
                         // leaves one side unchanged.
-                        this.ToTime = this.ToDateTime.SelectDate;
-                        this.FromTime = this.FromDateTime.SelectDate;
+                        var newTo = this.ToDateTime.SelectDate;
+                        var newFrom = this.FromDateTime.SelectDate;
+                        if (newTo.Date < this.FromTime.Date)
+                        {
+                            this.FromTime = newFrom;
+                            this.ToTime = newTo;
+                        }
+                        else
+                        {
+                            this.ToTime = newTo;
+                            this.FromTime = newFrom;
+                        }
                         // Setting DialogResult on a window shown with ShowDialog also closes it.
                         this.DialogResult = true;
                     }
