@@ -112,7 +112,7 @@ namespace Ellemex.Duplicate
                 string sp = folderPath;
                 // Walks upward one level at a time, inserting at index 1 so the levels end up in
                 // order. folderPath must lie under Path, or the loop never reaches Path.
-                while (sp != Path)
+                while (sp != Path && sp != Path.TrimEnd('\\'))
                 {
                     string p = sp;
                     string title = sp;
@@ -323,7 +323,9 @@ namespace Ellemex.Duplicate
                 DirectoryInfo d = new DirectoryInfo(Path);
                 // Both file and folder scans go through all subfolders, so every file lands in
                 // this top folder's lists and subfolders filter them by prefix.
-                FileInfo[] infos = d.GetFiles("*", SearchOption.AllDirectories);
+                List<FileInfo> infos = new List<FileInfo>();
+                List<DirectoryInfo> subFolders = new List<DirectoryInfo>();
+                CollectEntries(d, infos, subFolders);
                 foreach (FileInfo f in infos)
                 {
                     if ((Type == FileType.Image && FileExtensions.IsImageFile(f.FullName)) ||
@@ -335,6 +337,8 @@ namespace Ellemex.Duplicate
                         {
                             continue;
                         }
+                        if (filePathToFolderfiles.ContainsKey(f.FullName))
+                            continue;
                         FileItem item = new FileItem
                         {
                             Path = f.FullName,
@@ -354,8 +358,8 @@ namespace Ellemex.Duplicate
                         ItemsCollection.Add(item);
 
                         filePaths.Add(f.FullName);
-                        // Dictionary.Add throws on a duplicate path, and the outer catch then ends
-                        // the whole scan quietly.
+                        // Paths already in the map were skipped above, so Dictionary.Add does not
+                        // meet a duplicate path here.
                         filePathToFolderfiles.Add(f.FullName, item);
                         item.SuperGroup = SuperGroup;
                         item.IsInDuplicateFolder = true;
@@ -364,7 +368,6 @@ namespace Ellemex.Duplicate
                         item.DuplicateFolder = this;
                     }
                 }
-                DirectoryInfo[] subFolders = d.GetDirectories("*", SearchOption.AllDirectories);
                 int addIndex = 0;
                 foreach (DirectoryInfo f in subFolders)
                 {
@@ -393,6 +396,19 @@ namespace Ellemex.Duplicate
                 }
             }
             catch (Exception) { }
+        }
+        private static void CollectEntries(DirectoryInfo dir, List<FileInfo> fileList, List<DirectoryInfo> dirList)
+        {
+            try
+            {
+                fileList.AddRange(dir.GetFiles());
+                foreach (DirectoryInfo sub in dir.GetDirectories())
+                {
+                    dirList.Add(sub);
+                    CollectEntries(sub, fileList, dirList);
+                }
+            }
+            catch (UnauthorizedAccessException) { }
         }
         public ICommand ChangePathCommand
         {
