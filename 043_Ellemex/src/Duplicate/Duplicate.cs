@@ -665,7 +665,7 @@ namespace Ellemex.Duplicate
                                         }
                                     }
                                 }
-                                else
+                                if (fileItem == null)
                                 {
                                     fileItem = new FileItem();
                                     fileItem.Type = fileType;
