@@ -385,8 +385,8 @@ namespace Ellemex.Duplicate
 									try
 									{
 										// The folder itself is removed only when it holds no files
-										// any more. Subfolders are not checked in this test.
-										if (Directory.GetFiles(fi.Path).Count() == 0)
+										// any more, counting the files in its subfolders too.
+										if (Directory.GetFiles(fi.Path, "*", System.IO.SearchOption.AllDirectories).Count() == 0)
 										{
 											Microsoft.VisualBasic.FileIO.FileSystem.DeleteDirectory(fi.Path, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, deleteMethod);
 											deletedItems.Add(fi);
