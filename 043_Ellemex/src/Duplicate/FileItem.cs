@@ -693,9 +693,9 @@ namespace Ellemex.Duplicate
             string createTime = string.Empty;
             // The raw value has the form "yyyy:MM:dd HH:mm:ss"; the first 10 characters become the
             // date with ":" swapped for "-", and the rest after the separator is the time.
-            if (imageDate.Length >= 10)
+            imageDate = imageDate.TrimEnd('\0');
+            if (imageDate.Length > 10)
             {
-                imageDate = imageDate.TrimEnd('\0');
                 string date = imageDate.Substring(0, 10).Replace(":", "-");
                 createTime = imageDate.Substring(11);
                 // ParseExact throws on any other layout; inside GetMetaData that exception ends in
