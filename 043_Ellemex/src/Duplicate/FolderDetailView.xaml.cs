@@ -507,6 +507,13 @@ namespace Ellemex.Duplicate
 							Counter.Instance.Add("itemChangedCount", 1);
 						}
 						DupItem.UpdateCount();
+						foreach (var dupItem in duplicate.Items)
+						{
+							if (dupItem.Items.Any(file => file is FileItem && (file as FileItem).DupFolderItem == DupItem))
+							{
+								dupItem.UpdateCount();
+							}
+						}
 
 					}
 				};
@@ -560,6 +567,13 @@ namespace Ellemex.Duplicate
 							Counter.Instance.Add("itemChangedCount", 1);
 						}
 						DupItem.UpdateCount();
+						foreach (var dupItem in duplicate.Items)
+						{
+							if (dupItem.Items.Any(file => file is FileItem && (file as FileItem).DupFolderItem == DupItem))
+							{
+								dupItem.UpdateCount();
+							}
+						}
 					}
 				};
 			}
