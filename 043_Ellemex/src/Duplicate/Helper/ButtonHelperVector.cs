@@ -159,7 +159,7 @@ namespace Ellemex.Duplicate.Helper
 
         //Checkbox & Checked
         public static readonly DependencyProperty ButtonIconCheckedProperty
-            = DependencyProperty.RegisterAttached("ButtonIconChecked", typeof(System.Windows.Media.ImageSource), typeof(ButtonHelperVector), new UIPropertyMetadata(null, ButtonIconCheckedChanged));
+            = DependencyProperty.RegisterAttached("ButtonIconChecked", typeof(Style), typeof(ButtonHelperVector), new UIPropertyMetadata(null, ButtonIconCheckedChanged));
         public static Style GetButtonIconChecked(DependencyObject obj)
         {
             if (obj == null) throw new ArgumentNullException("obj");
