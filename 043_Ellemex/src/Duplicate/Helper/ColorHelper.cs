@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Media;
 
 namespace Ellemex.Duplicate.Helper
@@ -109,20 +110,20 @@ namespace Ellemex.Duplicate.Helper
                 var strs = colorString.Split(',');
                 if (strs.Length == 4)
                 {
-                    // The sc# form is parsed with the current culture, and components are expected
+                    // The sc# form is parsed with the invariant culture, and components are expected
                     // in the range 0..1. Values outside it wrap when cast to byte.
-                    var a = double.Parse(strs[0].Substring(3));
-                    var r = double.Parse(strs[1]);
-                    var g = double.Parse(strs[2]);
-                    var b = double.Parse(strs[3]);
+                    var a = double.Parse(strs[0].Substring(3), CultureInfo.InvariantCulture);
+                    var r = double.Parse(strs[1], CultureInfo.InvariantCulture);
+                    var g = double.Parse(strs[2], CultureInfo.InvariantCulture);
+                    var b = double.Parse(strs[3], CultureInfo.InvariantCulture);
 
                     return System.Windows.Media.Color.FromArgb((byte)(a * 255), (byte)(r * 255), (byte)(g * 255), (byte)(b * 255));
                 }
                 else if (strs.Length == 3)
                 {
-                    var r = double.Parse(strs[0].Substring(3));
-                    var g = double.Parse(strs[1]);
-                    var b = double.Parse(strs[2]);
+                    var r = double.Parse(strs[0].Substring(3), CultureInfo.InvariantCulture);
+                    var g = double.Parse(strs[1], CultureInfo.InvariantCulture);
+                    var b = double.Parse(strs[2], CultureInfo.InvariantCulture);
 
                     return System.Windows.Media.Color.FromArgb(255, (byte)(r * 255), (byte)(g * 255), (byte)(b * 255));
                 }
