@@ -115,7 +115,7 @@ namespace Ellemex.Duplicate.Helper
 
             try
             {
-                httpwebrequest.GetResponse();
+                using (httpwebrequest.GetResponse()) { }
             }
             catch (WebException e)
             {
