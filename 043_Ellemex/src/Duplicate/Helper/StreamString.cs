@@ -42,8 +42,17 @@ namespace Ellemex.Duplicate.Helper
                 if (len > 0)
                 {
                     var inBuffer = new byte[len];
-                    ioStream.Read(inBuffer, 0, len);
-                    return streamEncoding.GetString(inBuffer);
+                    int offset = 0;
+                    while (offset < len)
+                    {
+                        int read = ioStream.Read(inBuffer, offset, len - offset);
+                        if (read <= 0)
+                        {
+                            break;
+                        }
+                        offset += read;
+                    }
+                    return streamEncoding.GetString(inBuffer, 0, offset);
                 }
                 return "";
             }
