@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -78,7 +79,7 @@ namespace Ellemex.Duplicate.Helper
                     // The newest version folder wins. Folders whose names do not parse as versions
                     // count as 0.0.
                     string previousConfig =
-                        configFiles.OrderByDescending((string file) => { return GetVersionFromConfigFilePath(file); })
+                        configFiles.Where(File.Exists).OrderByDescending((string file) => { return GetVersionFromConfigFilePath(file); })
                             .FirstOrDefault();
                     //If there are previous versions, use the newest one as a the source for upgrading
                     if (previousConfig != null)
@@ -532,9 +533,9 @@ namespace Ellemex.Duplicate.Helper
                     case "PopUpSettingSimilarityWithDate":
                         try
                         {
-                            // float.Parse uses the current culture's decimal separator. A failure
+                            // The stored value is in invariant format. A failure
                             // keeps the current value.
-                            Properties.Settings.Default.PopUpSettingSimilarityWithDate = float.Parse(label);
+                            Properties.Settings.Default.PopUpSettingSimilarityWithDate = float.Parse(label, CultureInfo.InvariantCulture);
                         }
                         catch (Exception e)
                         {
