@@ -433,7 +433,7 @@ namespace Ellemex.Duplicate
 						}));
 					});
 
-					if (dialog != null && dialog.IsActive)
+					if (dialog != null && dialog.IsVisible)
 					{
 						dialog.Close();
 					}
@@ -1060,6 +1060,14 @@ namespace Ellemex.Duplicate
                             FolderDetectHelper.DetectSuperFolder(OnFolderDetectFinish);
                         }));
                     }
+                    else
+                    {
+                        Locator.UIDispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(delegate
+                        {
+                            IsAllScanFinish = true;
+                            this.dialog.Close();
+                        }));
+                    }
                 }
             }));
         }
@@ -1239,12 +1247,12 @@ namespace Ellemex.Duplicate
 
             if (folder1.FileExplorerData != null && folder1.FileExplorerData.IsComputer)
             {
-                return -1;
+                return 1;
             }
 
             if (folder2.FileExplorerData != null && folder2.FileExplorerData.IsComputer)
             {
-                return 1;
+                return -1;
             }
 
             DirectoryInfo directory;
