@@ -882,6 +882,14 @@ namespace Ellemex.Duplicate
                 // Handovers that arrive while files are being deleted are dropped silently.
                 if (Locator.IsDeletingInProgressing)
                 {
+                    this.pipeServer.Close();
+                    this.pipeServer.Dispose();
+                    this.pipeServer = null;
+
+                    if (restartPipe)
+                    {
+                        this.StartDuplcatePipe();
+                    }
                     return;
                 }
 
@@ -1343,7 +1351,7 @@ namespace Ellemex.Duplicate
                     minMaxInfo.ptMaxPosition.y = Math.Abs(runningScreen.WorkingArea.Top - runningScreen.Bounds.Top);
 
                     minMaxInfo.ptMaxSize.x -= maxAndMinDelta;
-                    minMaxInfo.ptMaxSize.y -= maxAndMinDelta;
+                    minMaxInfo.ptMaxSize.y -= minMaxInfo.ptMaxSize.y - primaryScreen.WorkingArea.Height;
                 }
             }
 
