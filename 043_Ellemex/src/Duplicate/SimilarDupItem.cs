@@ -30,8 +30,14 @@ namespace Ellemex.Duplicate
                         if (!isGettingInfo)
                         {
                             isGettingInfo = true;
-                            Place = PlaceHelper.SearchPlace(Position.Item1, Position.Item2);
-                            isGettingInfo = false;
+                            try
+                            {
+                                Place = PlaceHelper.SearchPlace(Position.Item1, Position.Item2);
+                            }
+                            finally
+                            {
+                                isGettingInfo = false;
+                            }
                         }
                     }
                 }
