@@ -61,7 +61,7 @@ namespace Ellemex.Duplicate
 
                 // A grid size of 0 or less starts the view with Resolution hidden. This must be
                 // set before InitializeColumnWidths so the first split uses the right weights.
-                resolutionVisible = currentView.SimilarGridSize.Value > 0;
+                SetResolutionColumnVisible(currentView.SimilarGridSize.Value > 0);
             }
 
             InitializeColumnWidths(false);
