@@ -1167,7 +1167,7 @@ namespace Ellemex.Duplicate
                     {
                         folderItem.IsOffline = true;
                     }
-                    else if (Directory.GetFiles(folderItem.Path).Count() == 0 && !systemPaths.Contains(folderItem.Path))
+                    else if (!HasFilesBelow(folderItem.Path) && !systemPaths.Contains(folderItem.Path))
                     {
                         folderItem.IsOffline = false;
                         if (!added.Contains(folderItem.Path))
@@ -1360,6 +1360,22 @@ namespace Ellemex.Duplicate
         }
 
         /// <summary>
+        /// A file anywhere below the folder keeps it. So does a subfolder that cannot be read,
+        /// since its files are unknown.
+        /// </summary>
+        private static bool HasFilesBelow(string path)
+        {
+            try
+            {
+                return Directory.EnumerateFiles(path, "*", SearchOption.AllDirectories).Any();
+            }
+            catch (Exception)
+            {
+                return true;
+            }
+        }
+
+        /// <summary>
         /// logic same as keep all and select all
         /// </summary>
         /// <param name="removeImageFileCount"></param>
@@ -1517,6 +1533,7 @@ namespace Ellemex.Duplicate
                                     }
                                 }
                             }
+                            UpdateItemsSequence(CurrentItems);
                             NotifyPropertyChanged("CurrentItems");
                         }
                     }
