@@ -985,8 +985,10 @@ namespace Ellemex.Duplicate
                 KeepDuplicateString = Ellemex.Duplicate.Resources.Strings.IDS_KEPT_DUPLICATE_VIDEOS;
                 RemoveDuplicateString = Ellemex.Duplicate.Resources.Strings.IDS_REMOVED_DUPLICATE_VIDEOS;
             }
-            // Recomputed after ExactResult may have changed, so the remove and remaining links
-            // match the selected media type. The kept flag is set only in InitSummary.
+            // Recomputed after ExactResult may have changed, so the summary, kept, remove and
+            // remaining links match the selected media type.
+            IsShowExactSummary = ExactResult.KeptFileSize + ExactResult.RemainingFileSize + ExactResult.RemoveFileSize > 0;
+            IsShowExactKept = ExactResult.KeptFileSize > 0;
             IsShowExactRemove = ExactResult.RemoveFileSize > 0;
             IsShowExactRemaining = ExactResult.RemainingFileSize > 0;
         }
