@@ -51,7 +51,7 @@ namespace Ellemex.Duplicate
                 if (xmlDocument == null || xmlRoot == null)
                     return;
                 xmlFilesNode = xmlDocument.CreateElement("Files");
-                xmlFilesNode.SetAttribute("count", "0");
+                xmlFilesNode.SetAttribute("count", XmlConvert.ToString(count));
                 xmlRoot.AppendChild(xmlFilesNode);
             }
             catch (Exception err)
