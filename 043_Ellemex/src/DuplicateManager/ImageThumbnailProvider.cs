@@ -330,9 +330,9 @@ namespace Ellemex.DuplicateManager
 
                     // FileShare.ReadWrite lets other handles read and write these files while they
                     // are open here.
-                    stream = new FileStream(tempFilePath, FileMode.Create,
+                    stream = new FileStream(tempFilePath, FileMode.OpenOrCreate,
                         FileAccess.ReadWrite, FileShare.ReadWrite);
-                    catalogStream = new FileStream(tempCatalogPath, FileMode.Create,
+                    catalogStream = new FileStream(tempCatalogPath, FileMode.OpenOrCreate,
                         FileAccess.ReadWrite, FileShare.ReadWrite);
 
                     // read catalog
