@@ -71,7 +71,8 @@ namespace Ellemex.DuplicateManager
 
                     encoder.Save(ms);
 
-                    // After Save the stream is left positioned at its end.
+                    // After Save the stream is rewound so callers read from the start.
+                    ms.Position = 0;
                     thumbnailStream = ms;
 
                 }
