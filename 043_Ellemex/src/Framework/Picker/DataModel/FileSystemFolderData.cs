@@ -183,6 +183,10 @@ namespace Ellemex.Framework.Picker.DataModel
                                     item.SmallIconOpen = IconCache.GetIcon(imageList, fileInfo.iIcon);
                                     cache.Add(item);
                                 }
+
+                                // Only a folder entry keeps the combined pidl; otherwise it is freed here.
+                                if (!(item is FileSystemFolderData))
+                                    names.Free();
                             }
                         }
                         finally
@@ -222,8 +226,12 @@ namespace Ellemex.Framework.Picker.DataModel
       // it.
       ForceStop();
 
-      if (pidl != null)
-        pidl.Free();
+      // Waits for a running scan to end before the pidl is freed.
+      lock (syncObject)
+      {
+        if (pidl != null)
+          pidl.Free();
+      }
 
       // Unsubscribes ForceStop, so the stopper no longer holds a reference to this object.
       Stopper = null;
