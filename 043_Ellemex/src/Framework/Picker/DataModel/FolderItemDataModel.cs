@@ -163,7 +163,7 @@ namespace Ellemex.Framework.Picker.DataModel
       {
         State = FolderItemState.Populating;
           Data.Populate((PopulateCallback) PopulateCallback);
-          state = FolderItemState.Ready;
+          State = FolderItemState.Ready;
       }
     }
 
@@ -203,6 +203,11 @@ namespace Ellemex.Framework.Picker.DataModel
         catch (Exception ex)
         {
             Trace.TraceInformation(ex.ToString());
+            Dispatcher.BeginInvoke(DispatcherPriority.DataBind, new Action(() =>
+                                                                               {
+                                                                                   children.Clear();
+                                                                                   State = FolderItemState.Invalid;
+                                                                               }));
         }
         finally
         {
