@@ -43,10 +43,11 @@ namespace Ellemex.Framework.Picker.DataModel
         int CompareIDs(IntPtr lParam, IntPtr pidl1, IntPtr pidl2);
         
         /// <summary>
-        /// Here riid is passed by value, unlike the by-ref Guid used in the other methods.
+        /// Here riid is declared by value and marshalled as a pointer through LPStruct, unlike the
+        /// by-ref Guid used in the other methods.
         /// </summary>
         [PreserveSig]
-        int CreateViewObject(IntPtr hwndOwner, Guid riid, out IntPtr ppv);
+        int CreateViewObject(IntPtr hwndOwner, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, out IntPtr ppv);
         
         /// <summary>
         /// The cidl count must equal apidl.Length, since SizeParamIndex 0 tells the marshaller the
