@@ -371,8 +371,9 @@ namespace Ellemex.Framework.Picker.ViewModels
 						int index = subfolders.IndexOf(subfolders.FirstOrDefault(f => f.DataModel == item));
 						if (index != -1)
 						{
+							FolderItemViewModel removedFolder = subfolders[index];
 							subfolders.RemoveAt(index);
-							if (IsExpanded) foldersTree.Content.RemoveAt(index + 1);
+							if (IsExpanded) foldersTree.Content.Remove(removedFolder.foldersTree);
 						}
 					}
 									else
