@@ -43,8 +43,8 @@ namespace Ellemex.MediaLibrary
             {
                 System.Runtime.InteropServices.ComTypes.STATSTG statstg;
                 this.stream.Stat(out statstg, 1);
-                return statstg.grfMode == 0 ||
-                    statstg.grfMode == 2;
+                return (statstg.grfMode & 3) == 0 ||
+                    (statstg.grfMode & 3) == 2;
             }
         }
 
@@ -60,8 +60,8 @@ namespace Ellemex.MediaLibrary
             {
                 System.Runtime.InteropServices.ComTypes.STATSTG statstg;
                 this.stream.Stat(out statstg, 1);
-                return statstg.grfMode == 1 ||
-                    statstg.grfMode == 2;
+                return (statstg.grfMode & 3) == 1 ||
+                    (statstg.grfMode & 3) == 2;
             }
         }
 
