@@ -196,6 +196,10 @@ namespace DesktopClientLib.ADB
 					string nasADBPath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath) + "\\Ellemex.AndroidServer.exe";
 					if(File.Exists(nasADBPath))
 					{
+						if(mAdbProxy != null)
+						{
+							mAdbProxy.Stop();
+						}
 						// The bundled server always uses ports 9033 to 9333.
 						mAdbProxy = new AdbProxy(nasADBPath, 9033, 9333);
 					}
