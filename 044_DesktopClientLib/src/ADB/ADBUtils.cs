@@ -343,7 +343,10 @@ namespace DesktopClientLib.ADB
             {
                 // Each line is prefixed with a newline and two spaces, so the result starts with a
                 // newline and will not begin with the text of the first line.
-                sb.Append(Environment.NewLine + "  " + outLine.Data);
+                lock (sb)
+                {
+                    sb.Append(Environment.NewLine + "  " + outLine.Data);
+                }
             }
             // The Data property is null, so it indicates this is the last line captured.
             else if (outLine.Data == null)
@@ -369,10 +372,23 @@ namespace DesktopClientLib.ADB
             {
                 outputIndexer.Add(process, output);
             }
+            StringBuilder errorTarget = output;
+            process.ErrorDataReceived += (sender, e) =>
+            {
+                if (!String.IsNullOrEmpty(e.Data))
+                {
+                    lock (errorTarget)
+                    {
+                        errorTarget.Append(Environment.NewLine + "  " + e.Data);
+                    }
+                }
+            };
             try
             {
                 process.Start();
                 process.BeginOutputReadLine();
+                if (process.StartInfo.RedirectStandardError)
+                    process.BeginErrorReadLine();
 
                 bool bTimeout = true;
                 do
@@ -383,6 +399,7 @@ namespace DesktopClientLib.ADB
                     if (process.WaitForExit(30 * 1000))
                     {
                         bTimeout = false;
+                        process.WaitForExit();
                         break;
                     }
                 } while (!ProcessExisted(process.Id));
@@ -401,6 +418,8 @@ namespace DesktopClientLib.ADB
                     // Removing the entry here lets the drain loop below finish even though the
                     // end-of-stream event may never arrive.
                     process.CancelOutputRead();
+                    if (process.StartInfo.RedirectStandardError)
+                        process.CancelErrorRead();
                     lock (outputIndexer)
                     {
                         outputIndexer.Remove(process);
@@ -620,7 +639,7 @@ namespace DesktopClientLib.ADB
                 {
                     throw new ADBException(e.Message);
                 }
-                if ((output != null) && output.StartsWith("error:"))
+                if ((output != null) && output.TrimStart().StartsWith("error:"))
                 {
                     Trace.TraceWarning("forward tcp failed, adb {0} => retry", forwardArgs);
                     // Drops the stale mapping before retrying so the dictionary never holds a port
