@@ -299,7 +299,14 @@ namespace DesktopClientLib.DeviceFinder
                 {
                     // Called for its side effect: it sets up the adb forward again if the index
                     // entry was dropped.
-                    ConnectToDeviceImpl(usbDevice.device.Uri, out port);
+                    try
+                    {
+                        ConnectToDeviceImpl(usbDevice.device.Uri, out port);
+                    }
+                    catch (Exception exp)
+                    {
+                        Trace.TraceError("ConnectToDeviceImpl failed: " + exp.Message);
+                    }
                 }
 
                 if (usbDevice.serviceClient != null)
@@ -398,7 +405,11 @@ namespace DesktopClientLib.DeviceFinder
                     int port = 0;
                     try
                     {
-                        String baseURL = ConnectToDeviceImpl(usbDevice.device.Uri, out port);
+                        String baseURL;
+                        lock (mMutex)
+                        {
+                            baseURL = ConnectToDeviceImpl(usbDevice.device.Uri, out port);
+                        }
                         client = new ServiceHttpClient.ServiceClient(new Uri(baseURL));
 
                         Trace.TraceInformation("Get root device Info with {0}", baseURL);
