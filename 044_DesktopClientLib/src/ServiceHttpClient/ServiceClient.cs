@@ -144,12 +144,12 @@ namespace DesktopClientLib.ServiceHttpClient
 
             if (ub.Query.Length > 0)
             {
-                ub.Query += "&";
+                ub.Query = ub.Query.Substring(1) + "&";
             }
             // The encoded parameters are appended after any query already in the URI.
             if (query != null)
             {
-                ub.Query += query.getQueryString();
+                ub.Query = (ub.Query.Length > 0 ? ub.Query.Substring(1) : "") + query.getQueryString();
             }
 
             HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(ub.Uri);
