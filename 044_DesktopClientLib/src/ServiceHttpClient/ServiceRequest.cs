@@ -225,7 +225,7 @@ namespace DesktopClientLib.ServiceHttpClient
                         {
                             RequestBody requestBody = this.requestBodies[i];
                             contentLength += requestBody.MultipartHeader.Length +
-                                requestBody.Stream.Length +
+                                (requestBody.Stream.Length - requestBody.Stream.Position) +
                                 multipartBoundary.Length;
                         }
                         // Covers the final "--" that PostMultiPartBody writes after the last
@@ -242,7 +242,7 @@ namespace DesktopClientLib.ServiceHttpClient
                         // A single body is sent raw under its own content type, not as multipart.
                         RequestBody requestBody = this.requestBodies.First();
                         webRequest.ContentType = requestBody.ContentType;
-                        webRequest.ContentLength = requestBody.Stream.Length;
+                        webRequest.ContentLength = requestBody.Stream.Length - requestBody.Stream.Position;
                         webRequest.AllowWriteStreamBuffering = false;
                     }
 
@@ -413,6 +413,10 @@ namespace DesktopClientLib.ServiceHttpClient
             {
                 aborted = true;
             }
+            catch (ServiceClientException)
+            {
+                aborted = true;
+            }
             finally
             {
                 allDone.Set();
@@ -456,7 +460,7 @@ namespace DesktopClientLib.ServiceHttpClient
         {
             requestProgress = 0;
             RequestBody requestBody = requestBodies.First();
-            long contentLength = requestBody.Stream.Length;
+            long contentLength = requestBody.Stream.Length - requestBody.Stream.Position;
             Stream requestBodyStream = requestBody.Stream;
             // Seekable streams get a buffer sized to the remaining bytes, capped at 8 KB. E.g. 300
             // bytes left gives a 300-byte buffer. Other streams get 8192 bytes.
