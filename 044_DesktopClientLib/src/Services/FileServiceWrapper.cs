@@ -43,10 +43,10 @@ namespace DesktopClientLib.Services
         {
             Trace.TraceInformation("ComWrapper.Browse " + url + path);
 
-            ServiceClient sc = GetServiceClient(url);
             FileObjectList serverChildren = new FileObjectList();
             try
             {
+                ServiceClient sc = GetServiceClient(url);
                 File file = null;
                 file = FileService.getFileInfo(sc, path, null);
                 // The path is checked for being a directory first, so browseByPath is only called
@@ -133,10 +133,10 @@ namespace DesktopClientLib.Services
         /// </summary>
         public Boolean IsFileExist(String url, String filePath, out IFileObject fileInfo)
         {
-            ServiceClient sc = GetServiceClient(url);
             fileInfo = null;
             try
             {
+                ServiceClient sc = GetServiceClient(url);
                 FileAttributes attr = FileService.getFileAttibutes(sc, filePath, null);
                 if (attr != null && attr.isExists)
                 {
@@ -164,10 +164,10 @@ namespace DesktopClientLib.Services
         /// </summary>
         public Boolean GetFileInfo(String url, String filePath, out IFileObject fileInfo)
         {
-            ServiceClient sc = GetServiceClient(url);
             fileInfo = null;
             try
             {
+                ServiceClient sc = GetServiceClient(url);
                 FileAttributes attr = FileService.getFileAttibutes(sc, filePath, null);
                 if (attr != null && attr.isExists)
                 {
@@ -194,9 +194,9 @@ namespace DesktopClientLib.Services
         /// </summary>
         public Boolean DeleteFile(String url, String filePath)
         {
-            ServiceClient sc = GetServiceClient(url);
             try
             {
+                ServiceClient sc = GetServiceClient(url);
                 FileService.delete(sc, filePath, null);
                 ContentProviderService.triggerMediaScanner(sc, filePath, null);
                 return true;
@@ -217,9 +217,9 @@ namespace DesktopClientLib.Services
         /// </summary>
         public Boolean CreateFolder(String url, String folderPath)
         {
-            ServiceClient sc = GetServiceClient(url);
             try
             {
+                ServiceClient sc = GetServiceClient(url);
                 FileService.mkdir(sc, folderPath, null);
                 return true;
             }
@@ -239,9 +239,9 @@ namespace DesktopClientLib.Services
         /// </summary>
         public Boolean CreateFile(String url, String devFile)
         {
-            ServiceClient sc = GetServiceClient(url);
             try
             {
+                ServiceClient sc = GetServiceClient(url);
                 FileService.createAlways(sc, devFile, null);
                 return true;
             }
@@ -262,9 +262,9 @@ namespace DesktopClientLib.Services
         /// </summary>
         public Boolean Upload(String url, String localFile, String devFile)
         {
-            ServiceClient sc = GetServiceClient(url);
             try
             {
+                ServiceClient sc = GetServiceClient(url);
                 if (CreateFile(url, devFile))
                 {
                     Console.WriteLine("create file successfully: " + devFile.ToString());
@@ -333,6 +333,10 @@ namespace DesktopClientLib.Services
                 {
                     fileStream.Close();
                     fileStream.Dispose();
+                }
+                if (stream != null)
+                {
+                    stream.Close();
                 }
             }
         }
