@@ -162,6 +162,19 @@ namespace DesktopClientLib.bluetooth
                 // the current client.
                 if (mState != BtConnPointState.Paused || ar.AsyncState != mBtClient)
                 {
+                    if (ar.AsyncState != mBtClient)
+                    {
+                        BluetoothClient staleClient = (BluetoothClient)ar.AsyncState;
+                        try
+                        {
+                            staleClient.EndConnect(ar);
+                        }
+                        catch (Exception e)
+                        {
+                            Console.WriteLine(e);
+                        }
+                        staleClient.Close();
+                    }
                     return;
                 }
 
@@ -183,22 +196,25 @@ namespace DesktopClientLib.bluetooth
         }
 
         /// <summary>
-        /// Unlike the other callbacks, accepts are queued in every state, so the listener keeps
-        /// being re-armed by the processor.
+        /// Unlike the other callbacks, accepts are queued in every state except Stopping and
+        /// Stopped, so the listener keeps being re-armed by the processor.
         /// </summary>
         protected void OnAccept(IAsyncResult ar)
         {
             lock (mSyncRoot)
             {
+                if (mState == BtConnPointState.Stopping || mState == BtConnPointState.Stopped)
+                {
+                    return;
+                }
                 mPendingAccept = ar;
                 mAcceptHandle.Set();
             }
         }
 
         /// <summary>
-        /// This is called once for each of the three BeginWrite calls per chunk. Each successful
-        /// EndWrite re-issues a TCP read on the same buffer, so up to three reads can end up
-        /// pending.
+        /// This is called once per chunk written to the link. A successful EndWrite re-issues the
+        /// TCP read on the same buffer, so only one read is pending at a time.
         /// </summary>
         protected void onBtWrite(IAsyncResult ar)
         {
@@ -313,9 +329,8 @@ namespace DesktopClientLib.bluetooth
             {
                 try
                 {
-                    // The bye uses host byte order, unlike the network-order framing used for
-                    // data. An id of 1 is sent on a little-endian machine as 01 00 00 00.
-                    mBtClient.GetStream().Write(BitConverter.GetBytes(id), 0, 4);
+                    // The bye uses the same network-order framing as data.
+                    mBtClient.GetStream().Write(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(id)), 0, 4);
                     mBtClient.GetStream().Write(BitConverter.GetBytes((Int16)0), 0, 2);
                 }
                 catch (Exception e)
@@ -496,15 +511,15 @@ namespace DesktopClientLib.bluetooth
                                         try
                                         {
                                         	socketInfo.btClient = mBtClient;
-                                            // Three separate async writes form one frame: the id
+                                            // One async write carries the whole frame: the id
                                             // and length in network byte order, then the payload.
                                             // The Int16 cast caps the length field, and BUFSIZE
                                             // 8192 fits within it.
-                                            mBtClient.GetStream().BeginWrite(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(socketInfo.iId)), 0, 4, new AsyncCallback(onBtWrite), socketInfo);
-
-                                            mBtClient.GetStream().BeginWrite(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((Int16)iRead)), 0, 2, new AsyncCallback(onBtWrite), socketInfo);
-
-                                            mBtClient.GetStream().BeginWrite(socketInfo.recvBuf, 0, iRead, new AsyncCallback(onBtWrite), socketInfo);
+                                            byte[] frame = new byte[6 + iRead];
+                                            Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(socketInfo.iId)), 0, frame, 0, 4);
+                                            Array.Copy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((Int16)iRead)), 0, frame, 4, 2);
+                                            Array.Copy(socketInfo.recvBuf, 0, frame, 6, iRead);
+                                            mBtClient.GetStream().BeginWrite(frame, 0, frame.Length, new AsyncCallback(onBtWrite), socketInfo);
                                         }
                                         catch (Exception e)
                                         {
@@ -602,6 +617,7 @@ namespace DesktopClientLib.bluetooth
             lock (mSyncRoot)
             {
                 TerminateAllClients();
+                mListener.Stop();
                 mAcceptHandle.Close();
                 mTcpRecvHandle.Close();
                 mRequestProcessorWakeUpHandle.Close();
