@@ -25,7 +25,10 @@ namespace BackItUp.Modules.Sync.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // The incoming value is ignored, so the parameter alone chooses the result.
+            // An unchecked value writes nothing; otherwise the parameter alone chooses the result.
+            if (value is bool && !(bool)value)
+                return Binding.DoNothing;
+
             if (parameter == null)
                 return SyncType.StoramgeDevice;
 
