@@ -221,8 +221,8 @@ namespace BackItUp.Modules.Sync
         }
       
         /// <summary>
-        /// Defaults to Sync11. The setter only acts on an actual change, so the folder labels are
-        /// assigned only when the type changes. For mirror they read primary/secondary, otherwise
+        /// Defaults to Sync11. The folder labels are assigned on every set, while the rest of the
+        /// setter only acts on an actual change. For mirror they read primary/secondary, otherwise
         /// left/right.
         /// </summary>
         private SyncType _selectSyncType = SyncType.Sync11;
@@ -231,12 +231,12 @@ namespace BackItUp.Modules.Sync
             get { return _selectSyncType; }
             set
             {
+                DisplayedLeftFolder = value == SyncType.SyncMirror ? ResourceProvider.LoadString("IDS_PRIMARY_FOLDER") : ResourceProvider.LoadString("IDS_LEFT_FOLDER");;
+                DisplayedRightFolder = value == SyncType.SyncMirror ? ResourceProvider.LoadString("IDS_SECONDARY_FOLDER") : ResourceProvider.LoadString("IDS_RIGHT_FOLDER");  
                 if (_selectSyncType != value)
                 {
                     _selectSyncType = value;
                     RaisePropertyChanged("SelectSyncType");
-                    DisplayedLeftFolder = _selectSyncType == SyncType.SyncMirror ? ResourceProvider.LoadString("IDS_PRIMARY_FOLDER") : ResourceProvider.LoadString("IDS_LEFT_FOLDER");;
-                    DisplayedRightFolder = _selectSyncType == SyncType.SyncMirror ? ResourceProvider.LoadString("IDS_SECONDARY_FOLDER") : ResourceProvider.LoadString("IDS_RIGHT_FOLDER");  
                     extraMessage = _selectSyncType.ToString();
                     contextOperationLevelThree = 1;
                     EllemexGuideHelper.SendEllemexGuideTracking(this);
