@@ -321,6 +321,7 @@ namespace BackItUp.Modules.Sync
                         Creator = UpgradeSettingInfo.JobCreator.Schedule,
                         ScheduleType = SelectedScheduleType
                     };
+                    this.IsStartSync = false;
                     ViewController.Instance.GotoAccountUpgradeView(parameter, true);
                 }
                 else
@@ -342,8 +343,10 @@ namespace BackItUp.Modules.Sync
                     naviInfo = null;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                LogHelper.UILogger.DebugFormat("OnGoForward failed: {0}", ex);
+                this.IsStartSync = false;
             }
         }
 
