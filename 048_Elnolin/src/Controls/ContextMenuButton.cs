@@ -84,8 +84,8 @@ namespace Elnolin.Controls
             {
                 return;
             }
-            // Starts disabled until a list with items arrives.
-            IsEnabled = false;
+            // Starts disabled unless the current list already has items.
+            IsEnabled = DataSource is IList && ((IList)DataSource).Count > 0;
 
             Command = new GenericCommand
             {
@@ -94,9 +94,13 @@ namespace Elnolin.Controls
                     if (ContextMenu == null || !ContextMenu.IsOpen)
                     {
                         // Re-reads ItemsSource each time the command is queried while the menu is
-                        // closed, so the menu shows fresh items; this throws if ItemsSource has no
+                        // closed, so the menu shows fresh items; skipped if ItemsSource has no
                         // binding.
-                        GetBindingExpression(ItemsSourceProperty).UpdateTarget();
+                        var itemsBinding = GetBindingExpression(ItemsSourceProperty);
+                        if (itemsBinding != null)
+                        {
+                            itemsBinding.UpdateTarget();
+                        }
                     }
                     return true;
                 }
