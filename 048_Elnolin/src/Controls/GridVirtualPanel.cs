@@ -85,13 +85,25 @@ namespace Elnolin.Controls
                 }
             }
 
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                foreach (FrameworkElement child in this.Children.OfType<FrameworkElement>())
+                {
+                    ((IVirtualizingAware)child.DataContext).RenderingStopped(this);
+                }
+                foreach (object item in this.ItemsSource.OfType<object>().Take(RowDefinitions.Count * ColumnDefinitions.Count))
+                {
+                    ((IVirtualizingAware)item).RenderingStarted(this);
+                }
+            }
+
             if (e.NewItems != null)
             {
-                // ItemsSource already contains the new items here, so count starts at the full
-                // list length.
+                // ItemsSource already contains the new items here, so count starts at the list
+                // length without them.
                 int itemCount = RowDefinitions.Count * ColumnDefinitions.Count;
                 var listItems = this.ItemsSource.OfType<object>();
-                int count = listItems.Count();
+                int count = listItems.Count() - e.NewItems.Count;
 
                 foreach (IVirtualizingAware item in e.NewItems)
                 {
@@ -116,6 +128,7 @@ namespace Elnolin.Controls
 
         private void FillItems()
         {
+            if (this.ItemsSource == null) { this.Children.Clear(); }
             if (this.ItemTemplate != null && this.ItemsSource != null)
             {
 
