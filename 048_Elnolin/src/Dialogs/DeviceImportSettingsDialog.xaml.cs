@@ -85,12 +85,12 @@ namespace Elnolin.Dialogs
         {
             if (this.comboBox.IsDropDownOpen)
             {
-                // Items with empty labels are skipped. If every item has an empty label this loop
-                // never ends.
+                // Items with empty labels are skipped. The loop stops after one pass over the list.
+                int steps = 0;
                 do
                 {
                     this.SelectNext(e.Key);
-                } while (this.comboBox.SelectedItem != null && string.IsNullOrEmpty(((PlaylistNameItem)this.comboBox.SelectedItem).Label));
+                } while (++steps < this.comboBox.Items.Count && this.comboBox.SelectedItem != null && string.IsNullOrEmpty(((PlaylistNameItem)this.comboBox.SelectedItem).Label));
             }
         }
 
