@@ -967,9 +967,9 @@ namespace Elnolin.Features.Playback
         /// </summary>    
         public void SetVolume(Double value)
         {
-            // Values of 1.0 or more are dropped without notice, and the Volume property is not
+            // Values above 1.0 are dropped without notice, and the Volume property is not
             // changed here. It follows device reports only.
-            if (value < 1.0)
+            if (value <= 1.0)
             {
                 EnqueuePlayerCommand(new SetVolumeCommand(value));
             }
