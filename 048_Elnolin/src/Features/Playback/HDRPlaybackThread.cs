@@ -252,6 +252,7 @@ namespace Elnolin.Features.Playback
         public void SetOwner(Player playOwner)
         {
             this.owner = playOwner;
+            this.disposed = false;
             // Must be called on the playback thread itself: the dispatcher captured here is the
             // one Run pumps and all Begin* methods post to.
             this.threadDispatcher = Dispatcher.CurrentDispatcher;
@@ -482,13 +483,16 @@ namespace Elnolin.Features.Playback
             {
                 try
                 {
-                    // Busy-waits with no limit for Ready.
+                    // Busy-waits for Ready or a reported failure.
                     do
                     {
                         playerState = this.neMFPlayer.GetState();
-                    } while (playerState != NeMF.PlayerState.PS_Ready);
-                    this.neMFPlayer.Play();
-                    this.neMFPlayer.SetRate(1.0f);
+                    } while (playerState != NeMF.PlayerState.PS_Ready && !isFaied);
+                    if (playerState == NeMF.PlayerState.PS_Ready)
+                    {
+                        this.neMFPlayer.Play();
+                        this.neMFPlayer.SetRate(1.0f);
+                    }
                 }
                 catch (COMException ex)
                 {
@@ -674,7 +678,7 @@ namespace Elnolin.Features.Playback
                     {
                         try
                         {
-                            stream = new FileStream(uri.LocalPath, FileMode.Open);
+                            stream = new FileStream(uri.LocalPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                         }
                         catch (Exception ex)
                         {
@@ -835,12 +839,16 @@ namespace Elnolin.Features.Playback
             }
             else if (sate == NeMF.PlayerState.PS_Opening)
             {
-                // Waits with no limit for Ready; if the player never reaches Ready, Setup never
-                // returns.
+                // Waits for Ready or a failure reported through OnErrorOccured; on failure Setup
+                // returns without starting playback.
                 do
                 {
                     sate = neMFPlayer.GetState();
-                } while (sate != NeMF.PlayerState.PS_Ready);
+                } while (sate != NeMF.PlayerState.PS_Ready && !isFaied);
+                if (sate != NeMF.PlayerState.PS_Ready)
+                {
+                    return;
+                }
                 try
                 {
                     StartPlayback();
@@ -1166,13 +1174,14 @@ namespace Elnolin.Features.Playback
                         this.owner.SetPosition(this, TimeSpan.FromTicks((long)(neMFPlayer.GetCurrentPosition())));
                     }
 
-                // Queued actions run only after the seek above, so they see the new position. The
-                // queue is cleared after all of them have run, but if an action throws, the queue
-                // is not cleared and every action runs again on the next tick.
+                // Queued actions run only after the seek above, so they see the new position. Each
+                // action is removed from the queue before it runs, so one that throws is not run
+                // again.
                 if (this.postUpdatePositionActionQueue.Count > 0)
                 {
-                    foreach (var action in this.postUpdatePositionActionQueue)
+                    while (this.postUpdatePositionActionQueue.Count > 0)
                     {
+                        var action = this.postUpdatePositionActionQueue.Dequeue();
                         action();
                     }
                     this.postUpdatePositionActionQueue.Clear();
