@@ -156,6 +156,7 @@ namespace Elnolin.Helper
                 entriesEnumerator = null;
             }
             items.Clear();
+            isItemsLoaded = null;
         }
 
         protected virtual void OnLoadItemsFinished(long count)
