@@ -961,9 +961,9 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                     }
 
                     episodesSaving.Name = episode.Name;
-                    // One decimal is written only when the current culture's text contains ".".
+                    // One decimal is written only when the invariant culture's text contains ".".
                     // Example: 7.5 gives "7.5", 8 gives "8".
-                    if (episode.VoteAverage.ToString(CultureInfo.CurrentCulture).Contains("."))
+                    if (episode.VoteAverage.ToString(CultureInfo.InvariantCulture).Contains("."))
                     {
                         episodesSaving.Rating = string.Format(CultureInfo.InvariantCulture, "{0:0.0}", episode.VoteAverage);
                     }
@@ -1129,7 +1129,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                             tvShow.ContentRating = string.Join(";", ratings.ToArray());
 
                             tvShow.Name = tmdbTV.Name;
-                            if (tmdbTV.VoteAverage.ToString(CultureInfo.CurrentCulture).Contains("."))
+                            if (tmdbTV.VoteAverage.ToString(CultureInfo.InvariantCulture).Contains("."))
                             {
                                 tvShow.Rating = string.Format(CultureInfo.InvariantCulture, "{0:0.0}", tmdbTV.VoteAverage);
                             }
