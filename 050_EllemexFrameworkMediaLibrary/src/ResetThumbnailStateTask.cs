@@ -72,11 +72,9 @@ namespace Ellemex.Framework.MediaLibrary {
     }
     
     private void UpdateMediaLibrary() {
-      // Take is deferred: Any consumes the first element, and the foreach then continues from the
-      // second, so each pass saves at most 32 files and one of them is skipped.
-      var enumerator = this.processEnumerator.Take(saveChunkSize);
-      // Once the 1024-file batch is used up, query again; files skipped here still match and come
-      // back in a later batch.
+      // The Take is read into a list once, so Any and the foreach see the same files.
+      var enumerator = this.processEnumerator.Take(saveChunkSize).ToList();
+      // Once the 1024-file batch is used up, query again; the files updated no longer match.
       if (!enumerator.Any()) {
         this.activeSubTask = this.QueryItems;
       } else {
