@@ -61,9 +61,10 @@ namespace Ellemex.FileScannerLib
             }
             catch (Exception exception)
             {
-                // The exception is traced and the next smart album is queried.
+                // The exception is traced. A failed album step moves on to the next query, and a
+                // failed query ends the task.
                 MHStackTrace.Instance.Trace(exception);
-                this.activeSubTask = this.QuerySmartAlbum;
+                this.activeSubTask = this.activeSubTask == (Action)this.ProcessSmartAlbum ? (Action)this.QuerySmartAlbum : null;
             }
 
             // Check for the next step
@@ -342,7 +343,7 @@ namespace Ellemex.FileScannerLib
                         if (intersectFileKeys != null && intersectFileKeys.Any(item => !excludeVideoFileKey.Contains(item)))
                         {
                             // if exists any video file, it is video
-                            smartAlbum.MediaKindType = (long)SmartAlbumMediaKindType.Photo;
+                            smartAlbum.MediaKindType = (long)SmartAlbumMediaKindType.Video;
                             foreach (var tag in validSmartAlbumTags)
                             {
                                 SmartAlbumTag.Delete(tag);
