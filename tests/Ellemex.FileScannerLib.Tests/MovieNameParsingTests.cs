@@ -55,6 +55,15 @@ namespace Ellemex.FileScannerLib.Tests
         }
 
         [Fact]
+        public void YearsAfterTheEpisode_AreNotFurtherEpisodes()
+        {
+            var values = new MoviePropertiesDetector("Doctor.Who.S01E02.2005.2006.mkv", true).DetectProperties();
+
+            Assert.Equal("01", values.Season);
+            Assert.Equal("02", values.Episode);
+        }
+
+        [Fact]
         public void YearThatBelongsToTheTitle_LeavesTheNextYearAsReleaseDate()
         {
             var values = new MoviePropertiesDetector("Blade.Runner.2049.2017.mkv", false).DetectProperties();
