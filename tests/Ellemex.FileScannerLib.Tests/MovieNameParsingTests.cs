@@ -64,6 +64,14 @@ namespace Ellemex.FileScannerLib.Tests
         }
 
         [Fact]
+        public void EpisodesJoinedByEt_AreAList()
+        {
+            var values = new MoviePropertiesDetector("Show.S01E02et03.mkv", true).DetectProperties();
+
+            Assert.Equal("02,03", values.Episode);
+        }
+
+        [Fact]
         public void YearThatBelongsToTheTitle_LeavesTheNextYearAsReleaseDate()
         {
             var values = new MoviePropertiesDetector("Blade.Runner.2049.2017.mkv", false).DetectProperties();
