@@ -235,7 +235,8 @@ namespace Ellemex.Framework.Picker.DataModel
       int count = NativeMethods.ImageList_GetImageCount(hImgList);
       for (int i = images.Count; i < count; i++)
       {
-        using (Icon icon = Icon.FromHandle(NativeMethods.ImageList_GetIcon(hImgList, i, NativeMethods.ILD.NORMAL)))
+        IntPtr iconHandle = NativeMethods.ImageList_GetIcon(hImgList, i, NativeMethods.ILD.NORMAL);
+        using (Icon icon = Icon.FromHandle(iconHandle))
         {
           var memStream = new MemoryStream();
           // Saved as PNG so the bitmap keeps its transparency.
@@ -256,6 +257,7 @@ namespace Ellemex.Framework.Picker.DataModel
             AlignmentY = AlignmentY.Center
           }.GetAsFrozen() as Brush);
         }
+        NativeMethods.DestroyIcon(iconHandle);
       }
 
       return (iconIndex < images.Count);
