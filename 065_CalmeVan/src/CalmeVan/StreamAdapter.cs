@@ -359,6 +359,9 @@ namespace CalmeVan
                 ReportProgress();
             }
 
+            if (cb > 0)
+                pstm.SetSize(initialPosition + totalCopied);
+
             if (pcbRead != IntPtr.Zero)
                 Marshal.WriteInt64(pcbRead, totalCopied);
             if (pcbWritten != IntPtr.Zero)
