@@ -549,9 +549,12 @@ namespace Ellemex.Framework.Picker.DataModel
             if (childPtr != IntPtr.Zero)
             {
                 var childPidl = new ItemIdentifierCollection(ItemIdentifierCollection.ILCombine(pidl.Ptr, childPtr));
+                Marshal.FreeCoTaskMem(childPtr);
                 if (!isFolder)
                 {
-                    return new FileSystemFileData(name, RetrieveUri(childPidl, false));
+                    var uri = RetrieveUri(childPidl, false);
+                    childPidl.Free();
+                    return new FileSystemFileData(name, uri);
                 }
                 return new FileSystemFolderData(name, childPidl, stopper);
             }
