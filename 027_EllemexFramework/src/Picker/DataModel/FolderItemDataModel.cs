@@ -173,8 +173,7 @@ namespace Ellemex.Framework.Picker.DataModel
         }
 
         /// <summary>
-        /// Loads on the calling thread. Ready is written straight to the field, so no State change
-        /// is announced for it.
+        /// Loads on the calling thread.
         /// </summary>
         public void Populate()
         {
@@ -186,7 +185,7 @@ namespace Ellemex.Framework.Picker.DataModel
             State = FolderItemState.Populating;
 
             this.Data.Populate(this.PopulateCallback);
-            this.state = FolderItemState.Ready;
+            State = FolderItemState.Ready;
         }
 
         public void AbortPopulating()
