@@ -27,5 +27,27 @@ namespace MediaHome.Wpf.Tests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void DebugFormat_NamesItsCaller()
+        {
+            var file = Path.GetTempFileName();
+            var oldFile = Logger.LogFile;
+            try
+            {
+                Logger.LogFile = file;
+                Logger.ShallLogToFile = true;
+                Logger.DebugFormat("{0} items", 3);
+
+                var line = File.ReadAllText(file).Trim();
+                Assert.Equal("MediaHome.Wpf.Tests.LoggerTests.DebugFormat_NamesItsCaller; 3 items;", line);
+            }
+            finally
+            {
+                Logger.ShallLogToFile = false;
+                Logger.LogFile = oldFile;
+                File.Delete(file);
+            }
+        }
     }
 }
