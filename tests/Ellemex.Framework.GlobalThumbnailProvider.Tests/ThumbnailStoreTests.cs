@@ -116,5 +116,18 @@ namespace Ellemex.Framework.GlobalThumbnailProvider.Tests
                 Assert.DoesNotContain(changed, c => c.LongHash == first.LongHash);
             }
         }
+
+        [Fact]
+        public void StreamAdapterCopyTo_FromAShorterSource_LeavesTheTargetAsLongAsTheBytesCopied()
+        {
+            var target = new MemoryStream();
+            using (var source = new StreamAdapter(new MemoryStream(new byte[] { 1, 2, 3 })))
+            using (var destination = new StreamAdapter(target, false))
+            {
+                source.CopyTo(destination, 10, IntPtr.Zero, IntPtr.Zero);
+            }
+
+            Assert.Equal(new byte[] { 1, 2, 3 }, target.ToArray());
+        }
     }
 }
