@@ -304,11 +304,11 @@ namespace MiniHub.ViewModels
 
         protected override IQueryable<File> PrefixFilter(IQueryable<File> files)
         {
-            // Only the first media kind is used. With the All filter and both kinds supported,
-            // only images pass here. The kind is copied to a local string so the query compares
-            // against a plain value.
-            var mediaKindString = this.MediaKinds.First().ToString();
-            var files1 = files.Where(file => file.MediaKindString == mediaKindString);
+            // Every media kind of the view is used, so with the All filter and both kinds
+            // supported images and videos pass here. The kinds are copied to a local list so the
+            // query compares against plain values.
+            var mediaKindStrings = this.MediaKinds.Select(kind => kind.ToString()).ToList();
+            var files1 = files.Where(file => mediaKindStrings.Contains(file.MediaKindString));
 
             switch (this.MiniHubSmartAlbum.SmartAlbumType)
             {
