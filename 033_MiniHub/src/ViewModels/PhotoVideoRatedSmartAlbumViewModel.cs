@@ -137,10 +137,10 @@ namespace MiniHub.ViewModels
             var baseFiles = files
                 .Where(f => !string.IsNullOrEmpty(f.FileName) && (isOnly && f.Rating == rating || (!isOnly && f.Rating >= rating)));
 
-            // Only the first media kind is applied, so every result has that single kind.
-            var kind = MediaKinds.First().ToString();
+            // Every media kind of the view is applied, so a view of several kinds shows each.
+            var kinds = MediaKinds.Select(mediaKind => mediaKind.ToString()).ToList();
 
-            IQueryable<File> filesWithKind = baseFiles.Where(file => file.MediaKindString == kind);
+            IQueryable<File> filesWithKind = baseFiles.Where(file => kinds.Contains(file.MediaKindString));
 
             return filesWithKind;
         }
