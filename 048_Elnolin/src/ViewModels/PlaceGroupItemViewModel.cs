@@ -40,8 +40,7 @@ namespace Elnolin.ViewModels
       : base()
     {
       // Whether a device is attached can change whether files are offline, so IsFileOffline is
-      // re-raised.
-      Ellemex.MediaLibrary.MediaLibraries.LocalLibrary.DeviceChanged += LibraryAdapter_DeviceChanged;
+      // re-raised. The library event is joined only while PropertyChanged has subscribers.
     }
 
     private void LibraryAdapter_DeviceChanged(object sender, MediaLibraryDeviceChangedEventArgs e)
@@ -347,13 +346,35 @@ namespace Elnolin.ViewModels
       }
     }
 
-    public event PropertyChangedEventHandler PropertyChanged;
+    private PropertyChangedEventHandler propertyChanged;
+
+    public event PropertyChangedEventHandler PropertyChanged
+    {
+      add
+      {
+        var before = propertyChanged;
+        propertyChanged += value;
+        if (before == null && propertyChanged != null)
+        {
+          Ellemex.MediaLibrary.MediaLibraries.LocalLibrary.DeviceChanged += LibraryAdapter_DeviceChanged;
+        }
+      }
+      remove
+      {
+        var before = propertyChanged;
+        propertyChanged -= value;
+        if (before != null && propertyChanged == null)
+        {
+          Ellemex.MediaLibrary.MediaLibraries.LocalLibrary.DeviceChanged -= LibraryAdapter_DeviceChanged;
+        }
+      }
+    }
     /// <summary>
     /// A null array throws only when someone is listening.
     /// </summary>
     public void ReportPropertyChanged(params string[] propertyNames)
     {
-      PropertyChangedEventHandler handler = PropertyChanged;
+      PropertyChangedEventHandler handler = propertyChanged;
       if (handler != null)
       {
         if (propertyNames == null)
@@ -370,7 +391,7 @@ namespace Elnolin.ViewModels
 
     protected void ReportAllPropertiesChanged()
     {
-      PropertyChangedEventHandler handler = PropertyChanged;
+      PropertyChangedEventHandler handler = propertyChanged;
       if (handler != null)
       {
         foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(this))
