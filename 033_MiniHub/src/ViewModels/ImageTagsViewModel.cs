@@ -204,7 +204,8 @@ namespace MiniHub.ViewModels
                             };
                             // The path is the indexed folder without its last segment. For
                             // example, "C:\Photos\Trip\" gives "C:\Photos\".
-                            folderItem.Path = indexFolder.TrimEnd('\\').Replace(name, "");
+                            var trimmedFolder = indexFolder.TrimEnd('\\');
+                            folderItem.Path = trimmedFolder.Substring(0, trimmedFolder.Length - name.Length);
                             // Folders are keyed by name, so two indexed folders with the same last
                             // segment collapse into one entry. Items are ordered by creation time,
                             // so the later item's folder wins.
