@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using Ellemex.Framework.MediaLibrary;
 using Ellemex.Framework.SmmContracts;
@@ -57,6 +59,41 @@ namespace MediaBrowser.Tests
                 MediaLibraries.SetLocalLibrary(null);
                 Directory.Delete(folder, true);
             }
+        }
+
+        /// <summary>
+        /// A place group joins the library's device event only while something is bound to it, so
+        /// the groups of a rebuilt places view are not kept alive by the library.
+        /// </summary>
+        [Fact]
+        public void APlaceGroup_FollowsDeviceChangesOnlyWhileBound()
+        {
+            MediaLibraries.SetLocalLibrary(() => (LibraryAdapter)FormatterServices.GetUninitializedObject(typeof(Elnolin.Sdk.MediaLibraryAdapter)));
+            try
+            {
+                var library = MediaLibraries.LocalLibrary;
+                var group = new PlaceGroupItemViewModel();
+                Assert.Null(DeviceChanged(library));
+
+                var raised = new List<string>();
+                PropertyChangedEventHandler binding = (sender, e) => raised.Add(e.PropertyName);
+                group.PropertyChanged += binding;
+                DeviceChanged(library).Invoke(library, null);
+                Assert.Equal(new[] { "IsFileOffline" }, raised);
+
+                group.PropertyChanged -= binding;
+                Assert.Null(DeviceChanged(library));
+            }
+            finally
+            {
+                MediaLibraries.SetLocalLibrary(null);
+            }
+        }
+
+        private static EventHandler<MediaLibraryDeviceChangedEventArgs> DeviceChanged(LibraryAdapter library)
+        {
+            return (EventHandler<MediaLibraryDeviceChangedEventArgs>)typeof(LibraryAdapter)
+                .GetField("DeviceChanged", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(library);
         }
 
         private static File AddFile(MediaLibrary library, Folder folder, string name, string mediaKind, DateTime created)
