@@ -110,7 +110,7 @@ namespace Ellemex.Framework.Picker.DataModel
                 var shfi = new NativeMethods.SHFILEINFO();
                 var handle = NativeMethods.SHGetFileInfo(fileName, 0, ref shfi, Marshal.SizeOf(shfi), NativeMethods.SHGFI.SYSICONINDEX | iconSizeFlag);
                 index = shfi.iIcon;
-                return 0 < handle.ToInt32();
+                return handle != IntPtr.Zero;
             }
             catch (Exception ex)
             {
