@@ -131,9 +131,9 @@ namespace Ellemex.Framework.Picker.DataModel
         var shfi = new NativeMethods.SHFILEINFO();
         var num = NativeMethods.SHGetFileInfo(fileName,
           (uint)NativeMethods.FILE_ATTRIBUTE.NONE, ref shfi, (uint)Marshal.SizeOf(shfi),
-          (uint)(NativeMethods.SHGFI.SysIconIndex | iconSizeFlag)).ToInt32();
+          (uint)(NativeMethods.SHGFI.SysIconIndex | iconSizeFlag));
         index = shfi.iIcon;
-        return 0 < num;
+        return num != IntPtr.Zero;
       }
       catch (Exception e)
       {
@@ -167,8 +167,8 @@ namespace Ellemex.Framework.Picker.DataModel
       // needs no real file.
       var num = NativeMethods.SHGetFileInfo("*" + extension,
         (uint)NativeMethods.FILE_ATTRIBUTE.NONE, ref shfi, (uint)Marshal.SizeOf(shfi),
-        (uint)(NativeMethods.SHGFI.SysIconIndex | NativeMethods.SHGFI.UseFileAttributes | iconSizeFlag)).ToInt32();
-      bool success = (0 < num);
+        (uint)(NativeMethods.SHGFI.SysIconIndex | NativeMethods.SHGFI.UseFileAttributes | iconSizeFlag));
+      bool success = (num != IntPtr.Zero);
       index = success ? shfi.iIcon : -1;
       extensionsHash[extension] = index;
       return success;
@@ -241,6 +241,7 @@ namespace Ellemex.Framework.Picker.DataModel
           var memStream = new MemoryStream();
           // Saved as PNG so the bitmap keeps its transparency.
           icon.ToBitmap().Save(memStream, ImageFormat.Png);
+          memStream.Position = 0;
 
           var image = new BitmapImage();
           image.BeginInit();
