@@ -140,7 +140,7 @@ namespace Ellemex.Framework.Policy
                 // have nothing to match against.
                 throw new FrameworkException("No languages installed for the application");
             }
-            CheckAllowedLanguage = checkAllowedLanguage;
+            CheckAllowedLanguage = checkAllowedLanguage ?? (ci => true);
         }
 
         public static CultureInfo CreateFromQualifiedName(string name)
