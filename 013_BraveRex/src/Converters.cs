@@ -277,7 +277,7 @@ namespace BraveRex
             {
                 throw new Exception("No languages installed for the application");
             }
-            CheckAllowedLanguage = checkAllowedLanguage;
+            CheckAllowedLanguage = checkAllowedLanguage ?? (ci => true);
         }
 
         #endregion
