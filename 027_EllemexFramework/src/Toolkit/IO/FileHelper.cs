@@ -251,7 +251,9 @@ namespace Ellemex.Framework.Toolkit.IO
             endpoint = NormalizePathNoToUpper(endpoint);
 
             StringBuilder sb = new StringBuilder(MAX_PATH);
-            PathRelativePathTo(sb, startingPoint, FILE_ATTRIBUTE_DIRECTORY, endpoint, FILE_ATTRIBUTE_NORMAL);
+            // With no common root no relative path exists, so the full endpoint is returned.
+            if (PathRelativePathTo(sb, startingPoint, FILE_ATTRIBUTE_DIRECTORY, endpoint, FILE_ATTRIBUTE_NORMAL) == 0)
+                return endpoint;
 
             return sb.ToString();
         }
