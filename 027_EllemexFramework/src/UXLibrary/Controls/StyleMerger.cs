@@ -207,13 +207,22 @@ namespace Ellemex.Framework.UXLibrary.Controls
                 return;
 
             // Without an explicit BaseStyle, the style currently in scope under the same key
-            // becomes the base, which lets the merge extend an inherited implicit style.
-            Style past = BaseStyle ?? TryFindResource(targetKey) as Style;
+            // becomes the base, which lets the merge extend an inherited implicit style. Where
+            // that is this helper's own last output, the style it was merged from is used again.
+            Style scopeStyle = TryFindResource(targetKey) as Style;
+            if (scopeStyle != null && ReferenceEquals(scopeStyle, lastMerged))
+                scopeStyle = lastScopeStyle;
+            lastScopeStyle = scopeStyle;
+            Style past = BaseStyle ?? scopeStyle;
 
-            targetResource[targetKey] = StyleMergeBackend.MergeStyles(past, MergedStyle);
+            lastMerged = StyleMergeBackend.MergeStyles(past, MergedStyle);
+            targetResource[targetKey] = lastMerged;
         }
 
         abstract protected ResourceDictionary PreparedDictionary { get; }
+
+        private Style lastMerged;
+        private Style lastScopeStyle;
     }
 
     /// <summary>
