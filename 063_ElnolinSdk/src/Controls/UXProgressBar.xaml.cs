@@ -11,7 +11,7 @@ namespace Elnolin.Sdk.Controls
 {
     /// <summary>
     /// Progress bar drawn as a row of square thumbs; each thumb animates once when the value passes
-    /// the midpoint of its share of Maximum.
+    /// the midpoint of its share of the range from Minimum to Maximum.
     /// </summary>
     public class UXProgressBar : ProgressBar
     {
@@ -79,13 +79,13 @@ namespace Elnolin.Sdk.Controls
             }
 
             this.PreviousValue = value;
-            // Each thumb owns Maximum / NumberOfThumbs of the range; a thumb fires once the value
-            // passes the middle of its slot. Example: Maximum 100 and 10 thumbs give slots of 10,
-            // so thumb 3 fires above 25.
-            double indexWidth = this.Maximum / this.NumberOfThumbs;
+            // Each thumb owns (Maximum - Minimum) / NumberOfThumbs of the range; a thumb fires once
+            // the value passes the middle of its slot. Example: range 0 to 100 and 10 thumbs give
+            // slots of 10, so thumb 3 fires above 25.
+            double indexWidth = (this.Maximum - this.Minimum) / this.NumberOfThumbs;
             // The index check ends the loop after the last thumb; with NumberOfThumbs zero,
             // indexWidth is infinite and the loop does not run.
-            while ((value > (indexWidth * this.CurrentThumbIndex) - indexWidth / 2) &&
+            while ((value - this.Minimum > (indexWidth * this.CurrentThumbIndex) - indexWidth / 2) &&
                 this.CurrentThumbIndex <= this.NumberOfThumbs)
             {
                 StackPanel track = this.GetTemplateChild("PART_Track") as StackPanel;
