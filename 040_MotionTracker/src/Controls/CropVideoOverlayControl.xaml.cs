@@ -1045,11 +1045,11 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
         {
             cursor = pos45;
         }
-        else if (angle >= 270.0 - num || angle <= -90.0 + num)
+        else if ((angle >= 270.0 - num && angle <= 270.0 + num) || (angle >= -90.0 - num && angle <= -90.0 + num))
         {
             cursor = pos90;
         }
-        else if (angle > -90.0 + num && angle < 0.0 - num)
+        else if ((angle > -90.0 + num && angle < 0.0 - num) || (angle > 270.0 + num && angle < 360.0 - num))
         {
             cursor = pos135;
         }
