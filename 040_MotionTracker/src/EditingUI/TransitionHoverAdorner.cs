@@ -73,7 +73,7 @@ namespace MotionTracker.EditingUI
         {
             // Refreshes the element's adorners. This does nothing before the adorner has been
             // added to a layer.
-            AdornerLayer adorner = this.Parent as AdornerLayer;
+            AdornerLayer adorner = VisualTreeHelper.GetParent(this) as AdornerLayer;
             if (adorner != null)
             {
                 adorner.Update(element);
