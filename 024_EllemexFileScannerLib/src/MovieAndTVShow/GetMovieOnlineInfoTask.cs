@@ -767,7 +767,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
             webRequest.KeepAlive = false;
             try
             {
-                webRequest.GetResponse();
+                using (webRequest.GetResponse()) { }
             }
             catch (WebException e)
             {
