@@ -271,7 +271,7 @@ namespace Elnolin.Sdk.Helper
 
                 try
                 {
-                    this.request.GetResponse();
+                    using (this.request.GetResponse()) { }
 
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
