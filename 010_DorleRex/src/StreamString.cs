@@ -37,10 +37,19 @@ namespace DorleRex
 	            if (len > 0)
 	            {
 	                var inBuffer = new byte[len];
-	                // A single Read may return fewer than len bytes. No loop is used here.
-	                ioStream.Read(inBuffer, 0, len);
+	                // A single Read may return fewer than len bytes, so Read is repeated.
+	                int offset = 0;
+	                while (offset < len)
+	                {
+	                    int read = ioStream.Read(inBuffer, offset, len - offset);
+	                    if (read <= 0)
+	                    {
+	                        break;
+	                    }
+	                    offset += read;
+	                }
 	
-	                return streamEncoding.GetString(inBuffer);
+	                return streamEncoding.GetString(inBuffer, 0, offset);
 	            }
 	
 	            return "";
