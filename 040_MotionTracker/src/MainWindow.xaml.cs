@@ -1176,7 +1176,7 @@ namespace MotionTracker
 					mmi.ptMaxPosition.x = Math.Abs(currentScreen.WorkingArea.Left - currentScreen.Bounds.Left);
 					mmi.ptMaxPosition.y = Math.Abs(currentScreen.WorkingArea.Top - currentScreen.Bounds.Top);
 					mmi.ptMaxSize.x = mmi.ptMaxSize.x - workAreaCorrectionValue;
-					mmi.ptMaxSize.y = mmi.ptMaxSize.y - workAreaCorrectionValue;
+					mmi.ptMaxSize.y = primaryScreen.WorkingArea.Height;
 				}
 			}
 
