@@ -54,8 +54,7 @@ namespace CalmeVan
                 if (xmlDocument != null && xmlRoot != null)
                 {
                     this.xmlFilesNode = this.xmlDocument.CreateElement("Files");
-                    // The count argument is ignored; the attribute is always written as "0".
-                    this.xmlFilesNode.SetAttribute("count", "0");
+                    this.xmlFilesNode.SetAttribute("count", XmlConvert.ToString(count));
                     this.xmlRoot.AppendChild(this.xmlFilesNode);
                 }
             }
