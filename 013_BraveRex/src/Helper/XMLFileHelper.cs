@@ -55,7 +55,7 @@ namespace BraveRex.helper
                 if (xmlDocument != null && xmlRoot != null)
                 {
                     xmlFilesNode = xmlDocument.CreateElement("Files");
-                    xmlFilesNode.SetAttribute("count", "0");
+                    xmlFilesNode.SetAttribute("count", XmlConvert.ToString(count));
                     xmlRoot.AppendChild(xmlFilesNode);
                 }
             }
