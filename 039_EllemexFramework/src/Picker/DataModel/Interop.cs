@@ -53,7 +53,7 @@ namespace Ellemex.Framework.Picker.DataModel
         int CompareIDs(IntPtr lParam, IntPtr pidl1, IntPtr pidl2);
 
         [PreserveSig]
-        int CreateViewObject(IntPtr hwndOwner, Guid riid, out IntPtr ppv);
+        int CreateViewObject(IntPtr hwndOwner, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, out IntPtr ppv);
 
         [PreserveSig]
         int GetAttributesOf(uint cidl, [MarshalAs(UnmanagedType.LPArray)] IntPtr[] apidl, ref NativeMethods.SFGAO rgfInOut);
