@@ -56,11 +56,11 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
 			{
 				System.Runtime.InteropServices.ComTypes.STATSTG statstg;
 				// Flag 1 is STATFLAG_NONAME, so Stat does not allocate the element name. Values 0,
-				// 1 and 2 are STGM_READ, STGM_WRITE and STGM_READWRITE. grfMode is compared as a
-				// whole, so a mode with any other flag set reports neither readable nor writable.
+				// 1 and 2 of grfMode's low two bits are STGM_READ, STGM_WRITE and STGM_READWRITE;
+				// the sharing and other flags above them are masked off.
 				this.stream.Stat(out statstg, 1);
 
-				return statstg.grfMode == 0 || statstg.grfMode == 2;
+				return (statstg.grfMode & 3) == 0 || (statstg.grfMode & 3) == 2;
 			}
 		}
 
@@ -87,7 +87,7 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
 				System.Runtime.InteropServices.ComTypes.STATSTG statstg;
 				this.stream.Stat(out statstg, 1);
 
-				return statstg.grfMode == 1 || statstg.grfMode == 2;
+				return (statstg.grfMode & 3) == 1 || (statstg.grfMode & 3) == 2;
 			}
 		}
 
