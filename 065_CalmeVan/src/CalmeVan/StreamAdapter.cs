@@ -49,9 +49,9 @@ namespace CalmeVan
             {
                 System.Runtime.InteropServices.ComTypes.STATSTG info;
                 stream.Stat(out info, 1);
-                // grfMode 0 is read-only, 1 write-only and 2 read-write; other flag bits in
-                // grfMode make both checks return false.
-                return (info.grfMode == 0) || (info.grfMode == 2);
+                // The low two bits of grfMode are 0 read-only, 1 write-only and 2 read-write;
+                // the sharing and other flag bits are masked off.
+                return ((info.grfMode & 3) == 0) || ((info.grfMode & 3) == 2);
             }
         }
 
@@ -72,7 +72,7 @@ namespace CalmeVan
             {
                 System.Runtime.InteropServices.ComTypes.STATSTG info;
                 stream.Stat(out info, 1);
-                return (info.grfMode == 1) || (info.grfMode == 2);
+                return ((info.grfMode & 3) == 1) || ((info.grfMode & 3) == 2);
             }
         }
 
