@@ -45,9 +45,16 @@ namespace CalmeVan
                 if (len > 0)
                 {
                     var inBuffer = new byte[len];
-                    // A single Read may return fewer bytes than len, which would leave the rest of
-                    // the buffer zero.
-                    ioStream.Read(inBuffer, 0, len);
+                    int total = 0;
+                    while (total < len)
+                    {
+                        int n = ioStream.Read(inBuffer, total, len - total);
+                        if (n <= 0)
+                        {
+                            return "";
+                        }
+                        total += n;
+                    }
 
                     return streamEncoding.GetString(inBuffer);
                 }
