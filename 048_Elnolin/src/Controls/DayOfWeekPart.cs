@@ -14,7 +14,7 @@ namespace Elnolin.Controls
 		/// <param name="initialDateTime">The initial date time.</param>
 		/// <param name="formatter">The formatter.</param>
 		public DayOfWeekPart(Elnolin.Sdk.Helper.StructToObjectBox<DateTime> initialDateTime, string formatter)
-			: base(initialDateTime, 1, 7, formatter)
+			: base(initialDateTime, 0, 6, formatter)
 		{
 		}
 
