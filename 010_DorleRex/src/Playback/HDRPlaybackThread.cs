@@ -3710,8 +3710,9 @@ namespace DorleRex.Playback
                 // Queued actions run after the seek, in order, once per tick.
                 if (postUpdatePositionActionQueue.Count > 0)
                 {
-                    foreach (var action in postUpdatePositionActionQueue)
+                    while (postUpdatePositionActionQueue.Count > 0)
                     {
+                        var action = postUpdatePositionActionQueue.Dequeue();
                         action();
                     }
                     postUpdatePositionActionQueue.Clear();
