@@ -288,10 +288,6 @@ namespace MotionTracker
             {
                 e.Handled = true;
             }
-
-            // This final assignment overrides the branch above, so the exception is always left
-            // unhandled after the save offer.
-            e.Handled = false;
         }
 
         [HandleProcessCorruptedStateExceptions, System.Security.SecurityCritical]
