@@ -3988,7 +3988,10 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 				pipeServer.Close();
 				pipeServer.Dispose();
 				pipeServer = null;
-				Application.Current.Shutdown();
+				Application.Current.Dispatcher.BeginInvoke(new Action(delegate
+				{
+					Application.Current.Shutdown();
+				}));
 				return;
 			}
 			string[] args = arg.Split('|');
