@@ -40,6 +40,37 @@ namespace SelleVan.Tests
         }
 
         [Fact]
+        public async Task ACommandLineThatArrivesInTwoPiecesIsReadWhole()
+        {
+            string pipeName = "SelleVanTest-" + Guid.NewGuid().ToString("N");
+            string commandLine = string.Join("|", new[] { "SelleVan.exe", "-icf", "C:\\Videos\\Ferien 2024.nvp" });
+            byte[] text = new System.Text.UnicodeEncoding().GetBytes(commandLine);
+
+            using (var server = new NamedPipeServerStream(pipeName, PipeDirection.InOut, 1))
+            {
+                Task<string> received = Task.Run(() =>
+                {
+                    server.WaitForConnection();
+                    return new StreamString(server).ReadString();
+                });
+
+                using (var client = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut))
+                {
+                    client.Connect(3000);
+                    client.Write(new[] { (byte)(text.Length / 256), (byte)(text.Length & 255) }, 0, 2);
+                    client.Write(text, 0, 10);
+                    client.Flush();
+                    await Task.Delay(500);
+                    client.Write(text, 10, text.Length - 10);
+                    client.Flush();
+
+                    Assert.Same(received, await Task.WhenAny(received, Task.Delay(5000)));
+                    Assert.Equal(commandLine, await received);
+                }
+            }
+        }
+
+        [Fact]
         public void FramingEdges()
         {
             // Longer than the two-byte length can hold: cut to 65535 bytes on the wire.
