@@ -12,13 +12,16 @@ namespace DesktopClientLib.Tests
     /// </summary>
     public class AdbDiscoveryTests
     {
-        private static string FakeAdb(string dir)
+        private static string FakeAdb(string dir, string firstForwardError = null)
         {
             string path = Path.Combine(dir, "adb");
+            string refused = Path.Combine(dir, "refused");
             File.WriteAllText(path,
                 "#!/bin/sh\n" +
                 "echo \"$@\" >> \"" + Path.Combine(dir, "calls.txt") + "\"\n" +
-                "case \"$1\" in devices) printf 'List of devices attached\\nSER1\\tdevice\\nSER2\\toffline\\n';; esac\n");
+                "case \"$1\" in devices) printf 'List of devices attached\\nSER1\\tdevice\\nSER2\\toffline\\n';; esac\n" +
+                (firstForwardError == null ? "" :
+                    "if [ \"$3\" = forward ] && [ ! -e \"" + refused + "\" ]; then touch \"" + refused + "\"; echo '" + firstForwardError + "' >&2; exit 1; fi\n"));
             Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
             return path;
         }
@@ -39,6 +42,23 @@ namespace DesktopClientLib.Tests
             Assert.InRange(port, 9343, 9843);
             string[] calls = File.ReadAllLines(Path.Combine(dir, "calls.txt"));
             Assert.Equal(new[] { "start-server", "devices", "-s SER1 forward tcp:" + port + " tcp:8080" }, calls);
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void AForwardThatAdbRefusesIsTriedAgain()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            string adb = FakeAdb(dir, "error: cannot bind to socket");
+            ADBTool tool = new ADBTool();
+
+            Assert.Equal(9100, tool.Start(adb, 9100));
+            int port = tool.GetADBDevices(false).First().ForwardPort(8080, ADBDevice.PROTOCOL_TCP);
+
+            string[] forwards = File.ReadAllLines(Path.Combine(dir, "calls.txt")).Where(c => c.Contains(" forward ")).ToArray();
+            Assert.Equal(2, forwards.Length);
+            Assert.Equal("-s SER1 forward tcp:" + port + " tcp:8080", forwards[1]);
             Directory.Delete(dir, true);
         }
     }
