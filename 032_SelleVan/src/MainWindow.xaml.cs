@@ -1097,7 +1097,7 @@ namespace SelleVan
                     mmi.ptMaxPosition.y = Math.Abs(currentScreen.WorkingArea.Top - currentScreen.Bounds.Top);
 
                     mmi.ptMaxSize.x -= offset;
-                    mmi.ptMaxSize.y -= offset;
+                    mmi.ptMaxSize.y = primaryScreen.WorkingArea.Height;
                 }
             }
 
