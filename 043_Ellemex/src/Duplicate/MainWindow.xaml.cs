@@ -1178,13 +1178,11 @@ namespace Ellemex.Duplicate
         {
             // Get the point coordinates for the hit test.
             NativeMethods.NativePoint nativePoint = new NativeMethods.NativePoint();
-            // lParam packs the screen point as two signed 16-bit words; casting through short
-            // keeps negative X on monitors left of the primary one. The shift extracts the high
-            // word for Y, but masking after the shift makes it unsigned, so negative Y does not
-            // survive.
-            nativePoint.X = (short)(int)lParam;
+            // lParam packs the screen point as two signed 16-bit words; casting each word through
+            // short keeps negative coordinates on monitors left of or above the primary one.
+            nativePoint.X = (short)(lParam.ToInt64() & 0xffff);
             // Y is the high word of lParam. Example: lParam 0x00C80064 gives X = 100 and Y = 200.
-            nativePoint.Y = (short)(((uint)(int)lParam >> 16) & 0xffff);
+            nativePoint.Y = (short)((lParam.ToInt64() >> 16) & 0xffff);
 
             NativeMethods.RECT rect;
             NativeMethods.GetWindowRect(windowHandle, out rect);
