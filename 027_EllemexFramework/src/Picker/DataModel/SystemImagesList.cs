@@ -127,7 +127,7 @@ namespace Ellemex.Framework.Picker.DataModel
                 IntPtr hIcon = NativeMethods.SHGetFileInfo(fileName, 0, ref info,
                     Marshal.SizeOf(info), NativeMethods.SHGFI.SYSICONINDEX | iconSizeFlag);
                 index = info.iIcon;
-                return 0 < hIcon.ToInt32();
+                return hIcon != IntPtr.Zero;
             }
             catch (Exception e)
             {
@@ -162,7 +162,7 @@ namespace Ellemex.Framework.Picker.DataModel
                 Marshal.SizeOf(info),
                 NativeMethods.SHGFI.SYSICONINDEX | NativeMethods.SHGFI.USEFILEATTRIBUTES | iconSizeFlag);
 
-            bool found = 0 < hIcon.ToInt32();
+            bool found = hIcon != IntPtr.Zero;
             index = found ? info.iIcon : -1;
             extensionsHash[extension] = index;
             return found;
@@ -238,6 +238,7 @@ namespace Ellemex.Framework.Picker.DataModel
                 {
                     MemoryStream memStream = new MemoryStream();
                     icon.ToBitmap().Save(memStream, ImageFormat.Png);
+                    memStream.Position = 0;
 
                     BitmapImage bitmapImage = new BitmapImage();
                     bitmapImage.BeginInit();
