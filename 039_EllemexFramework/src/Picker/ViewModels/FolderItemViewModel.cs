@@ -395,7 +395,7 @@ namespace Ellemex.Framework.Picker.ViewModels
                             }
                         }
 
-                        //if item is a file then it will be automatically updated
+                        // A folder gets a tree node; a file gets an entry in Files.
                         if (newItem.IsFolder)
                         {
                             FolderItemViewModel newViewItem = new FolderItemViewModel(newItem, this);
@@ -454,6 +454,10 @@ namespace Ellemex.Framework.Picker.ViewModels
                                     }
                                 }
                             }
+                        }
+                        else
+                        {
+                            files.Add(new FileItemViewModel(newItem, this));
                         }
                     }
                 }
