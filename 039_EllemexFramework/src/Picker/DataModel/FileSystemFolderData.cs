@@ -409,6 +409,8 @@ namespace Ellemex.Framework.Picker.DataModel
 						}
 					}
 					result = (IShellFolder)Marshal.GetTypedObjectForIUnknown(intPtr, typeof(IShellFolder));
+					// The wrapper holds its own reference, so the one from BindToObject is dropped.
+					Marshal.Release(intPtr);
 				}
 			}
 			return result;
