@@ -218,6 +218,7 @@ namespace Ellemex.Framework.Picker.DataModel
                     brush.Freeze();
                     brushes.Add(brush);
                 }
+                NativeMethods.DestroyIcon(handle);
             }
 
             return iconIndex < images.Count;
