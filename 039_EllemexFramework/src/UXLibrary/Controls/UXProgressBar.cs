@@ -112,6 +112,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
 		{
 			if (IsIndeterminatePropertyDescriptor != null)
 				IsIndeterminatePropertyDescriptor.RemoveValueChanged(this, OnIsIndeterminateChanged);
+			StopIndeterminateAnimation();
 		}
 
 		private void OnIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
