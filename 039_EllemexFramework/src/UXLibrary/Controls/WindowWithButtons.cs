@@ -80,10 +80,16 @@ namespace Ellemex.Framework.UXLibrary.Controls
             set { SetValue(PredefinedButtonsProperty, value); }
         }
 
+        private PredefinedButtonId? defaultPredefinedButton;
+
         public PredefinedButtonId? DefaultPredefinedButton
         {
-            get;
-            set;
+            get { return defaultPredefinedButton; }
+            set
+            {
+                defaultPredefinedButton = value;
+                UpdateInternalButtons();
+            }
         }
 
         private static void OnButtonsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -145,8 +151,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
 
             foreach (var buttonid in PredefinedButtons)
             {
-                // DefaultPredefinedButton is read only at creation; setting it later has no effect
-                // until the buttons are rebuilt.
+                // DefaultPredefinedButton is read at creation; setting it rebuilds the buttons.
                 var button = new Button { Tag = buttonid, IsDefault = (buttonid == DefaultPredefinedButton), IsCancel = (buttonid == PredefinedButtonId.Cancel) };
                 button.Click += OnPredefinedButtonClick;
                 button.SetResourceReference(ContentProperty, defaultButtonTexts[buttonid]);
