@@ -133,7 +133,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
 
     private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
     {
-      if(e.NewItems != null)
+      if(e.NewItems != null && e.Action != NotifyCollectionChangedAction.Move)
       {
         foreach(var item in e.NewItems)
         {
@@ -153,7 +153,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
       }
 
       IList oldItems = e.Action == NotifyCollectionChangedAction.Reset ? hookedArguments.ToList() : e.OldItems;
-      if(oldItems != null)
+      if(oldItems != null && e.Action != NotifyCollectionChangedAction.Move)
       {
         foreach(var item in oldItems)
         {
