@@ -113,8 +113,8 @@ namespace Elnolin.Helper
                         var downloadedFileIds = mediaLibrary.Entities.File.Where(f => fileIds.Contains(f.HashValueAtImport))
                             .Select(f => f.HashValueAtImport).ToList();
 
-                        // When no id matches, no flags are changed.
-                        if (downloadedFileIds.Any())
+                        // When no id matches and no file is flagged as downloaded, no flags are changed.
+                        if (downloadedFileIds.Any() || files.Any(it => it.IsFileDownloaded))
                         {
                             System.Windows.Application.Current.Dispatcher.BeginInvoke((System.Action) (() =>
                             {
@@ -140,7 +140,7 @@ namespace Elnolin.Helper
                         var downloadedFileIds = mediaLibrary.Entities.File.Where(f => itemIds.Contains(f.HashValueAtImport))
                             .Select(f => f.HashValueAtImport).ToList();
 
-                        if (downloadedFileIds.Any())
+                        if (downloadedFileIds.Any() || folderItems.Any(it => it.IsFileDownloaded))
                         {
                             System.Windows.Application.Current.Dispatcher.BeginInvoke((System.Action)(() =>
                             {
