@@ -71,7 +71,7 @@ namespace Elnolin.Helper
             try
             {
                 // Copy the pixels from the WPF image to the GDI buffer
-                bitmapImage.CopyPixels(new Int32Rect(0, 0, bitmapImage.PixelWidth, bitmapImage.PixelHeight), pixelBuffer, pixelBufferSize, stride);
+                bitmapImage.CopyPixels(new Int32Rect(0, 0, bitmapImage.PixelWidth, Math.Min(height, bitmapImage.PixelHeight)), pixelBuffer, pixelBufferSize, stride);
 
                 // Package the buffer up as a GDI+ image
                 using (var alphaBitmap = new Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, pixelBuffer))
