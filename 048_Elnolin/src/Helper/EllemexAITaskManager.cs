@@ -173,7 +173,7 @@ namespace Elnolin.Helper
                 }
                 else
                 {
-                    errorItems.Add(((IMediaItem)item).FileName + ((IMediaItem)item).Extension, currentError);
+                    errorItems[((IMediaItem)item).FileName + ((IMediaItem)item).Extension] = currentError;
                     // Progress is pushed here only for failures, because successful uploads
                     // already reported their bytes through the progress event.
                     int progress = (int)(uploadedSize / (double)totalSize * 100);
@@ -232,6 +232,7 @@ namespace Elnolin.Helper
                 {
                     if (!rel.IsSuccessful)
                     {
+                        var isNetworkUp = rel.ResultType != ExecutionResultType.Cancel && !IsUploadCanceled && (rel.Step == ExecutionStep.DownloadResult || rel.InnerAITaskError?.Type == CymeLix.NET.NativeLayer.AINativeWrapper.ErrorType.Network) && TestNetwork();
                         // Error classification runs on the UI thread, and is awaited so
                         // currentError and isContinue are set before UploadFile reads them.
                         await App.Current.Dispatcher.BeginInvoke(new Action(() =>
@@ -267,7 +268,7 @@ namespace Elnolin.Helper
                                 {
                                     // A network-type failure is checked again against the service
                                     // host to tell a failed upload from a lost connection.
-                                    if (TestNetwork())
+                                    if (isNetworkUp)
                                     {
                                         currentError = Elnolin.Sdk.Resources.Strings.IDS_UPLOAD_FAILED;
                                     }
