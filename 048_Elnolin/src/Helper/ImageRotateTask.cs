@@ -140,13 +140,20 @@ namespace Elnolin.Helper
                         // uses the temporary file's write time as its stamp.
                         if (tempPhotoItem != null && !string.IsNullOrEmpty(tempFile))
                         {
-                            DeviceOperationHelper.Copy(DeviceManager.Instance.GetConnectedDevice(item.Uri), new Uri(tempFile), item.Uri, tempPhotoItem);
-                            var item2 = item as LibraryItemViewModel;
-                            if (item2 != null)
+                            if (DeviceOperationHelper.Copy(DeviceManager.Instance.GetConnectedDevice(item.Uri), new Uri(tempFile), item.Uri, tempPhotoItem).Result == ItemResult.SUCCESS)
                             {
-                                System.IO.FileInfo file = new System.IO.FileInfo(tempFile);
-                                if (file != null)
-                                    item2.RefreshThumbnail(file.LastWriteTimeUtc);
+                                var item2 = item as LibraryItemViewModel;
+                                if (item2 != null)
+                                {
+                                    System.IO.FileInfo file = new System.IO.FileInfo(tempFile);
+                                    if (file != null)
+                                        item2.RefreshThumbnail(file.LastWriteTimeUtc);
+                                }
+                            }
+                            else
+                            {
+                                failedFiles.Add(item);
+                                failedReason = RotateFailedReason.General;
                             }
                         }
                     }
@@ -243,7 +250,7 @@ namespace Elnolin.Helper
                         if (tempPhotoItem != null && !string.IsNullOrEmpty(tempFile))
                         {
                             
-                            // Unlike the single-item path, a copy back that returns anything but
+                            // As in the single-item path, a copy back that returns anything but
                             // SUCCESS is counted as a failure.
                             if(DeviceOperationHelper.Copy(DeviceManager.Instance.GetConnectedDevice(item.Uri), new Uri(tempFile), item.Uri, tempPhotoItem).Result == ItemResult.SUCCESS)
                             {
