@@ -194,6 +194,7 @@ namespace Elnolin.Helper
             if (this.MediaItems.Count > 0)
             {
                 this.CurrentItem = this.MediaItems.ElementAt(0);
+                this.CurrentPlaybackIndex = 0;
                 this.Play();
             }
         }
