@@ -35,7 +35,7 @@ namespace Elnolin.Helper.PlayTo
                 // The cast may yield null when the current controller is not a
                 // GenericPlaybackController.
                 var pbc = controller.CurrentPlaybackController as GenericPlaybackController;
-                if (ok)
+                if (ok && pbc != null)
                 {
                     // The panel is a WPF element, so moving the surface and reading the state must
                     // both run on the UI thread, with the move first.
