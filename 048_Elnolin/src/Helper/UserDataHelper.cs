@@ -135,7 +135,7 @@ namespace Elnolin.Helper
                 Properties.Settings.Default.Save();
                 return;
             }
-            else if (DateTime.TryParse(Properties.Settings.Default.GALastDataCollectTime, out date) && DateTime.Now - TimeSpan.FromDays(30) < date)
+            else if (DateTime.TryParse(Properties.Settings.Default.GALastDataCollectTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out date) && DateTime.Now - TimeSpan.FromDays(30) < date)
             {
                 // The last collection is under 30 days old, for example 12 days. A timestamp that
                 // fails to parse does not return here, and collection goes ahead.
