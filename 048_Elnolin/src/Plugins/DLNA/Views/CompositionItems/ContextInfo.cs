@@ -65,7 +65,7 @@ namespace Elnolin.Plugins.DLNA.Views.CompositionItems
                         IUIMediaItem playingMediaItem = playingView.GetPlaybackController().CurrentItem;
 
 
-                        if (mediaItem.Equals(playingMediaItem))
+                        if (mediaItem != null && mediaItem.Equals(playingMediaItem))
                         {
                             IsSingleSelectedItemEqualToCurrentlyPlaying = true;
                         }
