@@ -266,8 +266,7 @@ namespace Elnolin.Plugins.DLNA.Views.CompositionItems
 
         /// <summary>
         /// Tries the view model's own commands first, then those of its ItemContext property. The
-        /// second lookup assumes that property exists; if it does not, GetProperty returns null and
-        /// the call throws.
+        /// second lookup finds no command when that property does not exist.
         /// </summary>
         private static CommandAndContext GetPlayCommand(object viewModel)
         {
@@ -275,9 +274,10 @@ namespace Elnolin.Plugins.DLNA.Views.CompositionItems
 
             if (cmdAndCtx == null)
             {
+                PropertyInfo itemContextProperty = viewModel.GetType().GetProperty("ItemContext");
                 cmdAndCtx =
                     GetPlayCommandAndContext(
-                                             viewModel.GetType().GetProperty("ItemContext").GetValue(viewModel, null),
+                                             itemContextProperty != null ? itemContextProperty.GetValue(viewModel, null) : null,
                                              new[]
                                              {
                                                  "PlayToCommand", 
