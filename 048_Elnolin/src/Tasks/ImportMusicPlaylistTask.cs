@@ -112,10 +112,10 @@ namespace Elnolin.Tasks
                 return;
             }
 
-            // filesToProcess is per playlist. folders and failedFiles are never cleared, so
-            // folders gathers entries from every earlier playlist, and failedFiles collects across
-            // all of them for the final dialog.
+            // filesToProcess and folders are per playlist. failedFiles is never cleared, so it
+            // collects across all playlists for the final dialog.
             this.filesToProcess.Clear();
+            this.folders.Clear();
 
             this.playlistPath = this.playlistPaths.ElementAt(0);
             this.playlistPaths.RemoveAt(0);
@@ -482,9 +482,8 @@ namespace Elnolin.Tasks
                     while ((text = reader.ReadLine()) != null)
                     {
                         // Lines starting with # are directives or comments, such as #EXTM3U or
-                        // #EXTINF. An empty line is not skipped and usually ends up in
-                        // failedFiles. The error dialog ignores it later.
-                        if (!text.StartsWith("#", StringComparison.OrdinalIgnoreCase))
+                        // #EXTINF. Empty lines are skipped.
+                        if (text.Length > 0 && !text.StartsWith("#", StringComparison.OrdinalIgnoreCase))
                         {
                             // Streams are never imported. They are reported as failures.
                             if (IsNetworkPath(text))
