@@ -110,6 +110,10 @@ namespace Elnolin.ViewModels
         {
             base.OnLoaded();
 
+            LibraryAdapter.ShareChanged -= LibraryAdapter_ShareChanged;
+            LibraryAdapter.ShareFileChanged -= LibraryAdapter_ShareFileChanged;
+            BIUAccountViewModel.Instance.PropertyChanged -= BIUAccountViewModel_PropertyChanged;
+            CallManager.Instance.PropertyChanged -= CallManager_PropertyChanged;
             LibraryAdapter.ShareChanged += LibraryAdapter_ShareChanged;
             LibraryAdapter.ShareFileChanged += LibraryAdapter_ShareFileChanged;
             BIUAccountViewModel.Instance.PropertyChanged += BIUAccountViewModel_PropertyChanged;
@@ -313,6 +317,8 @@ namespace Elnolin.ViewModels
                 var slideshows =
                     mediaLibrary.Entities.Slideshow.Where(slideshow => slideshowKeys.Contains(slideshow.PKSlideshow)).
                         ToList();
+                var slideshowItemsByKey = slideshows.ToDictionary(slideshow => slideshow.PKSlideshow,
+                    slideshow => SlideshowViewModel.QueryItems(mediaLibrary, slideshow));
 
                 App.Current.Dispatcher.BeginInvoke(new Action(delegate
                 {
@@ -336,7 +342,7 @@ namespace Elnolin.ViewModels
                                 foreach (var slideshow in
                                     slideshows.Where(slideshow => group.Contains(slideshow.PKSlideshow)).ToList())
                                 {
-                                    var slideshowItems = SlideshowViewModel.QueryItems(mediaLibrary, slideshow);
+                                    var slideshowItems = slideshowItemsByKey[slideshow.PKSlideshow];
                                     shareAsSlideshow.Slideshows.Add(new SlideshowViewModel(slideshowItems, slideshow));
                                 }
                             }
@@ -723,7 +729,7 @@ namespace Elnolin.ViewModels
                     {
                         shareMessage = "Re-send encoded slideshows";
                     }
-                    else if (GetShareKind() == ShareKind.Medias && SelectedShare.Items != null)
+                    else if (GetShareKind() == ShareKind.Medias && SelectedShare != null && SelectedShare.Items != null)
                     {
                         if (SelectedShare.Items.All(item => item.MediaKind == MediaKind.Picture))
                         {
