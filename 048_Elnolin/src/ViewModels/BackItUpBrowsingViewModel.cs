@@ -596,7 +596,7 @@ namespace Elnolin.ViewModels
             }
             set
             {
-                if (value == this.mediaItemDisplayMode)
+                if (value == this.MediaItemDisplayMode)
                 {
                     return;
                 }
