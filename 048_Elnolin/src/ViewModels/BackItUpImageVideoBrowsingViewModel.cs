@@ -292,12 +292,16 @@ namespace Elnolin.ViewModels
         protected override void OnActivated()
         {
             base.OnActivated();
-            // Runs only when a rebuild was deferred while hidden. The stored description is
-            // cleared once it has been used.
+            // Replays a rebuild that was deferred while hidden, or restarts a population that was
+            // cancelled while hidden. The stored description is cleared once it has been used.
             if (!this.isPopulationFinished && orderGroupDescription != null)
             {
                 CreateCollectionView(orderGroupDescription, queryStartDate);
                 orderGroupDescription = null;
+            }
+            else if (!this.isPopulationFinished && CollectionView != null && CollectionView.IsPopulationCanceled)
+            {
+                RefreshCollectionView();
             }
         }
 
