@@ -229,9 +229,9 @@ namespace Elnolin.ViewModels
 			}
 			set
 			{
-				// The comparison uses the field while the getter reads the helper, so a value that
-				// only the helper holds can still be written again.
-				if (value != this.mediaItemDisplayMode)
+				// The comparison reads the stored mode through the getter, so it matches what the
+				// helper holds for the current content view.
+				if (value != this.MediaItemDisplayMode)
 				{
 					this.mediaItemDisplayMode = value;
 					KwikViewHelper.Value.SetMediaItemDisplayMode(this.ContentViewMode, value);
