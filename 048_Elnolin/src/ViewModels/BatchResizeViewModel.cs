@@ -612,7 +612,7 @@ namespace Elnolin.ViewModels
                     {
                         count++;
                         failedCount++;
-                        failedFileList.Add(item.FileName, ItemResult.Failed);
+                        failedFileList[item.FileName] = ItemResult.Failed;
                         continue;
                     }
 
@@ -645,7 +645,18 @@ namespace Elnolin.ViewModels
 
                             if (!Directory.Exists(SaveLocation))
                             {
-                                Directory.CreateDirectory(SaveLocation);
+                                try
+                                {
+                                    Directory.CreateDirectory(SaveLocation);
+                                }
+                                catch (Exception ex)
+                                {
+                                    MHStackTrace.Instance.Trace(ex);
+                                    failedCount++;
+                                    count++;
+                                    failedFileList[item.FileName] = ItemResult.Failed;
+                                    continue;
+                                }
                             }
                         }
 
@@ -763,7 +774,7 @@ namespace Elnolin.ViewModels
                                             {
                                                 count++;
                                                 skippedCount++;
-                                                failedFileList.Add(item.FileName, ItemResult.Skipped);
+                                                failedFileList[item.FileName] = ItemResult.Skipped;
                                                 continue;
                                             }
                                         }
@@ -773,7 +784,7 @@ namespace Elnolin.ViewModels
                                             {
                                                 count++;
                                                 skippedCount++;
-                                                failedFileList.Add(item.FileName, ItemResult.Skipped);
+                                                failedFileList[item.FileName] = ItemResult.Skipped;
                                                 continue;
                                             }
                                         }
@@ -821,7 +832,7 @@ namespace Elnolin.ViewModels
                                     MHStackTrace.Instance.Trace(ex);
                                     failedCount++;
                                     count++;
-                                    failedFileList.Add(item.FileName, ItemResult.Failed);
+                                    failedFileList[item.FileName] = ItemResult.Failed;
                                     continue;
                                 }
                             }
@@ -831,7 +842,7 @@ namespace Elnolin.ViewModels
                             MHStackTrace.Instance.Trace(ex);
                             failedCount++;
                             count++;
-                            failedFileList.Add(item.FileName, ItemResult.Failed);
+                            failedFileList[item.FileName] = ItemResult.Failed;
                             continue;
                         }
 
@@ -882,20 +893,20 @@ namespace Elnolin.ViewModels
                 int newWidth = percent * item.Width / 100;
                 int newHeight = percent * item.Height / 100;
 
-                // Neither edge may drop below 100 pixels. The shorter edge is rescaled to keep the
-                // aspect ratio. For example, 50% of 150x90 gives 75x45, which becomes 100x60
-                // (100*45/75).
+                // Neither edge may drop below 100 pixels. The shorter edge is raised to 100 and the
+                // longer edge follows the source aspect ratio. For example, 50% of 150x90 gives
+                // 75x45, which becomes 166x100 (100*150/90).
                 if (newWidth < 100 || newHeight < 100)
                 {
-                    if (newWidth >= newHeight)
+                    if (item.Width >= item.Height)
                     {
-                        newHeight = 100 * newHeight / newWidth;
-                        newWidth = 100;
+                        newWidth = 100 * item.Width / item.Height;
+                        newHeight = 100;
                     }
                     else
                     {
-                        newWidth = 100 * newWidth / newHeight;
-                        newHeight = 100;
+                        newHeight = 100 * item.Height / item.Width;
+                        newWidth = 100;
                     }
                 }
 
@@ -911,7 +922,7 @@ namespace Elnolin.ViewModels
                     {
                         count++;
                         skippedCount++;
-                        failedFileList.Add(item.FileName, ItemResult.Unsupported);
+                        failedFileList[item.FileName] = ItemResult.Unsupported;
                         return false;
                     }
 
@@ -1036,7 +1047,7 @@ namespace Elnolin.ViewModels
                             {
                                 count++;
                                 skippedCount++;
-                                failedFileList.Add(item.FileName, ItemResult.Unsupported);
+                                failedFileList[item.FileName] = ItemResult.Unsupported;
                                 return false;
                             }
 
@@ -1090,7 +1101,7 @@ namespace Elnolin.ViewModels
                             {
                                 count++;
                                 skippedCount++;
-                                failedFileList.Add(item.FileName, ItemResult.Unsupported);
+                                failedFileList[item.FileName] = ItemResult.Unsupported;
                                 return false;
                             }
 
