@@ -190,10 +190,14 @@ namespace Elnolin.ViewModels
                                         // would read from the end of the exported stream.
                                         imgStream.Seek(0, SeekOrigin.Begin);
                                     }
+                                    MemoryStream coverStream = new MemoryStream();
+                                    imgStream.CopyTo(coverStream);
+                                    imgStream.Seek(0, SeekOrigin.Begin);
+                                    coverStream.Seek(0, SeekOrigin.Begin);
                                     CDMetadata.CDCover = BitmapFrame.Create(imgStream);
-                                    // The stored stream is the original file, not the resized
-                                    // JPEG, even though the MIME type is set to image/jpeg.
-                                    CDMetadata.CDCoverStream = new StreamAdapter(new FileStream(fileName, FileMode.Open, FileAccess.Read));
+                                    // The stored stream is a separate copy of the resized JPEG,
+                                    // matching the image/jpeg MIME type.
+                                    CDMetadata.CDCoverStream = new StreamAdapter(coverStream);
                                     CDMetadata.CDCoverMime = "image/jpeg";
                                     // Marking the cover as user-supplied keeps the flag consistent
                                     // with the replaced image.
