@@ -312,14 +312,14 @@ namespace Elnolin.ViewModels
                     newDevice.IsPortableDevice = true;
 
                     // USB disks that are not Android phones or cameras with standard files are
-                    // offered only when a volume root prefixes an indexed library folder;
+                    // offered only when no volume root prefixes an indexed library folder;
                     // otherwise the device is marked as not portable and returns null.
                     if (newDevice.IsUSBDevice && (newDevice.DeviceType == DeviceType.DiskDevice || newDevice.IsExternalHardDisk) && !newDevice.IsAndroidDevice
                         && !((newDevice.IsDigitalCameraDevice && newDevice.CameraDeviceItem != null && newDevice.CameraDeviceItem.HasStandardFile)
                             || newDevice.IsDigitalCamcorderDevice))
                     {
                         if (MediaLibraries.LocalLibrary.Invoke(mediaLibrary =>
-                           newDevice.Volumes.Any(volumeInfo => mediaLibrary.IndexedFolders.Any(folder => folder.FolderPath.StartsWith(volumeInfo.FilePath.LocalPath, StringComparison.Ordinal)))) == true)
+                           newDevice.Volumes.Any(volumeInfo => mediaLibrary.IndexedFolders.Any(folder => folder.FolderPath.StartsWith(volumeInfo.FilePath.LocalPath, StringComparison.Ordinal)))) == false)
                         {
                             DeviceSettings settings = DeviceSettingsViewModel.LoadDeviceSettings(newDevice);
                             newDevice.SuppressAddToLibraryInfo = settings.SuppressAddToLibraryInfo;
