@@ -234,9 +234,8 @@ namespace Elnolin.ViewModels
 
         public void Clear()
         {
-            // This also drops the node itself from its own tree, so the next expansion adds
-            // children without a leading self entry.
-            this.foldersTree.Content.Clear();
+            // The node itself is kept at index 0, so it still heads its own tree.
+            this.CollapseChildren();
             this.subfolders.Clear();
         }
 
