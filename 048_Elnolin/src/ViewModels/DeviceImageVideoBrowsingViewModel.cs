@@ -143,9 +143,9 @@ namespace Elnolin.ViewModels
                 var mediaItemsList = SelectedItems.OfType<IUIMediaItem>();
                 if (mediaItemsList.Count() > 0 && !mediaItemsList.ElementAt(0).Uri.AbsoluteUri.StartsWith("wpd", StringComparison.OrdinalIgnoreCase))
                 {
-                     mediaItemsList.All(item => FileOperations.IsReadOnly(item.Uri));
+                    bool isReadOnly = mediaItemsList.All(item => FileOperations.IsReadOnly(item.Uri));
 
-                    return false;
+                    return !isReadOnly;
                 }
 
                 return false;
