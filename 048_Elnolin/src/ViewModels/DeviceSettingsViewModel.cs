@@ -114,8 +114,8 @@ namespace Elnolin.ViewModels
             // malformed.
             this.devicesSettings = devices.OrderBy(device => device.Name).Select<DeviceItem, DeviceSettings>(device => LoadDeviceSettings(device)).ToList<DeviceSettings>();
             this.DevicesCollectionView = CollectionViewSource.GetDefaultView(this.devicesSettings);
-            // The handler is hooked up before the current item moves, so the initial selection
-            // also sets DeviceSettings.
+            // The handler is hooked up before the current item moves; DeviceSettings is also set
+            // from the current item once the initial selection is made.
             this.DevicesCollectionView.CurrentChanged += DevicesCollectionView_CurrentChanged;
 
             if (deviceItem != null)
@@ -124,7 +124,7 @@ namespace Elnolin.ViewModels
                 {
                     // Matches by reference, so the device passed in must be the very instance from
                     // DetectedDevices. If none matches, no current item is chosen here.
-                    if (device.DeviceItem == deviceItem)
+                    if (device != null && device.DeviceItem == deviceItem)
                     {
                         this.DevicesCollectionView.MoveCurrentTo(device);
                         break;
@@ -135,6 +135,8 @@ namespace Elnolin.ViewModels
             {
                 this.DevicesCollectionView.MoveCurrentToFirst();
             }
+
+            this.DevicesCollectionView_CurrentChanged(this.DevicesCollectionView, EventArgs.Empty);
 
             LiveGuideSelect();
             this.dialog = new DeviceTranscodingSettingsDialog { Owner = App.Current.MainWindow, DataContext = this };
@@ -235,6 +237,11 @@ namespace Elnolin.ViewModels
                         // and nothing is written.
                         foreach (var deviceSetting in this.devicesSettings)
                         {
+                            if (deviceSetting == null)
+                            {
+                                continue;
+                            }
+
                             // Every listed device is marked changed and saved on OK, whether or
                             // not it was edited.
                             deviceSetting.TranscodingSetting.HasChanged = true;
