@@ -214,7 +214,14 @@ namespace Elnolin.ViewModels
                 UXMessageBox.Show(info);
             }
 
-            mediaKindToDirectory[mediaKind] = direcotry;
+            if (temporary)
+            {
+                temporaryDirectory = direcotry;
+            }
+            else
+            {
+                mediaKindToDirectory[mediaKind] = direcotry;
+            }
         }
 
         private static void TellDiskSpaceNotEnough(string driverName)
