@@ -74,9 +74,10 @@ namespace Elnolin.ViewModels
                             try
                             {
                                 localDestFile = Path.Combine(localFile, selectedMediaItem.FileName + selectedMediaItem.Extension);
-                                // DELETE_SOURCE_FILE is passed on the copy to the temporary folder
-                                // as well as on the copy back.
-                                DeviceOperations.DeviceOperationHelper.Copy(DeviceManager.Instance.GetConnectedDevice(selectedMediaItem.Uri), selectedMediaItem.Uri, new Uri(localDestFile), selectedMediaItem, NMDataServicesLib.NMAbstractFileFlags.DELETE_SOURCE_FILE, null);
+                                // No flags are passed on the copy to the temporary folder, so the
+                                // original stays on the device; DELETE_SOURCE_FILE is passed only
+                                // on the copy back.
+                                DeviceOperations.DeviceOperationHelper.Copy(DeviceManager.Instance.GetConnectedDevice(selectedMediaItem.Uri), selectedMediaItem.Uri, new Uri(localDestFile), selectedMediaItem, 0, null);
                                 newMediaItem = new Sdk.ViewModels.GenericMediaItem(localDestFile, true);
                                 // Pointing the edit history at the temporary copy makes the base
                                 // command flip that file instead of the device item.
