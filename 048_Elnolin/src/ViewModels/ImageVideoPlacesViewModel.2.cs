@@ -257,15 +257,15 @@ namespace Elnolin.ViewModels
                                     }
                                     else
                                     {
-                                        // This return leaves the whole Dispatcher callback, so any
-                                        // remaining groups in the loop are not processed.
+                                        // A new group without items is skipped, and the remaining
+                                        // groups in the loop are still processed.
                                         if (p2.Items.IsNullOrEmpty())
                                         {
                                             if (fileKeysToDelete.Any() || e.Added.Any() || modifiedFiles2.Any() || !stateChangedFiles.IsNullOrEmpty())
                                             {
                                                 ResetCache();
                                             }
-                                            return;
+                                            continue;
                                         }
                                         // Counting the names that sort at or before the new name
                                         // gives the insert position. For existing names A and C, a
