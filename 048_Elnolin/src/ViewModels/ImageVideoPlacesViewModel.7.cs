@@ -78,7 +78,8 @@ namespace Elnolin.ViewModels
                             // prefix match also takes in subfolders, e.g. "C:\" + "Photos\Trip\"
                             // matches the current folder "c:\photos".
                             string fullPath = kvp.Value.RawDriveName + kvp.Value.RawFolderName;
-                            if (fullPath.StartsWith(CurrentFolderPath, StringComparison.OrdinalIgnoreCase))
+                            string folderPrefix = CurrentFolderPath.EndsWith("\\") ? CurrentFolderPath : CurrentFolderPath + "\\";
+                            if ((fullPath.EndsWith("\\") ? fullPath : fullPath + "\\").StartsWith(folderPrefix, StringComparison.OrdinalIgnoreCase))
                             {
                                 keys.Add(kvp.Key);
                             }
