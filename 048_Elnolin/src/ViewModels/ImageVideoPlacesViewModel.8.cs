@@ -40,6 +40,23 @@ namespace Elnolin.ViewModels
             group.PlacesView = this;
         }
 
+        private static bool IsInFolder(string path, string folder)
+        {
+            if (!path.StartsWith(folder, StringComparison.OrdinalIgnoreCase))
+            {
+                return false;
+            }
+
+            if (path.Length == folder.Length || folder.Length == 0)
+            {
+                return true;
+            }
+
+            char last = folder[folder.Length - 1];
+            char next = path[folder.Length];
+            return last == '\\' || last == '/' || next == '\\' || next == '/';
+        }
+
         private void ProcessOnLibraryFileDeleted(MediaLibraryFilesChangedEventArgs e, long[] deletedFileKeys)
         {
             RemoveItemsFromDetailCollection(deletedFileKeys);
@@ -203,7 +220,7 @@ namespace Elnolin.ViewModels
                         // A prefix match on drive plus folder, ignoring case, also takes files
                         // from sub folders.
                         var itemKeys = item.Items
-                            .Where(i => (i.RawDriveName + i.RawFolderName).StartsWith(this.CurrentFolderPath, StringComparison.OrdinalIgnoreCase))
+                            .Where(i => IsInFolder(i.RawDriveName + i.RawFolderName, this.CurrentFolderPath))
                             .Select(i => i.FileKey);
 
                         places.AddRange(itemKeys);
