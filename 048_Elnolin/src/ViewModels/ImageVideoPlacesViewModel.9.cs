@@ -115,8 +115,8 @@ namespace Elnolin.ViewModels
                     {
                         // Reloads the group by name and type after the first save, so PKGroup
                         // comes from the stored row. If two groups share that name and type, the
-                        // first one returned is used.
-                        faceGroup = mediaLibrary.Entities.FaceGroup.FirstOrDefault(fg => fg.GroupName == faceGroup.GroupName && fg.GroupType == type);
+                        // one with the highest key, the newest, is used.
+                        faceGroup = mediaLibrary.Entities.FaceGroup.Where(fg => fg.GroupName == faceGroup.GroupName && fg.GroupType == type).OrderByDescending(fg => fg.PKGroup).FirstOrDefault();
                         foreach (var p in placeKeys)
                         {
                             var fp = FaceGroupPerson.CreateFaceGroupPerson(0, faceGroup.PKGroup, p);
