@@ -141,11 +141,10 @@ namespace Elnolin.ViewModels
 
                 if (e.Modified.Any())
                 {
-                    // Modified entries overwrite the lists built from Added and Deleted, so when
-                    // one event carries both, only the reassignments from Modified are applied to
-                    // the detail view.
-                    currentGroupAddedFileKeys = e.Modified.Where(pf => pf.Entity.FKPlace == this.CurrentGroup.PlaceKey && !this.detailCollection.Any(item => item.FileKey == pf.Entity.FKFile)).Select(pf => pf.Entity.FKFile).ToList();
-                    currentGroupDeletedFileKeys = e.Modified.Where(pf => pf.Entity.FKPlace != this.CurrentGroup.PlaceKey && this.detailCollection.Any(item => item.FileKey == pf.Entity.FKFile)).Select(pf => pf.Entity.FKFile).ToList();
+                    // Modified entries are appended to the lists built from Added and Deleted, so
+                    // when one event carries both, all of them are applied to the detail view.
+                    currentGroupAddedFileKeys = (currentGroupAddedFileKeys ?? new List<long>()).Concat(e.Modified.Where(pf => pf.Entity.FKPlace == this.CurrentGroup.PlaceKey && !this.detailCollection.Any(item => item.FileKey == pf.Entity.FKFile)).Select(pf => pf.Entity.FKFile)).ToList();
+                    currentGroupDeletedFileKeys = (currentGroupDeletedFileKeys ?? new List<long>()).Concat(e.Modified.Where(pf => pf.Entity.FKPlace != this.CurrentGroup.PlaceKey && this.detailCollection.Any(item => item.FileKey == pf.Entity.FKFile)).Select(pf => pf.Entity.FKFile)).ToList();
                 }
 
                 if (!currentGroupAddedFileKeys.IsNullOrEmpty())
