@@ -94,9 +94,9 @@ namespace Elnolin.ViewModels
                 // The folder list is copied on the library's thread, so the count read later on
                 // the UI thread comes from this copy.
                 List<Ellemex.Framework.MediaLibrary.FolderManagement.IndexedFolder> watchFolders = mediaLibrary.IndexedFolders.ToList();
-                // Matches when the demo folder or any parent of it is indexed; an indexed "C:\App"
-                // matches "C:\App\Demo Content\", ignoring case.
-                var existFolder = watchFolders.FirstOrDefault(indexed => fileFolder.StartsWith(indexed.FolderPath, StringComparison.OrdinalIgnoreCase));
+                // Matches only when the demo folder itself is indexed, ignoring case and a
+                // trailing separator.
+                var existFolder = watchFolders.FirstOrDefault(indexed => string.Equals(indexed.FolderPath.TrimEnd('\\'), fileFolder.TrimEnd('\\'), StringComparison.OrdinalIgnoreCase));
 
                 Dispatcher.BeginInvoke((Action)(() =>
                 {
