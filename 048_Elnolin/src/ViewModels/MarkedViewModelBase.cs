@@ -32,6 +32,8 @@ public abstract class MarkedViewModelBase : MainViewModelBase
 
     private DispatcherTimer countTimer;
 
+    private bool externalUpdateSubscribed;
+
     private event EventHandler selectionChanged = delegate
     {
     };
@@ -309,8 +311,13 @@ public abstract class MarkedViewModelBase : MainViewModelBase
                 PostSorting();
             }
         });
-        // This handler is added on every call to InitializeItems and never removed, so each reload
-        // adds another subscription.
+        // This handler is added only on the first call to InitializeItems, so reloads do not add
+        // another subscription.
+        if (externalUpdateSubscribed)
+        {
+            return;
+        }
+        externalUpdateSubscribed = true;
         SmmNotificationHandler.Instance.ExternalMediaLibraryUpdate += delegate
         {
             MediaLibraries.LocalLibrary.BeginInvoke(delegate(MediaLibrary library)
