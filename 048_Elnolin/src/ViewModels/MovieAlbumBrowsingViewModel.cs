@@ -208,6 +208,10 @@ namespace Elnolin.ViewModels
                 {
                     collectionView = new ListCollectionView(allItems);
                     Sort();
+                    if (!string.IsNullOrEmpty(SearchQuery))
+                    {
+                        OnSearchStringChanged();
+                    }
                 }
                 return collectionView;
             }
@@ -1842,6 +1846,7 @@ namespace Elnolin.ViewModels
             if (CurrentSortMode != ItemSortMode.Position)
             {
                 ItemsSortingModes.MoveCurrentTo(ItemSortMode.Position);
+                Sort();
             }
             else
             {
