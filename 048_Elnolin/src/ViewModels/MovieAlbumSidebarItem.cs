@@ -55,7 +55,10 @@ namespace Elnolin.ViewModels
 
             // Follows the album so the sidebar title and poster stay current. This goes through
             // ItemContext, the view model passed to the base constructor.
-            this.SmartAlbumViewModel.PropertyChanged += new PropertyChangedEventHandler(this.albumViewModel_PropertyChanged);
+            if (this.SmartAlbumViewModel != null)
+            {
+                this.SmartAlbumViewModel.PropertyChanged += new PropertyChangedEventHandler(this.albumViewModel_PropertyChanged);
+            }
         }
 
         /// <summary>
