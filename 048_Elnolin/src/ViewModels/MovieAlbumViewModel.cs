@@ -64,6 +64,7 @@ namespace Elnolin.ViewModels
             this.Entity = entity;
 
             MediaLibraries.LocalLibrary.PlaylistFileChanged += this.LocalLibrary_PlaylistFileChanged;
+            BIUDownloadHelper.Instance.AddDownloadedFile += this.BIUDownloadHelper_AddDownloadedFile;
 
             // Online lookups and movie re-selection can change which files count as movies, so the
             // count is queried again.
