@@ -224,6 +224,10 @@ namespace Elnolin.ViewModels
                     // Sort runs once per new view, so every rebuilt list starts in the album's
                     // stored order.
                     Sort();
+                    if (!string.IsNullOrEmpty(SearchQuery))
+                    {
+                        OnSearchStringChanged();
+                    }
                 }
                 return collectionView;
             }
@@ -807,14 +811,18 @@ namespace Elnolin.ViewModels
                 // Runs through the library adapter. The collection is rebuilt, and clearing
                 // collectionView makes the CollectionView getter build a new view over it and
                 // reapply the sort on next access.
-                allItems = new ObservableCollection<IUIMediaItem>(BaseFilter(mediaLibrary, BaseQuery(mediaLibrary.Entities), MovieSmartAlbumViewModel));
-                ItemsCount = allItems.Count;
-                if (MovieSmartAlbumViewModel != null)
+                var items = new ObservableCollection<IUIMediaItem>(BaseFilter(mediaLibrary, BaseQuery(mediaLibrary.Entities), MovieSmartAlbumViewModel));
+                Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    MovieSmartAlbumViewModel.ItemCount = allItems.Count;
-                }
-                collectionView = null;
-                ReportPropertyChanged(nameof(CollectionView));
+                    allItems = items;
+                    ItemsCount = allItems.Count;
+                    if (MovieSmartAlbumViewModel != null)
+                    {
+                        MovieSmartAlbumViewModel.ItemCount = allItems.Count;
+                    }
+                    collectionView = null;
+                    ReportPropertyChanged(nameof(CollectionView));
+                }));
             });
         }
 
@@ -947,14 +955,18 @@ namespace Elnolin.ViewModels
         {
             LibraryAdapter.BeginInvoke(mediaLibrary =>
             {
-                allItems = new ObservableCollection<IUIMediaItem>(BaseFilter(mediaLibrary, BaseQuery(mediaLibrary.Entities), MovieSmartAlbumViewModel));
-                ItemsCount = allItems.Count;
-                if (MovieSmartAlbumViewModel != null)
+                var items = new ObservableCollection<IUIMediaItem>(BaseFilter(mediaLibrary, BaseQuery(mediaLibrary.Entities), MovieSmartAlbumViewModel));
+                Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    MovieSmartAlbumViewModel.ItemCount = allItems.Count;
-                }
-                collectionView = null;
-                ReportPropertyChanged(nameof(CollectionView));
+                    allItems = items;
+                    ItemsCount = allItems.Count;
+                    if (MovieSmartAlbumViewModel != null)
+                    {
+                        MovieSmartAlbumViewModel.ItemCount = allItems.Count;
+                    }
+                    collectionView = null;
+                    ReportPropertyChanged(nameof(CollectionView));
+                }));
             });
             // Stopping and clearing the timer makes it one-shot and lets the next
             // StartTimerForQuery create a fresh one.
