@@ -65,17 +65,17 @@ namespace Elnolin.ViewModels
 
         public override void DeleteAction()
         {
-            // Only a SmartPlaylistViewModel context is deleted here; any other context makes this
+            // Only a MovieSmartAlbumViewModel context is deleted here; any other context makes this
             // a no-op.
-            SmartPlaylistViewModel vm = ItemContext as SmartPlaylistViewModel;
+            MovieSmartAlbumViewModel vm = ItemContext as MovieSmartAlbumViewModel;
             if (vm == null)
             {
                 return;
             }
 
-            if (vm.DeleteSmartPlaylistCommand.CanExecute(null))
+            if (vm.DeleteSmartAlbumCommand.CanExecute(null))
             {
-                vm.DeleteSmartPlaylistCommand.Execute(null);
+                vm.DeleteSmartAlbumCommand.Execute(null);
             }
         }
 
