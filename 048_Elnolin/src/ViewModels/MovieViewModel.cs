@@ -373,10 +373,11 @@ namespace Elnolin.ViewModels
 			Trace.Assert(!matchItems.IsNullOrEmpty(), "You have to add original match firstly");
 
 			// The key is derived from position. With only the original present (Count 1), the key
-			// is Online. With two items it is Online+1, and so on. This assumes no custom match
-			// has been appended yet.
-			MovieMatchType matchKey = (MovieMatchType)(this.matchItems.Count - 1 + (Int32)MovieMatchType.Online);
-			matchItems.Add(new KeyValuePair<MovieMatchType, MatchMovieItemViewModel>(matchKey, new OnlineMovieItemViewModel(movie)));
+			// is Online. With two items it is Online+1, and so on. A custom match, if present, is
+			// not counted and stays last.
+			int customCount = this[MovieMatchType.Custom] != null ? 1 : 0;
+			MovieMatchType matchKey = (MovieMatchType)(this.matchItems.Count - 1 - customCount + (Int32)MovieMatchType.Online);
+			matchItems.Insert(this.matchItems.Count - customCount, new KeyValuePair<MovieMatchType, MatchMovieItemViewModel>(matchKey, new OnlineMovieItemViewModel(movie)));
 			// Only the first online match, the best match, gets the supplied image and becomes
 			// current. The finally block selects it even if setting the image throws.
 			if (this.matchItems.Count == 2)
@@ -410,8 +411,9 @@ namespace Elnolin.ViewModels
 
 			// Same position-based numbering as the movie overload, so movie and TV matches share
 			// one sequence.
-			MovieMatchType matchKey = (MovieMatchType)(this.matchItems.Count - 1 + (Int32)MovieMatchType.Online);
-			matchItems.Add(new KeyValuePair<MovieMatchType, MatchMovieItemViewModel>(matchKey, new OnlineMovieItemViewModel(tvShow)));
+			int customCount = this[MovieMatchType.Custom] != null ? 1 : 0;
+			MovieMatchType matchKey = (MovieMatchType)(this.matchItems.Count - 1 - customCount + (Int32)MovieMatchType.Online);
+			matchItems.Insert(this.matchItems.Count - customCount, new KeyValuePair<MovieMatchType, MatchMovieItemViewModel>(matchKey, new OnlineMovieItemViewModel(tvShow)));
 			if (this.matchItems.Count == 2)
 			{
 				try
