@@ -95,6 +95,8 @@ namespace Elnolin.ViewModels
                 progress = 0;
                 activeTask = null;
                 failedFiles.Clear();
+                progressInfo = new OneDriveDownloadProgressViewModel();
+                progressInfoViewModel.Add(progressInfo);
                 Application.Current.MainWindow.Closing += MainWindow_Closing;
             }
             else
@@ -193,8 +195,8 @@ namespace Elnolin.ViewModels
         private static void Task_ProgressChanged(object sender, Ellemex.FileScannerLib.ProgressChangedEventArgs e)
         {
             // Percent of bytes downloaded, e.g. 30 of 120 gives 25; this runs on the caller's
-            // thread and throws if TotalLength is zero.
-            progress = (int)(e.DownloadedSize * 100 / e.TotalLength);
+            // thread and reports 0 if TotalLength is zero.
+            progress = e.TotalLength == 0 ? 0 : (int)(e.DownloadedSize * 100 / e.TotalLength);
             Application.Current.Dispatcher.BeginInvoke(new Action(() => 
             {
                 if (progressInfo != null)
