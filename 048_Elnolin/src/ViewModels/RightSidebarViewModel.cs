@@ -80,7 +80,7 @@ namespace Elnolin.ViewModels
                 // tab unless it is already there.
                 if (selectedTab != TabType.MediaInfo)
                 {
-                    OpenSelectedTab(TabType.MediaInfo);
+                    selectedTab = TabType.MediaInfo;
                 }
 
                 IsTagManagerTabVisible = IsPlacesTabVisible = false;
