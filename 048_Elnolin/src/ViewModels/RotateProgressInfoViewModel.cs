@@ -153,7 +153,7 @@ namespace Elnolin.ViewModels
             if (failedReasons.All(item => item == RotateFailedReason.ReadOnly))
             {
                 string errorFiles = distinctFiles.Aggregate(string.Empty, (current, item) => current + "\r\n" + GetFailedFilePath(item));
-                UXMessageBox.Show(string.Format(CultureInfo.CurrentCulture, Strings.IDS_IOERROR_MULTI_FILES_WRITE_READONLY + errorFiles), Elnolin.Sdk.Resources.Strings.IDS_APP_TITLE, MessageBoxButton.OK);
+                UXMessageBox.Show(string.Format(CultureInfo.CurrentCulture, Strings.IDS_IOERROR_MULTI_FILES_WRITE_READONLY) + errorFiles, Elnolin.Sdk.Resources.Strings.IDS_APP_TITLE, MessageBoxButton.OK);
             }
             else
             {
