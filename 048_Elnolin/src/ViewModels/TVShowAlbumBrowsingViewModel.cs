@@ -638,9 +638,10 @@ namespace Elnolin.ViewModels
                 // The view is updated at once and the database rows are removed later at
                 // background priority. Playlist rows are loaded for the album and then matched in
                 // memory against the copied list by file key.
+                long playlistKey = TVShowAlbumViewModel.PlaylistKey;
                 LibraryAdapter.BeginInvoke(DispatcherPriority.Background, (mediaLibrary) =>
                     {
-                        var removeFiles = mediaLibrary.Entities.PlaylistFile.Where(playlistFile => playlistFile.FKPlaylist == TVShowAlbumViewModel.PlaylistKey).ToList().Where(playlistFile => list.Any(item => (item as LibraryItemViewModel).FileKey == playlistFile.FKFile)).ToList();
+                        var removeFiles = mediaLibrary.Entities.PlaylistFile.Where(playlistFile => playlistFile.FKPlaylist == playlistKey).ToList().Where(playlistFile => list.Any(item => (item as LibraryItemViewModel).FileKey == playlistFile.FKFile)).ToList();
                         foreach (var removeFile in removeFiles)
                         {
                             Playlist.RemoveFile(removeFile);
