@@ -209,8 +209,9 @@ namespace Elnolin.ViewModels
 
                         // Import stays off unless the user confirms it, so a missing source list
                         // or a declined prompt imports nothing.
+                        bool isDeviceDrop = DeviceToPCHelper.CanDrop(e, MediaKind.TVShowClip) > 0;
                         bool quiet = true;
-                        if (e != null && e.Data != null)
+                        if (isDeviceDrop && e != null && e.Data != null)
                         {
                             var selectedSourceItems = e.Data.GetData(typeof(DragDropHelper)) as IList;
                             if (selectedSourceItems != null)
@@ -219,12 +220,17 @@ namespace Elnolin.ViewModels
                             }
                         }
 
-                        // The confirmation is asked before the drag is checked as device content
+                        // The confirmation is asked only once the drag is known to be device content
                         // for TV show clips.
-                        if (!quiet && DeviceToPCHelper.CanDrop(e, MediaKind.TVShowClip) > 0)
+                        if (!quiet && isDeviceDrop)
                         {
                             DeviceToPCHelper.Drop(e, MediaKind.TVShowClip, "tvshow");
                             return;
+                        }
+
+                        if (!isDeviceDrop)
+                        {
+                            MainView.Drop(e, -1, targetItem);
                         }
                     }
                 }
