@@ -396,6 +396,8 @@ namespace Elnolin.ViewModels
             // The stream reference is shared, not copied, so disposing either entry closes it for
             // both.
             AlbumArtStream = source.AlbumArtStream;
+            // The chosen file follows the art: only a custom source carries one.
+            AlbumArtFile = source is CustomItemViewModel ? ((CustomItemViewModel)source).AlbumArtFile : null;
         }
 
         public string AlbumArtFile
@@ -598,6 +600,18 @@ namespace Elnolin.ViewModels
                 }
             }
         }
+
+        public override ImageSource AlbumArt
+        {
+            get
+            {
+                return currentItem.AlbumArt;
+            }
+            set
+            {
+                // Art changes go through ChangeAlbumArtCommand.
+            }
+        }
         #endregion
 
         #region Event Handlers
@@ -679,16 +693,19 @@ namespace Elnolin.ViewModels
         protected override void Dispose(bool disposing)
         {
             base.Dispose(disposing);
-            // A new delegate instance still removes the handler, because delegates compare equal
-            // by target and method.
-            matchTypes.CurrentChanged -= new EventHandler(matchTypes_CurrentChanged);
-            foreach (var item in matchItems)
+            if (disposing)
             {
-                item.Value.Dispose();
+                // A new delegate instance still removes the handler, because delegates compare equal
+                // by target and method.
+                matchTypes.CurrentChanged -= new EventHandler(matchTypes_CurrentChanged);
+                foreach (var item in matchItems)
+                {
+                    item.Value.Dispose();
+                }
+                // The clear is queued on the dispatcher so the collection, bound through its default
+                // view, changes on the UI thread after the current work finishes.
+                App.Current.Dispatcher.BeginInvoke((Action)(() => matchItems.Clear()) );
             }
-            // The clear is queued on the dispatcher so the collection, bound through its default
-            // view, changes on the UI thread after the current work finishes.
-            App.Current.Dispatcher.BeginInvoke((Action)(() => matchItems.Clear()) );
         }
 
         #region Commands
@@ -753,6 +770,7 @@ namespace Elnolin.ViewModels
                                 {
                                     customItem.AlbumArtFile = albumArtFile;
                                     customItem.AlbumArt = source;
+                                    ReportPropertyChanged("AlbumArt");
                                 }
                             }
                             catch (Exception x)
