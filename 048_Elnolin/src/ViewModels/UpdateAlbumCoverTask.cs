@@ -53,10 +53,10 @@ namespace Elnolin.ViewModels
 				newContainer = new PropertyContainer();
                 newContainer.SetInt32(PropertyKeyFactory.Create(PredefinedPropertyKey.CoverDataAvailabilityFlag), 1);
                 newContainer.SetBytes(PropertyKeyFactory.Create(PredefinedPropertyKey.CoverData), this.buffer);
-                // The MIME type property gets the extension argument, and the extension property
-                // is set to an empty string.
-                newContainer.SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.CoverMimeType), this.extension);
-                newContainer.SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.CoverExtension), String.Empty);
+                // The MIME type property gets the type derived from the extension, and the extension
+                // property gets the extension argument.
+                newContainer.SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.CoverMimeType), GetMimeType(this.extension));
+                newContainer.SetString(PropertyKeyFactory.Create(PredefinedPropertyKey.CoverExtension), this.extension);
             }
 
 			// Opening the file for write throws when it is write-protected. The item then goes to
@@ -86,6 +86,22 @@ namespace Elnolin.ViewModels
 				MHStackTrace.Instance.Trace(ex);
 				hasFailedFiles = true;
 				failedFiles = failedFiles + "\r\n  " + mediaItem.Uri.LocalPath;
+			}
+		}
+
+		private static string GetMimeType(string ext)
+		{
+			string name = ext.TrimStart('.').ToLowerInvariant();
+			switch (name)
+			{
+				case "jpg":
+				case "jpeg":
+					return "image/jpeg";
+				case "tif":
+				case "tiff":
+					return "image/tiff";
+				default:
+					return "image/" + name;
 			}
 		}
 
