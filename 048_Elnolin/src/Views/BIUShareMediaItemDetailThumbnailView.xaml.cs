@@ -51,8 +51,6 @@ namespace Elnolin.Views
 
         void self_Unloaded(object sender, RoutedEventArgs e)
         {
-            this.Loaded -= self_Loaded;
-            this.Unloaded -= self_Unloaded;
             this.SizeChanged -= self_SizeChanged;
             Settings.Default.PropertyChanged -= this.Settings_PropertyChanged;
             this.GroupingListBox.PropertyChanged -= this.GroupingListBox_PropertyChanged;
