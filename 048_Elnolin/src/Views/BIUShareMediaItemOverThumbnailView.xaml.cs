@@ -41,7 +41,7 @@ namespace Elnolin.Views
             // Assumes the DataContext is a BIUShareViewModelBase by the time the view loads; any
             // other type leaves the field null.
             this.viewModel = (this.DataContext as BIUShareViewModelBase);
-            if (this.viewModel.SelectedGroups != null)
+            if (this.viewModel != null && this.viewModel.SelectedGroups != null)
             {
                 this.contentView.SetSelectedItemCollection(this.viewModel.SelectedGroups);
             }
@@ -109,7 +109,7 @@ namespace Elnolin.Views
 
         private void ReportSelectionChanged()
         {
-            if (this.IsLoaded && this.DataContext != null)
+            if (this.IsLoaded && this.DataContext != null && this.viewModel != null)
             {
                 // SelectedShare gets the primary item; SetSelectedGroups gets every selected item.
                 this.viewModel.SelectedShare = this.contentView.SelectedItem as ShareItemViewModel;
