@@ -175,18 +175,18 @@ namespace Elnolin.Views
         }
 
         /// <summary>
-        /// Step is 6 * range / Delta, so a larger Delta gives a smaller step, and the sign follows
+        /// Step is range * Delta / 2400, so a larger Delta gives a larger step, and the sign follows
         /// the wheel direction. With range 10 and Delta 120, each notch moves 0.5.
         /// </summary>
         void imageDisplayArea_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
             double range = zoomSlider.Maximum - zoomSlider.Minimum;
             double change = e.Delta;
-            // Keeps the divisor away from zero; any Delta under 1 in size becomes +1, even a
+            // Any Delta under 1 in size becomes +1, even a
             // negative one.
             if (Math.Abs(change) < 1)
                 change = 1;
-            double magic = 6 * range / change;
+            double magic = range * change / 2400;
             // Clamped so the slider value never leaves [Minimum, Maximum].
             zoomSlider.Value = Math.Min(Math.Max(zoomSlider.Value + magic, zoomSlider.Minimum), zoomSlider.Maximum);
             e.Handled = true;
