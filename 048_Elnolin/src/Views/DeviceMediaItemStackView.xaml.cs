@@ -51,8 +51,12 @@ namespace Elnolin.Views
         {
             viewModel = DataContext as DeviceItemsBrowsingViewModel;
 
-            // When DataContext is not a DeviceItemsBrowsingViewModel, selectedGroups is null and
-            // the else branch dereferences a null viewModel.
+            // When DataContext is not a DeviceItemsBrowsingViewModel, there is nothing to bind to.
+            if (viewModel == null)
+            {
+                return;
+            }
+
             var selectedGroups = viewModel?.SelectedGroups;
             if (!selectedGroups.IsNullOrEmpty())
             {
