@@ -31,8 +31,8 @@ namespace Elnolin.Views
 
             SourceInitialized += this.FullScreenPlaybackTitleBar_SourceInitialized;
 
-            // This runs before layout, so ActualHeight may still be zero at this point.
-            this.MaxHeight = this.ActualHeight;
+            // ActualHeight is only known after layout, so the cap is applied once the window has loaded.
+            this.Loaded += (s, e) => this.MaxHeight = this.ActualHeight;
             // The bar spans the width of whichever screen holds the main window; for example, 1920
             // physical pixels at 150% scaling become 1280 DIUs.
             var rect = Screen.FromHandle(App.Current.MainWindow.GetHandle()).Bounds;
