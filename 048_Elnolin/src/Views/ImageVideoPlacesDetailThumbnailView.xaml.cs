@@ -50,6 +50,17 @@ namespace Elnolin.Views
             Unloaded -= Self_Unloaded;
 
             contentRoot.SizeChanged -= contentRoot_SizeChanged;
+
+            Loaded -= Self_Reloaded;
+            Loaded += Self_Reloaded;
+        }
+
+        private void Self_Reloaded(object sender, RoutedEventArgs e)
+        {
+            Loaded -= Self_Reloaded;
+            Unloaded += Self_Unloaded;
+
+            contentRoot.SizeChanged += contentRoot_SizeChanged;
         }
 
         private void Self_Loaded(object sender, RoutedEventArgs e)
