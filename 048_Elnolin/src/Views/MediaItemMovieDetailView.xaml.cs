@@ -39,6 +39,19 @@ namespace Elnolin.Views
 
             Loaded += self_Loaded;
             Unloaded += self_Unloaded;
+            DataContextChanged += self_DataContextChanged;
+        }
+
+        private ISelectionProvider subscribedSelectionProvider;
+        private MovieSmartAlbumBrowsingViewModel subscribedSmartAlbum;
+
+        private void self_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (IsLoaded)
+            {
+                self_Unloaded(this, null);
+                self_Loaded(this, null);
+            }
         }
 
         private void self_Loaded(object sender, RoutedEventArgs e)
@@ -54,6 +67,7 @@ namespace Elnolin.Views
             {
                 contentView.SetSelectedItemCollection(selectionProvider.SelectedItems);
                 selectionProvider.SelectionChanged += SelectionProvider_SelectionChanged;
+                subscribedSelectionProvider = selectionProvider;
             }
 
             // A smart album's menu depends on its type. Marked albums get the marked-item menu and
@@ -73,6 +87,7 @@ namespace Elnolin.Views
                     }
                 }
                 movieSmartAlbum.PropertyChanged += Value_PropertyChanged;
+                subscribedSmartAlbum = movieSmartAlbum;
             }
             else if (DataContext is MovieAlbumBrowsingViewModel)
             {
@@ -107,22 +122,23 @@ namespace Elnolin.Views
         }
 
         /// <summary>
-        /// Mirrors self_Loaded. Each subscription is removed under the same DataContext type checks
-        /// it was added under.
+        /// Mirrors self_Loaded. Each subscription is removed from the view model it was added to.
         /// </summary>
         private void self_Unloaded(object sender, RoutedEventArgs e)
         {
             contentView.SelectionChanged -= contentView_SelectionChanged;
             contentView.MouseDoubleClick -= contentView_MouseDoubleClick;
             contentView.KeyDown -= contentView_KeyDown;
-            if (DataContext is ISelectionProvider selectionProvider)
+            if (subscribedSelectionProvider != null)
             {
-                selectionProvider.SelectionChanged -= SelectionProvider_SelectionChanged;
+                subscribedSelectionProvider.SelectionChanged -= SelectionProvider_SelectionChanged;
+                subscribedSelectionProvider = null;
             }
 
-            if (DataContext is MovieSmartAlbumBrowsingViewModel movieSmartAlbum)
+            if (subscribedSmartAlbum != null)
             {
-                movieSmartAlbum.PropertyChanged -= Value_PropertyChanged;
+                subscribedSmartAlbum.PropertyChanged -= Value_PropertyChanged;
+                subscribedSmartAlbum = null;
 
             }
         }
