@@ -114,7 +114,7 @@ namespace Elnolin.Views
         {
             if (e.PropertyName == "TVShowSmartAlbumViewModel")
             {
-                if (DataContext is TVShowSmartAlbumBrowsingViewModel tvshowSmartAlbum)
+                if (DataContext is TVShowSmartAlbumBrowsingViewModel tvshowSmartAlbum && tvshowSmartAlbum.TVShowSmartAlbumViewModel != null)
                 {
                     if (tvshowSmartAlbum.TVShowSmartAlbumViewModel.SmartAlbumType == MovieSmartAlbumType.Marked)
                     {
