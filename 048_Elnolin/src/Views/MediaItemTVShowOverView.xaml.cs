@@ -132,7 +132,7 @@ namespace Elnolin.Views
         {
             if (e.PropertyName == "TVShowSmartAlbumViewModel")
             {
-                if (DataContext is TVShowSmartAlbumBrowsingViewModel tvShowSmartAlbum)
+                if (DataContext is TVShowSmartAlbumBrowsingViewModel tvShowSmartAlbum && tvShowSmartAlbum.TVShowSmartAlbumViewModel != null)
                 {
                     if (tvShowSmartAlbum.TVShowSmartAlbumViewModel.SmartAlbumType == MovieSmartAlbumType.Marked)
                     {
