@@ -193,7 +193,7 @@ namespace Ellemex.Framework.GlobalMetadataStore
                     // A null result means no row exists for the key.
                     if (valueStr != null)
                     {                        
-                        dbConfig = new DBConfiguration { Key = key, Value = (string)valueStr };
+                        dbConfig = new DBConfiguration { Key = key, Value = valueStr == DBNull.Value ? null : (string)valueStr };
                     }
                 }
             }
