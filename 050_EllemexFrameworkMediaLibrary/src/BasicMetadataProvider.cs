@@ -160,11 +160,11 @@ namespace Ellemex.Framework.MediaLibrary
                     if (ItemUri.IsFile)
                     {
                         var fileInfo = new FileInfo(ItemUri.LocalPath);
-                        IsExisting = fileInfo.Exists;
+                        IsExisting = fileInfo.Exists || Directory.Exists(ItemUri.LocalPath);
                         // Attributes is read even when Exists is false; the outer catch then marks
                         // the item as not existing instead of failing the whole provider.
                         IsFolder = ((fileInfo.Attributes & FileAttributes.Directory) != 0);
-                        FileSize = fileInfo.Length;
+                        FileSize = IsFolder ? 0 : fileInfo.Length;
                         FileCreationTime = fileInfo.SafeCreationTimeUtc();
                         FileModificationTime = fileInfo.SafeLastWriteTimeUtc();
                     }
