@@ -334,7 +334,7 @@ namespace Ellemex.Framework.MediaLibrary
 			internal void AddStartEndPairFromSingles(Int64 start, Int64 end)
 			{
 				AdjacencyInfo adjacencyStart = GetAdjacency(start);
-				AdjacencyInfo adjacencyEnd = GetAdjacency(end);
+				AdjacencyInfo adjacencyEnd = GetAdjacency(end - 1);
 				// Start and end must each either touch no pair or sit right at an existing pair's
 				// edge; any other overlap throws.
 				if (adjacencyStart.adjacency == Adjacency.None && adjacencyEnd.adjacency == Adjacency.None)
@@ -342,9 +342,15 @@ namespace Ellemex.Framework.MediaLibrary
 				else if (adjacencyStart.adjacency == Adjacency.IndexIsAtBack && adjacencyEnd.adjacency == Adjacency.None)
 					startEnd[adjacencyStart.startOfPairInFrontOfIndex] = end;
 				else if (adjacencyStart.adjacency == Adjacency.None && adjacencyEnd.adjacency == Adjacency.IndexIsAtFront)
+				{
 					startEnd[start] = startEnd[adjacencyEnd.startOfPairAtBackOfIndex];
+					startEnd.Remove(adjacencyEnd.startOfPairAtBackOfIndex);
+				}
 				else if (adjacencyStart.adjacency == Adjacency.IndexIsAtBack && adjacencyEnd.adjacency == Adjacency.IndexIsAtFront)
+				{
 					startEnd[adjacencyStart.startOfPairInFrontOfIndex] = startEnd[adjacencyEnd.startOfPairAtBackOfIndex];
+					startEnd.Remove(adjacencyEnd.startOfPairAtBackOfIndex);
+				}
 				else throw new MediaLibraryException("AddStartEndPairFromSingles");
 			}
 			#endregion
