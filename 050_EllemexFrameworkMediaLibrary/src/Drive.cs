@@ -136,7 +136,10 @@ namespace Ellemex.Framework.MediaLibrary
             if (folderName == null)
                 throw new ArgumentNullException("folderName");
                         
-            return FolderAndSubfoldersByDriveKeyAndNameQuery.Invoke(Context, PKDrive, folderName);
+            string separator = System.IO.Path.DirectorySeparatorChar.ToString();
+            string prefix = folderName.EndsWith(separator) ? folderName : folderName + separator;
+            return FolderAndSubfoldersByDriveKeyAndNameQuery.Invoke(Context, PKDrive, folderName)
+                .Where(item => item.FolderName == folderName || item.FolderName.StartsWith(prefix));
         }
 
         private void RemoveFolderConfigurations()
