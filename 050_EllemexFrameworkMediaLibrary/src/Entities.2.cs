@@ -133,6 +133,7 @@ namespace Ellemex.Framework.MediaLibrary
                         if (ex.StateEntries.Count == 0)
                         {
                             Trace.TraceError(@"Optimistic concurrency issue cannot be resolved.");
+                            throw;
                         }
 
                         var stateEntry = ex.StateEntries[0];
@@ -162,6 +163,10 @@ namespace Ellemex.Framework.MediaLibrary
                                 {
                                     Thread.Sleep(100);
                                 }
+                                else
+                                {
+                                    throw;
+                                }
                             }
                         }
                         else
@@ -172,6 +177,8 @@ namespace Ellemex.Framework.MediaLibrary
                     catch (Exception ex)
                     {
                         Ellemex.Framework.MediaLibrary.Helper.MHStackTrace.Instance.Trace(ex);
+                        if (numberOfTriesLeft <= 0)
+                            throw;
                     }
                 }
 
