@@ -845,7 +845,7 @@ namespace Ellemex.Framework.MediaLibrary
 		{
 			if (context == null)
 				throw new ArgumentNullException("context");
-			return context.FileTag2.Where(ft => ft.KeyType == (byte)FileTagType.Tag).Sum(ft => ft.KeyNumber);
+			return context.FileTag2.Where(ft => ft.KeyType == (byte)FileTagType.Tag).Sum(ft => (int?)ft.KeyNumber) ?? 0;
 		}
 
 		public static int[] GetAllTagKeysOfFiles(MediaLibrary library, IEnumerable<long> fileKeyList)
