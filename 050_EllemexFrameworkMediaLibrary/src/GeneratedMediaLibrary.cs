@@ -653,7 +653,7 @@ namespace Ellemex.Framework.MediaLibrary
             }
             set
             {
-                if (deserializedValue != value)
+                if (deserializedValue != value || deserializedValue == null)
                 {
                     SerializeToStorage(value);
                     deserializedValue = value;
