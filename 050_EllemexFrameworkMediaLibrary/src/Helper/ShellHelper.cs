@@ -167,7 +167,18 @@ namespace Ellemex.Framework.MediaLibrary.Helper
 
                 // pidlChild points into the given pidl, so it must not be freed separately.
                 ShellApi.SHBindToParent(pidl, ShellGuids.IID_IShellFolder, out ppv, ref pidlChild);
-                shellFolderInterface = (IShellFolder)Marshal.GetTypedObjectForIUnknown(ppv, typeof(IShellFolder));
+                try
+                {
+                    shellFolderInterface = (IShellFolder)Marshal.GetTypedObjectForIUnknown(ppv, typeof(IShellFolder));
+                }
+                finally
+                {
+                    if (ppv != IntPtr.Zero)
+                    {
+                        // The wrapper holds its own reference, so the one returned by the bind is released.
+                        Marshal.Release(ppv);
+                    }
+                }
 
                 ShellApi.STRRET ptrFolderName;
 
