@@ -474,7 +474,10 @@ namespace Ellemex.Framework.MediaLibrary
       {
         // The registry entry is removed before the thread is disposed, so FromThread no longer
         // returns an adapter that is shutting down.
-        activeAdapters.Remove(thread.Thread);
+        lock (adapterLocker)
+        {
+          activeAdapters.Remove(thread.Thread);
+        }
         thread.Dispose();
         thread = null;
       }
