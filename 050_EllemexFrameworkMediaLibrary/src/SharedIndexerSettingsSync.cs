@@ -300,9 +300,9 @@ namespace Ellemex.Framework.MediaLibrary
                     smallImageSize,
                     smallMusicSize,
                     smallVideoSize,
-                    false);
-                // The three small sizes keep their local values. The fourth argument is always
-                // false, whatever the shared store holds.
+                    this.mediaLibrary.SharedIndexedFolderSettings.IncludeWindowsLibrary);
+                // The three small sizes keep their local values. The fourth argument is taken
+                // from the shared store.
                 this.mediaLibrary.FileScannerSettings = settings;
                 this.UpdateLastSharedIndexerSettingsUpdateVersion();
             }
@@ -470,11 +470,10 @@ namespace Ellemex.Framework.MediaLibrary
                         {
                             if (item.FolderConfiguration.MediaKindString != indexFolder.MediaKind)
                             {
-                                // The kinds list is built from the refreshed string, while
-                                // MediaKindString gets the old snapshot. Any entry that starts
+                                // The kinds list and MediaKindString both follow the refreshed
+                                // string. Any entry that starts
                                 // with neither Photo nor Music is taken as Video.
                                 var kinds = item.FolderConfiguration.MediaKindString.Split(',').ToList();
-                                item.FolderConfiguration.MediaKindString = indexFolder.MediaKind;
                                 item.FolderConfiguration.ScannedMediaKindsStrings = kinds;
                                 item.FolderConfiguration.ScannedMediaKinds = kinds.Select(s => s.StartsWith(MediaKind.Photo.ToString(), StringComparison.OrdinalIgnoreCase) ? MediaKind.Photo :
                                                                                                s.StartsWith(MediaKind.Music.ToString(), StringComparison.OrdinalIgnoreCase) ? MediaKind.Music : MediaKind.Video).ToList();
