@@ -96,25 +96,28 @@ namespace Ellemex.Framework.MediaLibrary
         public Task SmmSynchronize(EventHandler<TaskCompletedEventArgs> completedHandler = null, long changedIndexBeforeUpgrade = long.MinValue)
         {
             SmmSyncTask syncTask = null;
-            // The check and the later assignment of currentSyncTask use separate lock scopes, so
-            // two callers can both pass the check and start a task each.
-            if (this.IsSmmSynchronizeAllowed())
+            // The check and the assignment of currentSyncTask share one lock scope, so only one
+            // caller can pass the check and start a task.
+            lock (currentSyncTaskLock)
             {
-                syncTask = new SmmSyncTask(
-                    this.libraryAdapter,
-                    this.libraryAdapter.GlobalMetadataProvider,
-                    this.libraryAdapter.ObjectIdPathMapper,
-                    100,
-                    changedIndexBeforeUpgrade);
-                // Attached before the task is scheduled, so completion cannot happen before the
-                // handler is in place.
-                if (completedHandler != null) syncTask.Completed += completedHandler;
-
-                lock (currentSyncTaskLock)
+                if (this.IsSmmSynchronizeAllowed())
                 {
+                    syncTask = new SmmSyncTask(
+                        this.libraryAdapter,
+                        this.libraryAdapter.GlobalMetadataProvider,
+                        this.libraryAdapter.ObjectIdPathMapper,
+                        100,
+                        changedIndexBeforeUpgrade);
+                    // Attached before the task is scheduled, so completion cannot happen before the
+                    // handler is in place.
+                    if (completedHandler != null) syncTask.Completed += completedHandler;
+
                     this.currentSyncTask = syncTask;
                 }
+            }
 
+            if (syncTask != null)
+            {
                 // Broadcast before scheduling. Other processes start blocking their own scanning
                 // when they receive it, and the sender ignores its own message.
                 this.libraryAdapter.SimpleIpc.Broadcast(SimpleIpcMessage.StartingSmmSynchronize);
