@@ -185,8 +185,8 @@ namespace Ellemex.Framework.MediaLibrary
                              string fileExtString = LibraryPathHelper.GetExtensionPart(newFileName); // Filenames are stored in difference string representation in different astract layers in db and code
                              if (!plainInDatabase)
                              {
-                                 fileNameString = MediaPath.EscapePath(file.FileName);
-                                 fileExtString = MediaPath.EscapePath(file.Extension);
+                                 fileNameString = MediaPath.EscapePath(fileNameString);
+                                 fileExtString = MediaPath.EscapePath(fileExtString);
                              }
 
                             var fileConflict = FileQuery.Invoke(mediaLibrary.Entities, newfolderId, fileNameString, fileExtString).FirstOrDefault();
@@ -206,21 +206,21 @@ namespace Ellemex.Framework.MediaLibrary
                 count++;
             }
             // End of list: save, then record the index so the next run starts from here. The index
-            // is stored even if the save threw and was only traced.
+            // is stored only if the save succeeds.
             if (!bMoreToDo)
             {
                 try
                 {
                    mediaLibrary.Save(forceSave:true);                
+                    mediaLibrary.StoreLastPathmapperUpdateIndex(myCurrentPathMapperUpdateIndex);
+                    // Re-checks for changes that arrived meanwhile, so the phase only ends once the
+                    // provider has nothing new.
+                    bMoreToDo = RefreshMediaPathChanges(mediaLibrary);
                 }
                 catch (Exception ex)
                 {
                     MHStackTrace.Instance.Trace(ex);
                 }
-                mediaLibrary.StoreLastPathmapperUpdateIndex(myCurrentPathMapperUpdateIndex);
-                // Re-checks for changes that arrived meanwhile, so the phase only ends once the
-                // provider has nothing new.
-                bMoreToDo = RefreshMediaPathChanges(mediaLibrary);
             }
             else
             {
@@ -405,13 +405,13 @@ namespace Ellemex.Framework.MediaLibrary
                 try
                 {
                     mediaLibrary.Save(forceSave:true);
+                    mediaLibrary.StoreLastMetadataUpdateIndex(myCurrentMetadataUpdateIndex);
+                    bMoreToDo = RefreshMediaObjectChanges(mediaLibrary);
                 }
                 catch (Exception ex)
                 {
                     MHStackTrace.Instance.Trace(ex);
                 }
-                mediaLibrary.StoreLastMetadataUpdateIndex(myCurrentMetadataUpdateIndex);
-                bMoreToDo = RefreshMediaObjectChanges(mediaLibrary);
             }
             else
             {
