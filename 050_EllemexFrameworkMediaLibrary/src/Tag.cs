@@ -408,6 +408,7 @@ namespace Ellemex.Framework.MediaLibrary {
 
                     int[] oldTagFileKeys = null;
                     List<int> changedFileKeysForDelTagFile = new List<int>();
+                    List<int[]> delTagKeysPerFile = new List<int[]>();
                     while (fileEnumerator.MoveNext() && userTagEnumerator.MoveNext() && folderTagEnumerator.MoveNext())
                     {
                         int fileInd = 0;
@@ -442,6 +443,7 @@ namespace Ellemex.Framework.MediaLibrary {
                                  {                                   
                                      FileTag2.AddPrimaryKeys(ref oldTagFileKeys, deltaTagFileKeys);
                                      changedFileKeysForDelTagFile.Add((int)fileEnumerator.Current.PKFile);
+                                     delTagKeysPerFile.Add(deltaTagFileKeys);
                                  }
                             }                            
                              oldFtag.KeyNumber = FileTag2.SetPrimaryKeyList(oldFtag, newTagKeysForFile);                           
@@ -455,8 +457,8 @@ namespace Ellemex.Framework.MediaLibrary {
                     //Clear tag-file reference
                     if (changedFileKeysForDelTagFile != null && changedFileKeysForDelTagFile.Count != 0)
                     {
-                        changedFileKeysForDelTagFile.Sort();
-                        RemoveTags(ml, oldTagFileKeys.Select(k => (long)k).ToArray(), changedFileKeysForDelTagFile.ToArray());
+                        for (int i = 0; i < changedFileKeysForDelTagFile.Count; i++)
+                            RemoveTags(ml, delTagKeysPerFile[i].Select(k => (long)k).ToArray(), new int[] { changedFileKeysForDelTagFile[i] });
                     }                    
 
                     ml.SaveAndStartWriteBack(startWriteBack);
@@ -799,6 +801,7 @@ namespace Ellemex.Framework.MediaLibrary {
             List<FileTag2> allFileTag2s,            
             Dictionary<string, Tag> dict)
         {            
+            if (tagNames == null) return;
             foreach (string tName in tagNames)
             {
                 Tag tag;
