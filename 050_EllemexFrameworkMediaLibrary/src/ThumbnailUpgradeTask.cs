@@ -127,8 +127,7 @@ namespace Ellemex.Framework.MediaLibrary
         }
 
         /// <summary>
-        /// Same filter as TimeSourceUpdateTask: only files whose ItemCreationTimeSource is still 0,
-        /// ordered by PKFile for key paging.
+        /// All files with their folder, ordered by PKFile for key paging.
         /// </summary>
         private static QueryAdapter1<Entities, long, IQueryable<FileEntity>> FileByPrimaryKeys =
              new QueryAdapter1<Entities, long, IQueryable<FileEntity>>(
@@ -136,8 +135,7 @@ namespace Ellemex.Framework.MediaLibrary
                 from file in entities_f.File
                 from folder in entities_f.Folder
                 from drive in entities_f.Drive
-                where file.ItemCreationTimeSource == 0
-                && file.FKFolder == folder.PKFolder
+                where file.FKFolder == folder.PKFolder
                 && folder.FKDrive == drive.PKDrive
                 && file.PKFile > startPkFile_f
                 orderby file.PKFile
@@ -267,9 +265,10 @@ namespace Ellemex.Framework.MediaLibrary
                 catch (Exception ex)
                 {
                     MHStackTrace.Instance.Trace(ex);
+                    throw;
                 }
 
-                // Returns true even when PutThumbnail threw; that exception is only traced.
+                // An exception from PutThumbnail is traced and passed on to the caller.
                 return true;
             }
             else
