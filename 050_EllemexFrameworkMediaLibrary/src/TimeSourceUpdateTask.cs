@@ -94,6 +94,7 @@ namespace Ellemex.Framework.MediaLibrary
                             var imd = objectMds.ElementAt(i);
                             if (imd != null)
                             {
+                                bool isMp4 = false;
                                 // takenTimeKeys[0] is read here as a string and checked for mp4;
                                 // such files skip metadata and go straight to the timestamp
                                 // fallback.
@@ -102,13 +103,13 @@ namespace Ellemex.Framework.MediaLibrary
                                     var mimeType = imd.GeneralMetadata.GetString(takenTimeKeys[0]);
                                     if (IsMp4File(mimeType))
                                     {
-                                        continue;
+                                        isMp4 = true;
                                     }
                                 }
 
                                 // Keys from index 1 on, in order; the first with a non-MinValue
                                 // timestamp wins. Example: j = 2 gives Extended + 1.
-                                for (int j = 1; j < takenTimeKeys.Length; j++)
+                                for (int j = 1; !isMp4 && j < takenTimeKeys.Length; j++)
                                 {
                                     if (imd.GeneralMetadata.HasProperty(takenTimeKeys[j]))
                                     {
