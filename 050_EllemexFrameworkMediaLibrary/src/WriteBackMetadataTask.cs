@@ -350,7 +350,7 @@ namespace Ellemex.Framework.MediaLibrary
                         // The size is read again after the write, because storing metadata can
                         // change the file length.
                         FileInfo info = new FileInfo(localPath);
-                        var fileSize = info.Length;
+                        var fileSize = IsFileExisting(localPath) ? info.Length : 0;
                         if (changeIndex != -1)
                         {
                             mediaLibrary.AddToGmdsChangeIndexSetsCausedByMe(new[] { changeIndex });
@@ -361,6 +361,7 @@ namespace Ellemex.Framework.MediaLibrary
                         fileKeyListIt.Current.File.IsMetadataWritingBack = false;
                         fileKeyListIt.Current.File.OnlyWriteBackGmds = false;
                         fileKeyListIt.Current.File.FileSize = fileSize;
+                        isFileChanged = true;
                     });
 
                 }
@@ -488,6 +489,7 @@ namespace Ellemex.Framework.MediaLibrary
                                     }
                                     FileInfo info = new FileInfo(uri.LocalPath);
                                     newFileTime = info.Length;
+                                    thumbnailModificationTime = info.LastWriteTimeUtc;
                                 }
                             }
                             catch (Exception ex)
@@ -509,8 +511,8 @@ namespace Ellemex.Framework.MediaLibrary
                             isFileChanged = true;
                         });
 
-                        // thumbnailModificationTime stays at MinValue, so whenever the file is not
-                        // being edited, the thumbnails are put back under that time.
+                        // thumbnailModificationTime holds the file's new write time, so whenever the
+                        // file is not being edited, the thumbnails are put back under that time.
                         if (!isEditingFile)
                         {
                             if (thumbnailModificationTime != fileModificationTime)
