@@ -988,8 +988,9 @@ namespace PlaybackLibrary
             lock (this.SyncObject)
             {
                 string mediaId = player.BookmarkGetMediaID();
-                // Only the in-memory entry is removed. The .bookmark file on disk written by
-                // DoSetBookmark is left in place.
+                // The .bookmark file on disk written by DoSetBookmark is removed together with
+                // any in-memory entry.
+                System.IO.File.Delete(this.GetBookmarkPath(mediaId));
                 Bookmark bookmark = this.bookmarks.Find(item => item.MediaId == mediaId);
                 if (bookmark != null)
                 {
