@@ -111,7 +111,7 @@ namespace Elnolin.Plugin.FaceScannerLib
         {
             using (new AutoReadLock(this.rwlock))
             {
-                return allFaceNames.Where(faceName => !this.catalog.ContainsKey(faceName));
+                return allFaceNames.Where(faceName => !this.catalog.ContainsKey(faceName)).ToList();
             }
         }
 
@@ -432,11 +432,15 @@ namespace Elnolin.Plugin.FaceScannerLib
 
                 try
                 {
-                    this.stream.Seek(catalogEntry.Position, SeekOrigin.Begin);
-                    // Reads only the used bytes, not the whole reserved slot.
-                    var buf = new byte[catalogEntry.Usage];
-                    this.stream.Read(buf, 0, catalogEntry.Usage);
-                    return buf;
+                    var s = this.stream;
+                    lock (s)
+                    {
+                        s.Seek(catalogEntry.Position, SeekOrigin.Begin);
+                        // Reads only the used bytes, not the whole reserved slot.
+                        var buf = new byte[catalogEntry.Usage];
+                        s.Read(buf, 0, catalogEntry.Usage);
+                        return buf;
+                    }
                 }
                 catch (Exception exception)
                 {
