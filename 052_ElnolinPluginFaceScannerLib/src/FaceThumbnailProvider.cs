@@ -103,7 +103,18 @@ namespace Elnolin.Plugin.FaceScannerLib
         {
             if (DataSharedHelper.Instance.IsThumbnailChanged)
             {
-                _thumbnailCatalog = null;
+                var lk = rwlock;
+                if (lk != null)
+                {
+                    using (new AutoWriteLock(lk))
+                    {
+                        if (_thumbnailCatalog != null)
+                        {
+                            _thumbnailCatalog.Dispose();
+                            _thumbnailCatalog = null;
+                        }
+                    }
+                }
                 DataSharedHelper.Instance.OnThumbnailChanged(false);
             }
         }
@@ -242,22 +253,17 @@ namespace Elnolin.Plugin.FaceScannerLib
                 thumbnailCatalog.EnterDeferFlush();
             }
 
-            return new DeferRefreshHelper(DeferFlushInternal);
-        }
-
-        private void DeferFlushInternal()
-        {
-            Catalog firCatalog = FirCatalog;
-            if (firCatalog != null)
+            return new DeferRefreshHelper(() =>
             {
-                firCatalog.LeaveDeferFlush();
-            }
-
-            Catalog thumbnailCatalog = ThumbnailCatalog;
-            if (thumbnailCatalog != null)
-            {
-                thumbnailCatalog.LeaveDeferFlush();
-            }
+                if (firCatalog != null)
+                {
+                    firCatalog.LeaveDeferFlush();
+                }
+                if (thumbnailCatalog != null)
+                {
+                    thumbnailCatalog.LeaveDeferFlush();
+                }
+            });
         }
 
         public void Dispose()
