@@ -87,6 +87,7 @@ namespace Elnolin.Plugin.FaceScannerLib
                         }
 
                         var lastFolders = Directory.GetDirectories(faceDir);
+                        bool keepFaceDir = false;
 
                         if (!lastFolders.IsNullOrEmpty())
                         {
@@ -117,7 +118,16 @@ namespace Elnolin.Plugin.FaceScannerLib
                                                 disposable = FaceThumbnailProvider.Instance.DeferFlush();
                                             }
 
-                                            bool? result = WriteFaceToNewFile(@file);
+                                            bool? result;
+                                            try
+                                            {
+                                                result = WriteFaceToNewFile(@file);
+                                            }
+                                            catch (Exception exception)
+                                            {
+                                                MHStackTrace.Instance.Trace(exception);
+                                                result = false;
+                                            }
                                             // A null result (not a face file, or an unusable name)
                                             // counts as done, so such files are removed too.
                                             if (result != false)
@@ -141,10 +151,20 @@ namespace Elnolin.Plugin.FaceScannerLib
                                 }
                                 // A folder is listed for removal only after all its files were
                                 // visited. On an early return, the folder being worked on is kept.
-                                dirToRemove.Add(folder);
+                                if (facesInFolder.Any(f => this.failedFiles.Contains(f)))
+                                {
+                                    keepFaceDir = true;
+                                }
+                                else
+                                {
+                                    dirToRemove.Add(folder);
+                                }
                             }
                         }
-                        dirToRemove.Add(faceDir);
+                        if (!keepFaceDir)
+                        {
+                            dirToRemove.Add(faceDir);
+                        }
                     }
                 }
             }
