@@ -58,25 +58,32 @@ namespace Ellemex.Recode.Controls
                 tensorRTSRPath = tensorRTSRPath.Substring(0, index) + @"\TensorRTSR64.exe";
             }
 
-            var process = Process.Start(tensorRTSRPath, " -check build");
-
-            // Waits in one-second steps, so closing the wait dialog is noticed within about a
-            // second.
-            while (!_optimizeProgressDlg.IsClosed && !process.HasExited)
+            try
             {
-                process.WaitForExit(1000);
+                var process = Process.Start(tensorRTSRPath, " -check build");
+
+                // Waits in one-second steps, so closing the wait dialog is noticed within about a
+                // second.
+                while (!_optimizeProgressDlg.IsClosed && !process.HasExited)
+                {
+                    process.WaitForExit(1000);
+                }
+
+                if (_optimizeProgressDlg.IsClosed)
+                {
+                    process.Kill();
+                    process.Close();
+
+                    _optimizeReturnVal = 0;
+                }
+                else
+                {
+                    _optimizeReturnVal = process.ExitCode;
+                }
             }
-
-            if (_optimizeProgressDlg.IsClosed)
+            catch (Exception)
             {
-                process.Kill();
-                process.Close();
-
                 _optimizeReturnVal = 0;
-            }
-            else
-            {
-                _optimizeReturnVal = process.ExitCode;
             }
         }
 
@@ -231,6 +238,7 @@ namespace Ellemex.Recode.Controls
                 }
                 // The worker starts before ShowDialog blocks. The dialog closes either by the user
                 // or by the completion handler.
+                _optimizeReturnVal = -1;
                 mOpitimizeWorker.RunWorkerAsync();
 
                 _optimizeProgressDlg.ShowDialog();
