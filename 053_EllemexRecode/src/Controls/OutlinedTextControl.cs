@@ -12,7 +12,7 @@ namespace Ellemex.Recode.Controls
     public class OutlinedTextControl : Control
     {
         /// <summary>
-        /// Every property redraws on change. Only Text also rebuilds the geometry.
+        /// Every property redraws on change. Text and the font properties also rebuild the geometry.
         /// </summary>
         public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(OutlinedTextControl), new FrameworkPropertyMetadata("", FrameworkPropertyMetadataOptions.AffectsRender, OnTextChanged, null));
         public static readonly DependencyProperty FillProperty = DependencyProperty.Register("Fill", typeof(Brush), typeof(OutlinedTextControl), new FrameworkPropertyMetadata(new SolidColorBrush(Colors.White), FrameworkPropertyMetadataOptions.AffectsRender));
@@ -20,12 +20,22 @@ namespace Ellemex.Recode.Controls
         public static readonly DependencyProperty StrokeThicknessProperty = DependencyProperty.Register("StrokeThickness", typeof(double), typeof(OutlinedTextControl), new FrameworkPropertyMetadata(2.0, FrameworkPropertyMetadataOptions.AffectsRender));
 
         /// <summary>
-        /// Rebuilt only when Text changes. Font property changes alone keep the old shape.
+        /// Rebuilt when Text or a font property changes.
         /// </summary>
         private Geometry _textGeometry;
 
         public OutlinedTextControl()
         {
+        }
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            if (e.Property == FontFamilyProperty || e.Property == FontSizeProperty || e.Property == FontStyleProperty || e.Property == FontWeightProperty || e.Property == FontStretchProperty)
+            {
+                this.CreateTextGeometry();
+                this.InvalidateVisual();
+            }
         }
 
         protected override void OnRender(DrawingContext drawingContext)
@@ -42,7 +52,7 @@ namespace Ellemex.Recode.Controls
 
         private void CreateTextGeometry()
         {
-            // Null or empty text leaves the previous geometry and minimum size unchanged.
+            // Null or empty text clears the geometry and minimum size.
             if (!string.IsNullOrEmpty(this.Text))
             {
                 // The culture is fixed. The brush is unused because only the glyph outline is
@@ -55,6 +65,12 @@ namespace Ellemex.Recode.Controls
                 // the default thickness of 2, the outline reaches 1 unit past the edges.
                 this.MinWidth = ft.Width;
                 this.MinHeight = ft.Height;
+            }
+            else
+            {
+                this._textGeometry = null;
+                this.ClearValue(MinWidthProperty);
+                this.ClearValue(MinHeightProperty);
             }
         }
 
