@@ -383,9 +383,9 @@ namespace Ellemex.Recode.Controls
                 legacyHeader.HasNew = legacyHeaderHasNew;
             }
             // Only top-level profile entries and nested headers count here, so a new profile
-            // listed only under recent or universal is counted directly. This throws if a
-            // top-level profile has a null ProfileInfo.
-            HasNew = Profiles.Any(i => i is ProfilePresenterWrapper_Profile && ((ProfilePresenterWrapper_Profile)i).Profile.ProfileInfo.IsNew) || legacyHeaderHasNew;
+            // listed only under recent or universal is counted directly. A top-level profile
+            // with a null ProfileInfo counts as not new.
+            HasNew = Profiles.Any(i => i is ProfilePresenterWrapper_Profile && ((ProfilePresenterWrapper_Profile)i).Profile.ProfileInfo != null && ((ProfilePresenterWrapper_Profile)i).Profile.ProfileInfo.IsNew) || legacyHeaderHasNew;
 
             ReportPropertyChanged("Profiles");
         }
