@@ -191,7 +191,7 @@ namespace Ellemex.Recode.Controls
 			{
 				this.PlaybackSlider.Value = value;
 			}
-			if (this._playbackVM != null)
+			if (this._playbackVM != null && this._playbackVM.Controller != null)
 			{
 				if (stop && this._playbackVM.Controller.IsPlaying)
 					_playbackVM.Controller.Pause();
