@@ -23,6 +23,8 @@ namespace Ellemex.Recode.Controls
             set { SetValue(AudioProperty, value); }
         }
 
+		private MediaContentJobVM subscribedVM;
+
 		public SingleAudioStreamControl()
 		{
 			   this.InitializeComponent();
@@ -30,7 +32,31 @@ namespace Ellemex.Recode.Controls
 
         private void root_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (IsLoaded)
+            {
+                DetachProfileHandler();
+                AttachProfileHandler(DataContext as MediaContentJobVM);
+            }
             Update();
+        }
+
+        private void AttachProfileHandler(MediaContentJobVM contentVM)
+        {
+            DetachProfileHandler();
+            if (contentVM != null)
+            {
+                contentVM.ProfileHasChanged += HandleProfileHasChanged;
+                subscribedVM = contentVM;
+            }
+        }
+
+        private void DetachProfileHandler()
+        {
+            if (subscribedVM != null)
+            {
+                subscribedVM.ProfileHasChanged -= HandleProfileHasChanged;
+                subscribedVM = null;
+            }
         }
 
 		private void Update()
@@ -59,21 +85,14 @@ namespace Ellemex.Recode.Controls
 		private void root_Loaded(object sender, RoutedEventArgs e)
 		{
 			   MediaContentJobVM contentVM = DataContext as MediaContentJobVM;
-			   if (contentVM != null)
-			   {
-                    // A handler is attached on every Loaded and removed on Unloaded. If
-                    // DataContext changes while loaded, the removal targets a different VM.
-                    contentVM.ProfileHasChanged += HandleProfileHasChanged;
-			   }
+			   // A handler is attached on every Loaded and removed on Unloaded. If
+			   // DataContext changes while loaded, the handler moves to the new VM.
+			   AttachProfileHandler(contentVM);
 		}
 
 		private void root_Unloaded(object sender, RoutedEventArgs e)
 		{
-			   MediaContentJobVM contentVM = DataContext as MediaContentJobVM;
-			   if (contentVM != null)
-			   {
-                    contentVM.ProfileHasChanged -= HandleProfileHasChanged;
-			   }
+			   DetachProfileHandler();
         }
 
         private void HandleProfileHasChanged()
