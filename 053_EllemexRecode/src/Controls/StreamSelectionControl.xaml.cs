@@ -684,7 +684,7 @@ namespace Ellemex.Recode.Controls
                     }
                     else
                     {
-                        LocalEncoder = currentJobVM.Encoder.Default;
+                        LocalEncoder = currentJobVM.Encoder != null ? currentJobVM.Encoder.Default : null;
                     }
                     if (LocalEncoder != null)
                     {
