@@ -20,7 +20,10 @@ namespace Ellemex.Recode.Controls
 		{
 			var sandbox = Child;
 			if (sandbox == null)
+			{
+				base.OnPropertyChanged(e);
 				return;
+			}
 
 			// Keeps the floating window's anchor point and opacity in step with this control.
 			if (e.Property == CurrentAnchorPointProperty)
