@@ -536,9 +536,8 @@ namespace Ellemex.Recode.Encoding
 
             // Maps the target size linearly between the sizes estimated at the minimum and maximum
             // bitrate. For example, min 1000, max 9000, outputMin 100 MB, outputMax 500 MB and a
-            // target of 300 MB give 5000. If both estimates are equal, the division yields NaN or
-            // infinity and the int cast gives an undefined bitrate.
-            int CalculatedFitToTargetBitrate = (int)(double)((targetSize - outputMin) / (double)(outputMax - outputMin) * (max - min)) + min;
+            // target of 300 MB give 5000. If both estimates are equal, the maximum bitrate is used.
+            int CalculatedFitToTargetBitrate = (outputMax == outputMin) ? max : (int)(double)((targetSize - outputMin) / (double)(outputMax - outputMin) * (max - min)) + min;
 
             // set to supported, rounded value
             CalculatedFitToTargetBitrate = (CalculatedFitToTargetBitrate + (step / 2)) / step * step;
