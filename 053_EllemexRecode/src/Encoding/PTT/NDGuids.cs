@@ -78,9 +78,9 @@ namespace Ellemex.Recode.Encoding.PTT
         /// </summary>
         private static void FixHardwareAccelerationMode(RecodeBaseProfile profile)
         {
-            // With no list of supported modes, every profile is forced to the default mode, even
+            // With no list of supported modes, every profile is forced to the default mode, except
             // one set to no acceleration.
-            if (EncoderGlobalSettings.SupportedHWA == null)
+            if (EncoderGlobalSettings.SupportedHWA == null && profile.HardwareAcceleration != HardwareAccelerationMode.None)
             {
                 // Assign default HWA to current profile
                 profile.HardwareAcceleration = EncoderGlobalSettings.DefaultHwaMode;
