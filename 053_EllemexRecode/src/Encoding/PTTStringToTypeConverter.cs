@@ -17,7 +17,8 @@ namespace Ellemex.Recode.Encoding
 		public T Convert(string value)
 		{
             T result = _defValue;
-			this.TryGetValue(value, out result);
+			if (!this.TryGetValue(value, out result))
+				result = _defValue;
 			return result;
 		}
 	}
