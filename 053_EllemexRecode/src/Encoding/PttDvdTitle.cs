@@ -27,8 +27,8 @@ namespace Ellemex.Recode.Encoding
 
         /// <summary>
         /// Takes the four crop edges from the metadata of the first child that is an IVideoStream.
-        /// Any exception while reading them is swallowed, and the container's own
-        /// GetAutoDetectedCrop result is returned instead.
+        /// Any exception while reading them is swallowed, and an empty crop (the base item's
+        /// result) is returned instead.
         /// </summary>
         public static CropRect GetVideoAutoDetectedCrop(PttDvdStreamContainer title)
         {
@@ -50,7 +50,7 @@ namespace Ellemex.Recode.Encoding
             {
 
             }
-            return title.GetAutoDetectedCrop();
+            return new CropRect();
         }
 
         /// <summary>
