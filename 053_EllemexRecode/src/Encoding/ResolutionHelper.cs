@@ -109,11 +109,13 @@ namespace Ellemex.Recode.Encoding
 				resolution = profile.GetResolutionValues(sourceSize);
 				bool keepSquarePixels = ((useCropInfo && squareAccessor.Value) ||
 					((squareAccessor.IsSupported) && (squareAccessor.Value))); //if supported
-				// With square pixels, no crop and a known display aspect, the display aspect is
-				// used; otherwise the pixel ratio of the cropped, rotated source. A zero source
-				// height makes this ratio infinite or NaN.
+				// With square pixels, no crop and a known display aspect, the display aspect
+				// (inverted when the size was swapped) is used; otherwise the pixel ratio of the
+				// cropped, rotated source. A zero source height makes this ratio infinite or NaN.
 				double ratio = ((keepSquarePixels) && (videoStream.AspectRatio != 0) && (!useCropInfo))
-					? videoStream.AspectRatio
+					? (((rotate == 90 || rotate == 270) && profile.ProfileName != "MPEG-2")
+						? 1.0 / videoStream.AspectRatio
+						: videoStream.AspectRatio)
 					: (double) sourceSize.Horizontal/sourceSize.Vertical;
 
 				int maxHorizontal = widthAccessor.GetMaxValue(resolution.Horizontal);
