@@ -395,9 +395,25 @@ namespace Ellemex.Recode.Helper.JobProcessing
                 // return.
                 _burnProgress.Abort();
             }
+            // Ends the wait-for-disc polling loop as well.
+            bWaitForDiscFinished = true;
             if (_newThread != null)
             {
-                _newThread.Join();
+                if (_jobItem != null && _jobItem.Dispatcher.CheckAccess())
+                {
+                    // The burn thread may be waiting on the UI thread, so keep processing
+                    // dispatcher work while waiting for it to end.
+                    while (!_newThread.Join(50))
+                    {
+                        var frame = new DispatcherFrame();
+                        _jobItem.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action) (() => frame.Continue = false));
+                        Dispatcher.PushFrame(frame);
+                    }
+                }
+                else
+                {
+                    _newThread.Join();
+                }
             }
             _burnProgress = null;
         }
