@@ -1772,7 +1772,7 @@ namespace Ellemex.Recode.ViewModels
                 // longer blocks MP3 output.
                 if (MediaSource.Descendants().Where((i) => i is IAudioStream && i.Enabled).Select((i) => new { i = i, audio = i as IAudioStream })
                     .Select((a) => new { audio = a, duration = ((IMediaItem)a.i.Parent).Trim.GetTrimmedDuration(a.audio.Duration) })
-                    .Max((p) => p.duration.TotalMilliseconds) > 2700000)
+                    .Any((p) => p.duration.TotalMilliseconds > 2700000))
                 {
                     RecodeMessageBox.ShowLocalized(StringLoader.Key.idsDlgMessageMp3HdFileLimit, StringLoader.Key.idsDlgCaptionMp3HdFileLimit);
                     return RecodeCanStart.Cancel;
