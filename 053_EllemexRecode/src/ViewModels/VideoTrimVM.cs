@@ -53,7 +53,7 @@ namespace Ellemex.Recode.ViewModels
 
 		public void ResetMediaItem(IMediaItem mediaItem)
 		{
-			if (_mediaItem != mediaItem)
+			if (_mediaItem != mediaItem || _trimRange == null)
 			{
 				UpdateMediaItem();
 				_mediaItem = mediaItem;
