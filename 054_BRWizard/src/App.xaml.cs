@@ -269,6 +269,8 @@ namespace BRWizard
 			{
 				new MessageBoxDlg(policy.GetApplicationName(), "Initialization failed") { MinWidth = 300, Topmost = true }.ShowDialog();
 				Application.Current.Shutdown();
+				startupPassed.Set();
+				return;
 			}
 
 			// The window is created even when the companion check fails. It is never shown in that
@@ -454,7 +456,7 @@ namespace BRWizard
 				// about 37 × 5 s ≈ 185 s.
 				Thread.Sleep(kTenSecs / 2);
 				nWaitCount++;
-				CheckProgresses();
+				return CheckProgresses();
 			}
 
 			return true;
