@@ -22,8 +22,8 @@ namespace BRWizard.Controls
         public MediaFilesGraphicControl()
         {
             InitializeComponent();
-            // Computes once on load so sizes set before the control loads are drawn. Only
-            // OtherSize and IsIncludeContents changes recompute afterwards.
+            // Computes once on load so sizes set before the control loads are drawn. Size
+            // and IsIncludeContents changes recompute afterwards.
             Loaded += MediaFilesGraphicControl_Loaded;
         }
 
@@ -117,8 +117,7 @@ namespace BRWizard.Controls
         }
 
         /// <summary>
-        /// Only OtherSize registers this callback. Changes to the other size properties show up at
-        /// the next recompute.
+        /// Every size property registers this callback, so any size change recomputes the chart.
         /// </summary>
         private static void ValueChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
@@ -439,23 +438,23 @@ namespace BRWizard.Controls
 
         public static readonly DependencyProperty ImageSizeProperty =
             DependencyProperty.RegisterAttached("ImageSize", typeof(double), typeof(MediaFilesGraphicControl),
-            new PropertyMetadata(0.0D));
+            new PropertyMetadata(0.0D, ValueChanged));
 
         public static readonly DependencyProperty MusicSizeSizeProperty =
             DependencyProperty.RegisterAttached("MusicSize", typeof(double), typeof(MediaFilesGraphicControl),
-            new PropertyMetadata(0.0D));
+            new PropertyMetadata(0.0D, ValueChanged));
 
         public static readonly DependencyProperty VideoSizeProperty =
             DependencyProperty.RegisterAttached("VideoSize", typeof(double), typeof(MediaFilesGraphicControl),
-            new PropertyMetadata(0.0D));
+            new PropertyMetadata(0.0D, ValueChanged));
 
         public static readonly DependencyProperty MovieSizeProperty =
             DependencyProperty.RegisterAttached("MovieSize", typeof(double), typeof(MediaFilesGraphicControl),
-            new PropertyMetadata(0.0D));
+            new PropertyMetadata(0.0D, ValueChanged));
 
         public static readonly DependencyProperty TVShowSizeProperty =
             DependencyProperty.RegisterAttached("TVShowSize", typeof(double), typeof(MediaFilesGraphicControl),
-            new PropertyMetadata(0.0D));
+            new PropertyMetadata(0.0D, ValueChanged));
 
         public static readonly DependencyProperty OtherSizeProperty =
             DependencyProperty.RegisterAttached("OtherSize", typeof(double), typeof(MediaFilesGraphicControl),
