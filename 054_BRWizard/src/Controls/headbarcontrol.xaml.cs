@@ -21,6 +21,19 @@ namespace BRWizard.Controls
             // Detaching on unload stops the view model's PropertyChanged from keeping a reference
             // to this control.
             Unloaded += new RoutedEventHandler(Self_Unloaded);
+            Loaded += new RoutedEventHandler(Self_Loaded);
+        }
+
+        private void Self_Loaded(object sender, RoutedEventArgs e)
+        {
+            Unloaded -= new RoutedEventHandler(Self_Unloaded);
+            Unloaded += new RoutedEventHandler(Self_Unloaded);
+            BRViewModelBase viewModel = ItemContext as BRViewModelBase;
+            if (viewModel != null)
+            {
+                viewModel.PropertyChanged -= viewModel_PropertyChanged;
+                viewModel.PropertyChanged += viewModel_PropertyChanged;
+            }
         }
 
         private void Self_Unloaded(object sender, RoutedEventArgs e)
@@ -81,6 +94,12 @@ namespace BRWizard.Controls
             (sender, e) =>
             {
                 var self = (HeadBarControl)sender;
+
+                var oldViewModel = e.OldValue as BRViewModelBase;
+                if (oldViewModel != null)
+                {
+                    oldViewModel.PropertyChanged -= self.viewModel_PropertyChanged;
+                }
 
                 self.OnItemContextChanged();
             }));
