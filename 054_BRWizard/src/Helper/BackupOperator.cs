@@ -133,7 +133,7 @@ namespace BRWizard.Helper
                 // video or music adds to no total.
                 if (file != null)
                 {
-                    string fileType = file.FileType.ToUpper();
+                    string fileType = file.FileType.ToUpperInvariant();
                     if (fileType == "PICTURE")
                     {
                         ImageSize += file.FileSize;
@@ -250,10 +250,13 @@ namespace BRWizard.Helper
         /// </summary>
         public bool StartBackup(string driver, bool isIncludeContents)
         {
+            if (driver.IsNullOrEmpty())
+                return false;
             BackupDrive = driver;
             DriveInfo driveinfo = new DriveInfo(BackupDrive);
-            // The FAT32 flag is set from the drive format before the empty and ready checks below,
-            // so a bad drive name can throw here first.
+            if (!driveinfo.IsReady)
+                return false;
+            // The FAT32 flag is set from the drive format once the drive is known to be ready.
             if (driveinfo != null && driveinfo.DriveFormat == "FAT32")
             {
                 isFAT32Drive = true;
@@ -955,7 +958,7 @@ namespace BRWizard.Helper
                     foreach (FolderInfo folder in allFolders)
                     {
                         FolderInfo backedupFolder = folders.FirstOrDefault(item => item.PKFolder == folder.PKFolder);
-                        if (backedupFolder != null)
+                        if (backedupFolder != null && !backupFolders.Exists(item => item.PKFolder == folder.PKFolder))
                         {
                             folder.NewFolderName = backedupFolder.NewFolderName;
                             backupFolders.Add(folder);
@@ -965,7 +968,7 @@ namespace BRWizard.Helper
                     {
                         if (allFileIds.Exists(id => id == backedUpFile.Key))
                         {
-                            backupFiles.Add(backedUpFile.Key, backedUpFile.Value);
+                            backupFiles[backedUpFile.Key] = backedUpFile.Value;
                         }
                     }
                 }
