@@ -294,6 +294,7 @@ namespace BRWizard.Helper
 
             // collect the restored folders for gmds update
             List<RestoreGmdsFolder> restoreGmdsFolder = new List<RestoreGmdsFolder>();
+            bool isLibraryRenamed = false;
             MediaLibraries.LocalLibrary.Invoke(
                 (medialibrary) =>
                 {
@@ -425,6 +426,7 @@ namespace BRWizard.Helper
                         // This saves before the drives are deleted, so folders already point at
                         // the kept drive.
                         medialibrary.Save();
+                        isLibraryRenamed = true;
 
                         // Remove unnecessary drives.
                         foreach (var drive in medialibrary.Entities.Drive)
@@ -559,8 +561,8 @@ namespace BRWizard.Helper
                             }
                         }
 
-                        // A failure anywhere in this block is only logged, and the GMDS update
-                        // below runs anyway.
+                        // A failure anywhere in this block is only logged. The GMDS update below
+                        // runs only when the renames above were saved.
                         medialibrary.Save();
                     }
                     catch (Exception ex)
@@ -569,6 +571,12 @@ namespace BRWizard.Helper
                         BackupTrace.Instance.TraceInformation(ex.Message);
                     }
                 }, DispatcherPriority.Normal);
+
+            if (!isLibraryRenamed)
+            {
+                BackupTrace.Instance.TraceInformation("Library update failed, gmds not updated.");
+                return;
+            }
 
             BackupTrace.Instance.TraceInformation("Start update gmds.");
             // This runs after the library Invoke returns, using the folders collected there.
@@ -593,6 +601,7 @@ namespace BRWizard.Helper
         {
             // The path mapper and the metadata store are opened from the shared data directory.
             var pathMapperPath = Path.Combine(DefaultSettings.BaseDirectoryForSharedData, PathMapperDB);
+            this.deleteDrive.Clear();
             try
             {
                 using (var pathMapper = new PathMapper(pathMapperPath, null))
@@ -669,8 +678,8 @@ namespace BRWizard.Helper
                     foreach (var volume in this.deleteDrive)
                     {
                         // Each old volume is deleted from the root, and only after the moves and
-                        // the metadata changes are done. The list is an instance field, so volumes
-                        // add up across calls on the singleton.
+                        // the metadata changes are done. The list is cleared at the start of each
+                        // call, so only volumes from this restore are deleted.
                         var oldPath = MediaPath.CreateFromWindowsPath(volume, "\\");
                         pathMapper.DeleteVolume(oldPath);
                     }
