@@ -832,7 +832,7 @@ namespace BRWizard.Helper
                     BackupTrace.Instance.TraceInformation("Copy from " + Path.Combine(GetDriveLetter(backupPath) + ":\\", backupFolder.TrimStart('\\')) + " to " + file.NewFilePath);
                     // wFolder is null if no watch folder matched this folder; the name shown is
                     // taken from the last segment of the watch folder path.
-                    var array = wFolder.FullPath.TrimEnd('\\').Split('\\');
+                    var array = wFolder != null ? wFolder.FullPath.TrimEnd('\\').Split('\\') : new string[0];
                     if (array.Length != 0)
                     {
                         string name = array[array.Length - 1].TrimEnd(':');
