@@ -871,7 +871,10 @@ namespace BackItUp.Modules.Backup
                 {
                     FileExplorerViewModel.RootFolder.IsChecked = false;
                 }
-                CheckedList.Clear();
+                lock (lockObj)
+                {
+                    CheckedList.Clear();
+                }
                 return;
             }
 
