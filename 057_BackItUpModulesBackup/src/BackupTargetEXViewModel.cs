@@ -207,8 +207,9 @@ namespace BackItUp.Modules.Backup
 				{
 					//reset target
 					isSetDefault = false;
-					// SetDefault only picks a new path when TargetPath is empty, so an existing
-					// path survives this reset.
+					// SetDefault only picks a new path when TargetPath is empty, so the target is
+					// cleared first.
+					this.ResetTarget();
 					this.SetDefault();
 				}
 			}
