@@ -326,6 +326,7 @@ namespace BackItUp.Modules.Backup
                     // When the chosen account is removed, the selection falls back to local copy
                     // so that the wizard never keeps pointing at an account that is gone.
                     case CloudManagerListChangedEventArgs.ListChangedType.Deleted:
+                        this.onlineTargetInfo = null;
                         this.CurrentTask = this.tasks.FirstOrDefault(task => task.Type == JobTask.JobTaskType.Copy);
                         break;
                 }
