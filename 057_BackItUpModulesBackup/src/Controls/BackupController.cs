@@ -136,18 +136,19 @@ namespace BackItUp.Modules.Backup.Controls
                                  window_WaitingForDisc = new WaitingForDiscWindow(e);
                                  Utility.PopupDialog(window_WaitingForDisc);
 
+                                 // Cleared once the window has closed so the next WAIT_CD_BEGIN can
+                                 // open a new window; while the field is set, a second
+                                 // WAIT_CD_BEGIN opens nothing.
+                                 var popResult = window_WaitingForDisc.Result;
+                                 window_WaitingForDisc = null;
+
                                  // Any result other than OK, including closing the window, cancels
                                  // the disc job.
-                                 if (window_WaitingForDisc.Result != PopupExtension.ResultCode.OK)
+                                 if (popResult != PopupExtension.ResultCode.OK)
                                  {
                                      CancelBackupProgress(e.ActionUtility.ODDJob);
                                  }
                              }
-
-                             // Cleared on every path so the next WAIT_CD_BEGIN can open a new
-                             // window; while the field is set, a second WAIT_CD_BEGIN opens
-                             // nothing.
-                             window_WaitingForDisc = null;
                          }));
                         break;
 
