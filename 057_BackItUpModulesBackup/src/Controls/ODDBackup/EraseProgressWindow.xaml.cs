@@ -162,8 +162,9 @@ namespace BackItUp.Modules.Backup.Controls.ODDBackup
 
         private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            this.backgroundWorker.DoWork -= this.backgroundWorker_DoWork;
-            this.backgroundWorker.RunWorkerCompleted -= this.backgroundWorker_RunWorkerCompleted;
+            BackgroundWorker worker = (BackgroundWorker)sender;
+            worker.DoWork -= this.backgroundWorker_DoWork;
+            worker.RunWorkerCompleted -= this.backgroundWorker_RunWorkerCompleted;
         }
 
         /// <summary>
