@@ -441,6 +441,7 @@ namespace BackItUp.Modules.Backup.Controls.TargetControls
             if (this.CurrentStorage is not null
                 && this.CurrentStorage.IsEqual(deviceInfo))
             {
+                this.CurrentStorage = null;
                 this.Image = defaultImage;
                 this.ImageOver = defaultImageOver;
                 this.Text = defaultInfo;
