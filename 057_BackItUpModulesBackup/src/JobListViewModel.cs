@@ -313,6 +313,7 @@ namespace BackItUp.Modules.Backup
 			}
 
 			this.IsWaiting = true;
+			bool jobDeleted = false;
 			BackgroundWorker worker = new BackgroundWorker();
 
 			// DoWork: execute in the background thread
@@ -322,6 +323,7 @@ namespace BackItUp.Modules.Backup
 				// successfully.
 				if(DataManager.UIJobManagerInstance.DeleteBackupJob(bkJob) == CoreError.ErrorCode.ERR_SUCCESS)
 				{
+					jobDeleted = true;
 					DataManager.RestorePointManager.DeleteAllRestorePoint(bkJob);
 					if(!isKeepBackups)
 					{
@@ -333,8 +335,11 @@ namespace BackItUp.Modules.Backup
 			// when completed, execute in original thread
 			worker.RunWorkerCompleted += (s, e) =>
 			{
-				// The item leaves the list even when deletion failed in the background.
-				this.OnAfterJobDeleted(item);
+				// The item leaves the list only when the job itself was deleted in the background.
+				if(jobDeleted)
+				{
+					this.OnAfterJobDeleted(item);
+				}
 				this.IsWaiting = false;
 				this.RaisePropertyChanged("BackupJobListItemList");
 			};
