@@ -22,7 +22,9 @@ namespace BackItUp.Modules.Backup.Template
         {
             DataTemplate t = LocalTargetTemplate;
 
-            // The item must be a boxed JobTarget, or this cast throws.
+            // An item that is not a boxed JobTarget gets the local template.
+            if (!(item is JobTarget))
+                return t;
             JobTarget type = (JobTarget)item;
             switch (type)
             {
