@@ -56,7 +56,7 @@ namespace Disc2Device
                 //e.g. Ellemex 2020: "--ns-arguments={'type':'open', 'page':'update','appid':'121'}"
 
                 //update page
-                string args = "\"--ns-arguments={'type':'open', 'page':'update','appid':'" + EllemexAppId + "'}\"";
+                string args = "\"--ns-arguments={'type':'open', 'page':'update','appid':'" + (int)EllemexAppId + "'}\"";
 
                 return args;
             }
