@@ -249,6 +249,11 @@ namespace Elnolin.Sdk.Controls
         {
             this.MouseDoubleClick += Self_MouseDoubleClick;
             this.PreviewMouseLeftButtonDown += Self_PreviewMouseLeftButtonDown;
+            if (inputTextBox != null)
+            {
+                inputTextBox.TextChanged -= inputTextBox_TextChanged;
+                inputTextBox.TextChanged += inputTextBox_TextChanged;
+            }
             // Only windows open at Loaded are hooked. A window opened later does not confirm or
             // close this control on click.
             foreach (var window in Application.Current.Windows)
