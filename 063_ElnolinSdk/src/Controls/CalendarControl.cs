@@ -177,6 +177,10 @@ namespace Elnolin.Sdk.Controls
 
         private void self_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (null != this.calendarControl)
+            {
+                this.calendarControl.NavigationCalendarYears.CollectionChanged -= this.source_CollectionChanged;
+            }
             this.calendarControl = e.NewValue as NavigationCalendar;
             if(null != this.calendarControl)
             {
@@ -340,8 +344,9 @@ namespace Elnolin.Sdk.Controls
                 int iPerspective = 12 - centerMonth;
                 if (this.NumberOfMonthsPerGroup > 1)
                 {
-                    // Example: month 5 with 3 per group gives 12 - 5 = 7, then 7 - (5 % 3) = 5.
-                    iPerspective = iPerspective - (centerMonth % this.NumberOfMonthsPerGroup);
+                    // Snaps to the last month of the group, which is shown first. Example: month 5
+                    // with 3 per group is in the group for months 4 to 6, which gives 12 - 6 = 6.
+                    iPerspective = 12 - Math.Min(12, ((centerMonth - 1) / this.NumberOfMonthsPerGroup + 1) * this.NumberOfMonthsPerGroup);
                 }
                 yOrigin = labelHeight + (totalHeightOfYearBox - labelHeight - padding) * iPerspective / 12.0;    
             }
