@@ -69,6 +69,12 @@ namespace Elnolin.Sdk.Controls
         {
             if (e != null)
             {
+                // Without built content there are no labels or tooltip to update.
+                if (this.tooltipGrid == null)
+                {
+                    return;
+                }
+
                 // Reset on every target change, so a non-sidebar target never keeps the library
                 // flag from an earlier hover.
                 this.isLibrarySidebar = false;
@@ -171,10 +177,9 @@ namespace Elnolin.Sdk.Controls
                     var itemsToHighlight = from item in previousSidebarCategory.Items where item.IsChildHovered == true select item;
                     foreach (SidebarItem HighlightedItem in itemsToHighlight)
                         HighlightedItem.IsChildHovered = false;
-                    // The handler unsubscribes only when a category was hovered during the drag.
-                    // If none was, the subscription stays in place.
-                    DragDropHelper.DropTargetChanged -= DragDropHelper_DropTargetChanged;
                 }
+                // The handler unsubscribes when the drag ends, whether or not a category was hovered.
+                DragDropHelper.DropTargetChanged -= DragDropHelper_DropTargetChanged;
             }
         }
 
@@ -192,8 +197,8 @@ namespace Elnolin.Sdk.Controls
 
         /// <summary>
         /// Builds the visual tree once from ItemsSource. With no media items, Content is left unset
-        /// and textBlock1, textBlock2 and tooltipGrid stay null, so DropTargetChanged handling that
-        /// reaches them would fail.
+        /// and textBlock1, textBlock2 and tooltipGrid stay null, so DropTargetChanged handling skips
+        /// the update.
         /// </summary>
         protected override void CreateContainer()
         {
