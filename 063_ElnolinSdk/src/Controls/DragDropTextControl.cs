@@ -33,7 +33,7 @@ namespace Elnolin.Sdk.Controls
         protected override void CreateContainer()
         {
             // get media items
-            this.itemInfos = new List<IDragSourceTag>(GetItemInfos(this.ItemsSource));
+            this.itemInfos = new List<IDragSourceTag>(GetItemInfos(this.ItemsSource ?? Enumerable.Empty<object>()));
 
             // With no entries Content is left unset, and the itemInfos[0] access in
             // CreateItemsCountControl is never reached.
