@@ -190,8 +190,8 @@ namespace Elnolin.Sdk.Controls
 						return;
 					}
 
-					// Editing always starts from DefaultText, not the current BindingToSourceText.
-					this.inputTextBox.Text = this.DefaultText;
+					// Editing starts from the current BindingToSourceText, or DefaultText when it is empty.
+					this.inputTextBox.Text = string.IsNullOrEmpty(this.BindingToSourceText) ? this.DefaultText : this.BindingToSourceText;
 
 					if (this.inputTextBox.Focus())
 					{
