@@ -134,7 +134,7 @@ namespace Elnolin.Sdk.Controls
         /// </summary>
         private void ShowWindow()
         {
-            if ((this.Owner.ContextMenu != null) && this.Owner.ContextMenu.IsOpen)
+            if ((this.Owner?.ContextMenu != null) && this.Owner.ContextMenu.IsOpen)
             {
                 return;
             }
@@ -243,7 +243,7 @@ namespace Elnolin.Sdk.Controls
             // goes to the owner.
             if (!this.AllowsTransparency)
             {
-                this.Owner.Focus();
+                this.Owner?.Focus();
             }
         }
 
