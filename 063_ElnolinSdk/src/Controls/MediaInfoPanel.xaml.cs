@@ -125,14 +125,14 @@ namespace Elnolin.Sdk.Controls
 			if (isEdit)
 			{
 				// Focus is retried from a worker: sleep 100 ms, then call Focus on the UI thread,
-				// and queue another try whenever Focus returns false. There is no retry limit, so
-				// a box that can never take focus keeps this loop going.
+				// and queue another try whenever Focus returns false. Tries stop once the box is
+				// no longer visible, for example when it is hidden or the panel is unloaded.
 				SimpleTaskThreadPool.QueueUserWorkItem(new Action(delegate
 				{
 					System.Threading.Thread.Sleep(100);
 					Dispatcher.BeginInvoke(new Action(delegate()
 					{
-						if (!textBox.Focus())
+						if (!textBox.Focus() && textBox.IsVisible)
 						{
 							SetTextBoxFocus(isEdit, textBox);
 						}
