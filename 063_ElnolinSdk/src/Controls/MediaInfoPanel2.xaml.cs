@@ -92,6 +92,8 @@ namespace Elnolin.Sdk.Controls
             {
                 throw new ArgumentNullException(nameof(sizeInfo));
             }
+
+            base.OnRenderSizeChanged(sizeInfo);
         }
 		
 	    private void SetTextBoxFocus(bool isEdit, TextBox textBox)
