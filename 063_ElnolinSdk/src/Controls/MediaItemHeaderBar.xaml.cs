@@ -86,6 +86,11 @@ namespace Elnolin.Sdk.Controls
 
         private void self_Loaded(object sender, RoutedEventArgs e)
         {
+            this.SizeChanged -= this.self_SizeChanged;
+            this.SizeChanged += this.self_SizeChanged;
+            this.DataContextChanged -= this.self_DataContextChanged;
+            this.DataContextChanged += this.self_DataContextChanged;
+
             this.ownerView = this.Parent.TryFindAncestor<UserControl>();
 
             if (this.ownerView != null)
