@@ -36,9 +36,8 @@ namespace Elnolin.Sdk.Controls
                 Child.Arrange(new Rect(0, 0, finalSize.Width, Child.DesiredSize.Height));
                 size = Child.RenderSize;
             }
-            // Setting Width and Height inside arrange pins the panel to the child's size, which
-            // queues another layout pass.
-            Width = size.Width;
+            // Setting Height inside arrange pins the panel to the child's height, which
+            // queues another layout pass. Width stays unset so the panel follows its parent's width.
             Height = size.Height;
             return size;
         }
