@@ -34,6 +34,18 @@ namespace Elnolin.Sdk.Controls
             // The handler object is a new delegate each time, but removal in Unloaded still
             // matches because delegates compare by target and method.
             OSMBrowser.Instance.MapLoaded +=new EventHandler(this.OSMBrowser_MapLoaded);
+            if (!this.grid.Children.Contains(this.host))
+            {
+                // The previous host was removed and disposed in Unloaded, so a new one takes its place.
+                WindowsFormsHost oldHost = this.host;
+                this.host = new WindowsFormsHost();
+                Grid.SetRow(this.host, Grid.GetRow(oldHost));
+                Grid.SetColumn(this.host, Grid.GetColumn(oldHost));
+                Grid.SetRowSpan(this.host, Grid.GetRowSpan(oldHost));
+                Grid.SetColumnSpan(this.host, Grid.GetColumnSpan(oldHost));
+                this.host.Margin = oldHost.Margin;
+                this.grid.Children.Add(this.host);
+            }
             // OSMBrowser is a single shared instance, so only one host can hold it at a time.
             this.host.Child = OSMBrowser.Instance;
             this.ChangedConnection();
