@@ -26,6 +26,8 @@ namespace Elnolin.Sdk.Controls
                 throw new ArgumentNullException(nameof(sizeInfo));
             }
 
+            base.OnRenderSizeChanged(sizeInfo);
+
             if (sizeInfo.WidthChanged)
             {
                 if (sizeInfo.NewSize.Width > 0 && IsLoaded)
