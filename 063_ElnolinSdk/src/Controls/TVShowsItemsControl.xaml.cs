@@ -89,11 +89,11 @@ namespace Elnolin.Sdk.Controls
         {
             get
             {
-                return (string)GetValue(CanEditProperty);
+                return GetValue(CanEditProperty).ToString();
             }
             set
             {
-                SetValue(CanEditProperty, value);
+                SetValue(CanEditProperty, bool.Parse(value));
             }
         }
 
