@@ -130,7 +130,7 @@ namespace Elnolin.Sdk.Controls
             var track = this.GetTemplateChild("PART_Track") as StackPanel;
             // Without a template track or a measured size there is nothing to build;
             // IsTrackInitialized stays false so a later event retries.
-            if (track == null || Double.IsNaN(track.ActualWidth) || Double.IsNaN(track.ActualHeight))
+            if (track == null || this.ActualWidth <= 0 || track.ActualHeight <= 0)
             {
                 return;
             }
@@ -148,6 +148,11 @@ namespace Elnolin.Sdk.Controls
             // Example: track height 25 with margin 4 gives height 16, width 17, and a 25-pixel
             // slot per thumb.
             double height = track.ActualHeight - (2 * thumbOffsetX + 1);
+            if (height <= 0)
+            {
+                this.IsTrackInitialized = false;
+                return;
+            }
             double width = height + 1;
             // The count uses the control's own width and truncates, so a partial slot gets no
             // thumb.
