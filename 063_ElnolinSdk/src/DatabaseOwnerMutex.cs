@@ -87,9 +87,14 @@ namespace Elnolin.Sdk
             // master defines the owner mutex once
 
             bool first = false;
-            // Requests initial ownership whether or not the name already existed, and the result
-            // of the first flag is ignored. IsOwner is true for the master from this point on.
+            // Requests initial ownership. If the name already existed, the mutex is not held, so the
+            // handle is released again and IsOwner stays false.
             this.ownerMutex = new Mutex(true, DatabaseOwnerMutex.MasterName, out first);
+            if (!first)
+            {
+                this.ownerMutex.Dispose();
+                this.ownerMutex = null;
+            }
         }
 
         private DatabaseOwnerMutex(EventHandler ownerChangedAction)
