@@ -38,7 +38,9 @@ namespace Elnolin.Helper
                 System.Windows.Application.Current.Dispatcher.BeginInvoke(
                    (Action)(() =>
                    {
-                       AddDownloadedFile(this, e);
+                       var handler = AddDownloadedFile;
+                       if (handler != null)
+                           handler(this, e);
                    }));
             }
         }
