@@ -211,12 +211,15 @@ namespace Elnolin.Helper
                 // handlers must not assume the list exists before that call has run.
                 pendingDeletionTaskIds = library.FileEraser.EraseLastDeleted(library, 0, 0, deviceName, true);
 
-                if (pendingDeletionTaskIds.Any() && DeleteStarted != null)
+                if (pendingDeletionTaskIds.Any())
                 {
                     // ItemsCount stays 0 unless tasks were started, so a device job with nothing
                     // to erase never opens the dialog.
                     this.ItemsCount = library.Entities.File.Count(@file => @file.Folder.Drive.PKDrive == @file.Folder.FKDrive && @file.Folder.Drive.DriveName == deviceName);
-                    DeleteStarted(this, new EventArgs());
+                    if (DeleteStarted != null)
+                    {
+                        DeleteStarted(this, new EventArgs());
+                    }
                 }
             }, DispatcherPriority.Normal);
         }
