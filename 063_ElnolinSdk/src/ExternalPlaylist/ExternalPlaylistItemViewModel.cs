@@ -251,7 +251,11 @@ namespace Elnolin.Sdk.ExternalPlaylist
         private TimeSpan duration;
         public TimeSpan Duration
         {
-            get => duration;
+            get
+            {
+                LoadProperties();
+                return duration;
+            }
 
             set
             {
