@@ -60,7 +60,7 @@ namespace Elnolin.Sdk.ExternalPlaylist
                         chunk.Add(item);
                         if (currentIndex % ChunkSize == 0)
                         {
-                            Playlist.Update(chunk);
+                            Playlist.Update(chunk.ToList(), false);
                             chunk.Clear();
                         }
                     }
