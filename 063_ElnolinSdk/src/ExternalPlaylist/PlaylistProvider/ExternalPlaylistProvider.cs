@@ -153,7 +153,7 @@ namespace Elnolin.Sdk.ExternalPlaylist.PlaylistProvider
                 task.Abort();
 
                 MediaLibraries.LocalLibrary.TaskScheduler.Remove(task);
-                ExecutingTasks.Remove(task);
+                ScheduleNextTask(task);
             }
 
             this.ClearPlaylists();
