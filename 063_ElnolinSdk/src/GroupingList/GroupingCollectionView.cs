@@ -228,6 +228,13 @@ namespace Elnolin.Sdk.GroupingList {
                 group.ItemsChanged += this.group_ItemsChanged;
 
                 group.SelectedItemsChanged += this.group_SelectedItemsChanged;
+              } else {
+                // A later run with an existing name is merged without reporting, so the old
+                // indices stay valid for TransposeIndex below.
+                Group existingGroup = this.groups[insertionPoint];
+                existingGroup.ItemsChanged -= this.group_ItemsChanged;
+                existingGroup.InsertRange(insertionPoint, group.Items);
+                existingGroup.ItemsChanged += this.group_ItemsChanged;
               }
             }
           }
