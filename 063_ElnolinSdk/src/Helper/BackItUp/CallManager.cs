@@ -348,7 +348,7 @@ namespace Elnolin.Sdk.Helper.BackItUp
                         {
                             if (call.Result != CallResult.Ok)
                             {
-                                this.OnAuthorizationFailed(cloudCall);
+                                this.OnAuthorizationFailed(call);
                                 this.isRunning = false;
                                 return;
                             }
@@ -575,6 +575,10 @@ namespace Elnolin.Sdk.Helper.BackItUp
 
                 new CloudRequest(revokeAccessCall);
             }
+            else
+            {
+                isAuthorizing = false;
+            }
 
             return true;
         }
@@ -613,14 +617,16 @@ namespace Elnolin.Sdk.Helper.BackItUp
         {
             // Only one call executes at a time and canceled calls are skipped. Nothing is dequeued
             // until a storage server is known.
+            bool dequeued = false;
             while ((queue.Count > 0) && (!string.IsNullOrEmpty(storageServerUri)) && ((executingCall == null) || executingCall.IsCanceled))
             {
                 executingCall = queue.Dequeue();
+                dequeued = true;
             }
 
             // If the queue ends on a canceled call, nothing is sent. That call stays in
             // executingCall until the next Execute.
-            if ((executingCall != null) && !executingCall.IsCanceled)
+            if (dequeued && (executingCall != null) && !executingCall.IsCanceled)
             {
                 RequestCall(executingCall, true);
             }
