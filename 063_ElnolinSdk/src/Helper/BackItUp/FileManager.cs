@@ -257,7 +257,7 @@ namespace Elnolin.Sdk.Helper.BackItUp
                 if (listEntriesCall.Offset + listEntriesCall.Count < listEntriesCall.Total)
                 {
                     ListEntriesCall newListEntriesCall = new ListEntriesCall(this.parentId, listEntriesCall.Offset + listEntriesCall.Count, -1);
-                    newListEntriesCall.Callback = this.ListEntriesCallBack;
+                    newListEntriesCall.Callback = this.ListUploadedCallback;
                     CallManager.Instance.RequestCall(newListEntriesCall, true);
                 }
                 else
@@ -391,8 +391,9 @@ namespace Elnolin.Sdk.Helper.BackItUp
 
         private void ExecuteCall()
         {
-            // Nothing starts until the folder id is known. Setup calls this again when it ends.
-            if (string.IsNullOrEmpty(this.parentId))
+            // Nothing starts until the folder id is known and its listing has ended. Setup calls
+            // this again when it ends.
+            if (string.IsNullOrEmpty(this.parentId) || this.initialized != true)
             {
                 return;
             }
