@@ -45,9 +45,9 @@ namespace Elnolin.Sdk.Helper.BackItUp
 
         public void DownloadThumbnail(File file, System.Action<BitmapImage> action)
         {
-            // A second request for a URI that is already queued or running is dropped, and its
-            // action never receives an image.
-            CloudCall call = this.queue.Union(this.executingCalls).FirstOrDefault(cal => cal.GetUri() == file.Thumbnail);
+            // A second request for a URI that is already queued or running, and not cancelled, is
+            // dropped, and its action never receives an image.
+            CloudCall call = this.queue.Union(this.executingCalls).FirstOrDefault(cal => !cal.IsCanceled && cal.GetUri() == file.Thumbnail);
             if (call == null)
             {
                 call = new GetThumbnailCall(file.Thumbnail);
@@ -61,7 +61,7 @@ namespace Elnolin.Sdk.Helper.BackItUp
 
         public void CancelDownload(File file)
         {
-            CloudCall call = this.queue.Union(this.executingCalls).FirstOrDefault(cal => cal.GetUri() == file.Thumbnail);
+            CloudCall call = this.queue.Union(this.executingCalls).FirstOrDefault(cal => !cal.IsCanceled && cal.GetUri() == file.Thumbnail);
             if (call != null)
             {
                 // This only sets a flag. A running call still finishes, but its action is not
