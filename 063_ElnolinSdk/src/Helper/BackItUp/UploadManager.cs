@@ -117,18 +117,21 @@ namespace Elnolin.Sdk.Helper.BackItUp
         {
             // Progress is always taken from the single running call, whichever call raised the
             // event. RemainedCount covers queued and running uploads that are not cancelled.
-            var exeCall = this.ExecutingCalls.FirstOrDefault() as UploadFileCall;
-            if (exeCall != null)
+            this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                ProgressChangedEventArgs progressChangedEventArgs = new ProgressChangedEventArgs(
-                    exeCall.File,
-                    exeCall.UploadedSize,
-                    exeCall.FileLength)
+                var exeCall = this.ExecutingCalls.FirstOrDefault() as UploadFileCall;
+                if (exeCall != null)
                 {
-                    RemainedCount = this.Queue.Union(this.ExecutingCalls).OfType<UploadFileCall>().Count(item => !item.IsCanceled),
-                };
-                this.OnProgressChanged(progressChangedEventArgs);
-            }
+                    ProgressChangedEventArgs progressChangedEventArgs = new ProgressChangedEventArgs(
+                        exeCall.File,
+                        exeCall.UploadedSize,
+                        exeCall.FileLength)
+                    {
+                        RemainedCount = this.Queue.Union(this.ExecutingCalls).OfType<UploadFileCall>().Count(item => !item.IsCanceled),
+                    };
+                    this.OnProgressChanged(progressChangedEventArgs);
+                }
+            }));
         }
 
 
