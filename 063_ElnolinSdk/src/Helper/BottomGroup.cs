@@ -216,6 +216,10 @@ namespace Elnolin.Sdk.Helper
                         return pivot;
                     }
                 }
+                else
+                {
+                    start = pivot;
+                }
             }
 
             // start == end only for an empty list, which returns 0 without calling the comparer.
