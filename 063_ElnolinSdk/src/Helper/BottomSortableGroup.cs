@@ -31,6 +31,7 @@ namespace Elnolin.Sdk.Helper
                 var item = this.ProtectedItems[half];
                 if (item == null)
                 {
+                    end = half;
                     continue;
                 }
 
