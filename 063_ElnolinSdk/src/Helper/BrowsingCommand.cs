@@ -89,15 +89,15 @@ namespace Elnolin.Sdk.Helper
         public bool CanExecute(object parameter)
         {
             // A boolean parameter is stored as IsPlay360 on every call; only the first switch from
-            // unset to true starts an asynchronous re-evaluation, so later calls with true do not
-            // queue more work.
+            // unset to true starts a re-evaluation in the configured mode, so later calls with true
+            // do not queue more work.
             if (parameter != null && parameter.GetType() == typeof(bool))
             {
                 bool? playon360 = this.IsPlay360;
                 this.IsPlay360 = (bool)parameter;
                 if (this.IsPlay360 == true && playon360 == null)
                 {
-                    BeginEvaluateCanExecute();
+                    EvaluateCanExecute();
                 }
             }
 
