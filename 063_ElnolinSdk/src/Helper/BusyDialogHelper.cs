@@ -94,7 +94,7 @@ namespace Elnolin.Sdk.Helper
             // Deadline example: a skip of 500 at 10:00:00.000 gives 10:00:00.500. The dialog opens
             // only if the slot is still open then.
             this.lazyList.Add(DateTime.Now + TimeSpan.FromMilliseconds(lazyTransitionSkip));
-            if (this.lazyTimer != null)
+            if (this.lazyTimer == null)
             {
                 this.lazyTimer = new DispatcherTimer(TimeSpan.FromMilliseconds(lazyTransitionSkip), DispatcherPriority.Normal, this.timeout_tick, Dispatcher.CurrentDispatcher);
                 this.lazyTimer.Start();
