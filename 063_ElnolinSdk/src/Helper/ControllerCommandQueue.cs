@@ -277,7 +277,7 @@ namespace Elnolin.Sdk.Helper
         private void RemoveAllCommandsExcept(IEnumerable<ControllerCommand<TController>> commandsWhichStay, bool isDestroy = false)
         {
             if (!isDestroy)
-                commandsWhichStay = commandsWhichStay.Concat(queue.Where(c => c.IsNeverRemove)).ToList();
+                commandsWhichStay = commandsWhichStay.Union(queue.Where(c => c.IsNeverRemove)).ToList();
 
             foreach (var command in queue.Except(commandsWhichStay).ToList())
             {
@@ -343,17 +343,21 @@ namespace Elnolin.Sdk.Helper
 
         private void StopScheduler(bool shallStopAlsoIfAny = false)
         {
-            var newScheduler = scheduler;
-            if (newScheduler != null)
+            TaskScheduler newScheduler = null;
+            lock (queueGuard)
             {
-                if (shallStopAlsoIfAny || !this.Any())
+                if (scheduler != null && (shallStopAlsoIfAny || !this.Any()))
                 {
                     // The field is cleared before Shutdown so the next Enqueue creates a fresh
                     // scheduler. Without shallStopAlsoIfAny, a scheduler with queued commands
                     // keeps running.
+                    newScheduler = scheduler;
                     scheduler = null;
-                    newScheduler.Shutdown();
                 }
+            }
+            if (newScheduler != null)
+            {
+                newScheduler.Shutdown();
             }
         }
 
