@@ -35,6 +35,7 @@ namespace Elnolin.Sdk.Helper
   public CustomObservableCollection(IEnumerable<T> collection)
     : base(collection)
   {
+   itemsHashSet = new HashSet<T>(this.Items);
   }
 
   /// <summary>
