@@ -27,6 +27,11 @@ namespace Elnolin.Sdk.Helper
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         public bool Open()
         {
+            if (accessor != null)
+            {
+                return true;
+            }
+
             try
             {
                 // The first caller creates the region; later callers in any process attach to it
@@ -49,7 +54,7 @@ namespace Elnolin.Sdk.Helper
             if (accessor != null)
             {
                 accessor.Dispose();
-                accessor.Dispose();
+                accessor = null;
             }
 
             if (mmf != null)
@@ -124,7 +129,7 @@ namespace Elnolin.Sdk.Helper
         {
             memData = new DataBlock();
 
-            // Every read calls Open again, creating a new mapping and view.
+            // Every read calls Open, which creates the mapping and view once and reuses them after.
             if (!shmem.Open())
             {
                 return false;
