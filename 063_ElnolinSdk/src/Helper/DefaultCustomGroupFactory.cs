@@ -113,7 +113,7 @@ namespace Elnolin.Sdk.Helper
             {
                 for( int i = 0; i< this.ProtectedItems.Count; i++)
                 {
-                    if (object.Equals((ProtectedItems[i]), groupName))
+                    if (ProtectedItems[i] is CustomGroup && object.Equals(((CustomGroup)ProtectedItems[i]).Name, groupName))
                     {
                         // caller need to get bitwise inverse
                         return ~i;
@@ -202,9 +202,8 @@ namespace Elnolin.Sdk.Helper
                 else
                 {                    
                     CustomGroup newSubgroup = this.groupFactory.CreateCustomGroup(category.Key, this.level + 1);
-                    // A new subgroup gets the comparer only when the direction is false. Existing
-                    // subgroups always get it.
-                    newSubgroup.AddItems(category, groupSortDirect == false ? sort : null);
+                    // A new subgroup gets the comparer just as existing subgroups do.
+                    newSubgroup.AddItems(category, sort);
                     this.ProtectedItems.Insert(index, newSubgroup);
                     this.ProtectedItemCount = this.ProtectedItems.Count();
                 }
@@ -411,8 +410,8 @@ namespace Elnolin.Sdk.Helper
             {
                 // Each step reads a public instance property by name from the value's runtime
                 // type. Example: "Album.Title" reads Album, then Title of that value.
-                x = x.GetType().GetProperty(prop).GetValue(x, null);
-                y = y.GetType().GetProperty(prop).GetValue(y, null);
+                x = x == null ? null : x.GetType().GetProperty(prop).GetValue(x, null);
+                y = y == null ? null : y.GetType().GetProperty(prop).GetValue(y, null);
             }
 
             return SortColumn(sortDescription.PropertyName, sortDescription.Direction == ListSortDirection.Ascending, x, y);
