@@ -194,9 +194,9 @@ namespace Elnolin.Sdk.Helper
         public static IEnumerable<KeyValuePair<string, string>> GetWatchFolders()
         {
             var returnList = new List<KeyValuePair<string, string>>();
-            // Results are read from the app-data directory under the file name shared with the
+            // Results are read from the temp directory under the file name shared with the
             // scanner.
-            var folderScannerPath = Path.Combine(DefaultSettings.BaseDirectoryForAppData, FolderScannerFileName);
+            var folderScannerPath = Path.Combine(Path.GetTempPath(), FolderScannerFileName);
             try
             {
                 if (System.IO.File.Exists(folderScannerPath))
