@@ -134,8 +134,9 @@ namespace Elnolin.Sdk.Helper
 
         private void Save()
         {
-            // The settings folder must already exist; FileMode here does not create missing
-            // directories.
+            // FileMode here does not create missing directories, so the settings folder is
+            // created first.
+            Directory.CreateDirectory(Path.GetDirectoryName(this.filePath));
             FileMode fileMode = File.Exists(this.filePath) ? FileMode.Truncate : FileMode.CreateNew;
             using (var fileStream = new FileStream(this.filePath, fileMode))
             {
