@@ -23,7 +23,7 @@ namespace Elnolin.Sdk.Helper
                 }
                 first = false;
                 writer.WriteLine();
-                writer.Write(string.Format(CultureInfo.InvariantCulture, "\"{0}\": ", kvp.Key));
+                writer.Write(string.Format(CultureInfo.InvariantCulture, "\"{0}\": ", EscapeString(kvp.Key)));
                 var arrayValues = kvp.Value as System.Collections.IList;
                 if (arrayValues != null)
                 {
@@ -61,7 +61,7 @@ namespace Elnolin.Sdk.Helper
                 string stringValue = data as String;
                 if (stringValue != null)
                 {
-                    writer.WriteLine(string.Format(CultureInfo.InvariantCulture,"\"{0}\"", stringValue));
+                    writer.WriteLine(string.Format(CultureInfo.InvariantCulture,"\"{0}\"", EscapeString(stringValue)));
                 }
                 else
                 {
@@ -72,13 +72,23 @@ namespace Elnolin.Sdk.Helper
                     }
                     else
                     {
-                        if (data != null)
+                        if (data is DateTime)
                         {
-                            writer.WriteLine(data.ToString());
+                            writer.WriteLine("\"" + ((DateTime)data).ToString("o", CultureInfo.InvariantCulture) + "\"");
+                        }
+                        else if (data != null)
+                        {
+                            var formattable = data as IFormattable;
+                            writer.WriteLine(formattable != null ? formattable.ToString(null, CultureInfo.InvariantCulture) : data.ToString());
                         }
                     }
                 }
             }
+        }
+
+        private static string EscapeString(string value)
+        {
+            return value.Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
 
         [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "0")]
@@ -172,7 +182,10 @@ namespace Elnolin.Sdk.Helper
                                 //property value is JValue
                                 if (jsonArrayStack.Count > 0)
                                 {
-                                    jsonArrayStack.Peek().Add(jsobject); //  array in a stack
+                                    if (jsobject != null || chr != ']')
+                                    {
+                                        jsonArrayStack.Peek().Add(jsobject); //  array in a stack
+                                    }
                                 }
                                 else
                                     if (!string.IsNullOrEmpty(currentName))
@@ -239,6 +252,12 @@ namespace Elnolin.Sdk.Helper
             if (long.TryParse(value, out longValue))
             {
                 return longValue;
+            }
+
+            double doubleValue = 0;
+            if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out doubleValue))
+            {
+                return doubleValue;
             }
 
             bool boolValue = false;
