@@ -517,12 +517,16 @@ namespace Elnolin.Sdk.Helper
                         {
                             foreach (var renderingItem in toRenderingItems)
                             {
-                                // An empty tag string is left untouched here, because only
-                                // existing text is merged with the changed names.
+                                // Existing text is merged with the changed names; an empty tag
+                                // string takes the changed names directly.
                                 if (!string.IsNullOrEmpty(renderingItem.TagString))
                                 {
                                     var existTags = renderingItem.TagString.Split(charater, StringSplitOptions.RemoveEmptyEntries);
                                     renderingItem.TagString = existTags.Concat(tagNames).Distinct().ConcatStrings();
+                                }
+                                else
+                                {
+                                    renderingItem.TagString = tagNames.Distinct().ConcatStrings();
                                 }
                             }
 
@@ -532,6 +536,10 @@ namespace Elnolin.Sdk.Helper
                                 {
                                     var existTags = cacheItem.Value.TagString.Split(charater, StringSplitOptions.RemoveEmptyEntries);
                                     cacheItem.Value.TagString = existTags.Concat(tagNames).Distinct().ConcatStrings();
+                                }
+                                else
+                                {
+                                    cacheItem.Value.TagString = tagNames.Distinct().ConcatStrings();
                                 }
                             }
                         }
@@ -680,7 +688,7 @@ namespace Elnolin.Sdk.Helper
                 {
                     UpdateTagInternal(items, tagInspector.Value);
                 }
-                else if (tagInspector.Key == MediaKind.Photo_Rapid)
+                else
                 {
                     UpdateTagInternal(items.Where(item => item.MediaKind == tagInspector.Key), tagInspector.Value);
                 }
