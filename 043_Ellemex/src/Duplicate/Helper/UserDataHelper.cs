@@ -73,7 +73,7 @@ namespace Ellemex.Duplicate.Helper
                 UserConfigValidation.SafeSave();
                 return;
             }
-            else if (DateTime.TryParse(Settings.Default.GALastDataCollectTime, out dt))
+            else if (DateTime.TryParse(Settings.Default.GALastDataCollectTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
             {
                 // With a last ping on day 0, a call on day 20 returns and a call on day 31
                 // schedules a ping. A stored time that does not parse also schedules one.
