@@ -86,7 +86,7 @@ namespace Elnolin.ViewModels
                 else
                 {
                     // A new group without items is not inserted. If the event carried any change
-                    // the cache is reset, and processing ends here.
+                    // the cache is reset, and the remaining groups are still processed.
                     if (p.Items.IsNullOrEmpty())
                     {
                         if (fileKeysToDelete.Any() || e.Added.Any() || modifiedFiles2.Any() || !stateChangedFiles.IsNullOrEmpty())
@@ -94,7 +94,7 @@ namespace Elnolin.ViewModels
                             ResetCache();
                         }
 
-                        return;
+                        continue;
                     }
 
                     // Counts the groups whose name sorts at or before the new one, so the insert
