@@ -250,10 +250,10 @@ namespace Elnolin.ViewModels
                             if (isQueryAll)
                             {
                                 // In folder browsing mode only items whose drive plus folder path
-                                // starts with CurrentFolderPath, ignoring case, are shown. For
+                                // lies in CurrentFolderPath or under it, ignoring case, are shown. For
                                 // example, drive "C:" and folder "\Photos\2020" match a browsed
-                                // path of "c:\photos".
-                                if (!this.IsFolderBrowsingMode || (enumerator.Current.RawDriveName + enumerator.Current.RawFolderName).StartsWith(CurrentFolderPath, StringComparison.OrdinalIgnoreCase))
+                                // path of "c:\photos", but not of "c:\photo".
+                                if (!this.IsFolderBrowsingMode || IsInFolder(enumerator.Current.RawDriveName + enumerator.Current.RawFolderName, CurrentFolderPath))
                                 {
                                     cache.Add(enumerator.Current);
                                 }
