@@ -38,9 +38,8 @@ namespace Elnolin.ViewModels
             if (viewModel != null)
                 SidebarTitle = viewModel.AlbumName;
 
-            // Unlike the title assignment above, this line has no null check, so a null viewModel
-            // throws here.
-            SmartAlbumViewModel.PropertyChanged += albumViewModel_PropertyChanged;
+            if (SmartAlbumViewModel != null)
+                SmartAlbumViewModel.PropertyChanged += albumViewModel_PropertyChanged;
         }
 
         public override string AutomationId
