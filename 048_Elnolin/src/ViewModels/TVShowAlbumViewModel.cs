@@ -51,6 +51,7 @@ namespace Elnolin.ViewModels
             Entity = entity;
             MediaLibraries.LocalLibrary.FilesChanged += LibraryAdapter_FilesChanged;
             MediaLibraries.LocalLibrary.PlaylistFileChanged += LocalLibrary_PlaylistFileChanged;
+            BIUDownloadHelper.Instance.AddDownloadedFile += BIUDownloadHelper_AddDownloadedFile;
             // Online info and show selection tasks can change which files count as TV episodes, so
             // they trigger a recount.
             MediaLibraries.LocalLibrary.TaskScheduler.TaskCompleted += (sender, e) =>
