@@ -143,7 +143,7 @@ namespace Elnolin.Helper
                                 {
                                 tempImagePath = Path.Combine(tempImageFolder, item.FileName + item.Extension);
                                 DeviceOperationHelper.Copy(DeviceManager.Instance.GetConnectedDevice(item.Uri), item.Uri, new 
-                                Uri(tempImagePath), item, 4, null);
+                                Uri(tempImagePath), item, 0, null);
                                 convertedMediaItem = new GenericMediaItem(tempImagePath, true);
                             }
                             catch(Exception ex)
@@ -251,7 +251,7 @@ namespace Elnolin.Helper
                                 // the same name and extension map to the same temp path.
                                 tempImagePath = Path.Combine(tempImageFolder, item.FileName + item.Extension);
                                 DeviceOperationHelper.Copy(DeviceManager.Instance.GetConnectedDevice(item.Uri), item.Uri, new 
-                                Uri(tempImagePath), item, 4, null);
+                                Uri(tempImagePath), item, 0, null);
                                 convertedMediaItem = new GenericMediaItem(tempImagePath, true);
                             }
                             catch(Exception ex)
