@@ -688,11 +688,15 @@ namespace Elnolin.ViewModels
         {
             LibraryAdapter.BeginInvoke(mediaLibrary => {
                 // Same query as Reload, but it does not touch the album's ItemCount or the timer.
-                allItems = new ObservableCollection<IUIMediaItem>(BaseFilter(mediaLibrary, BaseQuery(mediaLibrary.Entities, MovieAlbumViewModel)));
-                ItemsCount = allItems.Count;
-                collectionView = null;
+                var items = new ObservableCollection<IUIMediaItem>(BaseFilter(mediaLibrary, BaseQuery(mediaLibrary.Entities, MovieAlbumViewModel)));
+                Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    allItems = items;
+                    ItemsCount = allItems.Count;
+                    collectionView = null;
 
-                ReportPropertyChanged("CollectionView");
+                    ReportPropertyChanged("CollectionView");
+                }));
             });
         }
 
@@ -812,19 +816,23 @@ namespace Elnolin.ViewModels
             {
                 try
                 {
-                    // The query runs on the library. The results replace allItems, and clearing
-                    // collectionView makes the getter build a fresh, re-sorted view.
+                    // The query runs on the library. On the UI thread the results replace allItems,
+                    // and clearing collectionView makes the getter build a fresh, re-sorted view.
+                    var album = MovieAlbumViewModel;
                     LibraryAdapter.BeginInvoke(mediaLibrary =>
                     {
-                        allItems = new ObservableCollection<IUIMediaItem>(BaseFilter(mediaLibrary, BaseQuery(mediaLibrary.Entities, MovieAlbumViewModel)));
-
-                        ItemsCount = allItems.Count;
-                        // Also refreshes the album's own count shown in the sidebar and marks its
-                        // items as loaded.
-                        MovieAlbumViewModel.ItemCount = allItems.Count;
-                        MovieAlbumViewModel.IsItemsInitialized = true;
-                        collectionView = null;
-                        ReportPropertyChanged("CollectionView");
+                        var items = new ObservableCollection<IUIMediaItem>(BaseFilter(mediaLibrary, BaseQuery(mediaLibrary.Entities, album)));
+                        Dispatcher.BeginInvoke(new Action(() =>
+                        {
+                            allItems = items;
+                            ItemsCount = allItems.Count;
+                            // Also refreshes the album's own count shown in the sidebar and marks its
+                            // items as loaded.
+                            album.ItemCount = allItems.Count;
+                            album.IsItemsInitialized = true;
+                            collectionView = null;
+                            ReportPropertyChanged("CollectionView");
+                        }));
                     });
                 }
                 catch (Exception exception)
