@@ -107,7 +107,7 @@ namespace Elnolin.Views
         {
             if (e.PropertyName == "MovieSmartAlbumViewModel")
             {
-                if (DataContext is MovieSmartAlbumBrowsingViewModel movieSmartAlbum)
+                if (DataContext is MovieSmartAlbumBrowsingViewModel movieSmartAlbum && movieSmartAlbum.MovieSmartAlbumViewModel != null)
                 {
                     if (movieSmartAlbum.MovieSmartAlbumViewModel.SmartAlbumType == MovieSmartAlbumType.Marked)
                     {
