@@ -121,7 +121,7 @@ namespace DorleRex.View
         private void ShowWindow()
         {
             // Nothing is shown while the owner's context menu is open.
-            if (Owner.ContextMenu != null && Owner.ContextMenu.IsOpen)
+            if (Owner?.ContextMenu != null && Owner.ContextMenu.IsOpen)
             {
                 return;
             }
@@ -220,7 +220,7 @@ namespace DorleRex.View
             if (!AllowsTransparency)
             {
                 // if I'm not transparent, Owner should get focus.
-                Owner.Focus();
+                Owner?.Focus();
             }
         }
         /// <summary>
