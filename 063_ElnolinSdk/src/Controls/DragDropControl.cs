@@ -203,7 +203,7 @@ namespace Elnolin.Sdk.Controls
         protected override void CreateContainer()
         {
             // get media items
-            this.MediaItems = new List<IUIMediaItem>(GetItems(this.ItemsSource));
+            this.MediaItems = new List<IUIMediaItem>(GetItems(this.ItemsSource ?? Enumerable.Empty<object>()));
 
             if (this.MediaItems.Count <= 0)
             {
