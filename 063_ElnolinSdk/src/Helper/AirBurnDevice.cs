@@ -213,7 +213,7 @@ namespace Elnolin.Sdk.Helper
             {
                 foreach (Storage storage in this.storages)
                 {
-                    string driveName = this.DeviceUri + storage.Name;
+                    string driveName = this.DeviceUri + storage.Name + "/";
                     Ellemex.Framework.MediaLibrary.Drive drive = mediaLibrary.Entities.Drive.FirstOrDefault(d => d.DriveName == driveName);
                     if (drive != null)
                     {
@@ -460,6 +460,7 @@ namespace Elnolin.Sdk.Helper
             {
                 if (size == 0 || !dataTransfer.Result)
                 {
+                    this.transferDataCount++;
                     this.noFilesCount++;
                     if (noFilesCount == this.mediaTypes)
                     {
@@ -649,6 +650,17 @@ namespace Elnolin.Sdk.Helper
                                             {
                                                 FileScanCompleted();
                                             }
+                                        }
+                                    }
+                                    else
+                                    {
+                                        // No files of this media kind, increase the count
+                                        this.noFilesCount++;
+
+                                        // Scan completed if no files in all media kinds
+                                        if (this.noFilesCount == this.mediaTypes)
+                                        {
+                                            FileScanCompleted();
                                         }
                                     }
                                 }
