@@ -123,7 +123,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
     }
 
     /// <summary>
-    /// Adds a header named "UserAgent" with a fixed browser-style value to every request before
+    /// Sets the User-Agent header to a fixed browser-style value on every request before
     /// passing it on.
     /// </summary>
     public class SimpleHttpClientHandler : HttpClientHandler
@@ -141,7 +141,7 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
         [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "0")]
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, System.Threading.CancellationToken cancellationToken)
         {
-            request.Headers.Add("UserAgent", "Mozilla/4.0 (compatible; MSIE 7.0; Windows NT 6.1; WOW64; Trident/5.0; SLCC2; .NET CLR 2.0.50727)");
+            request.Headers.Add("User-Agent", "Mozilla/4.0 (compatible; MSIE 7.0; Windows NT 6.1; WOW64; Trident/5.0; SLCC2; .NET CLR 2.0.50727)");
             return base.SendAsync(request, cancellationToken);
         }
         #endregion
