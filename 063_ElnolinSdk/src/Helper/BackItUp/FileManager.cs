@@ -478,18 +478,21 @@ namespace Elnolin.Sdk.Helper.BackItUp
         private void UploadFileCall_ProgressChanged(object sender, EventArgs e)
         {
             // Progress is always taken from the single running call.
-            var exeCall = this.ExecutingCalls.FirstOrDefault() as UploadFileCall;
-            if (exeCall != null)
+            this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                ProgressChangedEventArgs progressChangedEventArgs = new ProgressChangedEventArgs(
-                    exeCall.File,
-                    exeCall.UploadedSize,
-                    exeCall.FileLength)
+                var exeCall = this.ExecutingCalls.FirstOrDefault() as UploadFileCall;
+                if (exeCall != null)
                 {
-                    RemainedCount = this.Queue.Union(this.ExecutingCalls).OfType<CreateFileCall>().Count(item => !item.IsCanceled) + this.ExecutingCalls.OfType<UploadFileCall>().Count(item => !item.IsCanceled),
-                };
-                this.OnProgressChanged(progressChangedEventArgs);
-            }
+                    ProgressChangedEventArgs progressChangedEventArgs = new ProgressChangedEventArgs(
+                        exeCall.File,
+                        exeCall.UploadedSize,
+                        exeCall.FileLength)
+                    {
+                        RemainedCount = this.Queue.Union(this.ExecutingCalls).OfType<CreateFileCall>().Count(item => !item.IsCanceled) + this.ExecutingCalls.OfType<UploadFileCall>().Count(item => !item.IsCanceled),
+                    };
+                    this.OnProgressChanged(progressChangedEventArgs);
+                }
+            }));
         }
 
         private void OnFileUploaded(CloudCall call)
