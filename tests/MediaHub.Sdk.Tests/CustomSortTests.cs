@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using Elnolin.Sdk.Helper;
 using Xunit;
@@ -26,6 +27,11 @@ namespace MediaHub.Sdk.Tests
             public string Name { get; set; }
         }
 
+        public class Track
+        {
+            public Item Album { get; set; }
+        }
+
         [Fact]
         public void RatedSort_OrdersByRating_LowestFirst()
         {
@@ -45,6 +51,17 @@ namespace MediaHub.Sdk.Tests
         public void RatedSort_ItemWithoutARating_ComparesEqual()
         {
             Assert.Equal(0, new RatedCustomSort().Compare(new Item { Rating = 4 }, new Unrated()));
+        }
+
+        [Fact]
+        public void DottedPath_WithNullOnTheWay_SortsTheNullAfterTheValues()
+        {
+            var sort = new CustomSort(new SortDescriptionCollection { new SortDescription("Album.Name", ListSortDirection.Ascending) });
+            var items = new List<Track> { new Track(), new Track { Album = new Item { Name = "b" } }, new Track { Album = new Item { Name = "a" } } };
+
+            items.Sort(sort.Compare);
+
+            Assert.Equal(new[] { "a", "b", null }, items.Select(item => item.Album == null ? null : item.Album.Name));
         }
 
         [Fact]
