@@ -116,7 +116,17 @@ namespace Ellemex.Framework.Toolkit.ShellLib
                 IntPtr pParentFolder;
                 ShellApi.SHBindToParent(pidl, GUIDs.IID_IShellFolder, out pParentFolder, ref ppv);
 
-                parentFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(pParentFolder, typeof(IShellFolder));
+                try
+                {
+                    parentFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(pParentFolder, typeof(IShellFolder));
+                }
+                finally
+                {
+                    if (pParentFolder != IntPtr.Zero)
+                    {
+                        Marshal.Release(pParentFolder);
+                    }
+                }
 
 
                 STRRET strRet;
