@@ -175,6 +175,19 @@ namespace Ellemex.Framework.GlobalMetadataStore.Tests
         }
 
         [Fact]
+        public void ConfigurationStoredWithoutAValueIsReadBackAsNull()
+        {
+            SQLiteAdapter adapter = this.Open();
+            using (IDataStorageConnector connector = adapter.BeginActions(BeginActionTypes.None))
+            {
+                adapter.StoreConfiguration(connector, new DBConfiguration { Key = "Folder", Value = null });
+                DBConfiguration read = adapter.GetConfiguration(connector, "Folder");
+                Assert.NotNull(read);
+                Assert.Null(read.Value);
+            }
+        }
+
+        [Fact]
         public void ExtractorVersionHistoryKeepsOneRowAndStampsEveryObject()
         {
             SQLiteAdapter adapter = this.Open();
