@@ -285,6 +285,34 @@ namespace RecodeCore.Tests
             }
         }
 
+        // A job with an MP3 profile of a clip without sound: the start check, which refuses MP3 of an enabled audio stream
+        // longer than 45 minutes, finds no audio stream and lets the job start.
+        [Fact]
+        public void AnMp3JobOfAClipWithoutSoundCanStart()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var app = StartedApp(folder);
+            try
+            {
+                var clip = Path.Combine(folder, "clip.mkv");
+                Ffmpeg("-f lavfi -i testsrc=duration=1:size=160x120:rate=10 \"" + clip + "\"");
+                var job = ImportedJob(new RecodeJobStack(Path.Combine(folder, "Jobs.xml")), clip, profile =>
+                {
+                    profile.ContainerID.ID = ContainerFormats.MKV;
+                    profile.VideoFormatID.ID = VideoEncoding.Mpeg4;
+                    profile.Audio.AudioFormatID.ID = AudioEncoding.Mp3;
+                });
+
+                Assert.Equal(RecodeCanStart.Yes, job.CanStart());
+            }
+            finally
+            {
+                app.ApplicationPolicy.Uninitialize();
+                Directory.Delete(folder, true);
+            }
+        }
+
         /// <summary>
         /// The program, its licence policy set up as its start sets it up (EllemexApplication.OnStartup), and its
         /// options (kept in the test's folder; Mono has no Windows power calls). The test releases the policy as the
