@@ -313,6 +313,41 @@ namespace RecodeCore.Tests
             }
         }
 
+        // A 16:9 clip turned by 90 degrees (the rotate view's value on its title), with the source's size, a profile that
+        // keeps the ratio and an encoder of square pixels: the job's encoder settings give the turned size, 180x320, not one
+        // squeezed to the unturned ratio.
+        [Fact]
+        public void ARotatedClipKeepsItsTurnedShapeUnderAProfileThatKeepsTheRatio()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var app = StartedApp(folder);
+            try
+            {
+                var clip = Path.Combine(folder, "clip.mkv");
+                Ffmpeg("-f lavfi -i testsrc=duration=1:size=320x180:rate=10 \"" + clip + "\"");
+                var job = ImportedJob(new RecodeJobStack(Path.Combine(folder, "Jobs.xml")), clip, profile =>
+                {
+                    profile.ResolutionID.ID = Ellemex.Recode.CommonContracts.Encoding.Resolution.Automatic;
+                    profile.AspectRatioID.ID = AspectSelection.Apply_Keep_Ratio;
+                });
+                var title = job.MediaSource.MainTitle;
+                title.Rotate = 90;
+                var encoder = job.Encoder[title];
+                encoder.Video.SquarePixelsOnly.SetValueIfSupported(true);
+
+                encoder.SetEncoderProperties(job.CurrentBaseProfileInfo, title as IStreamContainer);
+
+                Assert.Equal(180, encoder.Video.Width.Value);
+                Assert.Equal(320, encoder.Video.Height.Value);
+            }
+            finally
+            {
+                app.ApplicationPolicy.Uninitialize();
+                Directory.Delete(folder, true);
+            }
+        }
+
         /// <summary>
         /// The program, its licence policy set up as its start sets it up (EllemexApplication.OnStartup), and its
         /// options (kept in the test's folder; Mono has no Windows power calls). The test releases the policy as the
