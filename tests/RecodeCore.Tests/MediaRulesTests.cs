@@ -5,6 +5,7 @@ using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.Encoding;
 using Ellemex.Recode.Helper;
 using Ellemex.Recode.JobManager;
+using Ellemex.Recode.ViewModels;
 using Xunit;
 using ResolutionSelection = Ellemex.Recode.CommonContracts.Encoding.Resolution;
 
@@ -30,6 +31,17 @@ namespace RecodeCore.Tests
 
             range.Start = TimeSpan.FromSeconds(70);
             Assert.Equal(TimeSpan.Zero, range.GetTrimmedDuration(60000));
+        }
+
+        // The trim view made before a title plays (the player's trim settings are made for the title playing then).
+        [Fact]
+        public void ATrimViewWithoutATitleKeepsARangeOfItsOwn()
+        {
+            var trim = new VideoTrimVM(null, TimeSpan.FromSeconds(60));
+            trim.RangeEnd = TimeSpan.FromSeconds(40);
+            trim.RangeStart = TimeSpan.FromSeconds(10);
+
+            Assert.Equal(TimeSpan.FromSeconds(30), trim.RangeDuration);
         }
 
         [Fact]
