@@ -149,7 +149,7 @@ namespace NorveBex.ViewModel
         {
             get
             {
-                return @"""--ns-arguments={'type':'open', 'page':'update','appid':'" + EllemexApplicationId.EllemexApp_NorveBex2027 + @"'}""";
+                return @"""--ns-arguments={'type':'open', 'page':'update','appid':'" + (int)EllemexApplicationId.EllemexApp_NorveBex2027 + @"'}""";
             }
         }
 
