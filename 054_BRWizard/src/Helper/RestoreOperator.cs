@@ -392,6 +392,10 @@ namespace BRWizard.Helper
 
             this.restorePath = Path.Combine(restoreDrive + "\\Ellemex MediaHome Library");
             DriveInfo drive = new DriveInfo(restoreDrive);
+            if (!drive.IsReady)
+            {
+                return false;
+            }
             // The FAT32 flag is recorded for the copy step.
             if ((drive != null) && (drive.DriveFormat == "FAT32"))
             {
