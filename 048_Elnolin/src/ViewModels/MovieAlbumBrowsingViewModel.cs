@@ -991,11 +991,12 @@ namespace Elnolin.ViewModels
                     allItems.Remove(item);
                 }
 
+                long playlistKey = MovieAlbumViewModel.PlaylistKey;
                 LibraryAdapter.BeginInvoke(DispatcherPriority.Background, mediaLibrary =>
                 {
                     // The album's rows are loaded into memory before they are matched against the
                     // removed view models.
-                    foreach (var playlistFile in mediaLibrary.Entities.PlaylistFile.Where(playlistFile => playlistFile.FKPlaylist == MovieAlbumViewModel.PlaylistKey).ToList().Where(playlistFile => list.Any(item => ((item as LibraryItemViewModel).FileKey == playlistFile.FKFile))))
+                    foreach (var playlistFile in mediaLibrary.Entities.PlaylistFile.Where(playlistFile => playlistFile.FKPlaylist == playlistKey).ToList().Where(playlistFile => list.Any(item => ((item as LibraryItemViewModel).FileKey == playlistFile.FKFile))))
                     {
                         Playlist.RemoveFile(playlistFile);
                     }
