@@ -168,20 +168,27 @@ namespace Elnolin.Helper
                         }
                         if(convertedMediaItem != null && !string.IsNullOrEmpty(tempImagePath))
                         {
-                            // Unlike the multi-item path, the copy-back result is not checked
-                            // here; only an exception marks the item as failed.
-                            DeviceOperationHelper.Copy(DeviceManager.Instance.GetConnectedDevice(item.Uri), new Uri(tempImagePath), 
-                            item.Uri, convertedMediaItem, 4, null);
-                            var tempMediaItem = item as LibraryItemViewModel;
-                            if(tempMediaItem != null)
+                            // As in the multi-item path, a copy-back that finishes without
+                            // SUCCESS is counted as a failure.
+                            if(DeviceOperationHelper.Copy(DeviceManager.Instance.GetConnectedDevice(item.Uri), new Uri(tempImagePath), 
+                            item.Uri, convertedMediaItem, 4, null).Result == ItemResult.SUCCESS)
                             {
-                                var tempFileInfo = new FileInfo(tempImagePath);
-                                if(tempFileInfo != null)
+                                var tempMediaItem = item as LibraryItemViewModel;
+                                if(tempMediaItem != null)
                                 {
-                                    // Passes the temp file's write time so the thumbnail reloads
-                                    // for the changed image.
-                                    tempMediaItem.RefreshThumbnail(tempFileInfo.LastWriteTimeUtc);
+                                    var tempFileInfo = new FileInfo(tempImagePath);
+                                    if(tempFileInfo != null)
+                                    {
+                                        // Passes the temp file's write time so the thumbnail reloads
+                                        // for the changed image.
+                                        tempMediaItem.RefreshThumbnail(tempFileInfo.LastWriteTimeUtc);
+                                    }
                                 }
+                            }
+                            else
+                            {
+                                failedMediaItems.Add(item);
+                                failedReason = FlipFailedReason.General;
                             }
                         }
                     }
