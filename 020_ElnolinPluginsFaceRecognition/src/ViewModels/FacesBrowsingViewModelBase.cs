@@ -2320,6 +2320,23 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
             return orderedQuery;
         }
 
+        private static bool IsInFolder(string path, string folder)
+        {
+            if (!path.StartsWith(folder, StringComparison.OrdinalIgnoreCase))
+            {
+                return false;
+            }
+
+            if (path.Length == folder.Length || folder.Length == 0)
+            {
+                return true;
+            }
+
+            char last = folder[folder.Length - 1];
+            char next = path[folder.Length];
+            return last == '\\' || last == '/' || next == '\\' || next == '/';
+        }
+
         private void ExecuteQuery(int queryId, FaceItemGroupingMode groupingMode)
         {
             GroupDescription groupDescription = null;
@@ -2374,10 +2391,10 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
                             _folderFaceIndex[CurrentFolderPath] = keys;
                             foreach (var kvp in allFaceCache)
                             {
-                                // Folder membership is a case-insensitive prefix match of drive
-                                // name plus folder name against CurrentFolderPath. This same test
-                                // is used when filling the cache.
-                                if ((kvp.Value.RawDriveName + kvp.Value.RawFolderName).StartsWith(CurrentFolderPath, StringComparison.OrdinalIgnoreCase))
+                                // Folder membership: drive name plus folder name lies in
+                                // CurrentFolderPath or under it, ignoring case. This same test is
+                                // used when filling the cache.
+                                if (IsInFolder(kvp.Value.RawDriveName + kvp.Value.RawFolderName, CurrentFolderPath))
                                 {
                                     keys.Add(kvp.Key);
                                 }
@@ -2469,7 +2486,7 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
                             // visible chunk. Add throws if the same FaceKey is read twice.
                             if (isQueryAll && !IsGroupDetailView)
                             {
-                                if (!IsFolderBrowsingMode || (enumerator.Current.RawDriveName + enumerator.Current.RawFolderName).StartsWith(CurrentFolderPath, StringComparison.OrdinalIgnoreCase))
+                                if (!IsFolderBrowsingMode || IsInFolder(enumerator.Current.RawDriveName + enumerator.Current.RawFolderName, CurrentFolderPath))
                                 {
                                     chunkItems.Add(enumerator.Current);
                                 }
