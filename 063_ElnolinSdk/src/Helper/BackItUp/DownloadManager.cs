@@ -322,14 +322,17 @@ namespace Elnolin.Sdk.Helper.BackItUp
 
         private void DownloadFileCall_ProgressChanged(object sender, EventArgs e)
         {
-            var call = ExecutingCalls.FirstOrDefault() as DownloadFileCall;
-            if (call != null)
+            Dispatcher.BeginInvoke(new Action(() =>
             {
-                OnProgressChanged(new ProgressChangedEventArgs(call.File, call.DownloadedSize, call.FileLength)
+                var call = ExecutingCalls.FirstOrDefault() as DownloadFileCall;
+                if (call != null)
                 {
-                    RemainedCount = Queue.Union(ExecutingCalls).OfType<DownloadFileCall>().Count(item => !item.IsCanceled),
-                });
-            }
+                    OnProgressChanged(new ProgressChangedEventArgs(call.File, call.DownloadedSize, call.FileLength)
+                    {
+                        RemainedCount = Queue.Union(ExecutingCalls).OfType<DownloadFileCall>().Count(item => !item.IsCanceled),
+                    });
+                }
+            }));
         }
     }
 }
