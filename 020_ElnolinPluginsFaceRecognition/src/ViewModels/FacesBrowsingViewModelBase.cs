@@ -14,6 +14,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Ellemex.Framework;
 using Ellemex.Framework.MediaLibrary;
+using Ellemex.Framework.MediaLibrary.Helper;
 using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Ellemex.Library;
 using Ellemex.Library.Extensions;
@@ -2320,23 +2321,6 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
             return orderedQuery;
         }
 
-        private static bool IsInFolder(string path, string folder)
-        {
-            if (!path.StartsWith(folder, StringComparison.OrdinalIgnoreCase))
-            {
-                return false;
-            }
-
-            if (path.Length == folder.Length || folder.Length == 0)
-            {
-                return true;
-            }
-
-            char last = folder[folder.Length - 1];
-            char next = path[folder.Length];
-            return last == '\\' || last == '/' || next == '\\' || next == '/';
-        }
-
         private void ExecuteQuery(int queryId, FaceItemGroupingMode groupingMode)
         {
             GroupDescription groupDescription = null;
@@ -2394,7 +2378,7 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
                                 // Folder membership: drive name plus folder name lies in
                                 // CurrentFolderPath or under it, ignoring case. This same test is
                                 // used when filling the cache.
-                                if (IsInFolder(kvp.Value.RawDriveName + kvp.Value.RawFolderName, CurrentFolderPath))
+                                if (LibraryPathHelper.IsInFolder(kvp.Value.RawDriveName + kvp.Value.RawFolderName, CurrentFolderPath))
                                 {
                                     keys.Add(kvp.Key);
                                 }
@@ -2486,7 +2470,7 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
                             // visible chunk. Add throws if the same FaceKey is read twice.
                             if (isQueryAll && !IsGroupDetailView)
                             {
-                                if (!IsFolderBrowsingMode || IsInFolder(enumerator.Current.RawDriveName + enumerator.Current.RawFolderName, CurrentFolderPath))
+                                if (!IsFolderBrowsingMode || LibraryPathHelper.IsInFolder(enumerator.Current.RawDriveName + enumerator.Current.RawFolderName, CurrentFolderPath))
                                 {
                                     chunkItems.Add(enumerator.Current);
                                 }

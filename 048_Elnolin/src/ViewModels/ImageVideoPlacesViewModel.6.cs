@@ -253,7 +253,7 @@ namespace Elnolin.ViewModels
                                 // lies in CurrentFolderPath or under it, ignoring case, are shown. For
                                 // example, drive "C:" and folder "\Photos\2020" match a browsed
                                 // path of "c:\photos", but not of "c:\photo".
-                                if (!this.IsFolderBrowsingMode || IsInFolder(enumerator.Current.RawDriveName + enumerator.Current.RawFolderName, CurrentFolderPath))
+                                if (!this.IsFolderBrowsingMode || LibraryPathHelper.IsInFolder(enumerator.Current.RawDriveName + enumerator.Current.RawFolderName, CurrentFolderPath))
                                 {
                                     cache.Add(enumerator.Current);
                                 }

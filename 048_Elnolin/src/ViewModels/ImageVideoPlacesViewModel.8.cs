@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Ellemex.Framework.MediaLibrary;
+using Ellemex.Framework.MediaLibrary.Helper;
 using Ellemex.Framework.MediaLibrary.MediaItems;
 using Ellemex.Library;
 using Ellemex.Library.Extensions;
@@ -38,23 +39,6 @@ namespace Elnolin.ViewModels
         private void AttachPlacesView(PlaceGroupItemViewModel group)
         {
             group.PlacesView = this;
-        }
-
-        private static bool IsInFolder(string path, string folder)
-        {
-            if (!path.StartsWith(folder, StringComparison.OrdinalIgnoreCase))
-            {
-                return false;
-            }
-
-            if (path.Length == folder.Length || folder.Length == 0)
-            {
-                return true;
-            }
-
-            char last = folder[folder.Length - 1];
-            char next = path[folder.Length];
-            return last == '\\' || last == '/' || next == '\\' || next == '/';
         }
 
         private void ProcessOnLibraryFileDeleted(MediaLibraryFilesChangedEventArgs e, long[] deletedFileKeys)
@@ -220,7 +204,7 @@ namespace Elnolin.ViewModels
                         // A prefix match on drive plus folder, ignoring case, also takes files
                         // from sub folders.
                         var itemKeys = item.Items
-                            .Where(i => IsInFolder(i.RawDriveName + i.RawFolderName, this.CurrentFolderPath))
+                            .Where(i => LibraryPathHelper.IsInFolder(i.RawDriveName + i.RawFolderName, this.CurrentFolderPath))
                             .Select(i => i.FileKey);
 
                         places.AddRange(itemKeys);
