@@ -8,6 +8,7 @@ using Elnolin.Sdk.Helper;
 using Ellemex.Entity;
 using Ellemex.Framework.GisSettingManagement;
 using Ellemex.Framework.MediaLibrary;
+using Ellemex.Framework.MediaLibrary.Helper;
 using Ellemex.Library;
 using Ellemex.Library.Extensions;
 using Ellemex.Message;
@@ -74,12 +75,11 @@ namespace Elnolin.ViewModels
 
                         foreach (var kvp in allNoPlaceCache)
                         {
-                            // The path is drive plus folder joined as is. A case-insensitive
-                            // prefix match also takes in subfolders, e.g. "C:\" + "Photos\Trip\"
-                            // matches the current folder "c:\photos".
+                            // The path is drive plus folder joined as is; it lies in the current
+                            // folder or under it, ignoring case, e.g. "C:\" + "Photos\Trip\" for
+                            // the current folder "c:\photos", but not "C:\" + "Photos2\".
                             string fullPath = kvp.Value.RawDriveName + kvp.Value.RawFolderName;
-                            string folderPrefix = CurrentFolderPath.EndsWith("\\") ? CurrentFolderPath : CurrentFolderPath + "\\";
-                            if ((fullPath.EndsWith("\\") ? fullPath : fullPath + "\\").StartsWith(folderPrefix, StringComparison.OrdinalIgnoreCase))
+                            if (LibraryPathHelper.IsInFolder(fullPath, CurrentFolderPath))
                             {
                                 keys.Add(kvp.Key);
                             }

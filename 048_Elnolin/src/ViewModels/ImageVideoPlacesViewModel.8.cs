@@ -201,8 +201,8 @@ namespace Elnolin.ViewModels
                     // Update _folderPlaceIndex
                     foreach (PlaceGroupItemViewModel item in allPlaceCache)
                     {
-                        // A prefix match on drive plus folder, ignoring case, also takes files
-                        // from sub folders.
+                        // Drive plus folder lies in CurrentFolderPath or under it, ignoring case,
+                        // so files from sub folders are taken too.
                         var itemKeys = item.Items
                             .Where(i => LibraryPathHelper.IsInFolder(i.RawDriveName + i.RawFolderName, this.CurrentFolderPath))
                             .Select(i => i.FileKey);
