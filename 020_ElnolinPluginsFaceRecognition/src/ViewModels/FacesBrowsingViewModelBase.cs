@@ -14,7 +14,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Ellemex.Framework;
 using Ellemex.Framework.MediaLibrary;
-using Ellemex.Framework.MediaLibrary.Helper;
+using Ellemex.Framework.MediaLibrary.Extensions;
 using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Ellemex.Library;
 using Ellemex.Library.Extensions;
@@ -2378,7 +2378,7 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
                                 // Folder membership: drive name plus folder name lies in
                                 // CurrentFolderPath or under it, ignoring case. This same test is
                                 // used when filling the cache.
-                                if (LibraryPathHelper.IsInFolder(kvp.Value.RawDriveName + kvp.Value.RawFolderName, CurrentFolderPath))
+                                if ((kvp.Value.RawDriveName + kvp.Value.RawFolderName).IsInsideFolder(CurrentFolderPath))
                                 {
                                     keys.Add(kvp.Key);
                                 }
@@ -2470,7 +2470,7 @@ namespace Elnolin.Plugins.FaceRecognition.ViewModels
                             // visible chunk. Add throws if the same FaceKey is read twice.
                             if (isQueryAll && !IsGroupDetailView)
                             {
-                                if (!IsFolderBrowsingMode || LibraryPathHelper.IsInFolder(enumerator.Current.RawDriveName + enumerator.Current.RawFolderName, CurrentFolderPath))
+                                if (!IsFolderBrowsingMode || (enumerator.Current.RawDriveName + enumerator.Current.RawFolderName).IsInsideFolder(CurrentFolderPath))
                                 {
                                     chunkItems.Add(enumerator.Current);
                                 }

@@ -1,5 +1,6 @@
 using Ellemex.Framework.MediaLibrary;
 using Ellemex.Framework.MediaLibrary.Helper;
+using Ellemex.Framework.MediaLibrary.Extensions;
 using Ellemex.Framework.SmmContracts.MediaLibrary;
 using Ellemex.Library;
 using Ellemex.Library.Extensions;
@@ -253,7 +254,7 @@ namespace Elnolin.ViewModels
                                 // lies in CurrentFolderPath or under it, ignoring case, are shown. For
                                 // example, drive "C:" and folder "\Photos\2020" match a browsed
                                 // path of "c:\photos", but not of "c:\photo".
-                                if (!this.IsFolderBrowsingMode || LibraryPathHelper.IsInFolder(enumerator.Current.RawDriveName + enumerator.Current.RawFolderName, CurrentFolderPath))
+                                if (!this.IsFolderBrowsingMode || (enumerator.Current.RawDriveName + enumerator.Current.RawFolderName).IsInsideFolder(CurrentFolderPath))
                                 {
                                     cache.Add(enumerator.Current);
                                 }

@@ -8,7 +8,7 @@ using Elnolin.Sdk.Helper;
 using Ellemex.Entity;
 using Ellemex.Framework.GisSettingManagement;
 using Ellemex.Framework.MediaLibrary;
-using Ellemex.Framework.MediaLibrary.Helper;
+using Ellemex.Framework.MediaLibrary.Extensions;
 using Ellemex.Library;
 using Ellemex.Library.Extensions;
 using Ellemex.Message;
@@ -79,7 +79,7 @@ namespace Elnolin.ViewModels
                             // folder or under it, ignoring case, e.g. "C:\" + "Photos\Trip\" for
                             // the current folder "c:\photos", but not "C:\" + "Photos2\".
                             string fullPath = kvp.Value.RawDriveName + kvp.Value.RawFolderName;
-                            if (LibraryPathHelper.IsInFolder(fullPath, CurrentFolderPath))
+                            if (fullPath.IsInsideFolder(CurrentFolderPath))
                             {
                                 keys.Add(kvp.Key);
                             }

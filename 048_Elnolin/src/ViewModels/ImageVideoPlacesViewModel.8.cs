@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Ellemex.Framework.MediaLibrary;
-using Ellemex.Framework.MediaLibrary.Helper;
+using Ellemex.Framework.MediaLibrary.Extensions;
 using Ellemex.Framework.MediaLibrary.MediaItems;
 using Ellemex.Library;
 using Ellemex.Library.Extensions;
@@ -204,7 +204,7 @@ namespace Elnolin.ViewModels
                         // Drive plus folder lies in CurrentFolderPath or under it, ignoring case,
                         // so files from sub folders are taken too.
                         var itemKeys = item.Items
-                            .Where(i => LibraryPathHelper.IsInFolder(i.RawDriveName + i.RawFolderName, this.CurrentFolderPath))
+                            .Where(i => (i.RawDriveName + i.RawFolderName).IsInsideFolder(this.CurrentFolderPath))
                             .Select(i => i.FileKey);
 
                         places.AddRange(itemKeys);

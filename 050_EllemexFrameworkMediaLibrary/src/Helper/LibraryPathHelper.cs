@@ -77,27 +77,6 @@ namespace Ellemex.Framework.MediaLibrary.Helper
         }
 
         /// <summary>
-        /// Whether a path (drive name plus folder name) is the folder or lies under it, ignoring
-        /// case: "c:\photos\2020" is in "c:\photos", "c:\photos2" is not.
-        /// </summary>
-        public static bool IsInFolder(string path, string folder)
-        {
-            if (!path.StartsWith(folder, StringComparison.OrdinalIgnoreCase))
-            {
-                return false;
-            }
-
-            if (path.Length == folder.Length || folder.Length == 0)
-            {
-                return true;
-            }
-
-            char last = folder[folder.Length - 1];
-            char next = path[folder.Length];
-            return last == '\\' || last == '/' || next == '\\' || next == '/';
-        }
-
-        /// <summary>
         /// The location of a file from its stored parts.
         /// </summary>
         public static Uri BuildUri(string driveName, string folderName, string fileName)
