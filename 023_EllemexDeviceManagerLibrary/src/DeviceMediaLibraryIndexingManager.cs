@@ -306,23 +306,10 @@ namespace Ellemex.DeviceManagerLibrary
                 // A device that yielded no scan root leaves the queue so the next device is scheduled.
                 if (!this.volumesUri.Any())
                 {
-                    DeviceItem nextDevice = null;
                     lock (this.devicesToScan)
                     {
                         this.devicesToScan.Remove(deviceItem);
-                        if (this.devicesToScan.Count > 0)
-                        {
-                            nextDevice = this.devicesToScan[0];
-                        }
-                    }
-
-                    if (nextDevice != null && settings != null)
-                    {
-                        var nextVolumes = nextDevice.Volumes.Select(item => item.Uri).ToArray();
-                        if (nextVolumes.Length > 0)
-                        {
-                            this.ScheduleTask(nextVolumes, nextDevice, settings);
-                        }
+                        this.ScheduleFirstQueuedDevice();
                     }
                 }
 
@@ -397,17 +384,22 @@ namespace Ellemex.DeviceManagerLibrary
                         }
                     }
 
-                    if (this.devicesToScan.Count > 0)
-                    {
-                        var settings = this.FileScannerSettings;
-                        // The volumes are not filtered here. ScheduleTask skips those without a
-                        // drive name part.
-                        var volumes = this.devicesToScan[0].Volumes.Select(item => item.Uri).ToArray();
-                        if (volumes.Count() > 0 && settings != null)
-                        {
-                            this.ScheduleTask(volumes, this.devicesToScan[0], settings);
-                        }
-                    }
+                    this.ScheduleFirstQueuedDevice();
+                }
+            }
+        }
+
+        private void ScheduleFirstQueuedDevice()
+        {
+            if (this.devicesToScan.Count > 0)
+            {
+                var settings = this.FileScannerSettings;
+                // The volumes are not filtered here. ScheduleTask skips those without a
+                // drive name part.
+                var volumes = this.devicesToScan[0].Volumes.Select(item => item.Uri).ToArray();
+                if (volumes.Count() > 0 && settings != null)
+                {
+                    this.ScheduleTask(volumes, this.devicesToScan[0], settings);
                 }
             }
         }

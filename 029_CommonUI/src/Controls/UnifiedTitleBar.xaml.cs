@@ -129,13 +129,8 @@ namespace CommonUI.Controls
             Unloaded += UnifiedTitleBar_Unloaded;
         }
 
-        public override void OnApplyTemplate()
+        private void HookTitleParts()
         {
-            // Handlers and cached parts from a previous template must be released before the new
-            // parts are looked up, or the old elements keep firing into this control.
-            DetachTitleLayoutHandlers();
-            base.OnApplyTemplate();
-
             _titleBarRootGrid = Template?.FindName("RootGrid", this) as FrameworkElement;
             _leftFlank = Template?.FindName("LeftFlank", this) as FrameworkElement;
             _rightFlank = Template?.FindName("RightFlank", this) as FrameworkElement;
@@ -143,6 +138,16 @@ namespace CommonUI.Controls
 
             AttachTitleLayoutHandlers();
             UpdateTitleMaxWidth();
+        }
+
+        public override void OnApplyTemplate()
+        {
+            // Handlers and cached parts from a previous template must be released before the new
+            // parts are looked up, or the old elements keep firing into this control.
+            DetachTitleLayoutHandlers();
+            base.OnApplyTemplate();
+
+            HookTitleParts();
 
             var dragArea = UnifiedTitleBarParts.FindDragArea(this);
             if (dragArea != null)
@@ -188,13 +193,8 @@ namespace CommonUI.Controls
             // Unloaded released the title parts; they are looked up again so a reload without a
             // new template keeps title width capping and title dragging.
             DetachTitleLayoutHandlers();
-            _titleBarRootGrid = Template?.FindName("RootGrid", this) as FrameworkElement;
-            _leftFlank = Template?.FindName("LeftFlank", this) as FrameworkElement;
-            _rightFlank = Template?.FindName("RightFlank", this) as FrameworkElement;
-            _titleText = Template?.FindName("TitleText", this) as TextBlock;
-            AttachTitleLayoutHandlers();
+            HookTitleParts();
             AttachDragHandler(_titleText);
-            UpdateTitleMaxWidth();
             // The window may already be maximized when the bar loads, so the state is read rather
             // than assumed.
             SyncIsMaximizedFromOwnerWindow();

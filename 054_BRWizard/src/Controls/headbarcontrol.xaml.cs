@@ -28,12 +28,7 @@ namespace BRWizard.Controls
         {
             Unloaded -= new RoutedEventHandler(Self_Unloaded);
             Unloaded += new RoutedEventHandler(Self_Unloaded);
-            BRViewModelBase viewModel = ItemContext as BRViewModelBase;
-            if (viewModel != null)
-            {
-                viewModel.PropertyChanged -= viewModel_PropertyChanged;
-                viewModel.PropertyChanged += viewModel_PropertyChanged;
-            }
+            OnItemContextChanged();
         }
 
         private void Self_Unloaded(object sender, RoutedEventArgs e)

@@ -23,7 +23,7 @@ namespace Elnolin.Sdk.Helper
                 }
                 first = false;
                 writer.WriteLine();
-                writer.Write(string.Format(CultureInfo.InvariantCulture, "\"{0}\": ", EscapeString(kvp.Key)));
+                writer.Write(string.Format(CultureInfo.InvariantCulture, "\"{0}\": ", BackItUp.CloudCall.EscapeJsonString(kvp.Key)));
                 var arrayValues = kvp.Value as System.Collections.IList;
                 if (arrayValues != null)
                 {
@@ -61,7 +61,7 @@ namespace Elnolin.Sdk.Helper
                 string stringValue = data as String;
                 if (stringValue != null)
                 {
-                    writer.WriteLine(string.Format(CultureInfo.InvariantCulture,"\"{0}\"", EscapeString(stringValue)));
+                    writer.WriteLine(string.Format(CultureInfo.InvariantCulture,"\"{0}\"", BackItUp.CloudCall.EscapeJsonString(stringValue)));
                 }
                 else
                 {
@@ -84,11 +84,6 @@ namespace Elnolin.Sdk.Helper
                     }
                 }
             }
-        }
-
-        private static string EscapeString(string value)
-        {
-            return value.Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
 
         [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "0")]

@@ -195,7 +195,7 @@ namespace Elnolin.Sdk.Helper.BackItUp {
 			}
 		}
 
-		private static string EscapeJsonString(string value) {
+		internal static string EscapeJsonString(string value) {
 			var builder = new StringBuilder(value.Length);
 			foreach (char c in value) {
 				switch (c) {
