@@ -232,7 +232,7 @@ namespace Ellemex.FileScannerLib
                             {
                                 Tag tagforvideosubtype = mediaLibrary.Entities.Tag.Where(tag => tag.TagType == (long)TagTypeValue.NewVideoKeyWhileImport).Where(tag => tag.TagName == playlist.Name).ToList().FirstOrDefault();
                                 Tag tagforalbumsubtype = mediaLibrary.Entities.Tag.Where(t => t.TagType == (long)TagTypeValue.AlbumKeyWhileImport).Where(tag => tag.TagName == playlist.Name).ToList().FirstOrDefault();
-                                if (tagforvideosubtype == null)
+                                if (tagforvideosubtype == null || tagforalbumsubtype == null)
                                 {
                                     continue;
                                 }

@@ -296,10 +296,10 @@ namespace DesktopClientLib.Services
         {
             Trace.TraceInformation("ComWrapper.Download " + url + devFile);
 
-            ServiceClient sc = GetServiceClient(url);
             Stream stream = null;
             try
             {
+                ServiceClient sc = GetServiceClient(url);
                 stream = FileService.read(sc, devFile, 0, -1, null);
             }
             catch (Exception ex)

@@ -94,9 +94,13 @@ namespace Ellemex.Framework.Picker.DataModel
         protected override void Dispose(bool disposing)
         {
             Logger.Debug(1d);
-            // Scanning and watching are stopped before the PIDL is freed, because both use it.
+            // Scanning and watching are stopped before the PIDL is freed, because both use it; a
+            // scan still running (under the lock) ends before the PIDL is freed.
             ForceStop();
-            pidl?.Free();
+            lock (syncObject)
+            {
+                pidl?.Free();
+            }
             Stopper = null;
             base.Dispose(disposing);
             Logger.Debug(2d);

@@ -28,6 +28,8 @@ namespace Ellemex.Framework.UXLibrary.Controls
         private static readonly DependencyPropertyDescriptor NamedFormatParamValueDescriptor =
             DependencyPropertyDescriptor.FromProperty(NamedFormatArgument.ValueProperty, typeof(NamedFormatArgument));
 
+        private readonly List<NamedFormatArgument> hookedArguments = new List<NamedFormatArgument>();
+
         /// <summary>
         /// This is the output. UpdateValue overwrites it after any format, default, flag or
         /// argument change, so a value set directly here does not last.
@@ -176,6 +178,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
                 {
                     if (obj is NamedFormatArgument)
                     {
+                        hookedArguments.Add((NamedFormatArgument)obj);
                         AddLogicalChild(obj);
                         AddVisualChild(obj as NamedFormatArgument);
                         // After this, a later change to the argument's Key or Value also
@@ -186,9 +189,11 @@ namespace Ellemex.Framework.UXLibrary.Controls
                 }
             }
 
-            if (e.OldItems != null && e.Action != NotifyCollectionChangedAction.Move)
+            // A Clear (Reset) names no old items, so the hooked ones are detached.
+            IList oldItems = e.Action == NotifyCollectionChangedAction.Reset ? hookedArguments.ToList() : e.OldItems;
+            if (oldItems != null && e.Action != NotifyCollectionChangedAction.Move)
             {
-                foreach (var obj in e.OldItems)
+                foreach (var obj in oldItems)
                 {
                     if (obj is NamedFormatArgument)
                     {
@@ -198,6 +203,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
                         NamedFormatParamKeyDescriptor.RemoveValueChanged(obj, OnArgumentChanged);
                         RemoveVisualChild(obj as NamedFormatArgument);
                         RemoveLogicalChild(obj);
+                        hookedArguments.Remove((NamedFormatArgument)obj);
                     }
                 }
             }
