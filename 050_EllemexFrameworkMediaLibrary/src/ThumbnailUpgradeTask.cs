@@ -264,11 +264,11 @@ namespace Ellemex.Framework.MediaLibrary
                 }
                 catch (Exception ex)
                 {
+                    // An exception from PutThumbnail is traced and passed on to the caller.
                     MHStackTrace.Instance.Trace(ex);
                     throw;
                 }
 
-                // An exception from PutThumbnail is traced and passed on to the caller.
                 return true;
             }
             else

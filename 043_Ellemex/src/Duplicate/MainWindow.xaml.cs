@@ -1349,7 +1349,7 @@ namespace Ellemex.Duplicate
                     minMaxInfo.ptMaxPosition.y = Math.Abs(runningScreen.WorkingArea.Top - runningScreen.Bounds.Top);
 
                     minMaxInfo.ptMaxSize.x -= maxAndMinDelta;
-                    minMaxInfo.ptMaxSize.y -= minMaxInfo.ptMaxSize.y - primaryScreen.WorkingArea.Height;
+                    minMaxInfo.ptMaxSize.y = primaryScreen.WorkingArea.Height;
                 }
             }
 

@@ -34,7 +34,6 @@ namespace Ellemex.Recode.Controls
         {
             if (IsLoaded)
             {
-                DetachProfileHandler();
                 AttachProfileHandler(DataContext as MediaContentJobVM);
             }
             Update();

@@ -55,8 +55,7 @@ namespace Ellemex.Duplicate.Controls
             this.InitializeComponent();
 
             this.Loaded += this.ColorTextBlock_Loaded;
-            // GroupTitle changes are routed to the owning instance by UpdateContent. The handler
-            // filters by sender.
+            // GroupTitle changes are routed to the owning instance by UpdateContent.
         }
 
         private void ColorTextBlock_ContentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
