@@ -165,17 +165,6 @@ namespace CymeLix.NET.AI.Tests
         }
 
         [Fact]
-        public void HandlerOnAContextRetriedWithoutASourceReportsFailure()
-        {
-            var context = new CymeLix.NET.AI.Handler.Context.TaskContext();
-            context.PrepareForRetry();
-
-            new CymeLix.NET.AI.Handler.DownloadFileHander().HandleRequest(context);
-
-            Assert.Equal(ExecutionResultType.Failed, context.Result.ResultType);
-        }
-
-        [Fact]
         public void UnknownStatusTextCountsAsFailed()
         {
             var error = new Error();

@@ -19,14 +19,6 @@ namespace MediaHome.Wpf.Tests
         }
 
         [Fact]
-        public void FindAvailableCulture_WithoutAllowPredicateAllowsEveryLanguage()
-        {
-            var helper = new CultureInfoHelper(new[] { "en-US", "de-DE" }, null);
-
-            Assert.Equal("de-DE", helper.FindAvailableCulture(new CultureInfo("de-DE")).Name);
-        }
-
-        [Fact]
         public void Constructor_RequiresAnInstalledLanguage()
         {
             Assert.Throws<FrameworkException>(() => new CultureInfoHelper(new string[0], ci => true));

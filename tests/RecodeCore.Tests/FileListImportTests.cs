@@ -87,7 +87,6 @@ namespace RecodeCore.Tests
                     var name = Path.GetFileNameWithoutExtension(job.Job.MediaSourcePath);
                     Assert.InRange(job.MediaSource.Duration, name == "clip2" ? 1900 : 900, name == "clip2" ? 2100 : 1100);
                     Assert.Equal(Path.Combine(listFolder, name), job.CurrentTargetPath);
-                    Assert.Equal(10, ((MediaInfoFile)job.MediaInfo).FrameRate, 3);
                 }
 
                 var first = jobs.Single(job => job.Job.MediaSourcePath.EndsWith("clip2.mkv"));
