@@ -71,7 +71,9 @@ namespace SelleVan.AssetsManager
             if (string.IsNullOrEmpty(reader.GetAttribute("textid")))
             {
                 this.Name = reader.GetAttribute("name");
-                // Only this pack's own LocalizationFile, read with its MetaInfo, localizes the name.
+                // The name is localized only when this pack's MetaInfo named a LocalizationFile; the
+                // lookup uses the localizer read last, which is this pack's, as each group's MetaInfo
+                // is read just before its effects.
                 EffectGroup group = this.Parent as EffectGroup;
                 if (group != null && group.MetaInfo != null && group.MetaInfo.LocalizationFile != null)
                 {

@@ -40,9 +40,7 @@ namespace NBWcfRestLib.Files
 
                 // Reads until the body ends or Constant.MaxMessageSize characters are held. Only
                 // what was read is parsed.
-                int size = 0, read;
-                while (size < Constant.MaxMessageSize && (read = reader.Read(buffer, size, Constant.MaxMessageSize - size)) > 0)
-                    size += read;
+                int size = reader.ReadBlock(buffer, 0, Constant.MaxMessageSize);
                 queryParamters = JsonMapper.ToObject(new String(buffer, 0, size));
             }
 
