@@ -184,7 +184,6 @@ namespace Elnolin.Sdk.Helper
             {
                 string newValue = value?.Trim();
                 // Only an empty result for one of the five photo text fields triggers the prompt.
-                // IsIPTCInfo reads PropertyKey, so this path requires a non-null key.
                 if (newValue.IsNullOrEmpty() && this.IsIPTCInfo)
                 {
                     // The message is a format string; the field title is inserted by string.Format
@@ -286,6 +285,9 @@ namespace Elnolin.Sdk.Helper
         {
             get
             {
+                if (this.PropertyKey == null)
+                    return false;
+
                 return this.PropertyKey.PropertyName == "IPTCCopyright"
                     || this.PropertyKey.PropertyName == "IPTCCreator"
                     || this.PropertyKey.PropertyName == "IPTCCity"
