@@ -793,8 +793,13 @@ namespace Elnolin.Sdk.Helper
                             return;
                         }
 
-                        // Assumes Metadata is present when the edit is applied, although the title
-                        // row above tolerates null Metadata.
+                        // Like the title row above, this tolerates null Metadata, and then the
+                        // edit is not applied.
+                        if (selectedItemViewModel.Metadata == null)
+                        {
+                            return;
+                        }
+
                         selectedItemViewModel.Metadata.EditingName = newParameter.NewFileName;
                         LiveGuideHelper.Instance.Select(2, 5, 21, 0, 6, 0, title, string.Empty);
                     }
