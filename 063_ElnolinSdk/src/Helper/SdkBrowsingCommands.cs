@@ -293,7 +293,7 @@ namespace Elnolin.Sdk.Helper
                             MainView.IsOpenInWindowsExplorerVisible = viewModel.SelectedItems.OfType<object>().Count() <= MainView.ShowWindowsExplorerCount;
                             // The command is enabled when at least one selected item is in the
                             // library and is either online or a OneDrive placeholder.
-                            return viewModel.SelectedItems.OfType<IMediaItem>().Any((item) => item.IsInLibrary && (!item.IsFileOffline || ((item as LibraryItemViewModel).IsOneDriveFileOffline)));
+                            return viewModel.SelectedItems.OfType<IMediaItem>().Any((item) => item.IsInLibrary && (!item.IsFileOffline || ((item as LibraryItemViewModel) != null && (item as LibraryItemViewModel).IsOneDriveFileOffline)));
                         }
 
                         return false;
