@@ -77,6 +77,7 @@ namespace Elnolin.Sdk.Helper
                     ProtectedItemCount = ProtectedItems.Count;
                     realGroup = null;
                 }
+                base.RemoveItem(oldItem);
             }
         }
 
