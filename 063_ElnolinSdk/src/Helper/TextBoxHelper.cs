@@ -21,7 +21,7 @@ namespace Elnolin.Sdk.Helper
 			return (string)obj.GetValue(CaretPositionProperty);
 		}
 
-		public static void SetCaretPosition(DependencyObject obj, double value)
+		public static void SetCaretPosition(DependencyObject obj, string value)
 		{
 			if (obj == null)
 				throw new ArgumentNullException("obj");
