@@ -24,8 +24,7 @@ namespace Elnolin.Sdk.Helper
       this.RootFolder = rootFolder;
       // The base task keeps running this subtask while it is set; clearing it ends the wait.
       this.ActiveSubtask = new Action(this.WaitTaskFinish);
-      // Subscribes to a static event, so this instance stays referenced by WebdavDevice for as
-      // long as the subscription lasts.
+      // Subscribes to a static event; Dispose removes the handler.
       WebdavDevice.FileScannerFinished += new EventHandler<WifiDeviceFileScannerEventArgs>(this.WebdavDevice_FileScannerFinished);
     }
 
@@ -65,6 +64,10 @@ namespace Elnolin.Sdk.Helper
       base.Abort();
     }
 
-    protected override void Dispose(bool disposing) => base.Dispose(disposing);
+    protected override void Dispose(bool disposing)
+    {
+      WebdavDevice.FileScannerFinished -= new EventHandler<WifiDeviceFileScannerEventArgs>(this.WebdavDevice_FileScannerFinished);
+      base.Dispose(disposing);
+    }
   }
 }
