@@ -426,8 +426,12 @@ namespace Elnolin.Sdk.Helper
       }
       catch (Exception ex)
       {
-        if (failed != null)
-          failed(true);
+        if (!flag)
+        {
+          if (failed != null)
+            failed(true);
+          return;
+        }
       }
       // A cancelled upload reports succeeded(true) without waiting for the server's response.
       if (flag)
