@@ -149,8 +149,16 @@ namespace Elnolin.Sdk.List
                 }
 
                 this._view = null;
+                this._list = null;
                 this._itemsSource = null;
                 this.IsGrouping = false;
+                if (this.Count != 0)
+                {
+                    this.Count = 0;
+                    this.ReportPropertyChanged("Count");
+                }
+
+                this.ReportCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
             }
         }
 
@@ -166,6 +174,8 @@ namespace Elnolin.Sdk.List
             {
                 return;
             }
+
+            int oldCount = this.Count;
 
             // remove previous event listeners
             INotifyCollectionChanged observable = this._itemsSource as INotifyCollectionChanged;
@@ -255,6 +265,11 @@ namespace Elnolin.Sdk.List
                 }
 
                 this.IsGrouping = false;
+            }
+
+            if (oldCount != this.Count)
+            {
+                this.ReportPropertyChanged("Count");
             }
 
             // A Reset is always raised after a switch, even to null, so consumers rebuild from
