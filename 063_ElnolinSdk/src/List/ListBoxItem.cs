@@ -30,17 +30,18 @@ namespace Elnolin.Sdk.List
 
         /// <summary>
         /// Exposed as a plain EventHandler, yet the routed event is registered with
-        /// EventHandler&lt;RoutedEventArgs&gt;; the handler is passed to AddHandler as a Delegate.
+        /// EventHandler&lt;RoutedEventArgs&gt;; the handler is made over again in that type from its
+        /// target and method, so RemoveHandler finds what AddHandler added.
         /// </summary>
         public event EventHandler IsSelectedChanged
         {
             add
             {
-                this.AddHandler(ListBoxItem.IsSelectedChangedEvent, (Delegate)value);
+                this.AddHandler(ListBoxItem.IsSelectedChangedEvent, Delegate.CreateDelegate(typeof(EventHandler<RoutedEventArgs>), value.Target, value.Method));
             }
             remove
             {
-                this.RemoveHandler(ListBoxItem.IsSelectedChangedEvent, (Delegate)value);
+                this.RemoveHandler(ListBoxItem.IsSelectedChangedEvent, Delegate.CreateDelegate(typeof(EventHandler<RoutedEventArgs>), value.Target, value.Method));
             }
         }
 
@@ -97,9 +98,9 @@ namespace Elnolin.Sdk.List
             }
             else if (this.DataContext is System.Windows.Data.CollectionViewGroup group)
             {
-                // Group rows use the group name; a null Name would throw here before the fallback
-                // text applies.
-                AutomationProperties.SetAutomationId((DependencyObject)this, group.Name.ToString() ?? "MH No Setting");
+                // Group rows use the group name; a null Name gets the fallback
+                // text.
+                AutomationProperties.SetAutomationId((DependencyObject)this, group.Name?.ToString() ?? "MH No Setting");
             }
             else if (this.DataContext is IAutomationPeerInfo peerInfo)
             {
