@@ -1248,7 +1248,7 @@ namespace Elnolin.Sdk.List
 				return -1;
 
 			var currentPosition = _topPosition.ItemIndex;
-			var index = groups.OfType<CollectionViewGroup>().Sum(group => group.ItemCount);
+			var index = groups.OfType<CollectionViewGroup>().Take(_topPosition.GroupIndex).Sum(group => group.ItemCount);
 			var visibleItemsCount = _visibleItemsCount;
 			foreach (CollectionViewGroup group in groups.OfType<CollectionViewGroup>().Skip(_topPosition.GroupIndex))
 			{
