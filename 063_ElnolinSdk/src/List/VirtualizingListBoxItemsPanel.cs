@@ -121,6 +121,9 @@ namespace Elnolin.Sdk.List
 
         protected virtual void OnLoaded()
         {
+            this.scrollStoryboard.Completed -= this.scrollStoryboard_Completed;
+            this.scrollStoryboard.Completed += this.scrollStoryboard_Completed;
+
             // Selection, keyboard and mouse handling are wired up only for multi-selection list
             // boxes. In Single mode the panel only scrolls.
             if (this.ItemsOwner == null || this.ItemsOwner.SelectionMode == SelectionMode.Single)
@@ -533,9 +536,9 @@ namespace Elnolin.Sdk.List
             var collection = sourceList as ICollection;
             if (collection != null)
             {
-                // The collection has already lost the removed items, so oldIndex + 1 at or past
+                // The collection has already lost the removed items, so oldIndex at or past
                 // Count means the removal reached the end of the list.
-                if (oldIndex + 1 >= collection.Count)
+                if (oldIndex >= collection.Count)
                 {
                     currentPos = oldIndex - 1;
                 }
