@@ -146,6 +146,12 @@ namespace Elnolin.Sdk.List
             {
                 extendedSelectionAnchorObject = null;
             }
+
+            focusedIndex = AdjustItemIndex(sender, e, focusedIndex, focusedObject);
+            if (focusedIndex < 0)
+            {
+                focusedObject = null;
+            }
             if (ItemsOwner != null)
             {
                 switch (e.Action)
