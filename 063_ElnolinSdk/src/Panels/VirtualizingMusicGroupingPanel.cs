@@ -256,7 +256,10 @@ namespace Elnolin.Sdk.Panels
                         var itemsTemplatePanel = (FrameworkElement)VisualTreeHelper.GetChild(container, 0);
                         FrameworkElement header = (FrameworkElement)itemsTemplatePanel.FindName("PART_GroupHeader");
                         minGroupHeight = header.DesiredSize.Height;
-                        return false;
+                        if (minGroupHeight > 0)
+                        {
+                            return false;
+                        }
                     }
 
                     // Offsets are relative to the animated scroll position, so containers move
