@@ -62,8 +62,8 @@ namespace Elnolin.Sdk.ViewModels
             get
             {
                 // The folder reports the first kind passed to the last media kind filter; before
-                // any filter is set the array is null and this read throws.
-                return ((IEnumerable<MediaKind>)this.desiredMediaKinds).FirstOrDefault<MediaKind>();
+                // any filter is set the array is null and the default kind is reported.
+                return ((IEnumerable<MediaKind>)(this.desiredMediaKinds ?? new MediaKind[0])).FirstOrDefault<MediaKind>();
             }
         }
 
