@@ -89,9 +89,9 @@ namespace Elnolin.Sdk.ViewModels
 
     public ImageSource PosterImage
     {
-      // Metadata must be set before this is read; its poster wins over the episode's own
+      // When Metadata is set, its poster wins over the episode's own
       // thumbnail.
-      get { return Metadata.PosterImage ?? Thumbnail; }
+      get { return (Metadata != null ? Metadata.PosterImage : null) ?? Thumbnail; }
     }
 
     public string DateReleased { get; set; }
