@@ -32,6 +32,8 @@ namespace Elnolin.Sdk.ViewModels
         public IndexedFolderViewModel(IndexedFolder indexedFolder)
         {
             IndexedFolder = indexedFolder;
+            if (IndexedFolder != null)
+                IndexedFolder.PropertyChanged += indexedFolder_PropertyChanged;
         }
 
         public IndexedFolder IndexedFolder { get; private set; }
@@ -375,8 +377,7 @@ namespace Elnolin.Sdk.ViewModels
         }
 
         /// <summary>
-        /// The handler is only removed in Dispose here; it has to be attached to
-        /// IndexedFolder.PropertyChanged for these notices to arrive.
+        /// Attached to IndexedFolder.PropertyChanged in the constructor and removed in Dispose.
         /// </summary>
         private void indexedFolder_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
