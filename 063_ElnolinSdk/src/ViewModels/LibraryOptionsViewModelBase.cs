@@ -564,7 +564,7 @@ namespace Elnolin.Sdk.ViewModels
             CommonSettings.Instance.Save();
 
             isWatchedFolderChanged = false;
-            watchedFolders.IsAnyKindChanged = false;
+            WatchedFolders.IsAnyKindChanged = false;
 
             using (Profiler.CreateSample("LibraryOption.Revert"))
             {
