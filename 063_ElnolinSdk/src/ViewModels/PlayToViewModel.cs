@@ -389,12 +389,13 @@ namespace Elnolin.Sdk.ViewModels
             var newList = playTo.Items;
             if (oldItems == null || oldItems.Except(newList).Any() || newList.Except(oldItems).Any())
             {
-                // oldItems refers to the same list that the help entries are appended to below, so
-                // the next comparison sees them as part of the old set.
+                // oldItems refers to the model's list; the help entries are appended to a copy below,
+                // so the next comparison sees only the devices.
                 oldItems = newList;
-                var cv = new ListCollectionView(newList);
+                var viewList = new List<PlayToDeviceItem>(newList);
+                var cv = new ListCollectionView(viewList);
 
-                // With two or fewer devices, four help entries are appended to the model's own
+                // With two or fewer devices, four help entries are appended to a copy of the model's
                 // list. Their order must match the cases in OpenUrl.
                 if (newList.Count <= 2)
                 {
@@ -402,10 +403,10 @@ namespace Elnolin.Sdk.ViewModels
                     PlayToDeviceItem dummyItem2 = new PlayToDeviceItem(Strings.IDS_INSTALL_RECEIVER_ON_SMART_TV, "", Strings.IDS_CANNOT_FIND_DEVICE, "", "", false, false, new List<MediaKind> { MediaKind.None }, false, false, false);
                     PlayToDeviceItem dummyItem3 = new PlayToDeviceItem(Strings.IDS_INSTALL_RECEIVER_ON_APPLE_TV, "", Strings.IDS_CANNOT_FIND_DEVICE, "", "", false, false, new List<MediaKind> { MediaKind.None }, false, false, false);
                     PlayToDeviceItem dummyItem4 = new PlayToDeviceItem(Strings.IDS_TRY_ELLEMEX_STREAMING_HARDWARE, "", Strings.IDS_CANNOT_FIND_DEVICE, "", "", false, false, new List<MediaKind> { MediaKind.None }, false, false, false);
-                    newList.Add(dummyItem1);
-                    newList.Add(dummyItem2);
-                    newList.Add(dummyItem3);
-                    newList.Add(dummyItem4);
+                    viewList.Add(dummyItem1);
+                    viewList.Add(dummyItem2);
+                    viewList.Add(dummyItem3);
+                    viewList.Add(dummyItem4);
                 }
 
                 // Grouping by Category puts the help entries under their own heading, separate
