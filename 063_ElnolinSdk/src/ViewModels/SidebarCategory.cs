@@ -504,7 +504,7 @@ namespace Elnolin.Sdk.ViewModels
         {
             // First remove all items that are no longer in the list of exported items
             var effectiveItems = this.GetEffectiveItems(reference);
-            var toRemove = target.Except(effectiveItems);
+            var toRemove = target.Except(effectiveItems).ToArray();
             foreach (var item in toRemove)
             {
                 target.Remove(item);
