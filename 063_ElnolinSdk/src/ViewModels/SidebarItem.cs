@@ -820,7 +820,8 @@ namespace Elnolin.Sdk.ViewModels
     {
       // The same context that accepts drops in CanDrop takes them; otherwise the drop goes to the
       // main view at index -1 with no target item.
-      if (ItemContext is Ellemex.Library.IDropTarget dropTarget)
+      if (ItemContext is Ellemex.Library.IDropTarget dropTarget
+          && dropTarget.CanDrop(e, insertionIndex) > 0)
       {
         dropTarget.Drop(e, insertionIndex, targetItem);
       }
