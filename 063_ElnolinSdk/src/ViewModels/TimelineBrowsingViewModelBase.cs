@@ -146,11 +146,12 @@ namespace Elnolin.Sdk.ViewModels
                     Entities entities = mediaLibrary.Entities;
                     var itemsQuery = ApplyFilters(mediaLibrary, BaseQuery(entities, false));
 
-                    // ForwardQuery yields items before startDate, newest first, and BackwardQuery
-                    // yields items at or after startDate, oldest first, so each variable holds the
-                    // opposite of what its name says; Populate receives the earlier-items query
-                    // first. Swapping either the calls or the arguments changes which side of the
-                    // start date is loaded first.
+                    // ForwardQuery yields items at or after startDate, oldest first, and
+                    // BackwardQuery yields items before startDate, newest first, so each variable
+                    // holds the opposite of what its name says; Populate receives the later-items
+                    // query first, so the group of the start date is loaded first and becomes the
+                    // top group. Swapping either the calls or the arguments changes which side of
+                    // the start date is loaded first.
                     var queryBackStart = ForwardQuery(startDate, itemsQuery);
                     var queryForwardStart = BackwardQuery(startDate, itemsQuery);
 
