@@ -151,9 +151,8 @@ namespace Elnolin.Sdk.ViewModels
 
         public override int GetHashCode()
         {
-            // The hash is per instance, so two proxies that compare equal may still hash
-            // differently in a hashed collection.
-            return base.GetHashCode();
+            // The hash follows the view mode, so proxies with the same view mode hash alike.
+            return this.viewMode != null ? this.viewMode.GetHashCode() : 0;
         }
     }
 }
