@@ -13,9 +13,11 @@ namespace WMPLib
     [Guid("94D55E95-3FAC-11D3-B155-00C04F79FAA6")]
     public interface IWMPMedia
     {
+        void _VtblGap1_2();
+
         /// <summary>
-        /// Calls go through dispatch ids, so each DispId must match the player's id for that
-        /// member, not the declared order.
+        /// Calls go through the vtable, so members and gap slots must follow the player's declared
+        /// order, and each DispId must match the player's id for that member.
         /// </summary>
         [DispId(764)]
         string name
@@ -31,6 +33,8 @@ namespace WMPLib
             set;
         }
 
+        void _VtblGap2_5();
+
         [DispId(757)]
         double duration
         {
@@ -38,6 +42,8 @@ namespace WMPLib
             [DispId(757)]
             get;
         }
+
+        void _VtblGap3_1();
 
         [DispId(759)]
         int attributeCount
