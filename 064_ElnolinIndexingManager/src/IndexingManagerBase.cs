@@ -82,17 +82,14 @@ namespace Elnolin.IndexingManager
                         upgradeContentCopy.Add(Ellemex.MediaLibrary.UpgradeContent.Thumbnails, task);
 
                         task.Completed += ThumbnailUpgradeTask_TaskFinished;
-                        this.StartTask(task);
                     }
 
                     if (upgradeContent.Contains(Ellemex.MediaLibrary.UpgradeContent.Metadata))
                     {
                         // Unlike the other upgrade kinds, this task is not passed to StartTask, so
-                        // it is never added to activeTasks, never reported through StateChanged
-                        // and never handed to the scheduler here. Its Completed handler is
-                        // attached only after StartTagParserTask returns, so a completion raised
-                        // before that point would not remove Metadata from the dictionary.
-                        Ellemex.Framework.SmmBasics.Task task = (Ellemex.FileScannerLib.FolderTagExtensions.StartTagParserTask(Ellemex.FileScannerLib.TagParserTaskType.UpgradeMetadataTags));
+                        // it is never added to activeTasks and never reported through StateChanged;
+                        // it is handed to the scheduler as StartTagParserTask does, below.
+                        Ellemex.Framework.SmmBasics.Task task = new Ellemex.FileScannerLib.NewTagUpgradeTask(MediaLibraries.LocalLibrary);
                         task.Completed += TagUpgradeTask_TaskFinished;
                         upgradeContentCopy.Add(UpgradeContent.Metadata, task);
                     }
@@ -103,7 +100,6 @@ namespace Elnolin.IndexingManager
                         upgradeContentCopy.Add(Ellemex.MediaLibrary.UpgradeContent.MimeTypeTable, task);
 
                         task.Completed += MimeTypeUpgradeTask_TaskFinished;
-                        this.StartTask(task);
                     }
 
                     if (upgradeContent.Contains(Ellemex.MediaLibrary.UpgradeContent.TimeSource))
@@ -112,7 +108,6 @@ namespace Elnolin.IndexingManager
                         upgradeContentCopy.Add(Ellemex.MediaLibrary.UpgradeContent.TimeSource, task);
 
                         task.Completed += TimeSourceUpdateTask_TaskFinished;
-                        this.StartTask(task);
                     }
 
                     if (upgradeContent.Contains(Ellemex.MediaLibrary.UpgradeContent.GPSInfo))
@@ -121,7 +116,6 @@ namespace Elnolin.IndexingManager
                         upgradeContentCopy.Add(Ellemex.MediaLibrary.UpgradeContent.GPSInfo, task);
 
                         task.Completed += GPSInfoUpgradeTask_TaskFinished;
-                        this.StartTask(task);
                     }
 
                     if (upgradeContent.Contains(Ellemex.MediaLibrary.UpgradeContent.WatchFolderInformation))
@@ -130,7 +124,6 @@ namespace Elnolin.IndexingManager
                         upgradeContentCopy.Add(Ellemex.MediaLibrary.UpgradeContent.WatchFolderInformation, task);
 
                         task.Completed += WatchFolderUpgradeTask_TaskFinished;
-                        this.StartTask(task);
                     }
 
                     if (upgradeContent.Contains(Ellemex.MediaLibrary.UpgradeContent.AlbumInformation))
@@ -139,7 +132,6 @@ namespace Elnolin.IndexingManager
                         upgradeContentCopy.Add(Ellemex.MediaLibrary.UpgradeContent.AlbumInformation, task);
 
                         task.Completed += AlbumUpgradeTask_TaskFinished;
-                        this.StartTask(task);
                     }
 
                     if (upgradeContent.Contains(Ellemex.MediaLibrary.UpgradeContent.PlaceType))
@@ -148,7 +140,6 @@ namespace Elnolin.IndexingManager
                         upgradeContentCopy.Add(Ellemex.MediaLibrary.UpgradeContent.PlaceType, task);
 
                         task.Completed += PlaceTypeUpgradeTask_TaskFinished;
-                        this.StartTask(task);
                     }
 
                     if (upgradeContent.Contains(Ellemex.MediaLibrary.UpgradeContent.NewTagInformation))
@@ -159,7 +150,6 @@ namespace Elnolin.IndexingManager
                         upgradeContentCopy[UpgradeContent.NewTagInformation] = task;
 
                         task.Completed += NewTagUpgradeTask_TaskFinished;
-                        this.StartTask(task);
                     }
 
                     if (upgradeContent.Contains(Ellemex.MediaLibrary.UpgradeContent.SmartAlbumInformation))
@@ -168,7 +158,6 @@ namespace Elnolin.IndexingManager
                         upgradeContentCopy.Add(Ellemex.MediaLibrary.UpgradeContent.SmartAlbumInformation, task);
 
                         task.Completed += SmartAlbumUpgradeTask_TaskFinished;
-                        this.StartTask(task);
                     }
 
                     if (upgradeContent.Contains(Ellemex.MediaLibrary.UpgradeContent.RemoveUnsupportedFiles))
@@ -177,19 +166,24 @@ namespace Elnolin.IndexingManager
                         upgradeContentCopy.Add(Ellemex.MediaLibrary.UpgradeContent.RemoveUnsupportedFiles, task);
 
                         task.Completed += RemoveUnsupportedFilesTask_Completed;
-                        this.StartTask(task);
                     }
 
-                    // The dictionary is published only after every task has been started, so a
-                    // task that completes before this line finds upgradeContentDict null or
-                    // holding the previous batch. Its key is then not removed from the new
-                    // dictionary, and IsMediaLibraryUpgradeTasksFinished stays false until that
-                    // key is removed some other way.
+                    // The dictionary is published before the collected tasks are started, so a
+                    // task that completes quickly finds its key in upgradeContentDict and removes
+                    // it.
+                    var tasksToStart = upgradeContentCopy.ToList();
                     lock (upgradeLocker)
                     {
                         // The whole dictionary is replaced, not merged, so a second upgrade call
                         // drops track of any tasks still running from an earlier call.
                         this.upgradeContentDict = upgradeContentCopy;
+                    }
+                    foreach (var pendingTask in tasksToStart)
+                    {
+                        if (pendingTask.Key == Ellemex.MediaLibrary.UpgradeContent.Metadata)
+                            MediaLibraries.LocalLibrary.TaskScheduler.Add(pendingTask.Value);
+                        else
+                            this.StartTask(pendingTask.Value);
                     }
                 })
             );
