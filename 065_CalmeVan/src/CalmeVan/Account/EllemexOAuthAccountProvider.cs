@@ -101,9 +101,9 @@ namespace CalmeVan.Account
                 Directory.CreateDirectory(_configPath);
             }
 
-            // Uses the process-wide default UI culture, which is null unless the application set
-            // it, and that would throw here.
-            string strLanguageForServices = CultureInfo.DefaultThreadCurrentUICulture.ToString();
+            // Uses the process-wide default UI culture, falling back to the current thread's UI
+            // culture when the application has not set one.
+            string strLanguageForServices = (CultureInfo.DefaultThreadCurrentUICulture ?? CultureInfo.CurrentUICulture).ToString();
             string strVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
             // The field is assigned before registration so the delegate outlives this method.
@@ -138,6 +138,7 @@ namespace CalmeVan.Account
                 }
 
                 InitHandler(AccountHandle);
+                _checkAccountStatusEvent.Reset();
                 EllemexOauthProxy.NeOauth_CheckAccountStatus(AccountHandle);
                 _checkAccountStatusEvent.WaitOne();
                 return true;
