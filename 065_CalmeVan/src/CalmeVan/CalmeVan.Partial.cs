@@ -327,7 +327,7 @@ namespace CalmeVan
                                 else if (EllemexWICProxy.WIC_IsRawFile(currentSelectedImage) || useWICForTIFF)
                                     SaveRawImage(isSaveClips, targetName, filePath, saveExt);
                                 else if (string.Compare(saveExt, ".tif", true) == 0)
-                                    SaveTIFFImage(isSaveClips, targetName, filePath, ExtensionStr, clipName);
+                                    SaveTIFFImage(isSaveClips, targetName, filePath, saveExt, clipName);
                                 else if (string.Compare(saveExt, ExtensionStr, true) == 0 && string.Compare(saveExt, ".png", true) != 0)
                                     SaveJPEGImage(isSaveClips, targetName, filePath, ExtensionStr, clipName);
                                 else
@@ -347,7 +347,7 @@ namespace CalmeVan
                             else if (EllemexWICProxy.WIC_IsRawFile(currentSelectedImage) || useWICForTIFF)
                                 SaveRawImage(isSaveClips, targetName, filePath, saveExt);
                             else if (string.Compare(saveExt, ".tif", true) == 0)
-                                SaveTIFFImage(isSaveClips, targetName, filePath, ExtensionStr, clipName);
+                                SaveTIFFImage(isSaveClips, targetName, filePath, saveExt, clipName);
                             else if (string.Compare(saveExt, ExtensionStr, true) == 0 && string.Compare(saveExt, ".png", true) != 0)
                                 SaveJPEGImage(isSaveClips, targetName, filePath, ExtensionStr, clipName);
                             else
@@ -667,7 +667,7 @@ namespace CalmeVan
             {
                 SaveClipArt(targetName, clipName);
 
-                string exifName = GetRandomImgName("exif", ext);
+                string exifName = GetRandomImgName("exif", Path.GetExtension(fileName));
 
                 CopyExif(currentSelectedImage, clipName, exifName);                       
                 File.Copy(exifName, fileName, true);
@@ -841,6 +841,7 @@ namespace CalmeVan
             ObservableCollection<AttachmentPreviewItem> list = attachmentViewModel.AttachmentPreviewItems;
             if (list.Count > 0)
             {
+                System.Collections.Generic.List<Action> unlockActions = new System.Collections.Generic.List<Action>();
                 foreach (AttachmentPreviewItem apItem in list)
                 {
                     // A clip that fails is logged and skipped, so the other clips are still burned
@@ -901,9 +902,9 @@ namespace CalmeVan
                             encoder.Save(stream);
                             Bitmap bmp = new Bitmap(stream);
 
-                            // The bitmap is kept in the bitmaps list until after
-                            // Image_AddWatermark, because Scan0 in imageDatas still points into
-                            // its pixels after UnlockBits.
+                            // The bitmap is kept in the bitmaps list and stays locked until after
+                            // Image_AddWatermark, because Scan0 in imageDatas points into its
+                            // pixels.
                             bitmaps.Add(bmp);
 
                             int nBitmapLeft = 0, nBitmapTop = 0;
@@ -937,7 +938,8 @@ namespace CalmeVan
                                 displaytop = nOffsetTop;
                             }
                             //store bitmapdata for native method
-                            BitmapData bmpData = bmp.LockBits(new Rectangle(nBitmapLeft, nBitmapTop, bmp.Width - nBitmapLeft, bmp.Height - nBitmapTop), ImageLockMode.WriteOnly, bmp.PixelFormat);
+                            BitmapData bmpData = bmp.LockBits(new Rectangle(nBitmapLeft, nBitmapTop, bmp.Width - nBitmapLeft, bmp.Height - nBitmapTop), ImageLockMode.ReadOnly, bmp.PixelFormat);
+                            unlockActions.Add(() => bmp.UnlockBits(bmpData));
 
                             ImageData imgData = new ImageData();
                             imgData.data = bmpData.Scan0;
@@ -949,8 +951,6 @@ namespace CalmeVan
                             imgData.top = displaytop;
 
                             imageDatas.Add(imgData);
-
-                            bmp.UnlockBits(bmpData);
                             
                         }
                     }
@@ -964,6 +964,11 @@ namespace CalmeVan
                 if (imageDatas.Count > 0)
                 {
                     ImageProcessProxy.Image_AddWatermark(imageHandle, sourceFile, imageDatas.ToArray(), imageDatas.Count, targetFile);
+                }
+
+                foreach (Action unlock in unlockActions)
+                {
+                    unlock();
                 }
 
                 // These lists are shared fields, so they are cleared after each use to keep clips
@@ -1126,8 +1131,6 @@ namespace CalmeVan
                         dlg.ShowDialog();
                         if (dlg.MessageBoxResult == MessageBoxResult.Yes)
                         {
-                            doSaveAs = true;
-
                             ImageModification.ApplyStraighten();
 
                             ImageModification.ApplyPreview();
@@ -1136,9 +1139,13 @@ namespace CalmeVan
                             FilterListBox.UnselectAll();
 
                             string targetName = "";
-                            // Unlike the save button, this path ignores lutImageName and always
-                            // uses GetTargetFileName with true.
-                            if (string.IsNullOrEmpty(TargetImageName))
+                            // The LUT result is used first, as with the save button. Unlike the
+                            // save button, this path always uses GetTargetFileName with true.
+                            if (!string.IsNullOrEmpty(lutImageName))
+                            {
+                                targetName = lutImageName;
+                            }
+                            else if (string.IsNullOrEmpty(TargetImageName))
                             {
                                 targetName = GetTargetFileName(sourceImageName, "save", true);
                                 File.Copy(sourceImageName, targetName, true);
@@ -1147,13 +1154,14 @@ namespace CalmeVan
                             {
                                 targetName = TargetImageName;
                             }
-                            SavePicture(targetName);
+                            doSaveAs = SavePicture(targetName);
                         }
                     }
                 }
 
-                // When the user declined or nothing needed saving, the edits are discarded before
-                // the new image loads. After a save, the reset is left to ResetAfterSaveAs.
+                // When the user declined, the save did not complete, or nothing needed saving, the
+                // edits are discarded before the new image loads. After a save, the reset is left
+                // to ResetAfterSaveAs.
                 if(!doSaveAs)
                 {
                     ImageModification.ResetStraighten(true);
