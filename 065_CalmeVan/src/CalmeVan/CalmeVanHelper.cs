@@ -452,10 +452,8 @@ namespace CalmeVan
                     return ConvertWICFile(sourceFile, destFile);
                 }
 
-                // The loaded image is never disposed here, so the source file stays locked until
-                // the image is collected.
-                Image sourceImage = Image.FromFile(sourceFile);
-
+                // The loaded image is disposed after saving, which releases the source file.
+                using (Image sourceImage = Image.FromFile(sourceFile))
                 switch (Path.GetExtension(destFile).ToLower(CultureInfo.InvariantCulture)) 
                 {
                     case ".jpg":
