@@ -148,13 +148,17 @@ namespace CalmeVan
             if (photoRes != null)
             {
                 // GetDefaultView returns the shared view for this collection. The grouping and
-                // sorts below are added to it again on every call.
+                // sorts below are added to it only when it has none yet.
                 this.clipArts = CollectionViewSource.GetDefaultView(photoRes);
-                this.clipArts.GroupDescriptions.Add(new PropertyGroupDescription("Category"));
+                if (this.clipArts.GroupDescriptions.Count == 0)
+                    this.clipArts.GroupDescriptions.Add(new PropertyGroupDescription("Category"));
                 // Sorting by Category first keeps each group contiguous. Name orders the items
                 // within a group.
-                this.clipArts.SortDescriptions.Add(new SortDescription("Category", ListSortDirection.Ascending));
-                this.clipArts.SortDescriptions.Add(new SortDescription("Name", ListSortDirection.Ascending));
+                if (this.clipArts.SortDescriptions.Count == 0)
+                {
+                    this.clipArts.SortDescriptions.Add(new SortDescription("Category", ListSortDirection.Ascending));
+                    this.clipArts.SortDescriptions.Add(new SortDescription("Name", ListSortDirection.Ascending));
+                }
                 OnPropertyChanged("ClipArts");
                 // Clears the selection after the view is rebuilt.
                 this.CurrentItem = null;
