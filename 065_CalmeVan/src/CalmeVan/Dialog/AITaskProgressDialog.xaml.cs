@@ -593,6 +593,8 @@ namespace CalmeVan.Dialog.AITaskProgressDialogHelper
                     }
                 }
 
+                // Nothing is ready for upload yet, so compression runs on the oversized file.
+                context.LocalImageToUpload = null;
                 return Status.ConfirmCompression;
             });
         }
