@@ -71,8 +71,8 @@ namespace CalmeVan
                     {
                         Application.Current.Dispatcher.BeginInvoke((Action)(() =>
                         {
-                            // This calls Undo with Steps even though it is the redo command.
-                            ImageEditHelper.Undo(Steps);
+                            // This calls Redo with Steps for the redo command.
+                            ImageEditHelper.Redo(Steps);
                         }));
                     }
                 };

@@ -42,6 +42,25 @@ namespace CalmeVan
                 RedoOperations.Insert(0, last);
             }
 
+            ShowCurrent();
+        }
+
+        /// <summary>
+        /// Redoing step N brings back the redo entries up to it, so steps 1..N are kept.
+        /// </summary>
+        public static void Redo(int steps)
+        {
+            while (RedoOperations.Count > 0 && UndoOperations.Count < steps)
+            {
+                UndoOperations.Add(RedoOperations[0]);
+                RedoOperations.RemoveAt(0);
+            }
+
+            ShowCurrent();
+        }
+
+        private static void ShowCurrent()
+        {
             var current = UndoOperations.OfType<EditOperation>().LastOrDefault();
             var mainWindow = Application.Current?.MainWindow as MainWindow;
             if (mainWindow != null)
