@@ -128,7 +128,7 @@ namespace CalmeVan.Helper
 			if (obj == null) throw new System.ArgumentNullException("obj");
 			return (Style)obj.GetValue(ButtonIconDisabledProperty);
 		}
-		public static void SetButtonIconDisabled(DependencyObject obj, ImageSource value)
+		public static void SetButtonIconDisabled(DependencyObject obj, Style value)
 		{
 			if (obj == null) throw new System.ArgumentNullException("obj");
 			obj.SetValue(ButtonIconDisabledProperty, value);
@@ -156,17 +156,17 @@ namespace CalmeVan.Helper
 		}
 		
 		/// <summary>
-		/// This property is registered as ImageSource while the getter casts to Style, so the value
-		/// stored here must be one the getter can cast.
+		/// This property is registered as Style, matching the getter's cast, so the value
+		/// stored here is one the getter can cast.
 		/// </summary>
-		public static readonly DependencyProperty ButtonIconCheckedProperty = DependencyProperty.RegisterAttached("ButtonIconChecked", typeof(ImageSource), typeof(ButtonHelperVector), new UIPropertyMetadata(null, ButtonIconCheckedChanged));
+		public static readonly DependencyProperty ButtonIconCheckedProperty = DependencyProperty.RegisterAttached("ButtonIconChecked", typeof(Style), typeof(ButtonHelperVector), new UIPropertyMetadata(null, ButtonIconCheckedChanged));
 
 		public static Style GetButtonIconChecked(DependencyObject obj)
 		{
 			if (obj == null) throw new System.ArgumentNullException("obj");
 			return (Style)obj.GetValue(ButtonIconCheckedProperty);
 		}
-		public static void SetButtonIconChecked(DependencyObject obj, ImageSource value)
+		public static void SetButtonIconChecked(DependencyObject obj, Style value)
 		{
 			if (obj == null) throw new System.ArgumentNullException("obj");
 			obj.SetValue(ButtonIconCheckedProperty, value);
