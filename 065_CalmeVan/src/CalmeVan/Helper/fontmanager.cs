@@ -220,11 +220,10 @@ namespace CalmeVan.Helper
                             Console.WriteLine(textReader.Name);
                             if (textReader.Name.Equals("FXPropertyTextPreSetting"))
                             {
-                                // Starting a new preset resets the pair of flags; ObjectID may be
-                                // null, which makes the Length check below throw and end parsing
-                                // of this file through the catch.
+                                // Starting a new preset resets the pair of flags; a missing
+                                // ObjectID is taken as empty, so that preset is never added.
                                 thumImport = thumName = "";
-                                thumName = textReader.GetAttribute("ObjectID");
+                                thumName = textReader.GetAttribute("ObjectID") ?? "";
                                 ft = new FontTemplate();
                             }
                             else if (textReader.Name.Equals("FillMode"))
@@ -364,57 +363,55 @@ namespace CalmeVan.Helper
                             }
                             else if (textReader.Name.Equals("ShadowGradientAngle"))
                             {
-                                // ReadElementContentAsString leaves the reader on the next node,
-                                // and the loop's Read then steps past it; that node is never
-                                // examined as an element, so two adjacent elements can lose the
-                                // second. Bad numbers throw FormatException and abandon the rest
-                                // of the file.
-                                double v = double.Parse(textReader.ReadElementContentAsString(), System.Globalization.CultureInfo.InvariantCulture);
+                                // ReadString leaves the reader on the element's end tag, so the
+                                // loop's Read moves on to the following node. Bad numbers throw
+                                // FormatException and abandon the rest of the file.
+                                double v = double.Parse(textReader.ReadString(), System.Globalization.CultureInfo.InvariantCulture);
                                 ft.ShadowGradientAngle = v;
                             }
                             else if (textReader.Name.Equals("ShadowAngle"))
                             {
-                                double v = double.Parse(textReader.ReadElementContentAsString(), System.Globalization.CultureInfo.InvariantCulture);
+                                double v = double.Parse(textReader.ReadString(), System.Globalization.CultureInfo.InvariantCulture);
                                 ft.ShadowAngle = v;
                             }
                             else if (textReader.Name.Equals("OutlineGradientAngle"))
                             {
-                                double v = double.Parse(textReader.ReadElementContentAsString(), System.Globalization.CultureInfo.InvariantCulture);
+                                double v = double.Parse(textReader.ReadString(), System.Globalization.CultureInfo.InvariantCulture);
                                 ft.OutlineGradientAngle = v;
                             }
                             else if (textReader.Name.Equals("OutlineOpacity"))
                             {
-                                double v = double.Parse(textReader.ReadElementContentAsString(), System.Globalization.CultureInfo.InvariantCulture);
+                                double v = double.Parse(textReader.ReadString(), System.Globalization.CultureInfo.InvariantCulture);
                                 ft.OutlineOpacity = v;
                             }
                             else if (textReader.Name.Equals("OutlineThickness"))
                             {
-                                double v = double.Parse(textReader.ReadElementContentAsString(), System.Globalization.CultureInfo.InvariantCulture);
+                                double v = double.Parse(textReader.ReadString(), System.Globalization.CultureInfo.InvariantCulture);
                                 ft.OutlineThickness = v;
                             }
                             else if (textReader.Name.Equals("ShadowDistance"))
                             {
-                                double v = double.Parse(textReader.ReadElementContentAsString(), System.Globalization.CultureInfo.InvariantCulture);
+                                double v = double.Parse(textReader.ReadString(), System.Globalization.CultureInfo.InvariantCulture);
                                 ft.ShadowDistance = v;
                             }
                             else if (textReader.Name.Equals("ShadowOpacity"))
                             {
-                                double v = double.Parse(textReader.ReadElementContentAsString(), System.Globalization.CultureInfo.InvariantCulture);
+                                double v = double.Parse(textReader.ReadString(), System.Globalization.CultureInfo.InvariantCulture);
                                 ft.ShadowOpacity = v;
                             }
                             else if (textReader.Name.Equals("ShadowSmooth"))
                             {
-                                double v = double.Parse(textReader.ReadElementContentAsString(), System.Globalization.CultureInfo.InvariantCulture);
+                                double v = double.Parse(textReader.ReadString(), System.Globalization.CultureInfo.InvariantCulture);
                                 ft.ShadowSmooth = v;
                             }
                             else if (textReader.Name.Equals("GradientAngle"))
                             {                                
-                                double v = double.Parse(textReader.ReadElementContentAsString(), System.Globalization.CultureInfo.InvariantCulture);
+                                double v = double.Parse(textReader.ReadString(), System.Globalization.CultureInfo.InvariantCulture);
                                 ft.GradientAngle = v;
                             }
                             else if (textReader.Name.Equals("Opacity"))
                             {
-                                double v = double.Parse(textReader.ReadElementContentAsString(), System.Globalization.CultureInfo.InvariantCulture);
+                                double v = double.Parse(textReader.ReadString(), System.Globalization.CultureInfo.InvariantCulture);
                                 ft.Opacity = v;
                             }
                             else if (textReader.Name.Equals("Thumbnails"))
