@@ -29,11 +29,11 @@ namespace CalmeVan.ImageHandle
                 }
                 else
                 {
+                    Image image = null;
                     try
                     {
-                        Image image;
-                        // The Image is only disposed on the rotate path; on the copy path and on
-                        // exceptions it keeps the source file open.
+                        // The Image is disposed in the finally block on every path, which releases
+                        // the source file.
                         image = Image.FromFile(sourceFile);
                         var rotateFlipType = System.Drawing.RotateFlipType.RotateNoneFlipNone;
                         using (var extractor = new PropertyItemExtractor(sourceFile))
@@ -71,6 +71,11 @@ namespace CalmeVan.ImageHandle
                         // method then returns false.
                         bIsWic = true;
                         useWICTIFF = true;
+                    }
+                    finally
+                    {
+                        if (image != null)
+                            image.Dispose();
                     }
                 }
 
