@@ -860,7 +860,7 @@ namespace CalmeVan
             var failedFileNames = new List<string>();
             var removeItem = new GenericCommand(parameter =>
             {
-                var thumbnail = (Thumbnail)parameter;
+                var thumbnail = ListThumbnail.Items.OfType<ListBoxItem>().FirstOrDefault(item => item.Content == parameter);
                 ListThumbnail.Items.Remove(thumbnail);
                 if (ListThumbnail.Items.Count == 0)
                 {
@@ -879,14 +879,14 @@ namespace CalmeVan
 
             var open = new GenericCommand((parameter) =>
             {
-                var thumbnail = (Thumbnail)parameter;
+                var fileName = (string)((StackPanel)((Border)parameter).Child).Tag;
 
                 // explorer.exe /select,"path" opens the folder with the file selected; the quotes
                 // keep paths with spaces whole.
-                var strBuilder = new StringBuilder(thumbnail.FileName.Length + 20);
+                var strBuilder = new StringBuilder(fileName.Length + 20);
                 strBuilder.Append(@"/select,");
                 strBuilder.Append(@"""");
-                strBuilder.Append(thumbnail.FileName);
+                strBuilder.Append(fileName);
                 strBuilder.Append(@"""");
 
                 Process.Start(@"explorer.exe", strBuilder.ToString());
