@@ -33,6 +33,6 @@ namespace CalmeVan
         // Summary:
         //     The System.Drawing.Imaging.PropertyItem object's System.Drawing.Imaging.PropertyItem.Value
         //     member points to an array of signed long (32 bit) integers.
-        public static Int16 SignedLong = 7;
+        public static Int16 SignedLong = 9;
     }
 }
