@@ -1058,9 +1058,13 @@ namespace CalmeVan
 				(uint)((template.ShadowOpacity * 255.0) * 0x1000000));
 			textPreviewItem.ShadowGradientAngle = template.ShadowGradientAngle;
 
-			// These notifications do not go through the property setters. As a result, the
-			// matching backing fields (_selectedFontStyle, _alignment, _selectedFontFamily) keep
-			// their old values while the item already holds the template's values.
+			// These notifications do not go through the property setters, so the matching
+			// backing fields (_selectedFontStyle, _alignment, _selectedFontFamily) are copied
+			// from the item first.
+			_selectedFontStyle = (FXFontStyle)textPreviewItem.FontStyle;
+			_alignment = (TextAlignment)textPreviewItem.Alignment;
+			_selectedFontFamily = textPreviewItem.Font;
+			UpdateFontStyleState();
 			OnPropertyChanged("SelectedFontStyle");
 			OnPropertyChanged("Alignment");
 			OnPropertyChanged("SelectedFontFamily");
