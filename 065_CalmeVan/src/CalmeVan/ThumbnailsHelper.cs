@@ -58,7 +58,8 @@ namespace CalmeVan
             {
                 // GetThumbnailImage may return a thumbnail embedded in the file rather than one
                 // scaled from the full picture.
-                var image = Image.FromStream(new MemoryStream(source));
+                using (var image = Image.FromStream(new MemoryStream(source)))
+                {
 
                 int noPassedBorder = 0;
                 {
@@ -110,6 +111,7 @@ namespace CalmeVan
                 using (var bitmap = new Bitmap(x))
                 {
                     bitmap.Save(ms, ImageFormat.Jpeg);
+                }
                 }
                 return ms.ToArray();
             }
