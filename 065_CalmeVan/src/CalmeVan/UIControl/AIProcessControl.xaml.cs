@@ -433,6 +433,7 @@ namespace CalmeVan.UIControl {
                             break;
                     }
                 }
+                this.UpdateUITaskCheckState(_tasks.FirstOrDefault(t => t.IsChecked) ?? ScratchFixTask);
             });
         }
         #endregion
