@@ -25,6 +25,7 @@ namespace CalmeVan.UIControl
 		{
 			// Create content for the adorner
 			this.contentPresenter = new ContentPresenter();
+			AddVisualChild(this.contentPresenter);
 
 			if (selectionTemplate != null)
 			{
