@@ -107,9 +107,15 @@ namespace CalmeVan.UIControl
         /// </summary>
         public ItemCollection Items
         {
-            // Relies on ContextMenu being set; before the Loaded handler runs this holds only if
-            // one was given from outside.
-            get { return ContextMenu.Items; }
+            // Creates the context menu on first use if none was given from outside.
+            get
+            {
+                if (ContextMenu == null)
+                {
+                    ContextMenu = new ContextMenu();
+                }
+                return ContextMenu.Items;
+            }
         }
 
         /// <summary>
