@@ -225,6 +225,12 @@ namespace CalmeVan.ViewModels
             TextEngineAPI.TE_SetAlignment(textEngineHandle, textPreviewItem.Alignment);
 
             TextEngineAPI.TE_SetPosition(textEngineHandle, 0, 0);
+            TextEngineAPI.TE_SetBodyFillMode(textEngineHandle, (int)textPreviewItem.BodyFillMode);
+            TextEngineAPI.TE_SetBodyGradient(textEngineHandle, textPreviewItem.BodyGradientColor, textPreviewItem.BodyGradientAngle);
+            TextEngineAPI.TE_SetOutlineFillMode(textEngineHandle, (int)textPreviewItem.OutlineFillMode);
+            TextEngineAPI.TE_SetOutlineGradient(textEngineHandle, textPreviewItem.OutlineGradientColor, textPreviewItem.OutlineGradientAngle);
+            TextEngineAPI.TE_SetShadowFillMode(textEngineHandle, (int)textPreviewItem.ShadowFillMode);
+            TextEngineAPI.TE_SetShadowGradient(textEngineHandle, textPreviewItem.ShadowGradientColor, textPreviewItem.ShadowGradientAngle);
             Int64 left = 0, top = 0, right = 0, bottom = 0;
             string text = textPreviewItem.Text;
             // Collapsing CRLF to LF first stops the next replace from producing CR CR LF. For
@@ -247,6 +253,7 @@ namespace CalmeVan.ViewModels
             System.Drawing.Imaging.BitmapData bitmapData = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, bitmap.Width, bitmap.Height),
                 System.Drawing.Imaging.ImageLockMode.WriteOnly, bitmap.PixelFormat);
             TextEngineAPI.TE_PaintText(textEngineHandle, bitmapData.Width, bitmapData.Height, bitmapData.Scan0, text, true);
+            bitmap.UnlockBits(bitmapData);
             bitmap.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);
 
             System.IO.MemoryStream stream = new System.IO.MemoryStream();
@@ -352,6 +359,7 @@ namespace CalmeVan.ViewModels
             System.Drawing.Imaging.BitmapData bitmapData = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, bitmap.Width, bitmap.Height),
                 System.Drawing.Imaging.ImageLockMode.WriteOnly, bitmap.PixelFormat);
             TextEngineAPI.TE_PaintText(textEngineHandle, bitmapData.Width, bitmapData.Height, bitmapData.Scan0, text, true);
+            bitmap.UnlockBits(bitmapData);
             bitmap.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);
 
             System.IO.MemoryStream stream = new System.IO.MemoryStream();
