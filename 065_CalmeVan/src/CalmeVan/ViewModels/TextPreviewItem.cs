@@ -246,6 +246,15 @@ namespace CalmeVan.ViewModels
             this.OffsetX = previewItem.OffsetX;
             this.OffsetY = previewItem.OffsetY;
             this.Alignment = previewItem.Alignment;
+            this.BodyFillMode = previewItem.BodyFillMode;
+            this.BodyGradientColor = previewItem.BodyGradientColor;
+            this.BodyGradientAngle = previewItem.BodyGradientAngle;
+            this.OutlineFillMode = previewItem.OutlineFillMode;
+            this.OutlineGradientAngle = previewItem.OutlineGradientAngle;
+            this.OutlineGradientColor = previewItem.OutlineGradientColor;
+            this.ShadowFillMode = previewItem.ShadowFillMode;
+            this.ShadowGradientColor = previewItem.ShadowGradientColor;
+            this.ShadowGradientAngle = previewItem.ShadowGradientAngle;
             // Only new items take a fresh snapshot; copies used as undo states keep the one they
             // already have.
             if (isNewItem)
