@@ -62,8 +62,13 @@ namespace CalroRix
             double divider = imageWidth > imageHeight
                 ? Math.Ceiling(imageWidth / imageDisplayWidth)
                 : Math.Ceiling(imageHeight / imageDisplayHeight);
+            if (double.IsInfinity(divider) || double.IsNaN(divider))
+            {
+                System.Diagnostics.Trace.TraceError("The display size was empty");
+                return new Size(0, 0);
+            }
             // The loop ends at divider 1 at the latest when both edges are whole numbers; an empty
-            // image or a zero display size gives a divider that never stops it.
+            // image gives a divider that never stops it, a zero display size returns an empty size.
             for (; ((imageWidth % divider)!=0) || ((imageHeight % divider)!=0); divider--)
             {
             }
