@@ -104,13 +104,13 @@ namespace Elnolin.DataModel
 
             // Empty item lists add nothing; the loop otherwise cycles through the items until the
             // span is filled.
-            var count = items.Count();
+            var count = items.Any(it => it.Duration.Ticks > 0) ? items.Count() : 0;
             int i = 0;
             while (count > 0 && currentTime < end)
             {
                 var item = items.ElementAt(i);
                 // A zero-duration item never moves currentTime forward, so a list made only of
-                // zero-length items never ends the loop.
+                // zero-length items adds nothing.
                 currentTime += item.Duration.Ticks;
 
                 if (currentTime > end)
