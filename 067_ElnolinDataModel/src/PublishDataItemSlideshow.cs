@@ -255,7 +255,7 @@ namespace Elnolin.DataModel {
         }
 
         public int ItemsCount {
-            get { return Items.OfType<ISlideshow>().Count(); }
+            get { return Items.OfType<ISlideshowItem>().Count(); }
         }
 
         public int VisualItemsCount {
