@@ -255,6 +255,10 @@ namespace Elnolin.DataModel
 
                 return project;
             }
+            catch (CreateProjectException)
+            {
+                throw;
+            }
             catch (Exception ee)
             {
                 MHStackTrace.Instance.Trace(ee);
