@@ -51,9 +51,25 @@ namespace BackItUp.Modules.Home.Controls
                 else
                     p.X = targetSize.Width;
             }
+            else
+            {
+                // Each axis flips to the other side of the target when it would pass that screen edge.
+                if (tDpoint.X + popupSize.Width > scrrenRect.Width)
+                {
+                    p.X = -popupSize.Width;
+                }
+                else
+                    p.X = targetSize.Width;
+                if (tDpoint.Y + popupSize.Height > scrrenRect.Height)
+                {
+                    p.Y = -popupSize.Height;
+                }
+                else
+                    p.Y = targetSize.Height;
+            }
             
 
-            // When X and Y are both positive, no branch runs and p stays (0,0).
+            // When X and Y are both positive, both edges are checked.
             CustomPopupPlacement placement = new CustomPopupPlacement(p, PopupPrimaryAxis.Horizontal);
 
             return new[] { placement };
