@@ -77,6 +77,10 @@ namespace BackItUp.Modules.Home.SmartPhone
         /// </summary>
         private List<string> _firstLevelFolderPathsList = new List<string>();
         /// <summary>
+        /// Set when the scan could not list part of the tree; the old folders are then kept.
+        /// </summary>
+        private bool _isScanIncomplete;
+        /// <summary>
         /// Only the length of this value is used: a folder counts as a backup folder if it holds a
         /// file whose whole name is an extension of this length.
         /// </summary>
@@ -248,9 +252,9 @@ namespace BackItUp.Modules.Home.SmartPhone
             {
                 _isSelectAgain = false;
                 BackupPathErrorMessage = null;
-                // This is an exact, case-sensitive string comparison, so the same folder written
-                // with different casing or a trailing slash passes this check.
-                if (OldPath.Equals(NewPath))
+                // Both paths are made full, trimmed of trailing separators and compared without
+                // case, so the same folder written differently is caught here.
+                if (string.Equals(Path.GetFullPath(OldPath).TrimEnd('\\', '/'), Path.GetFullPath(NewPath).TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase))
                 {
                     BackupPathErrorMessage = ResourceProvider.LoadString("IDS_MOBILE_MOVEBACKUP_SAMEPATH");
                     return;
@@ -361,8 +365,8 @@ namespace BackItUp.Modules.Home.SmartPhone
         }
 
         /// <summary>
-        /// Undoes a partial copy by deleting only target entries whose names match the direct
-        /// children of OldPath; anything else already in NewPath is kept.
+        /// Undoes a partial copy by deleting only target entries whose names match the copied
+        /// direct children of OldPath; anything else already in NewPath is kept.
         /// </summary>
         private void RemoveNewFolderFiles()
         {
@@ -376,7 +380,7 @@ namespace BackItUp.Modules.Home.SmartPhone
                 {
                     string filename = Path.GetFileName(curFileInCurDir.FullName);
                     string newPath = Path.Combine(new string[] { NewPath, filename });
-                    if (File.Exists(newPath))
+                    if (File.Exists(newPath) && _fileInfoList.Exists(f => f.FileType == FileType.File && string.Equals(f.FullName, curFileInCurDir.FullName, StringComparison.OrdinalIgnoreCase)))
                     {
                         try
                         {
@@ -393,7 +397,7 @@ namespace BackItUp.Modules.Home.SmartPhone
                     {
                         string folderName = Path.GetFileName(subDirInfos[i].FullName);
                         string newPath = Path.Combine(new string[] { NewPath, folderName });
-                        if (Directory.Exists(newPath))
+                        if (Directory.Exists(newPath) && _fileInfoList.Exists(f => string.Equals(f.FullName, subDirInfos[i].FullName, StringComparison.OrdinalIgnoreCase)))
                         {
                             try
                             {
@@ -474,11 +478,22 @@ namespace BackItUp.Modules.Home.SmartPhone
                 catch (Exception e)
                 {
                     LogHelper.UILogger.Error("Failed", e);
+                    _isScanIncomplete = true;
                 }
             }
-            // This call is outside the try block, so an access error here goes up to the caller's
-            // catch, and the rest of the walk is dropped.
-            DirectoryInfo[] subDirInfos = dir.GetDirectories();
+            // An access error here is logged and marks the scan as incomplete; the rest of the
+            // walk goes on.
+            DirectoryInfo[] subDirInfos;
+            try
+            {
+                subDirInfos = dir.GetDirectories();
+            }
+            catch (Exception e)
+            {
+                LogHelper.UILogger.Error("Failed", e);
+                _isScanIncomplete = true;
+                subDirInfos = new DirectoryInfo[0];
+            }
             if (subDirInfos.Length > 0)
             {
                 for (int i = 0; i < subDirInfos.Length; i++)
@@ -561,7 +576,7 @@ namespace BackItUp.Modules.Home.SmartPhone
         {
             foreach (FileInformation curFileInfo in fileInfoList)
             {
-                if (_isCancel)
+                if (_isCancel || _error != ErrorType.None)
                 {
                     break;
                 }
@@ -616,6 +631,11 @@ namespace BackItUp.Modules.Home.SmartPhone
             try
             {
                 CopyAllFile(this.NewPath, obj as List<FileInformation>, 0);
+                if (this._totalFileSize == 0)
+                {
+                    // With no bytes to measure, one finished update is sent when the walk is done.
+                    this._owner.Dispatcher.BeginInvoke(DispatcherPriority.SystemIdle, new Action<FileProcessArgs>(UpdateCopyProgress), new FileProcessArgs { TotalFileSize = 1, FilePosition = 1 });
+                }
             }
             catch (Exception e)
             {
@@ -675,6 +695,7 @@ namespace BackItUp.Modules.Home.SmartPhone
             {
                 LogHelper.UILogger.Error("CopyFile Failed", ex);
                 _error = ErrorType.CopyError;
+                this._owner.Dispatcher.BeginInvoke(DispatcherPriority.SystemIdle, new Action<FileProcessArgs>(UpdateCopyProgress), new FileProcessArgs { TotalFileSize = this._totalFileSize, FilePosition = filePosition });
             }
             return 0;
         }
@@ -705,8 +726,9 @@ namespace BackItUp.Modules.Home.SmartPhone
                         {
                             this.IsSuccessful = true;
                             // The copy counts as successful even if the old folders can't be
-                            // removed; only a warning is shown then.
-                            if (!RemoveOldFolderFiles())
+                            // removed, or are kept after an incomplete scan; only a warning is
+                            // shown then.
+                            if (_isScanIncomplete || !RemoveOldFolderFiles())
                             {
                                 WarnSuccessfulMessage = ResourceProvider.LoadString("IDS_MOBILE_MOVEBACKUP_OLDFOLDERREMOVE");
                             }
@@ -762,6 +784,7 @@ namespace BackItUp.Modules.Home.SmartPhone
         {
             LogHelper.UILogger.InfoFormat("CalculateSrcAndTargetSize Old:{0}, New:{1} ", this.OldPath, _newPath);
             _fileInfoList.Clear();
+            _isScanIncomplete = false;
             try
             {
                 _fileInfoList = GetFileDirectoryStructure(this.OldPath);
