@@ -954,6 +954,15 @@ namespace BackItUp.Modules.Home.SmartPhone
                     return;
                 }
 
+                // A load that was still running when the list was cleared may post the same phone
+                // again, so a phone already listed is not added twice.
+                if (_phoneInfos.Any(p => Equals(p.Id, newPhoneInfo.Id)
+                                         && Equals(p.Name, newPhoneInfo.Name)
+                                         && p.ConnectionType == newPhoneInfo.ConnectionType))
+                {
+                    return;
+                }
+
                 _phoneInfos.Add(newPhoneInfo);
                 RaisePropertyChanged("IsConnected");
                 RaisePropertyChanged("IsMoreThanOnePhone");
