@@ -630,10 +630,12 @@ namespace DeviceManage
                             }
                         }
                     }
-                    // Every pass of the loop ends by setting Normal, so the Full, NoFormat,
-                    // Readonly and ReadDeny results above are overwritten whenever a matching disk
-                    // is found. Only an empty result set leaves the initial NoMap in place.
-                    status = VolumeStatus.Normal;
+                    // A matching disk with none of the Full, NoFormat, Readonly or ReadDeny
+                    // results above is Normal. Only an empty result set leaves the initial NoMap.
+                    if (status == VolumeStatus.NoMap)
+                    {
+                        status = VolumeStatus.Normal;
+                    }
                     try
                     {
                         mo.Dispose();
