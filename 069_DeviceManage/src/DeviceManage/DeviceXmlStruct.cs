@@ -87,9 +87,9 @@ namespace DeviceManage
         /// </summary>
         [System.Xml.Serialization.XmlElement("usbportlevel")]
         public int UsbLevel { get; set; }
-        [System.Xml.Serialization.XmlElement("features")]
+        [System.Xml.Serialization.XmlIgnore]
         public Dictionary<string, bool> features = new Dictionary<string, bool>();
-        [System.Xml.Serialization.XmlElement("win_features")]
+        [System.Xml.Serialization.XmlIgnore]
         public Dictionary<string, bool> win_features = new Dictionary<string, bool>();
 
         /// <summary>
