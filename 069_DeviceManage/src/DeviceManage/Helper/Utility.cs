@@ -674,8 +674,7 @@ namespace DeviceManage.Helper
             {
                 string ver = GetSystemVerionShort();
                 double id;
-                double.TryParse(ver, out id);
-                if (id <= 6.1)
+                if (double.TryParse(ver, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out id) && id <= 6.1)
                 {
                     return true;
                 }
