@@ -14,7 +14,7 @@ namespace UsbInfo.Structures
         /// </summary>
         public Int32 cbSize;
         public Guid ClassGuid;
-        public IntPtr DevInst;
+        public Int32 DevInst;
         public IntPtr Reserved;
     }
 
