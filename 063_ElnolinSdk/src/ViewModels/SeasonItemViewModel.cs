@@ -198,10 +198,9 @@ namespace Elnolin.Sdk.ViewModels
     {
       get
       {
-        // Metadata must be set before this is read. Precedence: metadata poster, then the episode
-        // thumbnail, then the show default, which also replaces an episode's own default
-        // thumbnail.
-        return Metadata.PosterImage ?? (ThumbnailItem != null ? (ThumbnailItem.Thumbnail == ThumbnailItem.DefaultThumbnail ? DefaultTVShowThumbnail : ThumbnailItem.Thumbnail) : DefaultTVShowThumbnail);
+        // Precedence: metadata poster when Metadata is set, then the episode thumbnail, then the
+        // show default, which also replaces an episode's own default thumbnail.
+        return (Metadata != null ? Metadata.PosterImage : null) ?? (ThumbnailItem != null ? (ThumbnailItem.Thumbnail == ThumbnailItem.DefaultThumbnail ? DefaultTVShowThumbnail : ThumbnailItem.Thumbnail) : DefaultTVShowThumbnail);
       }
     }
 
