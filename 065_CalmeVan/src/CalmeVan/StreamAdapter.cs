@@ -116,11 +116,14 @@ namespace CalmeVan
         /// </summary>
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (offset == 0)
+            if (offset >= 0)
             {
+                // IStream.Read fills from the start of its buffer, so a read at an offset goes
+                // through a temporary buffer and is copied into place.
+                byte[] target = (offset == 0) ? buffer : new byte[count];
                 try
                 {
-                    stream.Read(buffer, count, pcbData);
+                    stream.Read(target, count, pcbData);
                 }
                 catch (COMException)
                 {
@@ -131,7 +134,10 @@ namespace CalmeVan
 
                 // Only the low 32 bits of the 8-byte buffer are read, which fits the byte count
                 // IStream.Read reports.
-                return Marshal.ReadInt32(pcbData);
+                int read = Marshal.ReadInt32(pcbData);
+                if (target != buffer && read > 0)
+                    Buffer.BlockCopy(target, 0, buffer, offset, read);
+                return read;
             }
             throw new ArgumentOutOfRangeException("offset");
         }
@@ -339,7 +345,13 @@ namespace CalmeVan
             // Get the target stream size.
             pstm.Seek(0, 1, pcbData); // STREAM_SEEK_CUR
             long initialPosition = Marshal.ReadInt64(pcbData);
-            pstm.SetSize(initialPosition + cb);
+            // The target only grows, by no more than this stream still holds, so a count that
+            // means all data gives no bogus size and a longer target keeps its data past the copy.
+            System.Runtime.InteropServices.ComTypes.STATSTG targetInfo;
+            pstm.Stat(out targetInfo, 1);
+            long needed = initialPosition + Math.Min(cb, Math.Max(0, this.stream.Length - this.stream.Position));
+            if (needed > targetInfo.cbSize)
+                pstm.SetSize(needed);
 
             byte[] buffer = new byte[4096];
             int totalCopied = 0;
@@ -359,8 +371,8 @@ namespace CalmeVan
                 ReportProgress();
             }
 
-            if (cb > 0)
-                pstm.SetSize(initialPosition + totalCopied);
+            if (cb > 0 && needed > targetInfo.cbSize)
+                pstm.SetSize(Math.Max(targetInfo.cbSize, initialPosition + totalCopied));
 
             if (pcbRead != IntPtr.Zero)
                 Marshal.WriteInt64(pcbRead, totalCopied);
