@@ -160,9 +160,17 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
             // destination can be pre-sized from there.
             pstm.Seek(0, (int)SeekOrigin.Current, pcbData);
             long originalPosition = Marshal.ReadInt64(pcbData);
-            // Example: at position 100 with cb 5000 the destination is set to 5100 bytes before
-            // any data is written.
-            pstm.SetSize(originalPosition + cb);
+            // Example: at position 100 with cb 5000 and 5000 bytes left here, a shorter destination
+            // is set to 5100 bytes before any data is written. It only grows, by no more than this
+            // stream still holds, so a count that means all data gives no bogus size and a longer
+            // destination keeps its data past the copy.
+            System.Runtime.InteropServices.ComTypes.STATSTG targetInfo;
+            pstm.Stat(out targetInfo, 1);
+            long needed = originalPosition + Math.Min(cb, Math.Max(0, stream.Length - stream.Position));
+            if (needed > targetInfo.cbSize)
+            {
+                pstm.SetSize(needed);
+            }
 
             // Copies in 4096-byte chunks and stops early at end of source, so the count written
             // back can be less than cb.
@@ -180,9 +188,9 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
                 ReportProgress();
             }
 
-            if (cb > 0)
+            if (cb > 0 && needed > targetInfo.cbSize)
             {
-                pstm.SetSize(originalPosition + cnt);
+                pstm.SetSize(Math.Max(targetInfo.cbSize, originalPosition + cnt));
             }
 
             if (pcbRead != IntPtr.Zero)
