@@ -69,13 +69,15 @@ namespace CalmeVan
         {
             try
             {
+                string tempFile = file + ".tmp";
+                this.xmlDocument.Save(tempFile);
                 if (File.Exists(file))
                 {
-                    // Deletes the old file first, so if the save then fails, the old file is
-                    // already gone.
+                    // The old file is deleted only after the new content has been written,
+                    // so a failed save leaves it in place.
                     File.Delete(file);
                 }
-                this.xmlDocument.Save(file);
+                File.Move(tempFile, file);
             }
             catch (Exception ex)
             {
