@@ -282,6 +282,10 @@ namespace MotionTracker.EditingUI
             // OutlineThickness 5 gives 12.
             PropertyText.OutlineThickness = template.FontSize * template.OutlineThickness * 10.0 / 100.0;
             PropertyText.ShadowGradientAngle = template.ShadowGradientAngle;
+            // The setters compare against these cached values, so they follow the template too.
+            _selectedFontStyle = PropertyText.FontStyle;
+            _alignment = (TextAlignment)PropertyText.Alignment;
+            _selectedFontFamily = PropertyText.FontFamily;
 
             // Raises change notifications only after every write, so bindings re-read a consistent
             // set of values. The notified names must match the bound property names exactly.
