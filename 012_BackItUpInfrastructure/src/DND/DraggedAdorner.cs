@@ -51,6 +51,7 @@ namespace BackItUp.Infrastructure.DND
             this.adornerLayer = adornerLayer;
 
             this.contentPresenter = new ContentPresenter();
+            this.AddVisualChild(this.contentPresenter);
             IList collection = dragDropData as IList;
             // Without both a list and a template, the presenter stays empty, yet the adorner is
             // still added to the layer.
