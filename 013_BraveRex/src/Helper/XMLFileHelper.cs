@@ -106,18 +106,20 @@ namespace BraveRex.helper
             }
         }
         /// <summary>
-        /// Any existing file at the path is deleted before saving. Errors, including a null
-        /// document, are traced rather than thrown.
+        /// Any existing file at the path is replaced once the new content is written, so a failed
+        /// save leaves it in place. Errors, including a null document, are traced rather than thrown.
         /// </summary>
         public void Save(string file)
         {
             try
             {
+                string tempFile = file + ".tmp";
+                xmlDocument.Save(tempFile);
                 if (File.Exists(file))
                 {
                     File.Delete(file);
                 }
-                xmlDocument.Save(file);
+                File.Move(tempFile, file);
             }
             catch (Exception e)
             {
