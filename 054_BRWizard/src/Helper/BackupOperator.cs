@@ -267,7 +267,7 @@ namespace BRWizard.Helper
             }
 
             BackupTrace.Instance.TraceInformation("Backup started");
-            if (driver.IsNullOrEmpty() || !IsLocalLibraryReady)
+            if (!IsLocalLibraryReady)
                 return false;
 
             // Reset runs before the include flag is set so the new run starts from cleared state
