@@ -123,11 +123,11 @@ namespace SelleVan.Editing
 
         private void CategoryManager_InitializeCompleted(object sender, EventArgs e)
         {
-            bool flag = false;
+            bool isProject = false;
             // Unsubscribes before retrying so a later initialize event does not start a second
             // load.
             CategoryManager.Instance.InitializeCompleted -= new EventHandler(this.CategoryManager_InitializeCompleted);
-            LoadAsync(ref flag);
+            LoadAsync(ref isProject);
         }
 
         internal void LoadCompleted(SelleVan.Editing.Interface.LoadError error, IList<string> files)

@@ -280,7 +280,7 @@ namespace SelleVan.Editing
             {
                 startTick = Environment.TickCount;
             }
-            int num = 0;
+            int objectCount = 0;
             if (item != null)
             {
                 try
@@ -288,7 +288,7 @@ namespace SelleVan.Editing
                     Timeline timeline = item.Movie as Timeline;
                     if (timeline != null)
                     {
-                        num = timeline.ObjectsNumberInTimeline;
+                        objectCount = timeline.ObjectsNumberInTimeline;
                     }
                 }
                 catch (Exception ex)
@@ -303,11 +303,11 @@ namespace SelleVan.Editing
                 NVTrace.TraceOutput("Objects in timeline \"{0}\": {1}, cost {2} ms.", new object[]
                 {
                     item.Setting.MovieName,
-                    num,
+                    objectCount,
                     Environment.TickCount - startTick
                 });
             }
-            return num;
+            return objectCount;
         }
     }
 }

@@ -134,7 +134,7 @@ internal class FixedFrameProvider : FrameProvider
 			SerialFrames = new ObservableCollection<FrameSource>();
 			// Rounds up so a partial last span still gets a frame; for example a duration of 1000
 			// with span 300 gives 4 frames.
-			for (int num = (int)((RefTime.FrameCountToDuration(base.SourceItem.Duration, base.SourceItem.FrameRate) + _frameSpan - 1) / _frameSpan); num > 0; num--)
+			for (int framesLeft = (int)((RefTime.FrameCountToDuration(base.SourceItem.Duration, base.SourceItem.FrameRate) + _frameSpan - 1) / _frameSpan); framesLeft > 0; framesLeft--)
 			{
 				SerialFrames.Add(FirstFrame);
 			}

@@ -200,15 +200,15 @@ namespace SelleVan.Editing
 
         public int GetEnableKeyFrameNum()
         {
-            int num = 0;
+            int enabledCount = 0;
             foreach (KeyFrame k in _keyFrames)
             {
                 if (k.IsEnable)
                 {
-                    num++;
+                    enabledCount++;
                 }
             }
-            return num;
+            return enabledCount;
         }
 
         public bool IsHasKeyFrame(long position)

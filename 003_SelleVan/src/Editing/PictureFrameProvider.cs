@@ -92,8 +92,8 @@ internal class PictureFrameProvider : FrameProvider
 			return;
 		}
 		// Pictures have only one frame, so position 0 is always requested.
-		long num = 0L;
-		if (FirstFrame != null && FirstFrame.Position == num && base.SourceItem.GroupType != ItemGroupType.MovieWizard)
+		long position = 0L;
+		if (FirstFrame != null && FirstFrame.Position == position && base.SourceItem.GroupType != ItemGroupType.MovieWizard)
 		{
 			return;
 		}
@@ -107,7 +107,7 @@ internal class PictureFrameProvider : FrameProvider
 			{
 				return;
 			}
-			AssetFrame assetFrame = new AssetFrame(num, actualThumbSize, new System.Drawing.Size(imageItem.Width, imageItem.Height));
+			AssetFrame assetFrame = new AssetFrame(position, actualThumbSize, new System.Drawing.Size(imageItem.Width, imageItem.Height));
 			assetFrame.RetrieveCompleted += OnRetrieveCompleted;
 			assetFrame.RetrieveFailed += OnRetrieveFailed;
 		}
@@ -186,7 +186,7 @@ internal class PictureFrameProvider : FrameProvider
 			SerialFrames = new ObservableCollection<FrameSource>();
 			// Uses the same round-up count as the fixed provider: one copy of the first frame per
 			// span, counting a partial span.
-			for (int num = (int)((RefTime.FrameCountToDuration(base.SourceItem.Duration, base.SourceItem.FrameRate) + _frameSpan - 1) / _frameSpan); num > 0; num--)
+			for (int framesLeft = (int)((RefTime.FrameCountToDuration(base.SourceItem.Duration, base.SourceItem.FrameRate) + _frameSpan - 1) / _frameSpan); framesLeft > 0; framesLeft--)
 			{
 				SerialFrames.Add(FirstFrame);
 			}

@@ -453,7 +453,7 @@ namespace SelleVan.Editing
 			// unit restores the ratio itself.
 			if (UndoHistory != null && !UndoHistory.IsInUndoRedo)
 			{
-				bool flag = false;
+				bool isZoomRatioChanged = false;
 				double oldZoomRatio = 1.0;
 				ZoomRatioChangedType zoomRatioChangedType = ZoomRatioChangedType.Modify;
 				PropertySet property = sender as PropertySet;
@@ -465,7 +465,7 @@ namespace SelleVan.Editing
 					if (speedProperty != null && !DoubleUtilities.AreClose(speedProperty.Value, 0.0))
 					{
 						oldZoomRatio = 1.0 / speedProperty.Value;
-						flag = true;
+						isZoomRatioChanged = true;
 					}
 				}
 				else if (e.PropertyName == "IsVisible")
@@ -488,10 +488,10 @@ namespace SelleVan.Editing
 							// clip to native length.
 							zoomRatioChangedType = ZoomRatioChangedType.RemoveNormally;
 						}
-						flag = true;
+						isZoomRatioChanged = true;
 					}
 				}
-				if (flag)
+				if (isZoomRatioChanged)
 				{
 					this.UpdateZoomRatio(zoomRatioChangedType, oldZoomRatio);
 				}

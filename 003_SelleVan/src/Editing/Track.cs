@@ -733,8 +733,8 @@ namespace SelleVan.Editing
                     _items.Insert(i + 1, splittedItem);
                     ListUndoUnit<VisualItem>.ListInsert(this, splittedItem, i + 1);
 
-                    SourceItem item1 = item as SourceItem;
-                    if (item1 != null && item1.LinkedItem != null)
+                    SourceItem sourceItem = item as SourceItem;
+                    if (sourceItem != null && sourceItem.LinkedItem != null)
                     {
                         NotifyLinkageItemChanged(splittedItem as SourceItem);
                     }
@@ -1198,8 +1198,8 @@ namespace SelleVan.Editing
                     _items.Insert(i + 1, clonedItem);
                     ListUndoUnit<VisualItem>.ListInsert(this,clonedItem,i+1);
 
-                    SourceItem item1 = item as SourceItem;
-                    if (item1 != null && item1.LinkedItem != null)
+                    SourceItem sourceItem = item as SourceItem;
+                    if (sourceItem != null && sourceItem.LinkedItem != null)
                     {
                         NotifyLinkageItemChanged(clonedItem as SourceItem); 
                     }
@@ -1567,8 +1567,8 @@ namespace SelleVan.Editing
                         splitItem.StartTime = currentStartTime + currentDuration;
                         _items.Insert(index + 1, splitItem);
                         ListUndoUnit<VisualItem>.ListInsert(this, splitItem, index + 1);
-                        SourceItem item1 = _items[index - 1] as SourceItem;
-                        if (item1 != null && item1.LinkedItem != null)
+                        SourceItem sourceItem = _items[index - 1] as SourceItem;
+                        if (sourceItem != null && sourceItem.LinkedItem != null)
                         {
                             NotifyLinkageItemChanged(splitItem as SourceItem);
                         }
@@ -1631,8 +1631,8 @@ namespace SelleVan.Editing
 
                             _items.Insert(index + 1, splitItem);
                             ListUndoUnit<VisualItem>.ListInsert(this, splitItem, index);
-                            SourceItem item1 = item as SourceItem;
-                            if (item1 != null && item1.LinkedItem != null)
+                            SourceItem sourceItem = item as SourceItem;
+                            if (sourceItem != null && sourceItem.LinkedItem != null)
                             {
                                 NotifyLinkageItemChanged(splitItem as SourceItem);
                             }

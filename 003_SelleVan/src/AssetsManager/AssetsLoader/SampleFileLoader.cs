@@ -147,13 +147,13 @@ namespace SelleVan.AssetsManager.AssetsLoader
                                     {
                                         this._lastErr = ex;
                                     }
-                                    catch (UriFormatException ex2)
+                                    catch (UriFormatException ex)
                                     {
-                                        this._lastErr = ex2;
+                                        this._lastErr = ex;
                                     }
-                                    catch (ArgumentException ex3)
+                                    catch (ArgumentException ex)
                                     {
-                                        this._lastErr = ex3;
+                                        this._lastErr = ex;
                                     }
                                 }
                                 while (xmlTextReader.ReadToNextSibling("SampleFile"));
@@ -166,29 +166,29 @@ namespace SelleVan.AssetsManager.AssetsLoader
                     while (xmlTextReader.ReadToNextSibling("SampleGroup"));
                 }
             }
-            catch (FileNotFoundException ex4)
+            catch (FileNotFoundException ex)
             {
-                this._lastErr = ex4;
+                this._lastErr = ex;
             }
-            catch (DirectoryNotFoundException ex5)
+            catch (DirectoryNotFoundException ex)
             {
-                this._lastErr = ex5;
+                this._lastErr = ex;
             }
-            catch (InvalidOperationException ex6)
+            catch (InvalidOperationException ex)
             {
-                this._lastErr = ex6;
+                this._lastErr = ex;
             }
-            catch (UriFormatException ex7)
+            catch (UriFormatException ex)
             {
-                this._lastErr = ex7;
+                this._lastErr = ex;
             }
-            catch (XmlException ex8)
+            catch (XmlException ex)
             {
-                this._lastErr = ex8;
+                this._lastErr = ex;
             }
-            catch (ArgumentException ex9)
+            catch (ArgumentException ex)
             {
-                this._lastErr = ex9;
+                this._lastErr = ex;
             }
             finally
             {
