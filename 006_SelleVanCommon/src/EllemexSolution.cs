@@ -244,7 +244,7 @@ namespace SelleVan.Common
 
         public static void DownloadContent(Ellemex.License.WebLinkId id)
         {
-            string ellemexStartPath = EllemexSolution.Instance.GetEllemexApplicationPath((Ellemex.License.EllemexApplicationId)213);
+            string ellemexStartPath = EllemexSolution.Instance.GetEllemexApplicationPath(Ellemex.License.EllemexApplicationId.EllemexApp_EllemexLauncher2019);
 
             // Without the launcher on disk, the update page cannot be opened, so a web page is
             // shown instead.
