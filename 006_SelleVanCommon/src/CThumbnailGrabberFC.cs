@@ -405,7 +405,7 @@ namespace SelleVan.Common
             if (t2 == null || t2.Duration <= 0)  ///直接播放
                 return true;
 
-            bool flag = true;
+            bool isFormatChanged = true;
             // Only group 0 of the timeline is inspected and changed. Other groups keep their own
             // output formats.
             NEE.TLVideoFormat format2 = ((NEE.INeTimelineGroup)t2.GetGroup(0)).OutputFormat.VideoFormat;
@@ -421,7 +421,7 @@ namespace SelleVan.Common
                     // The result is false only when every compared video property matches the
                     // previous timeline. Any difference, or having no earlier timeline, gives true
                     // and leads to a rebuild.
-                    flag = false;
+                    isFormatChanged = false;
                 }
             }
 
@@ -435,7 +435,7 @@ namespace SelleVan.Common
             outFmt.VideoFormat = format2;
             ((NEE.INeTimelineGroup)t2.GetGroup(0)).OutputFormat = outFmt;
 
-            return flag;
+            return isFormatChanged;
         }
         #endregion
 
@@ -1416,11 +1416,11 @@ namespace SelleVan.Common
         /// </summary>
         public void Release()
         {
-            var num = 0;
+            var surfaceCount = 0;
             lock (_surfaces)
             {
-                num = _surfaces.Count;
-                if (num != _surfacesNum)
+                surfaceCount = _surfaces.Count;
+                if (surfaceCount != _surfacesNum)
                 {
                     // The event starts signalled and may still be set from an earlier push.
                     // Resetting it under the lock makes the wait below block until the next push.
@@ -1431,14 +1431,14 @@ namespace SelleVan.Common
             // Blocks until every surface handed out has been pushed back, so the count matches the
             // number created in the constructor. If a consumer never returns a surface, this loop
             // never exits.
-            while (num != _surfacesNum)
+            while (surfaceCount != _surfacesNum)
             {
                 _event.WaitOne();
 
                 lock (_surfaces)
                 {
-                    num = _surfaces.Count;
-                    if (num != _surfacesNum)
+                    surfaceCount = _surfaces.Count;
+                    if (surfaceCount != _surfacesNum)
                     {
                         _event.Reset();
                     }
@@ -1476,12 +1476,12 @@ namespace SelleVan.Common
         public SurfaceInfo LockPresent()
         {
             SurfaceInfo info = null;
-            bool flag = false;
+            bool mustWait = false;
             lock (_surfaces)
             {
                 if (_surfaces.Count == 0)
                 {
-                    flag = true;
+                    mustWait = true;
                     // The reset happens while the stack lock is held and the stack is empty. Any
                     // push that follows calls Set, so that signal cannot be cleared afterwards and
                     // lost.
@@ -1496,16 +1496,16 @@ namespace SelleVan.Common
             // Re-checks the stack after every wake-up. A push signals the event once, and another
             // waiting thread may have popped the surface first, so the loop waits again if the
             // stack is still empty.
-            while (flag)
+            while (mustWait)
             {
                 _event.WaitOne();
-                flag = false;
+                mustWait = false;
 
                 lock (_surfaces)
                 {
                     if (_surfaces.Count == 0)
                     {
-                        flag = true;
+                        mustWait = true;
                         _event.Reset();
                     }
                     else
@@ -1550,12 +1550,12 @@ namespace SelleVan.Common
         public SurfaceInfo LockRender()
         {
             SurfaceInfo info = null;
-            bool flag = false;
+            bool isEmpty = false;
             lock (_surfaces)
             {
                 if (_surfaces.Count == 0)
                 {
-                    flag = true;
+                    isEmpty = true;
                 }
                 else
                 {
@@ -1563,7 +1563,7 @@ namespace SelleVan.Common
                 }
             }
 
-            if (flag)
+            if (isEmpty)
                 return null;
 
             return info;

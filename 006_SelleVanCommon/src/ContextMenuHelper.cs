@@ -72,11 +72,11 @@ namespace SelleVan.Common
         /// Raising CanExecuteChanged makes WPF re-query CanExecute, so enable state is current when
         /// the menu opens. Items of types other than MenuItem or MenuItemSource are skipped.
         /// </summary>
-        private static void UpdateContextMenuState(object obj)
+        private static void UpdateContextMenuState(object menuEntry)
         {
-            if (obj != null && obj is MenuItem)
+            if (menuEntry != null && menuEntry is MenuItem)
             {
-                MenuItem item = obj as MenuItem;
+                MenuItem item = menuEntry as MenuItem;
                 CompositeCommand cmd = item.Command as CompositeCommand;
                 if (cmd != null)
                 {
@@ -96,9 +96,9 @@ namespace SelleVan.Common
                 }
             }
 
-            if (obj != null && obj is MenuItemSource)
+            if (menuEntry != null && menuEntry is MenuItemSource)
             {
-                MenuItemSource item = obj as MenuItemSource;
+                MenuItemSource item = menuEntry as MenuItemSource;
                 CompositeCommand cmd = item.Command as CompositeCommand;
                 if (cmd != null)
                 {

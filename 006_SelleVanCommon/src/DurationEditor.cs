@@ -405,16 +405,16 @@ namespace SelleVan.Common
                         // minutes.
                         double dbl = (h * 60 + m) * (double)this.Framerate + s;
                         long result = 0;
-                        long value2 = (long)Math.Ceiling(dbl);
-                        uint ds = (uint)(value2 / this.Framerate);
-                        uint df = (uint)(value2 - ds * this.Framerate);
+                        long roundedUp = (long)Math.Ceiling(dbl);
+                        uint ds = (uint)(roundedUp / this.Framerate);
+                        uint df = (uint)(roundedUp - ds * this.Framerate);
                         if ((ds * this.Framerate + df) > dbl)
                         {
                             result = (long)dbl;
                         }
                         else
                         {
-                            result = value2;
+                            result = roundedUp;
                         }
                         value = result;
                         return true;

@@ -26,9 +26,9 @@ namespace SelleVan.Common
             var all_ts = new List<T>(all_dataRecords.Count);
             foreach (var dataRecord in all_dataRecords)
             {
-                T obj = new T();
-                obj.Read(dataRecord);
-                all_ts.Add(obj);
+                T item = new T();
+                item.Read(dataRecord);
+                all_ts.Add(item);
             }
 
             return all_ts;

@@ -110,21 +110,21 @@ namespace SelleVan.Common
 			List<XMLNode> lists = new List<XMLNode>();
 			if (xmlDocument != null)
             {
-				XmlNode nodes = xmlDocument.SelectSingleNode("Root");
-				if (nodes == null)
+				XmlNode rootNode = xmlDocument.SelectSingleNode("Root");
+				if (rootNode == null)
                 {
 					return lists;
 				}
-				XmlNode nodes1 = nodes.SelectSingleNode("Folders");
-				if (nodes1 != null)
+				XmlNode foldersNode = rootNode.SelectSingleNode("Folders");
+				if (foldersNode != null)
                 {
-                    foreach (var obj in nodes1.SelectNodes("Folder"))
+                    foreach (var child in foldersNode.SelectNodes("Folder"))
                     {
-                        XmlNode nodes2 = obj as XmlNode;
-                        if (nodes2 != null)
+                        XmlNode folderNode = child as XmlNode;
+                        if (folderNode != null)
                         {
-                            string name = nodes2.Name;
-                            string innerText = nodes2.InnerText;
+                            string name = folderNode.Name;
+                            string innerText = folderNode.InnerText;
                             lists.Add(new XMLNode()
                             {
                                 Name = name,
@@ -133,16 +133,16 @@ namespace SelleVan.Common
                         }
                     }
 				}
-				XmlNode nodes3 = nodes.SelectSingleNode("Files");
-				if (nodes3 != null)
+				XmlNode filesNode = rootNode.SelectSingleNode("Files");
+				if (filesNode != null)
                 {
-                    foreach (var obj in nodes3.SelectNodes("File"))
+                    foreach (var child in filesNode.SelectNodes("File"))
                     {
-                        XmlNode nodes4 = obj as XmlNode;
-                        if (nodes4 != null)
+                        XmlNode fileNode = child as XmlNode;
+                        if (fileNode != null)
                         {
-                            string names = nodes4.Name;
-                            string str = nodes4.InnerText;
+                            string names = fileNode.Name;
+                            string str = fileNode.InnerText;
                             lists.Add(new XMLNode()
                             {
                                 Name = names,
@@ -159,15 +159,15 @@ namespace SelleVan.Common
         {
 			if (xmlDocument != null)
             {
-				XmlNode nodes = xmlDocument.SelectSingleNode("Root");
-				if (nodes == null)
+				XmlNode rootNode = xmlDocument.SelectSingleNode("Root");
+				if (rootNode == null)
                 {
 					return null;
 				}
-				XmlNode nodes1 = nodes.SelectSingleNode(name);
-				if (nodes1 != null)
+				XmlNode itemNode = rootNode.SelectSingleNode(name);
+				if (itemNode != null)
                 {
-					string str = nodes1.InnerText;
+					string str = itemNode.InnerText;
 					char[] chrArray = new char[]
 					{
 						'\r',
