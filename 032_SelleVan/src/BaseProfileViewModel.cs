@@ -2096,12 +2096,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         VideoModeList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _videoModeList.Add(array[i]);
+                                _videoModeList.Add(entries[i]);
                             }
                         }
                     }
@@ -2119,12 +2119,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         AspectRatioList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _aspectRatioList.Add(array[i]);
+                                _aspectRatioList.Add(entries[i]);
                             }
                         }
                     }
@@ -2139,12 +2139,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         FrameRateList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _frameRateList.Add(array[i]);
+                                _frameRateList.Add(entries[i]);
                             }
                         }
                     }
@@ -2159,12 +2159,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         SampleFormatList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _sampleFormatList.Add(array[i]);
+                                _sampleFormatList.Add(entries[i]);
                             }
                         }
                     }
@@ -2179,12 +2179,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         SizeList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _sizeList.Add(array[i]);
+                                _sizeList.Add(entries[i]);
                             }
                         }
                     }
@@ -2201,12 +2201,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         QualityList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _qualityList.Add(array[i]);
+                                _qualityList.Add(entries[i]);
                             }
                         }
                     }
@@ -2221,12 +2221,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         EncodingModeList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _encodingModeList.Add(array[i]);
+                                _encodingModeList.Add(entries[i]);
                             }
                         }
                     }
@@ -2241,12 +2241,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         SmartEncodingList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _smartEncodingList.Add(array[i]);
+                                _smartEncodingList.Add(entries[i]);
                             }
                         }
                     }
@@ -2261,12 +2261,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         AudioTypeList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _audioTypeList.Add(array[i]);
+                                _audioTypeList.Add(entries[i]);
                             }
                         }
                     }
@@ -2281,12 +2281,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         NDAudioTypeList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _NDAudioTypeList.Add(array[i]);
+                                _NDAudioTypeList.Add(entries[i]);
                             }
                         }
                     }
@@ -2305,13 +2305,13 @@ namespace SelleVan
                         // This list is cleared only when the host string yields at least one
                         // entry. An empty or all-blank string keeps the old media types, whereas
                         // the other lists are emptied whenever wParam is non-zero.
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
                             MediaTypeList.Clear();
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _mediaTypeList.Add(array[i]);
+                                _mediaTypeList.Add(entries[i]);
                             }
                         }
                     }
@@ -2327,12 +2327,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         AudioFreqList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _audioFreqList.Add(array[i]);
+                                _audioFreqList.Add(entries[i]);
                             }
                         }
                     }
@@ -2347,12 +2347,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         AudioBPSList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _audioBPSList.Add(array[i]);
+                                _audioBPSList.Add(entries[i]);
                             }
                         }
                     }
@@ -2368,12 +2368,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         AudioChannelList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _audioChannelList.Add(array[i]);
+                                _audioChannelList.Add(entries[i]);
                             }
                         }
                     }
@@ -2476,12 +2476,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         AudioEncoderList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _audioEncoderList.Add(array[i]);
+                                _audioEncoderList.Add(entries[i]);
                             }
                         }
                     }
@@ -2496,12 +2496,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         WmaProfileList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _wmaProfileList.Add(array[i]);
+                                _wmaProfileList.Add(entries[i]);
                             }
                         }
                     }
@@ -2516,12 +2516,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         VideoFormatList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _videoFormatList.Add(array[i]);
+                                _videoFormatList.Add(entries[i]);
                             }
                         }
                     }
@@ -2536,12 +2536,12 @@ namespace SelleVan
                     if (wParam != IntPtr.Zero)
                     {
                         ConstantBitrateList.Clear();
-                        String[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        String[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
-                            for (int i = 0; i < array.Length; ++i)
+                            for (int i = 0; i < entries.Length; ++i)
                             {
-                                _constantBitrateList.Add(array[i]);
+                                _constantBitrateList.Add(entries[i]);
                             }
                         }
                     }

@@ -1691,8 +1691,8 @@ namespace SelleVan
                                             {
                                                 if (childnode.FirstChild != null)
                                                 {
-                                                    string flag = childnode.FirstChild.Value;
-                                                    if (!string.IsNullOrEmpty(flag) && ((flag.ToLower()) == "true"))
+                                                    string allowToDeleteText = childnode.FirstChild.Value;
+                                                    if (!string.IsNullOrEmpty(allowToDeleteText) && ((allowToDeleteText.ToLower()) == "true"))
                                                     {
                                                         canDelete = true;
                                                     }

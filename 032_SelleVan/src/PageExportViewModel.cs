@@ -1229,11 +1229,11 @@ namespace SelleVan
             {
                 case WM_EXPORT_INIT_FORMAT:
                     {
-                        string[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        string[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
                             _formatList.Clear();
-                            foreach (var str in array)
+                            foreach (var str in entries)
                             {
                                 _formatList.Add(str);
                             }
@@ -1250,11 +1250,11 @@ namespace SelleVan
                     break;
                 case WM_EXPORT_INIT_PROFILE:
                     {
-                        string[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
-                        if (array != null && array.Length > 0)
+                        string[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        if (entries != null && entries.Length > 0)
                         {
                             _profileList.Clear();
-                            foreach (var str in array)
+                            foreach (var str in entries)
                             {
                                 _profileList.Add(str);
                             }
@@ -1269,15 +1269,15 @@ namespace SelleVan
                     break;
                 case WM_EXPORT_INIT_HARDWARE:
                     {
-                        string[] array = ParseArrayString(Marshal.PtrToStringUni(wParam));
+                        string[] entries = ParseArrayString(Marshal.PtrToStringUni(wParam));
                         // Unlike formats and profiles, the hardware list is always cleared, so an
                         // empty reply means there is no hardware. In that case the hardware
                         // checkbox is also unchecked and that is saved to the configuration.
                         HardwareList.Clear();
 
-                        if (array != null && array.Length > 0)
+                        if (entries != null && entries.Length > 0)
                         {
-                            foreach (var str in array)
+                            foreach (var str in entries)
                             {
                                 HardwareList.Add(str);
                             }
@@ -1646,8 +1646,8 @@ namespace SelleVan
                     {
                         // This copies the engine's struct, which the preview code then uses for
                         // its width and height.
-                        object obj = Marshal.PtrToStructure(data.lpData, _targetSetting.GetType());
-                        _targetSetting = (TargetSetting)obj;
+                        object targetSetting = Marshal.PtrToStructure(data.lpData, _targetSetting.GetType());
+                        _targetSetting = (TargetSetting)targetSetting;
                     }
                     break;
                 // Every way an export can end, other than finishing, rolls back the prepared

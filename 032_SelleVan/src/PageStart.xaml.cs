@@ -186,8 +186,8 @@ namespace SelleVan
 		{
 			if (args.NewPage == (int) PageId)
 			{
-				int num = 0;
-				string str = "";
+				int none = 0;
+				string empty = "";
 				// The layout follows the original start page type, not the one currently shown.
 				var originalType = (StartPageType)AMCMethods.PageHandler(AMCPageCmdId.GetOriginalStartPageType, IntPtr.Zero, IntPtr.Zero);
 				SelectPageContent(originalType);
@@ -195,18 +195,18 @@ namespace SelleVan
                 if (originalType == StartPageType.EditContinueMenu)
 				{
 					EllemexGuideHelper.Instance.Select((int) EllemexGuideHelper.GuideSection.StartPage,
-						num, num,
-						num,
+						none, none,
+						none,
 						(int) EllemexGuideHelper.StartPageScreenGuideState.ViewEditContinueWithProject,
-						num, str, str);
+						none, empty, empty);
 				}
                 else if(originalType == StartPageType.NormalMenu)
                 {
 					EllemexGuideHelper.Instance.Select((int) EllemexGuideHelper.GuideSection.StartPage,
-						num, num,
-						num,
+						none, none,
+						none,
 						(int)EllemexGuideHelper.StartPageScreenGuideState.ViewStartPage,
-						num, str, str);
+						none, empty, empty);
                 }
 
                 // Only the normal menu clears the project flag and refreshes the view model.

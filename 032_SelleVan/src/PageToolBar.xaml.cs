@@ -121,28 +121,28 @@ namespace SelleVan
         /// </summary>
         private void ExportSelectionButton_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-            if (obj != null)
+            IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+            if (toolBarHelper != null)
             {
-                obj.DoButtonClick(ToolBarButtonId.MultiExport);
+                toolBarHelper.DoButtonClick(ToolBarButtonId.MultiExport);
             }
         }
 
         private void ExportButton_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-            if (obj != null)
+            IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+            if (toolBarHelper != null)
             {
-                obj.DoButtonClick(ToolBarButtonId.Export);
+                toolBarHelper.DoButtonClick(ToolBarButtonId.Export);
             }
         }
 
         private void SaveButton_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-            if (obj != null)
+            IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+            if (toolBarHelper != null)
             {
-                obj.DoButtonClick(ToolBarButtonId.Save);
+                toolBarHelper.DoButtonClick(ToolBarButtonId.Save);
             }
         }
 
@@ -174,10 +174,10 @@ namespace SelleVan
                 selectType.ShowDialog();
                 if(selectType.SaveAsOptionTypeResult == SaveAsOptionType.SaveAs)
                 {
-                    IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-                    if (obj != null)
+                    IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+                    if (toolBarHelper != null)
                     {
-                        obj.DoButtonClick(ToolBarButtonId.SaveAs);
+                        toolBarHelper.DoButtonClick(ToolBarButtonId.SaveAs);
                     }
                 }
                 else if(selectType.SaveAsOptionTypeResult == SaveAsOptionType.Archive)
@@ -188,10 +188,10 @@ namespace SelleVan
                     GAnalyticsHelper.Instance.TrackEvent("Level 1", "Editing", "General", "Editing screen");
                     // The project is saved through the page before packaging, so the archive is
                     // built from what the user has on screen.
-                    IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-                    if (obj != null)
+                    IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+                    if (toolBarHelper != null)
                     {
-                        obj.DoButtonClick(ToolBarButtonId.Save);
+                        toolBarHelper.DoButtonClick(ToolBarButtonId.Save);
                     }
                     PackageToFolder();
                 }
@@ -207,10 +207,10 @@ namespace SelleVan
             }
             else
             {
-                IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-                if (obj != null)
+                IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+                if (toolBarHelper != null)
                 {
-                    obj.DoButtonClick(ToolBarButtonId.SaveAs);
+                    toolBarHelper.DoButtonClick(ToolBarButtonId.SaveAs);
                 }
             }
         }
@@ -598,35 +598,35 @@ namespace SelleVan
 
         private void UndoButton_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-            if (obj != null)
+            IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+            if (toolBarHelper != null)
             {
-                obj.DoButtonClick(ToolBarButtonId.Undo);
+                toolBarHelper.DoButtonClick(ToolBarButtonId.Undo);
             }
         }
 
         private void RedoButton_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-            if (obj != null)
+            IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+            if (toolBarHelper != null)
             {
-                obj.DoButtonClick(ToolBarButtonId.Redo);
+                toolBarHelper.DoButtonClick(ToolBarButtonId.Redo);
             }
         }
 
         private void BackButton_Click(object sender, RoutedEventArgs e)
         {
-            IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-            if (obj != null)
+            IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+            if (toolBarHelper != null)
             {
-                obj.DoButtonClick(ToolBarButtonId.Back);
+                toolBarHelper.DoButtonClick(ToolBarButtonId.Back);
             }
         }
 
         private void NextButton_Click(object sender, RoutedEventArgs e)
         {
-            IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-            if (obj != null)
+            IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+            if (toolBarHelper != null)
             {
                 // Only the content page shows an extra confirmation before moving on, and only for
                 // these two media type values. Cancelling stays on the page without calling the
@@ -645,52 +645,52 @@ namespace SelleVan
 
                 }
 
-                obj.DoButtonClick(ToolBarButtonId.Next);
+                toolBarHelper.DoButtonClick(ToolBarButtonId.Next);
             }
         }
 
         private void BurnButton_Click(object sender, RoutedEventArgs e)
         {
-            IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-            if (obj != null)
+            IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+            if (toolBarHelper != null)
             {
-                obj.DoButtonClick(ToolBarButtonId.Burn);
+                toolBarHelper.DoButtonClick(ToolBarButtonId.Burn);
             }
         }
 
         private void WriteButton_Click(object sender, RoutedEventArgs e)
         {
-            IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-            if (obj != null)
+            IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+            if (toolBarHelper != null)
             {
-                obj.DoButtonClick(ToolBarButtonId.Write);
+                toolBarHelper.DoButtonClick(ToolBarButtonId.Write);
             }
         }
 
         private void AbortButton_Click(object sender, RoutedEventArgs e)
         {
-            IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-            if (obj != null)
+            IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+            if (toolBarHelper != null)
             {
-                obj.DoButtonClick(ToolBarButtonId.Abort);
+                toolBarHelper.DoButtonClick(ToolBarButtonId.Abort);
             }
         }
 
         private void StartExportButton_Click(object sender, RoutedEventArgs e)
         {
-            IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-            if (obj != null)
+            IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+            if (toolBarHelper != null)
             {
-                obj.DoButtonClick(ToolBarButtonId.StartExport);
+                toolBarHelper.DoButtonClick(ToolBarButtonId.StartExport);
             }
         }
 
         private void DiscFormatButton_Click(object sender, RoutedEventArgs e)
         {
-            IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-            if (obj != null)
+            IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+            if (toolBarHelper != null)
             {
-                obj.DoButtonClick(ToolBarButtonId.DiscFormat);
+                toolBarHelper.DoButtonClick(ToolBarButtonId.DiscFormat);
             }
         }
 
@@ -831,50 +831,50 @@ namespace SelleVan
         /// </summary>
         internal void ResetButtons()
         {
-            IToolBarHelper obj = this.CurrentPage as IToolBarHelper;
-            if (obj != null)
+            IToolBarHelper toolBarHelper = this.CurrentPage as IToolBarHelper;
+            if (toolBarHelper != null)
             {
                 this.Visibility = Visibility.Visible;
                 bool buttonShow = false;
                 bool buttonEnable = false;
-                obj.GetButtonDefaultStatus(ToolBarButtonId.Export, out buttonShow, out buttonEnable);
+                toolBarHelper.GetButtonDefaultStatus(ToolBarButtonId.Export, out buttonShow, out buttonEnable);
                 this.ExportButton.Visibility = buttonShow ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
                 this.ExportButton.IsEnabled = buttonEnable;
-                obj.GetButtonDefaultStatus(ToolBarButtonId.MultiExport, out buttonShow, out buttonEnable);
+                toolBarHelper.GetButtonDefaultStatus(ToolBarButtonId.MultiExport, out buttonShow, out buttonEnable);
                 this.MultiExportButton.Visibility = buttonShow ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
                 this.MultiExportButton.IsEnabled = buttonEnable;
-                obj.GetButtonDefaultStatus(ToolBarButtonId.Save, out buttonShow, out buttonEnable);
+                toolBarHelper.GetButtonDefaultStatus(ToolBarButtonId.Save, out buttonShow, out buttonEnable);
 
                 this.SaveButton.Visibility = buttonShow ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
                 this.SaveButton.IsEnabled = buttonEnable;
-                obj.GetButtonDefaultStatus(ToolBarButtonId.SaveAs, out buttonShow, out buttonEnable);
+                toolBarHelper.GetButtonDefaultStatus(ToolBarButtonId.SaveAs, out buttonShow, out buttonEnable);
                 this.SaveAsButton.Visibility = buttonShow ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
                 this.SaveAsButton.IsEnabled = buttonEnable;
-                obj.GetButtonDefaultStatus(ToolBarButtonId.Undo, out buttonShow, out buttonEnable);
+                toolBarHelper.GetButtonDefaultStatus(ToolBarButtonId.Undo, out buttonShow, out buttonEnable);
                 this.UndoButton.Visibility = buttonShow ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
                 this.UndoButton.IsEnabled = buttonEnable;
-                obj.GetButtonDefaultStatus(ToolBarButtonId.Redo, out buttonShow, out buttonEnable);
+                toolBarHelper.GetButtonDefaultStatus(ToolBarButtonId.Redo, out buttonShow, out buttonEnable);
                 this.RedoButton.Visibility = buttonShow ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
                 this.RedoButton.IsEnabled = buttonEnable;
-                obj.GetButtonDefaultStatus(ToolBarButtonId.Back, out buttonShow, out buttonEnable);
+                toolBarHelper.GetButtonDefaultStatus(ToolBarButtonId.Back, out buttonShow, out buttonEnable);
                 this.BackButton.Visibility = buttonShow ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
                 this.BackButton.IsEnabled = buttonEnable;
-                obj.GetButtonDefaultStatus(ToolBarButtonId.Next, out buttonShow, out buttonEnable);
+                toolBarHelper.GetButtonDefaultStatus(ToolBarButtonId.Next, out buttonShow, out buttonEnable);
                 this.NextButton.Visibility = buttonShow ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
                 this.NextButton.IsEnabled = buttonEnable;
-                obj.GetButtonDefaultStatus(ToolBarButtonId.Burn, out buttonShow, out buttonEnable);
+                toolBarHelper.GetButtonDefaultStatus(ToolBarButtonId.Burn, out buttonShow, out buttonEnable);
                 this.BurnButton.Visibility = buttonShow ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
                 this.BurnButton.IsEnabled = buttonEnable;
-                obj.GetButtonDefaultStatus(ToolBarButtonId.Write, out buttonShow, out buttonEnable);
+                toolBarHelper.GetButtonDefaultStatus(ToolBarButtonId.Write, out buttonShow, out buttonEnable);
                 this.WriteButton.Visibility = buttonShow ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
                 this.WriteButton.IsEnabled = buttonEnable;
-                obj.GetButtonDefaultStatus(ToolBarButtonId.Abort, out buttonShow, out buttonEnable);
+                toolBarHelper.GetButtonDefaultStatus(ToolBarButtonId.Abort, out buttonShow, out buttonEnable);
                 this.AbortButton.Visibility = buttonShow ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
                 this.AbortButton.IsEnabled = buttonEnable;
-                obj.GetButtonDefaultStatus(ToolBarButtonId.StartExport, out buttonShow, out buttonEnable);
+                toolBarHelper.GetButtonDefaultStatus(ToolBarButtonId.StartExport, out buttonShow, out buttonEnable);
                 this.StartExportButton.Visibility = buttonShow ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
                 this.StartExportButton.IsEnabled = buttonEnable;
-                obj.GetButtonDefaultStatus(ToolBarButtonId.DiscFormat, out buttonShow, out buttonEnable);
+                toolBarHelper.GetButtonDefaultStatus(ToolBarButtonId.DiscFormat, out buttonShow, out buttonEnable);
                 this.DiscFormatButton.Visibility = buttonShow ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
 
                 this.DiscFormatButton.IsEnabled = buttonEnable;
