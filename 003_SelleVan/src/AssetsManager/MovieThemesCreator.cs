@@ -42,8 +42,7 @@ namespace SelleVan.AssetsManager
             }
             else if (AcmeMetadataSinkBase.IdentifyMatch(identify, VariantKeys.AspectRatio))
             {
-                AspectRatio aspect = (AspectRatio)value;
-                switch (aspect)
+                switch ((AspectRatio)value)
                 {
                     case AspectRatio.IsAspectRatio4X3:
                         // The ratio is stored as a double, e.g. 16/9 gives about 1.778.

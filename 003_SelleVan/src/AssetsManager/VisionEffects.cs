@@ -92,8 +92,7 @@ namespace SelleVan.AssetsManager
                     XmlReader subtree = reader.ReadSubtree();
                     if (subtree != null)
                     {
-                        string nodeName = reader.Name;
-                        switch (nodeName)
+                        switch (reader.Name)
                         {
                             case "Thumbnail":
                                 this.Thumbnail = new EffectThumbnail();
@@ -164,8 +163,7 @@ namespace SelleVan.AssetsManager
                     XmlReader subtree = reader.ReadSubtree();
                     if (subtree != null)
                     {
-                        string strName = reader.Name;
-                        switch (strName)
+                        switch (reader.Name)
                         {
                             // MetaInfo must appear before the "Effect" elements, because each
                             // effect looks up its category in it while being read; effects read

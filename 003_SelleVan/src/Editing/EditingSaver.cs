@@ -52,8 +52,7 @@ namespace SelleVan.Editing
         }
         private List<SelectedTimeline> ToNEEStreamSelected(IEditItem item)
         {
-            List<SelectedTimeline> selectedTimelines = new List<SelectedTimeline>();
-            return selectedTimelines;
+            return new List<SelectedTimeline>();
         }
         private string ToNEEStream(IEditItem item)
         {

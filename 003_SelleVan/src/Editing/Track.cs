@@ -1062,8 +1062,7 @@ namespace SelleVan.Editing
             // before that stay removed.
             return items.All(item =>
             {
-                bool result = RemoveItem(item, mode);
-                return result;
+                return RemoveItem(item, mode);
             }
             );
         }
