@@ -218,8 +218,7 @@ namespace SelleVan.Common
 
         public EncLimit CreateEncLimitFromElement(XElement encElement)
         {
-            EncLimit encLimit = new EncLimit(encElement);
-            return encLimit;
+            return new EncLimit(encElement);
         }
 
         public void ClearAll()

@@ -16,8 +16,7 @@ namespace SelleVan.Common
                     var isdarkmode = (bool)values[0];
                     // C# remainder keeps the sign of the dividend, so negatives give -1..-3; for
                     // example -5 % 4 = -1, which shows the same image as 3.
-                    long index = (long)values[1] % 4;
-                    switch (index)
+                    switch ((long)values[1] % 4)
                     {
                         case 1:
                         case -3:
