@@ -769,8 +769,7 @@ namespace SelleVan
                 case 0x0086: // WM_NCACTIVATE
                     {
                         handled = true;
-                        IntPtr result = NativeMethods.DefWindowProc(windowHandle, 0x0086, wParam, new IntPtr(-1));
-                        return result;
+                        return NativeMethods.DefWindowProc(windowHandle, 0x0086, wParam, new IntPtr(-1));
                     }
 
                 case 0x001C: // WM_ACTIVATEAPP
@@ -1490,8 +1489,7 @@ namespace SelleVan
 
         public bool CheckResult(string fileName)
         {
-            int result = AppSolution.Configuration.Editing.ImportUnsupportedAudioOption;
-            switch (result)
+            switch (AppSolution.Configuration.Editing.ImportUnsupportedAudioOption)
             {
                 case 1://Yes
                     return true;

@@ -1338,8 +1338,7 @@ namespace SelleVan
                 case WM_EXPORT_SETSTRING_CONTROL:
                     {
                         string str = Marshal.PtrToStringUni(lParam);
-                        ExportPageControl ctrl = (ExportPageControl)(int)wParam;
-                        switch (ctrl)
+                        switch ((ExportPageControl)(int)wParam)
                         {
                             case ExportPageControl.OutputDetailText:
                                 OutputDetail = str;
@@ -1603,8 +1602,7 @@ namespace SelleVan
 
         public void OnCopyData(IntPtr hWnd, NativeMethods.COPYDATASTRUCT data)
         {
-            TransCommandId cmdId = (TransCommandId)(int)data.dwData;
-            switch (cmdId)
+            switch ((TransCommandId)(int)data.dwData)
             {
                 case TransCommandId.TransStartExport:
                     IsRunning = true;

@@ -260,8 +260,7 @@ namespace SelleVan
                 int idx = ProjectTitle.ToLower().LastIndexOf(".nvc");
                 if (idx > 0)
                 {
-                    string project_title_name = ProjectTitle.Substring(0, idx);
-                    return project_title_name;
+                    return ProjectTitle.Substring(0, idx);
                 }
                 else
                 {
