@@ -268,7 +268,7 @@ namespace SelleVan.Editing
 
         public void RemoveSelf()
         {
-            var track = FindParent<Track>() as Track;
+            var track = FindParent<Track>();
             if (track != null && track is EffectTrack)
             {
                 // If tracker positions were set, they define the range to clear. Otherwise the
@@ -741,7 +741,7 @@ namespace SelleVan.Editing
             set
             {
                 base.Duration = value;
-                var trackBase = FindParent<Track>() as Track;
+                var trackBase = FindParent<Track>();
                 if (trackBase is MotionTrackingTrack)
                 {
                     var motionTrackingTrack = trackBase as MotionTrackingTrack;
@@ -767,7 +767,7 @@ namespace SelleVan.Editing
             set
             {                
                 base.StartTime = value;
-                var trackBase = FindParent<Track>() as Track;
+                var trackBase = FindParent<Track>();
                 if (trackBase is MotionTrackingTrack)
                 {
                     var motionTrackingTrack = trackBase as MotionTrackingTrack;

@@ -374,7 +374,7 @@ namespace SelleVan.Editing
                     TLMotionTrackingParams val = imotionTracker.Params;
                     // Engine confidence is moderate times 10, for example 5 becomes 50. Negative
                     // values wrap when cast to uint.
-                    val.confidence = (uint)((uint)(moderate * 10));
+                    val.confidence = (uint)(moderate * 10);
                     val.continue_frames = 0;
                     val.draw_box = 0;
                     // The engine takes booleans as short: -1 means true, 0 means false.
@@ -387,7 +387,7 @@ namespace SelleVan.Editing
             {
                 IMotionTracker imotionTracker = this._neMotionTrackerEffect.AsMotionTracker();
                 TLMotionTrackingParams val = imotionTracker.Params;
-                val.confidence = (uint)((uint)(moderate * 10));
+                val.confidence = (uint)(moderate * 10);
                 val.continue_frames = 0;
                 val.draw_box = 0;
                 val.use_scale = useScale ? (short)(-1 /* true */) : (short)0 /* false */;
@@ -1099,7 +1099,7 @@ namespace SelleVan.Editing
                 long trackerOriginalStart = (long)(current.X * OwnerTimeline.Duration);
                 long trackerOriginalDuration = (long)((current.Y - current.X) * OwnerTimeline.Duration) + 1;
                 if (trackerOriginalDuration > OwnerTimeline.Duration)
-                    trackerOriginalDuration = (long)OwnerTimeline.Duration;
+                    trackerOriginalDuration = OwnerTimeline.Duration;
                 if (assetId != null)
                 {
                     double durationUnit = EditingSolution.Manager.CurrentItem.Setting.FrameRate.DoubleValue;

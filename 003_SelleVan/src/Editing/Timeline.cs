@@ -753,7 +753,7 @@ namespace SelleVan.Editing
 
                 if (null != t)
                 {
-                    var video = t as VideoTrack;
+                    var video = t;
                     if (null != video)
                     {
                         foreach (var item in video.Items)

@@ -30,7 +30,7 @@ namespace SelleVan.Editing
             // audio stream, or the audio ends at or before the left offset.
             if (videoItem != null)
             {
-                IMediaAsset mediaAsset = videoItem.MediaAsset as IMediaAsset;
+                IMediaAsset mediaAsset = videoItem.MediaAsset;
 
                 if (mediaAsset != null && mediaAsset.HasAudioStream)
                 {
@@ -89,7 +89,7 @@ namespace SelleVan.Editing
                     // in place as well as linked.
                     sourceItem.StartTime += offset;
 
-                    IMediaAsset mediaAsset = sourceItem.MediaAsset as IMediaAsset;
+                    IMediaAsset mediaAsset = sourceItem.MediaAsset;
 
                     if (mediaAsset != null && mediaAsset.HasAudioStream)
                     {

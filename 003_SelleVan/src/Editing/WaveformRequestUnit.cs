@@ -450,7 +450,7 @@ namespace SelleVan.Editing
                     ReportProgress((int)millWorkedSampleCountIndex, waveRanges);
                 }
 
-                double waveValueTotal = (uint)millWorkedSampleCountIndex;
+                double waveValueTotal = millWorkedSampleCountIndex;
                 double reqisterWaveValueTotal = _totalSamplesRequired;
 
                 if (_workState != State.Compeleted)
@@ -633,7 +633,7 @@ namespace SelleVan.Editing
             fixed (byte* bytePtr = bytes, ptr = originalAudioSamples)
             {
                 Int16* numPtr = (Int16*)bytePtr;
-                Int16* local2 = (Int16*)(((byte*)ptr) + offset);
+                Int16* local2 = (Int16*)(ptr + offset);
                 UInt32 index = 0;
                 UInt32 index2 = 0;
                 while ((((index < totalSamples) && (index2 < temp))))
@@ -649,13 +649,13 @@ namespace SelleVan.Editing
                     {
                         if (local2[i] > (numPtr[index2]))
                         {
-                            numPtr[index2] = (Int16)local2[i];
+                            numPtr[index2] = local2[i];
                             // A sample that sets a new maximum is not checked against the minimum.
                             continue;
                         }
                         if ((local2[i] < (local3[0])))
                         {
-                            local3[0] = (Int16)local2[i];
+                            local3[0] = local2[i];
                         }
                     }
                     index += postion;
