@@ -14,7 +14,7 @@ namespace SelleVan.Common
     {
         #region OppositeDegree
         public static readonly DependencyProperty OppositeDegreeProperty =
-          DependencyProperty.Register("OppositeDegree", typeof(double), typeof(ControlDial), new UIPropertyMetadata((double)(0.0)));
+          DependencyProperty.Register("OppositeDegree", typeof(double), typeof(ControlDial), new UIPropertyMetadata(0.0));
         public double OppositeDegree
         {
             get { return (double)GetValue(OppositeDegreeProperty); }

@@ -55,7 +55,7 @@ namespace SelleVan.Common
                 }
             }
 
-            return (T)dispatcher.Invoke(new Func<T>(Activator.CreateInstance<T>));
+            return dispatcher.Invoke(new Func<T>(Activator.CreateInstance<T>));
         }
     }
 }

@@ -123,7 +123,7 @@ namespace SelleVan.Common
             set { SetValue(ConditionProperty, value); }
         }
         public static readonly DependencyProperty ConditionProperty =
-            DependencyProperty.Register("Condition", typeof(int), typeof(SwitchableControl), new UIPropertyMetadata((int)(-1), new PropertyChangedCallback(OnConditionChanged)));
+            DependencyProperty.Register("Condition", typeof(int), typeof(SwitchableControl), new UIPropertyMetadata(-1, new PropertyChangedCallback(OnConditionChanged)));
 
         // Number of templates swapped synchronously in the current burst. After
         // this many switches happen inside a single burst, any further switches are
