@@ -161,7 +161,7 @@ namespace SelleVan
                 startInfo.WindowStyle = ProcessWindowStyle.Normal;
                 Process.Start(startInfo);
 
-                var handle = (uint)(int)(IntPtr)this.GetHandle();
+                var handle = (uint)(int)this.GetHandle();
                 var language = EllemexSolution.GetCurrentLanguageName();
 
                 FileVersionInfo version = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
@@ -1436,7 +1436,7 @@ namespace SelleVan
 
         public static bool NextPage()
         {
-            if ((int)AMCMethods.PageHandler(AMCPageCmdId.NextPage) <= 0)
+            if (AMCMethods.PageHandler(AMCPageCmdId.NextPage) <= 0)
             {
                 return false;
             }
@@ -1446,7 +1446,7 @@ namespace SelleVan
 
         public static bool PreviousPage()
         {
-            if ((int)AMCMethods.PageHandler(AMCPageCmdId.PreviousPage) <= 0)
+            if (AMCMethods.PageHandler(AMCPageCmdId.PreviousPage) <= 0)
             {
                 return false;
             }
