@@ -670,9 +670,9 @@ namespace SelleVan
 
             switch (msg)
             {
-                case 0x0218: // WM_POWERBROADCAST
+                case (int)PowerConstants.WM_POWERBROADCAST:
                     {
-                        if ((wParam == (IntPtr)0x000A /*PBT_APMPOWERSTATUSCHANGE*/) && (!_batteryMsgReported))
+                        if ((wParam == (IntPtr)PowerConstants.PBT_APMPOWERSTATUSCHANGE) && (!_batteryMsgReported))
                         {
                             NativeMethods.SystemPowerStatus powerStatus = new NativeMethods.SystemPowerStatus();
                             if (NativeMethods.GetSystemPowerStatus(ref powerStatus))
