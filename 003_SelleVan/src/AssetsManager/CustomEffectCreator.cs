@@ -93,9 +93,9 @@ namespace SelleVan.AssetsManager
             int i = 0;
             for (; i < numEffect; i++)
             {
-                int index2 = eg.MetaInfo.Categories.IndexOf(effects[i].SubGroupName);
-                if (index < index2 ||
-                    (index == index2 && string.Compare(se.Name, effects[i].Name, StringComparison.OrdinalIgnoreCase) <= 0))
+                int otherIndex = eg.MetaInfo.Categories.IndexOf(effects[i].SubGroupName);
+                if (index < otherIndex ||
+                    (index == otherIndex && string.Compare(se.Name, effects[i].Name, StringComparison.OrdinalIgnoreCase) <= 0))
                 {
                     break;
                 }

@@ -131,12 +131,12 @@ namespace SelleVan.AssetsManager
 
         private static FileSystemWatcher CreateNewWatcher(string filePath)
         {
-            string dictionary = null;
+            string directory = null;
             string fileName = null;
-            SeparateFullPath(filePath, out dictionary, out fileName);
+            SeparateFullPath(filePath, out directory, out fileName);
 
             FileSystemWatcher newWatcher = new FileSystemWatcher();
-            newWatcher.Path = dictionary;
+            newWatcher.Path = directory;
             newWatcher.Filter = fileName;
 
             newWatcher.NotifyFilter = (NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.Size | NotifyFilters.LastWrite | NotifyFilters.LastAccess);
@@ -186,20 +186,20 @@ namespace SelleVan.AssetsManager
         /// A root directory that ends in a backslash gives a doubled separator, e.g. "C:\" and
         /// "a.mp4" give "C:\\a.mp4", which never matches the registered path.
         /// </summary>
-        private static string GenerateFullPath(string dictionary, string fileName)
+        private static string GenerateFullPath(string directory, string fileName)
         {
-            return dictionary + "\\" + fileName;
+            return directory + "\\" + fileName;
         }
 
-        private static void SeparateFullPath(string filePath, out string dictionary, out string fileName)
+        private static void SeparateFullPath(string filePath, out string directory, out string fileName)
         {
-            string dictPart = Path.GetDirectoryName(filePath);
-            if (dictPart == null)
+            string directoryPart = Path.GetDirectoryName(filePath);
+            if (directoryPart == null)
             {
-                dictPart = Path.GetPathRoot(filePath);
+                directoryPart = Path.GetPathRoot(filePath);
             }
 
-            dictionary = dictPart;
+            directory = directoryPart;
             fileName = Path.GetFileName(filePath);
         }
         #endregion

@@ -261,21 +261,21 @@ namespace SelleVan.Editing
             {
                 return this.CurrentItem.Setting;
             }
-            IMovieSetting setting2 = this.CurrentItem.Setting;
+            IMovieSetting oldSetting = this.CurrentItem.Setting;
             this.CurrentItem.Setting = new MovieSetting(setting);
-            EditingSolution.GetEvent<MovieOptionChangedEvent>().Publish(new MovieOptionChangedEventArgs(setting2, this.CurrentItem.Setting));
+            EditingSolution.GetEvent<MovieOptionChangedEvent>().Publish(new MovieOptionChangedEventArgs(oldSetting, this.CurrentItem.Setting));
             // Returns the setting that was replaced, not the new one.
-            return setting2;
+            return oldSetting;
         }
 
         public void SetEditItemSetting(IEditItem item, IMovieSetting setting)
         {
             EditItem editItem = item as EditItem;
-            IMovieSetting setting2 = editItem.Setting;
+            IMovieSetting oldSetting = editItem.Setting;
             editItem.Setting = new MovieSetting(setting);
             // Item frame rates are moved from the old rate to the new one after the swap. Unlike
             // SetMovieSetting, no event is published.
-            editItem.Movie.UpdateItemsFrameRate(setting2.FrameRate.DoubleValue, setting.FrameRate.DoubleValue);
+            editItem.Movie.UpdateItemsFrameRate(oldSetting.FrameRate.DoubleValue, setting.FrameRate.DoubleValue);
         }
 
         public void SetCurrentTitle(EditTitle title)
@@ -330,10 +330,10 @@ namespace SelleVan.Editing
                     current.EasyMovie.History.IsChanged(true);
                     if (current.EasyMovie.Movie != null)
                     {
-                        Timeline timeline2 = current.EasyMovie.Movie as Timeline;
-                        if (timeline2 != null)
+                        Timeline easyTimeline = current.EasyMovie.Movie as Timeline;
+                        if (easyTimeline != null)
                         {
-                            timeline2.IsModified = false;
+                            easyTimeline.IsModified = false;
                         }
                     }
                 }

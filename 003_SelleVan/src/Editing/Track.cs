@@ -1537,7 +1537,7 @@ namespace SelleVan.Editing
             }
             else if (TrackOperateMode.InsertWithShift == mode)
             {
-                int index1 = index + 1;
+                int nextIndex = index + 1;
                 if (index > 0)
                 {
                     long currentAdjCliipEndTime = _items[index - 1].StartTime + _items[index - 1].Duration;
@@ -1574,15 +1574,15 @@ namespace SelleVan.Editing
 
                         // The tail is already placed after the new item, so it is skipped; only
                         // the items that followed before are pushed.
-                        index1++;
+                        nextIndex++;
                     }
                 }
 
                 // Every later item moves right by the new item's duration, and their gaps are
                 // kept.
-                for (; index1 < _items.Count; index1++)
+                for (; nextIndex < _items.Count; nextIndex++)
                 {
-                    _items[index1].StartTime += currentDuration;
+                    _items[nextIndex].StartTime += currentDuration;
                 }
                 return;
             }

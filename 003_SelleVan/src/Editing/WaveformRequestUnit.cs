@@ -627,39 +627,39 @@ namespace SelleVan.Editing
         {
             // Each output pair covers totalSamples/requiredWaveRangs input samples, with integer
             // division. The layout is max then min, two Int16 values, four bytes per pair.
-            UInt32 postion = (uint)(totalSamples / requiredWaveRangs);
-            UInt32 temp = ((uint)requiredWaveRangs * (2));
-            byte[] bytes = new byte[temp * 2];
+            UInt32 samplesPerRange = (uint)(totalSamples / requiredWaveRangs);
+            UInt32 outputCount = ((uint)requiredWaveRangs * (2));
+            byte[] bytes = new byte[outputCount * 2];
             fixed (byte* bytePtr = bytes, ptr = originalAudioSamples)
             {
-                Int16* numPtr = (Int16*)bytePtr;
-                Int16* local2 = (Int16*)(ptr + offset);
+                Int16* outputPtr = (Int16*)bytePtr;
+                Int16* samplePtr = (Int16*)(ptr + offset);
                 UInt32 index = 0;
-                UInt32 index2 = 0;
-                while ((((index < totalSamples) && (index2 < temp))))
+                UInt32 outputIndex = 0;
+                while ((((index < totalSamples) && (outputIndex < outputCount))))
                 {
-                    Int16* local3 = numPtr + index2;
-                    local3++;
-                    *(((UInt16*)(numPtr + index2))) = *(((UInt16*)(local2 + index)));
-                    *(((UInt16*)local3)) = *(((UInt16*)(local2 + index)));
-                    UInt32 number4 = index + postion;
+                    Int16* minPtr = outputPtr + outputIndex;
+                    minPtr++;
+                    *(((UInt16*)(outputPtr + outputIndex))) = *(((UInt16*)(samplePtr + index)));
+                    *(((UInt16*)minPtr)) = *(((UInt16*)(samplePtr + index)));
+                    UInt32 groupEnd = index + samplesPerRange;
                     // This steps by the channel count, so only the first channel after each group
                     // start is examined.
-                    for (uint i = index + audioChannels; i < number4; i += audioChannels)
+                    for (uint i = index + audioChannels; i < groupEnd; i += audioChannels)
                     {
-                        if (local2[i] > (numPtr[index2]))
+                        if (samplePtr[i] > (outputPtr[outputIndex]))
                         {
-                            numPtr[index2] = local2[i];
+                            outputPtr[outputIndex] = samplePtr[i];
                             // A sample that sets a new maximum is not checked against the minimum.
                             continue;
                         }
-                        if ((local2[i] < (local3[0])))
+                        if ((samplePtr[i] < (minPtr[0])))
                         {
-                            local3[0] = local2[i];
+                            minPtr[0] = samplePtr[i];
                         }
                     }
-                    index += postion;
-                    index2 += 2;
+                    index += samplesPerRange;
+                    outputIndex += 2;
                 }
             }
             return bytes;
