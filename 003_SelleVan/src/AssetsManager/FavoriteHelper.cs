@@ -49,9 +49,7 @@ namespace SelleVan.AssetsManager
                 return null;
             }
 
-            List<FavoriteData> dataList = new List<FavoriteData>();
-
-            return dataList;
+            return new List<FavoriteData>();
         }
 
         internal static bool IsExistInDatabase(FavoriteData data)
