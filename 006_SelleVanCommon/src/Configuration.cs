@@ -104,9 +104,8 @@ namespace SelleVan.Common
                 VMDResolution pixel;
                 if (TryGetSampleSize(res, dar, out pixel))
                 {
-                    double realRatio = ((double)res.Width * (double)pixel.Width) / 
+                    return ((double)res.Width * (double)pixel.Width) / 
                         ((double)res.Height * (double)pixel.Height);
-                    return realRatio;
                 }
             }
             // Reached for table misses as well as for aspect ratios other than 16:9 and 4:3, so
