@@ -278,31 +278,31 @@ namespace SelleVan.AssetsManager
         /// </summary>
         public static String GetMD5Value(string source)
         {
-            string tmpstr = string.Empty;
+            string hash = string.Empty;
             try
             {
-                MD5 md = new MD5CryptoServiceProvider();
+                MD5 md5 = new MD5CryptoServiceProvider();
                 byte[] bytes = Encoding.Default.GetBytes(source);
-                byte[] result = md.ComputeHash(bytes);
-                String str = BitConverter.ToString(result);
-                tmpstr = str.Replace("-", "");
+                byte[] result = md5.ComputeHash(bytes);
+                String hex = BitConverter.ToString(result);
+                hash = hex.Replace("-", "");
             }
             catch
             {
                 try
                 {
-                    SHA256Cng sHA256Cng = new SHA256Cng();
+                    SHA256Cng sha256 = new SHA256Cng();
                     byte[] bytes = Encoding.Default.GetBytes(source);
-                    byte[] result = sHA256Cng.ComputeHash(bytes);
-                    String str = BitConverter.ToString(result);
-                    tmpstr = str.Replace("-", "");
+                    byte[] result = sha256.ComputeHash(bytes);
+                    String hex = BitConverter.ToString(result);
+                    hash = hex.Replace("-", "");
                 }
                 catch
                 {
-                    tmpstr = source.GetHashCode().ToString();
+                    hash = source.GetHashCode().ToString();
                 }
             }
-            return tmpstr;
+            return hash;
         }
 
         /// <summary>

@@ -38,12 +38,12 @@ namespace SelleVan.AssetsManager
             }
             if (AcmeMetadataSinkBase.IdentifyMatch(identify, "ThumbnailFile"))
             {
-                string text = Convert.ToString(value, CultureInfo.CurrentCulture);
+                string thumbnailFile = Convert.ToString(value, CultureInfo.CurrentCulture);
                 // A thumbnail that fails to load is written to the console and the asset keeps
                 // going without one.
                 try
                 {
-                    this._currentAsset.ThumbnailSource = new FrameSource(text);
+                    this._currentAsset.ThumbnailSource = new FrameSource(thumbnailFile);
                 }
                 catch (Exception ex)
                 {

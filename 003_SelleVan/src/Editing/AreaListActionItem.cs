@@ -17,13 +17,13 @@ namespace SelleVan.Editing
         /// Each instance gets a new id at construction, and the id cannot be set.
         /// </summary>
         ItemId _itemID = ItemId.NewID();
-        public AreaActionItem(string category, double x, double y, long frameIndex, IVOSTracker vOSTracker)
+        public AreaActionItem(string category, double x, double y, long frameIndex, IVOSTracker vosTracker)
         {
             this.Category = category;
             this.FrameIndex = frameIndex;
             this.X = x;
             this.Y = y;
-            this.VOSTracker = vOSTracker;
+            this.VOSTracker = vosTracker;
         }
         public string Category { get; set; }
         public double X { get; set; }

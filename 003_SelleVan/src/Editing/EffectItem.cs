@@ -1203,23 +1203,23 @@ namespace SelleVan.Editing
         {
         }
 
-        public void LoadThumbnail(string filePath, uint timelineWidth, uint timelineHeight, TLRect2 tLRect)
+        public void LoadThumbnail(string filePath, uint timelineWidth, uint timelineHeight, TLRect2 rect)
         {
             // A request is made only if no frame is loaded yet. An empty tracker rectangle is
             // skipped.
             if (_thumbnailSource == null || !_thumbnailSource.IsFrameAvailable())
             {
-                if(tLRect.width <= 0 || tLRect.height <= 0)
+                if(rect.width <= 0 || rect.height <= 0)
                     return;
 
                 try
                 {
-                    System.Drawing.Size imageSize = new System.Drawing.Size(tLRect.width, tLRect.height);
+                    System.Drawing.Size imageSize = new System.Drawing.Size(rect.width, rect.height);
 
                     var frame = new AssetFrame(RefTime.FrameCountToDuration(StartTime, FrameRate), imageSize, imageSize);
                     frame.RetrieveCompleted += OnRetrieveCompleted;
                     frame.RetrieveFailed += OnRetrieveFailed;
-                    FrameGrabber grabber = new TrackerGrabber(filePath, timelineWidth, timelineHeight, tLRect);
+                    FrameGrabber grabber = new TrackerGrabber(filePath, timelineWidth, timelineHeight, rect);
                     grabber.IsSkipBlackFrame = true;
                     FrameManager.Instance.RetrieveFrame(grabber, frame);
                 }

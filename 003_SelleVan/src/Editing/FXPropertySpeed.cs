@@ -91,11 +91,11 @@ public class FXPropertySpeed : FXProperty
 
 	internal override void SyncValueFrom(FXProperty property)
 	{
-		FXPropertySpeed fXPropertySpeed = (FXPropertySpeed)property;
-		FillMode = fXPropertySpeed.FillMode;
+		FXPropertySpeed speedProperty = (FXPropertySpeed)property;
+		FillMode = speedProperty.FillMode;
 		// Goes through the public setter, so syncing a different value also sets
 		// IsLinkedAudioBehaviorChanged.
-		LinkedAudioBehavior = fXPropertySpeed.LinkedAudioBehavior;
+		LinkedAudioBehavior = speedProperty.LinkedAudioBehavior;
 	}
 
 	internal override void SyncToNee()
@@ -114,22 +114,22 @@ public class FXPropertySpeed : FXProperty
 	internal override void Serialize(Serialization.FXProperty property)
 	{
 		base.Serialize(property);
-		if (property is Serialization.FXPropertySpeed fXPropertySpeed)
+		if (property is Serialization.FXPropertySpeed speedProperty)
 		{
-			fXPropertySpeed.FillMode = FillMode;
-			fXPropertySpeed.LinkedAudioBehavior = LinkedAudioBehavior;
+			speedProperty.FillMode = FillMode;
+			speedProperty.LinkedAudioBehavior = LinkedAudioBehavior;
 		}
 	}
 
 	internal override void Deserialize(Serialization.FXProperty property)
 	{
 		base.Deserialize(property);
-		if (property is Serialization.FXPropertySpeed fXPropertySpeed)
+		if (property is Serialization.FXPropertySpeed speedProperty)
 		{
-			FillMode = fXPropertySpeed.FillMode;
+			FillMode = speedProperty.FillMode;
 			// Uses the public setters, so a restored value that differs from the default is
 			// recorded for undo and flagged as changed.
-			LinkedAudioBehavior = fXPropertySpeed.LinkedAudioBehavior;
+			LinkedAudioBehavior = speedProperty.LinkedAudioBehavior;
 		}
 	}
 }

@@ -486,7 +486,7 @@ namespace SelleVan.Editing
             }
             return false;
         }
-        public bool MotionTrackerSeek(long framePos, ref TLRect tLRect)
+        public bool MotionTrackerSeek(long framePos, ref TLRect rect)
         {
             if (this._neMotionTrackerEffect != null)
             {
@@ -505,7 +505,7 @@ namespace SelleVan.Editing
                         if (framePos >= item.StartTime && framePos <= item.StartTime + item.Duration)
                         {
                             if (iMotionTracker != null)
-                                tLRect = iMotionTracker.ROI;
+                                rect = iMotionTracker.ROI;
                             return true;
                         }
                         else
@@ -526,7 +526,7 @@ namespace SelleVan.Editing
                             IKeyframe keyframe = trackedBox.Find(Pos);
                             if (keyframe != null)
                             {
-                                tLRect = keyframe.Value.ToRect();
+                                rect = keyframe.Value.ToRect();
                                 return true;
                             }
                         }
@@ -976,7 +976,7 @@ namespace SelleVan.Editing
             while (keyframe != null)
             {
                 pos = keyframe.Pos;
-                TLRect tLRect = keyframe.Value.ToRect();
+                TLRect rect = keyframe.Value.ToRect();
                 keyframe = keyframe.Next;
             }
         }
@@ -1046,7 +1046,7 @@ namespace SelleVan.Editing
                 IKeyframe keyframe = keyframeList.Head;
                 double pos = keyframe.Pos;
 
-                double pos2 = -1;
+                double nextPos = -1;
                 Point point = default(Point);
                 point.X = pos;
 
@@ -1054,21 +1054,21 @@ namespace SelleVan.Editing
                 while (keyframe != null)
                 {
                     pos = keyframe.Pos;
-                    TLRect tLRect = keyframe.Value.ToRect();
+                    TLRect rect = keyframe.Value.ToRect();
 
                     keyframe = keyframe.Next;
                     if (keyframe != null)
                     {
-                        pos2 = keyframe.Pos;
+                        nextPos = keyframe.Pos;
                         // A gap larger than one frame, allowing 0.0001 tolerance, closes the
-                        // current run at pos and starts the next at pos2. Runs are stored as Point
+                        // current run at pos and starts the next at nextPos. Runs are stored as Point
                         // pairs, with X as the start and Y as the end.
-                        if (Math.Abs(pos2 - pos - Pos_Diff) > 0.0001)
+                        if (Math.Abs(nextPos - pos - Pos_Diff) > 0.0001)
                         {
                             point.Y = pos;
                             list.Add(point);
                             point = default(Point);
-                            point.X = pos2;
+                            point.X = nextPos;
                         }
                     }
                     else

@@ -318,7 +318,7 @@ namespace SelleVan.Utilities.UndoRedo
         /// 对于keyframelist，期中可以通过add,delete,modify操作帧，或者某一帧上的数据，但是不能直接修改_value，因为会修改
         /// 这时需要使用setvalue()来修改数据，参数传入tlrect
         /// </summary>
-        private void SetKeyFrame(double pos, NEEPro.TLRect tLRect)
+        private void SetKeyFrame(double pos, NEEPro.TLRect newRect)
         {
             if (_modifiedKeyframeList == null)
                 return;
@@ -331,17 +331,17 @@ namespace SelleVan.Utilities.UndoRedo
 
             if (keyFrame != null)
             {
-                NEEPro.TLRect r = keyFrame.Value.ToRect();
+                NEEPro.TLRect currentRect = keyFrame.Value.ToRect();
                 // Only keyframes whose current rect has a positive width and height are
                 // overwritten. Empty boxes stay empty.
-                if (r.width > 0.0 && r.height > 0.0)
+                if (currentRect.width > 0.0 && currentRect.height > 0.0)
                 {
-                    keyFrame.Value.FromRect(tLRect);
+                    keyFrame.Value.FromRect(newRect);
                 }
             }
             else
             {
-                _motionTracker.ROI = tLRect;
+                _motionTracker.ROI = newRect;
             }
         }
     }
