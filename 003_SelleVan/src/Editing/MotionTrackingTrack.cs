@@ -371,28 +371,28 @@ namespace SelleVan.Editing
                     // stays where it is set.
                     imotionTracker.EnableTracking = !this._isFixedArea;
 
-                    TLMotionTrackingParams val = imotionTracker.Params;
+                    TLMotionTrackingParams trackingParams = imotionTracker.Params;
                     // Engine confidence is moderate times 10, for example 5 becomes 50. Negative
                     // values wrap when cast to uint.
-                    val.confidence = (uint)(moderate * 10);
-                    val.continue_frames = 0;
-                    val.draw_box = 0;
+                    trackingParams.confidence = (uint)(moderate * 10);
+                    trackingParams.continue_frames = 0;
+                    trackingParams.draw_box = 0;
                     // The engine takes booleans as short: -1 means true, 0 means false.
-                    val.use_scale = useScale ? (short)(-1 /* true */) : (short)0 /* false */;
-                    val.is_static = this._isFixedArea ? (short)(-1 /* true */) : (short)0 /* false */;
-                    imotionTracker.Params = val;
+                    trackingParams.use_scale = useScale ? (short)(-1 /* true */) : (short)0 /* false */;
+                    trackingParams.is_static = this._isFixedArea ? (short)(-1 /* true */) : (short)0 /* false */;
+                    imotionTracker.Params = trackingParams;
                 }
             }
             else
             {
                 IMotionTracker imotionTracker = this._neMotionTrackerEffect.AsMotionTracker();
-                TLMotionTrackingParams val = imotionTracker.Params;
-                val.confidence = (uint)(moderate * 10);
-                val.continue_frames = 0;
-                val.draw_box = 0;
-                val.use_scale = useScale ? (short)(-1 /* true */) : (short)0 /* false */;
+                TLMotionTrackingParams trackingParams = imotionTracker.Params;
+                trackingParams.confidence = (uint)(moderate * 10);
+                trackingParams.continue_frames = 0;
+                trackingParams.draw_box = 0;
+                trackingParams.use_scale = useScale ? (short)(-1 /* true */) : (short)0 /* false */;
                 imotionTracker.ROI = trackRC;
-                imotionTracker.Params = val;
+                imotionTracker.Params = trackingParams;
                 // Re-enables tracking unconditionally on reconfigure, regardless of _isFixedArea,
                 // and is_static is not reset on this path.
                 imotionTracker.EnableTracking = true; //Defect ID 11857: After draging the tracker dot, and select tracker off, draging the tracker box in preview, then select tracker on, will lead to crash.
