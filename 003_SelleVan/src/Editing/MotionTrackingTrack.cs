@@ -704,10 +704,10 @@ namespace SelleVan.Editing
             if (pos >= 0)
             {
                 string clipArtName = clipArtUrl.Substring(pos + 1);
-                int pos1 = clipArtName.LastIndexOf(".");
-                if (pos1 >= 0)
+                int dotPos = clipArtName.LastIndexOf(".");
+                if (dotPos >= 0)
                 {
-                    clipArtName = clipArtName.Substring(0, pos1);
+                    clipArtName = clipArtName.Substring(0, dotPos);
                     GAnalyticsHelper.Instance.TrackParameter("clip_art_name", clipArtName);
                     GAnalyticsHelper.Instance.TrackEvent("Level 2", "Add clip art");
                 }
