@@ -57,10 +57,10 @@ namespace SelleVan.Common
 
                 // Checked after ViewModeBase, so if an item is both types the ViewModelBase id
                 // wins.
-                var itemViewModel1 = Item as ViewModelBase;
-                if (itemViewModel1 != null)
+                var itemViewModelBase = Item as ViewModelBase;
+                if (itemViewModelBase != null)
                 {
-                    name = itemViewModel1.AutomationId;
+                    name = itemViewModelBase.AutomationId;
                 }
             }
 
