@@ -1760,8 +1760,8 @@ namespace SelleVan
 
                                             if (!string.IsNullOrEmpty(path))
                                             {
-                                                string param2 = string.Format("-new:slideshow -filelist:\"{0}\" -autosave:0", fileList);
-                                                Process.Start(path, param2);
+                                                string slideshowArguments = string.Format("-new:slideshow -filelist:\"{0}\" -autosave:0", fileList);
+                                                Process.Start(path, slideshowArguments);
                                             }
                                         }
                                     }));
