@@ -44,8 +44,7 @@ namespace DorleRex.Timeline.ViewModels
 			{
 				// Setting the same value raises no notifications, so bindings to the frame and
 				// duration properties stay quiet.
-				bool flag = this.startTime == value;
-				if (!flag)
+				if (this.startTime != value)
 				{
 					this.startTime = value;
 					// The display frame follows the committed start, which drops any preview left
@@ -75,8 +74,7 @@ namespace DorleRex.Timeline.ViewModels
 			}
 			set
 			{
-				bool flag = this.endTime == value;
-				if (!flag)
+				if (this.endTime != value)
 				{
 					this.endTime = value;
 					this.DisplayEndTimeFrame = this.EndTimeFrame;
@@ -108,8 +106,7 @@ namespace DorleRex.Timeline.ViewModels
 			}
 			set
 			{
-				bool flag = this.isSelected != value;
-				if (flag)
+				if (this.isSelected != value)
 				{
 					this.isSelected = value;
 					base.ReportPropertyChanged("IsSelected");
@@ -152,8 +149,7 @@ namespace DorleRex.Timeline.ViewModels
 		protected override void OnLoaded(object sender)
 		{
 			FrameworkElement frameworkElement = sender as FrameworkElement;
-			bool flag = frameworkElement != null;
-			if (flag)
+			if (frameworkElement != null)
 			{
 				this._view = frameworkElement;
 				frameworkElement.PreviewMouseLeftButtonDown += this.Element_PreviewMouseLeftButtonDown;
@@ -161,15 +157,13 @@ namespace DorleRex.Timeline.ViewModels
 				frameworkElement.PreviewMouseRightButtonDown += this.Element_PreviewMouseRightButtonDown;
 				Thumb thumb = frameworkElement.FindName("ItemLeftThumb") as Thumb;
 				Thumb thumb2 = frameworkElement.FindName("ItemRightThumb") as Thumb;
-				bool flag2 = thumb != null;
-				if (flag2)
+				if (thumb != null)
 				{
 					thumb.DragDelta += new DragDeltaEventHandler(this.LeftThumb_DragDelta);
 					thumb.DragStarted += new DragStartedEventHandler(this.LeftThumb_DragStarted);
 					thumb.DragCompleted += new DragCompletedEventHandler(this.LeftThumb_DragCompleted);
 				}
-				bool flag3 = thumb2 != null;
-				if (flag3)
+				if (thumb2 != null)
 				{
 					thumb2.DragDelta += new DragDeltaEventHandler(this.RightThumb_DragDelta);
 					thumb2.DragStarted += new DragStartedEventHandler(this.RightThumb_DragStarted);
@@ -181,16 +175,13 @@ namespace DorleRex.Timeline.ViewModels
 		private void Element_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
 		{
 			// No selection changes while an item is being added or a trim is running.
-			bool flag = this.Timeline.IsAddingVisualItem || this.Timeline.IsTrimming;
-			if (!flag)
+			if (!(this.Timeline.IsAddingVisualItem || this.Timeline.IsTrimming))
 			{
 				// A click on an item that was already selected at mouse-down narrows the selection
 				// on release, so a press that starts a drag keeps the group selected.
-				bool flag2 = this.IsSelected && this.preSelected;
-				if (flag2)
+				if (this.IsSelected && this.preSelected)
 				{
-					bool flag3 = Keyboard.Modifiers != ModifierKeys.Control;
-					if (flag3)
+					if (Keyboard.Modifiers != ModifierKeys.Control)
 					{
 						// A plain click keeps only this item; with Ctrl, the item is toggled off.
 						this.Track.UnSelectOthers(this);
@@ -206,8 +197,7 @@ namespace DorleRex.Timeline.ViewModels
 		protected override void OnUnLoaded(object sender)
 		{
 			FrameworkElement frameworkElement = sender as FrameworkElement;
-			bool flag = frameworkElement != null;
-			if (flag)
+			if (frameworkElement != null)
 			{
 				this._view = null;
 				frameworkElement.PreviewMouseLeftButtonDown -= this.Element_PreviewMouseLeftButtonDown;
@@ -215,15 +205,13 @@ namespace DorleRex.Timeline.ViewModels
 				frameworkElement.PreviewMouseRightButtonDown -= this.Element_PreviewMouseRightButtonDown;
 				Thumb thumb = frameworkElement.FindName("ItemLeftThumb") as Thumb;
 				Thumb thumb2 = frameworkElement.FindName("ItemRightThumb") as Thumb;
-				bool flag2 = thumb != null;
-				if (flag2)
+				if (thumb != null)
 				{
 					thumb.DragDelta -= new DragDeltaEventHandler(this.LeftThumb_DragDelta);
 					thumb.DragStarted -= new DragStartedEventHandler(this.LeftThumb_DragStarted);
 					thumb.DragCompleted -= new DragCompletedEventHandler(this.LeftThumb_DragCompleted);
 				}
-				bool flag3 = thumb2 != null;
-				if (flag3)
+				if (thumb2 != null)
 				{
 					thumb2.DragDelta -= new DragDeltaEventHandler(this.RightThumb_DragDelta);
 					thumb2.DragStarted -= new DragStartedEventHandler(this.RightThumb_DragStarted);
@@ -234,16 +222,13 @@ namespace DorleRex.Timeline.ViewModels
 
 		private void Element_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
-			bool flag = this.Timeline.IsAddingVisualItem || this.Timeline.IsTrimming;
-			if (!flag)
+			if (!(this.Timeline.IsAddingVisualItem || this.Timeline.IsTrimming))
 			{
 				// An item not yet selected is selected at mouse-down, and preSelected stays false
 				// so the mouse-up that follows leaves it selected.
-				bool flag2 = !this.IsSelected;
-				if (flag2)
+				if (!this.IsSelected)
 				{
-					bool flag3 = Keyboard.Modifiers != ModifierKeys.Control;
-					if (flag3)
+					if (Keyboard.Modifiers != ModifierKeys.Control)
 					{
 						this.Timeline.ClearAllSelectors();
 					}
@@ -264,8 +249,7 @@ namespace DorleRex.Timeline.ViewModels
 
 		private void Element_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
 		{
-			bool flag = !this.IsSelected;
-			if (flag)
+			if (!this.IsSelected)
 			{
 				this.Timeline.ClearAllSelectors();
 				this.Track.SetSelector(this, true, true);
@@ -279,8 +263,7 @@ namespace DorleRex.Timeline.ViewModels
 			// finalTime starts at the current edge, so a drag that never moves compares equal when
 			// it ends and commits nothing.
 			this.finalTime = this.EndTimeFrame;
-			bool flag = this.Timeline.PlaybackController.MediaPlayerState == MediaPlayerState.Play;
-			if (flag)
+			if (this.Timeline.PlaybackController.MediaPlayerState == MediaPlayerState.Play)
 			{
 				this.Timeline.PlaybackController.Pause();
 			}
@@ -288,8 +271,7 @@ namespace DorleRex.Timeline.ViewModels
 			// edge.
 			this.Timeline.PlaybackController.IsUpdatePosition = false;
 			Grid grid = FrameworkElementExtension.FindParentByName(this._view, "TimelineGrid") as Grid;
-			bool flag2 = grid != null;
-			if (flag2)
+			if (grid != null)
 			{
 				double mouseX = Mouse.GetPosition(grid).X;
 				// TrimOffset is the pixel gap between the edge and the pointer, in TimelineGrid
@@ -307,15 +289,13 @@ namespace DorleRex.Timeline.ViewModels
 			double offset = position.X - this._startPoint.X;
 			// The offset is rounded to the zoom's UI-width step before it becomes a frame count.
 			offset = TimeLineConstant.GetRoundUIWidthFromUIWidth(this.Timeline.Zoom, offset);
-			bool flag = this.isTrimming;
-			if (flag)
+			if (this.isTrimming)
 			{
 				long newTime = TimeLineConstant.ConvertUIWidthToTime(this.Timeline.Zoom, offset) + this.EndTimeFrame;
 				double distance = Math.Abs(TimeLineConstant.ConvertTimeToUIWidth(this.Timeline.Zoom, newTime) - TimeLineConstant.ConvertTimeToUIWidth(this.Timeline.Zoom, this.Timeline.CurrentTime));
 				// The edge snaps to the playhead when the two are within 10 pixels at the current
 				// zoom.
-				bool flag2 = distance <= 10.0;
-				if (flag2)
+				if (distance <= 10.0)
 				{
 					newTime = this.Timeline.CurrentTime;
 					this.Timeline.IsSnapped = true;
@@ -328,8 +308,7 @@ namespace DorleRex.Timeline.ViewModels
 				long end = this.EndTimeFrame;
 				// The edge may only move inward. A target past either end is clamped, chosen by
 				// the sign of the drag.
-				bool flag3 = newTime <= end && newTime >= start;
-				if (flag3)
+				if (newTime <= end && newTime >= start)
 				{
 					this.finalTime = newTime;
 				}
@@ -352,22 +331,19 @@ namespace DorleRex.Timeline.ViewModels
 
 		private void RightThumb_DragCompleted(object sender, DragCompletedEventArgs e)
 		{
-			bool flag = this.isTrimming;
-			if (flag)
+			if (this.isTrimming)
 			{
 				this.isTrimming = false;
 				// The edge has not moved, so nothing is committed and the drag state is simply
 				// cleared.
-				bool flag2 = this.EndTimeFrame != this.finalTime;
-				if (flag2)
+				if (this.EndTimeFrame != this.finalTime)
 				{
 					this.DisplayEndTimeFrame = this.EndTimeFrame;
 					VideoTrack videoTrack = (VideoTrack)this.Track;
 					TrimItem removedItem = null;
 					// Dragging the right edge onto the start removes the whole clip. AddUndo saves
 					// the clip list here because no Cut runs.
-					bool flag3 = this.StartTimeFrame == this.finalTime;
-					if (flag3)
+					if (this.StartTimeFrame == this.finalTime)
 					{
 						removedItem = this;
 						videoTrack.AddUndo();
@@ -378,14 +354,12 @@ namespace DorleRex.Timeline.ViewModels
 						// part, parts[1]. Cut returns null when finalTime is 0 or at or past the
 						// timeline end.
 						List<TrimItem> parts = videoTrack.Cut(this.finalTime, true);
-						bool flag4 = parts != null && parts.Count > 1;
-						if (flag4)
+						if (parts != null && parts.Count > 1)
 						{
 							removedItem = parts[1];
 						}
 					}
-					bool flag5 = removedItem != null;
-					if (flag5)
+					if (removedItem != null)
 					{
 						List<PropertyUndoRedoOperation> operations = new List<PropertyUndoRedoOperation>();
 						List<PropertyUndoRedoOperation> trimOperations = videoTrack.Trim(new List<VisualItem> { removedItem }, true);
@@ -412,15 +386,13 @@ namespace DorleRex.Timeline.ViewModels
 			this.isTrimming = true;
 			this.Timeline.IsDragging = true;
 			this.finalTime = this.StartTimeFrame;
-			bool flag = this.Timeline.PlaybackController.MediaPlayerState == MediaPlayerState.Play;
-			if (flag)
+			if (this.Timeline.PlaybackController.MediaPlayerState == MediaPlayerState.Play)
 			{
 				this.Timeline.PlaybackController.Pause();
 			}
 			this.Timeline.PlaybackController.IsUpdatePosition = false;
 			Grid grid = FrameworkElementExtension.FindParentByName(this._view, "TimelineGrid") as Grid;
-			bool flag2 = grid != null;
-			if (flag2)
+			if (grid != null)
 			{
 				double mouseX = Mouse.GetPosition(grid).X;
 				this.Timeline.TrimOffset = TimeLineConstant.ConvertTimeToUIWidth(this.Timeline.Zoom, this.StartTimeFrame) - mouseX;
@@ -435,13 +407,11 @@ namespace DorleRex.Timeline.ViewModels
 			Point position = Mouse.GetPosition(grid);
 			double offset = position.X - this._startPoint.X;
 			offset = TimeLineConstant.GetRoundUIWidthFromUIWidth(this.Timeline.Zoom, offset);
-			bool flag = this.isTrimming;
-			if (flag)
+			if (this.isTrimming)
 			{
 				long newTime = TimeLineConstant.ConvertUIWidthToTime(this.Timeline.Zoom, offset) + this.StartTimeFrame;
 				double distance = Math.Abs(TimeLineConstant.ConvertTimeToUIWidth(this.Timeline.Zoom, newTime) - TimeLineConstant.ConvertTimeToUIWidth(this.Timeline.Zoom, this.Timeline.CurrentTime));
-				bool flag2 = distance <= 10.0;
-				if (flag2)
+				if (distance <= 10.0)
 				{
 					newTime = this.Timeline.CurrentTime;
 					this.Timeline.IsSnapped = true;
@@ -452,8 +422,7 @@ namespace DorleRex.Timeline.ViewModels
 				}
 				long start = this.StartTimeFrame;
 				long end = this.EndTimeFrame;
-				bool flag3 = newTime <= end && newTime >= start;
-				if (flag3)
+				if (newTime <= end && newTime >= start)
 				{
 					this.finalTime = newTime;
 				}
@@ -474,19 +443,16 @@ namespace DorleRex.Timeline.ViewModels
 
 		private void LeftThumb_DragCompleted(object sender, DragCompletedEventArgs e)
 		{
-			bool flag = this.isTrimming;
-			if (flag)
+			if (this.isTrimming)
 			{
 				this.isTrimming = false;
-				bool flag2 = this.StartTimeFrame != this.finalTime;
-				if (flag2)
+				if (this.StartTimeFrame != this.finalTime)
 				{
 					this.DisplayStartTimeFrame = this.StartTimeFrame;
 					VideoTrack videoTrack = (VideoTrack)this.Track;
 					TrimItem removedItem = null;
 					// Dragging the left edge onto the end removes the whole clip.
-					bool flag3 = this.EndTimeFrame == this.finalTime;
-					if (flag3)
+					if (this.EndTimeFrame == this.finalTime)
 					{
 						removedItem = this;
 						videoTrack.AddUndo();
@@ -496,14 +462,12 @@ namespace DorleRex.Timeline.ViewModels
 						// A left-edge trim is a cut at finalTime followed by deleting the left
 						// part, parts[0].
 						List<TrimItem> parts = videoTrack.Cut(this.finalTime, true);
-						bool flag4 = parts != null && parts.Count > 1;
-						if (flag4)
+						if (parts != null && parts.Count > 1)
 						{
 							removedItem = parts[0];
 						}
 					}
-					bool flag5 = removedItem != null;
-					if (flag5)
+					if (removedItem != null)
 					{
 						List<PropertyUndoRedoOperation> operations = new List<PropertyUndoRedoOperation>();
 						List<PropertyUndoRedoOperation> trimOperations = videoTrack.Trim(new List<VisualItem> { removedItem }, true);
