@@ -155,19 +155,19 @@ namespace DorleRex.Timeline.ViewModels
 				frameworkElement.PreviewMouseLeftButtonDown += this.Element_PreviewMouseLeftButtonDown;
 				frameworkElement.PreviewMouseLeftButtonUp += this.Element_PreviewMouseLeftButtonUp;
 				frameworkElement.PreviewMouseRightButtonDown += this.Element_PreviewMouseRightButtonDown;
-				Thumb thumb = frameworkElement.FindName("ItemLeftThumb") as Thumb;
-				Thumb thumb2 = frameworkElement.FindName("ItemRightThumb") as Thumb;
-				if (thumb != null)
+				Thumb leftThumb = frameworkElement.FindName("ItemLeftThumb") as Thumb;
+				Thumb rightThumb = frameworkElement.FindName("ItemRightThumb") as Thumb;
+				if (leftThumb != null)
 				{
-					thumb.DragDelta += new DragDeltaEventHandler(this.LeftThumb_DragDelta);
-					thumb.DragStarted += new DragStartedEventHandler(this.LeftThumb_DragStarted);
-					thumb.DragCompleted += new DragCompletedEventHandler(this.LeftThumb_DragCompleted);
+					leftThumb.DragDelta += new DragDeltaEventHandler(this.LeftThumb_DragDelta);
+					leftThumb.DragStarted += new DragStartedEventHandler(this.LeftThumb_DragStarted);
+					leftThumb.DragCompleted += new DragCompletedEventHandler(this.LeftThumb_DragCompleted);
 				}
-				if (thumb2 != null)
+				if (rightThumb != null)
 				{
-					thumb2.DragDelta += new DragDeltaEventHandler(this.RightThumb_DragDelta);
-					thumb2.DragStarted += new DragStartedEventHandler(this.RightThumb_DragStarted);
-					thumb2.DragCompleted += new DragCompletedEventHandler(this.RightThumb_DragCompleted);
+					rightThumb.DragDelta += new DragDeltaEventHandler(this.RightThumb_DragDelta);
+					rightThumb.DragStarted += new DragStartedEventHandler(this.RightThumb_DragStarted);
+					rightThumb.DragCompleted += new DragCompletedEventHandler(this.RightThumb_DragCompleted);
 				}
 			}
 		}
@@ -203,19 +203,19 @@ namespace DorleRex.Timeline.ViewModels
 				frameworkElement.PreviewMouseLeftButtonDown -= this.Element_PreviewMouseLeftButtonDown;
 				frameworkElement.PreviewMouseLeftButtonUp -= this.Element_PreviewMouseLeftButtonUp;
 				frameworkElement.PreviewMouseRightButtonDown -= this.Element_PreviewMouseRightButtonDown;
-				Thumb thumb = frameworkElement.FindName("ItemLeftThumb") as Thumb;
-				Thumb thumb2 = frameworkElement.FindName("ItemRightThumb") as Thumb;
-				if (thumb != null)
+				Thumb leftThumb = frameworkElement.FindName("ItemLeftThumb") as Thumb;
+				Thumb rightThumb = frameworkElement.FindName("ItemRightThumb") as Thumb;
+				if (leftThumb != null)
 				{
-					thumb.DragDelta -= new DragDeltaEventHandler(this.LeftThumb_DragDelta);
-					thumb.DragStarted -= new DragStartedEventHandler(this.LeftThumb_DragStarted);
-					thumb.DragCompleted -= new DragCompletedEventHandler(this.LeftThumb_DragCompleted);
+					leftThumb.DragDelta -= new DragDeltaEventHandler(this.LeftThumb_DragDelta);
+					leftThumb.DragStarted -= new DragStartedEventHandler(this.LeftThumb_DragStarted);
+					leftThumb.DragCompleted -= new DragCompletedEventHandler(this.LeftThumb_DragCompleted);
 				}
-				if (thumb2 != null)
+				if (rightThumb != null)
 				{
-					thumb2.DragDelta -= new DragDeltaEventHandler(this.RightThumb_DragDelta);
-					thumb2.DragStarted -= new DragStartedEventHandler(this.RightThumb_DragStarted);
-					thumb2.DragCompleted -= new DragCompletedEventHandler(this.RightThumb_DragCompleted);
+					rightThumb.DragDelta -= new DragDeltaEventHandler(this.RightThumb_DragDelta);
+					rightThumb.DragStarted -= new DragStartedEventHandler(this.RightThumb_DragStarted);
+					rightThumb.DragCompleted -= new DragCompletedEventHandler(this.RightThumb_DragCompleted);
 				}
 			}
 		}

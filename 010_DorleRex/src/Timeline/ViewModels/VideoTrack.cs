@@ -29,15 +29,15 @@ namespace DorleRex.Timeline.ViewModels
 
 		public List<TrimItem> Cut(long currentTime, bool isDragging)
 		{
-			long num = DorleRex.Helper.RefTime.DurationToFrameCount(this.timelineViewModel.Duration, this.timelineViewModel.FrameRate);
+			long timelineEndFrame = DorleRex.Helper.RefTime.DurationToFrameCount(this.timelineViewModel.Duration, this.timelineViewModel.FrameRate);
 			// A cut at frame 0 or at or past the timeline's last frame would leave an empty piece,
 			// so it is rejected.
-			if (currentTime >= num || currentTime <= 0L)
+			if (currentTime >= timelineEndFrame || currentTime <= 0L)
 			{
 				return null;
 			}
 			TrimItem trimItem = null;
-			int num2 = 0;
+			int itemIndex = 0;
 			foreach (VisualItem visualItem in this.Items)
 			{
 				// Only a strictly interior point splits a clip; a point on a boundary finds
@@ -47,7 +47,7 @@ namespace DorleRex.Timeline.ViewModels
 					trimItem = (visualItem as TrimItem);
 					break;
 				}
-				num2++;
+				itemIndex++;
 			}
 			if (trimItem != null)
 			{
@@ -56,21 +56,21 @@ namespace DorleRex.Timeline.ViewModels
 				{
 					VideoEditHistory.AddHistory(new TrackUndoRedoOperation(this));
 				}
-				TrimItem trimItem2 = new TrimItem(trimItem.StartTime, DorleRex.Helper.RefTime.FrameCountToDuration(currentTime, this.timelineViewModel.FrameRate), this.timelineViewModel);
-				trimItem2.StartTimeInFile = trimItem.StartTimeInFile;
+				TrimItem leftPiece = new TrimItem(trimItem.StartTime, DorleRex.Helper.RefTime.FrameCountToDuration(currentTime, this.timelineViewModel.FrameRate), this.timelineViewModel);
+				leftPiece.StartTimeInFile = trimItem.StartTimeInFile;
 				// The left piece keeps the original file start and is as long as its timeline
 				// span. For example, timeline 100–400 with file 50 gives a cut at 250 a left piece
 				// with file range 50–200.
-				trimItem2.EndTimeInFile = trimItem2.StartTimeInFile + trimItem2.EndTime - trimItem2.StartTime;
-				TrimItem trimItem3 = new TrimItem(DorleRex.Helper.RefTime.FrameCountToDuration(currentTime, this.timelineViewModel.FrameRate), trimItem.EndTime, this.timelineViewModel);
+				leftPiece.EndTimeInFile = leftPiece.StartTimeInFile + leftPiece.EndTime - leftPiece.StartTime;
+				TrimItem rightPiece = new TrimItem(DorleRex.Helper.RefTime.FrameCountToDuration(currentTime, this.timelineViewModel.FrameRate), trimItem.EndTime, this.timelineViewModel);
 				// The right piece begins in the file exactly where the left piece ends, so no
 				// frames are lost between them.
-				trimItem3.StartTimeInFile = trimItem2.EndTimeInFile;
-				trimItem3.EndTimeInFile = trimItem.EndTimeInFile;
+				rightPiece.StartTimeInFile = leftPiece.EndTimeInFile;
+				rightPiece.EndTimeInFile = trimItem.EndTimeInFile;
 				this.Items.Remove(trimItem);
 				// The two pieces replace the original at its index, which keeps the track ordered.
-				this.Items.Insert(num2, trimItem2);
-				this.Items.Insert(num2 + 1, trimItem3);
+				this.Items.Insert(itemIndex, leftPiece);
+				this.Items.Insert(itemIndex + 1, rightPiece);
 				if (this.playbackController.MediaPlayer.State == MediaPlayerState.Play)
 				{
 					this.playbackController.Pause();
@@ -78,13 +78,13 @@ namespace DorleRex.Timeline.ViewModels
 				this.playbackController.MediaPlayer.RestructureTimeline(Enumerable.ToList<TrimItem>(Enumerable.OfType<TrimItem>(this.Items)), DorleRex.Helper.RefTime.FrameCountToDuration(currentTime, this.timelineViewModel.FrameRate));
 				this.TimelineViewModel.GetTimelineThumbnails(true, new List<TrimItem>
 				{
-					trimItem2,
-					trimItem3
+					leftPiece,
+					rightPiece
 				});
 				return new List<TrimItem>
 				{
-					trimItem2,
-					trimItem3
+					leftPiece,
+					rightPiece
 				};
 			}
 			return null;
@@ -96,82 +96,82 @@ namespace DorleRex.Timeline.ViewModels
 			{
 				this.playbackController.Pause();
 			}
-			IList<TrimItem> list = new List<TrimItem>();
+			IList<TrimItem> clipsBefore = new List<TrimItem>();
 			for (int i = 0; i < this.Items.Count; i++)
 			{
 				TrimItem trimItem = (this.Items[i] as TrimItem);
-				list.Add(trimItem);
+				clipsBefore.Add(trimItem);
 			}
 			if (!isDragging)
 			{
-				this.previousClipList.Add(list);
+				this.previousClipList.Add(clipsBefore);
 			}
-			// num is the playhead in ticks, moved here so it stays on the same content after the
+			// newPosition is the playhead in ticks, moved here so it stays on the same content after the
 			// deleted clips are removed.
-			long num = DorleRex.Helper.RefTime.FrameCountToDuration(this.timelineViewModel.CurrentTime, this.timelineViewModel.FrameRate);
-			long num3 = num;
+			long newPosition = DorleRex.Helper.RefTime.FrameCountToDuration(this.timelineViewModel.CurrentTime, this.timelineViewModel.FrameRate);
+			long oldPosition = newPosition;
 			foreach (VisualItem item in deleteItems)
 			{
 				this.Items.Remove(item);
-				long ticks = item.StartTime;
-				long ticks2 = item.EndTime;
+				long removedStart = item.StartTime;
+				long removedEnd = item.EndTime;
 				// The removed span is clamped to the player's duration.
-				if (ticks2 >= this.playbackController.MediaPlayer.Duration.Ticks)
+				if (removedEnd >= this.playbackController.MediaPlayer.Duration.Ticks)
 				{
-					ticks2 = this.playbackController.MediaPlayer.Duration.Ticks;
+					removedEnd = this.playbackController.MediaPlayer.Duration.Ticks;
 				}
-				if (num3 > ticks2)
+				if (oldPosition > removedEnd)
 				{
 					// If the playhead is after a removed clip, it moves back by that clip's
 					// length. If it is inside the clip, it lands just after the clip's start.
-					num -= ticks2 - ticks;
+					newPosition -= removedEnd - removedStart;
 				}
-				else if (ticks <= num3 && num3 <= ticks2)
+				else if (removedStart <= oldPosition && oldPosition <= removedEnd)
 				{
-					num = ticks + 1L - (num3 - num);
+					newPosition = removedStart + 1L - (oldPosition - newPosition);
 				}
 			}
 			// Remaining clips are packed left so the timeline has no gaps. For example, clips
 			// 0–100 and 300–500 become 0–100 and 100–300.
 			this.redoClipList.Clear();
-			long num2 = 0L;
-			IList<TrimItem> list2 = new List<TrimItem>();
+			long nextStart = 0L;
+			IList<TrimItem> packedItems = new List<TrimItem>();
 			for (int j = 0; j < this.Items.Count; j++)
 			{
-				TrimItem trimItem2 = (this.Items[j] as TrimItem);
+				TrimItem packedItem = (this.Items[j] as TrimItem);
 				// EndTime must be set before StartTime, because the new end uses the old start.
-				if (trimItem2.StartTime > num2)
+				if (packedItem.StartTime > nextStart)
 				{
-					trimItem2.EndTime = num2 + trimItem2.EndTime - trimItem2.StartTime;
-					trimItem2.StartTime = num2;
+					packedItem.EndTime = nextStart + packedItem.EndTime - packedItem.StartTime;
+					packedItem.StartTime = nextStart;
 				}
-				num2 = trimItem2.EndTime;
-				list2.Add(trimItem2);
+				nextStart = packedItem.EndTime;
+				packedItems.Add(packedItem);
 			}
 			this.playbackController.IsUpdatePosition = true;
-			this.playbackController.MediaPlayer.RestructureTimeline(list2, num);
-			TrackUndoRedoOperation value = new TrackUndoRedoOperation(this);
-			UndoRedoOperation value2 = this.timelineViewModel.SubtitleTrack.TrimSubtitles(deleteItems);
-			UndoRedoOperation value3 = this.timelineViewModel.ZoomTrack.TrimZooms(deleteItems);
-			List<PropertyUndoRedoOperation> list3 = new List<PropertyUndoRedoOperation>();
-			list3.Add(value);
-			if (value2 != null)
+			this.playbackController.MediaPlayer.RestructureTimeline(packedItems, newPosition);
+			TrackUndoRedoOperation trackOperation = new TrackUndoRedoOperation(this);
+			UndoRedoOperation subtitleOperation = this.timelineViewModel.SubtitleTrack.TrimSubtitles(deleteItems);
+			UndoRedoOperation zoomOperation = this.timelineViewModel.ZoomTrack.TrimZooms(deleteItems);
+			List<PropertyUndoRedoOperation> operations = new List<PropertyUndoRedoOperation>();
+			operations.Add(trackOperation);
+			if (subtitleOperation != null)
 			{
-				list3.Add((PropertyUndoRedoOperation)value2);
+				operations.Add((PropertyUndoRedoOperation)subtitleOperation);
 			}
 			// The zoom-track snapshot comes before the zoom trim result, so the list keeps that
 			// order.
-			list3.Add(new TrackUndoRedoOperation(this.timelineViewModel.ZoomTrack));
-			if (value3 != null)
+			operations.Add(new TrackUndoRedoOperation(this.timelineViewModel.ZoomTrack));
+			if (zoomOperation != null)
 			{
-				list3.Add((PropertyUndoRedoOperation)value3);
+				operations.Add((PropertyUndoRedoOperation)zoomOperation);
 			}
 			List<PropertyUndoRedoOperation> collection = this.timelineViewModel.AudioTrack.TrimAudio(deleteItems);
 			if (collection != null)
 			{
-				list3.AddRange(collection);
+				operations.AddRange(collection);
 			}
-			return list3;
+			return operations;
 		}
 
 		public override void Undo()
@@ -184,74 +184,74 @@ namespace DorleRex.Timeline.ViewModels
 			{
 				this.playbackController.Pause();
 			}
-			IList<TrimItem> list = new List<TrimItem>();
-			long num = 0L;
-			bool flag = false;
+			IList<TrimItem> currentItems = new List<TrimItem>();
+			long fileOffset = 0L;
+			bool offsetFound = false;
 			// Converts the playback position into a file offset inside the clip under the
 			// playhead, so the position can be placed again after the clip list is swapped.
 			for (int i = 0; i < this.Items.Count; i++)
 			{
 				TrimItem trimItem = (this.Items[i] as TrimItem);
-				list.Add(trimItem);
-				if (!flag)
+				currentItems.Add(trimItem);
+				if (!offsetFound)
 				{
-					if (num + trimItem.EndTimeInFile - trimItem.StartTimeInFile < this.playbackController.Position.Ticks)
+					if (fileOffset + trimItem.EndTimeInFile - trimItem.StartTimeInFile < this.playbackController.Position.Ticks)
 					{
-						num += trimItem.EndTimeInFile - trimItem.StartTimeInFile;
+						fileOffset += trimItem.EndTimeInFile - trimItem.StartTimeInFile;
 					}
 					else
 					{
-						num = this.playbackController.Position.Ticks - num + trimItem.StartTimeInFile;
-						flag = true;
+						fileOffset = this.playbackController.Position.Ticks - fileOffset + trimItem.StartTimeInFile;
+						offsetFound = true;
 					}
 				}
 			}
-			this.redoClipList.Add(list);
+			this.redoClipList.Add(currentItems);
 			this.Items.Clear();
-			IList<TrimItem> list2 = this.previousClipList[this.previousClipList.Count - 1];
-			for (int j = 0; j < list2.Count; j++)
+			IList<TrimItem> restoredItems = this.previousClipList[this.previousClipList.Count - 1];
+			for (int j = 0; j < restoredItems.Count; j++)
 			{
-				this.Items.Add(list2[j]);
-				if (list2[j].IsSelected)
+				this.Items.Add(restoredItems[j]);
+				if (restoredItems[j].IsSelected)
 				{
-					this.SelectItems.Add(list2[j]);
+					this.SelectItems.Add(restoredItems[j]);
 				}
 			}
 			this.previousClipList.RemoveAt(this.previousClipList.Count - 1);
-			long num2 = 0L;
+			long newPosition = 0L;
 			for (int k = 0; k < this.Items.Count; k++)
 			{
-				TrimItem trimItem2 = (this.Items[k] as TrimItem);
-				if (trimItem2.EndTimeInFile < num)
+				TrimItem restoredItem = (this.Items[k] as TrimItem);
+				if (restoredItem.EndTimeInFile < fileOffset)
 				{
-					num2 += trimItem2.EndTimeInFile - trimItem2.StartTimeInFile;
+					newPosition += restoredItem.EndTimeInFile - restoredItem.StartTimeInFile;
 				}
 				else
 				{
 					// This maps the file offset back to a timeline position in the restored list.
 					// A negative result falls to 0.
-					num2 += num - trimItem2.StartTimeInFile;
-					if (num2 >= 0L)
+					newPosition += fileOffset - restoredItem.StartTimeInFile;
+					if (newPosition >= 0L)
 					{
 						break;
 					}
-					num2 = 0L;
+					newPosition = 0L;
 					break;
 				}
 			}
-			long num3 = 0L;
+			long nextStart = 0L;
 			for (int l = 0; l < this.Items.Count; l++)
 			{
-				TrimItem trimItem3 = (this.Items[l] as TrimItem);
+				TrimItem packedItem = (this.Items[l] as TrimItem);
 				// Restored clips keep their old timeline times, so they are packed from 0 again.
-				if (trimItem3.StartTime != num3)
+				if (packedItem.StartTime != nextStart)
 				{
-					trimItem3.EndTime = num3 + trimItem3.EndTime - trimItem3.StartTime;
-					trimItem3.StartTime = num3;
+					packedItem.EndTime = nextStart + packedItem.EndTime - packedItem.StartTime;
+					packedItem.StartTime = nextStart;
 				}
-				num3 = trimItem3.EndTime;
+				nextStart = packedItem.EndTime;
 			}
-			this.playbackController.MediaPlayer.RestructureTimeline(Enumerable.ToList<TrimItem>(Enumerable.OfType<TrimItem>(this.Items)), num2);
+			this.playbackController.MediaPlayer.RestructureTimeline(Enumerable.ToList<TrimItem>(Enumerable.OfType<TrimItem>(this.Items)), newPosition);
 			this.TimelineViewModel.GetTimelineThumbnails(true, null);
 		}
 
@@ -265,71 +265,71 @@ namespace DorleRex.Timeline.ViewModels
 			{
 				this.playbackController.Pause();
 			}
-			IList<TrimItem> list = new List<TrimItem>();
-			long num = 0L;
-			bool flag = false;
+			IList<TrimItem> currentItems = new List<TrimItem>();
+			long fileOffset = 0L;
+			bool offsetFound = false;
 			for (int i = 0; i < this.Items.Count; i++)
 			{
 				TrimItem trimItem = (this.Items[i] as TrimItem);
-				list.Add(trimItem);
-				if (!flag)
+				currentItems.Add(trimItem);
+				if (!offsetFound)
 				{
-					if (num + trimItem.EndTimeInFile - trimItem.StartTimeInFile < this.playbackController.Position.Ticks)
+					if (fileOffset + trimItem.EndTimeInFile - trimItem.StartTimeInFile < this.playbackController.Position.Ticks)
 					{
-						num += trimItem.EndTimeInFile - trimItem.StartTimeInFile;
+						fileOffset += trimItem.EndTimeInFile - trimItem.StartTimeInFile;
 					}
 					else
 					{
-						num = this.playbackController.Position.Ticks - num + trimItem.StartTimeInFile;
-						flag = true;
+						fileOffset = this.playbackController.Position.Ticks - fileOffset + trimItem.StartTimeInFile;
+						offsetFound = true;
 					}
 				}
 			}
-			this.previousClipList.Add(list);
+			this.previousClipList.Add(currentItems);
 			this.Items.Clear();
-			IList<TrimItem> list2 = this.redoClipList[this.redoClipList.Count - 1];
-			for (int j = 0; j < list2.Count; j++)
+			IList<TrimItem> restoredItems = this.redoClipList[this.redoClipList.Count - 1];
+			for (int j = 0; j < restoredItems.Count; j++)
 			{
-				this.Items.Add(list2[j]);
-				if (list2[j].IsSelected)
+				this.Items.Add(restoredItems[j]);
+				if (restoredItems[j].IsSelected)
 				{
-					this.SelectItems.Add(list2[j]);
+					this.SelectItems.Add(restoredItems[j]);
 				}
 			}
 			this.redoClipList.RemoveAt(this.redoClipList.Count - 1);
-			long num2 = 0L;
+			long newPosition = 0L;
 			for (int k = 0; k < this.Items.Count; k++)
 			{
-				TrimItem trimItem2 = (this.Items[k] as TrimItem);
-				if (trimItem2.EndTimeInFile < num)
+				TrimItem restoredItem = (this.Items[k] as TrimItem);
+				if (restoredItem.EndTimeInFile < fileOffset)
 				{
-					num2 += trimItem2.EndTimeInFile - trimItem2.StartTimeInFile;
+					newPosition += restoredItem.EndTimeInFile - restoredItem.StartTimeInFile;
 				}
 				else
 				{
 					// If the file offset falls before this clip, redo places the playhead 1 tick
 					// into it.
-					if (trimItem2.StartTimeInFile >= num)
+					if (restoredItem.StartTimeInFile >= fileOffset)
 					{
-						num2 += 1L;
+						newPosition += 1L;
 						break;
 					}
-					num2 += num - trimItem2.StartTimeInFile;
+					newPosition += fileOffset - restoredItem.StartTimeInFile;
 					break;
 				}
 			}
-			long num3 = 0L;
+			long nextStart = 0L;
 			for (int l = 0; l < this.Items.Count; l++)
 			{
-				TrimItem trimItem3 = (this.Items[l] as TrimItem);
-				if (trimItem3.StartTime != num3)
+				TrimItem packedItem = (this.Items[l] as TrimItem);
+				if (packedItem.StartTime != nextStart)
 				{
-					trimItem3.EndTime = num3 + trimItem3.EndTime - trimItem3.StartTime;
-					trimItem3.StartTime = num3;
+					packedItem.EndTime = nextStart + packedItem.EndTime - packedItem.StartTime;
+					packedItem.StartTime = nextStart;
 				}
-				num3 = trimItem3.EndTime;
+				nextStart = packedItem.EndTime;
 			}
-			this.playbackController.MediaPlayer.RestructureTimeline(Enumerable.ToList<TrimItem>(Enumerable.OfType<TrimItem>(this.Items)), num2);
+			this.playbackController.MediaPlayer.RestructureTimeline(Enumerable.ToList<TrimItem>(Enumerable.OfType<TrimItem>(this.Items)), newPosition);
 			this.TimelineViewModel.GetTimelineThumbnails(true, null);
 		}
 
