@@ -123,27 +123,27 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
         double actualHeight = base.ActualHeight;
         if (actualHeight != 0.0 && actualWidth != 0.0)
         {
-            double num = Math.Max(0.0, latestRect.x * actualWidth);
-            double num2 = Math.Max(0.0, latestRect.y * actualHeight);
-            double num3 = Math.Min(actualWidth * latestRect.width, actualWidth - num);
-            double num4 = Math.Min(actualHeight * latestRect.height, actualHeight - num2);
+            double left = Math.Max(0.0, latestRect.x * actualWidth);
+            double top = Math.Max(0.0, latestRect.y * actualHeight);
+            double width = Math.Min(actualWidth * latestRect.width, actualWidth - left);
+            double height = Math.Min(actualHeight * latestRect.height, actualHeight - top);
             if (latestRect.x < 0.0)
             {
-                num3 += actualWidth * latestRect.x;
+                width += actualWidth * latestRect.x;
             }
             if (latestRect.y < 0.0)
             {
-                num4 += actualHeight * latestRect.y;
+                height += actualHeight * latestRect.y;
             }
-            Canvas.SetTop(CropFrame, num2);
-            Canvas.SetLeft(CropFrame, num);
-            if (num3 >= 0.0)
+            Canvas.SetTop(CropFrame, top);
+            Canvas.SetLeft(CropFrame, left);
+            if (width >= 0.0)
             {
-                CropFrame.Width = num3;
+                CropFrame.Width = width;
             }
-            if (num4 >= 0.0)
+            if (height >= 0.0)
             {
-                CropFrame.Height = num4;
+                CropFrame.Height = height;
             }
         }
     }
@@ -168,16 +168,16 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
         {
             // Window pixels per source pixel; a source of zero height or width gives infinity
             // here, since unlike Tracker_SizeChanged there is no guard.
-            double num = actualHeight / (double)sourceResolution.Vertical;
-            double num2 = actualWidth / (double)sourceResolution.Horizontal;
-            double num3 = crop.Left * num2;
-            double num4 = crop.Top * num;
+            double scaleY = actualHeight / (double)sourceResolution.Vertical;
+            double scaleX = actualWidth / (double)sourceResolution.Horizontal;
+            double scaledLeft = crop.Left * scaleX;
+            double scaledTop = crop.Top * scaleY;
             _ = crop.Right;
             _ = crop.Bottom;
-            double num5 = Math.Max(0.0, num3);
-            double num6 = Math.Max(0.0, num4);
-            Canvas.SetTop(CropFrame, num6);
-            Canvas.SetLeft(CropFrame, num5);
+            double left = Math.Max(0.0, scaledLeft);
+            double top = Math.Max(0.0, scaledTop);
+            Canvas.SetTop(CropFrame, top);
+            Canvas.SetLeft(CropFrame, left);
         }
     }
 
@@ -193,27 +193,27 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
         if (actualHeight != 0.0 && actualWidth != 0.0)
         {
             _tLRect = rect;
-            double num = Math.Max(0.0, rect.x * actualWidth);
-            double num2 = Math.Max(0.0, rect.y * actualHeight);
-            Canvas.SetTop(CropFrame, num2);
-            Canvas.SetLeft(CropFrame, num);
-            double num3 = Math.Min(actualWidth * rect.width, actualWidth - num);
-            double num4 = Math.Min(actualHeight * rect.height, actualHeight - num2);
+            double left = Math.Max(0.0, rect.x * actualWidth);
+            double top = Math.Max(0.0, rect.y * actualHeight);
+            Canvas.SetTop(CropFrame, top);
+            Canvas.SetLeft(CropFrame, left);
+            double width = Math.Min(actualWidth * rect.width, actualWidth - left);
+            double height = Math.Min(actualHeight * rect.height, actualHeight - top);
             if (rect.x < 0.0)
             {
-                num3 += actualWidth * rect.x;
+                width += actualWidth * rect.x;
             }
             if (rect.y < 0.0)
             {
-                num4 += actualHeight * rect.y;
+                height += actualHeight * rect.y;
             }
-            if (num3 >= 0.0)
+            if (width >= 0.0)
             {
-                CropFrame.Width = num3;
+                CropFrame.Width = width;
             }
-            if (num4 >= 0.0)
+            if (height >= 0.0)
             {
-                CropFrame.Height = num4;
+                CropFrame.Height = height;
             }
         }
     }
@@ -236,19 +236,19 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
             {
                 return;
             }
-            double num = actualHeight / (double)sourceResolution.Vertical;
-            double num2 = actualWidth / (double)sourceResolution.Horizontal;
-            double num3 = crop.Left * num2;
-            double num4 = crop.Top * num;
+            double scaleY = actualHeight / (double)sourceResolution.Vertical;
+            double scaleX = actualWidth / (double)sourceResolution.Horizontal;
+            double scaledLeft = crop.Left * scaleX;
+            double scaledTop = crop.Top * scaleY;
             Thickness margin = CropFrame.Margin;
-            double num5 = crop.Right * num2;
-            double num6 = crop.Bottom * num;
-            double num7 = Math.Max(0.0, num3);
-            double num8 = Math.Max(0.0, num4);
-            Canvas.SetTop(CropFrame, num8);
-            Canvas.SetLeft(CropFrame, num7);
-            CropFrame.Width = root.ActualWidth - num7 - num5;
-            CropFrame.Height = root.ActualHeight - num8 - num6;
+            double scaledRight = crop.Right * scaleX;
+            double scaledBottom = crop.Bottom * scaleY;
+            double left = Math.Max(0.0, scaledLeft);
+            double top = Math.Max(0.0, scaledTop);
+            Canvas.SetTop(CropFrame, top);
+            Canvas.SetLeft(CropFrame, left);
+            CropFrame.Width = root.ActualWidth - left - scaledRight;
+            CropFrame.Height = root.ActualHeight - top - scaledBottom;
         }
     }
 
@@ -400,12 +400,12 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
                 if (count > 1)
                 {
                     int currentTrackIndex = allTracks3.FindIndex((TrackViewModel iter) => iter.IsSelected);
-                    int num5 = (currentTrackIndex + 1) % count;
+                    int nextTrackIndex = (currentTrackIndex + 1) % count;
                     if (currentTrackIndex >= 0)
                     {
                         allTracks3[currentTrackIndex].IsSelected = false;
                     }
-                    allTracks3[num5].IsSelected = true;
+                    allTracks3[nextTrackIndex].IsSelected = true;
                 }
                 e.Handled = true;
                 break;
@@ -667,27 +667,27 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
         }
         VideoCropVM cropSettings = previewViewModel.CropSettings;
         // Source pixels per window pixel; the inverse of the factor used in Tracker_SizeChanged.
-        double num = cropSettings.SourceResolution.Vertical / root.ActualHeight;
-        double num2 = cropSettings.SourceResolution.Horizontal / root.ActualWidth;
+        double sourcePerPixelY = cropSettings.SourceResolution.Vertical / root.ActualHeight;
+        double sourcePerPixelX = cropSettings.SourceResolution.Horizontal / root.ActualWidth;
         CropRectD cropRect = new CropRectD
         {
-            Left = margin.Left * num2,
-            Top = margin.Top * num,
-            Right = margin.Right * num2,
-            Bottom = margin.Bottom * num
+            Left = margin.Left * sourcePerPixelX,
+            Top = margin.Top * sourcePerPixelY,
+            Right = margin.Right * sourcePerPixelX,
+            Bottom = margin.Bottom * sourcePerPixelY
         };
-        bool flag = cropSettings.SourceResolution.Horizontal - cropRect.Left - cropRect.Right >= _cropWidthLimit;
-        bool flag2 = (double)cropSettings.SourceResolution.Vertical - cropRect.Top - cropRect.Bottom >= _cropHeightLimit;
-        if (!flag && !flag2)
+        bool widthFits = cropSettings.SourceResolution.Horizontal - cropRect.Left - cropRect.Right >= _cropWidthLimit;
+        bool heightFits = (double)cropSettings.SourceResolution.Vertical - cropRect.Top - cropRect.Bottom >= _cropHeightLimit;
+        if (!widthFits && !heightFits)
         {
             return;
         }
-        if (!flag)
+        if (!widthFits)
         {
             cropRect.Left = cropSettings.Left;
             cropRect.Right = cropSettings.Right;
         }
-        else if (!flag2)
+        else if (!heightFits)
         {
             cropRect.Top = cropSettings.Top;
             cropRect.Bottom = cropSettings.Bottom;
@@ -695,26 +695,26 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
         // May adjust cropRect in place to hold the aspect ratio; the frame below is still sized
         // from the pointer margins, not from the adjusted rect.
         cropSettings.ApplyAspectRatio(ref cropRect, horEdge, vertEdge, resizeRect);
-        double num3 = Math.Max(0.0, margin.Left);
-        double num4 = Math.Max(0.0, margin.Top);
-        double num5 = control_root.ActualWidth - num3 - margin.Right;
-        double num6 = control_root.ActualHeight - num4 - margin.Bottom;
+        double left = Math.Max(0.0, margin.Left);
+        double top = Math.Max(0.0, margin.Top);
+        double width = control_root.ActualWidth - left - margin.Right;
+        double height = control_root.ActualHeight - top - margin.Bottom;
         // A zero or negative on-screen size is rejected so the crop and frame are not updated.
-        if (!(num5 <= 0.0) && !(num6 <= 0.0))
+        if (!(width <= 0.0) && !(height <= 0.0))
         {
             cropSettings.Crop = cropRect;
             if (cropRect.Left < 0.0)
             {
-                num5 += cropRect.Left;
+                width += cropRect.Left;
             }
             if (cropRect.Top < 0.0)
             {
-                num6 += cropRect.Top;
+                height += cropRect.Top;
             }
-            Canvas.SetTop(CropFrame, num4);
-            Canvas.SetLeft(CropFrame, num3);
-            CropFrame.Width = num5;
-            CropFrame.Height = num6;
+            Canvas.SetTop(CropFrame, top);
+            Canvas.SetLeft(CropFrame, left);
+            CropFrame.Width = width;
+            CropFrame.Height = height;
         }
     }
 
@@ -825,22 +825,22 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
             {
                 return;
             }
-            bool flag = false;
+            bool isTextEffect = false;
             if (itemPreviewViewModel != null)
             {
-                flag = itemPreviewViewModel.IsTextEffect();
+                isTextEffect = itemPreviewViewModel.IsTextEffect();
                 _ = itemPreviewViewModel.CurrentStatus;
             }
             double rotationValue = itemPreviewViewModel.RotationValue;
-            double num = 20.0;
+            double angleTolerance = 20.0;
             if (_isMoving && _moveStatus == -1 && sender is Grid grid2)
             {
-                double num2 = 1.0;
+                double directionSign = 1.0;
                 // Past 90 degrees up to 270 the item is flipped relative to the screen, so
                 // horizontal drag direction is reversed.
                 if (rotationValue > 90.0 && rotationValue <= 270.0)
                 {
-                    num2 = -1.0;
+                    directionSign = -1.0;
                 }
                 Point position = e.GetPosition(grid2);
                 if (position.X <= 10.0)
@@ -869,8 +869,8 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
                 {
                     _moveStatus = 0;
                 }
-                _movedirection *= num2;
-                if (flag)
+                _movedirection *= directionSign;
+                if (isTextEffect)
                 {
                     _moveStatus = 0;
                 }
@@ -880,11 +880,11 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
             // and the others do not move.
             if (_moveStatus == 0)
             {
-                Point position2 = e.GetPosition(root);
-                double num3 = position2.X - _startPoint.X;
-                double num4 = position2.Y - _startPoint.Y;
-                double num5 = num3 * 1.0 / root.ActualWidth;
-                double num6 = num4 * 1.0 / root.ActualHeight;
+                Point currentPoint = e.GetPosition(root);
+                double deltaX = currentPoint.X - _startPoint.X;
+                double deltaY = currentPoint.Y - _startPoint.Y;
+                double offsetX = deltaX * 1.0 / root.ActualWidth;
+                double offsetY = deltaY * 1.0 / root.ActualHeight;
                 Thickness margin = CropFrame.Margin;
                 // Half-frame distances from each window edge; dividing by window size gives the
                 // position range that keeps this item's center inside the window.
@@ -892,33 +892,33 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
                 margin.Left = Canvas.GetLeft(CropFrame) + CropFrame.Width / 2.0;
                 margin.Right = base.ActualWidth - CropFrame.Width / 2.0 - Canvas.GetLeft(CropFrame);
                 margin.Bottom = base.ActualHeight - CropFrame.Height / 2.0 - Canvas.GetTop(CropFrame);
-                double num7 = margin.Left / base.ActualWidth;
-                double num8 = margin.Top / base.ActualHeight;
-                double num9 = margin.Right / base.ActualWidth;
-                double num10 = margin.Bottom / base.ActualHeight;
-                if (itemPreviewViewModel.PositionValueX + num5 < 0.0 - num7)
+                double leftRoom = margin.Left / base.ActualWidth;
+                double topRoom = margin.Top / base.ActualHeight;
+                double rightRoom = margin.Right / base.ActualWidth;
+                double bottomRoom = margin.Bottom / base.ActualHeight;
+                if (itemPreviewViewModel.PositionValueX + offsetX < 0.0 - leftRoom)
                 {
-                    itemPreviewViewModel.PositionValueX = 0.0 - num7;
+                    itemPreviewViewModel.PositionValueX = 0.0 - leftRoom;
                     return;
                 }
-                if (itemPreviewViewModel.PositionValueX + num5 > num9)
+                if (itemPreviewViewModel.PositionValueX + offsetX > rightRoom)
                 {
-                    itemPreviewViewModel.PositionValueX = num9;
+                    itemPreviewViewModel.PositionValueX = rightRoom;
                     return;
                 }
-                if (itemPreviewViewModel.PositionValueY + num6 < 0.0 - num8)
+                if (itemPreviewViewModel.PositionValueY + offsetY < 0.0 - topRoom)
                 {
-                    itemPreviewViewModel.PositionValueY = 0.0 - num8;
+                    itemPreviewViewModel.PositionValueY = 0.0 - topRoom;
                     return;
                 }
-                if (itemPreviewViewModel.PositionValueY + num6 > num10)
+                if (itemPreviewViewModel.PositionValueY + offsetY > bottomRoom)
                 {
-                    itemPreviewViewModel.PositionValueY = num10;
+                    itemPreviewViewModel.PositionValueY = bottomRoom;
                     return;
                 }
-                previewViewModel.MoveAllSelectedEffect(num5, num6);
-                _startPoint.X += num3;
-                _startPoint.Y += num4;
+                previewViewModel.MoveAllSelectedEffect(offsetX, offsetY);
+                _startPoint.X += deltaX;
+                _startPoint.Y += deltaY;
                 return;
             }
             if (_moveStatus == 1)
@@ -927,23 +927,23 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
                 {
                     return;
                 }
-                Point position3 = _startPoint;
+                Point previousPoint = _startPoint;
                 _startPoint = e.GetPosition(root);
-                double num11 = _startPoint.X - position3.X;
-                double num12 = _startPoint.Y - position3.Y;
+                double deltaX = _startPoint.X - previousPoint.X;
+                double deltaY = _startPoint.Y - previousPoint.Y;
                 // Near 90 or 270 degrees, within 20, the item's width lies along the screen's
                 // vertical axis, so vertical mouse motion drives horizontal scale.
-                if (rotationValue >= 90.0 - num && rotationValue <= 90.0 + num)
+                if (rotationValue >= 90.0 - angleTolerance && rotationValue <= 90.0 + angleTolerance)
                 {
-                    SetItemScale(num12 * _flipPos, 0.0, itemPreviewViewModel);
+                    SetItemScale(deltaY * _flipPos, 0.0, itemPreviewViewModel);
                 }
-                else if ((rotationValue >= 270.0 - num && rotationValue <= 270.0 + num) || (rotationValue >= -90.0 - num && rotationValue <= -90.0 + num))
+                else if ((rotationValue >= 270.0 - angleTolerance && rotationValue <= 270.0 + angleTolerance) || (rotationValue >= -90.0 - angleTolerance && rotationValue <= -90.0 + angleTolerance))
                 {
-                    SetItemScale(0.0 - num12 * _flipPos, 0.0, itemPreviewViewModel);
+                    SetItemScale(0.0 - deltaY * _flipPos, 0.0, itemPreviewViewModel);
                 }
                 else
                 {
-                    SetItemScale(num11 * _movedirection, 0.0, itemPreviewViewModel);
+                    SetItemScale(deltaX * _movedirection, 0.0, itemPreviewViewModel);
                 }
             }
             else
@@ -952,58 +952,58 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
                 {
                     return;
                 }
-                Point position4 = _startPoint;
+                Point previousPoint = _startPoint;
                 _startPoint = e.GetPosition(root);
-                double num13 = _startPoint.X - position4.X;
-                double num14 = _startPoint.Y - position4.Y;
-                if (rotationValue >= 90.0 - num && rotationValue <= 90.0 + num)
+                double deltaX = _startPoint.X - previousPoint.X;
+                double deltaY = _startPoint.Y - previousPoint.Y;
+                if (rotationValue >= 90.0 - angleTolerance && rotationValue <= 90.0 + angleTolerance)
                 {
-                    SetItemScale(0.0, 0.0 - num13 * _flipPos, itemPreviewViewModel);
+                    SetItemScale(0.0, 0.0 - deltaX * _flipPos, itemPreviewViewModel);
                 }
-                else if ((rotationValue >= 270.0 - num && rotationValue <= 270.0 + num) || (rotationValue >= -90.0 - num && rotationValue <= -90.0 + num))
+                else if ((rotationValue >= 270.0 - angleTolerance && rotationValue <= 270.0 + angleTolerance) || (rotationValue >= -90.0 - angleTolerance && rotationValue <= -90.0 + angleTolerance))
                 {
-                    SetItemScale(0.0, num13 * _flipPos, itemPreviewViewModel);
+                    SetItemScale(0.0, deltaX * _flipPos, itemPreviewViewModel);
                 }
                 else
                 {
-                    SetItemScale(0.0, num14 * _movedirection, itemPreviewViewModel);
+                    SetItemScale(0.0, deltaY * _movedirection, itemPreviewViewModel);
                 }
             }
             return;
         }
         if (sender is Grid grid3)
         {
-            bool flag2 = false;
-            ItemPreviewViewModel itemPreviewViewModel2 = (sender as FrameworkElement).DataContext as ItemPreviewViewModel;
-            if (itemPreviewViewModel2 != null)
+            bool isTextEffect = false;
+            ItemPreviewViewModel itemPreviewViewModel = (sender as FrameworkElement).DataContext as ItemPreviewViewModel;
+            if (itemPreviewViewModel != null)
             {
-                flag2 = itemPreviewViewModel2.IsTextEffect();
+                isTextEffect = itemPreviewViewModel.IsTextEffect();
             }
             Point position5 = e.GetPosition(grid3);
-            double rotationValue2 = itemPreviewViewModel2.RotationValue;
-            if (flag2)
+            double rotationValue = itemPreviewViewModel.RotationValue;
+            if (isTextEffect)
             {
                 grid3.Cursor = Cursors.SizeAll;
             }
             else if (position5.X <= 10.0)
             {
                 _flipPos = -1.0;
-                grid3.Cursor = ConvertCropItemCursor(rotationValue2, Cursors.SizeWE, Cursors.SizeNWSE, Cursors.SizeNS, Cursors.SizeNESW);
+                grid3.Cursor = ConvertCropItemCursor(rotationValue, Cursors.SizeWE, Cursors.SizeNWSE, Cursors.SizeNS, Cursors.SizeNESW);
             }
             else if (position5.Y <= 10.0)
             {
                 _flipPos = -1.0;
-                grid3.Cursor = ConvertCropItemCursor(rotationValue2, Cursors.SizeNS, Cursors.SizeNESW, Cursors.SizeWE, Cursors.SizeNWSE);
+                grid3.Cursor = ConvertCropItemCursor(rotationValue, Cursors.SizeNS, Cursors.SizeNESW, Cursors.SizeWE, Cursors.SizeNWSE);
             }
             else if (position5.X < grid3.ActualWidth && position5.X >= grid3.ActualWidth - 10.0)
             {
                 _flipPos = 1.0;
-                grid3.Cursor = ConvertCropItemCursor(rotationValue2, Cursors.SizeWE, Cursors.SizeNWSE, Cursors.SizeNS, Cursors.SizeNESW);
+                grid3.Cursor = ConvertCropItemCursor(rotationValue, Cursors.SizeWE, Cursors.SizeNWSE, Cursors.SizeNS, Cursors.SizeNESW);
             }
             else if (position5.Y < grid3.ActualHeight && position5.Y >= grid3.ActualHeight - 10.0)
             {
                 _flipPos = 1.0;
-                grid3.Cursor = ConvertCropItemCursor(rotationValue2, Cursors.SizeNS, Cursors.SizeNESW, Cursors.SizeWE, Cursors.SizeNWSE);
+                grid3.Cursor = ConvertCropItemCursor(rotationValue, Cursors.SizeNS, Cursors.SizeNESW, Cursors.SizeWE, Cursors.SizeNWSE);
             }
             else if (position5.Y > 0.0 && position5.Y < grid3.ActualHeight && position5.X < grid3.ActualWidth && position5.X > 0.0)
             {
@@ -1020,36 +1020,36 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
     private Cursor ConvertCropItemCursor(double angle, Cursor pos0, Cursor pos45, Cursor pos90, Cursor pos135)
     {
         Cursor cursor = pos0;
-        double num = 20.0;
-        if (angle >= 0.0 - num && angle <= 0.0 + num)
+        double angleTolerance = 20.0;
+        if (angle >= 0.0 - angleTolerance && angle <= 0.0 + angleTolerance)
         {
             cursor = pos0;
         }
-        if (angle > 0.0 + num && angle < 90.0 - num)
+        if (angle > 0.0 + angleTolerance && angle < 90.0 - angleTolerance)
         {
             cursor = pos45;
         }
-        else if (angle >= 90.0 - num && angle <= 90.0 + num)
+        else if (angle >= 90.0 - angleTolerance && angle <= 90.0 + angleTolerance)
         {
             cursor = pos90;
         }
-        else if (angle > 90.0 + num && angle < 180.0 - num)
+        else if (angle > 90.0 + angleTolerance && angle < 180.0 - angleTolerance)
         {
             cursor = pos135;
         }
-        else if (angle >= 180.0 - num && angle <= 180.0 + num)
+        else if (angle >= 180.0 - angleTolerance && angle <= 180.0 + angleTolerance)
         {
             cursor = pos0;
         }
-        else if (angle > 180.0 + num && angle < 270.0 - num)
+        else if (angle > 180.0 + angleTolerance && angle < 270.0 - angleTolerance)
         {
             cursor = pos45;
         }
-        else if ((angle >= 270.0 - num && angle <= 270.0 + num) || (angle >= -90.0 - num && angle <= -90.0 + num))
+        else if ((angle >= 270.0 - angleTolerance && angle <= 270.0 + angleTolerance) || (angle >= -90.0 - angleTolerance && angle <= -90.0 + angleTolerance))
         {
             cursor = pos90;
         }
-        else if ((angle > -90.0 + num && angle < 0.0 - num) || (angle > 270.0 + num && angle < 360.0 - num))
+        else if ((angle > -90.0 + angleTolerance && angle < 0.0 - angleTolerance) || (angle > 270.0 + angleTolerance && angle < 360.0 - angleTolerance))
         {
             cursor = pos135;
         }
@@ -1115,10 +1115,10 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
         Thickness margin = CropFrame.Margin;
         margin.Top = Canvas.GetTop(CropFrame);
         margin.Left = Canvas.GetLeft(CropFrame);
-        double num = margin.Left + CropFrame.Width / 2.0 + itemPreviewViewModel.PositionValueX * root.ActualWidth;
-        double num2 = Math.Atan2(margin.Top + CropFrame.Height / 2.0 + itemPreviewViewModel.PositionValueY * root.ActualHeight - position.Y, num - position.X) * 57.29577951308232;
-        num2 += 90.0;
-        itemPreviewViewModel.SetRoation(num2);
+        double centerX = margin.Left + CropFrame.Width / 2.0 + itemPreviewViewModel.PositionValueX * root.ActualWidth;
+        double angle = Math.Atan2(margin.Top + CropFrame.Height / 2.0 + itemPreviewViewModel.PositionValueY * root.ActualHeight - position.Y, centerX - position.X) * 57.29577951308232;
+        angle += 90.0;
+        itemPreviewViewModel.SetRoation(angle);
     }
 
     /// <summary>
@@ -1126,17 +1126,17 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
     /// </summary>
     private double CountAngle(Point center, Point start, Point end)
     {
-        double num = Math.Atan2(center.Y - end.Y, end.X - center.X);
-        double num2 = (Math.Atan2(center.Y - start.Y, start.X - center.X) - num) * 180.0 / Math.PI;
-        if (num2 > 180.0)
+        double endRadians = Math.Atan2(center.Y - end.Y, end.X - center.X);
+        double degrees = (Math.Atan2(center.Y - start.Y, start.X - center.X) - endRadians) * 180.0 / Math.PI;
+        if (degrees > 180.0)
         {
-            num2 -= 360.0;
+            degrees -= 360.0;
         }
-        if (num2 < -180.0)
+        if (degrees < -180.0)
         {
-            num2 += 360.0;
+            degrees += 360.0;
         }
-        return num2;
+        return degrees;
     }
 
     private Point RotatePoint(double theta, Point point)
@@ -1181,23 +1181,23 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
         _ = CropFrame.Height / 2.0;
         _ = currentItem.PositionValueY;
         _ = root.ActualHeight;
-        double num = EffectWidthToUI((currentItem.ItemWidth - 20.0) / 2.0 / scaleHorizontal + 10.0);
-        double num2 = EffectWidthToUI((currentItem.ItemHeight - 20.0) / 2.0 / scaleVertical + 10.0);
+        double halfWidth = EffectWidthToUI((currentItem.ItemWidth - 20.0) / 2.0 / scaleHorizontal + 10.0);
+        double halfHeight = EffectWidthToUI((currentItem.ItemHeight - 20.0) / 2.0 / scaleVertical + 10.0);
         Point point = default(Point);
         point.X = Math.Cos(0.0 - currentItem.RotationValue / 180.0 * Math.PI);
         point.Y = Math.Sin(0.0 - currentItem.RotationValue / 180.0 * Math.PI);
-        double num3 = 1.0;
-        double num4 = 1.0;
-        double num5 = delX * num3 / num;
-        double num6 = delY * num4 / num2;
-        double num7 = num5 + scaleHorizontal;
-        double num8 = num6 + scaleVertical;
+        double horizontalFactor = 1.0;
+        double verticalFactor = 1.0;
+        double deltaScaleX = delX * horizontalFactor / halfWidth;
+        double deltaScaleY = delY * verticalFactor / halfHeight;
+        double newScaleX = deltaScaleX + scaleHorizontal;
+        double newScaleY = deltaScaleY + scaleVertical;
         if (keepAspectRatio)
         {
-            num8 = num7 * (scaleVertical / scaleHorizontal);
+            newScaleY = newScaleX * (scaleVertical / scaleHorizontal);
         }
-        currentItem.SetScaleX(num7);
-        currentItem.SetScaleY(num8);
+        currentItem.SetScaleX(newScaleX);
+        currentItem.SetScaleY(newScaleY);
     }
 
     /// <summary>
@@ -1543,11 +1543,11 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
     /// </summary>
     private void control_root_Drop(object sender, DragEventArgs e)
     {
-        if (!DragDropHelper.IsFromWindowsExplorer(e) && e.Data.GetData(typeof(string[])) is string[] array && System.IO.File.Exists(array[0]))
+        if (!DragDropHelper.IsFromWindowsExplorer(e) && e.Data.GetData(typeof(string[])) is string[] files && System.IO.File.Exists(files[0]))
         {
             Mouse.GetPosition(sender as IInputElement);
             EditingViewSolution.Current.History.Start("Add clip art", EditingViewSolution.OnTimelineChanged);
-            (DataContext as PreviewViewModel).CreateNewClipArtItem(array[0], PreviewViewModel.PasteEffectOption.DropPlace);
+            (DataContext as PreviewViewModel).CreateNewClipArtItem(files[0], PreviewViewModel.PasteEffectOption.DropPlace);
             EditingViewSolution.Current.History.Commit();
             CleanAdornRect();
         }
@@ -1612,11 +1612,11 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
             _ = previewViewModel.CropSettings.SourceResolution.Vertical;
             double width = bitmapImage.Width;
             double height = bitmapImage.Height;
-            double num = 1.0;
-            double num2 = EffectWidthToUI(width * num + 20.0);
-            double num3 = EffectWidthToUI(height * num + 20.0);
-            AdornRect.Width = num2;
-            AdornRect.Height = num3;
+            double scale = 1.0;
+            double adornWidth = EffectWidthToUI(width * scale + 20.0);
+            double adornHeight = EffectWidthToUI(height * scale + 20.0);
+            AdornRect.Width = adornWidth;
+            AdornRect.Height = adornHeight;
             (AdornRect.FindChildByName("image") as System.Windows.Controls.Image).Source = bitmapImage;
             AdornRect.Visibility = Visibility.Visible;
             _createOnce = true;
