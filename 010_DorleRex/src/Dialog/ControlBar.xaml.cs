@@ -357,7 +357,7 @@ namespace DorleRex.Dialog
 
         private void WebcamBtn_Click(object sender, RoutedEventArgs e)
         {
-            if (sender is FrameworkElement obj)
+            if (sender is FrameworkElement button)
             {
                 if (this.DataContext is ViewModels.ScreenRecorderViewModel viewModel && viewModel.IsCameraSettingUpdated)
                 {
@@ -367,7 +367,7 @@ namespace DorleRex.Dialog
                 webcamMenu.Placement = System.Windows.Controls.Primitives.PlacementMode.Bottom;
                 // With the ContextMenu detached from the button, its DataContext must be set by
                 // hand.
-                webcamMenu.DataContext = obj.DataContext;
+                webcamMenu.DataContext = button.DataContext;
                 // The menu follows the toggle; closing it unchecks the toggle in
                 // WebcamMenu_Closed.
                 webcamMenu.IsOpen = webcamBtn.IsChecked.Value ;
@@ -401,7 +401,7 @@ namespace DorleRex.Dialog
         private void VideoFrameRateComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Ignores the selection set during construction, before the bar is loaded.
-            if (sender is FrameworkElement obj && obj.IsLoaded)
+            if (sender is FrameworkElement comboBox && comboBox.IsLoaded)
             {
                 // Deferred so the view model is notified after this selection event has finished.
                 this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>

@@ -131,19 +131,19 @@ namespace DorleRex.Timeline.Control
             else if (e.Key == Key.Up || e.Key == Key.Add || e.Key == Key.OemPlus || e.Key == Key.Right)
             {
                 // 上方向和+号
-                int num = Value + 1;
+                int newValue = Value + 1;
                 // Clamping happens after the step, so a Value already outside the limits snaps to
                 // the nearest bound. For example, with Minimum 8 and Value 3, Up gives 4 and then
                 // 8.
-                if (num > Maximum)
+                if (newValue > Maximum)
                 {
-                    num = Maximum;
+                    newValue = Maximum;
                 }
-                else if (num < Minimum)
+                else if (newValue < Minimum)
                 {
-                    num = Minimum;
+                    newValue = Minimum;
                 }
-                Value = num;
+                Value = newValue;
                 // Marking the key handled stops the TextBox from also moving the caret or
                 // inserting the character.
                 e.Handled = true;
@@ -151,16 +151,16 @@ namespace DorleRex.Timeline.Control
             else if (e.Key == Key.Down || e.Key == Key.OemMinus || e.Key == Key.Subtract || e.Key == Key.Left)
             {
                 // 下方向和-号
-                int num = Value - 1;
-                if (num > Maximum)
+                int newValue = Value - 1;
+                if (newValue > Maximum)
                 {
-                    num = Maximum;
+                    newValue = Maximum;
                 }
-                else if (num < Minimum)
+                else if (newValue < Minimum)
                 {
-                    num = Minimum;
+                    newValue = Minimum;
                 }
-                Value = num;
+                Value = newValue;
                 e.Handled = true;
             }
             else
@@ -199,22 +199,22 @@ namespace DorleRex.Timeline.Control
         /// <param name="str"></param>
         private void SetTextToValue(string str)
         {
-            int num = 0;
+            int parsedValue = 0;
             // TryParse fails on empty text, non-numeric text and numbers outside the int range, so
             // these are ignored.
-            if (int.TryParse(str, out num))
+            if (int.TryParse(str, out parsedValue))
             {
-                if (num < Minimum)
+                if (parsedValue < Minimum)
                 {
                     Value = Minimum;
                 }
-                else if (num > Maximum)
+                else if (parsedValue > Maximum)
                 {
                     Value = Maximum;
                 }
                 else
                 {
-                    Value = num;
+                    Value = parsedValue;
                 }
             }
         }
@@ -227,32 +227,32 @@ namespace DorleRex.Timeline.Control
         /// </summary>
         private void Increase_Click(object sender, RoutedEventArgs e)
         {
-            int num = Value + 1;
-            if (num > Maximum)
+            int newValue = Value + 1;
+            if (newValue > Maximum)
             {
-                num = Maximum;
+                newValue = Maximum;
             }
-            else if (num < Minimum)
+            else if (newValue < Minimum)
             {
-                num = Minimum;
+                newValue = Minimum;
             }
 
-            Value = num;
+            Value = newValue;
         }
 
         private void Decrease_Click(object sender, RoutedEventArgs e)
         {
-            int num = Value - 1;
-            if (num > Maximum)
+            int newValue = Value - 1;
+            if (newValue > Maximum)
             {
-                num = Maximum;
+                newValue = Maximum;
             }
-            else if (num < Minimum)
+            else if (newValue < Minimum)
             {
-                num = Minimum;
+                newValue = Minimum;
             }
 
-            Value = num;
+            Value = newValue;
         }
         #endregion Button Event
         #endregion Private Method
