@@ -69,8 +69,8 @@ namespace MotionTracker.EditingUI
         {
             if (!DragDropHelper.IsFromWindowsExplorer(e))
             {
-                object obj = e.Data.GetData(typeof(string[]));
-                string[] pathList = obj as string[];
+                object data = e.Data.GetData(typeof(string[]));
+                string[] pathList = data as string[];
                 // For internal drags, element 0 must be an existing file path; OnDragOver also
                 // reads element 1 as the clip art passed to the adorner.
                 if (pathList != null && File.Exists(pathList[0]))
@@ -84,8 +84,8 @@ namespace MotionTracker.EditingUI
         {
             if (DragDropHelper.IsFromWindowsExplorer(e) == false || _isAllowed)
             {
-                object obj = e.Data.GetData(typeof(string[]));
-                string[] pathList = obj as string[];
+                object data = e.Data.GetData(typeof(string[]));
+                string[] pathList = data as string[];
                 if (pathList != null && File.Exists(pathList[0]))
                 {
                     Point point = e.GetPosition((((EditingViewSolution.PreivewView as PreviewViewModel) as PreviewViewModel)._playbackPanel as PlaybackPanel).SamplePlayer as IInputElement);
@@ -102,8 +102,8 @@ namespace MotionTracker.EditingUI
             // drop is placed only inside the player bounds.
             if (DragDropHelper.IsFromWindowsExplorer(e) == false || _isAllowed == false)
             {
-                object obj = e.Data.GetData(typeof(string[]));
-                string[] pathList = obj as string[];
+                object data = e.Data.GetData(typeof(string[]));
+                string[] pathList = data as string[];
                 if (pathList != null && File.Exists(pathList[0]))
                 {
                     var parentGrid = (((EditingViewSolution.PreivewView as PreviewViewModel) as PreviewViewModel)._playbackPanel as PlaybackPanel).SamplePlayer;

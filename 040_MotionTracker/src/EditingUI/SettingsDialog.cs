@@ -322,12 +322,12 @@ namespace MotionTracker.EditingUI
         private void maxSizeTextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
             TextBox tb = sender as TextBox;
-            int num;
-            if (int.TryParse(tb.Text, out num))
+            int enteredSize;
+            if (int.TryParse(tb.Text, out enteredSize))
             {
                 // Entries above the free space are clamped to FreeSize, and the caret moves to the
                 // end so typing continues. Example: FreeSize 5000, typing 9000 becomes 5000.
-                if(num > FreeSize)
+                if(enteredSize > FreeSize)
                 {
                     tb.Text = FreeSize.ToString();
                     tb.CaretIndex = tb.Text.Length;

@@ -1495,14 +1495,14 @@ namespace MotionTracker.EditingUI
 
         internal virtual bool QueryCanDrop(double offset, TrackOperateMode mode, DragStatus status, TrackViewModel fromTrack, bool hasAdditionalAudio)
         {
-            bool flag = false;
+            bool canDrop = false;
             TimelineViewModel timeline = Timeline;
             if (status == DragStatus.NewFile)
             {
                 // A new file can drop where no clip covers the time. The start is inclusive and
                 // the end exclusive: a clip at 100 with duration 50 covers 100 to 149. Any mode
                 // other than 0 always allows the drop.
-                flag = (Children.Count(item => ((VisualItemViewModel)item).StartTime <= TimeLineConstant.ConvertUIWidthToTime(timeline.Zoom, offset)
+                canDrop = (Children.Count(item => ((VisualItemViewModel)item).StartTime <= TimeLineConstant.ConvertUIWidthToTime(timeline.Zoom, offset)
                                                 && ((VisualItemViewModel)item).StartTime + ((VisualItemViewModel)item).Duration > TimeLineConstant.ConvertUIWidthToTime(timeline.Zoom, offset)) == 0 || mode != 0);
             }
             else if (status == DragStatus.CurrentFiles)
@@ -1517,15 +1517,15 @@ namespace MotionTracker.EditingUI
                     // unselected clips here can block it, and the first blocked item ends the
                     // check.
                     long itemTime = TimeLineConstant.ConvertUIWidthToTime(timeline.Zoom, offset) + item.StartTime;
-                    flag = (Children.Count(it => !(it as VisualItemViewModel).IsSelected
+                    canDrop = (Children.Count(it => !(it as VisualItemViewModel).IsSelected
                                                  && ((VisualItemViewModel)it).StartTime <= itemTime
                                                  && ((VisualItemViewModel)it).StartTime + ((VisualItemViewModel)it).Duration > itemTime
                                             ) == 0 || mode != 0);
-                    if (flag == false)
+                    if (canDrop == false)
                         break;
                 }
             }
-            return flag;
+            return canDrop;
         }
 
         internal virtual bool QueryCanDrop(long newStartTime, long newDuration)

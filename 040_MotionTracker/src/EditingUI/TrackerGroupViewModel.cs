@@ -139,9 +139,9 @@ namespace MotionTracker.EditingUI
                         {
                             // Each preset value passes through Convert.ToInt32, so a value outside
                             // the int range throws OverflowException.
-                            int num = Convert.ToInt32(valueTemp);
+                            int presetValue = Convert.ToInt32(valueTemp);
 
-                            presetPropertySet.Add(num);
+                            presetPropertySet.Add(presetValue);
                         }
 
                     }
@@ -258,9 +258,9 @@ namespace MotionTracker.EditingUI
 
                         if (effect.PropertySet.TryGetValue(i, out valueTemp))
                         {
-                            int num = Convert.ToInt32(valueTemp);
+                            int presetValue = Convert.ToInt32(valueTemp);
 
-                            presetPropertySet.Add(num);
+                            presetPropertySet.Add(presetValue);
                         }
 
                     }
