@@ -75,7 +75,7 @@ namespace MotionTracker.EditingUI
                 // reads element 1 as the clip art passed to the adorner.
                 if (pathList != null && File.Exists(pathList[0]))
                 {
-                    ((EditingViewSolution.PreivewView as PreviewViewModel) as PreviewViewModel).CleanAdornCache();
+                    (EditingViewSolution.PreivewView as PreviewViewModel).CleanAdornCache();
                 }
             }
         }
@@ -88,8 +88,8 @@ namespace MotionTracker.EditingUI
                 string[] pathList = data as string[];
                 if (pathList != null && File.Exists(pathList[0]))
                 {
-                    Point point = e.GetPosition((((EditingViewSolution.PreivewView as PreviewViewModel) as PreviewViewModel)._playbackPanel as PlaybackPanel).SamplePlayer as IInputElement);
-                    ((EditingViewSolution.PreivewView as PreviewViewModel) as PreviewViewModel).DrawAdornRectForClipArt(point, pathList[1]);
+                    Point point = e.GetPosition(((EditingViewSolution.PreivewView as PreviewViewModel)._playbackPanel as PlaybackPanel).SamplePlayer as IInputElement);
+                    (EditingViewSolution.PreivewView as PreviewViewModel).DrawAdornRectForClipArt(point, pathList[1]);
                 }
             }
             e.Effects = DragDropEffects.Copy;
@@ -106,7 +106,7 @@ namespace MotionTracker.EditingUI
                 string[] pathList = data as string[];
                 if (pathList != null && File.Exists(pathList[0]))
                 {
-                    var parentGrid = (((EditingViewSolution.PreivewView as PreviewViewModel) as PreviewViewModel)._playbackPanel as PlaybackPanel).SamplePlayer;
+                    var parentGrid = ((EditingViewSolution.PreivewView as PreviewViewModel)._playbackPanel as PlaybackPanel).SamplePlayer;
                     Point point = e.GetPosition(parentGrid as IInputElement);
                     if (point.X >= 0 && point.Y >= 0 && point.X <= parentGrid.ActualWidth && point.Y <= parentGrid.ActualHeight)
                     {
@@ -114,12 +114,12 @@ namespace MotionTracker.EditingUI
                         // as a single action.
                         MotionTracker.EditingView.EditingViewSolution.Current.History.Start("Add clip art",
                             MotionTracker.EditingView.EditingViewSolution.OnTimelineChanged);
-                        ((EditingViewSolution.PreivewView as PreviewViewModel) as PreviewViewModel).CreateNewClipArtItem(pathList[0], PreviewViewModel.PasteEffectOption.DropPlace);
+                        (EditingViewSolution.PreivewView as PreviewViewModel).CreateNewClipArtItem(pathList[0], PreviewViewModel.PasteEffectOption.DropPlace);
                         MotionTracker.EditingView.EditingViewSolution.Current.History.Commit();
                     }
                     else
                     {
-                        ((EditingViewSolution.PreivewView as PreviewViewModel) as PreviewViewModel).CleanAdornCache();
+                        (EditingViewSolution.PreivewView as PreviewViewModel).CleanAdornCache();
                     }
                 }
             }
@@ -155,7 +155,7 @@ namespace MotionTracker.EditingUI
                         }
                         else
                         {
-                            if (((EditingViewSolution.PreivewView as PreviewViewModel) as PreviewViewModel).ImportFile(fileName))
+                            if ((EditingViewSolution.PreivewView as PreviewViewModel).ImportFile(fileName))
                             {
                                 // After a successful import, an analytics event records the
                                 // current tracking mode; unknown modes are not logged.

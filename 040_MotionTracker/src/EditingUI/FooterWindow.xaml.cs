@@ -572,7 +572,7 @@ namespace MotionTracker.EditingUI
         }
         public object Data
         {
-            get { return (object)GetValue(DataProperty); }
+            get { return GetValue(DataProperty); }
             set { SetValue(DataProperty, value); }
         }
 
