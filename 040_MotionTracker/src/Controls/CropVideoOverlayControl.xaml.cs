@@ -350,21 +350,21 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
             // selected or none is.
             case Key.Up:
             {
-                TrackViewModel trackViewModel3 = null;
-                List<TrackViewModel> allTracks2 = EditingViewSolution.EditViewModel.CurrentTimeline.GetAllTracks();
-                foreach (TrackViewModel item2 in allTracks2)
+                TrackViewModel previousTrack = null;
+                List<TrackViewModel> allTracks = EditingViewSolution.EditViewModel.CurrentTimeline.GetAllTracks();
+                foreach (TrackViewModel track in allTracks)
                 {
-                    if (item2.IsSelected)
+                    if (track.IsSelected)
                     {
-                        if (trackViewModel3 == null)
+                        if (previousTrack == null)
                         {
                             break;
                         }
-                        item2.IsSelected = false;
-                        trackViewModel3.IsSelected = true;
+                        track.IsSelected = false;
+                        previousTrack.IsSelected = true;
                         break;
                     }
-                    trackViewModel3 = item2;
+                    previousTrack = track;
                 }
                 e.Handled = true;
                 break;
@@ -373,19 +373,19 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
             // selected or none is.
             case Key.Down:
             {
-                TrackViewModel trackViewModel = null;
+                TrackViewModel selectedTrack = null;
                 List<TrackViewModel> allTracks = EditingViewSolution.EditViewModel.CurrentTimeline.GetAllTracks();
-                foreach (TrackViewModel item3 in allTracks)
+                foreach (TrackViewModel track in allTracks)
                 {
-                    if (trackViewModel != null)
+                    if (selectedTrack != null)
                     {
-                        trackViewModel.IsSelected = false;
-                        item3.IsSelected = true;
+                        selectedTrack.IsSelected = false;
+                        track.IsSelected = true;
                         break;
                     }
-                    if (item3.IsSelected)
+                    if (track.IsSelected)
                     {
-                        trackViewModel = item3;
+                        selectedTrack = track;
                     }
                 }
                 e.Handled = true;
@@ -395,17 +395,17 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
             // the first track is selected.
             case Key.Tab:
             {
-                List<TrackViewModel> allTracks3 = EditingViewSolution.EditViewModel.CurrentTimeline.GetAllTracks();
-                int count = allTracks3.Count;
+                List<TrackViewModel> allTracks = EditingViewSolution.EditViewModel.CurrentTimeline.GetAllTracks();
+                int count = allTracks.Count;
                 if (count > 1)
                 {
-                    int currentTrackIndex = allTracks3.FindIndex((TrackViewModel iter) => iter.IsSelected);
+                    int currentTrackIndex = allTracks.FindIndex((TrackViewModel iter) => iter.IsSelected);
                     int nextTrackIndex = (currentTrackIndex + 1) % count;
                     if (currentTrackIndex >= 0)
                     {
-                        allTracks3[currentTrackIndex].IsSelected = false;
+                        allTracks[currentTrackIndex].IsSelected = false;
                     }
-                    allTracks3[nextTrackIndex].IsSelected = true;
+                    allTracks[nextTrackIndex].IsSelected = true;
                 }
                 e.Handled = true;
                 break;
@@ -979,33 +979,33 @@ public partial class CropVideoOverlayControl : Window, IComponentConnector, ISty
             {
                 isTextEffect = itemPreviewViewModel.IsTextEffect();
             }
-            Point position5 = e.GetPosition(grid3);
+            Point position = e.GetPosition(grid3);
             double rotationValue = itemPreviewViewModel.RotationValue;
             if (isTextEffect)
             {
                 grid3.Cursor = Cursors.SizeAll;
             }
-            else if (position5.X <= 10.0)
+            else if (position.X <= 10.0)
             {
                 _flipPos = -1.0;
                 grid3.Cursor = ConvertCropItemCursor(rotationValue, Cursors.SizeWE, Cursors.SizeNWSE, Cursors.SizeNS, Cursors.SizeNESW);
             }
-            else if (position5.Y <= 10.0)
+            else if (position.Y <= 10.0)
             {
                 _flipPos = -1.0;
                 grid3.Cursor = ConvertCropItemCursor(rotationValue, Cursors.SizeNS, Cursors.SizeNESW, Cursors.SizeWE, Cursors.SizeNWSE);
             }
-            else if (position5.X < grid3.ActualWidth && position5.X >= grid3.ActualWidth - 10.0)
+            else if (position.X < grid3.ActualWidth && position.X >= grid3.ActualWidth - 10.0)
             {
                 _flipPos = 1.0;
                 grid3.Cursor = ConvertCropItemCursor(rotationValue, Cursors.SizeWE, Cursors.SizeNWSE, Cursors.SizeNS, Cursors.SizeNESW);
             }
-            else if (position5.Y < grid3.ActualHeight && position5.Y >= grid3.ActualHeight - 10.0)
+            else if (position.Y < grid3.ActualHeight && position.Y >= grid3.ActualHeight - 10.0)
             {
                 _flipPos = 1.0;
                 grid3.Cursor = ConvertCropItemCursor(rotationValue, Cursors.SizeNS, Cursors.SizeNESW, Cursors.SizeWE, Cursors.SizeNWSE);
             }
-            else if (position5.Y > 0.0 && position5.Y < grid3.ActualHeight && position5.X < grid3.ActualWidth && position5.X > 0.0)
+            else if (position.Y > 0.0 && position.Y < grid3.ActualHeight && position.X < grid3.ActualWidth && position.X > 0.0)
             {
                 grid3.Cursor = Cursors.SizeAll;
             }
