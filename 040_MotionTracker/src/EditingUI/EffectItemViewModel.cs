@@ -702,12 +702,12 @@ namespace MotionTracker.EditingUI
 
         internal override void SetSelectedContent(VisualItemViewModel selectedContent)
         {
-            bool flag = IsSelectedContent;
+            bool wasSelectedContent = IsSelectedContent;
             base.SetSelectedContent(selectedContent);
         }
         internal override void UnSetSelected()
         {
-            bool flag = IsSelectedContent;
+            bool wasSelectedContent = IsSelectedContent;
             base.UnSetSelected();
         }
 
