@@ -148,7 +148,7 @@ namespace DorleRex.Converters
                 var previewWidth = (double)values[2];
                 // Item width times preview/image ratio; for example 400 of 1920 in a 960 preview
                 // gives 200. A zero image width gives infinity.
-                Double itemPixelWidth = (Double)((Double)itemWidth * previewWidth / preImgWidth);
+                Double itemPixelWidth = itemWidth * previewWidth / preImgWidth;
                 return itemPixelWidth;
             }
             catch { }
@@ -176,7 +176,7 @@ namespace DorleRex.Converters
                 var preImgHeight = (double)values[0];
                 var itemHeight = (double)values[1];
                 var previewHeight = (double)values[2];
-                Double itemPixelHeight = (Double)((Double)itemHeight * previewHeight / preImgHeight);
+                Double itemPixelHeight = itemHeight * previewHeight / preImgHeight;
                 return itemPixelHeight;
             }
             catch { }
