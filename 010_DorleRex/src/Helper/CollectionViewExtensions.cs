@@ -63,12 +63,12 @@ namespace DorleRex.Helper
 		public static int GetGroupIndexFromItemIndex(this ICollectionView view, int itemIndex)
 		{
 			if (view != null) {
-				int num = 0;
+				int groupIndex = 0;
 				foreach (CollectionViewGroup group in view.Groups) {
 					if (itemIndex < group.ItemCount) {
-						return num;
+						return groupIndex;
 					}
-					num++;
+					groupIndex++;
 					itemIndex -= group.ItemCount;
 				}
 			}
