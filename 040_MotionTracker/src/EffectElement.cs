@@ -250,7 +250,7 @@ namespace MotionTracker .EditingUI
                 return new DelegateCommand<object>(
                     (param) =>
                     {
-                        StaticGroupViewModel groupModel = this.ContainerCommonGroup as StaticGroupViewModel;
+                        StaticGroupViewModel groupModel = this.ContainerCommonGroup;
                         if (groupModel != null)
                         {
                             MotionTracker.EditingView.EditingViewSolution.Current.History.Start("RemoveAllFavoriteCommand");

@@ -123,7 +123,7 @@ namespace MotionTracker.EditingUI
             get
             {
                 // Returns null when no EffectTrackViewModel is among the ancestors.
-                return FindParent<EffectTrackViewModel>() as EffectTrackViewModel;
+                return FindParent<EffectTrackViewModel>();
             }
         }
 

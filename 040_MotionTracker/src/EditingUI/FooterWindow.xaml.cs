@@ -53,7 +53,7 @@ namespace MotionTracker.EditingUI
             if (popup == null || popupChild == null) return;
             // A presentation source is needed to turn device pixels into WPF units. Without one,
             // the popup offset is left as it is.
-            var sourceVisual = PresentationSource.FromVisual(switchTrackingButton) as PresentationSource;
+            var sourceVisual = PresentationSource.FromVisual(switchTrackingButton);
             if (sourceVisual?.CompositionTarget == null) return;
 
             // Calculate how much the popup exceeds the screen area

@@ -3839,7 +3839,7 @@ namespace MotionTracker.EditingUI
         {
             if (_editPreview != null)
             {
-                _editPreview.EnableHWAButton.IsEnabled = _hasChangedDecodingMode ? (bool)false : (bool)enable;
+                _editPreview.EnableHWAButton.IsEnabled = _hasChangedDecodingMode ? false : enable;
             }
         }
 

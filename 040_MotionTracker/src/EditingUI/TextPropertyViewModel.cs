@@ -191,7 +191,7 @@ namespace MotionTracker.EditingUI
             get
             {
                 if (_textEffectItem != null)
-                    return _textEffectItem.PropertyText as FXPropertyText;
+                    return _textEffectItem.PropertyText;
                 return null;
             }
         }

@@ -26,7 +26,7 @@ namespace MotionTracker.EditingUI
         /// <summary>
         /// 视频帧率的Bindable Dependency Property
         /// </summary>
-        public static readonly DependencyProperty FrameRateProperty = DependencyProperty.Register("FrameRate", typeof(double), typeof(TimeTickBar), new FrameworkPropertyMetadata((double)29.97, FrameworkPropertyMetadataOptions.AffectsRender));
+        public static readonly DependencyProperty FrameRateProperty = DependencyProperty.Register("FrameRate", typeof(double), typeof(TimeTickBar), new FrameworkPropertyMetadata(29.97, FrameworkPropertyMetadataOptions.AffectsRender));
 
         protected Pen tickPen;
 
@@ -287,7 +287,7 @@ namespace MotionTracker.EditingUI
 
                     // Sub-second ticks use a divisor of the per-second frame count, so ticks land
                     // exactly on each second label.
-                    if (item >= (long)minTickNumberCombineSecond)
+                    if (item >= minTickNumberCombineSecond)
                     {
                         return (long)item;
                     }
@@ -300,7 +300,7 @@ namespace MotionTracker.EditingUI
                 foreach (var item in CalcCommonFactors((UInt32)(timeShowInterval / intFrames1)))
                 {
                     var multiValue = item * intFrames1;
-                    if (multiValue >= (long)minTickNumberCombineSecond)
+                    if (multiValue >= minTickNumberCombineSecond)
                     {
                         return multiValue;
                     }

@@ -1066,7 +1066,7 @@ namespace MotionTracker.EditingUI
                 return false;
             }
             bool selfTimeline = ((_lastClickedItem.Target as TrackViewModel).FindParent<TimelineViewModel>() == timelineVM);
-            return (bool)selfTimeline;
+            return selfTimeline;
         }
 
         private static TrackViewModel GetLinkedTrack(TrackViewModel trackVM)

@@ -3667,7 +3667,7 @@ namespace MotionTracker.EditingUI
                 return;
 
             long sTime = TimeLineConstant.ConvertUIWidthToTime(((TimelineViewModel)d).Zoom, (double)e.NewValue);
-            EditingSolution.GetEvent<ItemActionEvent>().Publish(new ItemActionEventArgs(ItemAction.Position, null, (long)sTime, -1));
+            EditingSolution.GetEvent<ItemActionEvent>().Publish(new ItemActionEventArgs(ItemAction.Position, null, sTime, -1));
         }
 
         public bool IsInsertLineVisible

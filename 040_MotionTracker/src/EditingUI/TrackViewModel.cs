@@ -1008,7 +1008,7 @@ namespace MotionTracker.EditingUI
                 {
                     // The move drag-drop handler works on the header's TrackMoveGrid. It is
                     // cleared on unload, the same way as the content handler.
-                    this.TrackMoveDragDrop = new TrackMoveDragDrop(moveTrackGrid, headerTrack as FrameworkElement, this);
+                    this.TrackMoveDragDrop = new TrackMoveDragDrop(moveTrackGrid, headerTrack, this);
                 }
             }
         }

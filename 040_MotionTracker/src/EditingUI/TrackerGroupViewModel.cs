@@ -294,7 +294,7 @@ namespace MotionTracker.EditingUI
 
                             // Assumes the preset's i-th value belongs to the panel's i-th child;
                             // the count check above only ensures both lists are the same length.
-                            var ltValue = (long)presetPropertySet[i];
+                            var ltValue = presetPropertySet[i];
                             // Narrowed to int before assignment; a preset value is already limited
                             // to the int range by the earlier conversion.
                             longPropertyViewModel.Value = (int)ltValue;

@@ -411,14 +411,14 @@ namespace MotionTracker.EditingUI
                 {
                     if (value)
                     {
-                        ((ContextMenu)_view.ContextMenu).Visibility = System.Windows.Visibility.Hidden;
+                        _view.ContextMenu.Visibility = System.Windows.Visibility.Hidden;
                         // Locking drops the selection of this item and, through GetRelatedItems,
                         // of every item grouped with it.
                         UnSetSelected();
                     }
                     else
                     {
-                        ((ContextMenu)_view.ContextMenu).Visibility = System.Windows.Visibility.Visible;
+                        _view.ContextMenu.Visibility = System.Windows.Visibility.Visible;
                     }
                 }
                 this.OnPropertyChanged("IsLocked");
