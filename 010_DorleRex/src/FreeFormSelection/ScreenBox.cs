@@ -302,7 +302,7 @@ namespace DorleRex.FreeFormSelection
         x = x + thisDot.X - prntPoint.X;
         y = y + thisDot.Y - prntPoint.Y;
 
-        var vm = (((MainWindow)Application.Current.MainWindow).ScreenRecorderViewModel as ScreenRecorderViewModel);
+        var vm = ((MainWindow)Application.Current.MainWindow).ScreenRecorderViewModel;
         bool isRestricedCamera = false;
         var cameraRect = new Rect();
         // With the camera restriction on in free-form mode, the box must always contain the camera
@@ -551,7 +551,7 @@ namespace DorleRex.FreeFormSelection
         return;
       }
 
-      var vm = (((MainWindow)Application.Current.MainWindow).ScreenRecorderViewModel as ScreenRecorderViewModel);
+      var vm = ((MainWindow)Application.Current.MainWindow).ScreenRecorderViewModel;
       bool isRestricedCamera = false;
       var cameraRect = new Rect();
       if (CommonSettings.Instance.IsCameraRestrictedArea && vm.RecordingType == RecordingType.FreeForm) {
@@ -610,7 +610,7 @@ namespace DorleRex.FreeFormSelection
         return;
       }
 
-      var vm = (((MainWindow)Application.Current.MainWindow).ScreenRecorderViewModel as ScreenRecorderViewModel);
+      var vm = ((MainWindow)Application.Current.MainWindow).ScreenRecorderViewModel;
       bool isRestricedCamera = false;
       var cameraRect = new Rect();
       if (CommonSettings.Instance.IsCameraRestrictedArea && vm.RecordingType == RecordingType.FreeForm) {

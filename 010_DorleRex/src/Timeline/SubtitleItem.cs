@@ -967,7 +967,7 @@ namespace DorleRex.Timeline
 
         public IntPtr GetCharacterLayout(out int datasize, out int count)
         {
-            return (this.Track as SubtitleTrack).GetCharacterLayout((SubtitleItem)this, out datasize, out count);
+            return (this.Track as SubtitleTrack).GetCharacterLayout(this, out datasize, out count);
         }
 
         public Double ItemWidth

@@ -210,7 +210,7 @@ namespace DorleRex.View
             {
                 // Saved so RestoreFocus can hand focus back to this element after the next
                 // fade-in.
-                this.focusedElement = (IInputElement)focusedElement;
+                this.focusedElement = focusedElement;
                 focusedElement.Focusable = false;
                 // Give focus back to this window, since at this point the element is hidden
                 this.Focus();

@@ -61,7 +61,7 @@ namespace DorleRex.Timeline.ViewModels
         private long _offsetY = 0;
         private bool _isInitProperty = false;
 
-        private uint _textColorValue = (uint)DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.White);
+        private uint _textColorValue = DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.White);
         private uint _outlineColorValue = (uint)DorleRex.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.Black);
         private uint _shadowColorValue = (uint)DorleRex.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Color.FromArgb(128,0,0,0));
         private uint _backgroundColorValue = (uint)DorleRex.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Color.FromArgb(128, 0, 0, 0));
@@ -186,10 +186,10 @@ namespace DorleRex.Timeline.ViewModels
                             item.FontSize = _selectedFontSize;
                             item.FontStyle = (int)_selectedFontStyle;
                             item.Alignment = (int)_alignment;
-                            item.TextColor = (uint)(isTextColorEnabled? _textColorValue:0);
-                            item.OutlineColor = (uint)(isOutlineColorEnabled? _outlineColorValue:0);
-                            item.ShadowColor = (uint)(isShadowColorEnabled? _shadowColorValue:0);
-                            item.BackgroundColor = (uint)(isBackgroundColorEnabled? _backgroundColorValue:0);
+                            item.TextColor = isTextColorEnabled? _textColorValue:0;
+                            item.OutlineColor = isOutlineColorEnabled? _outlineColorValue:0;
+                            item.ShadowColor = isShadowColorEnabled? _shadowColorValue:0;
+                            item.BackgroundColor = isBackgroundColorEnabled? _backgroundColorValue:0;
                             item.LetterSpacing = letterSpacing;
                             item.LineSpacing = lineSpacing;
                             item.Scale = scale;
@@ -821,7 +821,7 @@ namespace DorleRex.Timeline.ViewModels
                     }
                     else
                     {
-                        _textColorValue = (uint)DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.White);
+                        _textColorValue = DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.White);
                     }
                 }
 
@@ -940,7 +940,7 @@ namespace DorleRex.Timeline.ViewModels
                     }
                     else
                     {
-                        _outlineColorValue = (uint)DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.Black);
+                        _outlineColorValue = DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.Black);
                     }
                 }
 
@@ -1061,7 +1061,7 @@ namespace DorleRex.Timeline.ViewModels
                     }
                     else
                     {
-                        _shadowColorValue = (uint)DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Color.FromArgb(128, 0, 0, 0));
+                        _shadowColorValue = DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Color.FromArgb(128, 0, 0, 0));
                     }
                 }
 
@@ -1583,10 +1583,10 @@ namespace DorleRex.Timeline.ViewModels
             IsOutlineColorEnabled = true;
             IsShadowColorEnabled = true;
 
-            _textColorValue = (uint)DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.White);
-            _outlineColorValue = (uint)DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.Black);
-            _shadowColorValue = (uint)DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Color.FromArgb(128, 0, 0, 0));
-            _backgroundColorValue = (uint)DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Color.FromArgb(128, 0, 0, 0));
+            _textColorValue = DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.White);
+            _outlineColorValue = DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.Black);
+            _shadowColorValue = DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Color.FromArgb(128, 0, 0, 0));
+            _backgroundColorValue = DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Color.FromArgb(128, 0, 0, 0));
 
             UpdateFontStyleState();
             IsOffsetYChanged = false;
@@ -1635,10 +1635,10 @@ namespace DorleRex.Timeline.ViewModels
             IsOutlineColorEnabled = true;
             IsShadowColorEnabled = true;
 
-            _textColorValue = (uint)DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.White);
-            _outlineColorValue = (uint)DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.Black);
-            _shadowColorValue = (uint)DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Color.FromArgb(128, 0, 0, 0));
-            _backgroundColorValue = (uint)DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Color.FromArgb(128, 0, 0, 0));
+            _textColorValue = DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.White);
+            _outlineColorValue = DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Colors.Black);
+            _shadowColorValue = DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Color.FromArgb(128, 0, 0, 0));
+            _backgroundColorValue = DorleRex.Timeline.Helper.ColorTranslator.TranslateMediaColorToWin32Color(Color.FromArgb(128, 0, 0, 0));
 
             _isInitProperty = false;
 
@@ -1851,13 +1851,13 @@ namespace DorleRex.Timeline.ViewModels
             item.FontStyle = (int)_selectedFontStyle;
             item.Alignment = (int)_alignment;
             item.IsTextColorEnabled = isTextColorEnabled;
-            item.TextColor = (uint)(isTextColorEnabled ? _textColorValue : 0);
+            item.TextColor = isTextColorEnabled ? _textColorValue : 0;
             item.IsOutlineColorEnabled = isOutlineColorEnabled;
-            item.OutlineColor = (uint)(isOutlineColorEnabled ? _outlineColorValue : 0);
+            item.OutlineColor = isOutlineColorEnabled ? _outlineColorValue : 0;
             item.IsShadowColorEnabled = isShadowColorEnabled;
-            item.ShadowColor = (uint)(isShadowColorEnabled ? _shadowColorValue : 0);
+            item.ShadowColor = isShadowColorEnabled ? _shadowColorValue : 0;
             item.IsBackgroundColorEnabled = isBackgroundColorEnabled;
-            item.BackgroundColor = (uint)(isBackgroundColorEnabled ? _backgroundColorValue : 0);
+            item.BackgroundColor = isBackgroundColorEnabled ? _backgroundColorValue : 0;
             item.LetterSpacing = letterSpacing;
             item.LineSpacing = lineSpacing;
             item.Scale = scale;

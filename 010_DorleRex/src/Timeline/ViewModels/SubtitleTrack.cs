@@ -606,14 +606,14 @@ namespace DorleRex.Timeline.ViewModels
             // leftTime is -1 for the first item so any non-negative time passes the left check.
             if (index > 1 && index < list.Count + 2)
             {
-                SubtitleItem ft = (SubtitleItem)list.ElementAt(index - 2);
+                SubtitleItem ft = list.ElementAt(index - 2);
                 leftTime = ft.StartTimeFrame;
             }
             // With no next item the bound is one past the total frame count.
             long rightTime = playbackController.TotalFrameCount + 1;
             if (index < list.Count)
             {
-                SubtitleItem st = (SubtitleItem)list.ElementAt(index);
+                SubtitleItem st = list.ElementAt(index);
                 rightTime = st.EndTimeFrame;
             }
             // The new start must be after the previous item's start and at least two frames before
@@ -639,7 +639,7 @@ namespace DorleRex.Timeline.ViewModels
             List<SubtitleItem> list = Items.OfType<SubtitleItem>().ToList();
             if (index > 1)
             {
-                SubtitleItem ft = (SubtitleItem)list.ElementAt(index - 2);
+                SubtitleItem ft = list.ElementAt(index - 2);
                 long left = ft.StartTimeFrame;
                 // A previous item overlapping the new start is cut back to end at that frame.
                 if (time < ft.EndTimeFrame)
@@ -657,7 +657,7 @@ namespace DorleRex.Timeline.ViewModels
             }
             if (index < list.Count)
             {
-                SubtitleItem st = (SubtitleItem)list.ElementAt(index);
+                SubtitleItem st = list.ElementAt(index);
                 long right = st.EndTimeFrame;
                 // A next item starting at or before time is pushed to start one frame later.
                 if (time + 1 > st.StartTimeFrame)
@@ -736,13 +736,13 @@ namespace DorleRex.Timeline.ViewModels
             List<SubtitleItem> list = Items.OfType<SubtitleItem>().ToList();
             if (index > 1 && index < list.Count + 2)
             {
-                SubtitleItem ft = (SubtitleItem)list.ElementAt(index - 2);
+                SubtitleItem ft = list.ElementAt(index - 2);
                 leftTime = ft.StartTimeFrame;
             }
             long rightTime = playbackController.TotalFrameCount + 1;
             if (index < list.Count)
             {
-                SubtitleItem st = (SubtitleItem)list.ElementAt(index);
+                SubtitleItem st = list.ElementAt(index);
                 rightTime = st.EndTimeFrame;
             }
             // The new end must be more than one frame after the previous item's start and before
@@ -768,7 +768,7 @@ namespace DorleRex.Timeline.ViewModels
             List<SubtitleItem> list = Items.OfType<SubtitleItem>().ToList();
             if (index > 1)
             {
-                SubtitleItem ft = (SubtitleItem)list.ElementAt(index - 2);
+                SubtitleItem ft = list.ElementAt(index - 2);
                 long left = ft.StartTimeFrame;
                 // The previous item is cut to end one frame before the new end time when it would
                 // overlap.
@@ -787,7 +787,7 @@ namespace DorleRex.Timeline.ViewModels
             }
             if (index < list.Count)
             {
-                SubtitleItem st = (SubtitleItem)list.ElementAt(index);
+                SubtitleItem st = list.ElementAt(index);
                 long right = st.EndTimeFrame;
                 // The next item is pushed to start at the new end time when it starts earlier.
                 if (time > st.StartTimeFrame)
