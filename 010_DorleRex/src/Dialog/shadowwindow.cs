@@ -170,7 +170,7 @@ namespace DorleRex.Dialog
                 case WindowState.Normal:
                     WindowState = WindowState.Normal;
                     this.Opacity = 1;
-                    WindowExtensions.ShowWindow(this, 5); // SW_SHOW
+                    WindowExtensions.ShowWindow(this, NativeMethods.SW_SHOW);
                     break;
                 default:
                     Trace.Fail("Unexpected window state");
