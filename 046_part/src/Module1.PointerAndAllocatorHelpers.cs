@@ -16,14 +16,14 @@ internal partial class Module1
       mfg();
     // Example: 3 pointers take 24 bytes and go through new. 600 pointers take 4800 bytes and go
     // through nfs.
-    ulong num = _Count * 8UL;
+    ulong byteCount = _Count * 8UL;
     void* voidPtr;
     // Requests of 4096 bytes or more go through nfs and smaller non-zero ones through new. A count
     // of zero returns null and allocates nothing, so callers must accept null for an empty array.
-    if (num >= 4096UL)
-      voidPtr = Module1.nfs(num);
-    else if (num != 0UL)
-      voidPtr = (void*) Module1.@new(num);
+    if (byteCount >= 4096UL)
+      voidPtr = Module1.nfs(byteCount);
+    else if (byteCount != 0UL)
+      voidPtr = (void*) Module1.@new(byteCount);
     else
       voidPtr = (void*) null;
     return (void**) voidPtr;
@@ -37,12 +37,12 @@ internal partial class Module1
       mfg();
     // Example: 3 blocks take 168 bytes and go through new. 74 blocks take 4144 bytes and go
     // through nfs.
-    ulong num = _Count * 56UL;
+    ulong byteCount = _Count * 56UL;
     void* voidPtr;
-    if (num >= 4096UL)
-      voidPtr = Module1.nfs(num);
-    else if (num != 0UL)
-      voidPtr = (void*) Module1.@new(num);
+    if (byteCount >= 4096UL)
+      voidPtr = Module1.nfs(byteCount);
+    else if (byteCount != 0UL)
+      voidPtr = (void*) Module1.@new(byteCount);
     else
       voidPtr = (void*) null;
     return (std.aao*) voidPtr;
@@ -232,12 +232,12 @@ internal partial class Module1
     // MaxSize256Vp.
     if (_Count > 256204778801521550UL)
       mfg();
-    ulong num = _Count * 72UL;
+    ulong byteCount = _Count * 72UL;
     void* voidPtr;
-    if (num >= 4096UL)
-      voidPtr = Module1.nfs(num);
-    else if (num != 0UL)
-      voidPtr = (void*) Module1.@new(num);
+    if (byteCount >= 4096UL)
+      voidPtr = Module1.nfs(byteCount);
+    else if (byteCount != 0UL)
+      voidPtr = (void*) Module1.@new(byteCount);
     else
       voidPtr = (void*) null;
     return (std.wo*) voidPtr;
@@ -270,9 +270,9 @@ internal partial class Module1
   {
     // Returns the old value of *_Obj so the caller can still release it after the slot is
     // replaced.
-    long num = *(long*) _Obj;
+    long oldValue = *(long*) _Obj;
     *(long*) _Obj = *(long*) _Ptr;
-    return (std.tw*) num;
+    return (std.tw*) oldValue;
   }
 
   internal static unsafe void NoOpTwPtrPtr(std.tw** _Obj)
@@ -295,9 +295,9 @@ internal partial class Module1
 
   internal static unsafe std.wo* ExchangeWoPointer(std.wo** _Obj, std.wo** _Ptr)
   {
-    long num = *(long*) _Obj;
+    long oldValue = *(long*) _Obj;
     *(long*) _Obj = *(long*) _Ptr;
-    return (std.wo*) num;
+    return (std.wo*) oldValue;
   }
 
   internal static unsafe void NoOpWoPtrPtr(std.wo** _Obj)
@@ -492,9 +492,9 @@ internal partial class Module1
 
   internal static unsafe std.aao* ExchangeAaoPointer(std.aao** _Obj, void** _Ptr)
   {
-    long num = *(long*) _Obj;
+    long oldValue = *(long*) _Obj;
     *(long*) _Obj = *(long*) _Ptr;
-    return (std.aao*) num;
+    return (std.aao*) oldValue;
   }
 
   internal static unsafe void CopyAaoPtrPtr(std.aao** _Obj, std.aao** _Ptr) => *(long*) _Obj = *(long*) _Ptr;
@@ -552,9 +552,9 @@ internal partial class Module1
 
   internal static unsafe std.wo* ExchangeWoPointerAlt(std.wo** _Obj, void** _Ptr)
   {
-    long num = *(long*) _Obj;
+    long oldValue = *(long*) _Obj;
     *(long*) _Obj = *(long*) _Ptr;
-    return (std.wo*) num;
+    return (std.wo*) oldValue;
   }
 
   internal static unsafe nlohmann.vn* CastPcToVn(std.pc* _Unused) => (nlohmann.vn*) _Unused;
@@ -668,22 +668,22 @@ internal partial class Module1
   internal static unsafe int MultiplyUintChecked(uint* piResult, uint iLeft, uint iRight)
   {
     // The product is formed in 64 bits, so it can never wrap before the range check.
-    ulong num1 = (ulong) iLeft * (ulong) iRight;
-    int num2;
+    ulong product = (ulong) iLeft * (ulong) iRight;
+    int result;
     // Example: 65536 * 65536 = 4294967296 exceeds uint.MaxValue and fails. 65535 * 65537 =
     // 4294967295 just fits.
-    if (num1 > (ulong) uint.MaxValue)
+    if (product > (ulong) uint.MaxValue)
     {
       // On failure *piResult is left untouched, so callers must check the return code before
       // reading it.
-      num2 = -2147024362;
+      result = -2147024362;
     }
     else
     {
-      *piResult = (uint) num1;
-      num2 = 0;
+      *piResult = (uint) product;
+      result = 0;
     }
-    return num2;
+    return result;
   }
 
   /// <summary>
@@ -717,20 +717,20 @@ internal partial class Module1
   internal static ushort HresultToUshort(int hr)
   {
     // Example: hr equal to -2147220992 maps to 0, and -2147220992 + 65023 maps to 65023.
-    int num1 = hr + 2147220992;
-    int num2;
+    int offset = hr + 2147220992;
+    int code;
     // The unsigned compare also sends values below the base, which go negative, to 0. Positive hr
     // values that wrap on the addition also end up at 0. A result of 0 therefore cannot be told
     // apart from the base value itself.
-    if ((uint) num1 <= 65023U)
+    if ((uint) offset <= 65023U)
     {
-      num2 = (int) (ushort) num1;
+      code = (int) (ushort) offset;
     }
     else
     {
-      num2 = 0;
+      code = 0;
     }
-    return (ushort) num2;
+    return (ushort) code;
   }
 
   internal static unsafe void NoOpMeasureExecutionTime(MeasureExecutionTime* _Left)
@@ -839,12 +839,12 @@ internal partial class Module1
   {
     // Release ordering makes this thread's earlier writes visible to whichever thread sees the
     // count reach zero. The value returned is the count after the subtraction.
-    int num = Module1.AtomicFetchAdd((std.ls*) _Ref_count, -1, std.memory_order.memory_order_release) - 1;
+    int count = Module1.AtomicFetchAdd((std.ls*) _Ref_count, -1, std.memory_order.memory_order_release) - 1;
     // A count below zero means more releases than adds, and the process is aborted. Zero is
     // returned normally so the caller can destroy the object.
-    if (num != 0 && num < 0)
+    if (count != 0 && count < 0)
       Module1.abort();
-    return (uint) num;
+    return (uint) count;
   }
 
   internal static unsafe winrt.impl.hstring_header* NullHstringHeader() => (winrt.impl.hstring_header*) null;
@@ -1006,10 +1006,10 @@ internal partial class Module1
 
   internal static unsafe void ReleaseAccessToken(winrt.access_token* _A)
   {
-    ulong num = (ulong) *(long*) _A;
+    ulong handle = (ulong) *(long*) _A;
     // A zero handle is skipped, so an empty token never reaches CloseHandle.
-    if (0UL != num)
-      Module1.WINRT_IMPL_CloseHandle((void*) num);
+    if (0UL != handle)
+      Module1.WINRT_IMPL_CloseHandle((void*) handle);
     *(long*) _A = 0L;
   }
 
