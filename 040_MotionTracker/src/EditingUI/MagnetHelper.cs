@@ -383,14 +383,14 @@ namespace MotionTracker.EditingUI
         internal static List<MagneticToItem<long>> GetSortedMagneticToItems(List<IMagneticObject<long>> magneticObjs, double zoom)
         {
             List<MagneticToItem<long>> result = new List<MagneticToItem<long>>();
-            foreach (var obj in magneticObjs)
+            foreach (var magneticObj in magneticObjs)
             {
-                List<long> posList = obj.GetMagnetPosList();
+                List<long> posList = magneticObj.GetMagnetPosList();
                 if (posList != null)
                 {
                     foreach (var pos in posList)
                     {
-                        result.Add(new MagneticToItem<long>(pos, TimeLineConstant.ConvertTimeToUIWidth(zoom, pos), obj));
+                        result.Add(new MagneticToItem<long>(pos, TimeLineConstant.ConvertTimeToUIWidth(zoom, pos), magneticObj));
                     }
                 }
             }
@@ -421,7 +421,7 @@ namespace MotionTracker.EditingUI
             {
                 long pos = magneticToItems[i].Position;
                 double posUIWidth = magneticToItems[i].UIPosition;
-                IMagneticObject<long> obj = magneticToItems[i].MagnetObj;
+                IMagneticObject<long> magneticObj = magneticToItems[i].MagnetObj;
 
                 if (posUIWidth < minOffset)
                 {
@@ -450,18 +450,18 @@ namespace MotionTracker.EditingUI
                     {
                         minDelta = deltaAbs;
                         result = pos;
-                        magnetTargets.Add(obj);
+                        magnetTargets.Add(magneticObj);
                     }
                     else if (deltaAbs < minDelta)
                     {
                         minDelta = deltaAbs;
                         result = pos;
                         magnetTargets.Clear();
-                        magnetTargets.Add(obj);
+                        magnetTargets.Add(magneticObj);
                     }
-                    else if (deltaAbs == minDelta && (pos == result) && !magnetTargets.Contains(obj))
+                    else if (deltaAbs == minDelta && (pos == result) && !magnetTargets.Contains(magneticObj))
                     {
-                        magnetTargets.Add(obj);
+                        magnetTargets.Add(magneticObj);
                     }
                 }
             }
@@ -490,9 +490,9 @@ namespace MotionTracker.EditingUI
 
             if (magneticObjs != null)
             {
-                foreach (var obj in magneticObjs)
+                foreach (var magneticObj in magneticObjs)
                 {
-                    List<long> posList = obj.GetMagnetPosList();
+                    List<long> posList = magneticObj.GetMagnetPosList();
                     if (posList != null)
                     {
                         foreach (var pos in posList)
@@ -505,18 +505,18 @@ namespace MotionTracker.EditingUI
                                 {
                                     minDelta = deltaAbs;
                                     result = pos;
-                                    magnetTargets.Add(obj);
+                                    magnetTargets.Add(magneticObj);
                                 }
                                 else if (deltaAbs < minDelta)
                                 {
                                     minDelta = deltaAbs;
                                     result = pos;
                                     magnetTargets.Clear();
-                                    magnetTargets.Add(obj);
+                                    magnetTargets.Add(magneticObj);
                                 }
-                                else if (deltaAbs == minDelta && (pos == result) && !magnetTargets.Contains(obj))
+                                else if (deltaAbs == minDelta && (pos == result) && !magnetTargets.Contains(magneticObj))
                                 {
-                                    magnetTargets.Add(obj);
+                                    magnetTargets.Add(magneticObj);
                                 }
                             }
                         }
