@@ -6,7 +6,7 @@ namespace Elnolin
     /// <summary>
     /// The library's collection checks within the hub's own namespace: code of the hub that does not
     /// import Ellemex.Library.Extensions (MovieAlbumBrowsingViewModel, BackItUpBrowsingViewModelBase,
-    /// DeviceItemsBrowsingViewModel, ImageVideoPlacesViewModel.2) reaches them here.
+    /// DeviceItemsBrowsingViewModel, ImageVideoPlacesViewModel.FilesChanged) reaches them here.
     /// </summary>
     internal static class EnumerableExtensions
     {
