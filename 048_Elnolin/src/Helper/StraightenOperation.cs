@@ -34,7 +34,7 @@ namespace Elnolin.Helper
         this.straighten = value;
         // Notification is queued on the application dispatcher, so listeners run later on the UI
         // thread. This needs Application.Current to exist.
-        Application.Current.Dispatcher.BeginInvoke((Delegate) new Action(() => this.ReportPropertyChanged("Straighten")), Array.Empty<object>());
+        Application.Current.Dispatcher.BeginInvoke(new Action(() => this.ReportPropertyChanged("Straighten")), Array.Empty<object>());
       }
     }
 
@@ -43,7 +43,7 @@ namespace Elnolin.Helper
       get
       {
         // True when the angle equals the default's zero, compared through value Equals.
-        return object.Equals((object) StraightenOperation.nullOperation, (object) this);
+        return object.Equals(StraightenOperation.nullOperation, this);
       }
     }
 
@@ -65,32 +65,32 @@ namespace Elnolin.Helper
     {
       // The angle is in degrees; a zero angle makes no operation and leaves the picture as it is.
       if (this.straighten == 0)
-        return (INMImageOperation) null;
+        return null;
       var operation = (INMImageOperationRotateFlip) ImageEditOperation.OperationFactory.CreateOperation("Image.Operation.Rotate.Flip.{2A33412F-2989-43e5-BA1A-BE26DD8CB621}");
       operation.RotateDegree = this.straighten / 180.0 * Math.PI;
       operation.RotateOption = ImageProcess_RotateOption.ImageProcess_RotateOption_Any;
-      return (INMImageOperation) operation;
+      return operation;
     }
 
     private void ReportPropertyChanged(string propertyName)
     {
       if (this.PropertyChanged != null)
       {
-        this.PropertyChanged((object) this, new PropertyChangedEventArgs(propertyName));
+        this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
         // IsNullOperation depends on the angle, so it is raised together with it.
-        this.PropertyChanged((object) this, new PropertyChangedEventArgs("IsNullOperation"));
+        this.PropertyChanged(this, new PropertyChangedEventArgs("IsNullOperation"));
       }
       if (this.Changed == null)
         return;
       // Changed fires even when PropertyChanged has no subscribers.
-      this.Changed((object) this, EventArgs.Empty);
+      this.Changed(this, EventArgs.Empty);
     }
 
     public bool Equals(StraightenOperation obj)
     {
       if (obj == null)
         return false;
-      if (object.ReferenceEquals((object) this, (object) obj))
+      if (object.ReferenceEquals(this, obj))
         return true;
       return this.straighten == obj.straighten;
     }
