@@ -156,7 +156,7 @@ namespace Elnolin.ViewModels
             // size zero or more is marked NotEnoughSpace. For example, with 50 MB free, a 45 MB
             // file passes and a 41 MB file passes, since both are below 40 MB plus the reserve
             // only when under 40 MB; here 45 MB >= 40 MB fails.
-            hasAvailable = free - 10485760L;
+            hasAvailable = free - RetainSpace;
             if (itemFileSize >= hasAvailable)
             {
                 operatingItem.Result = ItemResult.NotEnoughSpace;
