@@ -142,12 +142,12 @@ namespace Elnolin.Helper
                         {
                             if (DeviceOperationHelper.Copy(DeviceManager.Instance.GetConnectedDevice(item.Uri), new Uri(tempFile), item.Uri, tempPhotoItem).Result == ItemResult.SUCCESS)
                             {
-                                var item2 = item as LibraryItemViewModel;
-                                if (item2 != null)
+                                var libraryItem = item as LibraryItemViewModel;
+                                if (libraryItem != null)
                                 {
                                     System.IO.FileInfo file = new System.IO.FileInfo(tempFile);
                                     if (file != null)
-                                        item2.RefreshThumbnail(file.LastWriteTimeUtc);
+                                        libraryItem.RefreshThumbnail(file.LastWriteTimeUtc);
                                 }
                             }
                             else
@@ -254,12 +254,12 @@ namespace Elnolin.Helper
                             // SUCCESS is counted as a failure.
                             if(DeviceOperationHelper.Copy(DeviceManager.Instance.GetConnectedDevice(item.Uri), new Uri(tempFile), item.Uri, tempPhotoItem).Result == ItemResult.SUCCESS)
                             {
-                                var item2 = item as LibraryItemViewModel;
-                                if (item2 != null)
+                                var libraryItem = item as LibraryItemViewModel;
+                                if (libraryItem != null)
                                 {
                                     System.IO.FileInfo file = new System.IO.FileInfo(tempFile);
                                     if (file != null)
-                                        item2.RefreshThumbnail(file.LastWriteTimeUtc);
+                                        libraryItem.RefreshThumbnail(file.LastWriteTimeUtc);
                                 }
                             }
                             else

@@ -108,14 +108,14 @@ namespace Elnolin.OptionTabs
 		private void TextBox_TextChanged(object sender, TextChangedEventArgs e)
 		{
 			TextBox textBox = sender as TextBox;
-			TextChange[] array = new TextChange[e.Changes.Count];
-			e.Changes.CopyTo(array, 0);
-			int offset = array[0].Offset;
+			TextChange[] changes = new TextChange[e.Changes.Count];
+			e.Changes.CopyTo(changes, 0);
+			int offset = changes[0].Offset;
 			// Removes inserted text that makes the whole box fail to parse as a number, such as a
 			// pasted "12a", and puts the caret back at the insert point.
-			if (array[0].AddedLength > 0 && !double.TryParse(textBox.Text, out var _))
+			if (changes[0].AddedLength > 0 && !double.TryParse(textBox.Text, out var _))
 			{
-				textBox.Text = textBox.Text.Remove(offset, array[0].AddedLength);
+				textBox.Text = textBox.Text.Remove(offset, changes[0].AddedLength);
 				textBox.Select(offset, 0);
 			}
 			// Re-checks only at length 0 or 1, where the box can switch between empty and filled.

@@ -193,7 +193,7 @@ namespace Elnolin.Tasks
                 // True only while every folder of the playlist is a known library folder outside
                 // the non-music indexed folders. This decides the later choice between a library
                 // lookup and a non-library scan, and between the watched, library and quick paths.
-                bool flag = true;
+                bool allFoldersInLibrary = true;
                 foreach (var folder in this.folders)
                 {
                     Folder libraryFolder = null;
@@ -215,14 +215,14 @@ namespace Elnolin.Tasks
                     // sibling, so C:\Music2 is not treated as under C:\Music.
                     if (libraryFolder == null || indexedFolders.Any(indexedFolder => realFolder.StartsWith(indexedFolder.FolderPath, StringComparison.OrdinalIgnoreCase)))
                     {
-                        flag = false;
+                        allFoldersInLibrary = false;
                         break;
                     }
                 }
 
                 List<IUIMediaItem> files = new List<IUIMediaItem>();
 
-                if (flag)
+                if (allFoldersInLibrary)
                 {
                     var fileNames = new List<string>();
                     var libraryFolders = new List<Folder>();
@@ -280,7 +280,7 @@ namespace Elnolin.Tasks
                 // the playlist path is remembered in MusicPlaylistFiles and the playlist is only
                 // queued for playback. In every other case it leaves that list, because it becomes
                 // a real playlist.
-                if (!flag && !CommonSettings.Instance.IsAutoWatchFolder && !Settings.Default.IsAutoAddImportedPlaylistFolder)
+                if (!allFoldersInLibrary && !CommonSettings.Instance.IsAutoWatchFolder && !Settings.Default.IsAutoAddImportedPlaylistFolder)
                 {
                     if (!CommonSettings.Instance.MusicPlaylistFiles.Contains(this.playlistPath))
                     {
@@ -297,7 +297,7 @@ namespace Elnolin.Tasks
                 }
                 else
                 {
-                    if (flag)
+                    if (allFoldersInLibrary)
                     {
                         if (CommonSettings.Instance.MusicPlaylistFiles.Contains(this.playlistPath))
                         {

@@ -368,14 +368,14 @@ namespace Elnolin.ViewModels
                 // both ways. Items on or after startDate come oldest first, and items before it
                 // come newest first. For example, with startDate 1 March, a 2 March item goes to
                 // the first query and a 28 February item to the second.
-                var queryableCollection = from item in FilterItems(CloudItems).OrderBy(item => item.ItemCreationTime)
+                var itemsFromStartDate = from item in FilterItems(CloudItems).OrderBy(item => item.ItemCreationTime)
                     where item.ItemCreationTime >= startDate
                     select item;
-                var queryableCollection2 = from item in FilterItems(CloudItems)
+                var itemsBeforeStartDate = from item in FilterItems(CloudItems)
                     .OrderByDescending(item => item.ItemCreationTime)
                     where item.ItemCreationTime < startDate
                     select item;
-                groupingCollectionView.Populate(queryableCollection.AsQueryable(), queryableCollection2.AsQueryable());
+                groupingCollectionView.Populate(itemsFromStartDate.AsQueryable(), itemsBeforeStartDate.AsQueryable());
             }
             else
             {

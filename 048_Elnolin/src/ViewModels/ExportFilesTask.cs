@@ -232,18 +232,18 @@ namespace Elnolin.ViewModels
                             copyResult.ResultFile = new Uri(resultFile);
                         }
                     }
-                    catch (Exception ex2)
+                    catch (Exception ex)
                     {
-                        MHStackTrace.Instance.Trace(ex2);
+                        MHStackTrace.Instance.Trace(ex);
                         copyResult.Result = ItemResult.UnknownError;
                         // An int stored under the "reason" key of the exception's Data replaces
                         // UnknownError with that ItemResult value.
-                        if (ex2.Data.Contains("reason"))
+                        if (ex.Data.Contains("reason"))
                         {
-                            int? num4 = ex2.Data["reason"] as int?;
-                            if (num4.HasValue)
+                            int? reason = ex.Data["reason"] as int?;
+                            if (reason.HasValue)
                             {
-                                copyResult.Result = (ItemResult) num4.Value;
+                                copyResult.Result = (ItemResult) reason.Value;
                             }
                         }
                     }
@@ -260,16 +260,16 @@ namespace Elnolin.ViewModels
                         operatingItem.ResultFile = copyResult.ResultFile;
                     }
                 }
-                catch (Exception ex3)
+                catch (Exception ex)
                 {
-                    MHStackTrace.Instance.Trace(ex3);
+                    MHStackTrace.Instance.Trace(ex);
                     operatingItem.Result = ItemResult.UnknownError;
-                    if (ex3.Data.Contains("reason"))
+                    if (ex.Data.Contains("reason"))
                     {
-                        int? num5 = ex3.Data["reason"] as int?;
-                        if (num5.HasValue)
+                        int? reason = ex.Data["reason"] as int?;
+                        if (reason.HasValue)
                         {
-                            operatingItem.Result = (ItemResult) num5.Value;
+                            operatingItem.Result = (ItemResult) reason.Value;
                         }
                     }
                 }

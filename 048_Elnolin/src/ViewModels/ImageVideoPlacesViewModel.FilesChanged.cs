@@ -165,14 +165,14 @@ namespace Elnolin.ViewModels
             }
             // This uses the same filter as modifiedFiles, but runs whether or not the detail view
             // is open.
-            List<File> modifiedFiles2 = e.Modified.Where((File file) => file.ChangedProperties != null && (file.ChangedProperties.Intersect(careFileProperties).Any() || file.ChangedProperties.Contains("StateInternal") && file.IsRemovedChanged)).ToList();
-            if (e.Added.Any() || modifiedFiles2.Any())
+            List<File> relevantModifiedFiles = e.Modified.Where((File file) => file.ChangedProperties != null && (file.ChangedProperties.Intersect(careFileProperties).Any() || file.ChangedProperties.Contains("StateInternal") && file.IsRemovedChanged)).ToList();
+            if (e.Added.Any() || relevantModifiedFiles.Any())
             {
                 base.Dispatcher.BeginInvoke((Action)delegate
                 {
                     // The key list is built inside the Dispatcher callback, so it reads the event
                     // data at the time the callback runs.
-                    List<long> fileKeysToAdd = e.Added.Select((File f) => f.PKFile).Concat(modifiedFiles2.Select((File f) => f.PKFile)).ToList();
+                    List<long> fileKeysToAdd = e.Added.Select((File f) => f.PKFile).Concat(relevantModifiedFiles.Select((File f) => f.PKFile)).ToList();
                     AddItemsToCollection(fileKeysToAdd, isFilesChanged: true);
                 });
             }
@@ -200,7 +200,7 @@ namespace Elnolin.ViewModels
                     // would not be reached.
                     if (stateChangedItems.IsNullOrEmpty())
                     {
-                        if (fileKeysToDelete.Any() || e.Added.Any() || modifiedFiles2.Any() || !stateChangedFiles.IsNullOrEmpty())
+                        if (fileKeysToDelete.Any() || e.Added.Any() || relevantModifiedFiles.Any() || !stateChangedFiles.IsNullOrEmpty())
                         {
                             ResetCache();
                         }
@@ -261,7 +261,7 @@ namespace Elnolin.ViewModels
                                         // groups in the loop are still processed.
                                         if (p2.Items.IsNullOrEmpty())
                                         {
-                                            if (fileKeysToDelete.Any() || e.Added.Any() || modifiedFiles2.Any() || !stateChangedFiles.IsNullOrEmpty())
+                                            if (fileKeysToDelete.Any() || e.Added.Any() || relevantModifiedFiles.Any() || !stateChangedFiles.IsNullOrEmpty())
                                             {
                                                 ResetCache();
                                             }
@@ -286,7 +286,7 @@ namespace Elnolin.ViewModels
                 }
             }
             // Any change that affected the collections invalidates the cached results.
-            if (fileKeysToDelete.Any() || e.Added.Any() || modifiedFiles2.Any() || !stateChangedFiles.IsNullOrEmpty())
+            if (fileKeysToDelete.Any() || e.Added.Any() || relevantModifiedFiles.Any() || !stateChangedFiles.IsNullOrEmpty())
             {
                 ResetCache();
             }

@@ -30,9 +30,9 @@ namespace Elnolin.ViewModels
     /// <seealso cref="IBrowsingExtension" />
     public partial class ImageVideoPlacesViewModel : MainViewModelBase, IPlacesTabViewModel, IDropTargetExtension, IItemInfoSupportingViewModel, ISelectionProvider, IBrowsingExtension, IDragSource
     {
-        private void ProcessOnLibraryFileAdded(MediaLibraryFilesChangedEventArgs e, List<File> modifiedFiles2)
+        private void ProcessOnLibraryFileAdded(MediaLibraryFilesChangedEventArgs e, List<File> relevantModifiedFiles)
         {
-            var addedOrModifiedFiles = e.Added.Select(f => f.PKFile).Concat(modifiedFiles2.Select(f => f.PKFile)).ToList();
+            var addedOrModifiedFiles = e.Added.Select(f => f.PKFile).Concat(relevantModifiedFiles.Select(f => f.PKFile)).ToList();
             AddItemsToCollection(addedOrModifiedFiles, true);
         }
 
@@ -51,7 +51,7 @@ namespace Elnolin.ViewModels
             AddItemsToDetailCollection(fileKeysOfCurrentGroup);
         }
 
-        private void ProcessOnLibraryPlaceChanged(List<PlaceGroupItemViewModel> groups, MediaLibraryFilesChangedEventArgs e, List<File> modifiedFiles2, IEnumerable<long> fileKeysToDelete, List<File> stateChangedFiles)
+        private void ProcessOnLibraryPlaceChanged(List<PlaceGroupItemViewModel> groups, MediaLibraryFilesChangedEventArgs e, List<File> relevantModifiedFiles, IEnumerable<long> fileKeysToDelete, List<File> stateChangedFiles)
         {
             // Changes are ignored until PlaceGroups is set.
             if (this.PlaceGroups == null)
@@ -73,7 +73,7 @@ namespace Elnolin.ViewModels
                     // the cache is reset, and the remaining groups are still processed.
                     if (p.Items.IsNullOrEmpty())
                     {
-                        if (fileKeysToDelete.Any() || e.Added.Any() || modifiedFiles2.Any() || !stateChangedFiles.IsNullOrEmpty())
+                        if (fileKeysToDelete.Any() || e.Added.Any() || relevantModifiedFiles.Any() || !stateChangedFiles.IsNullOrEmpty())
                         {
                             ResetCache();
                         }

@@ -225,8 +225,8 @@ public abstract class MarkedViewModelBase : MainViewModelBase
 
             // Only hidden or favorite flag changes, or a change in removed state, can alter
             // membership of the marked list; other property edits are ignored.
-            var flag = changedProperties.Intersect(this.careFileProperties).Any();
-            return flag || (changedProperties.Contains("StateInternal") && file.IsRemovedChanged);
+            var caredPropertyChanged = changedProperties.Intersect(this.careFileProperties).Any();
+            return caredPropertyChanged || (changedProperties.Contains("StateInternal") && file.IsRemovedChanged);
         }).ToList();
 
         LibraryAdapter.BeginInvoke(modified, delegate(MediaLibrary mediaLibrary, List<File> modifiedFiles)

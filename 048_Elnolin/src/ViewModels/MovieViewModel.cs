@@ -320,15 +320,15 @@ namespace Elnolin.ViewModels
 								{
 									// The current match is captured inside the task. If the user
 									// switches first, the task reads the newer currentItem.
-									MatchMovieItemViewModel item2 = currentItem;
-									Task<Stream> task = this.CoverImageDownloadAsync(item2.CoverImageUri.ToString());
+									MatchMovieItemViewModel matchedItem = currentItem;
+									Task<Stream> task = this.CoverImageDownloadAsync(matchedItem.CoverImageUri.ToString());
 									// Blocking here is acceptable because this runs on a pool
 									// thread, not the UI thread. The download uses
 									// ConfigureAwait(false), so it does not wait for this thread.
 									task.Wait();
 									// A null result means the URL was missing or the request
 									// failed, so the match keeps no cover.
-									item2.CoverImageStream = task.Result;
+									matchedItem.CoverImageStream = task.Result;
 								}
 								catch (Exception ex)
 								{

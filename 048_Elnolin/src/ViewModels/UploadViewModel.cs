@@ -149,8 +149,8 @@ namespace Elnolin.ViewModels
                             publishDataItemSlideshow.IsNoBackgroundMusic = item.SlideshowViewModel.IsNoBackgroundMusic;
                             publishDataItemSlideshow.QuickSlideshowSettings = null;
 
-                            var items_1 = item.SlideshowViewModel.AllItems.ToList();
-                            publishDataItemSlideshow.AppendItems(items_1);
+                            var slideshowItems = item.SlideshowViewModel.AllItems.ToList();
+                            publishDataItemSlideshow.AppendItems(slideshowItems);
 
                             publishDataModel.AddSlideshow(publishDataItemSlideshow);
                         }

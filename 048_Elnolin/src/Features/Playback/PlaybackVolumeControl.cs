@@ -46,10 +46,10 @@ namespace Elnolin.Features.Playback
                     }
                 }
             }
-            StringBuilder sb2 = new StringBuilder(MAX_PATH);
-            if (NativeMethods.GetPrivateProfileString("AudioSetting", "Mute", "False", sb2, MAX_PATH, path) > 0)
+            StringBuilder muteValue = new StringBuilder(MAX_PATH);
+            if (NativeMethods.GetPrivateProfileString("AudioSetting", "Mute", "False", muteValue, MAX_PATH, path) > 0)
             {
-                bool tempMute = sb2.ToString() == "True";
+                bool tempMute = muteValue.ToString() == "True";
                 if (tempMute != Elnolin.Properties.Settings.Default.Mute)
                 {
                     Elnolin.Properties.Settings.Default.Mute = tempMute;
