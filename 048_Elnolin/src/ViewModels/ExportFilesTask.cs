@@ -186,7 +186,7 @@ namespace Elnolin.ViewModels
                                 // The buffer length equals BlockSize, 5 MB. A 12 MB video is read
                                 // in 5, 5 and 2 MB blocks, and progress is reported at 5, 10 and
                                 // 12 MB.
-                                byte[] b = new byte[5242880];
+                                byte[] b = new byte[BlockSize];
                                 using (System.IO.FileStream target = new System.IO.FileStream(targetPath, FileMode.Create))
                                 {
                                     long length = 0L;
