@@ -122,8 +122,8 @@ namespace Elnolin.Converters
                 status = true;
             }
 
-            string y = status ? Elnolin.Sdk.Resources.Strings.IDS_DLNA_CONNECTING_TO : Elnolin.Sdk.Resources.Strings.IDS_DLNA_TOOLTIP_DEVICE;
-            string result = string.Format(CultureInfo.CurrentCulture, y, name);
+            string format = status ? Elnolin.Sdk.Resources.Strings.IDS_DLNA_CONNECTING_TO : Elnolin.Sdk.Resources.Strings.IDS_DLNA_TOOLTIP_DEVICE;
+            string result = string.Format(CultureInfo.CurrentCulture, format, name);
             // Drops one trailing period so the tooltip reads as a label, e.g. "Playing on TV."
             // becomes "Playing on TV".
             if (result.Length > 0 && result[result.Length - 1] == '.')

@@ -186,18 +186,18 @@ namespace Elnolin.ViewModels
                                 // The buffer length equals BlockSize, 5 MB. A 12 MB video is read
                                 // in 5, 5 and 2 MB blocks, and progress is reported at 5, 10 and
                                 // 12 MB.
-                                byte[] b = new byte[BlockSize];
+                                byte[] buffer = new byte[BlockSize];
                                 using (System.IO.FileStream target = new System.IO.FileStream(targetPath, FileMode.Create))
                                 {
                                     long length = 0L;
                                     while (true)
                                     {
-                                        int count = source.Read(b, 0, b.Length);
+                                        int count = source.Read(buffer, 0, buffer.Length);
                                         if (count <= 0)
                                         {
                                             break;
                                         }
-                                        target.Write(b, 0, count);
+                                        target.Write(buffer, 0, count);
                                         // Flushing after each block pushes the data out before
                                         // progress is reported, at the cost of one flush per 5 MB.
                                         target.Flush();
