@@ -353,8 +353,8 @@ namespace Elnolin.ViewModels
                     {
                         // True when any listed item lives on the drive that just connected. The
                         // refresh below runs only when none does.
-                        var notExistDevice = SourceList.OfType<LibraryItemViewModel>().Any(item => item.RawDriveName == e.Drive.DriveName) == true;
-                        if (!notExistDevice)
+                        var hasItemsOnDrive = SourceList.OfType<LibraryItemViewModel>().Any(item => item.RawDriveName == e.Drive.DriveName) == true;
+                        if (!hasItemsOnDrive)
                         {
                             RefreshAllAlbums();
                         }
