@@ -245,21 +245,21 @@ namespace Elnolin.ViewModels
                         {
                             if (PlaceGroups != null)
                             {
-                                foreach (PlaceGroupItemViewModel p2 in groups)
+                                foreach (PlaceGroupItemViewModel changedGroup in groups)
                                 {
                                     // Items are merged into an existing group for the place.
                                     // Otherwise the new group is inserted in name order.
-                                    PlaceGroupItemViewModel existingGroup = PlaceGroups.FirstOrDefault((PlaceGroupItemViewModel g) => g.PlaceKey == p2.PlaceKey);
+                                    PlaceGroupItemViewModel existingGroup = PlaceGroups.FirstOrDefault((PlaceGroupItemViewModel g) => g.PlaceKey == changedGroup.PlaceKey);
                                     if (existingGroup != null)
                                     {
-                                        existingGroup.AddItems(p2.Items);
+                                        existingGroup.AddItems(changedGroup.Items);
                                         ReportItemsChanged(TagItemsChangedType.Update, new List<ITagItem> { existingGroup });
                                     }
                                     else
                                     {
                                         // A new group without items is skipped, and the remaining
                                         // groups in the loop are still processed.
-                                        if (p2.Items.IsNullOrEmpty())
+                                        if (changedGroup.Items.IsNullOrEmpty())
                                         {
                                             if (fileKeysToDelete.Any() || e.Added.Any() || relevantModifiedFiles.Any() || !stateChangedFiles.IsNullOrEmpty())
                                             {
@@ -271,9 +271,9 @@ namespace Elnolin.ViewModels
                                         // gives the insert position. For existing names A and C, a
                                         // new group B goes in at index 1, after groups with an
                                         // equal name.
-                                        int index = PlaceGroups.Count((PlaceGroupItemViewModel it) => string.Compare(it.Name, p2.Name, StringComparison.CurrentCulture) <= 0);
-                                        groupCollection.Insert(index, p2);
-                                        ReportItemsChanged(TagItemsChangedType.Add, new List<ITagItem> { p2 });
+                                        int index = PlaceGroups.Count((PlaceGroupItemViewModel it) => string.Compare(it.Name, changedGroup.Name, StringComparison.CurrentCulture) <= 0);
+                                        groupCollection.Insert(index, changedGroup);
+                                        ReportItemsChanged(TagItemsChangedType.Add, new List<ITagItem> { changedGroup });
                                     }
                                 }
                                 // ItemCount counts groups, not media items, and is raised by name
