@@ -54,31 +54,26 @@ namespace Elnolin.Sdk.Dialogs
 
 		private void BIUAccountViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			bool flag = e.PropertyName.Equals("IsAuthenticated", StringComparison.OrdinalIgnoreCase) && BIUAccountViewModel.Instance.IsAuthenticated;
-			if (flag)
+			if (e.PropertyName.Equals("IsAuthenticated", StringComparison.OrdinalIgnoreCase) && BIUAccountViewModel.Instance.IsAuthenticated)
 			{
 				Close();
-				bool flag2 = this.share != null;
-				if (flag2)
+				if (this.share != null)
 				{
 					this.share.Resend();
 				}
 				else
 				{
-					bool flag3 = this.items != null;
-					if (flag3)
+					if (this.items != null)
 					{
 						Dispatcher.BeginInvoke((Action)delegate
 						{
-							bool flag4 = this.needSpace > BIUAccountViewModel.Instance.Available;
-							if (flag4)
+							if (this.needSpace > BIUAccountViewModel.Instance.Available)
 							{
 								UXMessageBox.Show(Strings.IDS_SEND_IT_SPACE_NOT_ENOUGH);
 							}
 							else
 							{
-								bool flag5 = this.createShare;
-								if (flag5)
+								if (this.createShare)
 								{
 									var bIUShareDialog = new BIUShareDialog(this.items, this.isSlideshow, this.transcode)
 									{
@@ -95,8 +90,7 @@ namespace Elnolin.Sdk.Dialogs
 									{
 										CallManager.Instance.FileManager.UploadFile(libraryItemViewModel.Uri.OriginalString, libraryItemViewModel.MimeType, libraryItemViewModel.FileSize, libraryItemViewModel.FileModificationTime);
 									}
-									bool flag6 = this.transcode != null;
-									if (flag6)
+									if (this.transcode != null)
 									{
 										this.transcode.Invoke();
 									}
@@ -112,8 +106,7 @@ namespace Elnolin.Sdk.Dialogs
 		{
 			var passwordBox = (PasswordBox)sender;
 			var validationString = passwordBox.DataContext as ValidationString;
-			bool flag = validationString != null;
-			if (flag)
+			if (validationString != null)
 			{
 				validationString.Content = passwordBox.Password;
 			}
@@ -121,8 +114,7 @@ namespace Elnolin.Sdk.Dialogs
 
 		private void InputBox_KeyUp(object sender, KeyEventArgs e)
 		{
-			bool flag = e.Key == Key.Return && BIUAccountViewModel.Instance.BIUShareLogOnCommand.CanExecute(null);
-			if (flag)
+			if (e.Key == Key.Return && BIUAccountViewModel.Instance.BIUShareLogOnCommand.CanExecute(null))
 			{
 				this.logonButton.Focus();
 				BIUAccountViewModel.Instance.BIUShareLogOnCommand.Execute(null);
@@ -137,8 +129,7 @@ namespace Elnolin.Sdk.Dialogs
 
 		private void self_Closing(object sender, CancelEventArgs e)
 		{
-			bool isStartLogOn = BIUAccountViewModel.Instance.IsStartLogOn;
-			if (isStartLogOn)
+			if (BIUAccountViewModel.Instance.IsStartLogOn)
 			{
 				e.Cancel = true;
 			}

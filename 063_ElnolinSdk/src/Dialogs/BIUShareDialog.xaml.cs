@@ -102,8 +102,7 @@ namespace Elnolin.Sdk.Dialogs
 		private void TextBox_LostFocus(object sender, RoutedEventArgs e)
 		{
 			var textBox = sender as TextBox;
-			bool flag = textBox != null && !string.IsNullOrEmpty(textBox.Text);
-			if (flag)
+			if (textBox != null && !string.IsNullOrEmpty(textBox.Text))
 			{
 				AcceptText(textBox);
 			}
@@ -113,8 +112,7 @@ namespace Elnolin.Sdk.Dialogs
 		private void TextBox_KeyUp(object sender, KeyEventArgs e)
 		{
 			var textBox = sender as TextBox;
-			bool flag = textBox != null && !string.IsNullOrEmpty(textBox.Text) && e.Key == Key.Return;
-			if (flag)
+			if (textBox != null && !string.IsNullOrEmpty(textBox.Text) && e.Key == Key.Return)
 			{
 				AcceptText(textBox);
 			}
@@ -126,12 +124,10 @@ namespace Elnolin.Sdk.Dialogs
 			ValidationString validationString = new EmailValidatorString();
 			validationString.Content = textBox.Text;
 			validationString.Validate(false);
-			bool hasError = validationString.HasError;
-			if (!hasError)
+			if (!validationString.HasError)
 			{
 				textBox.Clear();
-				bool flag = !BIUShareViewModel.ShareView.Receivers.Contains(validationString.Content);
-				if (flag)
+				if (!BIUShareViewModel.ShareView.Receivers.Contains(validationString.Content))
 				{
 					BIUShareViewModel.ShareView.Receivers.Add(validationString.Content);
 				}
@@ -140,11 +136,9 @@ namespace Elnolin.Sdk.Dialogs
 
 		private void SendEMail(object sender, KeyEventArgs e)
 		{
-			bool flag = sender is TextBox;
-			if (flag)
+			if (sender is TextBox)
 			{
-				bool flag2 = e.Key == Key.Return && BIUShareViewModel.ShareView.SendCommand.CanExecute(null);
-				if (flag2)
+				if (e.Key == Key.Return && BIUShareViewModel.ShareView.SendCommand.CanExecute(null))
 				{
 					this.sendButton.Focus();
 					BIUShareViewModel.ShareView.SendCommand.Execute(null);

@@ -7,9 +7,8 @@ namespace Elnolin.Sdk.Dialogs
 	{
 		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
 		{
-			bool flag = value == null || parameter == null;
 			object result;
-			if (flag)
+			if (value == null || parameter == null)
 			{
 				result = false;
 			}
@@ -18,8 +17,7 @@ namespace Elnolin.Sdk.Dialogs
 				long num = 0;
 				// Only a boxed long passes, so an int value returns false. The parameter may be
 				// any object whose text parses as a long, e.g. "1024".
-				bool flag2 = !(value is long) || !long.TryParse(parameter.ToString(), out num);
-				if (flag2)
+				if (!(value is long) || !long.TryParse(parameter.ToString(), out num))
 				{
 					result = false;
 				}

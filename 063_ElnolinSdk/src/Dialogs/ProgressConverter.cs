@@ -7,9 +7,8 @@ namespace Elnolin.Sdk.Dialogs
 	{
 		public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
 		{
-			bool flag = values == null || values.Length != 2 || !(values[0] is int) || !(values[1] is double);
 			object result;
-			if (flag)
+			if (values == null || values.Length != 2 || !(values[0] is int) || !(values[1] is double))
 			{
 				// Malformed input yields a boxed int 0, not a double.
 				result = 0;
