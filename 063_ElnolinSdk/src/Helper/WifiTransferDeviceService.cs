@@ -24,7 +24,7 @@ namespace Elnolin.Sdk.Helper
     /// Host to last activity time, shared by all instances; writers lock on the dictionary itself,
     /// so readers must do the same.
     /// </summary>
-    public static readonly IDictionary<string, DateTime> LastAccessTime = (IDictionary<string, DateTime>) new Dictionary<string, DateTime>();
+    public static readonly IDictionary<string, DateTime> LastAccessTime = new Dictionary<string, DateTime>();
     private const int WebdavPort = 8989;
     private const string WebdavUserAgent = "MediaHome";
     private const int RequestTimeout = 20000;
@@ -41,14 +41,14 @@ namespace Elnolin.Sdk.Helper
       // Resolved relative to url, so "deviceInfo" replaces the last path segment unless url ends
       // with a slash.
       HttpWebRequest request = (HttpWebRequest) WebRequest.Create(new Uri(url, "deviceInfo"));
-      request.Proxy = (IWebProxy) null;
-          request.Timeout = 20000;
+      request.Proxy = null;
+          request.Timeout = RequestTimeout;
           request.Method = "GET";
       // The DispatcherTimer aborts the request after 20 s; it only ticks if created on a thread
       // with a running dispatcher, otherwise request.Timeout does not cover async calls.
       DispatcherTimer timer = new DispatcherTimer();
-      timer.Interval = TimeSpan.FromMilliseconds(20000.0);
-      timer.Tick += (EventHandler) ((sender, e) => request.Abort());
+      timer.Interval = TimeSpan.FromMilliseconds(RequestTimeout);
+      timer.Tick += (sender, e) => request.Abort();
       timer.Start();
       request.BeginGetResponse(new AsyncCallback(headInfo =>
       {
@@ -61,16 +61,16 @@ namespace Elnolin.Sdk.Helper
             {
               using (StreamReader inputStream = new StreamReader(response.GetResponseStream()))
               {
-                string name = (string) null;
+                string name = null;
                 IDictionary<string, JToken> dictionary = (IDictionary<string, JToken>) JsonConvert.DeserializeObject(inputStream.ReadToEnd());
                 if (dictionary.ContainsKey("name"))
                   name = (string) dictionary["name"];
-                string uuid = (string) null;
+                string uuid = null;
                 if (dictionary.ContainsKey("deviceId"))
                   uuid = (string) dictionary["deviceId"];
                 // A device counts as video-only unless it reports an audio size or an audio count.
                 bool isVideoOnly = true;
-                string webdavUrl = (string) null;
+                string webdavUrl = null;
                 if (dictionary.ContainsKey("webDavUrl"))
                   webdavUrl = (string) dictionary["webDavUrl"];
                 else if (dictionary.ContainsKey("webdavUrl"))
@@ -119,7 +119,7 @@ namespace Elnolin.Sdk.Helper
           if (failed != null)
             failed();
         }
-      }), (object) null);
+      }), null);
     }
 
     [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
@@ -128,15 +128,15 @@ namespace Elnolin.Sdk.Helper
     {
       if ((object) url == null)
           throw new ArgumentNullException(nameof (url));
-      HttpWebRequest request = (HttpWebRequest) WebRequest.Create(new Uri(string.Format((IFormatProvider) CultureInfo.CurrentCulture, "{0}://{1}:{2}/{3}", (object) url.Scheme, (object) url.Host, (object) url.Port, (object) type)));
-      request.Proxy = (IWebProxy) null;
-          request.Timeout = 20000;
+      HttpWebRequest request = (HttpWebRequest) WebRequest.Create(new Uri(string.Format(CultureInfo.CurrentCulture, "{0}://{1}:{2}/{3}", url.Scheme, url.Host, url.Port, type)));
+      request.Proxy = null;
+          request.Timeout = RequestTimeout;
           request.Method = "PROPFIND";
       // Depth 1 lists the folder and its direct children only.
       request.Headers["Depth"] = "1";
       DispatcherTimer timer = new DispatcherTimer();
-      timer.Interval = TimeSpan.FromMilliseconds(20000.0);
-      timer.Tick += (EventHandler) ((sender, e) => request.Abort());
+      timer.Interval = TimeSpan.FromMilliseconds(RequestTimeout);
+      timer.Tick += (sender, e) => request.Abort();
       timer.Start();
       request.BeginGetResponse(new AsyncCallback(asyncResult =>
       {
@@ -145,15 +145,15 @@ namespace Elnolin.Sdk.Helper
         {
           using (HttpWebResponse response = (HttpWebResponse) request.EndGetResponse(asyncResult))
           {
-            if (response.StatusCode == (HttpStatusCode) 207)
+            if (response.StatusCode == (HttpStatusCode) StatusCode207)
             {
-              IDictionary<string, FileItem> fileList = (IDictionary<string, FileItem>) new Dictionary<string, FileItem>();
+              IDictionary<string, FileItem> fileList = new Dictionary<string, FileItem>();
               using (StreamReader streamReader = new StreamReader(response.GetResponseStream()))
               {
                 // The XML is read from the response stream directly; the StreamReader around it is
                 // never read.
                 XDocument xdocument = XDocument.Load(response.GetResponseStream());
-                XNamespace xnamespace = (XNamespace) "DAV:";
+                XNamespace xnamespace = "DAV:";
                 foreach (XElement descendant in xdocument.Descendants(xnamespace + "response"))
                 {
                   XElement element = descendant.Element(xnamespace + "propstat").Element(xnamespace + "prop");
@@ -166,12 +166,12 @@ namespace Elnolin.Sdk.Helper
                     // HEIC files are listed only on Windows 10 or later.
                     if (extension == null || !extension.Equals(".heic", StringComparison.OrdinalIgnoreCase) || Environment.OSVersion.Version.Major >= 10)
                     {
-                      IDictionary<string, object> metadata = (IDictionary<string, object>) new Dictionary<string, object>();
+                      IDictionary<string, object> metadata = new Dictionary<string, object>();
                       DateTime result1 = DateTime.MinValue;
                       // creationdate is required here; a response without it throws and the whole
                       // listing fails.
-                      if (DateTime.TryParse(element.Element(xnamespace + "creationdate").Value, (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.None, out result1))
-                        metadata["create_date"] = (object) result1;
+                      if (DateTime.TryParse(element.Element(xnamespace + "creationdate").Value, CultureInfo.InvariantCulture, DateTimeStyles.None, out result1))
+                        metadata["create_date"] = result1;
                       XElement xelement = element.Element(xnamespace + "getlastmodified");
                       if (xelement != null)
                       {
@@ -185,18 +185,18 @@ namespace Elnolin.Sdk.Helper
                             dateValue = dateValue.Substring(0, num);
                           string s = dateValue.Trim();
                           DateTime result2 = DateTime.MinValue;
-                          if (DateTime.TryParse(s, (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.None, out result2))
+                          if (DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out result2))
                           {
                             if (result2.Kind == DateTimeKind.Unspecified)
                               result2 = DateTime.SpecifyKind(result2, DateTimeKind.Utc);
-                            metadata["modified_date"] = (object) result2;
+                            metadata["modified_date"] = result2;
                           }
                         }
                       }
                       long result3 = 0;
                       XElement xelement1 = element.Element(xnamespace + "getcontentlength");
                       // A missing or unparsable length gives size 0.
-                      if (xelement1 != null && !long.TryParse(xelement1.Value, NumberStyles.Integer, (IFormatProvider) CultureInfo.InvariantCulture, out result3))
+                      if (xelement1 != null && !long.TryParse(xelement1.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result3))
                         result3 = 0L;
                       XElement xelement2 = element.Element(xnamespace + "displayname");
                       string str1 = Path.GetFileNameWithoutExtension(str);
@@ -232,7 +232,7 @@ namespace Elnolin.Sdk.Helper
           if (failed != null)
             failed();
         }
-      }), (object) null);
+      }), null);
     }
 
     public void GetThumbnail(Uri url, Action<Stream> succeeded, Action<Stream> failed)
@@ -240,9 +240,9 @@ namespace Elnolin.Sdk.Helper
       if ((object) url == null)
           throw new ArgumentNullException(nameof (url));
       // Keeps the file path and asks the server for a medium thumbnail through the query string.
-      this.FileAction(new Uri(string.Format((IFormatProvider) CultureInfo.CurrentCulture, "{0}://{1}:{2}{3}?thumbnail=medium", (object) url.Scheme, (object) url.Host, (object) url.Port, (object) url.PathAndQuery)), "GET", HttpStatusCode.OK, (Action<long, Stream>) ((size, inStream) =>
+      this.FileAction(new Uri(string.Format(CultureInfo.CurrentCulture, "{0}://{1}:{2}{3}?thumbnail=medium", url.Scheme, url.Host, url.Port, url.PathAndQuery)), "GET", HttpStatusCode.OK, (size, inStream) =>
       {
-        byte[] buffer = new byte[5242880];
+        byte[] buffer = new byte[BlockSize];
         // The stream is handed to succeeded positioned at its end, without being rewound; the
         // receiver must seek back before reading.
         MemoryStream memoryStream = new MemoryStream();
@@ -255,12 +255,12 @@ namespace Elnolin.Sdk.Helper
             break;
         }
         if (succeeded != null)
-          succeeded((Stream) memoryStream);
-      }), (Action) (() =>
+          succeeded(memoryStream);
+      }, () =>
       {
         if (failed != null)
-          failed((Stream) null);
-      }));
+          failed(null);
+      });
     }
 
     public void Download(
@@ -273,10 +273,10 @@ namespace Elnolin.Sdk.Helper
       if ((object) url == null)
           throw new ArgumentNullException(nameof (url));
       this.UpdateLastAccess(url.Host);
-      this.FileAction(url, "GET", HttpStatusCode.OK, (Action<long, Stream>) ((size, inStream) =>
+      this.FileAction(url, "GET", HttpStatusCode.OK, (size, inStream) =>
       {
         bool flag = false;
-        byte[] buffer = new byte[5242880];
+        byte[] buffer = new byte[BlockSize];
         // CreateNew throws if the file exists; the exception ends in the failed callback.
         using (FileStream outstream = new FileStream(path, FileMode.CreateNew))
         {
@@ -289,7 +289,7 @@ namespace Elnolin.Sdk.Helper
               break;
             ++num1;
             outstream.Write(buffer, 0, count);
-            num += (long) count;
+            num += count;
             // Refreshes the host's access time every 10000 blocks read.
             if (num1 % 10000 == 0)
               this.UpdateLastAccess(url.Host);
@@ -304,11 +304,11 @@ namespace Elnolin.Sdk.Helper
         }
         if (succeeded != null)
           succeeded(flag);
-      }), (Action) (() =>
+      }, () =>
       {
         if (failed != null)
           failed(true);
-      }));
+      });
     }
 
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
@@ -317,8 +317,8 @@ namespace Elnolin.Sdk.Helper
         public void Download(Uri url, string path, Func<string, long, long, bool> progress)
     {
       HttpWebRequest httpWebRequest = (HttpWebRequest) WebRequest.Create(url);
-      httpWebRequest.Proxy = (IWebProxy) null;
-          httpWebRequest.Timeout = 20000;
+      httpWebRequest.Proxy = null;
+          httpWebRequest.Timeout = RequestTimeout;
           httpWebRequest.Method = "GET";
       httpWebRequest.UserAgent = "MediaHome";
       try
@@ -329,7 +329,7 @@ namespace Elnolin.Sdk.Helper
           {
             using (Stream responseStream = response.GetResponseStream())
             {
-              byte[] buffer = new byte[5242880];
+              byte[] buffer = new byte[BlockSize];
               using (FileStream outstream = new FileStream(path, FileMode.CreateNew))
               {
                 long num = 0;
@@ -341,7 +341,7 @@ namespace Elnolin.Sdk.Helper
                   {
                     ++num1;
                     outstream.Write(buffer, 0, count);
-                    num += (long) count;
+                    num += count;
                     if (num1 % 10000 == 0)
                       this.UpdateLastAccess(url.Host);
                     if (!progress.Invoke(path, response.ContentLength, num))
@@ -376,8 +376,8 @@ namespace Elnolin.Sdk.Helper
       this.UpdateLastAccess(url.Host);
       bool flag = false;
       HttpWebRequest request = (HttpWebRequest) WebRequest.Create(url);
-      request.Proxy = (IWebProxy) null;
-          request.Timeout = 20000;
+      request.Proxy = null;
+          request.Timeout = RequestTimeout;
           request.KeepAlive = true;
           request.Method = "PUT";
       request.UserAgent = "MediaHome";
@@ -387,8 +387,8 @@ namespace Elnolin.Sdk.Helper
       request.ContentLength = fileInfo.Length;
       try
       {
-        Stream outStream = (Stream) null;
-        request.BeginGetRequestStream(new AsyncCallback(callback => outStream = request.EndGetRequestStream(callback)), (object) null);
+        Stream outStream = null;
+        request.BeginGetRequestStream(new AsyncCallback(callback => outStream = request.EndGetRequestStream(callback)), null);
         // Polls every 500 ms for the request stream, up to 40000 times, blocking the calling
         // thread.
         for (int index = 0; outStream == null && index < 40000; ++index)
@@ -399,7 +399,7 @@ namespace Elnolin.Sdk.Helper
           failed(true);
         using (outStream)
         {
-          byte[] buffer = new byte[5242880];
+          byte[] buffer = new byte[BlockSize];
           using (FileStream fileStream = fileInfo.OpenRead())
           {
             long num = 0;
@@ -411,7 +411,7 @@ namespace Elnolin.Sdk.Helper
                 break;
               ++num1;
               outStream.Write(buffer, 0, count);
-              num += (long) count;
+              num += count;
               if (num1 % 10000 == 0)
                 this.UpdateLastAccess(url.Host);
               if (progress != null && !progress.Invoke(path, fileInfo.Length, num))
@@ -442,8 +442,8 @@ namespace Elnolin.Sdk.Helper
       else
       {
         DispatcherTimer timer = new DispatcherTimer();
-        timer.Interval = TimeSpan.FromMilliseconds(20000.0);
-        timer.Tick += (EventHandler) ((sender, e) => request.Abort());
+        timer.Interval = TimeSpan.FromMilliseconds(RequestTimeout);
+        timer.Tick += (sender, e) => request.Abort();
         timer.Start();
         request.BeginGetResponse(new AsyncCallback(asyncResult =>
         {
@@ -460,14 +460,14 @@ namespace Elnolin.Sdk.Helper
                 {
                   try
                   {
-                    XNamespace xnamespace1 = (XNamespace) "DAV:";
-                    XNamespace xnamespace2 = (XNamespace) "urn:schemas-microsoft-com:";
+                    XNamespace xnamespace1 = "DAV:";
+                    XNamespace xnamespace2 = "urn:schemas-microsoft-com:";
                     // Win32LastModifiedTime in the urn:schemas-microsoft-com: namespace, formatted
                     // as RFC 1123.
-                    XDocument patch = new XDocument(new XDeclaration("1.0", "utf-8", "yes"), (object) new XElement(xnamespace1 + "propertyupdate", (object) new XAttribute(XNamespace.Xmlns + "D", (object) xnamespace1), (object) new XAttribute(XNamespace.Xmlns + "Z", (object) xnamespace2), (object) new XElement(xnamespace1 + "set", (object) new XElement(xnamespace1 + "prop", (object) new XElement(xnamespace2 + "Win32LastModifiedTime", (object) modificationDate.ToString(CultureInfo.CurrentCulture.DateTimeFormat.RFC1123Pattern, (IFormatProvider) CultureInfo.InvariantCulture))))));
+                    XDocument patch = new XDocument(new XDeclaration("1.0", "utf-8", "yes"), new XElement(xnamespace1 + "propertyupdate", new XAttribute(XNamespace.Xmlns + "D", xnamespace1), new XAttribute(XNamespace.Xmlns + "Z", xnamespace2), new XElement(xnamespace1 + "set", new XElement(xnamespace1 + "prop", new XElement(xnamespace2 + "Win32LastModifiedTime", modificationDate.ToString(CultureInfo.CurrentCulture.DateTimeFormat.RFC1123Pattern, CultureInfo.InvariantCulture))))));
                     HttpWebRequest httpWebRequest = (HttpWebRequest) WebRequest.Create(url);
-                    httpWebRequest.Proxy = (IWebProxy) null;
-                          httpWebRequest.Timeout = 20000;
+                    httpWebRequest.Proxy = null;
+                          httpWebRequest.Timeout = RequestTimeout;
                           httpWebRequest.Method = "PROPPATCH";
                     httpWebRequest.UserAgent = "MediaHome";
                     Stream requestStream = httpWebRequest.GetRequestStream();
@@ -498,7 +498,7 @@ namespace Elnolin.Sdk.Helper
             if (failed != null)
               failed(true);
           }
-        }), (object) null);
+        }), null);
       }
     }
 
@@ -507,11 +507,11 @@ namespace Elnolin.Sdk.Helper
       if ((object) url == null)
           throw new ArgumentNullException(nameof (url));
       // Only 204 No Content counts as success; any other status, even 200, calls failed.
-      this.FileAction(url, "DELETE", HttpStatusCode.NoContent, (Action<long, Stream>) ((size, stream) =>
+      this.FileAction(url, "DELETE", HttpStatusCode.NoContent, (size, stream) =>
       {
         if (succeeded != null)
           succeeded();
-      }), failed);
+      }, failed);
     }
 
     [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
@@ -523,13 +523,13 @@ namespace Elnolin.Sdk.Helper
       Action failed)
     {
       HttpWebRequest request = (HttpWebRequest) WebRequest.Create(url);
-      request.Proxy = (IWebProxy) null;
-          request.Timeout = 20000;
+      request.Proxy = null;
+          request.Timeout = RequestTimeout;
           request.Method = method;
       request.UserAgent = "MediaHome";
       DispatcherTimer timer = new DispatcherTimer();
-      timer.Interval = TimeSpan.FromMilliseconds(20000.0);
-      timer.Tick += (EventHandler) ((sender, e) => request.Abort());
+      timer.Interval = TimeSpan.FromMilliseconds(RequestTimeout);
+      timer.Tick += (sender, e) => request.Abort();
       timer.Start();
       request.BeginGetResponse(new AsyncCallback(asyncResult =>
       {
@@ -558,7 +558,7 @@ namespace Elnolin.Sdk.Helper
           if (failed != null)
             failed();
         }
-      }), (object) null);
+      }), null);
     }
 
     private void UpdateLastAccess(string host)
