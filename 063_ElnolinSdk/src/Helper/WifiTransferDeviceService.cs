@@ -83,27 +83,27 @@ namespace Elnolin.Sdk.Helper
                 {
                   // Inside "capacity", "total", "free", "video" and "photo" are required; a
                   // missing one throws and ends in the failed callback.
-                  IDictionary<string, JToken> dictionary1 = (IDictionary<string, JToken>) dictionary["capacity"];
-                  storage.Capacity = (long) dictionary1["total"];
-                  storage.Free = (long) dictionary1["free"];
-                  storage.VideoSize = (long) dictionary1["video"];
-                  if (dictionary1.ContainsKey("audio"))
+                  IDictionary<string, JToken> capacity = (IDictionary<string, JToken>) dictionary["capacity"];
+                  storage.Capacity = (long) capacity["total"];
+                  storage.Free = (long) capacity["free"];
+                  storage.VideoSize = (long) capacity["video"];
+                  if (capacity.ContainsKey("audio"))
                   {
-                    storage.AudioSize = (long) dictionary1["audio"];
+                    storage.AudioSize = (long) capacity["audio"];
                     isVideoOnly = false;
                   }
-                  storage.PhotoSize = (long) dictionary1["photo"];
+                  storage.PhotoSize = (long) capacity["photo"];
                 }
                 if (dictionary.ContainsKey("fileCount"))
                 {
-                  IDictionary<string, JToken> dictionary2 = (IDictionary<string, JToken>) dictionary["fileCount"];
-                  storage.VideoNumber = (int) dictionary2["video"];
-                  if (dictionary2.ContainsKey("audio"))
+                  IDictionary<string, JToken> fileCount = (IDictionary<string, JToken>) dictionary["fileCount"];
+                  storage.VideoNumber = (int) fileCount["video"];
+                  if (fileCount.ContainsKey("audio"))
                   {
-                    storage.AudioNumber = (int) dictionary2["audio"];
+                    storage.AudioNumber = (int) fileCount["audio"];
                     isVideoOnly = false;
                   }
-                  storage.PhotoNumber = (int) dictionary2["photo"];
+                  storage.PhotoNumber = (int) fileCount["photo"];
                 }
                 if (succeeded != null)
                   succeeded(name, webdavUrl, uuid, isVideoOnly, storage);
@@ -157,63 +157,63 @@ namespace Elnolin.Sdk.Helper
                 foreach (XElement descendant in xdocument.Descendants(xnamespace + "response"))
                 {
                   XElement element = descendant.Element(xnamespace + "propstat").Element(xnamespace + "prop");
-                  string str = Uri.UnescapeDataString(descendant.Element(xnamespace + "href").Value);
+                  string href = Uri.UnescapeDataString(descendant.Element(xnamespace + "href").Value);
                   // The folder's own entry comes back with href "/type/"; trimming the slashes
                   // lets it be skipped.
-                  if (!(str.Trim('/') == type))
+                  if (!(href.Trim('/') == type))
                   {
-                    string extension = Path.GetExtension(str);
+                    string extension = Path.GetExtension(href);
                     // HEIC files are listed only on Windows 10 or later.
                     if (extension == null || !extension.Equals(".heic", StringComparison.OrdinalIgnoreCase) || Environment.OSVersion.Version.Major >= 10)
                     {
                       IDictionary<string, object> metadata = new Dictionary<string, object>();
-                      DateTime result1 = DateTime.MinValue;
+                      DateTime creationDate = DateTime.MinValue;
                       // creationdate is required here; a response without it throws and the whole
                       // listing fails.
-                      if (DateTime.TryParse(element.Element(xnamespace + "creationdate").Value, CultureInfo.InvariantCulture, DateTimeStyles.None, out result1))
-                        metadata["create_date"] = result1;
-                      XElement xelement = element.Element(xnamespace + "getlastmodified");
-                      if (xelement != null)
+                      if (DateTime.TryParse(element.Element(xnamespace + "creationdate").Value, CultureInfo.InvariantCulture, DateTimeStyles.None, out creationDate))
+                        metadata["create_date"] = creationDate;
+                      XElement lastModifiedElement = element.Element(xnamespace + "getlastmodified");
+                      if (lastModifiedElement != null)
                       {
-                        string dateValue = xelement.Value;
+                        string dateValue = lastModifiedElement.Value;
                         if (!string.IsNullOrEmpty(dateValue))
                         {
                           // Strips a trailing "GMT" before parsing, then marks the unspecified
                           // result as UTC, e.g. "Tue, 01 Jun 2021 10:00:00 GMT" becomes 10:00 UTC.
-                          int num = dateValue.IndexOf("GMT", StringComparison.OrdinalIgnoreCase);
-                          if (num > 0)
-                            dateValue = dateValue.Substring(0, num);
-                          string s = dateValue.Trim();
-                          DateTime result2 = DateTime.MinValue;
-                          if (DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out result2))
+                          int gmtIndex = dateValue.IndexOf("GMT", StringComparison.OrdinalIgnoreCase);
+                          if (gmtIndex > 0)
+                            dateValue = dateValue.Substring(0, gmtIndex);
+                          string trimmedDate = dateValue.Trim();
+                          DateTime modifiedDate = DateTime.MinValue;
+                          if (DateTime.TryParse(trimmedDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out modifiedDate))
                           {
-                            if (result2.Kind == DateTimeKind.Unspecified)
-                              result2 = DateTime.SpecifyKind(result2, DateTimeKind.Utc);
-                            metadata["modified_date"] = result2;
+                            if (modifiedDate.Kind == DateTimeKind.Unspecified)
+                              modifiedDate = DateTime.SpecifyKind(modifiedDate, DateTimeKind.Utc);
+                            metadata["modified_date"] = modifiedDate;
                           }
                         }
                       }
-                      long result3 = 0;
-                      XElement xelement1 = element.Element(xnamespace + "getcontentlength");
+                      long size = 0;
+                      XElement contentLengthElement = element.Element(xnamespace + "getcontentlength");
                       // A missing or unparsable length gives size 0.
-                      if (xelement1 != null && !long.TryParse(xelement1.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result3))
-                        result3 = 0L;
-                      XElement xelement2 = element.Element(xnamespace + "displayname");
-                      string str1 = Path.GetFileNameWithoutExtension(str);
-                      if (xelement2 != null)
-                        str1 = xelement2.Value;
-                      XElement xelement3 = element.Element(xnamespace + "getcontenttype");
-                      string str2 = "";
-                      if (xelement3 != null)
-                        str2 = xelement3.Value;
+                      if (contentLengthElement != null && !long.TryParse(contentLengthElement.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out size))
+                        size = 0L;
+                      XElement displayNameElement = element.Element(xnamespace + "displayname");
+                      string name = Path.GetFileNameWithoutExtension(href);
+                      if (displayNameElement != null)
+                        name = displayNameElement.Value;
+                      XElement contentTypeElement = element.Element(xnamespace + "getcontenttype");
+                      string mimeType = "";
+                      if (contentTypeElement != null)
+                        mimeType = contentTypeElement.Value;
                       // Keyed by unescaped href, so a repeated href keeps the last entry.
-                      fileList[str] = new FileItem()
+                      fileList[href] = new FileItem()
                       {
                           MediaKind = type,
-                          Name = str1,
-                          Path = str,
-                          MimeType = str2,
-                          Size = result3,
+                          Name = name,
+                          Path = href,
+                          MimeType = mimeType,
+                          Size = size,
                           Metadata = metadata
                       };
                     }
@@ -275,35 +275,35 @@ namespace Elnolin.Sdk.Helper
       this.UpdateLastAccess(url.Host);
       this.FileAction(url, "GET", HttpStatusCode.OK, (size, inStream) =>
       {
-        bool flag = false;
+        bool cancelled = false;
         byte[] buffer = new byte[BlockSize];
         // CreateNew throws if the file exists; the exception ends in the failed callback.
         using (FileStream outstream = new FileStream(path, FileMode.CreateNew))
         {
-          long num = 0;
-          int num1 = 0;
+          long totalRead = 0;
+          int blockCount = 0;
           while (true)
           {
             int count = inStream.Read(buffer, 0, buffer.Length);
             if (count <= 0)
               break;
-            ++num1;
+            ++blockCount;
             outstream.Write(buffer, 0, count);
-            num += count;
+            totalRead += count;
             // Refreshes the host's access time every 10000 blocks read.
-            if (num1 % 10000 == 0)
+            if (blockCount % 10000 == 0)
               this.UpdateLastAccess(url.Host);
             // progress is required; returning false stops the download, and succeeded then
             // receives true to signal cancellation.
-            if (!progress.Invoke(path, size, num))
+            if (!progress.Invoke(path, size, totalRead))
             {
-              flag = true;
+              cancelled = true;
               break;
             }
           }
         }
         if (succeeded != null)
-          succeeded(flag);
+          succeeded(cancelled);
       }, () =>
       {
         if (failed != null)
@@ -332,19 +332,19 @@ namespace Elnolin.Sdk.Helper
               byte[] buffer = new byte[BlockSize];
               using (FileStream outstream = new FileStream(path, FileMode.CreateNew))
               {
-                long num = 0;
-                int num1 = 0;
+                long totalRead = 0;
+                int blockCount = 0;
                 while (true)
                 {
                   int count = responseStream.Read(buffer, 0, buffer.Length);
                   if (count > 0)
                   {
-                    ++num1;
+                    ++blockCount;
                     outstream.Write(buffer, 0, count);
-                    num += count;
-                    if (num1 % 10000 == 0)
+                    totalRead += count;
+                    if (blockCount % 10000 == 0)
                       this.UpdateLastAccess(url.Host);
-                    if (!progress.Invoke(path, response.ContentLength, num))
+                    if (!progress.Invoke(path, response.ContentLength, totalRead))
                       break;
                   }
                   else
@@ -374,7 +374,7 @@ namespace Elnolin.Sdk.Helper
       if ((object) url == null)
           throw new ArgumentNullException(nameof (url));
       this.UpdateLastAccess(url.Host);
-      bool flag = false;
+      bool cancelled = false;
       HttpWebRequest request = (HttpWebRequest) WebRequest.Create(url);
       request.Proxy = null;
           request.Timeout = RequestTimeout;
@@ -402,21 +402,21 @@ namespace Elnolin.Sdk.Helper
           byte[] buffer = new byte[BlockSize];
           using (FileStream fileStream = fileInfo.OpenRead())
           {
-            long num = 0;
-            int num1 = 0;
+            long totalSent = 0;
+            int blockCount = 0;
             while (true)
             {
               int count = fileStream.Read(buffer, 0, buffer.Length);
               if (count <= 0)
                 break;
-              ++num1;
+              ++blockCount;
               outStream.Write(buffer, 0, count);
-              num += count;
-              if (num1 % 10000 == 0)
+              totalSent += count;
+              if (blockCount % 10000 == 0)
                 this.UpdateLastAccess(url.Host);
-              if (progress != null && !progress.Invoke(path, fileInfo.Length, num))
+              if (progress != null && !progress.Invoke(path, fileInfo.Length, totalSent))
               {
-                flag = true;
+                cancelled = true;
                 break;
               }
             }
@@ -426,7 +426,7 @@ namespace Elnolin.Sdk.Helper
       }
       catch (Exception ex)
       {
-        if (!flag)
+        if (!cancelled)
         {
           if (failed != null)
             failed(true);
@@ -434,10 +434,10 @@ namespace Elnolin.Sdk.Helper
         }
       }
       // A cancelled upload reports succeeded(true) without waiting for the server's response.
-      if (flag)
+      if (cancelled)
       {
         if (succeeded != null)
-          succeeded(flag);
+          succeeded(cancelled);
       }
       else
       {
@@ -460,11 +460,11 @@ namespace Elnolin.Sdk.Helper
                 {
                   try
                   {
-                    XNamespace xnamespace1 = "DAV:";
-                    XNamespace xnamespace2 = "urn:schemas-microsoft-com:";
+                    XNamespace davNamespace = "DAV:";
+                    XNamespace microsoftNamespace = "urn:schemas-microsoft-com:";
                     // Win32LastModifiedTime in the urn:schemas-microsoft-com: namespace, formatted
                     // as RFC 1123.
-                    XDocument patch = new XDocument(new XDeclaration("1.0", "utf-8", "yes"), new XElement(xnamespace1 + "propertyupdate", new XAttribute(XNamespace.Xmlns + "D", xnamespace1), new XAttribute(XNamespace.Xmlns + "Z", xnamespace2), new XElement(xnamespace1 + "set", new XElement(xnamespace1 + "prop", new XElement(xnamespace2 + "Win32LastModifiedTime", modificationDate.ToString(CultureInfo.CurrentCulture.DateTimeFormat.RFC1123Pattern, CultureInfo.InvariantCulture))))));
+                    XDocument patch = new XDocument(new XDeclaration("1.0", "utf-8", "yes"), new XElement(davNamespace + "propertyupdate", new XAttribute(XNamespace.Xmlns + "D", davNamespace), new XAttribute(XNamespace.Xmlns + "Z", microsoftNamespace), new XElement(davNamespace + "set", new XElement(davNamespace + "prop", new XElement(microsoftNamespace + "Win32LastModifiedTime", modificationDate.ToString(CultureInfo.CurrentCulture.DateTimeFormat.RFC1123Pattern, CultureInfo.InvariantCulture))))));
                     HttpWebRequest httpWebRequest = (HttpWebRequest) WebRequest.Create(url);
                     httpWebRequest.Proxy = null;
                           httpWebRequest.Timeout = RequestTimeout;
@@ -473,9 +473,9 @@ namespace Elnolin.Sdk.Helper
                     Stream requestStream = httpWebRequest.GetRequestStream();
                     patch.Save(requestStream);
                     requestStream.Flush();
-                    using (HttpWebResponse response1 = (HttpWebResponse) httpWebRequest.GetResponse())
+                    using (HttpWebResponse patchResponse = (HttpWebResponse) httpWebRequest.GetResponse())
                     {
-                      HttpStatusCode statusCode = response1.StatusCode;
+                      HttpStatusCode statusCode = patchResponse.StatusCode;
                     }
                   }
                   catch (Exception ex)
@@ -486,7 +486,7 @@ namespace Elnolin.Sdk.Helper
                   }
                 }
                 if (succeeded != null)
-                  succeeded(flag);
+                  succeeded(cancelled);
               }
               else if (failed != null)
                 failed(true);
