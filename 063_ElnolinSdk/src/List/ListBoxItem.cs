@@ -19,7 +19,7 @@ namespace Elnolin.Sdk.List
         /// Changing IsSelected invalidates measure, so a selected row may size differently; the
         /// change callback raises IsSelectedChangedEvent.
         /// </summary>
-        public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register("IsSelected", typeof(bool), typeof(ListBoxItem), new FrameworkPropertyMetadata((object)false, FrameworkPropertyMetadataOptions.AffectsMeasure, (sender, e) => ((ListBoxItem)sender).OnIsSelectedChanged(), null));
+        public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register("IsSelected", typeof(bool), typeof(ListBoxItem), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsMeasure, (sender, e) => ((ListBoxItem)sender).OnIsSelectedChanged(), null));
 
         static ListBoxItem()
         {
@@ -53,7 +53,7 @@ namespace Elnolin.Sdk.List
             }
             set
             {
-                this.SetValue(ListBoxItem.IsSelectedProperty, (object)value);
+                this.SetValue(ListBoxItem.IsSelectedProperty, value);
             }
         }
 
@@ -70,9 +70,9 @@ namespace Elnolin.Sdk.List
             if (e.Property == FrameworkElement.DataContextProperty)
             {
                 if (e.OldValue is IVirtualizingAware oldValue)
-                    oldValue.RenderingStopped((FrameworkElement)this);
+                    oldValue.RenderingStopped(this);
                 if (e.NewValue is IVirtualizingAware newValue)
-                    newValue.RenderingStarted((FrameworkElement)this);
+                    newValue.RenderingStarted(this);
             }
             // Base is called last, so the notifications run before other handlers see the new data
             // context.
@@ -84,7 +84,7 @@ namespace Elnolin.Sdk.List
             get
             {
                 // The row itself is the drop target, not its data item.
-                return (object)this;
+                return this;
             }
         }
 
@@ -94,24 +94,24 @@ namespace Elnolin.Sdk.List
             // name, not its AutomationId.
             if (this.DataContext is IMediaItem mediaItem)
             {
-                AutomationProperties.SetAutomationId((DependencyObject)this, mediaItem.FileName);
+                AutomationProperties.SetAutomationId(this, mediaItem.FileName);
             }
             else if (this.DataContext is System.Windows.Data.CollectionViewGroup group)
             {
                 // Group rows use the group name; a null Name gets the fallback
                 // text.
-                AutomationProperties.SetAutomationId((DependencyObject)this, group.Name?.ToString() ?? "MH No Setting");
+                AutomationProperties.SetAutomationId(this, group.Name?.ToString() ?? "MH No Setting");
             }
             else if (this.DataContext is IAutomationPeerInfo peerInfo)
             {
-                AutomationProperties.SetAutomationId((DependencyObject)this, peerInfo.AutomationId);
+                AutomationProperties.SetAutomationId(this, peerInfo.AutomationId);
             }
             else
             {
                 // With no data context the id falls back to the fixed text "MH No Setting".
-                AutomationProperties.SetAutomationId((DependencyObject)this, this.DataContext != null ? this.DataContext.ToString() : "MH No Setting");
+                AutomationProperties.SetAutomationId(this, this.DataContext != null ? this.DataContext.ToString() : "MH No Setting");
             }
-            return (AutomationPeer)new CustomAutomationPeer((object)this, AutomationControlType.ListItem);
+            return new CustomAutomationPeer((object)this, AutomationControlType.ListItem);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Elnolin.Sdk.List
         /// Each width is registered with Inherits, so setting it once on the list makes it readable
         /// from every row and cell below; the default is 0.
         /// </summary>
-        public static readonly DependencyProperty MarkedColumnWidthProperty = DependencyProperty.RegisterAttached("MarkedColumnWidth", typeof(double), typeof(ListViewColumnHelper), (PropertyMetadata)new FrameworkPropertyMetadata((object)Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
+        public static readonly DependencyProperty MarkedColumnWidthProperty = DependencyProperty.RegisterAttached("MarkedColumnWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
 
         /// <summary>
         /// Reads the inherited value when the element has none of its own; throws on a null
@@ -34,13 +34,13 @@ namespace Elnolin.Sdk.List
         {
             if (obj == null)
                 throw new ArgumentNullException(nameof(obj));
-            obj.SetValue(ListViewColumnHelper.MarkedColumnWidthProperty, (object)value);
+            obj.SetValue(ListViewColumnHelper.MarkedColumnWidthProperty, value);
         }
 
         /// <summary>
         /// Same pattern as the marked column: double, default 0, inherited down the tree.
         /// </summary>
-        public static readonly DependencyProperty ThumbnailColumnWidthProperty = DependencyProperty.RegisterAttached("ThumbnailColumnWidth", typeof(double), typeof(ListViewColumnHelper), (PropertyMetadata)new FrameworkPropertyMetadata((object)Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
+        public static readonly DependencyProperty ThumbnailColumnWidthProperty = DependencyProperty.RegisterAttached("ThumbnailColumnWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
 
         public static double GetThumbnailColumnWidth(DependencyObject obj)
         {
@@ -53,13 +53,13 @@ namespace Elnolin.Sdk.List
         {
             if (obj == null)
                 throw new ArgumentNullException(nameof(obj));
-            obj.SetValue(ListViewColumnHelper.ThumbnailColumnWidthProperty, (object)value);
+            obj.SetValue(ListViewColumnHelper.ThumbnailColumnWidthProperty, value);
         }
 
         /// <summary>
         /// Inherited title column width; default 0 until set on an ancestor.
         /// </summary>
-        public static readonly DependencyProperty TitleColumnWidthProperty = DependencyProperty.RegisterAttached("TitleColumnWidth", typeof(double), typeof(ListViewColumnHelper), (PropertyMetadata)new FrameworkPropertyMetadata((object)Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
+        public static readonly DependencyProperty TitleColumnWidthProperty = DependencyProperty.RegisterAttached("TitleColumnWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
 
         public static double GetTitleColumnWidth(DependencyObject obj)
         {
@@ -72,13 +72,13 @@ namespace Elnolin.Sdk.List
         {
             if (obj == null)
                 throw new ArgumentNullException(nameof(obj));
-            obj.SetValue(ListViewColumnHelper.TitleColumnWidthProperty, (object)value);
+            obj.SetValue(ListViewColumnHelper.TitleColumnWidthProperty, value);
         }
         
         /// <summary>
         /// Inherited artist column width; default 0 until set on an ancestor.
         /// </summary>
-        public static readonly DependencyProperty ArtistColumnWidthProperty = DependencyProperty.RegisterAttached("ArtistColumnWidth", typeof(double), typeof(ListViewColumnHelper), (PropertyMetadata)new FrameworkPropertyMetadata((object)Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
+        public static readonly DependencyProperty ArtistColumnWidthProperty = DependencyProperty.RegisterAttached("ArtistColumnWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
 
         public static double GetArtistColumnWidth(DependencyObject obj)
         {
@@ -91,13 +91,13 @@ namespace Elnolin.Sdk.List
         {
             if (obj == null)
                 throw new ArgumentNullException(nameof(obj));
-            obj.SetValue(ListViewColumnHelper.ArtistColumnWidthProperty, (object)value);
+            obj.SetValue(ListViewColumnHelper.ArtistColumnWidthProperty, value);
         }
 
         /// <summary>
         /// Inherited album column width; default 0 until set on an ancestor.
         /// </summary>
-        public static readonly DependencyProperty AlbumColumnWidthProperty = DependencyProperty.RegisterAttached("AlbumColumnWidth", typeof(double), typeof(ListViewColumnHelper), (PropertyMetadata)new FrameworkPropertyMetadata((object)Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
+        public static readonly DependencyProperty AlbumColumnWidthProperty = DependencyProperty.RegisterAttached("AlbumColumnWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
 
         public static double GetAlbumColumnWidth(DependencyObject obj)
         {
@@ -110,13 +110,13 @@ namespace Elnolin.Sdk.List
         {
             if (obj == null)
                 throw new ArgumentNullException(nameof(obj));
-            obj.SetValue(ListViewColumnHelper.AlbumColumnWidthProperty, (object)value);
+            obj.SetValue(ListViewColumnHelper.AlbumColumnWidthProperty, value);
         }
 
         /// <summary>
         /// Inherited genre column width; default 0 until set on an ancestor.
         /// </summary>
-        public static readonly DependencyProperty GenreColumnWidthProperty = DependencyProperty.RegisterAttached("GenreColumnWidth", typeof(double), typeof(ListViewColumnHelper), (PropertyMetadata)new FrameworkPropertyMetadata((object)Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
+        public static readonly DependencyProperty GenreColumnWidthProperty = DependencyProperty.RegisterAttached("GenreColumnWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
 
         public static double GetGenreColumnWidth(DependencyObject obj)
         {
@@ -129,13 +129,13 @@ namespace Elnolin.Sdk.List
         {
             if (obj == null)
                 throw new ArgumentNullException(nameof(obj));
-            obj.SetValue(ListViewColumnHelper.GenreColumnWidthProperty, (object)value);
+            obj.SetValue(ListViewColumnHelper.GenreColumnWidthProperty, value);
         }
 
         /// <summary>
         /// Inherited time column width; separate from the duration width below.
         /// </summary>
-        public static readonly DependencyProperty TimeColumnWidthProperty = DependencyProperty.RegisterAttached("TimeColumnWidth", typeof(double), typeof(ListViewColumnHelper), (PropertyMetadata)new FrameworkPropertyMetadata((object)Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
+        public static readonly DependencyProperty TimeColumnWidthProperty = DependencyProperty.RegisterAttached("TimeColumnWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
 
         public static double GetTimeColumnWidth(DependencyObject obj)
         {
@@ -148,13 +148,13 @@ namespace Elnolin.Sdk.List
         {
             if (obj == null)
                 throw new ArgumentNullException(nameof(obj));
-            obj.SetValue(ListViewColumnHelper.TimeColumnWidthProperty, (object)value);
+            obj.SetValue(ListViewColumnHelper.TimeColumnWidthProperty, value);
         }
 
         /// <summary>
         /// Inherited duration column width; default 0 until set on an ancestor.
         /// </summary>
-        public static readonly DependencyProperty DurationColumnWidthProperty = DependencyProperty.RegisterAttached("DurationColumnWidth", typeof(double), typeof(ListViewColumnHelper), (PropertyMetadata)new FrameworkPropertyMetadata((object)Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
+        public static readonly DependencyProperty DurationColumnWidthProperty = DependencyProperty.RegisterAttached("DurationColumnWidth", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
 
         public static double GetDurationColumnWidth(DependencyObject obj)
         {
@@ -167,14 +167,14 @@ namespace Elnolin.Sdk.List
         {
             if (obj == null)
                 throw new ArgumentNullException(nameof(obj));
-            obj.SetValue(ListViewColumnHelper.DurationColumnWidthProperty, (object)value);
+            obj.SetValue(ListViewColumnHelper.DurationColumnWidthProperty, value);
         }
 
         /// <summary>
         /// Four numbered extension widths follow the same pattern; each is independent, and any
         /// left unset reads as 0.
         /// </summary>
-        public static readonly DependencyProperty ExtensionColumn1WidthProperty = DependencyProperty.RegisterAttached("ExtensionColumn1Width", typeof(double), typeof(ListViewColumnHelper), (PropertyMetadata)new FrameworkPropertyMetadata((object)Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
+        public static readonly DependencyProperty ExtensionColumn1WidthProperty = DependencyProperty.RegisterAttached("ExtensionColumn1Width", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
 
         public static double GetExtensionColumn1Width(DependencyObject obj)
         {
@@ -187,10 +187,10 @@ namespace Elnolin.Sdk.List
         {
             if (obj == null)
                 throw new ArgumentNullException(nameof(obj));
-            obj.SetValue(ListViewColumnHelper.ExtensionColumn1WidthProperty, (object)value);
+            obj.SetValue(ListViewColumnHelper.ExtensionColumn1WidthProperty, value);
         }
 
-        public static readonly DependencyProperty ExtensionColumn2WidthProperty = DependencyProperty.RegisterAttached("ExtensionColumn2Width", typeof(double), typeof(ListViewColumnHelper), (PropertyMetadata)new FrameworkPropertyMetadata((object)Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
+        public static readonly DependencyProperty ExtensionColumn2WidthProperty = DependencyProperty.RegisterAttached("ExtensionColumn2Width", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
 
         public static double GetExtensionColumn2Width(DependencyObject obj)
         {
@@ -203,10 +203,10 @@ namespace Elnolin.Sdk.List
         {
             if (obj == null)
                 throw new ArgumentNullException(nameof(obj));
-            obj.SetValue(ListViewColumnHelper.ExtensionColumn2WidthProperty, (object)value);
+            obj.SetValue(ListViewColumnHelper.ExtensionColumn2WidthProperty, value);
         }
 
-        public static readonly DependencyProperty ExtensionColumn3WidthProperty = DependencyProperty.RegisterAttached("ExtensionColumn3Width", typeof(double), typeof(ListViewColumnHelper), (PropertyMetadata)new FrameworkPropertyMetadata((object)Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
+        public static readonly DependencyProperty ExtensionColumn3WidthProperty = DependencyProperty.RegisterAttached("ExtensionColumn3Width", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
 
         public static double GetExtensionColumn3Width(DependencyObject obj)
         {
@@ -219,10 +219,10 @@ namespace Elnolin.Sdk.List
         {
             if (obj == null)
                 throw new ArgumentNullException(nameof(obj));
-            obj.SetValue(ListViewColumnHelper.ExtensionColumn3WidthProperty, (object)value);
+            obj.SetValue(ListViewColumnHelper.ExtensionColumn3WidthProperty, value);
         }
 
-        public static readonly DependencyProperty ExtensionColumn4WidthProperty = DependencyProperty.RegisterAttached("ExtensionColumn4Width", typeof(double), typeof(ListViewColumnHelper), (PropertyMetadata)new FrameworkPropertyMetadata((object)Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
+        public static readonly DependencyProperty ExtensionColumn4WidthProperty = DependencyProperty.RegisterAttached("ExtensionColumn4Width", typeof(double), typeof(ListViewColumnHelper), new FrameworkPropertyMetadata(Convert.ToDouble(0), FrameworkPropertyMetadataOptions.Inherits));
 
         public static double GetExtensionColumn4Width(DependencyObject obj)
         {
@@ -235,7 +235,7 @@ namespace Elnolin.Sdk.List
         {
             if (obj == null)
                 throw new ArgumentNullException(nameof(obj));
-            obj.SetValue(ListViewColumnHelper.ExtensionColumn4WidthProperty, (object)value);
+            obj.SetValue(ListViewColumnHelper.ExtensionColumn4WidthProperty, value);
         }
     }
 }

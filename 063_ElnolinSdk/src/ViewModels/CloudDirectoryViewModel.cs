@@ -83,7 +83,7 @@ namespace Elnolin.Sdk.ViewModels
         {
             get
             {
-                return CollectionViewSource.GetDefaultView((object)this.items);
+                return CollectionViewSource.GetDefaultView(this.items);
             }
         }
 

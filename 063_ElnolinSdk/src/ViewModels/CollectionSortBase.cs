@@ -19,7 +19,7 @@ namespace Elnolin.Sdk.ViewModels
         private bool isSortingSupported;
         private ICollectionView collectionView;
         private SortDescriptionCollection sortDescriptions;
-        private IList<HeaderSort> collectionViewSorts = (IList<HeaderSort>) new List<HeaderSort>();
+        private IList<HeaderSort> collectionViewSorts = new List<HeaderSort>();
 
         public event EventHandler<PropertyChangedEventArgs> HeaderSortChanged;
 
@@ -31,14 +31,14 @@ namespace Elnolin.Sdk.ViewModels
                 {
                     // Header objects are cached by name, ignoring case, so repeated lookups for
                     // the same header return the same instance.
-                    IEnumerable<HeaderSort> collection = Enumerable.Where<HeaderSort>((IEnumerable<HeaderSort>)this.collectionViewSorts, (Func<HeaderSort, bool>)(item => item.PropertyName.Equals(header, StringComparison.OrdinalIgnoreCase)));
+                    IEnumerable<HeaderSort> collection = Enumerable.Where<HeaderSort>(this.collectionViewSorts, item => item.PropertyName.Equals(header, StringComparison.OrdinalIgnoreCase));
                     if (Enumerable.Count<HeaderSort>(collection) == 1)
                         return Enumerable.First<HeaderSort>(collection);
                     // The header's position in the sort descriptions becomes its index; zero means
                     // it is the primary sort key.
                     int index = 0;
                     ListSortDirection? direction = new ListSortDirection?();
-                    foreach (SortDescription sortDescription in (Collection<SortDescription>)this.sortDescriptions)
+                    foreach (SortDescription sortDescription in this.sortDescriptions)
                     {
                         if (sortDescription.PropertyName.Equals(header, StringComparison.OrdinalIgnoreCase))
                         {
@@ -65,7 +65,7 @@ namespace Elnolin.Sdk.ViewModels
                 }
                 // When sorting is off, the header gets no collection, so setting Direction on it
                 // does nothing.
-                HeaderSort headerSort1 = new HeaderSort((SortDescriptionCollection)null, header, new ListSortDirection?(), -1);
+                HeaderSort headerSort1 = new HeaderSort(null, header, new ListSortDirection?(), -1);
                 this.collectionViewSorts.Add(headerSort1);
                 return headerSort1;
             }
@@ -95,7 +95,7 @@ namespace Elnolin.Sdk.ViewModels
                     // "Title,True,Size,False"; an odd count means malformed data and the whole
                     // string is ignored.
                     string[] strArray = this.viewSetting.SortingColumns.Split(',');
-                    int num = Enumerable.Count<string>((IEnumerable<string>)strArray);
+                    int num = Enumerable.Count<string>(strArray);
                     if (strArray != null && num >= 2 && num % 2 == 0)
                     {
                         // Pairs are applied from last to first because each Direction set inserts
@@ -131,7 +131,7 @@ namespace Elnolin.Sdk.ViewModels
                 if (this.sortDescriptions != null)
                 {
                     string empty = string.Empty;
-                    foreach (SortDescription sortDescription in (Collection<SortDescription>)this.sortDescriptions)
+                    foreach (SortDescription sortDescription in this.sortDescriptions)
                     {
                         if (!string.IsNullOrEmpty(empty))
                             empty += ",";
@@ -148,18 +148,18 @@ namespace Elnolin.Sdk.ViewModels
                 // there names the header reported as changed.
                 if (!(e.NewItems.SyncRoot is System.Collections.ICollection syncRoot))
                     return;
-                SortDescription sortDescription1 = Enumerable.FirstOrDefault<SortDescription>(Enumerable.OfType<SortDescription>((System.Collections.IEnumerable)syncRoot));
+                SortDescription sortDescription1 = Enumerable.FirstOrDefault<SortDescription>(Enumerable.OfType<SortDescription>(syncRoot));
                 EventHandler<PropertyChangedEventArgs> headerSortChanged = this.HeaderSortChanged;
                 if (headerSortChanged == null)
                     return;
-                headerSortChanged((object)this, new PropertyChangedEventArgs(sortDescription1.PropertyName));
+                headerSortChanged(this, new PropertyChangedEventArgs(sortDescription1.PropertyName));
             }
         }
 
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
 
         protected virtual void Dispose(bool isDisposing)
