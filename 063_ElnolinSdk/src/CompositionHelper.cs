@@ -241,20 +241,20 @@ namespace Elnolin.Sdk
                 return String.Empty;
             }
 
-            string str = "[";
-            foreach (object obj in list)
+            string rendered = "[";
+            foreach (object element in list)
             {
                 // A comma goes before every element except the first, which is detected by the
                 // string still being just "[".
-                if (str != "[")
+                if (rendered != "[")
                 {
-                    str += ",";
+                    rendered += ",";
                 }
 
-                str += DumpMetaDataEntryValue(obj);
+                rendered += DumpMetaDataEntryValue(element);
             }
 
-            return str + "]";
+            return rendered + "]";
         }
     }
 }

@@ -84,10 +84,10 @@ namespace Elnolin.Sdk.Controls
             }
         }
 
-        private bool FilterCallback(object obj)
+        private bool FilterCallback(object item)
         {
-            var o = obj as NavigationCalendarMonth;
-            if (o == null)
+            var month = item as NavigationCalendarMonth;
+            if (month == null)
             {
                 return false;
             }
@@ -95,10 +95,10 @@ namespace Elnolin.Sdk.Controls
             // -3, months 10 to 12. Zero hides everything.
             if (VisibleMonths > 0)
             {
-                return o.Month <= VisibleMonths;
+                return month.Month <= VisibleMonths;
             }
 
-            return (VisibleMonths < 0) && ((monthCount + VisibleMonths) < o.Month);
+            return (VisibleMonths < 0) && ((monthCount + VisibleMonths) < month.Month);
         }
 
 

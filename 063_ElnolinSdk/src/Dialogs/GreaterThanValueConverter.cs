@@ -14,17 +14,17 @@ namespace Elnolin.Sdk.Dialogs
 			}
 			else
 			{
-				long num = 0;
+				long threshold = 0;
 				// Only a boxed long passes, so an int value returns false. The parameter may be
 				// any object whose text parses as a long, e.g. "1024".
-				if (!(value is long) || !long.TryParse(parameter.ToString(), out num))
+				if (!(value is long) || !long.TryParse(parameter.ToString(), out threshold))
 				{
 					result = false;
 				}
 				else
 				{
 					// With parameter "1024", a value of 2048 gives true and 1024 gives false.
-					result = ((long)value > num);
+					result = ((long)value > threshold);
 				}
 			}
 			return result;

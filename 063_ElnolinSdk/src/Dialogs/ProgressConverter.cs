@@ -15,11 +15,11 @@ namespace Elnolin.Sdk.Dialogs
 			}
 			else
 			{
-				int num = (int)values[0];
+				int percent = (int)values[0];
 				// Scales the first value, as a percentage, by the second minus one: 50 and 201
 				// give 50 * 200 / 100 = 100.
-				double num2 = (double)values[1] - 1.0;
-				result = num * num2 / 100.0;
+				double scale = (double)values[1] - 1.0;
+				result = percent * scale / 100.0;
 			}
 			return result;
 		}

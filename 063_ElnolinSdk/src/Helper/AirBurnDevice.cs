@@ -1067,7 +1067,7 @@ namespace Elnolin.Sdk.Helper
                             if (item.ContainsKey("storage"))
                             {
                                 storage.Name = (string)item["storage"];
-                                if (this.Storages.Any(item1 => item1.Name == storage.Name))
+                                if (this.Storages.Any(existing => existing.Name == storage.Name))
                                 {
                                     continue;
                                 }

@@ -1704,15 +1704,15 @@ namespace Elnolin.Sdk.List
 				visibleIndex += group.ItemCount;
 			}
 
-			var group1 = groups[focusPosition.GroupIndex] as CollectionViewGroup;
+			var focusGroup = groups[focusPosition.GroupIndex] as CollectionViewGroup;
 			visibleIndex += focusPosition.ItemIndex;
 
-			var obj = group1.Items.ElementAt(focusPosition.ItemIndex);
+			var focusItem = focusGroup.Items.ElementAt(focusPosition.ItemIndex);
 
 			owner.FocusedItemIndex = visibleIndex;
-			focusObject = obj;
+			focusObject = focusItem;
 
-			SelectItem(obj);
+			SelectItem(focusItem);
 
 			ScrollIntoView(visibleIndex);
 		}

@@ -71,7 +71,7 @@ namespace Elnolin.Sdk.List
         /// Reset only the remembered object can find the item again, and -1 is returned when the
         /// object is null or no longer present. Move is rejected.
         /// </summary>
-        private int AdjustItemIndex(object sender, NotifyCollectionChangedEventArgs e, int index, object obj)
+        private int AdjustItemIndex(object sender, NotifyCollectionChangedEventArgs e, int index, object itemAtIndex)
         {
             switch (e.Action)
             {
@@ -113,12 +113,12 @@ namespace Elnolin.Sdk.List
                     break;
                 case NotifyCollectionChangedAction.Reset:
                     
-                    if (obj == null)
+                    if (itemAtIndex == null)
                     {
                         index = -1;
                         break;
                     }
-                    index = ItemsOwner.Items.IndexOf(obj);
+                    index = ItemsOwner.Items.IndexOf(itemAtIndex);
                     break;
             }
             return index;

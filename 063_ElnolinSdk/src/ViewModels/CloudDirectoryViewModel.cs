@@ -119,11 +119,11 @@ namespace Elnolin.Sdk.ViewModels
             return true;
         }
 
-        private bool FilterItems(object obj)
+        private bool FilterItems(object item)
         {
             // Subfolders are always filtered out of this view; only files of a desired kind
             // remain.
-            return obj is CloudFileViewModel cloudFileViewModel && cloudFileViewModel.IsDesireMediaKind(this.desiredMediaKinds);
+            return item is CloudFileViewModel cloudFileViewModel && cloudFileViewModel.IsDesireMediaKind(this.desiredMediaKinds);
         }
 
         public void UpdateItemsState(IEnumerable<string> itemIds, bool state)

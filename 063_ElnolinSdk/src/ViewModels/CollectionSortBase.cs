@@ -47,27 +47,27 @@ namespace Elnolin.Sdk.ViewModels
                         }
                         ++index;
                     }
-                    ListSortDirection? direction1;
-                    int index1;
+                    ListSortDirection? headerDirection;
+                    int headerIndex;
                     if (!direction.HasValue)
                     {
-                        direction1 = new ListSortDirection?();
-                        index1 = -1;
+                        headerDirection = new ListSortDirection?();
+                        headerIndex = -1;
                     }
                     else
                     {
-                        direction1 = direction;
-                        index1 = index;
+                        headerDirection = direction;
+                        headerIndex = index;
                     }
-                    HeaderSort headerSort = new HeaderSort(this.sortDescriptions, header, direction1, index1);
+                    HeaderSort headerSort = new HeaderSort(this.sortDescriptions, header, headerDirection, headerIndex);
                     this.collectionViewSorts.Add(headerSort);
                     return headerSort;
                 }
                 // When sorting is off, the header gets no collection, so setting Direction on it
                 // does nothing.
-                HeaderSort headerSort1 = new HeaderSort(null, header, new ListSortDirection?(), -1);
-                this.collectionViewSorts.Add(headerSort1);
-                return headerSort1;
+                HeaderSort unsortedHeaderSort = new HeaderSort(null, header, new ListSortDirection?(), -1);
+                this.collectionViewSorts.Add(unsortedHeaderSort);
+                return unsortedHeaderSort;
             }
         }
 
@@ -94,18 +94,18 @@ namespace Elnolin.Sdk.ViewModels
                     // The saved string alternates property and direction, for example
                     // "Title,True,Size,False"; an odd count means malformed data and the whole
                     // string is ignored.
-                    string[] strArray = this.viewSetting.SortingColumns.Split(',');
-                    int num = Enumerable.Count<string>(strArray);
-                    if (strArray != null && num >= 2 && num % 2 == 0)
+                    string[] columns = this.viewSetting.SortingColumns.Split(',');
+                    int entryCount = Enumerable.Count<string>(columns);
+                    if (columns != null && entryCount >= 2 && entryCount % 2 == 0)
                     {
                         // Pairs are applied from last to first because each Direction set inserts
                         // at position 0, so the first saved pair ends up as the primary sort
                         // again.
-                        for (int index = num; index > 1; index -= 2)
+                        for (int index = entryCount; index > 1; index -= 2)
                         {
                             bool result;
-                            if (bool.TryParse(strArray[index - 1], out result))
-                                this[strArray[index - 2]].Direction = new ListSortDirection?(!result ? ListSortDirection.Descending : ListSortDirection.Ascending);
+                            if (bool.TryParse(columns[index - 1], out result))
+                                this[columns[index - 2]].Direction = new ListSortDirection?(!result ? ListSortDirection.Descending : ListSortDirection.Ascending);
                         }
                     }
                 }
@@ -130,17 +130,17 @@ namespace Elnolin.Sdk.ViewModels
             {
                 if (this.sortDescriptions != null)
                 {
-                    string empty = string.Empty;
+                    string sortingColumns = string.Empty;
                     foreach (SortDescription sortDescription in this.sortDescriptions)
                     {
-                        if (!string.IsNullOrEmpty(empty))
-                            empty += ",";
-                        string str1 = empty + sortDescription.PropertyName + "," + (sortDescription.Direction == ListSortDirection.Ascending).ToString();
-                        empty = str1;
+                        if (!string.IsNullOrEmpty(sortingColumns))
+                            sortingColumns += ",";
+                        string str1 = sortingColumns + sortDescription.PropertyName + "," + (sortDescription.Direction == ListSortDirection.Ascending).ToString();
+                        sortingColumns = str1;
                     }
                     // This is reached only when sorting is supported and viewSetting is non-null,
                     // because Initialize attaches this handler only in that case.
-                    this.viewSetting.SortingColumns = empty;
+                    this.viewSetting.SortingColumns = sortingColumns;
                 }
                 if (this.collectionView != null)
                     this.collectionView.Refresh();
@@ -148,11 +148,11 @@ namespace Elnolin.Sdk.ViewModels
                 // there names the header reported as changed.
                 if (!(e.NewItems.SyncRoot is System.Collections.ICollection syncRoot))
                     return;
-                SortDescription sortDescription1 = Enumerable.FirstOrDefault<SortDescription>(Enumerable.OfType<SortDescription>(syncRoot));
+                SortDescription newSortDescription = Enumerable.FirstOrDefault<SortDescription>(Enumerable.OfType<SortDescription>(syncRoot));
                 EventHandler<PropertyChangedEventArgs> headerSortChanged = this.HeaderSortChanged;
                 if (headerSortChanged == null)
                     return;
-                headerSortChanged(this, new PropertyChangedEventArgs(sortDescription1.PropertyName));
+                headerSortChanged(this, new PropertyChangedEventArgs(newSortDescription.PropertyName));
             }
         }
 

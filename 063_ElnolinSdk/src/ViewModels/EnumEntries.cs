@@ -66,15 +66,15 @@ namespace Elnolin.Sdk.ViewModels
       public void ListEntries()
       {
         // Nine entries is the preview size used when only one page is wanted.
-        long num = 9;
+        long pageSize = 9;
         if (this.displayLevel)
         {
           if (this.total > 0L)
-            num = Math.Min(500L, this.total - this.offset);
+            pageSize = Math.Min(500L, this.total - this.offset);
           else
-            num = 500L;
+            pageSize = 500L;
         }
-        this.entriesCall = this.factory(this.condition, this.offset, num);
+        this.entriesCall = this.factory(this.condition, this.offset, pageSize);
         this.entriesCall.Callback = (Action<CloudCall>) (call => this.dispatcher.BeginInvoke((Action) (() =>
         {
           // Results from a replaced or cancelled call are dropped, so a stale response cannot add

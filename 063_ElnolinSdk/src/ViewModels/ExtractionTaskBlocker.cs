@@ -68,11 +68,11 @@ namespace Elnolin.Sdk.ViewModels
                     return;
                 }
                 // Walks backwards so RemoveAt does not shift indexes not yet visited.
-                for (int num = currentBlockingTasks.Count() - 1; num >= 0; num--)
+                for (int index = currentBlockingTasks.Count() - 1; index >= 0; index--)
                 {
-                    if (currentBlockingTasks[num].IsCompleted)
+                    if (currentBlockingTasks[index].IsCompleted)
                     {
-                        currentBlockingTasks.RemoveAt(num);
+                        currentBlockingTasks.RemoveAt(index);
                     }
                 }
                 // MinValue means no broadcast has been sent yet; afterwards it is re-sent at most

@@ -88,9 +88,9 @@ namespace Elnolin.Sdk.ExternalPlaylist.PlaylistProvider
                             continue;
                         }
 
-                        foreach (var item2 in library)
+                        foreach (var libraryFolder in library)
                         {
-                            var shellFolder = item2;
+                            var shellFolder = libraryFolder;
                             // Library entries may point to folders that no longer exist; only
                             // existing ones are yielded.
                             if (Directory.Exists(shellFolder.Path))

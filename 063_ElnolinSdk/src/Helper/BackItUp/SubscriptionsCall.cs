@@ -57,19 +57,19 @@ namespace Elnolin.Sdk.Helper.BackItUp {
 										}
 										if(((IDictionary<string, Object>)subscription).ContainsKey("space")) {
 											if(subscription["space"] as IDictionary<string, Object> != null) {
-												object obj3 = (subscription["space"] as IDictionary<string, Object>)["capacity"];
-												if(obj3 != null)
-													this.Capacity = (long)obj3;
+												object capacity = (subscription["space"] as IDictionary<string, Object>)["capacity"];
+												if(capacity != null)
+													this.Capacity = (long)capacity;
 												else
 													this.Capacity = 0;
-												object obj4 = (subscription["space"] as IDictionary<string, Object>)["free"];
-												if(obj4 != null)
-													this.Free = (long)obj4;
+												object free = (subscription["space"] as IDictionary<string, Object>)["free"];
+												if(free != null)
+													this.Free = (long)free;
 												else
 													this.Free = 0;
-												object obj5 = (subscription["space"] as IDictionary<string, Object>)["used"];
-												if(obj5 != null)
-													this.Used = (long)obj5;
+												object used = (subscription["space"] as IDictionary<string, Object>)["used"];
+												if(used != null)
+													this.Used = (long)used;
 												else
 													this.Used = Int64.MaxValue;
 											}
