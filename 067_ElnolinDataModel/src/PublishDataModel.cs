@@ -383,8 +383,8 @@ namespace Elnolin.DataModel
                                 streamMetadata = metadata.GetStreamMetadata(streamIndex);
                                 // The last key is the sub-item extension. The first stream whose
                                 // value is "VIDEO", ignoring case, is taken as the video stream.
-                                var str = streamMetadata.TryGetObject(keys[keys.Count - 1]) as string;
-                                if (subType.Equals(str, StringComparison.OrdinalIgnoreCase))
+                                var streamSubType = streamMetadata.TryGetObject(keys[keys.Count - 1]) as string;
+                                if (subType.Equals(streamSubType, StringComparison.OrdinalIgnoreCase))
                                 {
                                     break;
                                 }
