@@ -445,7 +445,7 @@ namespace Elnolin.Sdk.Controls
 
         public object ViewMode
         {
-            get { return (object)GetValue(ViewModeProperty); }
+            get { return GetValue(ViewModeProperty); }
             set { SetValue(ViewModeProperty, value); }
         }
 
@@ -458,7 +458,7 @@ namespace Elnolin.Sdk.Controls
 
         public object ItemContext
         {
-            get { return (object)GetValue(ItemContextProperty); }
+            get { return GetValue(ItemContextProperty); }
             set { SetValue(ItemContextProperty, value); }
         }
 

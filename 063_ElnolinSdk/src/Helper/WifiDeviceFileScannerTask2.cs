@@ -46,7 +46,7 @@ namespace Elnolin.Sdk.Helper
       // its subfolders, and reports for unrelated roots are ignored.
       if (!this.RootFolder.AbsoluteUri.StartsWith(e.RootFolder.AbsoluteUri, StringComparison.OrdinalIgnoreCase))
         return;
-      this.ActiveSubtask = (Action) null;
+      this.ActiveSubtask = null;
     }
 
     protected override void OnTaskStarted()

@@ -63,7 +63,7 @@ namespace Elnolin.Sdk.ViewModels
             {
                 // The folder reports the first kind passed to the last media kind filter; before
                 // any filter is set the array is null and the default kind is reported.
-                return ((IEnumerable<MediaKind>)(this.desiredMediaKinds ?? new MediaKind[0])).FirstOrDefault<MediaKind>();
+                return (this.desiredMediaKinds ?? new MediaKind[0]).FirstOrDefault<MediaKind>();
             }
         }
 
@@ -91,11 +91,11 @@ namespace Elnolin.Sdk.ViewModels
         {
             // Only one page of up to nine entries is requested here (displayLevel false); the
             // finished callback records the total and marks children already in the local library.
-            this.entriesEnumerator = new EnumEntries((System.Func<string, long, long, EntriesCall>) ((parentId, offset, count) => (EntriesCall) new ListEntriesCall(parentId, offset, count)), this.Id, false, System.Windows.Threading.Dispatcher.CurrentDispatcher, (IList<CloudItemViewModel>) this.items, (System.Action<long>) (count =>
+            this.entriesEnumerator = new EnumEntries((parentId, offset, count) => new ListEntriesCall(parentId, offset, count), this.Id, false, System.Windows.Threading.Dispatcher.CurrentDispatcher, this.items, count =>
             {
                 this.Count = count;
-                this.UpdateItemsState((IEnumerable<string>) this.items.Select<CloudItemViewModel, string>((System.Func<CloudItemViewModel, string>) (it => it.Id)).ToList<string>(), true);
-            }));
+                this.UpdateItemsState(this.items.Select<CloudItemViewModel, string>(it => it.Id).ToList<string>(), true);
+            });
             this.entriesEnumerator.ListEntries();
         }
 
@@ -104,7 +104,7 @@ namespace Elnolin.Sdk.ViewModels
             if (this.entriesEnumerator == null)
                 return;
             this.entriesEnumerator.StopListEntries();
-            this.entriesEnumerator = (EnumEntries) null;
+            this.entriesEnumerator = null;
         }
 
         /// <summary>
@@ -137,15 +137,15 @@ namespace Elnolin.Sdk.ViewModels
                 {
                     // Ids are matched against the hash value stored at import, so a cloud item
                     // counts as downloaded when a library file was imported with its id.
-                    List<string> downloadedFileIds = Enumerable.ToList<string>(System.Linq.Queryable.Select<Ellemex.Framework.MediaLibrary.File, string>(System.Linq.Queryable.Where<Ellemex.Framework.MediaLibrary.File>((IQueryable<Ellemex.Framework.MediaLibrary.File>)mediaLibrary.Entities.File, (System.Linq.Expressions.Expression<Func<Ellemex.Framework.MediaLibrary.File, bool>>)(f => itemIds.Contains<string>(f.HashValueAtImport))), (System.Linq.Expressions.Expression<Func<Ellemex.Framework.MediaLibrary.File, string>>)(f => f.HashValueAtImport)));
-                    if (!Enumerable.Any<string>((IEnumerable<string>)downloadedFileIds))
+                    List<string> downloadedFileIds = Enumerable.ToList<string>(System.Linq.Queryable.Select<Ellemex.Framework.MediaLibrary.File, string>(System.Linq.Queryable.Where<Ellemex.Framework.MediaLibrary.File>(mediaLibrary.Entities.File, f => itemIds.Contains<string>(f.HashValueAtImport)), f => f.HashValueAtImport));
+                    if (!Enumerable.Any<string>(downloadedFileIds))
                         return;
                     // The library query runs through the library's own BeginInvoke, while the
                     // flags are set back on the UI thread because the items are bound to the view.
-                    Application.Current.Dispatcher.BeginInvoke((System.Action)(() => Enumerable.ToList<CloudItemViewModel>(Enumerable.Where<CloudItemViewModel>((IEnumerable<CloudItemViewModel>)this.items, (Func<CloudItemViewModel, bool>)(it => !it.IsDirectory && downloadedFileIds.Contains(it.Id)))).ForEach((Action<CloudItemViewModel>)(it => it.IsFileDownloaded = state))));
+                    Application.Current.Dispatcher.BeginInvoke((System.Action)(() => Enumerable.ToList<CloudItemViewModel>(Enumerable.Where<CloudItemViewModel>(this.items, it => !it.IsDirectory && downloadedFileIds.Contains(it.Id))).ForEach(it => it.IsFileDownloaded = state)));
                 }
                 else
-                    Application.Current.Dispatcher.BeginInvoke((System.Action)(() => Enumerable.ToList<CloudItemViewModel>(Enumerable.Where<CloudItemViewModel>((IEnumerable<CloudItemViewModel>)this.items, (Func<CloudItemViewModel, bool>)(it => itemIds.Contains<string>(it.Id)))).ForEach((Action<CloudItemViewModel>)(it => it.IsFileDownloaded = state))));
+                    Application.Current.Dispatcher.BeginInvoke((System.Action)(() => Enumerable.ToList<CloudItemViewModel>(Enumerable.Where<CloudItemViewModel>(this.items, it => itemIds.Contains<string>(it.Id))).ForEach(it => it.IsFileDownloaded = state)));
             }));
         }
     }

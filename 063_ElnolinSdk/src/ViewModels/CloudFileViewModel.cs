@@ -138,7 +138,7 @@ namespace Elnolin.Sdk.ViewModels
             {
                 // Files without a download address still get a non-null placeholder Uri, so
                 // consumers never receive null here.
-                if (!(this.file.Download != (Uri) null))
+                if (!(this.file.Download != null))
                     return new Uri("http://file");
                 return this.file.Download;
             }
@@ -150,7 +150,7 @@ namespace Elnolin.Sdk.ViewModels
             {
                 // Any file with a thumbnail address reports an encrypted local thumbnail state,
                 // even before the image has been fetched.
-                if (this.file.Thumbnail != (Uri) null)
+                if (this.file.Thumbnail != null)
                     return Ellemex.Framework.MediaLibrary.ThumbnailState.EncryptedLocalThumbnail;
                 return Ellemex.Framework.MediaLibrary.ThumbnailState.MetadataNotFound;
             }
@@ -162,7 +162,7 @@ namespace Elnolin.Sdk.ViewModels
             {
                 // Without a thumbnail address the kind-specific default image is used; with one,
                 // this returns null until the download callback fills in the field.
-                if (this.file.Thumbnail == (Uri) null)
+                if (this.file.Thumbnail == null)
                     return (ImageSource)this.DefaultThumbnail;
                 return this.thumbnail;
             }
@@ -204,7 +204,7 @@ namespace Elnolin.Sdk.ViewModels
         {
             // The download starts only once: a thumbnail that is already cached, or a file with no
             // thumbnail address, never triggers a request.
-            if (this.thumbnail == null && this.file.Thumbnail != (Uri) null)
+            if (this.thumbnail == null && this.file.Thumbnail != null)
                 CallManager.Instance.ThumbnailManager.DownloadThumbnail(this.file, (System.Action<System.Windows.Media.Imaging.BitmapImage>) (image =>
                 {
                   this.thumbnail = (System.Windows.Media.ImageSource) image;
@@ -224,7 +224,7 @@ namespace Elnolin.Sdk.ViewModels
         {
             // Nothing was queued for files without a thumbnail address, so there is nothing to
             // cancel.
-            if (!(this.file.Thumbnail != (Uri) null))
+            if (!(this.file.Thumbnail != null))
                 return;
             CallManager.Instance.ThumbnailManager.CancelDownload(this.file);
         }

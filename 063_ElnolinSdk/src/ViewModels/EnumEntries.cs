@@ -50,7 +50,7 @@ namespace Elnolin.Sdk.ViewModels
           this.entriesCall.IsCanceled = true;
         if (this.displayLevel)
         {
-          foreach (CloudItemViewModel cloudItemViewModel in (IEnumerable<CloudItemViewModel>) this.items)
+          foreach (CloudItemViewModel cloudItemViewModel in this.items)
           {
             if (cloudItemViewModel is CloudDirectoryViewModel directoryViewModel)
               directoryViewModel.StopListSubentries();
@@ -75,7 +75,7 @@ namespace Elnolin.Sdk.ViewModels
             pageSize = 500L;
         }
         this.entriesCall = this.factory(this.condition, this.offset, pageSize);
-        this.entriesCall.Callback = (Action<CloudCall>) (call => this.dispatcher.BeginInvoke((Action) (() =>
+        this.entriesCall.Callback = call => this.dispatcher.BeginInvoke((Action) (() =>
         {
           // Results from a replaced or cancelled call are dropped, so a stale response cannot add
           // items after a stop or a restart.
@@ -89,11 +89,11 @@ namespace Elnolin.Sdk.ViewModels
               {
                 // Files already in the list are skipped by id; directories are added without that
                 // check.
-                if (!this.items.Any<CloudItemViewModel>((Func<CloudItemViewModel, bool>) (cf => cf.Id == file.Id)))
-                  this.items.Add((CloudItemViewModel) new CloudFileViewModel(file));
+                if (!this.items.Any<CloudItemViewModel>(cf => cf.Id == file.Id))
+                  this.items.Add(new CloudFileViewModel(file));
               }
               else if (entry is Elnolin.Sdk.Helper.BackItUp.Directory directory)
-                this.items.Add((CloudItemViewModel) new CloudDirectoryViewModel(directory));
+                this.items.Add(new CloudDirectoryViewModel(directory));
             }
           }
           if (this.displayLevel)
@@ -114,7 +114,7 @@ namespace Elnolin.Sdk.ViewModels
               if (this.finishedAction != null)
                 this.finishedAction(this.total);
               // Subfolders start listing only after the whole parent level has been loaded.
-              foreach (CloudItemViewModel cloudItemViewModel in (IEnumerable<CloudItemViewModel>) this.items)
+              foreach (CloudItemViewModel cloudItemViewModel in this.items)
               {
                 if (cloudItemViewModel is CloudDirectoryViewModel directoryViewModel)
                   directoryViewModel.ListSubentries();
@@ -123,8 +123,8 @@ namespace Elnolin.Sdk.ViewModels
           }
           else if (this.finishedAction != null)
             this.finishedAction(this.entriesCall.Total);
-        }), new object[0]));
-        CallManager.Instance.QueueCall((CloudCall) this.entriesCall);
+        }), new object[0]);
+        CallManager.Instance.QueueCall(this.entriesCall);
       }
     }
 }
