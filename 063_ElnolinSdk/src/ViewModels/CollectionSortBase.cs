@@ -135,8 +135,7 @@ namespace Elnolin.Sdk.ViewModels
                     {
                         if (!string.IsNullOrEmpty(sortingColumns))
                             sortingColumns += ",";
-                        string str1 = sortingColumns + sortDescription.PropertyName + "," + (sortDescription.Direction == ListSortDirection.Ascending).ToString();
-                        sortingColumns = str1;
+                        sortingColumns = sortingColumns + sortDescription.PropertyName + "," + (sortDescription.Direction == ListSortDirection.Ascending).ToString();
                     }
                     // This is reached only when sorting is supported and viewSetting is non-null,
                     // because Initialize attaches this handler only in that case.
