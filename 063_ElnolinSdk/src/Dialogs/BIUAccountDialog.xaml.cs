@@ -75,11 +75,11 @@ namespace Elnolin.Sdk.Dialogs
 							{
 								if (this.createShare)
 								{
-									var bIUShareDialog = new BIUShareDialog(this.items, this.isSlideshow, this.transcode)
+									var shareDialog = new BIUShareDialog(this.items, this.isSlideshow, this.transcode)
 									{
 										Owner = Application.Current.FindActiveWindow()
 									};
-									bIUShareDialog.ShowDialog();
+									shareDialog.ShowDialog();
 								}
 								else
 								{

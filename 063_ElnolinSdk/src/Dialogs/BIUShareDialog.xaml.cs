@@ -63,35 +63,35 @@ namespace Elnolin.Sdk.Dialogs
 			{
 				if (isSending == false)
 				{
-					var bIUShareFinishDialog = new BIUShareFinishDialog
+					var finishDialog = new BIUShareFinishDialog
 					{
 						Owner = Application.Current.FindActiveWindow()
 					};
-					bIUShareFinishDialog.ShowDialog();
-					if (bIUShareFinishDialog.ViewContent)
+					finishDialog.ShowDialog();
+					if (finishDialog.ViewContent)
 					{
 						if (sharekind == ShareKind.Image)
 						{
 							mainView.TrySelectView("MainViewMode.ImageLibrary");
-							var viewModelBase = CompositionHelper.Default.Container.GetExportedValue<ViewModelBase>("MainViewMode.ImageLibrary");
-							(viewModelBase as MainViewModelBase).ContentViewMode = "MainViewMode.BIUShareImageAndVideoBrowsing";
-							(viewModelBase as IViewModeSelectorExtension).Refresh();
+							var imageViewModel = CompositionHelper.Default.Container.GetExportedValue<ViewModelBase>("MainViewMode.ImageLibrary");
+							(imageViewModel as MainViewModelBase).ContentViewMode = "MainViewMode.BIUShareImageAndVideoBrowsing";
+							(imageViewModel as IViewModeSelectorExtension).Refresh();
 						}
 						else if (sharekind == ShareKind.Music)
 						{
 							mainView.TrySelectView("MainViewMode.MusicBrowsing");
-							var viewModelBase2 = CompositionHelper.Default.Container.GetExportedValue<ViewModelBase>("MainViewMode.MusicBrowsing");
-							var mainBrowsingViewModelBase = viewModelBase2 as MainBrowsingViewModelBase;
+							var musicViewModel = CompositionHelper.Default.Container.GetExportedValue<ViewModelBase>("MainViewMode.MusicBrowsing");
+							var mainBrowsingViewModelBase = musicViewModel as MainBrowsingViewModelBase;
 							mainBrowsingViewModelBase.ContentViewMode = "MainViewMode.BIUShareMusicBrowsing";
 							mainBrowsingViewModelBase.MediaItemGroupingMode = MediaItemGroupingMode.Undefined;
-							(viewModelBase2 as IViewModeSelectorExtension).Refresh();
+							(musicViewModel as IViewModeSelectorExtension).Refresh();
 						}
 						else if (sharekind == ShareKind.Slideshow)
 						{
 							mainView.TrySelectView("MainViewMode.ProjectBrowsing");
-							var viewModelBase3 = CompositionHelper.Default.Container.GetExportedValue<ViewModelBase>("MainViewMode.ProjectBrowsing");
-							(viewModelBase3 as MainViewModelBase).ContentViewMode = "MainViewMode.BIUShareSlideshowBrowsing";
-							(viewModelBase3 as IViewModeSelectorExtension).Refresh();
+							var projectViewModel = CompositionHelper.Default.Container.GetExportedValue<ViewModelBase>("MainViewMode.ProjectBrowsing");
+							(projectViewModel as MainViewModelBase).ContentViewMode = "MainViewMode.BIUShareSlideshowBrowsing";
+							(projectViewModel as IViewModeSelectorExtension).Refresh();
 						}
 					}
 				}

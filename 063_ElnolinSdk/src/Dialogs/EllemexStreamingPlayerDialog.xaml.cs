@@ -119,9 +119,9 @@ namespace Elnolin.Sdk.Dialogs
         base.Close();
       }
 
-      catch (Exception ex2)
+      catch (Exception ex)
       {
-        Trace.TraceInformation(ex2.ToString());
+        Trace.TraceInformation(ex.ToString());
       }
     }
 
@@ -204,9 +204,9 @@ namespace Elnolin.Sdk.Dialogs
           // the default browser. Failures such as a missing URL handler are only traced.
           Process.Start(GetIOSWebsiteString());
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-          Trace.TraceInformation(ex2.ToString());
+          Trace.TraceInformation(ex.ToString());
         }
       });
 
@@ -223,9 +223,9 @@ namespace Elnolin.Sdk.Dialogs
         {
           Process.Start(EllemexStreamPlayerAndroidWebLink);
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-          Trace.TraceInformation(ex2.ToString());
+          Trace.TraceInformation(ex.ToString());
         }
       });
 

@@ -39,13 +39,13 @@ namespace Elnolin.Sdk.ViewModels
                     // key.
                     this.sortDescriptions.Remove(sortDescription);
                 }
-                ListSortDirection? nullable = value;
-                if (!nullable.HasValue)
+                ListSortDirection? newDirection = value;
+                if (!newDirection.HasValue)
                     return;
-                SortDescription sortDescription1 = new SortDescription(this.PropertyName, nullable.Value);
+                SortDescription newSortDescription = new SortDescription(this.PropertyName, newDirection.Value);
                 // The field is not set here; it changes through the collection-changed handler
                 // once the insert raises its event.
-                this.sortDescriptions.Insert(0, sortDescription1);
+                this.sortDescriptions.Insert(0, newSortDescription);
             }
         }
 
@@ -81,15 +81,15 @@ namespace Elnolin.Sdk.ViewModels
         {
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
-                SortDescription? nullable = new SortDescription?();
+                SortDescription? addedSortDescription = new SortDescription?();
                 if (e.NewItems.Count == 1)
                 {
                     object newItem = e.NewItems[0];
-                    nullable = newItem is SortDescription ? new SortDescription?((SortDescription)newItem) : new SortDescription?();
+                    addedSortDescription = newItem is SortDescription ? new SortDescription?((SortDescription)newItem) : new SortDescription?();
                 }
-                if (nullable.HasValue && nullable.Value.PropertyName.Equals(this.PropertyName, StringComparison.Ordinal))
+                if (addedSortDescription.HasValue && addedSortDescription.Value.PropertyName.Equals(this.PropertyName, StringComparison.Ordinal))
                 {
-                    this.direction = new ListSortDirection?(nullable.Value.Direction);
+                    this.direction = new ListSortDirection?(addedSortDescription.Value.Direction);
                     // Inserts of other columns at or before this one move it one place down;
                     // removals before it move it one place up.
                     this.index = e.NewStartingIndex;
@@ -101,13 +101,13 @@ namespace Elnolin.Sdk.ViewModels
             }
             else if (e.Action == NotifyCollectionChangedAction.Remove)
             {
-                SortDescription? nullable = new SortDescription?();
+                SortDescription? removedSortDescription = new SortDescription?();
                 if (e.OldItems.Count == 1)
                 {
                     object oldItem = e.OldItems[0];
-                    nullable = oldItem is SortDescription ? new SortDescription?((SortDescription)oldItem) : new SortDescription?();
+                    removedSortDescription = oldItem is SortDescription ? new SortDescription?((SortDescription)oldItem) : new SortDescription?();
                 }
-                if (nullable.HasValue && nullable.Value.PropertyName.Equals(this.PropertyName, StringComparison.Ordinal))
+                if (removedSortDescription.HasValue && removedSortDescription.Value.PropertyName.Equals(this.PropertyName, StringComparison.Ordinal))
                 {
                     this.direction = new ListSortDirection?();
                     this.index = -1;
