@@ -131,7 +131,7 @@ namespace Elnolin.Sdk.ViewModels
             // An empty list returns early, so no library query runs.
             if (!this.items.Any<CloudItemViewModel>())
                 return;
-            MediaLibraries.LocalLibrary.BeginInvoke((System.Action<Ellemex.Framework.MediaLibrary.MediaLibrary>)(mediaLibrary =>
+            MediaLibraries.LocalLibrary.BeginInvoke(mediaLibrary =>
             {
                 if (state)
                 {
@@ -146,7 +146,7 @@ namespace Elnolin.Sdk.ViewModels
                 }
                 else
                     Application.Current.Dispatcher.BeginInvoke((System.Action)(() => Enumerable.ToList<CloudItemViewModel>(Enumerable.Where<CloudItemViewModel>(this.items, it => itemIds.Contains<string>(it.Id))).ForEach(it => it.IsFileDownloaded = state)));
-            }));
+            });
         }
     }
 }

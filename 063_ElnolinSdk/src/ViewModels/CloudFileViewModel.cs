@@ -205,9 +205,9 @@ namespace Elnolin.Sdk.ViewModels
             // The download starts only once: a thumbnail that is already cached, or a file with no
             // thumbnail address, never triggers a request.
             if (this.thumbnail == null && this.file.Thumbnail != null)
-                CallManager.Instance.ThumbnailManager.DownloadThumbnail(this.file, (System.Action<System.Windows.Media.Imaging.BitmapImage>) (image =>
+                CallManager.Instance.ThumbnailManager.DownloadThumbnail(this.file, image =>
                 {
-                  this.thumbnail = (System.Windows.Media.ImageSource) image;
+                  this.thumbnail = image;
                   // Every thumbnail-derived property is raised, so bindings to any of the variants
                   // update once the image arrives.
                   this.ReportPropertiesChanged(new string[4]
@@ -217,7 +217,7 @@ namespace Elnolin.Sdk.ViewModels
                     nameof (RealThumbnail),
                     nameof (AutoSizeThumbnail)
                   });
-                }));
+                });
         }
 
         public void StopGetThumbnail()

@@ -30,7 +30,7 @@ namespace Elnolin.Sdk.ViewModels
                 // Headers without a description collection ignore direction changes entirely.
                 if (this.sortDescriptions == null)
                     return;
-                IEnumerable<SortDescription> collection = Enumerable.Where<SortDescription>((IEnumerable<SortDescription>)this.sortDescriptions, (Func<SortDescription, bool>)(item => item.PropertyName.Equals(this.PropertyName, StringComparison.Ordinal)));
+                IEnumerable<SortDescription> collection = Enumerable.Where<SortDescription>(this.sortDescriptions, item => item.PropertyName.Equals(this.PropertyName, StringComparison.Ordinal));
                 if (Enumerable.Count<SortDescription>(collection) == 1)
                 {
                     SortDescription sortDescription = Enumerable.First<SortDescription>(collection);
@@ -128,10 +128,10 @@ namespace Elnolin.Sdk.ViewModels
         {
             get
             {
-                return (ICommand)new GenericCommand()
+                return new GenericCommand()
                 {
-                    CanExecuteCallback = (Func<object, bool>)(parameter => true),
-                    ExecuteCallback = (System.Action<object>)(parameter =>
+                    CanExecuteCallback = parameter => true,
+                    ExecuteCallback = parameter =>
                     {
                         ListSortDirection? direction = this.Direction;
                         // Null or Descending switches to Ascending, and Ascending switches to
@@ -140,7 +140,7 @@ namespace Elnolin.Sdk.ViewModels
                             this.Direction = new ListSortDirection?(ListSortDirection.Descending);
                         else
                             this.Direction = new ListSortDirection?(ListSortDirection.Ascending);
-                    })
+                    }
                 };
             }
         }
