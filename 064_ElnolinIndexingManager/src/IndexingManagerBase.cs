@@ -70,7 +70,7 @@ namespace Elnolin.IndexingManager
             // The work runs through the adapter's BeginInvoke, so this method returns before any
             // upgrade task has been created.
             this.LibraryAdapter.BeginInvoke(
-                (Action<Ellemex.Framework.MediaLibrary.MediaLibrary>)((mediaLibrary) =>
+                (mediaLibrary) =>
                 {
                     // Tasks are collected in a local dictionary and published under the lock in
                     // one assignment, so readers never see a half-filled dictionary.
@@ -185,7 +185,7 @@ namespace Elnolin.IndexingManager
                         else
                             this.StartTask(pendingTask.Value);
                     }
-                })
+                }
             );
         }
 
