@@ -230,8 +230,8 @@ namespace Elnolin.Sdk.Helper
             // Send eject file cmd
             IDictionary<string, object> jsObject = new Dictionary<string, object>();
             jsObject["cmd"] = "disconnect";
-            jsObject["id"] = 0x6C;
-            SendCommd(0x6C, jsObject);
+            jsObject["id"] = AirBurnConstIds.Disconnect;
+            SendCommd(AirBurnConstIds.Disconnect, jsObject);
         }
 
         public void Browse()
@@ -245,7 +245,7 @@ namespace Elnolin.Sdk.Helper
             // Construct the command, start scanning.
             IDictionary<string, object> jsBrowse = new Dictionary<string, object>();
             jsBrowse["cmd"] = "browse";
-            jsBrowse["id"] = 0x66;
+            jsBrowse["id"] = AirBurnConstIds.Browse;
 
             IDictionary<string, object> browseFilter = new Dictionary<string, object>();
             jsBrowse["filter"] = browseFilter;
@@ -272,16 +272,16 @@ namespace Elnolin.Sdk.Helper
             {
                 // audio first
                 jsBrowse["type"] = "audio";
-                SendCommd(0x66, jsBrowse);
+                SendCommd(AirBurnConstIds.Browse, jsBrowse);
             }
 
             // photo second
             jsBrowse["type"] = "photo";
-            SendCommd(0x66, jsBrowse);
+            SendCommd(AirBurnConstIds.Browse, jsBrowse);
 
             // video last
             jsBrowse["type"] = "video";
-            SendCommd(0x66, jsBrowse);
+            SendCommd(AirBurnConstIds.Browse, jsBrowse);
         }
 
         public void GetMetadata(string type, IEnumerable<string> paths)
@@ -290,7 +290,7 @@ namespace Elnolin.Sdk.Helper
             // Construct the command, start scanning.
             IDictionary<string, object> jsBrowse = new Dictionary<string, object>();
             jsBrowse["cmd"] = "metadata";
-            jsBrowse["id"] = 0x69;
+            jsBrowse["id"] = AirBurnConstIds.GetMetadata;
             jsBrowse["type"] = type;
 
             // Convert the scheme, host, extension and id items from path
@@ -299,7 +299,7 @@ namespace Elnolin.Sdk.Helper
                 paths = paths.Select(path => PathToApple(path)).ToList();
             }
             jsBrowse["path"] = paths;
-            SendCommd(0x69, jsBrowse);
+            SendCommd(AirBurnConstIds.GetMetadata, jsBrowse);
         }
 
         public void GetThumbnails(string type, IEnumerable<string> paths)
@@ -308,7 +308,7 @@ namespace Elnolin.Sdk.Helper
 
             IDictionary<string, object> jsGetThumbnails = new Dictionary<string, object>();
             jsGetThumbnails["cmd"] = "thumbnail_list";
-            jsGetThumbnails["id"] = 0x67;
+            jsGetThumbnails["id"] = AirBurnConstIds.GetThumbnails;
             jsGetThumbnails["type"] = type;
 
             // Convert the scheme, host, extension and id items from path
@@ -318,7 +318,7 @@ namespace Elnolin.Sdk.Helper
             }
 
             jsGetThumbnails["path"] = paths;
-            SendCommd(0x67, jsGetThumbnails);
+            SendCommd(AirBurnConstIds.GetThumbnails, jsGetThumbnails);
         }
 
         public void BlockFileChanges(bool special)
@@ -327,9 +327,9 @@ namespace Elnolin.Sdk.Helper
             // Construct the command, block wifidirect's scan.
             IDictionary<string, object> jsObject = new Dictionary<string, object>();
             jsObject["cmd"] = "block_file_changes";
-            jsObject["id"] = 0x6e;
+            jsObject["id"] = AirBurnConstIds.BlockFileChanges;
             jsObject["state"] = special ? 1 : 0;
-            SendCommd(0x6e, jsObject);
+            SendCommd(AirBurnConstIds.BlockFileChanges, jsObject);
         }
 
         public void WriteFile(string mimeType, string filePath, string name, DateTime modificationDate)
@@ -366,22 +366,22 @@ namespace Elnolin.Sdk.Helper
         {
             IDictionary<string, object> jsReadFile = new Dictionary<string, object>();
             jsReadFile["cmd"] = "file_list";
-            jsReadFile["id"] = 0x68;
+            jsReadFile["id"] = AirBurnConstIds.GetFiles;
             jsReadFile["type"] = type;
             jsReadFile["path"] = paths.Keys.Select(path => this.ApplicationId == 1103 ? PathToApple(path) : path).ToList();
             paths.ForEach(pair => { this.fileTransfers.Add(pair); });
-            SendCommd(0x68, jsReadFile);
+            SendCommd(AirBurnConstIds.GetFiles, jsReadFile);
         }
 
         public void DeleteFile(string type, IList<string> paths)
         {
             IDictionary<string, object> jsDelete = new Dictionary<string, object>();
             jsDelete["cmd"] = "delete";
-            jsDelete["id"] = 0x6d;
+            jsDelete["id"] = AirBurnConstIds.DeleteFiles;
             jsDelete["type"] = type;
             jsDelete["path"] = paths;
             paths.ForEach(path => { this.filesToDelete[path] = true; });
-            SendCommd(0x6d, jsDelete);
+            SendCommd(AirBurnConstIds.DeleteFiles, jsDelete);
         }
 
         public void Finish()
@@ -397,8 +397,8 @@ namespace Elnolin.Sdk.Helper
         {
             IDictionary<string, object> jsObject = new Dictionary<string, object>();
             jsObject["cmd"] = "cancel_all";
-            jsObject["id"] = 107;
-            SendCommd(107, jsObject);
+            jsObject["id"] = AirBurnConstIds.CancelAll;
+            SendCommd(AirBurnConstIds.CancelAll, jsObject);
 
             this.dataTransfersIn.ForEach(pair => { pair.Value.Cancel(); });
             this.dataTransfersIn.Clear();
@@ -1053,7 +1053,7 @@ namespace Elnolin.Sdk.Helper
                     // Ask device for its storages
                     jsObject = new Dictionary<string, object>();
                     jsObject["cmd"] = "detail_info";
-                    SendCommd(101, jsObject);
+                    SendCommd(AirBurnConstIds.GetDeviceDetails, jsObject);
                     break;
 
                 case "detail_info":
