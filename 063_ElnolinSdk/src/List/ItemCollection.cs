@@ -145,7 +145,7 @@ namespace Elnolin.Sdk.List
                         this._collectionView = null;
                     }
 
-                    CollectionChangedEventManager.RemoveListener(this._view.GroupDescriptions, (IWeakEventListener)this);
+                    CollectionChangedEventManager.RemoveListener(this._view.GroupDescriptions, this);
                 }
 
                 this._view = null;
@@ -197,7 +197,7 @@ namespace Elnolin.Sdk.List
                     this._collectionView = null;
                 }
 
-                CollectionChangedEventManager.RemoveListener(this._view.GroupDescriptions, (IWeakEventListener)this);
+                CollectionChangedEventManager.RemoveListener(this._view.GroupDescriptions, this);
             }
 
             // add new event listeners

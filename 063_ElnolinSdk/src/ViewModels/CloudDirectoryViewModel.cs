@@ -26,7 +26,7 @@ namespace Elnolin.Sdk.ViewModels
         private ImageSource thumbnail;
 
         public CloudDirectoryViewModel(Elnolin.Sdk.Helper.BackItUp.Directory directory)
-          : base((Entry) directory)
+          : base(directory)
         {
             if (directory == null)
                 throw new ArgumentNullException("directory");

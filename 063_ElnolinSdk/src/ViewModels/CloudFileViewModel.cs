@@ -31,7 +31,7 @@ namespace Elnolin.Sdk.ViewModels
         /// argument may fail in the base before the ArgumentNullException is thrown here.
         /// </summary>
         public CloudFileViewModel(Elnolin.Sdk.Helper.BackItUp.File file)
-          : base((Entry) file)
+          : base(file)
         {
             if (file == null)
                 throw new ArgumentNullException(nameof (file));
@@ -163,7 +163,7 @@ namespace Elnolin.Sdk.ViewModels
                 // Without a thumbnail address the kind-specific default image is used; with one,
                 // this returns null until the download callback fills in the field.
                 if (this.file.Thumbnail == null)
-                    return (ImageSource)this.DefaultThumbnail;
+                    return this.DefaultThumbnail;
                 return this.thumbnail;
             }
         }
