@@ -452,7 +452,7 @@ namespace Elnolin.DataModel
                     index++;
                 }
 
-                var current1 = previous as ISlideshowItem;
+                var lastItem = previous as ISlideshowItem;
 
                 if (slideshow.IsOwnMusicEnabled)
                 {
@@ -466,12 +466,12 @@ namespace Elnolin.DataModel
                         if (slideshow.VolumeMix != 0)
                         {
                             fadeOutStart = previousVideoEnd - TimeSpan.FromSeconds(5).Ticks;
-                            if ((current1 != null) && (current1.MediaKind == MediaKind.Video))
+                            if ((lastItem != null) && (lastItem.MediaKind == MediaKind.Video))
                             {
                                 fadeOutEnd = slideshow.VolumeMix / 100.0;
                             }
                         }
-                        else if ((current1 == null) || ((current1 != null) && (current1.MediaKind == MediaKind.Photo)))
+                        else if ((lastItem == null) || ((lastItem != null) && (lastItem.MediaKind == MediaKind.Photo)))
                         {
                             // With a mix of 0, the fade starts at the end of the last clip if that
                             // end is less than five seconds before the end of the show.
