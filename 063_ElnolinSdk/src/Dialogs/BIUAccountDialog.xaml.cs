@@ -83,10 +83,10 @@ namespace Elnolin.Sdk.Dialogs
 								}
 								else
 								{
-									var enumerable = from item in this.items.OfType<LibraryItemViewModel>()
+									var onlineItems = from item in this.items.OfType<LibraryItemViewModel>()
 									where !item.IsFileOffline
 									select item;
-									foreach (var libraryItemViewModel in enumerable.ToList<LibraryItemViewModel>())
+									foreach (var libraryItemViewModel in onlineItems.ToList<LibraryItemViewModel>())
 									{
 										CallManager.Instance.FileManager.UploadFile(libraryItemViewModel.Uri.OriginalString, libraryItemViewModel.MimeType, libraryItemViewModel.FileSize, libraryItemViewModel.FileModificationTime);
 									}

@@ -62,28 +62,28 @@ namespace Elnolin.Sdk.Helper
               using (StreamReader inputStream = new StreamReader(response.GetResponseStream()))
               {
                 string name = null;
-                IDictionary<string, JToken> dictionary = (IDictionary<string, JToken>) JsonConvert.DeserializeObject(inputStream.ReadToEnd());
-                if (dictionary.ContainsKey("name"))
-                  name = (string) dictionary["name"];
+                IDictionary<string, JToken> deviceInfo = (IDictionary<string, JToken>) JsonConvert.DeserializeObject(inputStream.ReadToEnd());
+                if (deviceInfo.ContainsKey("name"))
+                  name = (string) deviceInfo["name"];
                 string uuid = null;
-                if (dictionary.ContainsKey("deviceId"))
-                  uuid = (string) dictionary["deviceId"];
+                if (deviceInfo.ContainsKey("deviceId"))
+                  uuid = (string) deviceInfo["deviceId"];
                 // A device counts as video-only unless it reports an audio size or an audio count.
                 bool isVideoOnly = true;
                 string webdavUrl = null;
-                if (dictionary.ContainsKey("webDavUrl"))
-                  webdavUrl = (string) dictionary["webDavUrl"];
-                else if (dictionary.ContainsKey("webdavUrl"))
-                  webdavUrl = (string) dictionary["webdavUrl"];
+                if (deviceInfo.ContainsKey("webDavUrl"))
+                  webdavUrl = (string) deviceInfo["webDavUrl"];
+                else if (deviceInfo.ContainsKey("webdavUrl"))
+                  webdavUrl = (string) deviceInfo["webdavUrl"];
                 Storage storage = new Storage()
                 {
                     Name = "external"
                 };
-                if (dictionary.ContainsKey("capacity"))
+                if (deviceInfo.ContainsKey("capacity"))
                 {
                   // Inside "capacity", "total", "free", "video" and "photo" are required; a
                   // missing one throws and ends in the failed callback.
-                  IDictionary<string, JToken> capacity = (IDictionary<string, JToken>) dictionary["capacity"];
+                  IDictionary<string, JToken> capacity = (IDictionary<string, JToken>) deviceInfo["capacity"];
                   storage.Capacity = (long) capacity["total"];
                   storage.Free = (long) capacity["free"];
                   storage.VideoSize = (long) capacity["video"];
@@ -94,9 +94,9 @@ namespace Elnolin.Sdk.Helper
                   }
                   storage.PhotoSize = (long) capacity["photo"];
                 }
-                if (dictionary.ContainsKey("fileCount"))
+                if (deviceInfo.ContainsKey("fileCount"))
                 {
-                  IDictionary<string, JToken> fileCount = (IDictionary<string, JToken>) dictionary["fileCount"];
+                  IDictionary<string, JToken> fileCount = (IDictionary<string, JToken>) deviceInfo["fileCount"];
                   storage.VideoNumber = (int) fileCount["video"];
                   if (fileCount.ContainsKey("audio"))
                   {

@@ -103,9 +103,9 @@ namespace Elnolin.Sdk.ViewModels
                         // again.
                         for (int index = entryCount; index > 1; index -= 2)
                         {
-                            bool result;
-                            if (bool.TryParse(columns[index - 1], out result))
-                                this[columns[index - 2]].Direction = new ListSortDirection?(!result ? ListSortDirection.Descending : ListSortDirection.Ascending);
+                            bool isAscending;
+                            if (bool.TryParse(columns[index - 1], out isAscending))
+                                this[columns[index - 2]].Direction = new ListSortDirection?(!isAscending ? ListSortDirection.Descending : ListSortDirection.Ascending);
                         }
                     }
                 }
