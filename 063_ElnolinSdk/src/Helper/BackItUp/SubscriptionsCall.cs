@@ -45,17 +45,17 @@ namespace Elnolin.Sdk.Helper.BackItUp {
 						var data = jsObject["data"] as IDictionary<string, Object>;
 						if(data != null) 
 						{
-							this.TokenType = (string)((IDictionary<string, Object>)data)["token_type"];
-							this.AccessToken = (string)((IDictionary<string, Object>)data)["access_token"];
-							this.APIHost = (string)((IDictionary<string, Object>)data)["api_host"];
-							if(((IDictionary<string, Object>)data).ContainsKey("subscriptions")) {
+							this.TokenType = (string)data["token_type"];
+							this.AccessToken = (string)data["access_token"];
+							this.APIHost = (string)data["api_host"];
+							if(data.ContainsKey("subscriptions")) {
 								if(!(data["subscriptions"] as IList<Object>).IsNullOrEmpty()) {
 									var subscription = (data["subscriptions"] as IList<Object>).First() as IDictionary<string, Object>;
 									if(subscription != null) {
-										if(((IDictionary<string, Object>)subscription).ContainsKey("provider")) {
+										if(subscription.ContainsKey("provider")) {
 											this.Provider = (string)subscription["provider"];
 										}
-										if(((IDictionary<string, Object>)subscription).ContainsKey("space")) {
+										if(subscription.ContainsKey("space")) {
 											if(subscription["space"] as IDictionary<string, Object> != null) {
 												object capacity = (subscription["space"] as IDictionary<string, Object>)["capacity"];
 												if(capacity != null)
