@@ -260,7 +260,7 @@ namespace Ellemex.Duplicate
         /// </summary>
         private bool IsGroupOnlyOneKeepButThisItem(ItemBase itemToBeKept, DupItem group)
         {
-            bool flag = false;
+            bool otherItemKept = false;
             if(!itemToBeKept.SuperGroup.HasDuplicate)
             {
                 //中间项不可能存在只有一个保留其他全标记删除的情况吧
@@ -282,12 +282,12 @@ namespace Ellemex.Duplicate
                     }
                     if (keepCount >= 1)
                     {
-                        flag = true;
+                        otherItemKept = true;
                     }
                 }
 
             }
-            return flag;
+            return otherItemKept;
         }
 
         //删除按钮事件，由于删除按钮是列表项的一部分，所以鼠标双击时也会传递事件，导致删除的同时打开了文件，所以需要阻止事件传递

@@ -50,10 +50,10 @@ namespace Ellemex.Duplicate.Helper
                 {
                     if (key != null)
                     {
-                        var obj = key.GetValue(attr);
-                        if (obj is T)
+                        var storedValue = key.GetValue(attr);
+                        if (storedValue is T)
                         {
-                            value = (T)obj;
+                            value = (T)storedValue;
                             return true;
                         }
                     }
