@@ -1154,8 +1154,7 @@ namespace Ellemex.Duplicate
                 case 0x0086: // WM_NCACTIVATE
                     {
                         handled = true;
-                        IntPtr result = NativeMethods.DefWindowProc(windowHandle, 0x0086, wParam, new IntPtr(-1));
-                        return result;
+                        return NativeMethods.DefWindowProc(windowHandle, 0x0086, wParam, new IntPtr(-1));
                     }
                 // Resize edges, corners and dragging are provided by returning hit-test codes,
                 // because the window has no system frame.
