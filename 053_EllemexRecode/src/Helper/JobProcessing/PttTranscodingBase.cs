@@ -780,8 +780,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
 									subtitlelaber += (addDelayCount > 0 ? "set_delay=" + addDelayCount.ToString() : "");
 								}
 							}
-							string text2 = string.Format("Convert from video file Container {0}", formattype);
-							GAnalyticsHelper.Instance.TrackEvent("Level 2", text2, "Convert from video file container", "Global Output Settings screen", subtitlelaber, eventlabels);
+							string containerAction = string.Format("Convert from video file Container {0}", formattype);
+							GAnalyticsHelper.Instance.TrackEvent("Level 2", containerAction, "Convert from video file container", "Global Output Settings screen", subtitlelaber, eventlabels);
 						}
 						else
 						{
