@@ -505,9 +505,9 @@ namespace CalmeVan
                 {
                     if (!EllemexWICProxy.WIC_IsSupportHEIC())
                     {
-                        HEICExtensionDialog dlg2 = new HEICExtensionDialog(true);
-                        dlg2.Owner = this;
-                        dlg2.ShowDialog();
+                        HEICExtensionDialog heicDialog = new HEICExtensionDialog(true);
+                        heicDialog.Owner = this;
+                        heicDialog.ShowDialog();
                     }
                     else
                     {
@@ -537,9 +537,9 @@ namespace CalmeVan
                 {
                     if (!EllemexWICProxy.WIC_IsSupportHEIC())
                     {
-                        HEICExtensionDialog dlg2 = new HEICExtensionDialog(true);
-                        dlg2.Owner = this;
-                        dlg2.ShowDialog();
+                        HEICExtensionDialog heicDialog = new HEICExtensionDialog(true);
+                        heicDialog.Owner = this;
+                        heicDialog.ShowDialog();
                     }
                     else
                     {

@@ -509,42 +509,42 @@ namespace CalmeVan
             {
                 // When the two images differ in pixel size, the after view's displayed size is
                 // scaled by the pixel ratio. Example: width 800 with after PixWidth 1000 and
-                // before PixWidth 2000 gives num1 = 1600. The offset is then moved left by half
+                // before PixWidth 2000 gives scaledWidth = 1600. The offset is then moved left by half
                 // the growth, (1600 - 800) / 2 = 400, so both views stay centred on the same
                 // point.
                 if (ImageBefore.PixWidth != ImageLater.PixWidth || ImageBefore.PixHeight != ImageLater.PixHeight)
                 {
-                    var num1 = width * ImageBefore.PixWidth / ImageLater.PixWidth;
-                    var num2 = height * ImageBefore.PixHeight / ImageLater.PixHeight;
+                    var scaledWidth = width * ImageBefore.PixWidth / ImageLater.PixWidth;
+                    var scaledHeight = height * ImageBefore.PixHeight / ImageLater.PixHeight;
 
-                    var num3 = left - (num1 - width) / (double)2;
-                    var num4 = top - (num2 - height) / (double)2;
+                    var scaledLeft = left - (scaledWidth - width) / (double)2;
+                    var scaledTop = top - (scaledHeight - height) / (double)2;
 
                     // If the scaled image is narrower than the canvas, it is centred. Otherwise
                     // the offset is clamped between canvas width minus image width and 0, so no
                     // empty gap shows at either edge. The vertical block below applies the same
                     // rule.
-                    if (num1 < ImageBefore.canvas.ActualWidth)
-                        num3 = (ImageBefore.canvas.ActualWidth - num1) / 2;
+                    if (scaledWidth < ImageBefore.canvas.ActualWidth)
+                        scaledLeft = (ImageBefore.canvas.ActualWidth - scaledWidth) / 2;
                     else
                     {
-                        if (num3 > 0)
-                            num3 = 0;
-                        else if (num3 < ImageBefore.canvas.ActualWidth - num1)
-                            num3 = ImageBefore.canvas.ActualWidth - num1;
+                        if (scaledLeft > 0)
+                            scaledLeft = 0;
+                        else if (scaledLeft < ImageBefore.canvas.ActualWidth - scaledWidth)
+                            scaledLeft = ImageBefore.canvas.ActualWidth - scaledWidth;
                     }
 
-                    if (num2 < ImageBefore.canvas.ActualHeight)
-                        num4 = (ImageBefore.canvas.ActualHeight - num2) / 2;
+                    if (scaledHeight < ImageBefore.canvas.ActualHeight)
+                        scaledTop = (ImageBefore.canvas.ActualHeight - scaledHeight) / 2;
                     else
                     {
-                        if (num4 > 0)
-                            num4 = 0;
-                        else if (num4 < ImageBefore.canvas.ActualHeight - num2)
-                            num4 = ImageBefore.canvas.ActualHeight - num2;
+                        if (scaledTop > 0)
+                            scaledTop = 0;
+                        else if (scaledTop < ImageBefore.canvas.ActualHeight - scaledHeight)
+                            scaledTop = ImageBefore.canvas.ActualHeight - scaledHeight;
                     }
 
-                    ImageBefore.UpdateMouseMove(fixedMode, num3, num4);
+                    ImageBefore.UpdateMouseMove(fixedMode, scaledLeft, scaledTop);
                 }
                 else
                     ImageBefore.UpdateMouseMove(fixedMode, left, top);
@@ -554,39 +554,39 @@ namespace CalmeVan
             {
                 if (ImageBefore.PixWidth != ImageLater.PixWidth || ImageBefore.PixHeight != ImageLater.PixHeight)
                 {
-                    var num1 = width * ImageBefore.PixWidth / ImageLater.PixWidth;
-                    var num2 = height * ImageBefore.PixHeight / ImageLater.PixHeight;
+                    var scaledWidth = width * ImageBefore.PixWidth / ImageLater.PixWidth;
+                    var scaledHeight = height * ImageBefore.PixHeight / ImageLater.PixHeight;
 
-                    var num3 = left - (num1 - width) / (double)2;
-                    var num4 = top - (num2 - height) / (double)2;
+                    var scaledLeft = left - (scaledWidth - width) / (double)2;
+                    var scaledTop = top - (scaledHeight - height) / (double)2;
 
-                    if (num1 < ImageBefore.canvas.ActualWidth)
-                        num3 = (ImageBefore.canvas.ActualWidth - num1) / 2;
+                    if (scaledWidth < ImageBefore.canvas.ActualWidth)
+                        scaledLeft = (ImageBefore.canvas.ActualWidth - scaledWidth) / 2;
                     else
                     {
-                        if (num3 > 0)
+                        if (scaledLeft > 0)
 
-                            num3 = 0;
+                            scaledLeft = 0;
                         else
                         {
-                            if (num3 < ImageBefore.canvas.ActualWidth - num1)
-                                num3 = ImageBefore.canvas.ActualWidth - num1;
+                            if (scaledLeft < ImageBefore.canvas.ActualWidth - scaledWidth)
+                                scaledLeft = ImageBefore.canvas.ActualWidth - scaledWidth;
                         }
                     }
-                    if (num2 < ImageBefore.canvas.ActualHeight)
-                        num4 = (ImageBefore.canvas.ActualHeight - num2) / 2;
+                    if (scaledHeight < ImageBefore.canvas.ActualHeight)
+                        scaledTop = (ImageBefore.canvas.ActualHeight - scaledHeight) / 2;
                     else
                     {
-                        if (num4 > 0)
-                            num4 = 0;
+                        if (scaledTop > 0)
+                            scaledTop = 0;
                         else
                         {
-                            if (num4 < ImageBefore.canvas.ActualHeight - num2)
-                                num4 = ImageBefore.canvas.ActualHeight - num2;
+                            if (scaledTop < ImageBefore.canvas.ActualHeight - scaledHeight)
+                                scaledTop = ImageBefore.canvas.ActualHeight - scaledHeight;
                         }
                     }
 
-                    ImageBefore.SyncZoom(fixedMode, num3, num4, num1, num2);
+                    ImageBefore.SyncZoom(fixedMode, scaledLeft, scaledTop, scaledWidth, scaledHeight);
                 }
                 else
                     ImageBefore.SyncZoom(fixedMode, left, top, width, height);
@@ -637,39 +637,39 @@ namespace CalmeVan
                             // The ratio is reversed from the other handler: after size divided by
                             // before size. Example: width 1600, after PixWidth 1000 and before
                             // PixWidth 2000 give 800.
-                            var num1 = width * ImageLater.PixWidth / ImageBefore.PixWidth;
-                            var num2 = height * ImageLater.PixHeight / ImageBefore.PixHeight;
+                            var scaledWidth = width * ImageLater.PixWidth / ImageBefore.PixWidth;
+                            var scaledHeight = height * ImageLater.PixHeight / ImageBefore.PixHeight;
 
-                            var num3 = left - (num1 - width) / (double)2;
-                            var num4 = top - (num2 - height) / (double)2;
+                            var scaledLeft = left - (scaledWidth - width) / (double)2;
+                            var scaledTop = top - (scaledHeight - height) / (double)2;
 
-                            if (num1 < ImageLater.canvas.ActualWidth)
-                                num3 = (ImageLater.canvas.ActualWidth - num1) / 2;
+                            if (scaledWidth < ImageLater.canvas.ActualWidth)
+                                scaledLeft = (ImageLater.canvas.ActualWidth - scaledWidth) / 2;
                             else
                             {
-                                if (num3 > 0)
-                                    num3 = 0;
+                                if (scaledLeft > 0)
+                                    scaledLeft = 0;
                                 else
                                 {
-                                    if (num3 < ImageLater.canvas.ActualWidth - num1)
-                                        num3 = ImageLater.canvas.ActualWidth - num1;
+                                    if (scaledLeft < ImageLater.canvas.ActualWidth - scaledWidth)
+                                        scaledLeft = ImageLater.canvas.ActualWidth - scaledWidth;
                                 }
                             }
-                            if (num2 < ImageLater.canvas.ActualHeight)
-                                num4 = (ImageLater.canvas.ActualHeight - num2) / 2;
+                            if (scaledHeight < ImageLater.canvas.ActualHeight)
+                                scaledTop = (ImageLater.canvas.ActualHeight - scaledHeight) / 2;
                             else
                             {
-                                if (num4 > 0)
-                                    num4 = 0;
+                                if (scaledTop > 0)
+                                    scaledTop = 0;
                                 else
                                 {
-                                    if (num4 < ImageLater.canvas.ActualHeight - num2)
-                                        num4 = ImageLater.canvas.ActualHeight - num2;
+                                    if (scaledTop < ImageLater.canvas.ActualHeight - scaledHeight)
+                                        scaledTop = ImageLater.canvas.ActualHeight - scaledHeight;
                                 }
                             }
 
-                            ImageLaterSource.SyncZoom(fixedMode, num3, num4, num1, num2);
-                            ImageLater.SyncZoom(fixedMode, num3, num4, num1, num2);
+                            ImageLaterSource.SyncZoom(fixedMode, scaledLeft, scaledTop, scaledWidth, scaledHeight);
+                            ImageLater.SyncZoom(fixedMode, scaledLeft, scaledTop, scaledWidth, scaledHeight);
                         }
                         else
                         {
