@@ -517,8 +517,8 @@ namespace CalmeVan
                     var scaledWidth = width * ImageBefore.PixWidth / ImageLater.PixWidth;
                     var scaledHeight = height * ImageBefore.PixHeight / ImageLater.PixHeight;
 
-                    var scaledLeft = left - (scaledWidth - width) / (double)2;
-                    var scaledTop = top - (scaledHeight - height) / (double)2;
+                    var scaledLeft = left - (scaledWidth - width) / 2;
+                    var scaledTop = top - (scaledHeight - height) / 2;
 
                     // If the scaled image is narrower than the canvas, it is centred. Otherwise
                     // the offset is clamped between canvas width minus image width and 0, so no
@@ -557,8 +557,8 @@ namespace CalmeVan
                     var scaledWidth = width * ImageBefore.PixWidth / ImageLater.PixWidth;
                     var scaledHeight = height * ImageBefore.PixHeight / ImageLater.PixHeight;
 
-                    var scaledLeft = left - (scaledWidth - width) / (double)2;
-                    var scaledTop = top - (scaledHeight - height) / (double)2;
+                    var scaledLeft = left - (scaledWidth - width) / 2;
+                    var scaledTop = top - (scaledHeight - height) / 2;
 
                     if (scaledWidth < ImageBefore.canvas.ActualWidth)
                         scaledLeft = (ImageBefore.canvas.ActualWidth - scaledWidth) / 2;
@@ -640,8 +640,8 @@ namespace CalmeVan
                             var scaledWidth = width * ImageLater.PixWidth / ImageBefore.PixWidth;
                             var scaledHeight = height * ImageLater.PixHeight / ImageBefore.PixHeight;
 
-                            var scaledLeft = left - (scaledWidth - width) / (double)2;
-                            var scaledTop = top - (scaledHeight - height) / (double)2;
+                            var scaledLeft = left - (scaledWidth - width) / 2;
+                            var scaledTop = top - (scaledHeight - height) / 2;
 
                             if (scaledWidth < ImageLater.canvas.ActualWidth)
                                 scaledLeft = (ImageLater.canvas.ActualWidth - scaledWidth) / 2;

@@ -20,7 +20,7 @@ namespace CalmeVan.Converters
         /// </summary>
         public static string Parse(string value)
         {
-            return (string)(new PathToDisplayNameConverter()).Convert(value, typeof(string), (object)null, CultureInfo.CurrentCulture);
+            return (string)(new PathToDisplayNameConverter()).Convert(value, typeof(string), null, CultureInfo.CurrentCulture);
         }
 
 #region Implement IValueConvert

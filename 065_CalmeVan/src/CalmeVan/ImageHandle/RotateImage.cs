@@ -50,7 +50,7 @@ namespace CalmeVan.ImageHandle
                             // GetPropertyItem throws when the tag is absent, and that lands in the
                             // fallback copy below.
                             var orientation = image.GetPropertyItem(0x0112);
-                            orientation.Value[0] = (byte)0;
+                            orientation.Value[0] = 0;
                             image.SetPropertyItem(orientation);
 
                             CalmeVanHelper.AutoSaveFile(image, targetFile);
