@@ -1511,9 +1511,9 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 		{
 			// Prompts only when results are unsaved, the licence allows saving and at least one
 			// affected file is a JPEG.
-			CommonMessageBox commonMessageBox2 = new CommonMessageBox(this, Strings.IDS_SAVE_TAGS_MESSAGE, null, Strings.IDS_UNSAVE_TAGS, MessageBoxButtons.YesNo);
-			commonMessageBox2.ShowDialog();
-			if (commonMessageBox2.Result == MessageBoxButtons.Yes)
+			CommonMessageBox unsavedTagsMessageBox = new CommonMessageBox(this, Strings.IDS_SAVE_TAGS_MESSAGE, null, Strings.IDS_UNSAVE_TAGS, MessageBoxButtons.YesNo);
+			unsavedTagsMessageBox.ShowDialog();
+			if (unsavedTagsMessageBox.Result == MessageBoxButtons.Yes)
 			{
 				SaveTags();
 				// Saving keeps the window open. isSaved is then true, so the next close goes
@@ -1761,8 +1761,8 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 						if (!hasAlarmed)
 						{
 							hasAlarmed = true;
-							CommonMessageBox commonMessageBox2 = new CommonMessageBox(this, Strings.IDS_ADD_FOLER_WARNING2, null, Strings.IDS_APPLICATION_TITLE, MessageBoxButtons.Ok);
-							commonMessageBox2.ShowDialog();
+							CommonMessageBox insideFolderMessageBox = new CommonMessageBox(this, Strings.IDS_ADD_FOLER_WARNING2, null, Strings.IDS_APPLICATION_TITLE, MessageBoxButtons.Ok);
+							insideFolderMessageBox.ShowDialog();
 						}
 						skip = true;
 						break;
@@ -1772,8 +1772,8 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 						if (!hasAlarmed)
 						{
 							hasAlarmed = true;
-							CommonMessageBox commonMessageBox3 = new CommonMessageBox(this, Strings.IDS_ADD_FOLER_WARNING2, null, Strings.IDS_APPLICATION_TITLE, MessageBoxButtons.Ok);
-							commonMessageBox3.ShowDialog();
+							CommonMessageBox sameFolderMessageBox = new CommonMessageBox(this, Strings.IDS_ADD_FOLER_WARNING2, null, Strings.IDS_APPLICATION_TITLE, MessageBoxButtons.Ok);
+							sameFolderMessageBox.ShowDialog();
 						}
 						skip = true;
 						break;
@@ -1791,9 +1791,9 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 					if (!hasAlarmed)
 					{
 						hasAlarmed = true;
-						CommonMessageBox commonMessageBox4 = new CommonMessageBox(this, Strings.IDS_ADD_FOLER_WARNING1, null, Strings.IDS_APPLICATION_TITLE, MessageBoxButtons.OkCancel);
-						commonMessageBox4.ShowDialog();
-						if (commonMessageBox4.Result == MessageBoxButtons.Cancel || commonMessageBox4.Result == MessageBoxButtons.No)
+						CommonMessageBox innerFoldersMessageBox = new CommonMessageBox(this, Strings.IDS_ADD_FOLER_WARNING1, null, Strings.IDS_APPLICATION_TITLE, MessageBoxButtons.OkCancel);
+						innerFoldersMessageBox.ShowDialog();
+						if (innerFoldersMessageBox.Result == MessageBoxButtons.Cancel || innerFoldersMessageBox.Result == MessageBoxButtons.No)
 						{
 							unSelect = true;
 						}
@@ -2231,11 +2231,11 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 		{
 			// The trailing reader gets files itself, not a copy, so that list must stay unchanged
 			// while the reader runs.
-			Thread readFileThread2 = new Thread(() =>
+			Thread trailingReadFileThread = new Thread(() =>
 			{
 				ReadImageThreadProc(files);
 			});
-			readFileThread2.Start();
+			trailingReadFileThread.Start();
 			threadCount++;
 		}
 		// The engine type must be set before InitEngine below. Face-only scans use neither engine
@@ -2323,27 +2323,27 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 					{
 						continue;
 					}
-					List<string> detectFiles2 = new List<string>();
-					foreach (string file2 in files)
+					List<string> textDetectFiles = new List<string>();
+					foreach (string textFile in files)
 					{
-						detectFiles2.Add(file2);
+						textDetectFiles.Add(textFile);
 					}
-					Thread readFileThread3 = new Thread(() =>
+					Thread textReadFileThread = new Thread(() =>
 					{
-						ReadImageThreadProc(detectFiles2);
+						ReadImageThreadProc(textDetectFiles);
 					});
-					readFileThread3.Start();
+					textReadFileThread.Start();
 					fileCount = 0;
 					files.Clear();
 					threadCount++;
 				}
 				if (fileCount > 0)
 				{
-					Thread readFileThread4 = new Thread(() =>
+					Thread trailingTextReadFileThread = new Thread(() =>
 					{
 						ReadImageThreadProc(files);
 					});
-					readFileThread4.Start();
+					trailingTextReadFileThread.Start();
 					threadCount++;
 				}
 			}
@@ -2497,10 +2497,10 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 			}
 			if (DetectFace)
 			{
-				DateTime startTime2 = DateTime.Now;
+				DateTime faceStartTime = DateTime.Now;
 				int faceCount = FaceFind.FaceFindProxy.Face_FindFace(faceFindHandle, detectInfo.fileName);
-				DateTime endTime2 = DateTime.Now;
-				detectFaceTime += endTime2 - startTime2;
+				DateTime faceEndTime = DateTime.Now;
+				detectFaceTime += faceEndTime - faceStartTime;
 				// Only photos with at least one face are stored, with the face count as the value.
 				if (faceCount >= 1)
 				{
@@ -2895,9 +2895,9 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 				{
 					message = message + "\r\n-  " + Strings.IDS_TEXT_RESULT.Replace("[NUMBER]", numberOfTextTagFound.ToString());
 				}
-				CommonMessageBox commonMessageBox2 = new CommonMessageBox(this, message, null, Strings.IDS_APPLICATION_TITLE, MessageBoxButtons.Ok);
+				CommonMessageBox resultMessageBox = new CommonMessageBox(this, message, null, Strings.IDS_APPLICATION_TITLE, MessageBoxButtons.Ok);
 				isOpenDialogFinish = false;
-				commonMessageBox2.ShowDialog();
+				resultMessageBox.ShowDialog();
 				isOpenDialogFinish = true;
 				// Per-photo averages divide ticks by the number of analysed photos; these guards
 				// keep the divisor above zero.
@@ -4331,11 +4331,11 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 		}
 		if (foderForNMH.Any((ItemBase item) => item is FileItem))
 		{
-			CommonMessageBox commonMessageBox2 = new CommonMessageBox(this, Strings.IDS_ADD_FOLER_TO_MEDIAHOME_WARNING, null, Strings.IDS_APPLICATION_TITLE, MessageBoxButtons.YesNo);
-			commonMessageBox2.ShowDialog();
+			CommonMessageBox addFolderMessageBox = new CommonMessageBox(this, Strings.IDS_ADD_FOLER_TO_MEDIAHOME_WARNING, null, Strings.IDS_APPLICATION_TITLE, MessageBoxButtons.YesNo);
+			addFolderMessageBox.ShowDialog();
 			// Yes passes the selected folders plus each single file's parent folder, each parent
 			// once. No passes only the folders.
-			if (commonMessageBox2.Result == MessageBoxButtons.Yes)
+			if (addFolderMessageBox.Result == MessageBoxButtons.Yes)
 			{
 				List<string> items = new List<string>();
 				List<string> files = foderForNMH.Where((ItemBase item) => item is FolderItem).Select((ItemBase item) => item.Path)
