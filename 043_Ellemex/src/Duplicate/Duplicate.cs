@@ -767,25 +767,25 @@ namespace Ellemex.Duplicate
             // moves above. Titles are numbered in that order.
             var groups = newGroup.OrderBy(item => item.Items.First().Path).ToList();
 
-            int i2 = 0;
+            int groupNumber = 0;
             foreach (var item in groups.Where(item => ((SimilarDupItem)item).SimilarMode == "Exact.Exact").ToList())
             {
-                i2++;
-                item.Title = string.Format("{0} {1}", Resources.Strings.IDS_DUPLICATE_IMAGES, i2);
+                groupNumber++;
+                item.Title = string.Format("{0} {1}", Resources.Strings.IDS_DUPLICATE_IMAGES, groupNumber);
             }
 
-            i2 = 0;
+            groupNumber = 0;
             foreach (var item in groups.Where(item => ((SimilarDupItem)item).SimilarMode == "Exact.Video").ToList())
             {
-                i2++;
-                item.Title = string.Format("{0} {1}", Resources.Strings.IDS_DUPLICATE_VIDEOS, i2);
+                groupNumber++;
+                item.Title = string.Format("{0} {1}", Resources.Strings.IDS_DUPLICATE_VIDEOS, groupNumber);
             }
 
-            i2 = 0;
+            groupNumber = 0;
             foreach (var item in groups.Where(item => ((SimilarDupItem)item).SimilarMode == "Exact.Audio").ToList())
             {
-                i2++;
-                item.Title = string.Format("{0} {1}", Resources.Strings.IDS_DUPLICATE_AUDIOS, i2);
+                groupNumber++;
+                item.Title = string.Format("{0} {1}", Resources.Strings.IDS_DUPLICATE_AUDIOS, groupNumber);
             }
 
             // sourceItems ends up holding the folder groups, then the file groups, and all of

@@ -1034,9 +1034,9 @@ namespace Ellemex.Duplicate
         // no anchor yet, IndexOf gives -1 and the range starts at the first item.
         var start = itemsSequence.IndexOf(this.lastSelectedItem);
         var end = itemsSequence.IndexOf(item);
-        var s = start >= end ? end : start;
-        var e2 = start < end ? end : start;
-        SetItemSelected(s, e2, true);
+        var rangeStart = start >= end ? end : start;
+        var rangeEnd = start < end ? end : start;
+        SetItemSelected(rangeStart, rangeEnd, true);
       }
       else
       {

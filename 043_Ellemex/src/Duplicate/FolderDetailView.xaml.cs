@@ -159,10 +159,10 @@ namespace Ellemex.Duplicate
 			// The wheel event is re-raised as a plain MouseWheel on the same list so the
 			// horizontal list reacts to the wheel; a new args object is needed because a routed
 			// args instance cannot be raised twice.
-			var e3 = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
-			e3.RoutedEvent = MouseWheelEvent; // Set the RoutedEvent
-			e3.Source = sender;
-			foldersView.RaiseEvent(e3);
+			var wheelArgs = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
+			wheelArgs.RoutedEvent = MouseWheelEvent; // Set the RoutedEvent
+			wheelArgs.Source = sender;
+			foldersView.RaiseEvent(wheelArgs);
 		}
 
 		// self_Unloaded 関数: ビューがアンロードされた際の処理を行う

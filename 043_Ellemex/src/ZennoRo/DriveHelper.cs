@@ -64,23 +64,23 @@ namespace ZennoRo
                     break;
                 try
                 { 
-                   var drives2 =  DriveInfo.GetDrives().Where(o=>{ return o.IsReady; }).Select(o=>{ return o.Name;}).ToList();
+                   var readyDrives =  DriveInfo.GetDrives().Where(o=>{ return o.IsReady; }).Select(o=>{ return o.Name;}).ToList();
 
-                   var inserts = drives2.Except(_drivesNow);
+                   var inserts = readyDrives.Except(_drivesNow);
                    if(CommonProvider.IsNotNull(inserts) && DriveChanged!=null)
                    {
                        // Handlers run on this worker thread, not the WPF UI thread; additions are
                        // raised before removals.
                        DriveChanged(inserts.ToList(),true);
                    }
-                   var moves = _drivesNow.Except(drives2);
+                   var moves = _drivesNow.Except(readyDrives);
                    if (CommonProvider.IsNotNull(moves) && DriveChanged != null)
                    {
                        DriveChanged(moves.ToList(), false);
                    }
                    // The snapshot is replaced only after both events, so a poll that throws is
                    // compared again next time.
-                   _drivesNow = drives2;
+                   _drivesNow = readyDrives;
                     
                 }
                 catch (Exception ex)

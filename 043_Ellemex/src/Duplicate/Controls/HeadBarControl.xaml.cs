@@ -258,10 +258,10 @@ namespace Ellemex.Duplicate.Controls
                     // is not a string.
                     foreach (var item in s.Items)
                     {
-                        var item2 = item as SimilarViewModeSelector;
-                        if (item2 != null && (string)item2.ViewMode != "Similar")
+                        var selector = item as SimilarViewModeSelector;
+                        if (selector != null && (string)selector.ViewMode != "Similar")
                         {
-                            item2.IsShowText = !((string)vm.ViewMode == "Similar");
+                            selector.IsShowText = !((string)vm.ViewMode == "Similar");
                         }
                     }
                 }

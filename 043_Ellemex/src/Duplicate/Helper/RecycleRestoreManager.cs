@@ -288,13 +288,13 @@ namespace Ellemex.Duplicate.Helper
 
                     // see "IContextMenu Interface" docs on msdn
                     IntPtr pUnknownContextMenu = new IntPtr();
-                    IntPtr hr2 = new IntPtr();
+                    IntPtr reserved = new IntPtr();
                     // One context menu is built over all matched items, so the verb runs once for
                     // the whole set. A failed call returns before any verb runs; the finally block
                     // still cleans up.
                     if (m_pRCFolder.GetUIObjectOf(IntPtr.Zero, (uint)childPIDLs.Count,
                         childPIDLs.ToArray(),
-                        ref NativeMethods.IID_IContextMenu, hr2, out pUnknownContextMenu) != 0) return;
+                        ref NativeMethods.IID_IContextMenu, reserved, out pUnknownContextMenu) != 0) return;
                     restoreContextMenu =
                         (NativeMethods.IContextMenu)Marshal.GetObjectForIUnknown(pUnknownContextMenu);
                     Marshal.Release(pUnknownContextMenu);

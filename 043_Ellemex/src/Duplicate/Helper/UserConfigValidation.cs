@@ -379,9 +379,9 @@ namespace Ellemex.Duplicate.Helper
                         var localFile = GetLocalConfigFilename();
                         var userConfigDir = Path.GetDirectoryName(Path.GetDirectoryName(localFile));
                         var configFiles = FindAllConfigFiles(userConfigDir);
-                        Version v2 = GetVersionFromConfigFilePath(localFile);
+                        Version localVersion = GetVersionFromConfigFilePath(localFile);
 
-                        if (srcPath == userConfigDir || v2 <= srcVersion)
+                        if (srcPath == userConfigDir || localVersion <= srcVersion)
                             return;
                         var srcFilePath = srcPath + @"\" + srcVersion.ToString() + @"\" + "user.config";
                         if (File.Exists(srcFilePath))
