@@ -15,7 +15,7 @@ namespace BraveRex
                 // have files, e.g. "Beach (4)".
                 if (IsResult || (files != null && files.Count > 0))
                 {
-                    return string.Format("{0} ({1})", DisplayName, files == null ? 0 : (files as IEnumerable<TagFile>).Count());
+                    return string.Format("{0} ({1})", DisplayName, files == null ? 0 : files.Count());
                 }
                 else
                 {

@@ -416,7 +416,7 @@ namespace BraveRex
                 var nTagModelType = nAITagRegKey.GetValue("ModelType");
                 if (nTagModelType != null)
                 {
-                    return (nTagModelType.ToString() == "1" ? (Int32)1 : (Int32)0);
+                    return (nTagModelType.ToString() == "1" ? 1 : 0);
                 }
             }
 

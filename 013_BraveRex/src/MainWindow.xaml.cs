@@ -2515,7 +2515,7 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 			{
 				AnalyzingCurrentIndex++;
 				// ImageCount is at least 1 here, because every queued file came from allImages.
-				AnalyzeProgress = (double)AnalyzingCurrentIndex * 1.0 / (double)ImageCount;
+				AnalyzeProgress = AnalyzingCurrentIndex * 1.0 / ImageCount;
 				AnalyzingCurrentFile = detectInfo.fileName;
 				if (DetectScene)
 				{
@@ -2613,7 +2613,7 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 			dispatcher.Invoke(delegate
 			{
 				AnalyzingCurrentIndex++;
-				AnalyzeProgress = (double)AnalyzingCurrentIndex * 1.0 / (double)ImageCount;
+				AnalyzeProgress = AnalyzingCurrentIndex * 1.0 / ImageCount;
 				AnalyzingCurrentFile = detectInfo.fileName;
 				AnalyzingCurrentTag = null;
 				try
@@ -3391,7 +3391,7 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 						MHStackTrace.Instance.Trace(exception);
 					}
 					copiedCount++;
-					progress = (double)copiedCount * 1.0 / (double)sum;
+					progress = copiedCount * 1.0 / sum;
 				}
 			}
 		});
@@ -3677,7 +3677,7 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 						}
 					}
 					processedCount++;
-					progress = (double)processedCount * 1.0 / (double)sum;
+					progress = processedCount * 1.0 / sum;
 				}
 			}
 		});
@@ -3796,7 +3796,7 @@ public partial class MainWindow : Window, INotifyPropertyChanged
 						}
 					}
 					processedCount++;
-					progress = (double)processedCount * 1.0 / (double)sum;
+					progress = processedCount * 1.0 / sum;
 				}
 			}
 		});
