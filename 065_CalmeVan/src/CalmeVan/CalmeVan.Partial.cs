@@ -859,7 +859,7 @@ namespace CalmeVan
                                     AlmeLin.PHOTOINFO photoInfo = new AlmeLin.PHOTOINFO();
                                     // SVG clips are rasterised at their final pixel size, so they
                                     // stay sharp instead of scaling a preview image.
-                                    IntPtr svgHandle = EllemexWICProxy.WIC_ResizeSVG(WICHandle, clipItem.Path, (int)(apItem.WidthRatio * (double)ImageLater.PixWidth), (int)(apItem.HeightRatio * (double)ImageLater.PixHeight));
+                                    IntPtr svgHandle = EllemexWICProxy.WIC_ResizeSVG(WICHandle, clipItem.Path, (int)(apItem.WidthRatio * ImageLater.PixWidth), (int)(apItem.HeightRatio * ImageLater.PixHeight));
                                     EllemexWICProxy.WIC_GetPhotoInfo(WICHandle, svgHandle, ref photoInfo);
                                     // The stride is cols*channel and the buffer size is
                                     // stride*rows. Bgra32 assumes the SVG decodes to 4 channels.
@@ -872,7 +872,7 @@ namespace CalmeVan
 
                         RotateTransform rotate = new RotateTransform(apItem.RotationValue);
 
-                        System.Windows.Size size = new System.Windows.Size((int)(apItem.WidthRatio * (double)ImageLater.PixWidth), (int)(apItem.HeightRatio * (double)ImageLater.PixHeight));
+                        System.Windows.Size size = new System.Windows.Size((int)(apItem.WidthRatio * ImageLater.PixWidth), (int)(apItem.HeightRatio * ImageLater.PixHeight));
                         Vector vector = new Vector(size.Width / 2, size.Height / 2);
 
                         // Rotation grows the bounding box. The clip is drawn centred in that

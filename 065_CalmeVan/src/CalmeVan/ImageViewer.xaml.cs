@@ -857,8 +857,8 @@ namespace CalmeVan
                 // image is small, but window is big
                 if (pixHeight < canvas.ActualHeight && pixWidth < canvas.ActualWidth)
                 {
-                    img.Height = (double)pixHeight;
-                    img.Width = (double)pixWidth;
+                    img.Height = pixHeight;
+                    img.Width = pixWidth;
 
                     double X = (canvas.ActualWidth - pixWidth) / 2;
                     double Y = (canvas.ActualHeight - pixHeight) / 2;
@@ -1256,7 +1256,7 @@ namespace CalmeVan
                 return null;
             }
 
-            DependencyObject parent = obj as DependencyObject;
+            DependencyObject parent = obj;
             int Count = VisualTreeHelper.GetChildrenCount(parent);
 
             for (int i = 0; i < Count; i++)

@@ -208,9 +208,9 @@ namespace CalroRix
         {
             try
             {
-                imageFactory = (INMImageFactory)new ImageFactoryClass();
+                imageFactory = new ImageFactoryClass();
                 operationFactory = new ImageOperationFactoryClass();
-                effectsFactory = (INMImageEffectFactory)new NMImageEffectsFactoryClass();
+                effectsFactory = new NMImageEffectsFactoryClass();
                 imageFactory.SetSoftwareMetadata(CalmeVan.Resources.Strings.IDS_APPLICATION_TITLE);
             }
             catch (Exception E)

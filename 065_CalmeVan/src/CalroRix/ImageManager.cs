@@ -487,7 +487,7 @@ namespace CalroRix
                         return null;
                     }
 
-                    combination.AddOperation(resize as INMImageOperation);
+                    combination.AddOperation(resize);
 
                     if (operation != null)
                     {
@@ -501,7 +501,7 @@ namespace CalroRix
                         format = ImageProcess_PixelFormat.ImageProcess_PixelFormat_BGRA_32BPP_PARGB;
                     }
 
-                    return _imageManager.PreviewDirect((INMImageOperation)combination, format, size);
+                    return _imageManager.PreviewDirect(combination, format, size);
                 }
             }
 
@@ -555,7 +555,7 @@ namespace CalroRix
                         combination.AddOperation(operation);
                     }
 
-                    combination.AddOperation(resize as INMImageOperation);
+                    combination.AddOperation(resize);
                     tagSIZE size = new tagSIZE { cx = (int)frameSize.Width, cy = (int)frameSize.Height };
 
                     try
@@ -566,7 +566,7 @@ namespace CalroRix
                             format = ImageProcess_PixelFormat.ImageProcess_PixelFormat_BGRA_32BPP_PARGB;
                         }
 
-                        return _imageManager.PreviewDirect((INMImageOperation)combination, format, size);
+                        return _imageManager.PreviewDirect(combination, format, size);
                     }
                     catch (AccessViolationException)
                     {
@@ -600,7 +600,7 @@ namespace CalroRix
 
                     // The snapshot keeps the original format, so its default Export writes the
                     // same format as the source.
-                    return new ImageManager((IStream)stream) { OriginalFormat = OriginalFormat };
+                    return new ImageManager(stream) { OriginalFormat = OriginalFormat };
                 }
             }
         }
@@ -974,7 +974,7 @@ namespace CalroRix
                 resize.ResizeMode = ImageProcess_ResizeMode.ImageProcess_ResizeMode_Bilinear;
                 resize.Resolution = new tagSIZE { cx = size, cy = size };
 
-                _cachedResizeOperation = resize as INMImageOperation;
+                _cachedResizeOperation = resize;
                 _cachedOperationSize = size;
             }
 
@@ -990,7 +990,7 @@ namespace CalroRix
 
             orientation.AutoOrientation = true;
             orientation.Lossless = false;
-            return orientation as INMImageOperation;
+            return orientation;
         }
 
         /// <summary>
@@ -1013,7 +1013,7 @@ namespace CalroRix
             {
                 rot.RotateDegree = Math.PI / 2;     // 90 degrees
             }
-            return rot as INMImageOperation;
+            return rot;
         }
     }
 }
