@@ -682,7 +682,7 @@ namespace Ellemex.Duplicate
 						App.LiveGuide.Select(1, 0, 0, 0, 1, 0, "", "");
 					};
 
-					UXMessageBox.Show((Controls.NeverShowAgain)null, msg, ok, Application.Current.MainWindow, MessageBoxButton.OK);
+					UXMessageBox.Show(null, msg, ok, Application.Current.MainWindow, MessageBoxButton.OK);
 
 					IsAllScanFinish = true;
 					return;
@@ -920,7 +920,7 @@ namespace Ellemex.Duplicate
                 // The guard avoids dividing by zero. The bar takes a fraction between 0 and 1, for
                 // example count 25 of total 100 gives 0.25.
                 if (totalCount != 0)
-                    dialog.progressBar.Value = (double)count / (double)totalCount;
+                    dialog.progressBar.Value = (double)count / totalCount;
             }));
         }
 
@@ -1563,21 +1563,21 @@ namespace Ellemex.Duplicate
 
                 var message = Strings.IDS_FOLLOWING_FOLDERS_CANNOT_ACCESSED;
 
-                UXMessageBox.Show((Controls.NeverShowAgain)null, Application.Current.MainWindow, message + "\n" + paths, MessageBoxButton.OK);
+                UXMessageBox.Show(null, Application.Current.MainWindow, message + "\n" + paths, MessageBoxButton.OK);
             }
 
             if (HiddenOrSystemList.Any())
             {
                 var message = Strings.IDS_HIDDENFOLDERS_NOT_ALLOWED;
 
-                UXMessageBox.Show((Controls.NeverShowAgain)null, Application.Current.MainWindow, message, MessageBoxButton.OK);
+                UXMessageBox.Show(null, Application.Current.MainWindow, message, MessageBoxButton.OK);
             }
 
             if (IsBlackFodlerInList.Any())
             {
                 var message = Strings.IDS_FOLDER_ADD_WARNING_4;
 
-                UXMessageBox.Show((Controls.NeverShowAgain)null, Application.Current.MainWindow, message, MessageBoxButton.OK);
+                UXMessageBox.Show(null, Application.Current.MainWindow, message, MessageBoxButton.OK);
             }
 
             // These prompts only inform. The OK or Cancel answer is ignored, and same or nested

@@ -340,7 +340,7 @@ namespace Ellemex.Duplicate
                         MessageBoxResult result = UXMessageBox.Show(new NeverShowAgain(
                             () => !Ellemex.Duplicate.Properties.Settings.Default.IsShowAllFileRemoveMessageDialog,
                             value => Ellemex.Duplicate.Properties.Settings.Default.IsShowAllFileRemoveMessageDialog = !value),
-                            whichHintMsg, (Action)null, mainwindow, MessageBoxButton.YesNo);
+                            whichHintMsg, null, mainwindow, MessageBoxButton.YesNo);
                         if (result != MessageBoxResult.Yes)
                         {
                             markToDelete = false;

@@ -524,7 +524,7 @@ namespace Ellemex.Duplicate
                 }
 
                 //set other menuitem checkstate
-                var menu = menuItem.TryFindAncestor<ContextMenu>() as ContextMenu;
+                var menu = menuItem.TryFindAncestor<ContextMenu>();
                 if (menu != null)
                 {
                     var childMenuItems = FrameworkElementExtension.FindChildsFromType(typeof(MenuItem), menu);

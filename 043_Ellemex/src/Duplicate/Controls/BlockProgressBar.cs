@@ -67,7 +67,7 @@ namespace Ellemex.Duplicate.Controls
 
             // Step per tick, so one pass across the bar takes about duration ms. Example: width
             // 400, 1200 / 16 = 75 ticks, step 400 / 75 ≈ 5.33 px.
-            this.moveStep = width / ((double)duration / (double)timerTick);
+            this.moveStep = width / ((double)duration / timerTick);
         }
 
         /// <summary>

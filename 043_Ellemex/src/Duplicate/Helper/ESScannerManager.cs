@@ -326,7 +326,7 @@ namespace Ellemex.Duplicate.Helper
                 }
                 if (totalCount != 0)
                 {
-                    dialog.progressBar.Value = (double)count / (double)totalCount;
+                    dialog.progressBar.Value = (double)count / totalCount;
                 }
             }));
         }

@@ -73,7 +73,7 @@ namespace Ellemex.Duplicate.Helper
                 // string sends just its first 65535 bytes.
                 if (len > UInt16.MaxValue)
                 {
-                    len = (int)UInt16.MaxValue;
+                    len = UInt16.MaxValue;
                 }
                 ioStream.WriteByte((byte)(len / 256));
                 ioStream.WriteByte((byte)(len & 255));
