@@ -239,7 +239,7 @@ namespace Ellemex.Recode.Encoding
                 var SampleRate = audioAttributes.AudioSamplingRateID.ID;
                 // A Default sample rate falls back to the source rate. With no source stream, the
                 // Default enum value itself is cast and passed on.
-                var Value = (SampleRate == AudioSamplingRate.Default && audioStream != null) ? (int)audioStream.SampleRate : (int)SampleRate;
+                var Value = (SampleRate == AudioSamplingRate.Default && audioStream != null) ? audioStream.SampleRate : (int)SampleRate;
                 NumericPropertiesHelper.SetBestMatchingSupportedValue(audioEncoder.SampleRate, Value);
             }
             catch (Exception)

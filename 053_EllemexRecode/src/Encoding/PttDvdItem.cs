@@ -69,7 +69,7 @@ namespace Ellemex.Recode.Encoding
 		{
 			try
 			{
-				return (Int64) MetadataHelper.GetMetaInfoLongValue(configurator, Constants.MetaInfoMemberStrings.ITEM_DURATION);
+				return MetadataHelper.GetMetaInfoLongValue(configurator, Constants.MetaInfoMemberStrings.ITEM_DURATION);
 			}
 			catch (Exception)
 			{
@@ -165,7 +165,7 @@ namespace Ellemex.Recode.Encoding
 				{
 					// Size is reassigned only when an options object exists; otherwise the
 					// previous Size is kept.
-					Size = (long)MetadataHelper.GetMetaInfoLongValue(PttConfigurator, Constants.MetaInfoMemberStrings.ITEM_SIZE);
+					Size = MetadataHelper.GetMetaInfoLongValue(PttConfigurator, Constants.MetaInfoMemberStrings.ITEM_SIZE);
 
 					if (System.Runtime.InteropServices.Marshal.IsComObject(options)) System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
 				}
@@ -213,7 +213,7 @@ namespace Ellemex.Recode.Encoding
 					else
 					{
 						_curQuality = _minQuality = _maxQuality = 1.0;
-						Size = CompressedSize = (long)MetadataHelper.GetMetaInfoLongValue(PttConfigurator, Constants.MetaInfoMemberStrings.ITEM_SIZE);
+						Size = CompressedSize = MetadataHelper.GetMetaInfoLongValue(PttConfigurator, Constants.MetaInfoMemberStrings.ITEM_SIZE);
 					}
 					// DisableStrategy takes precedence over UseItem. With neither, the cached
 					// enabled state stands.

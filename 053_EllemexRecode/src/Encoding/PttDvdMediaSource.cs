@@ -82,7 +82,7 @@ namespace Ellemex.Recode.Encoding
 				var options = PttConfigurator.GetItemOptions();
 				if (options != null)
 				{
-					CompressedSize = (long)OptionsHelper.GetEstimatedSize(options);
+					CompressedSize = OptionsHelper.GetEstimatedSize(options);
 					if (System.Runtime.InteropServices.Marshal.IsComObject(options)) System.Runtime.InteropServices.Marshal.ReleaseComObject(options);
 				}
 			}

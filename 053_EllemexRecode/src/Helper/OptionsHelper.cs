@@ -373,7 +373,7 @@ namespace Ellemex.Recode.Helper
 				return options.GetOption(nmt_option) as T;
 			}
 			
-			return (T)null;
+			return null;
 		}
 
         public static void SetWatermark(this INMTranscoderOptions options, int VideoWidth, int VideoHeight)

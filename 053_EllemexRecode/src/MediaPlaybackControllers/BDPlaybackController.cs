@@ -80,7 +80,7 @@ namespace Ellemex.Recode.MediaPlaybackControllers
         };
         UriWithSetupCallback setupUri = new UriWithSetupCallback(currentSource.Uri.LocalPath, setupCallback, null);
         // A missing job view model or a non-bool IsEditMode counts as not in edit mode.
-        bool isEditMode = ((Locator.Instance.MasterVM.CurrentJobViewModel as MediaContentJobVM)?.PlaybackVM.IsEditMode as bool?).GetValueOrDefault(false);
+        bool isEditMode = ((Locator.Instance.MasterVM.CurrentJobViewModel as MediaContentJobVM)?.PlaybackVM.IsEditMode).GetValueOrDefault(false);
         
         // Playback starts from _position, which is zero except during the audio-track restart.
         MediaPlayer.Play(setupUri, "NMPC.SourceType.BDAV..{A79A4831-AD4B-4974-98B0-36F6A248B85C}", _position, StartPaused, rotate, isEditMode, true);

@@ -64,7 +64,7 @@ namespace Ellemex.Recode.MediaPlaybackControllers
             ChangeSubtitle();
           }
         };
-        bool isEditMode = ((Locator.Instance.MasterVM.CurrentJobViewModel as MediaContentJobVM)?.PlaybackVM.IsEditMode as bool?).GetValueOrDefault(false);
+        bool isEditMode = ((Locator.Instance.MasterVM.CurrentJobViewModel as MediaContentJobVM)?.PlaybackVM.IsEditMode).GetValueOrDefault(false);
         UriWithSetupCallback setupUri = new UriWithSetupCallback(currentSource.Uri.LocalPath, null, setUpCallback);
 
         IVideoStream mainVideoStream = item.MainTitle.VideoStreams.FirstOrDefault();

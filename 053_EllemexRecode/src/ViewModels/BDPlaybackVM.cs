@@ -85,8 +85,8 @@ namespace Ellemex.Recode.ViewModels
         {
             // Skipping is disabled at the ends of the title list. A null CurrentlyPlayingTitle
             // equals the LastOrDefault of an empty list, so both directions are disabled.
-            controller.CanSkipToNextTitle = (IMediaItem)Titles.LastOrDefault() == CurrentlyPlayingTitle ? false : true;
-            controller.CanSkipToPreviousTitle = (IMediaItem)Titles.FirstOrDefault() == CurrentlyPlayingTitle ? false : true;
+            controller.CanSkipToNextTitle = Titles.LastOrDefault() == CurrentlyPlayingTitle ? false : true;
+            controller.CanSkipToPreviousTitle = Titles.FirstOrDefault() == CurrentlyPlayingTitle ? false : true;
             controller.CurrentlyPlayingTitle = CurrentlyPlayingTitle;
         }
 

@@ -1312,7 +1312,7 @@ namespace Ellemex.Recode.ViewModels
                             }
                         }
 
-                        ((DispatcherObject)App.Current).Dispatcher.Invoke(new Action(() =>
+                        App.Current.Dispatcher.Invoke(new Action(() =>
                         {
                             // Runs on the application dispatcher because the timer's Elapsed
                             // handler fires on a thread-pool thread. The updater's work touches

@@ -92,7 +92,7 @@ namespace Ellemex.Recode.ViewModels
                 // the i-th enabled stream uses Audio(i).
                 foreach (PttItem mediaItem in MediaSource.MediaTitles(true))
                 {
-                    PttEncoder encContainer = Encoder[(PttItem)mediaItem] as PttEncoder;
+                    PttEncoder encContainer = Encoder[mediaItem] as PttEncoder;
                     if (encContainer != null && encContainer.Profile != null)
                     {
                         if (encContainer.Video != null)
@@ -1174,7 +1174,7 @@ namespace Ellemex.Recode.ViewModels
                 {
                     // FrameRateID stores frames per second in thousandths, so 29970 becomes
                     // 29.970.
-                    framerate = (double)CurrentBaseProfileInfo.FrameRateID.NumValue * 0.001;
+                    framerate = CurrentBaseProfileInfo.FrameRateID.NumValue * 0.001;
                     strFrameRate = framerate.ToString("f3");
                 }
 
@@ -1362,7 +1362,7 @@ namespace Ellemex.Recode.ViewModels
                         // together. Any exception while building it yields null.
                         _videoBitRateModes = ListPropertyPresenter<BitrateMode>.Create(CurrentMasterProfileInfo.VideoBitRateModeID, CurrentBaseProfileInfo.VideoBitRateModeID, Encoder.Default.Video.BitrateMode, (p) =>
                         {
-                            using (var upd = new NestedUpdater(this as INestedUpdate))
+                            using (var upd = new NestedUpdater(this))
                             {
                             }
                         });
@@ -2214,7 +2214,7 @@ namespace Ellemex.Recode.ViewModels
             {
                 foreach (PttItem mediaItem in MediaSource.MediaTitles(true))
                 {
-                    IEncoder encContainer = Encoder[(PttItem)mediaItem];
+                    IEncoder encContainer = Encoder[mediaItem];
                     if (encContainer != null && encContainer.FirstAudio != null && encContainer.FirstAudio.Encoding != null)
                     {
                         audioEncodings.Add(encContainer.FirstAudio.Encoding.Value);

@@ -58,7 +58,7 @@ namespace Ellemex.Recode.ViewModels
 				base.CurrentQuality = value;
 				if ( JobViewModel != null && CurrentBaseProfileInfo.OutputSizeTypeID.ID == OutputSizeTypes.Customization )
 				{
-					( (JobViewModel as RipDvdJobVM) as RipDvdJobVM ).FireExpandAdvancedQualitySettingsEvent();
+					(JobViewModel as RipDvdJobVM).FireExpandAdvancedQualitySettingsEvent();
 				}
 			}
 		}

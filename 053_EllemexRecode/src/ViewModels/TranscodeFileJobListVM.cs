@@ -846,11 +846,11 @@ namespace Ellemex.Recode.ViewModels
 				{
 					for(int i = 0; i < JobStack.Items.Count; i++)
 					{
-						if(((IEnumerable<IRunnableJobContainer>)ActiveJobsList).Contains(JobStack.Items[i]))
+						if(ActiveJobsList.Contains(JobStack.Items[i]))
 						{
 							if(enumJobs.MoveNext())
 							{
-								JobStack.Items[i] = (IRunnableJobContainer)enumJobs.Current;
+								JobStack.Items[i] = enumJobs.Current;
 							}
 						}
 					}

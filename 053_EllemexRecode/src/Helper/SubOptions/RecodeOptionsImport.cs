@@ -70,7 +70,7 @@ namespace Ellemex.Recode.Helper.SubOptions
                 IfShowImportOnlineVideo = xmlElement.GetBoolAttribute("IfShowImportOnlineVideo", IfShowImportOnlineVideo);
                 // A missing attribute falls back to 0 rather than the current value; any value
                 // outside Never..Always becomes Ask.
-                int optionValue = (int)xmlElement.GetIntAttribute("ImportSettingsOption", 0);
+                int optionValue = xmlElement.GetIntAttribute("ImportSettingsOption", 0);
                 if (optionValue >= (int)ImportSettingsOptionType.Never &&
                     optionValue <= (int)ImportSettingsOptionType.Always)
                     ImportSettingsOption = (ImportSettingsOptionType)optionValue;
