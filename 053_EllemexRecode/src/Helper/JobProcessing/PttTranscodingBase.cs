@@ -614,8 +614,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
 						{
 							GAnalyticsHelper.Instance.TrackEvent("Level 1", "Rip video disc to video file", "General", "Global Output Settings screen");
 							GAnalyticsHelper.Instance.TrackEvent("Level 2", "Rip video disc to tablet", "Rip video disc to video file", "Global Output Settings screen");
-							string text = string.Format("Rip video disc to tablet {0}", profileName);
-							GAnalyticsHelper.Instance.TrackEvent("Level 3", text, "Rip video disc to tablet", "Global Output Settings screen");
+							string eventAction = string.Format("Rip video disc to tablet {0}", profileName);
+							GAnalyticsHelper.Instance.TrackEvent("Level 3", eventAction, "Rip video disc to tablet", "Global Output Settings screen");
 							if (exportChapters)
 							{
 								GAnalyticsHelper.Instance.TrackEvent("Level 3", "Export chapters as single files", "Rip video disc to tablet", "Global Output Settings screen");
@@ -625,8 +625,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
 						{
 							GAnalyticsHelper.Instance.TrackEvent("Level 1", "Rip video disc to video file", "General", "Global Output Settings screen");
 							GAnalyticsHelper.Instance.TrackEvent("Level 2", "Rip video disc to smartphone", "Rip video disc to video file", "Global Output Settings screen");
-							string text = string.Format("Rip video disc to smartphone {0}", profileName);
-							GAnalyticsHelper.Instance.TrackEvent("Level 3", text, "Rip video disc to smartphone", "Global Output Settings screen");
+							string eventAction = string.Format("Rip video disc to smartphone {0}", profileName);
+							GAnalyticsHelper.Instance.TrackEvent("Level 3", eventAction, "Rip video disc to smartphone", "Global Output Settings screen");
 							if (exportChapters)
 							{
 								GAnalyticsHelper.Instance.TrackEvent("Level 3", "Export chapters as single files", "Rip video disc to smartphone", "Global Output Settings screen");
@@ -636,8 +636,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
 						{
 							GAnalyticsHelper.Instance.TrackEvent("Level 1", "Rip video disc to video file", "General", "Global Output Settings screen");
 							GAnalyticsHelper.Instance.TrackEvent("Level 2", "Rip video disc to home entertainment", "Rip video disc to video file", "Global Output Settings screen");
-							string text = string.Format("Rip video disc to home entertainment {0}", profileName);
-							GAnalyticsHelper.Instance.TrackEvent("Level 3", text, "Rip video disc to home entertainment", "Global Output Settings screen");
+							string eventAction = string.Format("Rip video disc to home entertainment {0}", profileName);
+							GAnalyticsHelper.Instance.TrackEvent("Level 3", eventAction, "Rip video disc to home entertainment", "Global Output Settings screen");
 							if (exportChapters)
 							{
 								GAnalyticsHelper.Instance.TrackEvent("Level 3", "Export chapters as single files", "Rip video disc to home entertainment", "Global Output Settings screen");
@@ -647,8 +647,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
 						{
 							GAnalyticsHelper.Instance.TrackEvent("Level 1", "Rip video disc to video file", "General", "Global Output Settings screen");
 							GAnalyticsHelper.Instance.TrackEvent("Level 2", "Rip video disc to iPod", "Rip video disc to video file", "Global Output Settings screen");
-							string text = string.Format("Rip video disc to iPod {0}", profileName);
-							GAnalyticsHelper.Instance.TrackEvent("Level 3", text, "Rip video disc to iPod", "Global Output Settings screen");
+							string eventAction = string.Format("Rip video disc to iPod {0}", profileName);
+							GAnalyticsHelper.Instance.TrackEvent("Level 3", eventAction, "Rip video disc to iPod", "Global Output Settings screen");
 							if (exportChapters)
 							{
 								GAnalyticsHelper.Instance.TrackEvent("Level 3", "Export chapters as single files", "Rip video disc to iPod", "Global Output Settings screen");
@@ -685,14 +685,14 @@ namespace Ellemex.Recode.Helper.JobProcessing
 							if (true == _jobViewModel.Job.BaseProfile.IsAIUpscalingEnabled.ID)
 							{
 								GAnalyticsHelper.Instance.TrackEvent("Level 2", "Convert video file with AI upscale applied", "Applied AI upscaling", "Global Output Settings screen");
-								string text = string.Format("Convert video file to {0} with AI upscale applied", profileName);
-								GAnalyticsHelper.Instance.TrackEvent("Level 3", text, "Applied AI upscaling", "Global Output Settings screen");
+								string eventAction = string.Format("Convert video file to {0} with AI upscale applied", profileName);
+								GAnalyticsHelper.Instance.TrackEvent("Level 3", eventAction, "Applied AI upscaling", "Global Output Settings screen");
 							}
 							else
 							{
 								GAnalyticsHelper.Instance.TrackEvent("Level 2", "Convert video file without AI upscale applied", "Applied AI upscaling", "Global Output Settings screen");
-								string text = string.Format("Convert video file to {0} without AI upscale applied", profileName);
-								GAnalyticsHelper.Instance.TrackEvent("Level 3", text, "Applied AI upscaling", "Global Output Settings screen");
+								string eventAction = string.Format("Convert video file to {0} without AI upscale applied", profileName);
+								GAnalyticsHelper.Instance.TrackEvent("Level 3", eventAction, "Applied AI upscaling", "Global Output Settings screen");
 							}
 
 							var formattype = ((MediaInfoFile)this._jobViewModel.MediaInfo).FileFormat;
@@ -787,50 +787,50 @@ namespace Ellemex.Recode.Helper.JobProcessing
 						{
 							GAnalyticsHelper.Instance.TrackEvent("Level 1", "Convert video file to", "General", "Global Output Settings screen");
 							GAnalyticsHelper.Instance.TrackEvent("Level 2", "Convert video file to file format", "Convert video file to", "Global Output Settings screen");
-							string text = string.Format("Convert video file to {0}", profileName);
-							GAnalyticsHelper.Instance.TrackEvent("Level 3", text, "Convert video file to file format", "Global Output Settings screen");
+							string eventAction = string.Format("Convert video file to {0}", profileName);
+							GAnalyticsHelper.Instance.TrackEvent("Level 3", eventAction, "Convert video file to file format", "Global Output Settings screen");
 						}
 						if (string.Compare(deviceName, "Video for PC", StringComparison.CurrentCultureIgnoreCase) == 0 && string.Compare(profileName, "Audio only", StringComparison.CurrentCultureIgnoreCase) != 0)
 						{
 							GAnalyticsHelper.Instance.TrackEvent("Level 1", "Convert video file to", "General", "Global Output Settings screen");
 							GAnalyticsHelper.Instance.TrackEvent("Level 2", "Convert video file to file format", "Convert video file to", "Global Output Settings screen");
-							string text = string.Format("Convert video file to {0}", profileName);
-							GAnalyticsHelper.Instance.TrackEvent("Level 3", text, "Convert video file to file format", "Global Output Settings screen");
+							string eventAction = string.Format("Convert video file to {0}", profileName);
+							GAnalyticsHelper.Instance.TrackEvent("Level 3", eventAction, "Convert video file to file format", "Global Output Settings screen");
 						}
 						if (string.Compare(deviceName, "Tablet", StringComparison.CurrentCultureIgnoreCase) == 0 && string.Compare(profileName, "Audio only", StringComparison.CurrentCultureIgnoreCase) != 0)
 						{
 							GAnalyticsHelper.Instance.TrackEvent("Level 1", "Convert video file to", "General", "Global Output Settings screen");
 							GAnalyticsHelper.Instance.TrackEvent("Level 2", "Convert video file to tablet", "Convert video file to", "Global Output Settings screen");
-							string text = string.Format("Convert video file to tablet {0}", profileName);
-							GAnalyticsHelper.Instance.TrackEvent("Level 3", text, "Convert video file to tablet", "Global Output Settings screen");
+							string eventAction = string.Format("Convert video file to tablet {0}", profileName);
+							GAnalyticsHelper.Instance.TrackEvent("Level 3", eventAction, "Convert video file to tablet", "Global Output Settings screen");
 						}
 						if (string.Compare(deviceName, "SmartPhone", StringComparison.CurrentCultureIgnoreCase) == 0 && string.Compare(profileName, "Audio only", StringComparison.CurrentCultureIgnoreCase) != 0)
 						{
 							GAnalyticsHelper.Instance.TrackEvent("Level 1", "Convert video file to", "General", "Global Output Settings screen");
 							GAnalyticsHelper.Instance.TrackEvent("Level 2", "Convert video file to smartphone", "Convert video file to", "Global Output Settings screen");
-							string text = string.Format("Convert video file to smartphone {0}", profileName);
-							GAnalyticsHelper.Instance.TrackEvent("Level 3", text, "Convert video file to smartphone", "Global Output Settings screen");
+							string eventAction = string.Format("Convert video file to smartphone {0}", profileName);
+							GAnalyticsHelper.Instance.TrackEvent("Level 3", eventAction, "Convert video file to smartphone", "Global Output Settings screen");
 						}
 						if (string.Compare(deviceName, "Game console", StringComparison.CurrentCultureIgnoreCase) == 0 && string.Compare(profileName, "Audio only", StringComparison.CurrentCultureIgnoreCase) != 0)
 						{
 							GAnalyticsHelper.Instance.TrackEvent("Level 1", "Convert video file to", "General", "Global Output Settings screen");
 							GAnalyticsHelper.Instance.TrackEvent("Level 2", "Convert video file to home entertainment", "Convert video file to", "Global Output Settings screen");
-							string text = string.Format("Convert video file to home entertainment {0}", profileName);
-							GAnalyticsHelper.Instance.TrackEvent("Level 3", text, "Convert video file to home entertainment", "Global Output Settings screen");
+							string eventAction = string.Format("Convert video file to home entertainment {0}", profileName);
+							GAnalyticsHelper.Instance.TrackEvent("Level 3", eventAction, "Convert video file to home entertainment", "Global Output Settings screen");
 						}
 						if (string.Compare(deviceName, "Audio player", StringComparison.CurrentCultureIgnoreCase) == 0 && string.Compare(profileName, "Audio only", StringComparison.CurrentCultureIgnoreCase) != 0)
 						{
 							GAnalyticsHelper.Instance.TrackEvent("Level 1", "Convert video file to", "General", "Global Output Settings screen");
 							GAnalyticsHelper.Instance.TrackEvent("Level 2", "Convert video file to iPod", "Convert video file to", "Global Output Settings screen");
-							string text = string.Format("Convert video file to iPod {0}", profileName);
-							GAnalyticsHelper.Instance.TrackEvent("Level 3", text, "Convert video file to iPod", "Global Output Settings screen");
+							string eventAction = string.Format("Convert video file to iPod {0}", profileName);
+							GAnalyticsHelper.Instance.TrackEvent("Level 3", eventAction, "Convert video file to iPod", "Global Output Settings screen");
 						}
 						if (string.Compare(deviceName, "Disc compatible (DVD/AVCHD/BD)", StringComparison.CurrentCultureIgnoreCase) == 0 && string.Compare(profileName, "Audio only", StringComparison.CurrentCultureIgnoreCase) != 0)
 						{
 							GAnalyticsHelper.Instance.TrackEvent("Level 1", "Convert video file to", "General", "Global Output Settings screen");
 							GAnalyticsHelper.Instance.TrackEvent("Level 2", "Convert video file to disc compatible", "Convert video file to", "Global Output Settings screen");
-							string text = string.Format("Convert video file to {0}", profileName);
-							GAnalyticsHelper.Instance.TrackEvent("Level 3", text, "Convert video file to disc compatible", "Global Output Settings screen");
+							string eventAction = string.Format("Convert video file to {0}", profileName);
+							GAnalyticsHelper.Instance.TrackEvent("Level 3", eventAction, "Convert video file to disc compatible", "Global Output Settings screen");
 						}
 					}
 					if (this._jobViewModel.Job.MediaType == MediaSourceType.MediaSourceAudio)
@@ -839,8 +839,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
 						{
 							GAnalyticsHelper.Instance.TrackEvent("Level 1", "Convert audio to", "General", "Global Output Settings screen");
 							GAnalyticsHelper.Instance.TrackEvent("Level 2", "Convert audio to file format", "Convert audio to", "Global Output Settings screen");
-							string text = string.Format("Convert audio to file format {0}", profileName);
-							GAnalyticsHelper.Instance.TrackEvent("Level 3", text, "Convert audio to file format", "Global Output Settings screen");
+							string eventAction = string.Format("Convert audio to file format {0}", profileName);
+							GAnalyticsHelper.Instance.TrackEvent("Level 3", eventAction, "Convert audio to file format", "Global Output Settings screen");
 						}
 						if (string.Compare(deviceName, "Tablet", StringComparison.CurrentCultureIgnoreCase) == 0)
 						{
