@@ -1253,17 +1253,17 @@ namespace Ellemex.Duplicate
         }
 
         /// <summary>
-        /// This reorders items2 in place by swapping, so that its leading entries follow the order
-        /// of items1. For files inside a duplicate folder, the leading entries follow the order of
-        /// that folder's super group. items2 must hold at least one item. When an item is already
+        /// This reorders itemsToReorder in place by swapping, so that its leading entries follow the order
+        /// of orderSource. For files inside a duplicate folder, the leading entries follow the order of
+        /// that folder's super group. itemsToReorder must hold at least one item. When an item is already
         /// at its target index, the swap changes nothing.
         /// </summary>
-        private void SyncOrderOfGroup(List<FileItem> items1, List<FileItem> items2)
+        private void SyncOrderOfGroup(List<FileItem> orderSource, List<FileItem> itemsToReorder)
         {
            
-            if (items2.FirstOrDefault().IsInDuplicateFolder)
+            if (itemsToReorder.FirstOrDefault().IsInDuplicateFolder)
             {
-                DupItem superGroup = items2.FirstOrDefault().DuplicateFolder.SuperGroup;
+                DupItem superGroup = itemsToReorder.FirstOrDefault().DuplicateFolder.SuperGroup;
                 if (superGroup == null)
                 {
                     return;
@@ -1277,7 +1277,7 @@ namespace Ellemex.Duplicate
                     if (superGroup.Items[i] is FolderItem)
                     {
                         FolderItem folderItem = superGroup.Items[i] as FolderItem;
-                        foreach (FileItem item in items2)
+                        foreach (FileItem item in itemsToReorder)
                         {
                             if (folderItem.Files.Contains(item))
                             {
@@ -1291,25 +1291,25 @@ namespace Ellemex.Duplicate
                 // i. Items that are not in keepList keep the remaining slots.
                 for (int i = 0; i < keepList.Count; i++)
                 {
-                    if (items2.Contains(keepList[i]))
+                    if (itemsToReorder.Contains(keepList[i]))
                     {
-                        var index = items2.IndexOf(keepList[i]);
-                        var temp = items2[index];
-                        items2[index] = items2[i];
-                        items2[i] = temp;
+                        var index = itemsToReorder.IndexOf(keepList[i]);
+                        var temp = itemsToReorder[index];
+                        itemsToReorder[index] = itemsToReorder[i];
+                        itemsToReorder[i] = temp;
                     }
                 }
             }
             else
             {
-                for (int i = 0; i < items1.Count; i++)
+                for (int i = 0; i < orderSource.Count; i++)
                 {
-                    if (items2.Contains(items1[i]))
+                    if (itemsToReorder.Contains(orderSource[i]))
                     {
-                        var index = items2.IndexOf(items1[i]);
-                        var temp = items2[index];
-                        items2[index] = items2[i];
-                        items2[i] = temp;
+                        var index = itemsToReorder.IndexOf(orderSource[i]);
+                        var temp = itemsToReorder[index];
+                        itemsToReorder[index] = itemsToReorder[i];
+                        itemsToReorder[i] = temp;
                     }
                 }
             }
