@@ -185,12 +185,12 @@ namespace BackItUp.Modules.Backup
 			{
 				// A name that is only whitespace trims to empty and is reported as empty, not as
 				// containing invalid characters.
-				string text = (this.BackupName != null) ? this.BackupName.Trim() : null;
-				if (string.IsNullOrEmpty(text))
+				string trimmedName = (this.BackupName != null) ? this.BackupName.Trim() : null;
+				if (string.IsNullOrEmpty(trimmedName))
 				{
 					return ResourceProvider.LoadString("IDS_JOB_NAME_EMPTY");
 				}
-				if (Utilities.Common.Utility.ContainsInvalidCharacters(text))
+				if (Utilities.Common.Utility.ContainsInvalidCharacters(trimmedName))
 				{
 					// The character list shown to the user is fixed text and is not built from
 					// ContainsInvalidCharacters. If that check changes, this list has to be
@@ -881,19 +881,19 @@ namespace BackItUp.Modules.Backup
 			// checks for it first so that reloading the page does not add it twice.
 			if (backupNaviInfo.TempJob.ExtendJobTarget.IsCopyBackup || backupNaviInfo.TempJob.JobTarget == JobTarget.ONLINE_FOLDER)
 			{
-				bool flag = false;
+				bool hasContinuousItem = false;
 				using (IEnumerator<PresentationSourceItem> enumerator = this.ScheduleItems.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
 						if ((enumerator.Current.ID).Equals(JobScheduleType.CONTINOUS))
 						{
-							flag = true;
+							hasContinuousItem = true;
 							break;
 						}
 					}
 				}
-				if (!flag)
+				if (!hasContinuousItem)
 				{
 					this.ScheduleItems.Add(new PresentationSourceItem(JobScheduleType.CONTINOUS)
 					{
@@ -907,18 +907,18 @@ namespace BackItUp.Modules.Backup
 			}
 			else
 			{
-				PresentationSourceItem presentationSourceItem = this.ScheduleItems.FirstOrDefault((PresentationSourceItem i) => ((JobScheduleType)i.ID) == JobScheduleType.CONTINOUS);
-				if (presentationSourceItem != null)
+				PresentationSourceItem continuousItem = this.ScheduleItems.FirstOrDefault((PresentationSourceItem i) => ((JobScheduleType)i.ID) == JobScheduleType.CONTINOUS);
+				if (continuousItem != null)
 				{
-					this.ScheduleItems.Remove(presentationSourceItem);
+					this.ScheduleItems.Remove(continuousItem);
 				}
 			}
-			PresentationSourceItem presentationSourceItem2 = this.ScheduleItems.FirstOrDefault((PresentationSourceItem item) => ((JobScheduleType)item.ID) == JobScheduleType.USBCONNECTED);
+			PresentationSourceItem usbConnectedItem = this.ScheduleItems.FirstOrDefault((PresentationSourceItem item) => ((JobScheduleType)item.ID) == JobScheduleType.USBCONNECTED);
 			// The USB-connected item exists only for removable-disk targets. The early return
 			// leaves the method once the item has been added, and nothing follows it in any case.
 			if (backupNaviInfo.TempJob.JobTarget == JobTarget.REMOVABLE_DISK)
 			{
-				if (presentationSourceItem2.IsNull())
+				if (usbConnectedItem.IsNull())
 				{
 					this.ScheduleItems.Add(new PresentationSourceItem(JobScheduleType.USBCONNECTED)
 					{
@@ -931,9 +931,9 @@ namespace BackItUp.Modules.Backup
 					return;
 				}
 			}
-			else if (!presentationSourceItem2.IsNull())
+			else if (!usbConnectedItem.IsNull())
 			{
-				this.ScheduleItems.Remove(presentationSourceItem2);
+				this.ScheduleItems.Remove(usbConnectedItem);
 			}
 		}
 
@@ -1408,23 +1408,23 @@ namespace BackItUp.Modules.Backup
 				backupNaviInfo.TempJob.JobScheduleOption.ScheduleType = JobScheduleType.MANUALLY;
 				comparableJob = this.GetComparableJob();
 			}
-			foreach (PresentationSourceItem current in this.ScheduleItems)
+			foreach (PresentationSourceItem scheduleItem in this.ScheduleItems)
 			{
 				// Optical disk targets allow only the manual schedule. Local network targets
 				// cannot use the USB-connected schedule.
-				if (comparableJob.JobTarget == JobTarget.OPTICAL_DISK && (JobScheduleType.MANUALLY) != (JobScheduleType)current.ID)
+				if (comparableJob.JobTarget == JobTarget.OPTICAL_DISK && (JobScheduleType.MANUALLY) != (JobScheduleType)scheduleItem.ID)
 				{
-					current.IsEnable = false;
+					scheduleItem.IsEnable = false;
 				}
-				else if (comparableJob.JobTarget == JobTarget.LOCAL_NETWORK && (JobScheduleType.USBCONNECTED) == (JobScheduleType)current.ID)
+				else if (comparableJob.JobTarget == JobTarget.LOCAL_NETWORK && (JobScheduleType.USBCONNECTED) == (JobScheduleType)scheduleItem.ID)
 				{
-					current.IsEnable = false;
+					scheduleItem.IsEnable = false;
 				}
 				else
 				{
-					current.IsEnable = true;
+					scheduleItem.IsEnable = true;
 				}
-				current.IsChecked = ((JobScheduleType)current.ID == jobScheduleOption.ScheduleType);
+				scheduleItem.IsChecked = ((JobScheduleType)scheduleItem.ID == jobScheduleOption.ScheduleType);
 			}
 			// The displayed check states were set above, before this switch may force the schedule
 			// to manual. The SelectedScheduleType setter called below then corrects the checks.
@@ -1450,10 +1450,10 @@ namespace BackItUp.Modules.Backup
 			case JobScheduleType.WEEKLY:
 				dateTime = jobScheduleOption.Weekly.StartTime;
 				this.SelectedWeeklyType = jobScheduleOption.Weekly.DayOfWeek;
-				foreach (PresentationSourceItem current2 in this.WeeklyTypeItems)
+				foreach (PresentationSourceItem weeklyItem in this.WeeklyTypeItems)
 				{
-					DayOfWeek x = (DayOfWeek)current2.ID;
-					current2.IsChecked = (x == this.SelectedWeeklyType);
+					DayOfWeek weekday = (DayOfWeek)weeklyItem.ID;
+					weeklyItem.IsChecked = (weekday == this.SelectedWeeklyType);
 				}
 				break;
 			case JobScheduleType.MONTHLY:
@@ -1462,9 +1462,9 @@ namespace BackItUp.Modules.Backup
 				{
 					this.IsUseDayInMonthly = true;
 					this.IsUseWeekDayInMonthly = false;
-					foreach (PresentationSourceItem current3 in this.DayItems)
+					foreach (PresentationSourceItem dayItem in this.DayItems)
 					{
-						current3.IsChecked = ((int)current3.ID == jobScheduleOption.Monthly.NthDayOfMonth);
+						dayItem.IsChecked = ((int)dayItem.ID == jobScheduleOption.Monthly.NthDayOfMonth);
 					}
 					this.SelectDay = jobScheduleOption.Monthly.NthDayOfMonth;
 					// Redundant with the line above, but it keeps -1 explicitly as the marker for
@@ -1478,13 +1478,13 @@ namespace BackItUp.Modules.Backup
 				{
 					this.IsUseDayInMonthly = false;
 					this.IsUseWeekDayInMonthly = true;
-					foreach (PresentationSourceItem current4 in this.MonthlyTypeItems)
+					foreach (PresentationSourceItem monthlyItem in this.MonthlyTypeItems)
 					{
-						current4.IsChecked = ((WeekOfMonth)current4.ID == jobScheduleOption.Monthly.NthWeekOfMonth);
+						monthlyItem.IsChecked = ((WeekOfMonth)monthlyItem.ID == jobScheduleOption.Monthly.NthWeekOfMonth);
 					}
-					foreach (PresentationSourceItem current5 in this.WeeklyTypeItems)
+					foreach (PresentationSourceItem weeklyItem in this.WeeklyTypeItems)
 					{
-						current5.IsChecked = ((DayOfWeek)current5.ID == jobScheduleOption.Monthly.DayOfWeek);
+						weeklyItem.IsChecked = ((DayOfWeek)weeklyItem.ID == jobScheduleOption.Monthly.DayOfWeek);
 					}
 					this.SelectedMonthlyType = jobScheduleOption.Monthly.NthWeekOfMonth;
 					this.SelectedWeeklyType = jobScheduleOption.Monthly.DayOfWeek;
@@ -1670,9 +1670,9 @@ namespace BackItUp.Modules.Backup
 			// to the dispatcher.
 			Func<bool> act = delegate
 			{
-				bool flag = this.SaveAndStartBackup();
-				this.OutputJobInfo(flag);
-				return flag;
+				bool started = this.SaveAndStartBackup();
+				this.OutputJobInfo(started);
+				return started;
 			};
 			act.BeginInvoke(delegate(IAsyncResult ar)
 			{
@@ -1730,17 +1730,17 @@ namespace BackItUp.Modules.Backup
 			// startJobError at OK and show nothing.
 			if (this.startJobError == BackupOptionViewModel.StartJobError.LocalTargetNotFound)
 			{
-				string text = string.Empty;
+				string message = string.Empty;
 				if (!backupNaviInfo.OriginalJob.TargetPath.IsNullOrEmpty())
 				{
 					string target = Alphaleonis.Win32.Filesystem.Directory.GetDirectoryRoot(backupNaviInfo.OriginalJob.TargetPath);
-					text = string.Format(ResourceProvider.LoadString("IDS_TASK_TARGET_NOT_FOUND"), target);
+					message = string.Format(ResourceProvider.LoadString("IDS_TASK_TARGET_NOT_FOUND"), target);
 				}
 				else
 				{
-					text = ResourceProvider.LoadString("IDS_BACKUP_TARGET_PATH_ERR");
+					message = ResourceProvider.LoadString("IDS_BACKUP_TARGET_PATH_ERR");
 				}
-				TaskDialogHelper.ShowTaskDialog("Ellemex BackItUp", text, ResourceProvider.LoadString("IDS_OK"), null, null);
+				TaskDialogHelper.ShowTaskDialog("Ellemex BackItUp", message, ResourceProvider.LoadString("IDS_OK"), null, null);
 			}
 		}
 
@@ -1767,7 +1767,7 @@ namespace BackItUp.Modules.Backup
 			backupNaviInfo.OriginalJob.JobName = backupNaviInfo.TempJob.JobName;
 			Dictionary<string, Dictionary<string, string>> allLogicalDisk = LogicalDiskHelper.GetAllLogicalDisk();
 			BackupJob.FillSourceFileLogicalDiskInfo(backupNaviInfo.OriginalJob, allLogicalDisk);
-			bool flag = false;
+			bool saved = false;
 			this.startJobError = BackupOptionViewModel.StartJobError.OK;
 			Tuple<int, int, int, int> tuple = JobUtility.JobTypeToEllemexGuideRunOperation(backupNaviInfo.OriginalJob.Type);
 			EllemexGuideTracking tracking = new EllemexGuideTracking(tuple.Item1, tuple.Item2, tuple.Item3, tuple.Item4, 0, 0, string.Empty, string.Empty);
@@ -1778,9 +1778,9 @@ namespace BackItUp.Modules.Backup
 				// the job is not added and the target-not-found dialog is shown.
 				if (backupNaviInfo.OriginalJob.JobScheduleOption.ScheduleType == JobScheduleType.USBCONNECTED && backupNaviInfo.OriginalJob.TargetPathInfo.IsNull())
 				{
-					flag = false;
+					saved = false;
 					this.startJobError = BackupOptionViewModel.StartJobError.LocalTargetNotFound;
-					return flag;
+					return saved;
 				}
 				LogHelper.UILogger.DebugFormat("Add Backup Job:{0}", new object[]
 				{
@@ -1788,9 +1788,9 @@ namespace BackItUp.Modules.Backup
 				});
 				if (DataManager.UIJobManagerInstance.AddBackupJob(backupNaviInfo.OriginalJob) == BIUCore.Error.ErrorCode.OK)
 				{
-					flag = true;
+					saved = true;
 				}
-				if (flag)
+				if (saved)
 				{
 					// When another job is running, the new job is queued through SetTempAbortJob
 					// instead of being force-started.
@@ -1813,8 +1813,8 @@ namespace BackItUp.Modules.Backup
 			}
 			else
 			{
-				flag = DataManager.UIJobManagerInstance.UpdateJob(backupNaviInfo.OriginalJob);
-				if (flag)
+				saved = DataManager.UIJobManagerInstance.UpdateJob(backupNaviInfo.OriginalJob);
+				if (saved)
 				{
 					if (!backupNaviInfo.OriginalJob.IsActived)
 					{
@@ -1849,7 +1849,7 @@ namespace BackItUp.Modules.Backup
 					});
 				}
 			}
-			return flag;
+			return saved;
 		}
 
 		private BackupJob GetComparableJob()
@@ -1957,18 +1957,18 @@ namespace BackItUp.Modules.Backup
 		{
 			get
 			{
-				string text = string.Empty;
+				string extraMessage = string.Empty;
 				if (this.IsShowOptions)
 				{
-					text = this.SelectCompressionType.ToString();
-					text += ";";
-					text += (this.IsEncryption ? "Encryption" : "None");
+					extraMessage = this.SelectCompressionType.ToString();
+					extraMessage += ";";
+					extraMessage += (this.IsEncryption ? "Encryption" : "None");
 				}
 				else
 				{
-					text = this.SelectedScheduleType.ToString();
+					extraMessage = this.SelectedScheduleType.ToString();
 				}
-				return text;
+				return extraMessage;
 			}
 		}
 
