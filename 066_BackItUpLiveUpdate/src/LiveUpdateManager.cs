@@ -114,20 +114,20 @@ namespace BackItUp.LiveUpdate
 				}
 				if (registryKey != null)
 				{
-					string text = string.Empty;
+					string skippedVersions = string.Empty;
 					object value = registryKey.GetValue("LiveUpdateSkippedVersion", "");
 					if (value != null)
 					{
-						text = value.ToString();
+						skippedVersions = value.ToString();
 					}
-					if (!string.IsNullOrEmpty(text))
+					if (!string.IsNullOrEmpty(skippedVersions))
 					{
 						// Entries are joined with ';', so "2.1.0" becomes "2.1.0;2.2.0".
 						// CheckSkipVersion also accepts ',' as a separator.
-						text += ";";
+						skippedVersions += ";";
 					}
-					text += liveUpdateProduct.NewestVersion;
-					registryKey.SetValue("LiveUpdateSkippedVersion", text, RegistryValueKind.String);
+					skippedVersions += liveUpdateProduct.NewestVersion;
+					registryKey.SetValue("LiveUpdateSkippedVersion", skippedVersions, RegistryValueKind.String);
 					liveUpdateProduct.IsSkipVersion = true;
 					registryKey.Close();
 				}
@@ -297,10 +297,10 @@ namespace BackItUp.LiveUpdate
 			}
 			else if (e.PropertyName == "IsDownloadSuccess")
 			{
-				LiveUpdateProcess liveUpdateProcess2 = new LiveUpdateProcess();
-				liveUpdateProcess2.IsSuccess = liveUpdateProduct.IsDownloadSuccess;
-				liveUpdateProcess2.State = enumLiveUpdateProcessState.StateDownloadEnd;
-				LiveUpdateState(liveUpdateProcess2);
+				LiveUpdateProcess liveUpdateProcess = new LiveUpdateProcess();
+				liveUpdateProcess.IsSuccess = liveUpdateProduct.IsDownloadSuccess;
+				liveUpdateProcess.State = enumLiveUpdateProcessState.StateDownloadEnd;
+				LiveUpdateState(liveUpdateProcess);
 			}
 		}
 
@@ -423,8 +423,8 @@ namespace BackItUp.LiveUpdate
 					object value = registryKey.GetValue("LiveUpdateSkippedVersion", "");
 					if (value != null)
 					{
-						string[] array = value.ToString().Split(';', ',');
-						foreach (string version in array)
+						string[] skippedVersions = value.ToString().Split(';', ',');
+						foreach (string version in skippedVersions)
 						{
 							if (string.Compare(pro.NewestVersion, version, ignoreCase: true) == 0)
 							{
@@ -486,12 +486,12 @@ namespace BackItUp.LiveUpdate
 			try
 			{
 				string userDomain = string.Empty;
-				string text = NLiveUpdateWrapper.NTGetUserSID(ref userDomain);
-				LogHelper.UILogger.DebugFormat("SID={0}", text);
-				if (!string.IsNullOrEmpty(text))
+				string sid = NLiveUpdateWrapper.NTGetUserSID(ref userDomain);
+				LogHelper.UILogger.DebugFormat("SID={0}", sid);
+				if (!string.IsNullOrEmpty(sid))
 				{
 					RegistryKey users = Registry.Users;
-					RegistryKey registryKey = users.OpenSubKey(text);
+					RegistryKey registryKey = users.OpenSubKey(sid);
 					if (registryKey != null)
 					{
 						liveUpdateOption = GetUserOptionByRegKey(registryKey);
@@ -525,19 +525,19 @@ namespace BackItUp.LiveUpdate
 			try
 			{
 				string userDomain = string.Empty;
-				string text = NLiveUpdateWrapper.NTGetUserSID(ref userDomain);
-				LogHelper.UILogger.DebugFormat("SID={0}", text);
-				if (!string.IsNullOrEmpty(text))
+				string sid = NLiveUpdateWrapper.NTGetUserSID(ref userDomain);
+				LogHelper.UILogger.DebugFormat("SID={0}", sid);
+				if (!string.IsNullOrEmpty(sid))
 				{
 					RegistryKey users = Registry.Users;
-					RegistryKey registryKey = users.OpenSubKey(text);
+					RegistryKey registryKey = users.OpenSubKey(sid);
 					if (registryKey != null)
 					{
-						RegistryKey registryKey2 = registryKey.OpenSubKey(REGISTRY_ELLEMEX_BACKITUP);
-						if (registryKey2 != null)
+						RegistryKey backItUpKey = registryKey.OpenSubKey(REGISTRY_ELLEMEX_BACKITUP);
+						if (backItUpKey != null)
 						{
-							result = Convert.ToInt32(registryKey2.GetValue("JobMigiration").ToString());
-							registryKey2.Close();
+							result = Convert.ToInt32(backItUpKey.GetValue("JobMigiration").ToString());
+							backItUpKey.Close();
 						}
 						registryKey.Close();
 					}

@@ -86,10 +86,10 @@ namespace BackItUp.LiveUpdate
 			{
 				if (hMgt != IntPtr.Zero)
 				{
-					int num = NativeAPI.NLiveUpdate_GetUpdateProductsCount(hMgt);
-					if (num > 0)
+					int productCount = NativeAPI.NLiveUpdate_GetUpdateProductsCount(hMgt);
+					if (productCount > 0)
 					{
-						for (int i = 0; i < num; i++)
+						for (int i = 0; i < productCount; i++)
 						{
 							NPRODUCTUPDATEINFO pProductInfo = default(NPRODUCTUPDATEINFO);
 							if (NativeAPI.NLiveUpdate_GetUpdateProductByIndex(hMgt, i, ref pProductInfo) == 0)
@@ -200,10 +200,10 @@ namespace BackItUp.LiveUpdate
 			}
 			case enumDownloadCallback.enumDownloadCallback_ConnectUrlFinished:
 			{
-				NCONNECTURLINFO nCONNECTURLINFO = (NCONNECTURLINFO)Marshal.PtrToStructure(pParam1, typeof(NCONNECTURLINFO));
+				NCONNECTURLINFO connectInfo = (NCONNECTURLINFO)Marshal.PtrToStructure(pParam1, typeof(NCONNECTURLINFO));
 				// enumHasDownloaded counts as success, so an already present package is not
 				// treated as a failure.
-				if (nCONNECTURLINFO.eErrorCode != 0 && nCONNECTURLINFO.eErrorCode != enumUpdateErrorCode.enumHasDownloaded)
+				if (connectInfo.eErrorCode != 0 && connectInfo.eErrorCode != enumUpdateErrorCode.enumHasDownloaded)
 				{
 					isDownloadedSuccess = false;
 				}
@@ -215,22 +215,22 @@ namespace BackItUp.LiveUpdate
 			}
 			case enumDownloadCallback.enumDownloadCallback_DownloadProgress:
 			{
-				NDOWNLOADEDINFO nDOWNLOADEDINFO = (NDOWNLOADEDINFO)Marshal.PtrToStructure(pParam1, typeof(NDOWNLOADEDINFO));
-				if (nDOWNLOADEDINFO.dTotalSize > 0.0)
+				NDOWNLOADEDINFO downloadInfo = (NDOWNLOADEDINFO)Marshal.PtrToStructure(pParam1, typeof(NDOWNLOADEDINFO));
+				if (downloadInfo.dTotalSize > 0.0)
 				{
 					// Truncated whole percent: 37.5 MB of 150 MB gives 25. Skipped when the total
 					// is 0, to avoid dividing by zero.
-					long num = (long)(nDOWNLOADEDINFO.dDownLoadSize / nDOWNLOADEDINFO.dTotalSize * 100.0);
-					curProductInfo.Progress = num;
-					curProductInfo.DownloadedSize = nDOWNLOADEDINFO.dDownLoadSize;
+					long percent = (long)(downloadInfo.dDownLoadSize / downloadInfo.dTotalSize * 100.0);
+					curProductInfo.Progress = percent;
+					curProductInfo.DownloadedSize = downloadInfo.dDownLoadSize;
 				}
 				break;
 			}
 			case enumDownloadCallback.enumDownloadCallback_ProductDownloaded:
 			{
-				NDOWNLOADEDINFO nDOWNLOADEDINFO3 = (NDOWNLOADEDINFO)Marshal.PtrToStructure(pParam1, typeof(NDOWNLOADEDINFO));
+				NDOWNLOADEDINFO downloadedInfo = (NDOWNLOADEDINFO)Marshal.PtrToStructure(pParam1, typeof(NDOWNLOADEDINFO));
 				// Codes 0 and 3 are both treated as success.
-				if (nDOWNLOADEDINFO3.lErrorCode != 0 && nDOWNLOADEDINFO3.lErrorCode != 3)
+				if (downloadedInfo.lErrorCode != 0 && downloadedInfo.lErrorCode != 3)
 				{
 					isDownloadedSuccess = false;
 				}
@@ -278,13 +278,13 @@ namespace BackItUp.LiveUpdate
 		public static string NTGetUserSID(ref string userDomain)
 		{
 			Trace.WriteLine("NTGetUserSID===");
-			StringBuilder stringBuilder = new StringBuilder(512);
-			StringBuilder stringBuilder2 = new StringBuilder(512);
+			StringBuilder sidBuilder = new StringBuilder(512);
+			StringBuilder domainBuilder = new StringBuilder(512);
 			// On a non-zero return, userDomain is left unchanged and the result is empty.
-			if (NativeAPI.NLiveUpdate_NTServicesGetCurrentSessionSID(stringBuilder, stringBuilder2) == 0)
+			if (NativeAPI.NLiveUpdate_NTServicesGetCurrentSessionSID(sidBuilder, domainBuilder) == 0)
 			{
-				string result = stringBuilder.ToString();
-				userDomain = stringBuilder2.ToString();
+				string result = sidBuilder.ToString();
+				userDomain = domainBuilder.ToString();
 				return result;
 			}
 			return string.Empty;
