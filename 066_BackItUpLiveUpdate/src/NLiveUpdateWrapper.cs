@@ -190,8 +190,7 @@ namespace BackItUp.LiveUpdate
 		/// </summary>
 		public int LiveUpdateCallback(IntPtr pUserData, int lCallBackType, IntPtr pParam1, IntPtr pParam2)
 		{
-			enumDownloadCallback enumDownloadCallback = (enumDownloadCallback)lCallBackType;
-			switch (enumDownloadCallback)
+			switch ((enumDownloadCallback)lCallBackType)
 			{
 			case enumDownloadCallback.enumDownloadCallback_ConnectUrlStart:
 			{
