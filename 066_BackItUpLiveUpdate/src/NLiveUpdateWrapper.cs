@@ -229,7 +229,7 @@ namespace BackItUp.LiveUpdate
 			{
 				NDOWNLOADEDINFO downloadedInfo = (NDOWNLOADEDINFO)Marshal.PtrToStructure(pParam1, typeof(NDOWNLOADEDINFO));
 				// Codes 0 and 3 are both treated as success.
-				if (downloadedInfo.lErrorCode != 0 && downloadedInfo.lErrorCode != 3)
+				if (downloadedInfo.lErrorCode != 0 && downloadedInfo.lErrorCode != (int)enumUpdateErrorCode.enumHasDownloaded)
 				{
 					isDownloadedSuccess = false;
 				}
