@@ -1626,7 +1626,7 @@ namespace BackItUp.Modules.Backup
 			{
 				// Seconds are dropped, so a time of 14:30:45 is saved as today at 14:30:00.
 				// Without a time picker the save time is used instead.
-				dateTime = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, (int)this.DailyTime.Hours, (int)this.DailyTime.Minutes, 0);
+				dateTime = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, this.DailyTime.Hours, this.DailyTime.Minutes, 0);
 			}
 			// All three schedule details are cleared before one is rebuilt, so details from a
 			// previously chosen schedule type are never kept.
