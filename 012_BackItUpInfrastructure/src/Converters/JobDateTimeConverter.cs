@@ -16,11 +16,11 @@ namespace BackItUp.Infrastructure.Converters
                 return string.Empty;
             }
 
-            string text = (string) parameter;
-            string text2 = null;
+            string part = (string) parameter;
+            string result = null;
             // No parameter means date and time together; "Date" or "Time", in any case, gives one
             // part only.
-            if (string.IsNullOrEmpty(text) || (string.Compare(text, "Date", true) == 0))
+            if (string.IsNullOrEmpty(part) || (string.Compare(part, "Date", true) == 0))
             {
                 // Days between calendar dates, ignoring the time of day; e.g. 23:59 yesterday
                 // still gives -1.
@@ -28,33 +28,33 @@ namespace BackItUp.Infrastructure.Converters
                 switch (days)
                 {
                     case 0:
-                        text2 = ResourceProvider.LoadString("IDS_TODAY");
+                        result = ResourceProvider.LoadString("IDS_TODAY");
                         break;
 
                     case 1:
-                        text2 = ResourceProvider.LoadString("IDS_TOMORROW");
+                        result = ResourceProvider.LoadString("IDS_TOMORROW");
                         break;
 
                     case -1:
-                        text2 = ResourceProvider.LoadString("IDS_YESTERDAY");
+                        result = ResourceProvider.LoadString("IDS_YESTERDAY");
                         break;
                 }
-                if (string.IsNullOrEmpty(text2))
+                if (string.IsNullOrEmpty(result))
                 {
-                    text2 = time.ToShortDateString();
+                    result = time.ToShortDateString();
                 }
             }
-            if (string.IsNullOrEmpty(text) || (string.Compare(text, "Time", true) == 0))
+            if (string.IsNullOrEmpty(part) || (string.Compare(part, "Time", true) == 0))
             {
-                if (!string.IsNullOrEmpty(text2))
+                if (!string.IsNullOrEmpty(result))
                 {
                     // Adds a space only after a date part, so a "Time" parameter gives the time
                     // alone.
-                    text2 = text2 + " ";
+                    result = result + " ";
                 }
-                text2 = text2 + time.ToShortTimeString();
+                result = result + time.ToShortTimeString();
             }
-            return text2;
+            return result;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
