@@ -19,7 +19,7 @@ namespace BackItUp.Theme
         /// </summary>
         public static bool SetItemStatus(Window window, Item item, Status status)
         {
-            bool flag = false;
+            bool hasHandle = false;
             try
             {
                 IntPtr windowPtr = new WindowInteropHelper(window).Handle;
@@ -30,14 +30,14 @@ namespace BackItUp.Theme
                     {
                         EnableMenuItem(menuPtr, (uint)item, (uint)status);
                     }
-                    flag = true;
+                    hasHandle = true;
                 }
             }
             catch (Exception)
             {
             }
             
-            return flag;
+            return hasHandle;
         }
 
         public static void Reset(Window window)

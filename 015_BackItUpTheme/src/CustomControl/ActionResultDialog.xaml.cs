@@ -238,7 +238,7 @@ namespace BackItUp.Theme.CustomControl
 		/// </summary>
 		void SetRestoreUIInfo()
 		{
-			string text = string.Empty;
+			string template = string.Empty;
 
 			string jobName = job.JobName;
 			if (Job.Type == JobType.Restore)
@@ -272,15 +272,15 @@ namespace BackItUp.Theme.CustomControl
                 if (!isOldDrive)
                 {
                     if (job.JobStatus.SucceededCount == 1)
-                        text = Utilities.Common.ResourceProvider.LoadString("IDS_ACTION_RESTORE_RESULT_SUCCESSFULLY");
+                        template = Utilities.Common.ResourceProvider.LoadString("IDS_ACTION_RESTORE_RESULT_SUCCESSFULLY");
                     else
-                        text = Utilities.Common.ResourceProvider.LoadString("IDS_ACTION_RESTORE_RESULT_SUCCESSFULLY");
+                        template = Utilities.Common.ResourceProvider.LoadString("IDS_ACTION_RESTORE_RESULT_SUCCESSFULLY");
                     // The count goes in front of the word GetSingularOrPluralString picks from the
                     // two keys, giving a value like "3 " followed by that word.
                     string count = String.Format("{0} {1}", job.JobStatus.SucceededCount, Utilities.Common.Utility.GetSingularOrPluralString(job.JobStatus.SucceededCount, "IDS_1_FILE", "IDS_N_FILES"));
                     string size = job.JobStatus.SucceededSize.ToFileSize();
 
-                    MainContent = text.Replace("[FILE_COUNT]", count).Replace("[FILE_SIZE]", size);
+                    MainContent = template.Replace("[FILE_COUNT]", count).Replace("[FILE_SIZE]", size);
                 }
                 else
                 {
@@ -307,24 +307,24 @@ namespace BackItUp.Theme.CustomControl
                     if (job.JobStatus.SucceededCount > 0)
                     {
                         if (job.JobStatus.SucceededCount == 1)
-                            text = Utilities.Common.ResourceProvider.LoadString("IDS_ACTION_RESTORE_RESULT_FAILED_SUB1_SINGLE");
+                            template = Utilities.Common.ResourceProvider.LoadString("IDS_ACTION_RESTORE_RESULT_FAILED_SUB1_SINGLE");
                         else
-                            text = Utilities.Common.ResourceProvider.LoadString("IDS_ACTION_RESTORE_RESULT_FAILED_SUB1");
+                            template = Utilities.Common.ResourceProvider.LoadString("IDS_ACTION_RESTORE_RESULT_FAILED_SUB1");
                         // Only the bare number is substituted here, because the SUB1 and SUB2
                         // texts carry their own wording and the _SINGLE keys cover a count of one.
                         string count = string.Format("{0}", job.JobStatus.SucceededCount);
                         string size = job.JobStatus.SucceededSize.ToFileSize();
-                        SubContent_S = text.Replace("[FILE_COUNT_SUCCESS]", count).Replace("[FILE_SIZE]", size);
+                        SubContent_S = template.Replace("[FILE_COUNT_SUCCESS]", count).Replace("[FILE_SIZE]", size);
                     }
 
                     if (job.Error.FailedFileList.Count > 0)
                     {
                         if (job.Error.FailedFileList.Count == 1)
-                            text = Utilities.Common.ResourceProvider.LoadString("IDS_ACTION_RESTORE_RESULT_FAILED_SUB2_SINGLE");
+                            template = Utilities.Common.ResourceProvider.LoadString("IDS_ACTION_RESTORE_RESULT_FAILED_SUB2_SINGLE");
                         else
-                            text = Utilities.Common.ResourceProvider.LoadString("IDS_ACTION_RESTORE_RESULT_FAILED_SUB2");
+                            template = Utilities.Common.ResourceProvider.LoadString("IDS_ACTION_RESTORE_RESULT_FAILED_SUB2");
                         string count = string.Format("{0}", job.Error.FailedFileList.Count);
-                        SubContent_F = text.Replace("[FILE_COUNT_FAIL]", count);
+                        SubContent_F = template.Replace("[FILE_COUNT_FAIL]", count);
                     }
                 }
 			}
