@@ -836,10 +836,10 @@ namespace BRWizard.Helper
                     BackupTrace.Instance.TraceInformation("Copy from " + Path.Combine(GetDriveLetter(backupPath) + ":\\", backupFolder.TrimStart('\\')) + " to " + file.NewFilePath);
                     // wFolder is null if no watch folder matched this folder; the name shown is
                     // taken from the last segment of the watch folder path.
-                    var array = wFolder != null ? wFolder.FullPath.TrimEnd('\\').Split('\\') : new string[0];
-                    if (array.Length != 0)
+                    var pathSegments = wFolder != null ? wFolder.FullPath.TrimEnd('\\').Split('\\') : new string[0];
+                    if (pathSegments.Length != 0)
                     {
-                        string name = array[array.Length - 1].TrimEnd(':');
+                        string name = pathSegments[pathSegments.Length - 1].TrimEnd(':');
                         CurrentCopyFolderName = name;
                     }
                 }
