@@ -57,7 +57,7 @@ namespace BRWizard.Controls
         {
             get
             {
-                return (object)GetValue(ViewModeProperty);
+                return GetValue(ViewModeProperty);
 
             }
             set
@@ -102,7 +102,7 @@ namespace BRWizard.Controls
         {
             get
             {
-                return (object)GetValue(ItemContextProperty);
+                return GetValue(ItemContextProperty);
             }
             set
             {
