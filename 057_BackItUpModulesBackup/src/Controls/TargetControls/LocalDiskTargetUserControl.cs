@@ -278,27 +278,27 @@ namespace BackItUp.Modules.Backup.Controls.TargetControls
                     var rootDirectory = drive.RootDirectory.ToString();
                     if (string.IsNullOrEmpty(rootDirectory)) continue;
 
-                    var type0 = ZenraRioInstance.Instance.GetDriverType(rootDirectory);
+                    var driveType = ZenraRioInstance.Instance.GetDriverType(rootDirectory);
                     // Only drives the engine reports as Fixed or Removable go further. Network,
                     // optical and other kinds are skipped here.
-                    if (type0 != DriveType.Fixed && type0 != DriveType.Removable) continue;
+                    if (driveType != DriveType.Fixed && driveType != DriveType.Removable) continue;
 
                     // A drive counts as Fixed only when both the engine and AlphaFS report Fixed.
                     // Any other pair becomes Removable, so engine Fixed with AlphaFS Removable is
                     // listed under removable devices.
-                    type0 = type0 ==DriveType.Fixed && drive.DriveType == DriveType.Fixed ? DriveType.Fixed : DriveType.Removable;
-                    if (type0 != jobType) continue;
+                    driveType = driveType ==DriveType.Fixed && drive.DriveType == DriveType.Fixed ? DriveType.Fixed : DriveType.Removable;
+                    if (driveType != jobType) continue;
                         // An unlabeled fixed drive gets the hard disk caption as its label. Name
                         // "D:\" is trimmed to "D:", so label "Data" gives "Data (D:)". An
                         // unlabeled removable drive gives " (E:)".
-                        var text = (string.IsNullOrEmpty(drive.VolumeLabel) && type0 == DriveType.Fixed  ? Utilities.Common.ResourceProvider.LoadString("IDS_HARD_DISKS"):string.Empty) + drive.VolumeLabel + " (" + drive.Name.TrimEnd('\\') + ")";
+                        var driveLabel = (string.IsNullOrEmpty(drive.VolumeLabel) && driveType == DriveType.Fixed  ? Utilities.Common.ResourceProvider.LoadString("IDS_HARD_DISKS"):string.Empty) + drive.VolumeLabel + " (" + drive.Name.TrimEnd('\\') + ")";
 
                         var freeSpace = ThemeUtility.GetStringForSizeInHighestUnit(drive.AvailableFreeSpace) + " " + Utilities.Common.ResourceProvider.LoadString("IDS_FREE");
                         var deviceInfo = new BackupTargetDeviceInfo()
                         {
-                            Text = text,
+                            Text = driveLabel,
                             RootDirectory = rootDirectory,
-                            Type = type0,
+                            Type = driveType,
                             IsEnabled = drive.IsReady,
                             DriveFormat = drive.DriveFormat,
                             TotalFreeSpace = drive.TotalFreeSpace,
@@ -307,14 +307,14 @@ namespace BackItUp.Modules.Backup.Controls.TargetControls
                             FreeSpace = freeSpace,
                         };
 
-                        if (type0 == DriveType.Fixed)
+                        if (driveType == DriveType.Fixed)
                         {
                             deviceInfo.OSImage = (string)Utilities.Common.ResourceProvider.LoadResource("IMG_Path_Warning");
                             deviceInfo.ImagePath = (string)Utilities.Common.ResourceProvider.LoadResource("IMG_Path_SmallimageDiskNormal");
                             deviceInfo.HoverImagePath = (string)Utilities.Common.ResourceProvider.LoadResource("IMG_Path_SmallimageDiskSelected");
                             LocalDisks.Add(deviceInfo);
                         }
-                        else if (type0 == DriveType.Removable)
+                        else if (driveType == DriveType.Removable)
                         {
                             deviceInfo.ImagePath = (string)Utilities.Common.ResourceProvider.LoadResource("IMG_Path_SmallimageExternalDiskNormal");
                             deviceInfo.HoverImagePath = (string)Utilities.Common.ResourceProvider.LoadResource("IMG_Path_SmallimageExternalDiskSelected");
