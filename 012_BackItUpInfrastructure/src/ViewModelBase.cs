@@ -28,7 +28,7 @@ namespace BackItUp.Infrastructure
             }
         }
 
-        readonly object obj = new object();
+        readonly object syncRoot = new object();
         public ViewModelBase()
         {
         }
@@ -91,7 +91,7 @@ namespace BackItUp.Infrastructure
             {
                 Dispatcher dispatcher = Application.Current.Dispatcher;
                 bool hasAccess = false;
-                lock (obj)
+                lock (syncRoot)
                 {
                     hasAccess = dispatcher.CheckAccess();
                 }
@@ -128,7 +128,7 @@ namespace BackItUp.Infrastructure
             {
                 Dispatcher dispatcher = Application.Current.Dispatcher;
                 bool hasAccess = false;
-                lock (obj)
+                lock (syncRoot)
                 {
                     hasAccess = dispatcher.CheckAccess();
                 }
