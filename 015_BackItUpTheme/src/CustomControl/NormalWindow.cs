@@ -173,7 +173,7 @@ namespace BackItUp.Theme.CustomControl
                 // Uses the application's dispatcher, not this window's own Dispatcher.
                 Dispatcher dispatcher = Application.Current.Dispatcher;
                 bool access = false;
-                lock (obj)
+                lock (syncRoot)
                 {
                     access = dispatcher.CheckAccess();
                 }
@@ -196,7 +196,7 @@ namespace BackItUp.Theme.CustomControl
             }
         }
 
-        object obj = new object();
+        object syncRoot = new object();
         /// <summary>
         /// Runs on UI thread.
         /// </summary>
@@ -212,7 +212,7 @@ namespace BackItUp.Theme.CustomControl
             {
                 Dispatcher dispatcher = Application.Current.Dispatcher;
                 bool access = false;
-                lock (obj)
+                lock (syncRoot)
                 {
                     access = dispatcher.CheckAccess();
                 }

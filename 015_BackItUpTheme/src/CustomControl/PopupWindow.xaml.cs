@@ -227,7 +227,7 @@ namespace BackItUp.Theme.CustomControl
             {
                 Dispatcher dispatcher = Application.Current.Dispatcher;
                 bool checkAccess = false;
-                lock (obj)
+                lock (syncRoot)
                 {
                     checkAccess = dispatcher.CheckAccess();
                 }
@@ -256,7 +256,7 @@ namespace BackItUp.Theme.CustomControl
             {
                 Dispatcher dispatcher = Application.Current.Dispatcher;
                 bool checkAccess = false;
-                lock (obj)
+                lock (syncRoot)
                 {
                     checkAccess = dispatcher.CheckAccess();
                 }
@@ -282,7 +282,7 @@ namespace BackItUp.Theme.CustomControl
         /// <summary>
         /// Lock object shared by both RunOnUIThread methods around the dispatcher access check.
         /// </summary>
-        object obj = new object();
+        object syncRoot = new object();
 
         /// <summary>
         /// 记录窗体原始坐标
