@@ -42,7 +42,7 @@ namespace BackItUp.Modules.Backup.Controls.TargetControls
         /// </summary>
         private const uint INTERVAL_TIME_SECOND = 0;
 
-        private readonly object obj = new object();
+        private readonly object syncRoot = new object();
 
         private bool isLoaded;
 
@@ -283,7 +283,7 @@ namespace BackItUp.Modules.Backup.Controls.TargetControls
             {
                 var dispatcher = Application.Current.Dispatcher;
                 var lockTaken = false;
-                lock (obj)
+                lock (syncRoot)
                 {
                     lockTaken = dispatcher.CheckAccess();
                 }
