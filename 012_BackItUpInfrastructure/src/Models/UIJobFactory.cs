@@ -10,8 +10,7 @@ namespace BackItUp.Infrastructure.Models
 	{
 		public static UIJobItem CreateUIJobItem(BIUCore.Models.Job job)
 		{
-			JobType type = job.Type;
-			switch (type)
+			switch (job.Type)
 			{
 				case JobType.BackupJob:
 				{
