@@ -142,7 +142,7 @@ namespace Ellemex.Framework.Toolkit.ShellLib
             {
                 if (parentFolder != null)
                 {
-                    Marshal.ReleaseComObject((object)parentFolder);
+                    Marshal.ReleaseComObject(parentFolder);
                 }
             }
             return szName;
