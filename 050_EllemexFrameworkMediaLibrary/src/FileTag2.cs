@@ -555,7 +555,7 @@ namespace Ellemex.Framework.MediaLibrary
             SortedList<int, Int32[]> changedList = null;
             var first = arg0.ResultList.FirstOrDefault();
             bool postReport = false;
-            if ((object)first != null && first.KeyType == (byte)FileTagType.Tag)
+            if (first != null && first.KeyType == (byte)FileTagType.Tag)
             {
                 postReport = true;
                 changedList = new SortedList<int, int[]>();
