@@ -178,13 +178,13 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
             int cnt = 0;
             while(cb > 0)
             {
-                int num = stream.Read(buffer, 0, (int)Math.Min(cb, buffer.Length));
-                if (num <= 0)
+                int bytesRead = stream.Read(buffer, 0, (int)Math.Min(cb, buffer.Length));
+                if (bytesRead <= 0)
                     break;
 
-                pstm.Write(buffer, num, IntPtr.Zero);
-                cnt += num;
-                cb -= num;
+                pstm.Write(buffer, bytesRead, IntPtr.Zero);
+                cnt += bytesRead;
+                cb -= bytesRead;
                 ReportProgress();
             }
 
@@ -210,10 +210,10 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
         /// </summary>
         public void Read(byte[] pv, int cb, IntPtr pcbRead)
         {
-            int num = stream.Read(pv, 0, cb);
+            int bytesRead = stream.Read(pv, 0, cb);
             if (pcbRead != IntPtr.Zero)
             {
-                Marshal.WriteInt32(pcbRead, num);
+                Marshal.WriteInt32(pcbRead, bytesRead);
             }
             ReportProgress();
         }
@@ -223,10 +223,10 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
             // Relies on the COM seek origins 0, 1, 2 having the same values as SeekOrigin.Begin,
             // Current and End.
             var seekOrigin = (SeekOrigin)dwOrigin;
-            long num = stream.Seek(dlibMove, seekOrigin);
+            long newPosition = stream.Seek(dlibMove, seekOrigin);
             if (plibNewPosition != IntPtr.Zero)
             {
-                Marshal.WriteInt64(plibNewPosition, num);
+                Marshal.WriteInt64(plibNewPosition, newPosition);
             }
         }
 

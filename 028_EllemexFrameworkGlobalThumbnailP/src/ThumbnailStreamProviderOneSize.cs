@@ -619,7 +619,7 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
         /// </summary>
         void ReadOnce(ThumbnailEntry te, out Stream s, long hash)
         {
-            byte[] array = new byte[te.Size];
+            byte[] entryBytes = new byte[te.Size];
             s = null;
 
             lock (thumbFile)
@@ -630,15 +630,15 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
                     return;
                 }
 
-                if (thumbFile.Read(array, 0, te.Size) != te.Size)
+                if (thumbFile.Read(entryBytes, 0, te.Size) != te.Size)
                 {
                     return;
                 }
             }
 
-            if (BitConverter.ToInt32(array, 0) == (int)(hash & 0xffffffff))
+            if (BitConverter.ToInt32(entryBytes, 0) == (int)(hash & 0xffffffff))
             {
-                s = new MemoryStream(array, 4, te.Size - 4);
+                s = new MemoryStream(entryBytes, 4, te.Size - 4);
             }
 
         }
