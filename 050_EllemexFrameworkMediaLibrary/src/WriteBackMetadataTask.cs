@@ -311,12 +311,12 @@ namespace Ellemex.Framework.MediaLibrary
                 }
                 IPropertyContainer properties2Save = new PropertyContainer();
                 IList<IPropertyKey> properties2Delete = new List<IPropertyKey>();
-                GmdpStoreOptions flag = GmdpStoreOptions.OnlyUpdateWhenContentChanged;
+                GmdpStoreOptions storeOptions = GmdpStoreOptions.OnlyUpdateWhenContentChanged;
                 // DontChangeState is used in place of OnlyUpdateWhenContentChanged for files
                 // flagged OnlyWriteBackGmds.
                 if (tempFile.OnlyWriteBackGmds) 
                 {
-                    flag = GmdpStoreOptions.DontChangeState;
+                    storeOptions = GmdpStoreOptions.DontChangeState;
                 }
 
                 // Movies and TV shows get only their title written, with no tags, rating, GPS or
@@ -338,7 +338,7 @@ namespace Ellemex.Framework.MediaLibrary
                     {
                         properties2Save.SetString(PropertyKeyFactory.Create(Ellemex.Framework.SmmContracts.PredefinedPropertyKey.Title), tempFile.Title);
                         changeIndex = MediaLibrary.GlobalMetadataProvider.StoreMetadata(objectId, properties2Save,
-                            fileModificationTime, GmdpStoreOptions.ProcessResourcesWithDataMayNotBeChanged | flag);
+                            fileModificationTime, GmdpStoreOptions.ProcessResourcesWithDataMayNotBeChanged | storeOptions);
                     }
                     catch (Exception ex)
                     {
@@ -474,14 +474,14 @@ namespace Ellemex.Framework.MediaLibrary
                                     {
                                         if (properties2Delete != null && properties2Delete.Count > 0)
                                             MediaLibrary.GlobalMetadataProvider.DeleteMetadataProperties(objectId,
-                                                properties2Delete, fileModificationTime, flag);
+                                                properties2Delete, fileModificationTime, storeOptions);
                                         if (isEditingFile)
                                         {
                                             MetadataProvider.Create(uri);
                                         }
                                         changeIndex = MediaLibrary.GlobalMetadataProvider.StoreMetadata(objectId, properties2Save,
                                             fileModificationTime,
-                                            GmdpStoreOptions.ProcessResourcesWithDataMayNotBeChanged | flag);
+                                            GmdpStoreOptions.ProcessResourcesWithDataMayNotBeChanged | storeOptions);
                                     }
                                     catch (Exception ex)
                                     {
