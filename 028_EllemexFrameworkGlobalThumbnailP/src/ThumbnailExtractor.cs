@@ -384,7 +384,7 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
 
             int tiny = -1;
             int icon = -1;
-            int num = 0;
+            int index = 0;
             foreach (ThumbnailTarget target in targets)
             {
                 if (first)
@@ -399,13 +399,13 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
 
                 if (target.Size == ThumbnailSize.Tiny)
                 {
-                    tiny = num;
+                    tiny = index;
                 }
                 else if (target.Size == ThumbnailSize.Icon)
                 {
-                    icon = num;
+                    icon = index;
                 }
-                num++;
+                index++;
             }
             // An icon too large for a ushort slot with its 4 prefix bytes is replaced by a copy of
             // the tiny thumbnail.
