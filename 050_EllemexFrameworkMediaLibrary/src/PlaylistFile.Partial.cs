@@ -254,8 +254,8 @@ namespace Ellemex.Framework.MediaLibrary
             {
                 if (playlistFile.IsObjectAlive)
                 {
-                    object obj = context.GetObjectByKey(playlistFile.EntityKey);
-                    context.DeleteObject(obj);
+                    object entity = context.GetObjectByKey(playlistFile.EntityKey);
+                    context.DeleteObject(entity);
                 }
             }
             catch (Exception exception)
