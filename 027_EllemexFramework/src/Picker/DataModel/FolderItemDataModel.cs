@@ -152,7 +152,7 @@ namespace Ellemex.Framework.Picker.DataModel
                         break;
                 }
             }
-            catch (Exception ex7) { Trace.TraceInformation(ex7.ToString()); }
+            catch (Exception ex) { Trace.TraceInformation(ex.ToString()); }
         }
 
         public void BeginPopulate()
@@ -221,9 +221,9 @@ namespace Ellemex.Framework.Picker.DataModel
                 catch (ThreadAbortException)
                 {
                 }
-				catch (Exception ex7) 
+				catch (Exception ex) 
 				{
-					Trace.TraceInformation(ex7.ToString()); 
+					Trace.TraceInformation(ex.ToString()); 
 					Dispatcher.BeginInvoke(DispatcherPriority.DataBind, new Action(() =>
 					{
 						children.Clear();

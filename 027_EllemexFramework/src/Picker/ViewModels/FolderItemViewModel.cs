@@ -90,9 +90,9 @@ namespace Ellemex.Framework.Picker.ViewModels
                         MediaType = new MediaTypeDataModel(medias);
                     }
                 }
-                catch (Exception ex7) { Trace.TraceInformation(ex7.ToString()); }
+                catch (Exception ex) { Trace.TraceInformation(ex.ToString()); }
             }
-            catch (Exception ex7) { Trace.TraceInformation(ex7.ToString()); }
+            catch (Exception ex) { Trace.TraceInformation(ex.ToString()); }
         }
         
         /// <summary>
@@ -279,7 +279,7 @@ namespace Ellemex.Framework.Picker.ViewModels
 
                     ReportPropertyChanged("IsExpanded");
                 }
-                catch (Exception ex7) { Trace.TraceInformation(ex7.ToString()); }
+                catch (Exception ex) { Trace.TraceInformation(ex.ToString()); }
             }
         }
 
@@ -441,7 +441,7 @@ namespace Ellemex.Framework.Picker.ViewModels
                     ReportPropertyChanged("IsExpandable");
                 }
             }
-            catch (Exception ex7) { Trace.TraceInformation(ex7.ToString()); }
+            catch (Exception ex) { Trace.TraceInformation(ex.ToString()); }
         }
 
         private void DataModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
@@ -464,7 +464,7 @@ namespace Ellemex.Framework.Picker.ViewModels
                     foldersTree.Content.RemoveAt(1);
                 }
             }
-            catch (Exception ex7) { Trace.TraceInformation(ex7.ToString()); }
+            catch (Exception ex) { Trace.TraceInformation(ex.ToString()); }
         }
 
         private void ExpandChildren()
@@ -476,7 +476,7 @@ namespace Ellemex.Framework.Picker.ViewModels
                     AddContentSorted(subfolder);
                 }
             }
-            catch (Exception ex7) { Trace.TraceInformation(ex7.ToString()); }
+            catch (Exception ex) { Trace.TraceInformation(ex.ToString()); }
         }
 
         private enum SortingMethod
