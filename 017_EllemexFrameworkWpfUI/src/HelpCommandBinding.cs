@@ -71,9 +71,9 @@ namespace Ellemex.Framework.Wpf.UI
         {
             if (isWebLinkIdReplaced == false) {
                 isWebLinkIdReplaced = true;
-                object o = WpfUIGlobalDictionaryHook.Dictionary["Ellemex.Framework.Wpf.UI.HelpNotInstalled5"];
-                if (o != null) {
-                    WpfUIGlobalDictionaryHook.Dictionary["Ellemex.Framework.Wpf.UI.HelpNotInstalled5"] = string.Format(o.ToString(), FindHelpNotInstallWebLinkId()); 
+                object helpNotInstalledFormat = WpfUIGlobalDictionaryHook.Dictionary["Ellemex.Framework.Wpf.UI.HelpNotInstalled5"];
+                if (helpNotInstalledFormat != null) {
+                    WpfUIGlobalDictionaryHook.Dictionary["Ellemex.Framework.Wpf.UI.HelpNotInstalled5"] = string.Format(helpNotInstalledFormat.ToString(), FindHelpNotInstallWebLinkId()); 
                 }
             }
         }
