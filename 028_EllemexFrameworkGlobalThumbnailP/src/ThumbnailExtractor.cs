@@ -152,7 +152,7 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
                 FileAccess.Write,
                 FileShare.ReadWrite
                 );
-            outputStream.Seek((long)target.Position, SeekOrigin.Begin);
+            outputStream.Seek(target.Position, SeekOrigin.Begin);
 
             byte[] buffer = BitConverter.GetBytes(LongHash);
             // Only the first four bytes of the eight-byte hash are written, matching
