@@ -73,13 +73,13 @@ namespace Ellemex.Framework.MediaLibrary {
     
     private void UpdateMediaLibrary() {
       // The Take is read into a list once, so Any and the foreach see the same files.
-      var enumerator = this.processEnumerator.Take(saveChunkSize).ToList();
+      var saveChunk = this.processEnumerator.Take(saveChunkSize).ToList();
       // Once the 1024-file batch is used up, query again; the files updated no longer match.
-      if (!enumerator.Any()) {
+      if (!saveChunk.Any()) {
         this.activeSubTask = this.QueryItems;
       } else {
         this.library.Invoke(mediaLibrary => {
-                              foreach (var file in enumerator) {
+                              foreach (var file in saveChunk) {
                                 file.ThumbnailState = ThumbnailState.ExtractAsynchronously;
                               }
 
