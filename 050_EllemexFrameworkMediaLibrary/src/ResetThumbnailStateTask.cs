@@ -54,7 +54,7 @@ namespace Ellemex.Framework.MediaLibrary {
                                                     // instead of paging, since the files updated by the
                                                     // last pass no longer match.
                                                     var files = from file in mediaLibrary.Entities.File
-                                                                where file.ThumbnailStateInternal == 4
+                                                                where file.ThumbnailStateInternal == (int)ThumbnailState.HasThumbnailInSmm
                                                                 select file;
                                                     var query = files.Take(queryChunkSize).ToList();
                                                     return query;
