@@ -390,7 +390,7 @@ namespace Ellemex.Framework.MediaLibrary {
 
                     //query the relavent filetags from database
                     var filetagQuery = (from fileTag2 in ml.Entities.FileTag2
-                                        where (allFileKeys.Contains(fileTag2.PrimaryKey) && fileTag2.KeyType == 0)
+                                        where (allFileKeys.Contains(fileTag2.PrimaryKey) && fileTag2.KeyType == (byte)FileTagType.File)
                                                 || (allTagKeys.Contains(fileTag2.PrimaryKey) && fileTag2.KeyType == (byte)FileTagType.Tag)
                                         orderby fileTag2.PrimaryKey
                                         select fileTag2);
