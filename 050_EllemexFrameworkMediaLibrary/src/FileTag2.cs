@@ -539,30 +539,30 @@ namespace Ellemex.Framework.MediaLibrary
             QueryAsync(library, parameters);
         }
 
-        private static void TriggerEntry(MediaLibrary library, QueryAsycParameter<File> arg0)
+        private static void TriggerEntry(MediaLibrary library, QueryAsycParameter<File> queryParameter)
         {
-            foreach (var file in arg0.ResultList)
+            foreach (var file in queryParameter.ResultList)
             {
                 file.IsMetadataNeededWriteBack = true;
             }
-            if (arg0.ResultList.Any())
+            if (queryParameter.ResultList.Any())
                 library.Save(true);
 
         }
 
-		private static void DeleteEntry3(MediaLibrary library, QueryAsycParameter<FileTag2> arg0)
+		private static void DeleteEntry3(MediaLibrary library, QueryAsycParameter<FileTag2> queryParameter)
 		{
             SortedList<int, Int32[]> changedList = null;
-            var first = arg0.ResultList.FirstOrDefault();
+            var first = queryParameter.ResultList.FirstOrDefault();
             bool postReport = false;
             if (first != null && first.KeyType == (byte)FileTagType.Tag)
             {
                 postReport = true;
                 changedList = new SortedList<int, int[]>();
             }
-			foreach (var fileTag in arg0.ResultList)
+			foreach (var fileTag in queryParameter.ResultList)
 			{
-                if (DeleteKeyList(fileTag, arg0.KeyList, changedList) && postReport)
+                if (DeleteKeyList(fileTag, queryParameter.KeyList, changedList) && postReport)
                 {
                     if (fileTag.KeyNumber == 0)
                     {
@@ -578,7 +578,7 @@ namespace Ellemex.Framework.MediaLibrary
                 }
                 
 			}
-			if (arg0.ResultList.Any())
+			if (queryParameter.ResultList.Any())
 			{
 				library.Save(true);
 				library.SimpleIpc.Broadcast(SimpleIpcMessage.RefreshedByOtherProcess);
@@ -586,10 +586,10 @@ namespace Ellemex.Framework.MediaLibrary
 			}
 		}
 
-		private static void DeleteEntry2(MediaLibrary library, QueryAsycParameter<FileTag2> arg0)
+		private static void DeleteEntry2(MediaLibrary library, QueryAsycParameter<FileTag2> queryParameter)
 		{
 			Int32[] nextQueryKeyPair = null;
-			foreach (var fileTag in arg0.ResultList)
+			foreach (var fileTag in queryParameter.ResultList)
 			{
 				Int32[] keyList = GetAllPrimaryKeyFromBinary(fileTag.KeyList, fileTag.KeyNumber);
 				AddPrimaryKeys(ref nextQueryKeyPair, keyList);
@@ -602,16 +602,16 @@ namespace Ellemex.Framework.MediaLibrary
 					MHStackTrace.Instance.Trace(ex);
 				}
 			}
-			if (arg0.ResultList.Any())
+			if (queryParameter.ResultList.Any())
 			{
-				bool isFile = arg0.ResultList.First().KeyType == (byte)FileTagType.File;
+				bool isFile = queryParameter.ResultList.First().KeyType == (byte)FileTagType.File;
                 if (!isFile)
                     TriggerTagWriteBack(library, nextQueryKeyPair);
 				library.Save(true);
 				library.SimpleIpc.Broadcast(SimpleIpcMessage.RefreshedByOtherProcess);
 				if (nextQueryKeyPair != null && nextQueryKeyPair.Length != 0)
 				{
-					var keyList = arg0.ResultList.Select(ft2 => (Int32)ft2.PrimaryKey).ToArray();
+					var keyList = queryParameter.ResultList.Select(ft2 => (Int32)ft2.PrimaryKey).ToArray();
 					QueryAsycParameter<FileTag2> param = new QueryAsycParameter<FileTag2>
 					{
 						 PrimaryKeys = nextQueryKeyPair,
