@@ -119,13 +119,13 @@ namespace Ellemex.Framework.Picker.DataModel
         {
             get
             {
-                bool b;
+                bool shallStop;
                 lock (lockStopScanning)
                 {
-                    b = bShallScanningStop;
+                    shallStop = bShallScanningStop;
                 }
 
-                return b;
+                return shallStop;
             }
 
             set
@@ -216,12 +216,12 @@ namespace Ellemex.Framework.Picker.DataModel
                     {
                         while (true)
                         {
-                            int i;
+                            int fetched;
                             IntPtr itemPtr;
 
                             // get next item
-                            var result = en.Next(1, out itemPtr, out i);
-                            if (result != NativeMethods.S_OK || i != 1)
+                            var result = en.Next(1, out itemPtr, out fetched);
+                            if (result != NativeMethods.S_OK || fetched != 1)
                             {
                                 // Network enumerations get up to two more tries, one second apart,
                                 // before ending. A failed retry ends the loop, and a success with
@@ -232,8 +232,8 @@ namespace Ellemex.Framework.Picker.DataModel
                                     {
                                         SystemThread.Sleep(1000);
 
-                                        result = en.Next(1, out itemPtr, out i);
-                                        if (i != 0)
+                                        result = en.Next(1, out itemPtr, out fetched);
+                                        if (fetched != 0)
                                         {
                                             break;
                                         }
@@ -243,7 +243,7 @@ namespace Ellemex.Framework.Picker.DataModel
                                     {
                                         break;
                                     }
-                                    if (i != 1)
+                                    if (fetched != 1)
                                     {
                                         return;
                                     }
