@@ -17,8 +17,7 @@ namespace Ellemex.Framework.Picker.DataModel
             {
                 IEnumerable<string> keywords = MediaKindsStrings.Select((k) => k.ToString().ToLowerInvariant());
 
-                string keywordsString = string.Join(mediaKindStringSplitter, keywords);
-                return keywordsString;
+                return string.Join(mediaKindStringSplitter, keywords);
             }
         }
 

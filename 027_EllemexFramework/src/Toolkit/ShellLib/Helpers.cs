@@ -36,26 +36,22 @@ namespace Ellemex.Framework.Toolkit.ShellLib
         #region GetComInterface Method
         internal static Type GetShellFolderType()
         {
-            var t = Type.GetType("Ellemex.Framework.Toolkit.ShellLib.IShellFolder");
-            return t;
+            return Type.GetType("Ellemex.Framework.Toolkit.ShellLib.IShellFolder");
         }
 
         internal static Type GetMallocType()
         {
-            var t = Type.GetType("Ellemex.Framework.Toolkit.ShellLib.IMalloc");
-            return t;
+            return Type.GetType("Ellemex.Framework.Toolkit.ShellLib.IMalloc");
         }
 
         internal static Type GetFolderFilterType()
         {
-            var t = Type.GetType("Ellemex.Framework.Toolkit.ShellLib.IFolderFilter");
-            return t;
+            return Type.GetType("Ellemex.Framework.Toolkit.ShellLib.IFolderFilter");
         }
 
         internal static Type GetFolderFilterSiteType()
         {
-            Type t = Type.GetType("Ellemex.Framework.Toolkit.ShellLib.IFolderFilterSite");
-            return t;
+            return Type.GetType("Ellemex.Framework.Toolkit.ShellLib.IFolderFilterSite");
         } 
 
         #endregion
