@@ -145,8 +145,7 @@ namespace Ellemex.Framework.GlobalThumbnailProvider
             var querySpecific = query as ThumbnailQuery;
             // Only the first size is used to pick the provider, so every size in the query must
             // belong to the same provider.
-            var res = this.Provider(querySpecific.Sizes.First()).GetThumbnailStream(query);
-            return res;
+            return this.Provider(querySpecific.Sizes.First()).GetThumbnailStream(query);
         }
 
         public bool CreateThumbnails(IThumbnailQuery query)
