@@ -118,8 +118,7 @@ namespace Ellemex.Framework.MediaLibrary
 
 		public bool Contains(Int64 index)
 		{
-			bool check = startEndPairs.Contains(index) || singleIndexes.Contains(index);
-			return check;
+			return startEndPairs.Contains(index) || singleIndexes.Contains(index);
 		}
 
 		public void Clear()
@@ -299,8 +298,7 @@ namespace Ellemex.Framework.MediaLibrary
 			internal bool Contains(Int64 index)
 			{
 				AdjacencyInfo adjacency = GetAdjacency(index);
-				bool check = adjacency.adjacency == Adjacency.IndexIsInside;
-				return check;
+				return adjacency.adjacency == Adjacency.IndexIsInside;
 			}
 
 			internal void Clear()

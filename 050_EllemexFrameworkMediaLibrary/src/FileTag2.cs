@@ -708,8 +708,7 @@ namespace Ellemex.Framework.MediaLibrary
 			Int32[] pkFiles = orderedFiles.Select(f => (Int32)f.PKFile).ToArray();
 			var orderedTags = tags.OrderBy(t => t.PKTag);
 			Int32[] pkTags = orderedTags.Select(t => (Int32)t.PKTag).ToArray();
-			bool ret = DeleteFileTags(library, pkFiles, pkTags);
-			return ret;
+			return DeleteFileTags(library, pkFiles, pkTags);
 		}
 
 		internal static bool DeleteFileTags(MediaLibrary library, Int32[] pkFiles, Int32[] pkTags, Action<Int32> delCallback = null)
@@ -806,8 +805,7 @@ namespace Ellemex.Framework.MediaLibrary
 			FileTag2 fileTag = context.FileTag2.FirstOrDefault(ft => ft.PrimaryKey == fileKey && ft.KeyType == (byte)FileTagType.File);
 			if (fileTag != null)
 			{
-				Int32[] keys = GetAllPrimaryKeyFromBinary(fileTag.KeyList, fileTag.KeyNumber);
-				return keys;
+				return GetAllPrimaryKeyFromBinary(fileTag.KeyList, fileTag.KeyNumber);
 			}
 			else
 				return null;
@@ -820,8 +818,7 @@ namespace Ellemex.Framework.MediaLibrary
 			FileTag2 tagEntry = context.FileTag2.FirstOrDefault(ft => ft.PrimaryKey == tagKey && ft.KeyType == (byte)FileTagType.Tag);
 			if (tagEntry != null)
 			{
-				Int32[] keys = GetAllPrimaryKeyFromBinary(tagEntry.KeyList, tagEntry.KeyNumber);
-				return keys;
+				return GetAllPrimaryKeyFromBinary(tagEntry.KeyList, tagEntry.KeyNumber);
 			}
 			else
 				return null;

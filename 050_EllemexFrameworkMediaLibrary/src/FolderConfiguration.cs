@@ -401,16 +401,14 @@ namespace Ellemex.Framework.MediaLibrary
       // Values are lower-cased and comma-joined, e.g. Music and Photos become "music,photos"; an
       // empty input gives an empty string.
       var mediaKindStrings = mediaKinds.Select(k => k.ToString().ToLowerInvariant());
-      var result = string.Join(mediaKindStringSplitter, mediaKindStrings);
-      return result;
+      return string.Join(mediaKindStringSplitter, mediaKindStrings);
     }
 
     [SuppressMessage("Microsoft.Globalization", "CA1308:NormalizeStringsToUppercase", Justification = "Keep compatibility to older Elnolin code")]
     private static string ToDatabaseString(IEnumerable<string> mediaKinds)
     {
       var mediaKindStrings = mediaKinds.Select(k => k.ToString().ToLowerInvariant());
-      var result = string.Join(mediaKindStringSplitter, mediaKindStrings);
-      return result;
+      return string.Join(mediaKindStringSplitter, mediaKindStrings);
     }
   }
 }

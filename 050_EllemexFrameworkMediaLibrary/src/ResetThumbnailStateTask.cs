@@ -56,8 +56,7 @@ namespace Ellemex.Framework.MediaLibrary {
                                                     var files = from file in mediaLibrary.Entities.File
                                                                 where file.ThumbnailStateInternal == (int)ThumbnailState.HasThumbnailInSmm
                                                                 select file;
-                                                    var query = files.Take(queryChunkSize).ToList();
-                                                    return query;
+                                                    return files.Take(queryChunkSize).ToList();
                                                   });
 
       if (chunk.Count == 0) {

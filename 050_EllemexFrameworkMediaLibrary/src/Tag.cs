@@ -203,8 +203,7 @@ namespace Ellemex.Framework.MediaLibrary {
             {
                 throw new ArgumentException("Invalid tag name");
             }
-            Tag newTag = new Tag() { TagName = tagName, TagType = (int)tagType };
-            return newTag;
+            return new Tag() { TagName = tagName, TagType = (int)tagType };
         }
 
         public static IEnumerable<File> GetFilesWithTag(MediaLibrary mediaLibrary, long tagKey)
@@ -700,8 +699,7 @@ namespace Ellemex.Framework.MediaLibrary {
             {
                 return false;
             }
-            bool isWritingBack = UpdateTags(mediaLibrary, file, metadata, startWriteBack);
-            return isWritingBack;
+            return UpdateTags(mediaLibrary, file, metadata, startWriteBack);
         }
 
         internal static void OnTagChanged(MediaLibrary library, IEnumerable<Tag> deletedTags)

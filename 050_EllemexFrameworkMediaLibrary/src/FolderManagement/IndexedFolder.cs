@@ -388,8 +388,7 @@ namespace Ellemex.Framework.MediaLibrary.FolderManagement
             {
                 // Without a configuration, the static default kinds of the FolderConfiguration
                 // type are returned.
-                IEnumerable<MediaKind> result = FolderConfiguration == null ? FolderConfiguration.DefaultMediaKinds : FolderConfiguration.ScannedMediaKinds;
-                return result;
+                return FolderConfiguration == null ? FolderConfiguration.DefaultMediaKinds : FolderConfiguration.ScannedMediaKinds;
             }
         }
 
@@ -397,8 +396,7 @@ namespace Ellemex.Framework.MediaLibrary.FolderManagement
         {
             get
             {
-                IEnumerable<string> result = FolderConfiguration == null ? FolderConfiguration.DefaultMediaKindsStrings : FolderConfiguration.ScannedMediaKindsStrings;
-                return result;
+                return FolderConfiguration == null ? FolderConfiguration.DefaultMediaKindsStrings : FolderConfiguration.ScannedMediaKindsStrings;
             }
         }
 
