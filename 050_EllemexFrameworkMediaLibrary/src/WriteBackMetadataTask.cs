@@ -603,9 +603,9 @@ namespace Ellemex.Framework.MediaLibrary
                 int firstPk;
                 if (canMove)
                 {
-                    var temp = allFiles[currentFileIndex];
-                    fileKeysList.Add(new FileKeyList(temp, null));
-                    prevPk = (int)temp.PKFile;
+                    var file = allFiles[currentFileIndex];
+                    fileKeysList.Add(new FileKeyList(file, null));
+                    prevPk = (int)file.PKFile;
                 }
                 firstPk = prevPk;
                 while (canMove)
@@ -614,10 +614,10 @@ namespace Ellemex.Framework.MediaLibrary
                     canMove = currentFileIndex < fileLength;
                     if (canMove)
                     {
-                        var temp = allFiles[currentFileIndex];
+                        var file = allFiles[currentFileIndex];
                         // The run ends at a gap in the keys or when it spans chunkSize. Example:
                         // keys 5, 6, 7, 10 give the run 5 to 7, and 10 starts the next call.
-                        if (((temp.PKFile - prevPk) > 1) || ((prevPk - firstPk) >= chunkSize))
+                        if (((file.PKFile - prevPk) > 1) || ((prevPk - firstPk) >= chunkSize))
                         {       // end of key sequence
                             // The file that ended the run is not added here; currentFileIndex
                             // stays on it, so the next call starts with it.
@@ -626,8 +626,8 @@ namespace Ellemex.Framework.MediaLibrary
                         }
                         else
                         {
-                            fileKeysList.Add(new FileKeyList(temp, null));
-                            prevPk = (int)temp.PKFile;
+                            fileKeysList.Add(new FileKeyList(file, null));
+                            prevPk = (int)file.PKFile;
                         }
                     }
                     else

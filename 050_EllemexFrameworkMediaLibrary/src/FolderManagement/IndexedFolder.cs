@@ -493,7 +493,7 @@ namespace Ellemex.Framework.MediaLibrary.FolderManagement
             // checked for null.
             if (FolderConfiguration != null)
             {
-                var v = FolderConfiguration;
+                var configuration = FolderConfiguration;
                 if (mediaLibrary == null)
                     throw new ArgumentNullException("mediaLibrary");
 
@@ -506,7 +506,7 @@ namespace Ellemex.Framework.MediaLibrary.FolderManagement
                 var folderInfos =
                     mediaLibrary.Entities.FileGroupedByMediaKindView.Where(
                         folderInfo =>
-                        folderInfo.PKDrive == v.FKDrive && folderInfo.FolderName.StartsWith(v.FolderName)).ToList();
+                        folderInfo.PKDrive == configuration.FKDrive && folderInfo.FolderName.StartsWith(configuration.FolderName)).ToList();
                 statistics.Evaluate(folderInfos);
             }
             return statistics;
