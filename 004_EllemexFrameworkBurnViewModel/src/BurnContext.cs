@@ -102,7 +102,7 @@ namespace Ellemex.Framework.Burn.ViewModel
             DependencyProperty.Register("CurrentSubBurnPhase", typeof(SubBurnPhase), typeof(BurnContext));
         public static readonly DependencyProperty TransferSpeedProperty =
             DependencyProperty.Register("TransferSpeed", typeof(int), typeof(BurnContext),
-                                     new UIPropertyMetadata((int)0));
+                                     new UIPropertyMetadata(0));
         public static readonly DependencyProperty CurrentRecorderBufferStateProperty =
             DependencyProperty.Register("CurrentRecorderBufferState", typeof(RecorderBufferState), typeof(BurnContext));
         public static readonly DependencyProperty TransferItemProperty =
@@ -435,7 +435,7 @@ namespace Ellemex.Framework.Burn.ViewModel
         {
             // Reference comparison, so only the action registered by ActionStarting may finish.
             // Any other action throws and leaves ActionIsRunning set.
-            if (((object)action) != ((object)CurrentAction))
+            if (action != CurrentAction)
             {
                 throw new InvalidOperationException("This action is not currently running");
             }
@@ -449,7 +449,7 @@ namespace Ellemex.Framework.Burn.ViewModel
 
         public void ActionSucceeded(IAction action)
         {
-            if (((object)action) != ((object)CurrentAction))
+            if (action != CurrentAction)
             {
                 throw new InvalidOperationException("This action is not currently running");
             }
