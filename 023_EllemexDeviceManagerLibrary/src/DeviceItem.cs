@@ -169,7 +169,7 @@ namespace Ellemex.DeviceManagerLibrary
                 // Null is ignored, so this volume can be replaced but never cleared.
                 if (value != null)
                 {
-                    if ((object)maxFlashFreeSpaceVolumeInfo != (object)value)
+                    if (maxFlashFreeSpaceVolumeInfo != value)
                     {
                         maxFlashFreeSpaceVolumeInfo = value;
                         ReportPropertyChanged("MaxFlashFreeSpaceVolumeInfo");
@@ -186,7 +186,7 @@ namespace Ellemex.DeviceManagerLibrary
             {
                 if (value != null)
                 {
-                    if ((object)maxMemoryFreeSpaceVolumeInfo != (object)value)
+                    if (maxMemoryFreeSpaceVolumeInfo != value)
                     {
                         maxMemoryFreeSpaceVolumeInfo = value;
                         ReportPropertyChanged("MaxMemoryFreeSpaceVolumeInfo");
@@ -204,9 +204,9 @@ namespace Ellemex.DeviceManagerLibrary
 
             set
             {
-                // The object casts force a reference comparison, so an equal but distinct instance
+                // VolumeInfo has no == operator, so references are compared: an equal but distinct instance
                 // still replaces the old one and raises the event.
-                if ((object)_internalCurrentVolumeInfo != (object)value)
+                if (_internalCurrentVolumeInfo != value)
                 {
                     _internalCurrentVolumeInfo = value;
 
@@ -234,7 +234,7 @@ namespace Ellemex.DeviceManagerLibrary
                 // InternalCurrentVolumeInfo again.
                 if (value != null)
                 {
-                    if ((object)currentVolumeInfo != (object)value)
+                    if (currentVolumeInfo != value)
                     {
                         currentVolumeInfo = value;
                         ReportPropertyChanged("CurrentVolumeInfo");
