@@ -306,7 +306,7 @@ namespace MiniHub.ViewModels
         /// </summary>
         public System.Windows.Input.ICommand OpenFileDialogCommand
         {
-            get { return SdkBrowsingCommands.OpenFileDialogCommand((object)this); }
+            get { return SdkBrowsingCommands.OpenFileDialogCommand(this); }
         }
 
         public System.Windows.Input.ICommand OpenInDefaultAppCommand

@@ -29,8 +29,8 @@ namespace MiniHub.ViewModels
         private readonly ICollectionView mediaItemGroupingModes;
         private readonly ApplicationSettingsBase settings;
 
-        public static readonly DependencyProperty GroupingModeProperty = DependencyProperty.Register("GroupingMode", typeof(CalendarGroupingMode), typeof(MiniHubTimelineBrowsingViewModel), new UIPropertyMetadata((CalendarGroupingMode)0, GroupingMode_PropertyChanged));
-        public static readonly DependencyProperty SortingModeProperty = DependencyProperty.Register("SortingMode", typeof(CalendarSortingMode), typeof(MiniHubTimelineBrowsingViewModel), new UIPropertyMetadata((CalendarSortingMode)0, SortingMode_PropertyChanged));
+        public static readonly DependencyProperty GroupingModeProperty = DependencyProperty.Register("GroupingMode", typeof(CalendarGroupingMode), typeof(MiniHubTimelineBrowsingViewModel), new UIPropertyMetadata(CalendarGroupingMode.Day, GroupingMode_PropertyChanged));
+        public static readonly DependencyProperty SortingModeProperty = DependencyProperty.Register("SortingMode", typeof(CalendarSortingMode), typeof(MiniHubTimelineBrowsingViewModel), new UIPropertyMetadata(CalendarSortingMode.Ascending, SortingMode_PropertyChanged));
         private DispatcherTimer refreshTimer = new DispatcherTimer();
         private EventHandler pendingRestore;
 

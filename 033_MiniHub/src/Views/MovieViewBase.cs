@@ -19,7 +19,7 @@ namespace MiniHub.Views
             get { return this.setting; }
             set
             {
-                if ((object)this.setting != (object)value)
+                if (this.setting != value)
                 {
                     this.setting = value;
                     this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Setting)));

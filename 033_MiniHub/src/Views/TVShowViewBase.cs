@@ -16,7 +16,7 @@ namespace MiniHub.Views
             {
                 // This compares references, not Equals, so assigning the same instance again
                 // raises no PropertyChanged. A different but equal setting still notifies.
-                if ((object)this.setting != (object)value)
+                if (this.setting != value)
                 {
                     this.setting = value;
                     this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Setting)));
