@@ -416,13 +416,13 @@ namespace Elnolin.Plugin.FaceScannerLib.FrSDKWrapper
         {
             // This check runs without the lock as a fast path. It is repeated under the lock
             // because another thread may release the provider in between.
-            if ((object)sdkProvider == null)
+            if (sdkProvider == null)
             {
                 return false;
             }
             lock (sdkProviderSyncObject)
             {
-                if ((object)sdkProvider == null)
+                if (sdkProvider == null)
                 {
                     return false;
                 }
@@ -437,7 +437,7 @@ namespace Elnolin.Plugin.FaceScannerLib.FrSDKWrapper
         /// </summary>
         private void LeaveSdkProvider()
         {
-            if ((object)sdkProvider != null)
+            if (sdkProvider != null)
             {
                 ICognitecFrSDK ReleaseObject = null;
 
@@ -446,7 +446,7 @@ namespace Elnolin.Plugin.FaceScannerLib.FrSDKWrapper
                     // The count is lowered only while the provider is still set. The thread that
                     // brings it to 0 takes the object and clears the field, so later
                     // TryEnterSdkProvider calls fail.
-                    if ((object)sdkProvider != null && --refsdkProvider == 0L)
+                    if (sdkProvider != null && --refsdkProvider == 0L)
                     {
                         ReleaseObject = sdkProvider;
                         sdkProvider = null;
