@@ -180,7 +180,7 @@ namespace D2DCOM
                 // Advise runs before the delegate is stored. An event that arrives in between
                 // reaches a helper whose delegate is still null and is dropped. If Advise throws,
                 // nothing is added to the list.
-                m_ConnectionPoint.Advise((object)sinkHelper, out cookie);
+                m_ConnectionPoint.Advise(sinkHelper, out cookie);
                 sinkHelper.m_dwCookie = cookie;
                 sinkHelper.m_OnSourceDetectedDelegate = handler;
                 m_aEventSinkHelpers.Add(sinkHelper);
@@ -239,7 +239,7 @@ namespace D2DCOM
                 }
                 _ID2DControllerEvents_SinkHelper sinkHelper = new _ID2DControllerEvents_SinkHelper();
                 int cookie = 0;
-                m_ConnectionPoint.Advise((object)sinkHelper, out cookie);
+                m_ConnectionPoint.Advise(sinkHelper, out cookie);
                 sinkHelper.m_dwCookie = cookie;
                 sinkHelper.m_OnSourceItemDelegate = handler;
                 m_aEventSinkHelpers.Add(sinkHelper);
@@ -290,7 +290,7 @@ namespace D2DCOM
                 }
                 _ID2DControllerEvents_SinkHelper sinkHelper = new _ID2DControllerEvents_SinkHelper();
                 int cookie = 0;
-                m_ConnectionPoint.Advise((object)sinkHelper, out cookie);
+                m_ConnectionPoint.Advise(sinkHelper, out cookie);
                 sinkHelper.m_dwCookie = cookie;
                 sinkHelper.m_OnFatalErrorDelegate = handler;
                 m_aEventSinkHelpers.Add(sinkHelper);
@@ -340,7 +340,7 @@ namespace D2DCOM
                 }
                 _ID2DControllerEvents_SinkHelper sinkHelper = new _ID2DControllerEvents_SinkHelper();
                 int cookie = 0;
-                m_ConnectionPoint.Advise((object)sinkHelper, out cookie);
+                m_ConnectionPoint.Advise(sinkHelper, out cookie);
                 sinkHelper.m_dwCookie = cookie;
                 sinkHelper.m_OnProgressDelegate = handler;
                 m_aEventSinkHelpers.Add(sinkHelper);
@@ -390,7 +390,7 @@ namespace D2DCOM
                 }
                 _ID2DControllerEvents_SinkHelper sinkHelper = new _ID2DControllerEvents_SinkHelper();
                 int cookie = 0;
-                m_ConnectionPoint.Advise((object)sinkHelper, out cookie);
+                m_ConnectionPoint.Advise(sinkHelper, out cookie);
                 sinkHelper.m_dwCookie = cookie;
                 sinkHelper.m_OnTargetChangedDelegate = handler;
                 m_aEventSinkHelpers.Add(sinkHelper);
@@ -440,7 +440,7 @@ namespace D2DCOM
                 }
                 _ID2DControllerEvents_SinkHelper sinkHelper = new _ID2DControllerEvents_SinkHelper();
                 int cookie = 0;
-                m_ConnectionPoint.Advise((object)sinkHelper, out cookie);
+                m_ConnectionPoint.Advise(sinkHelper, out cookie);
                 sinkHelper.m_dwCookie = cookie;
                 sinkHelper.m_OnMetadataArrivalDelegate = handler;
                 m_aEventSinkHelpers.Add(sinkHelper);
@@ -490,7 +490,7 @@ namespace D2DCOM
                 }
                 _ID2DControllerEvents_SinkHelper sinkHelper = new _ID2DControllerEvents_SinkHelper();
                 int cookie = 0;
-                m_ConnectionPoint.Advise((object)sinkHelper, out cookie);
+                m_ConnectionPoint.Advise(sinkHelper, out cookie);
                 sinkHelper.m_dwCookie = cookie;
                 sinkHelper.m_OnMetadataMismatchDelegate = handler;
                 m_aEventSinkHelpers.Add(sinkHelper);
@@ -540,7 +540,7 @@ namespace D2DCOM
                 }
                 _ID2DControllerEvents_SinkHelper sinkHelper = new _ID2DControllerEvents_SinkHelper();
                 int cookie = 0;
-                m_ConnectionPoint.Advise((object)sinkHelper, out cookie);
+                m_ConnectionPoint.Advise(sinkHelper, out cookie);
                 sinkHelper.m_dwCookie = cookie;
                 sinkHelper.m_OnMetadataNoMatchDelegate = handler;
                 m_aEventSinkHelpers.Add(sinkHelper);
@@ -590,7 +590,7 @@ namespace D2DCOM
                 }
                 _ID2DControllerEvents_SinkHelper sinkHelper = new _ID2DControllerEvents_SinkHelper();
                 int cookie = 0;
-                m_ConnectionPoint.Advise((object)sinkHelper, out cookie);
+                m_ConnectionPoint.Advise(sinkHelper, out cookie);
                 sinkHelper.m_dwCookie = cookie;
                 sinkHelper.m_OnMetadataQueryStartDelegate = handler;
                 m_aEventSinkHelpers.Add(sinkHelper);
