@@ -26,7 +26,7 @@ namespace ABServer
         {
             try
             {
-                Monitor.Enter((object)this);
+                Monitor.Enter(this);
                 if (m_ConnectionPoint != null)
                 {
                     int count = m_aEventSinkHelpers.Count;
@@ -45,7 +45,7 @@ namespace ABServer
             }
             finally
             {
-                Monitor.Exit((object)this);
+                Monitor.Exit(this);
             }
         }
     }
