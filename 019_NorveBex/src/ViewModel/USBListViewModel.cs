@@ -111,7 +111,7 @@ namespace NorveBex.ViewModel
         /// Gates the many-drives tip. It is cleared after the tip is shown, so the tip appears at
         /// most once per time the flag is set true.
         /// </summary>
-        bool flag = false;
+        bool isManyDrivesTipPending = false;
         public USBListViewModel()
         {
             _deviceWatcher = new DeviceWatcher();
@@ -481,10 +481,10 @@ namespace NorveBex.ViewModel
             {
                 // Waited on inside the try, and always released in the finally.
                 await _semaphore.WaitAsync();
-                if (DriveInfo.GetDrives().Count() >= 20 && flag)
+                if (DriveInfo.GetDrives().Count() >= 20 && isManyDrivesTipPending)
                 { 
                     MessageBox.Show(MUIUtil.LoadString("IDS_LARGE_AMOUNT_DEVICE_TIP"));
-                    flag = false;
+                    isManyDrivesTipPending = false;
                 }
                 var devices = DriveInfo.GetDrives()
                     .Where(i => i.DriveType == DriveType.Removable)
