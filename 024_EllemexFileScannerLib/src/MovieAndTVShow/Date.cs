@@ -93,9 +93,9 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                 {
                     foreach (Match match in dayMatches)
                     {
-                        long num;
+                        long year;
                         // Only a four-digit run from 1920 to 2029 counts as a year.
-                        if (long.TryParse(match.Groups[0].Value, out num) && 1920L <= num && num < 2030L)
+                        if (long.TryParse(match.Groups[0].Value, out year) && 1920L <= year && year < 2030L)
                         {
                             Match day_match = match;
                             int index = day_match.Groups[0].Index;

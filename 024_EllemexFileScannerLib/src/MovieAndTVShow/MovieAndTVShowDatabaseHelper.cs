@@ -64,13 +64,13 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                     }
                     else
                     {
-                        int num;
+                        int seasonNumber;
 
                         // Plain values are added once each, so two files of season 2 give one
                         // entry.
-                        if (TryConverStringToInt(season, out num) && !seasons.Contains(num))
+                        if (TryConverStringToInt(season, out seasonNumber) && !seasons.Contains(seasonNumber))
                         {
-                            seasons.Add(num);
+                            seasons.Add(seasonNumber);
                         }
                     }
                 }
@@ -114,12 +114,12 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                     }
                     else
                     {
-                        int num;
+                        int episodeNumber;
 
                         // Plain values are added once each.
-                        if (TryConverStringToInt(episode, out num) && !episodes.Contains(num))
+                        if (TryConverStringToInt(episode, out episodeNumber) && !episodes.Contains(episodeNumber))
                         {
-                            episodes.Add(num);
+                            episodes.Add(episodeNumber);
                         }
                     }
                 }
@@ -159,11 +159,11 @@ namespace Ellemex.FileScannerLib.MovieAndTVShow
                     }
                     else
                     {
-                        int num;
+                        int episodeNumber;
 
-                        if (TryConverStringToInt(episode, out num) && !episodes.Contains(num))
+                        if (TryConverStringToInt(episode, out episodeNumber) && !episodes.Contains(episodeNumber))
                         {
-                            episodes.Add(num);
+                            episodes.Add(episodeNumber);
                         }
                     }
                 }
