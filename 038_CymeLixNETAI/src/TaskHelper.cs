@@ -24,13 +24,13 @@ namespace CymeLix.NET.AI
             Error error = new Error();
             if (EllemexAI_QueryTaskCost(ref headers, version, (uint)types, ref error, ref queryResult))
             {
-                IntPtr intPtr = queryResult.CostResultArray;
+                IntPtr entryPtr = queryResult.CostResultArray;
                 // The native side returns one contiguous block of COSTRESULT structs, so the
                 // pointer advances by the managed struct size each step.
                 for (int i = 0; i < queryResult.CostResultArraySize; i++)
                 {
-                    COSTRESULT cr = (COSTRESULT)Marshal.PtrToStructure(intPtr, typeof(COSTRESULT));
-                    intPtr += Marshal.SizeOf(typeof(COSTRESULT));
+                    COSTRESULT cr = (COSTRESULT)Marshal.PtrToStructure(entryPtr, typeof(COSTRESULT));
+                    entryPtr += Marshal.SizeOf(typeof(COSTRESULT));
 
                     // Add throws if the native array holds the same PointType twice.
                     listResult.Add(cr.PointType, cr.Cost);

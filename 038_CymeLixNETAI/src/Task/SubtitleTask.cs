@@ -71,16 +71,16 @@ namespace CymeLix.NET.AI.Task
                     queryResult.Progress,
                     queryResult.PendingCount);
 
-            IntPtr intPtr = queryResult.SubtitleInfoArray;
+            IntPtr entryPtr = queryResult.SubtitleInfoArray;
             // The native side may return no array at all, and it is freed only when present.
-            if (intPtr != IntPtr.Zero)
+            if (entryPtr != IntPtr.Zero)
             {
                 // The entries lie contiguously, so the pointer moves forward by the marshalled
                 // SUBTITLEINFO size each step.
                 for (int i = 0; i < queryResult.SubtitleInfoArraySize; i++)
                 {
-                    SUBTITLEINFO subInfo = (SUBTITLEINFO)Marshal.PtrToStructure(intPtr, typeof(SUBTITLEINFO));
-                    intPtr += Marshal.SizeOf(typeof(SUBTITLEINFO));
+                    SUBTITLEINFO subInfo = (SUBTITLEINFO)Marshal.PtrToStructure(entryPtr, typeof(SUBTITLEINFO));
+                    entryPtr += Marshal.SizeOf(typeof(SUBTITLEINFO));
 
                     taskStatus.SubtitleInfoList.Add(subInfo);
                 }
