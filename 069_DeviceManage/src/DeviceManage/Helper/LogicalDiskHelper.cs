@@ -91,10 +91,10 @@ namespace DeviceManage.Helper
                 {
                     int index = 0;
                     searcher.Options.Timeout = new TimeSpan(0, 0, 30);
-                    foreach (ManagementObject obj in searcher.Get())
+                    foreach (ManagementObject disk in searcher.Get())
                     {
                         LogHelper.DefaultLogger.InfoFormat("===Disk [{0}] Info Start===", index);
-                        using (obj)
+                        using (disk)
                         {
                             string deviceId = string.Empty;
                             Dictionary<string, string> resultItemDictionary = new Dictionary<string, string>();
@@ -103,11 +103,11 @@ namespace DeviceManage.Helper
                             {
                                 // If Name cannot be read, the object's own ToString is used as the
                                 // key, so every disk gets some key.
-                                deviceId = obj[PROPERTY_NAME].ToString();
+                                deviceId = disk[PROPERTY_NAME].ToString();
                             }
                             catch
                             {
-                                deviceId = obj.ToString();
+                                deviceId = disk.ToString();
                             }
 
                             // Keys always end with a backslash, so "C:" and "C:\" map to the same
@@ -117,7 +117,7 @@ namespace DeviceManage.Helper
                                 deviceId = deviceId + "\\";
                             }
 
-                            foreach (PropertyData data in obj.Properties)
+                            foreach (PropertyData data in disk.Properties)
                             {
                                 string key = data.Name;
                                 string val = string.Empty;
@@ -129,23 +129,23 @@ namespace DeviceManage.Helper
                                     switch (data.Value.GetType().ToString())
                                     {
                                         case "System.String[]":
-                                            string str = "";
-                                            string[] strArray = (string[])data.Value;
-                                            foreach (string str2 in strArray)
+                                            string joinedStrings = "";
+                                            string[] stringValues = (string[])data.Value;
+                                            foreach (string stringValue in stringValues)
                                             {
-                                                str = str + str2 + " ";
+                                                joinedStrings = joinedStrings + stringValue + " ";
                                             }
-                                            val = str;
+                                            val = joinedStrings;
                                             break;
 
                                         case "System.UInt16[]":
-                                            string str3 = "";
-                                            ushort[] num2 = (ushort[])data.Value;
-                                            foreach (ushort num3 in num2)
+                                            string joinedNumbers = "";
+                                            ushort[] numberValues = (ushort[])data.Value;
+                                            foreach (ushort numberValue in numberValues)
                                             {
-                                                str3 = str3 + num3.ToString() + " ";
+                                                joinedNumbers = joinedNumbers + numberValue.ToString() + " ";
                                             }
-                                            val = str3;
+                                            val = joinedNumbers;
                                             break;
 
                                         default:
