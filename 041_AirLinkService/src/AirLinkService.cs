@@ -81,10 +81,10 @@ namespace AirLinkService
                 // verify authorization
                 case AirLinkCommand.Cmd_WifiSync_Authorize_Verify:
                     {
-                        var num = commandParser.GetVerifyNum(text);
+                        var sentCode = commandParser.GetVerifyNum(text);
                         // An empty code means none is pending, so an empty or missing "verifynum"
                         // can never authorize.
-                        if (!string.IsNullOrEmpty(device.AuthoNum) && num == device.AuthoNum)
+                        if (!string.IsNullOrEmpty(device.AuthoNum) && sentCode == device.AuthoNum)
                         {
                             // Clearing the code makes it single-use. Sending the same number again
                             // takes the else branch and issues a new code.
@@ -121,11 +121,11 @@ namespace AirLinkService
             }
             // The remainder is 0..8998, so the code is 1000..9998 and always four digits. Example:
             // 9000 % 8999 = 1 gives "1001".
-            int num = 1000 + (int)(BitConverter.ToUInt32(bytes, 0) % 8999);
-            device.AuthoNum = num.ToString();
+            int authCode = 1000 + (int)(BitConverter.ToUInt32(bytes, 0) % 8999);
+            device.AuthoNum = authCode.ToString();
             // The code appears only on this console. The user must enter it on the phone, which
             // sends it back as Cmd_WifiSync_Authorize_Verify.
-            System.Console.WriteLine(string.Format("/-----new device authorize num:{0} -------/", num));
+            System.Console.WriteLine(string.Format("/-----new device authorize num:{0} -------/", authCode));
         }
 
         private void abServer_OnTimeout(uint id)
