@@ -19,11 +19,10 @@ namespace NorveBex.Util
         public override string ToString()
         {
             // Assumes an inner exception; without one this throws.
-            string text = Message + "\r\n\r\n"
+            return Message + "\r\n\r\n"
                         + $"USBOption:{_option}\r\n\r\n"
                         + "InnerException:\r\n"
                         + $"{InnerException.ToString()}\r\n";
-            return text;
         }
     }
 }
