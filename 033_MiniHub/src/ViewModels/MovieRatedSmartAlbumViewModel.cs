@@ -112,11 +112,11 @@ namespace MiniHub.ViewModels
             CurrentCollectionView.Filter = item =>
             {
                 // The cast requires every item in this view to be a MovieItemViewModel.
-                var obj = (MovieItemViewModel)item;
-                if ((obj.Name != null && obj.Name.ToUpperInvariant().Contains(SearchQuery.ToUpperInvariant()))
-                    || (obj.RawFileName != null && obj.RawFileName.ToUpperInvariant().Contains(SearchQuery.ToUpperInvariant()))
-                    || (obj.Directors != null && obj.Directors.ToUpperInvariant().Contains(this.SearchQuery.ToUpperInvariant()))
-                    || (obj.Cast != null && obj.Cast.ToUpperInvariant().Contains(this.SearchQuery.ToUpperInvariant())))                
+                var movieItem = (MovieItemViewModel)item;
+                if ((movieItem.Name != null && movieItem.Name.ToUpperInvariant().Contains(SearchQuery.ToUpperInvariant()))
+                    || (movieItem.RawFileName != null && movieItem.RawFileName.ToUpperInvariant().Contains(SearchQuery.ToUpperInvariant()))
+                    || (movieItem.Directors != null && movieItem.Directors.ToUpperInvariant().Contains(this.SearchQuery.ToUpperInvariant()))
+                    || (movieItem.Cast != null && movieItem.Cast.ToUpperInvariant().Contains(this.SearchQuery.ToUpperInvariant())))                
                 {
                     return true;
                 }
