@@ -148,13 +148,13 @@ namespace SharedMetadata
         public bool UpdateTag(String path, String type, ITag tag)
         {
             this.log.Info("Update tag for file {0}", path);
-            BsonArray array = new BsonArray();
+            BsonArray tagArray = new BsonArray();
             IEnumerator enumerator = tag.GetTags();
             while (enumerator.MoveNext())
             {
-                array.Add((String)enumerator.Current);
+                tagArray.Add((String)enumerator.Current);
             }
-            return UpdateDocument(path, "tags" + type, array);
+            return UpdateDocument(path, "tags" + type, tagArray);
         }
 
         /// <summary>
