@@ -135,13 +135,13 @@ namespace NetworkFileTransferLibrary.Helper
         [SuppressMessage("Microsoft.Design", "CA1024:UsePropertiesWhereAppropriate", Justification = "throw an exception")]
         public TaskProtocol GetProtocol()
         {
-            string str = this["Protocol"];
+            string protocolName = this["Protocol"];
             // Enum.IsDefined matches names in exact case only, so a differently cased name is
             // rejected here.
-            if (!Enum.IsDefined(typeof(TaskProtocol), str))
+            if (!Enum.IsDefined(typeof(TaskProtocol), protocolName))
                 throw new NetworkFileTransferFormatException("bad file.");
 
-            return (TaskProtocol)Enum.Parse(typeof(TaskProtocol), str);
+            return (TaskProtocol)Enum.Parse(typeof(TaskProtocol), protocolName);
         }
 
         public void SetProtocol(TaskProtocol protocol)
@@ -169,12 +169,12 @@ namespace NetworkFileTransferLibrary.Helper
 
         public TaskState GetState()
         {
-            string str = this["State"];
+            string stateName = this["State"];
             // Only names in exact case pass this check, whatever Parse below would accept.
-            if (!Enum.IsDefined(typeof(TaskState), str))
+            if (!Enum.IsDefined(typeof(TaskState), stateName))
                 throw new NetworkFileTransferFormatException("bad file.");
 
-            return (TaskState)Enum.Parse(typeof(TaskState), str, true);
+            return (TaskState)Enum.Parse(typeof(TaskState), stateName, true);
         }
 
         /// <summary>
