@@ -125,24 +125,24 @@ namespace Elnolin.Plugin.FaceScannerLib
                         // Rows are grouped per photo. A group qualifies only if it has a photo
                         // entity, its detect id is Emtpy or OldVersion, and some entry's drive
                         // status is above zero.
-                        var undetectedImageList = from obj in Ellemex.Framework.MediaLibrary.Face.FaceDetectId.Emtpy.PhotoAndFileGUIDPhotoAndDetectFileInfoGUID()
-                            let faceDetectId = obj.Select(o => o.FaceDetectId).FirstOrDefault()
-                            where obj.Any(o => o.PhotoEntity != null) && (faceDetectId == Ellemex.Framework.MediaLibrary.Face.FaceDetectId.Emtpy || faceDetectId == Ellemex.Framework.MediaLibrary.Face.FaceDetectId.OldVersion)
-                                  && obj.Any(o => o.FirstOrDefault().DriveEntity.IsConnected)
-                            select obj;
+                        var undetectedImageList = from photoRows in Ellemex.Framework.MediaLibrary.Face.FaceDetectId.Emtpy.PhotoAndFileGUIDPhotoAndDetectFileInfoGUID()
+                            let faceDetectId = photoRows.Select(o => o.FaceDetectId).FirstOrDefault()
+                            where photoRows.Any(o => o.PhotoEntity != null) && (faceDetectId == Ellemex.Framework.MediaLibrary.Face.FaceDetectId.Emtpy || faceDetectId == Ellemex.Framework.MediaLibrary.Face.FaceDetectId.OldVersion)
+                                  && photoRows.Any(o => o.FirstOrDefault().DriveEntity.IsConnected)
+                            select photoRows;
 
                         // The full count drives the progress report, but only
                         // FaceDetectProcessCount photos are taken per pass. For example, 1,000
                         // pending with a count of 50 reports 1,000 and processes 50.
                         detectedImageCount = undetectedImageList.Count();
-                        photoList = undetectedImageList.Take(CommonSettings.Instance.FaceDetectProcessCount).Select(obj =>
+                        photoList = undetectedImageList.Take(CommonSettings.Instance.FaceDetectProcessCount).Select(photoRows =>
                             {
                                 var photo = new Photo
                                     {
-                                        PhotoKey = obj.Key,
-                                        PhotoEntity = obj.Select(o => o.PhotoEntity).FirstOrDefault(),
-                                        FaceDetectId = obj.Select(o => o.FaceDetectId).FirstOrDefault(),
-                                        FaceEntity = obj.Where(o => o.DetectFileEntity != null).Select(o => o.DetectFileEntity).ToList(),
+                                        PhotoKey = photoRows.Key,
+                                        PhotoEntity = photoRows.Select(o => o.PhotoEntity).FirstOrDefault(),
+                                        FaceDetectId = photoRows.Select(o => o.FaceDetectId).FirstOrDefault(),
+                                        FaceEntity = photoRows.Where(o => o.DetectFileEntity != null).Select(o => o.DetectFileEntity).ToList(),
                                     };
                                 return photo;
                             }).ToList();

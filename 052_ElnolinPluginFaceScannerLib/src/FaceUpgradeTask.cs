@@ -250,12 +250,12 @@ namespace Elnolin.Plugin.FaceScannerLib
         {
             // The path must use backslash separators. For example, "...\ab\cd\<28 hex
             // digits>.face" gives "ab" + "cd" + the file name, 32 characters in all.
-            string[] str = filePath.Substring(0, filePath.LastIndexOf(".", filePath.Length - 1, StringComparison.OrdinalIgnoreCase)).Split('\\');
-            if (str.Count() < 3)
+            string[] pathParts = filePath.Substring(0, filePath.LastIndexOf(".", filePath.Length - 1, StringComparison.OrdinalIgnoreCase)).Split('\\');
+            if (pathParts.Count() < 3)
             {
                 return String.Empty;
             }
-            string guidstr = str[str.Count() - 3] + str[str.Count() - 2] + str[str.Count() - 1];
+            string guidstr = pathParts[pathParts.Count() - 3] + pathParts[pathParts.Count() - 2] + pathParts[pathParts.Count() - 1];
             if (guidstr.Length != guid_string_length)
             {
                 return String.Empty;
