@@ -88,10 +88,10 @@ namespace Ellemex.Framework.Burn.ViewModel
                                      new UIPropertyMetadata(true));
         public static readonly DependencyProperty BurnProgressProperty =
             DependencyProperty.Register("BurnProgress", typeof(Double), typeof(BurnContext),
-                                     new UIPropertyMetadata((Double)0.0));
+                                     new UIPropertyMetadata(0.0));
         public static readonly DependencyProperty EraseProgressProperty =
             DependencyProperty.Register("EraseProgress", typeof(Double), typeof(BurnContext),
-                                     new UIPropertyMetadata((Double)0.0));
+                                     new UIPropertyMetadata(0.0));
         public static readonly DependencyProperty MultiBurnProcessPhaseProperty =
             DependencyProperty.Register("MultiBurnProcessPhase", typeof(MultiBurnProcessPhase), typeof(BurnContext));
         public static readonly DependencyProperty CopyNumberProperty =
