@@ -174,11 +174,11 @@ namespace NBWcfRestLib.Files
             JsonData jsonData = JsonMapper.ToObject(File.ReadAllText(stateFile));
 
             long offset = 0;
-            if(((JsonData)jsonData["Offset"]).IsLong)
+            if(jsonData["Offset"].IsLong)
             {
                 offset = (long)jsonData["Offset"];
             }
-            else if(((JsonData)jsonData["Offset"]).IsInt)
+            else if(jsonData["Offset"].IsInt)
             {
                 offset = (int)jsonData["Offset"];
             }
