@@ -94,10 +94,10 @@ namespace NorveBex.View
         private void Download()
         {
             System.Net.ServicePointManager.SecurityProtocol =
-               ((System.Net.SecurityProtocolType)(((System.Net.SecurityProtocolType.Ssl3 |
+               (((System.Net.SecurityProtocolType.Ssl3 |
                System.Net.SecurityProtocolType.Tls)
                | System.Net.SecurityProtocolType.Tls11)
-               | System.Net.SecurityProtocolType.Tls12));
+               | System.Net.SecurityProtocolType.Tls12);
             try
             {
                 this.request = (HttpWebRequest)HttpWebRequest.Create(this.path);
