@@ -148,7 +148,7 @@ namespace Ellemex.FileScannerLib
                                     tag.TagType = (long)TagTypeValue.NewVideoKeyWhileImport;
                                     foreach (SmartAlbumTag smartAlbumTag in smartAlbumTags)
                                     {
-                                        smartAlbumTag.Subtype = (long)tag.TagType;
+                                        smartAlbumTag.Subtype = tag.TagType;
                                     }
                                 }
                             }
@@ -172,7 +172,7 @@ namespace Ellemex.FileScannerLib
                                     tag.TagType = (long)TagTypeValue.AlbumKeyWhileImport;
                                     foreach (SmartAlbumTag smartAlbumTag in smartAlbumTags)
                                     {
-                                        smartAlbumTag.Subtype = (long)tag.TagType;
+                                        smartAlbumTag.Subtype = tag.TagType;
                                     }
                                 }
                             }

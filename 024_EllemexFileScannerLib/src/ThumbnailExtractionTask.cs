@@ -161,9 +161,9 @@ namespace Ellemex.FileScannerLib
         // These are deferred LINQ filters over allFiles, rerun on each enumeration. Music and
         // every non-video non-HEIC item land in the first group; a HEIC item whose kind is not
         // Image belongs to none of the groups.
-        this.allNormalPhotoesAndMusics = this.allFiles.Where(item => (MediaKind)(item.File.MediaKind) != MediaKind.Video && IsHeicFile(item) == false);
-        this.allHeicFiles = this.allFiles.Where(item => (MediaKind)(item.File.MediaKind) == MediaKind.Image && IsHeicFile(item));
-        this.allVideos = this.allFiles.Where(item => (MediaKind)(item.File.MediaKind) == MediaKind.Video);
+        this.allNormalPhotoesAndMusics = this.allFiles.Where(item => item.File.MediaKind != MediaKind.Video && IsHeicFile(item) == false);
+        this.allHeicFiles = this.allFiles.Where(item => item.File.MediaKind == MediaKind.Image && IsHeicFile(item));
+        this.allVideos = this.allFiles.Where(item => item.File.MediaKind == MediaKind.Video);
 
         if (this.allNormalPhotoesAndMusics.IsNullOrEmpty() == false)
         { 
