@@ -120,7 +120,7 @@ namespace MiniHub.ViewModels
 
             // The album type is an offset from SimpleAlbum by the playlist's numeric type, so the
             // PlaylistType and AlbumType numbering must stay aligned.
-            items.AddRange(simplePlaylists.Select(m => new AlbumStub(m.PKPlaylist, m.Name, (AlbumType)(AlbumType.SimpleAlbum + m.TypeAsNumber))));
+            items.AddRange(simplePlaylists.Select(m => new AlbumStub(m.PKPlaylist, m.Name, AlbumType.SimpleAlbum + m.TypeAsNumber)));
 
             List<IAlbum> smartGroupItems = new List<IAlbum>();
 

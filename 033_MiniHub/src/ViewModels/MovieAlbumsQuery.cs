@@ -63,7 +63,7 @@ namespace MiniHub.ViewModels
             items.AddRange(
                            simplePlaylists.Select(
                                    m =>
-                                   new AlbumStub(m.PKPlaylist, m.Name, (AlbumType)(AlbumType.SimpleVideoAlbum + m.TypeAsNumber))));
+                                   new AlbumStub(m.PKPlaylist, m.Name, AlbumType.SimpleVideoAlbum + m.TypeAsNumber)));
 
             // Unlike the base query, no sort by grouping index or name is applied; smart albums
             // keep their type order ahead of playlists.

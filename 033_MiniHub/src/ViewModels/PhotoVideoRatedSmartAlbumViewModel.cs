@@ -148,7 +148,7 @@ namespace MiniHub.ViewModels
         protected override void RefreshItems()
         {
             // Level 0 means exact match, and five stars always means exact.
-            isOnly = (int)SmartAlbumStarLevel == 0 || rating == 5;
+            isOnly = SmartAlbumStarLevel == SmartAlbumStarLevel.Only || rating == 5;
             this.LibraryAdapter.BeginInvoke( (Action<MediaLibrary>)( (mediaLibrary) =>
             {
                 try
@@ -206,7 +206,7 @@ namespace MiniHub.ViewModels
             int count = 0;
             // isOnly is worked out again here because counting can happen without a prior
             // RefreshItems.
-            isOnly = (int)SmartAlbumStarLevel == 0 || rating == 5;
+            isOnly = SmartAlbumStarLevel == SmartAlbumStarLevel.Only || rating == 5;
 
             if (MiniHubSmartAlbum.SmartAlbumType == MiniHubSmartAlbumType.Rated)
             {

@@ -46,7 +46,7 @@ namespace MiniHub.ViewModels
 
             // Playlist types use the same 4000 offset, so type 8 maps to AlbumType value 4008.
             playlistAlbums.AddRange(from m in playLists
-                                    select new AlbumStub(m.PKPlaylist, m.Name, (AlbumType)(4000 + (int)m.TypeAsNumber)));
+                                    select new AlbumStub(m.PKPlaylist, m.Name, (AlbumType)(4000 + m.TypeAsNumber)));
 
             var sortedResult = smart.Concat(playlistAlbums).ToList();
 

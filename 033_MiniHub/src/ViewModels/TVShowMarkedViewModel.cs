@@ -125,7 +125,7 @@ namespace MiniHub.ViewModels
                             // emptied is the first selected season checked, and if it is empty the
                             // view goes back to the season list. At most one level is popped per
                             // event.
-                            itemsToDelete.ForEach(item => this.itemsView.RemoveEpisode(item as EpisodeItemViewModel));
+                            itemsToDelete.ForEach(item => this.itemsView.RemoveEpisode(item));
 
                             // Deleted selected item
                             if (this.itemsView.SelectedTVShows.Count > 0 && this.itemsView.SelectedTVShows.First().Count == 0)
@@ -211,7 +211,7 @@ namespace MiniHub.ViewModels
                     Dispatcher.BeginInvoke(
                         new Action(() =>
                         {
-                            itemsToDelete.ForEach(item => this.itemsView.RemoveEpisode(item as EpisodeItemViewModel));
+                            itemsToDelete.ForEach(item => this.itemsView.RemoveEpisode(item));
 
                             // Deleted selected item
                             if (this.itemsView.SelectedTVShows.Count > 0 && this.itemsView.SelectedTVShows.First().Count == 0)
