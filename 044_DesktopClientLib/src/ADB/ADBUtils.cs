@@ -197,7 +197,7 @@ namespace DesktopClientLib.ADB
         /// </summary>
         private static int BufferToInt(byte[] buffer, ref int nOffset)
         {
-            int ret = (int)buffer[nOffset] + (int)(buffer[nOffset + 1] << 8) + (int)(buffer[nOffset + 2] << 16) + (int)(buffer[nOffset + 3] << 24);
+            int ret = (int)buffer[nOffset] + (buffer[nOffset + 1] << 8) + (buffer[nOffset + 2] << 16) + (buffer[nOffset + 3] << 24);
             nOffset += 4;
 
             return ret;
