@@ -158,7 +158,7 @@ namespace D2DCOM
             // FindConnectionPoint will not locate it.
             Guid eventsGuid = new Guid("{D0272041-7C01-4E08-AF0C-6260020598E3}");
             ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(m_wkConnectionPointContainer.Target)).FindConnectionPoint(ref eventsGuid, out pointObject);
-            m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)pointObject;
+            m_ConnectionPoint = pointObject;
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 
