@@ -414,7 +414,7 @@ namespace Belnomex.Modules.Flash.ExternalInterface
             {
                 // fileNamesData is a JSON array of strings. It is only parsed when a subscriber
                 // exists, so malformed JSON throws only in that case.
-                string[] fileNames = (string[])JsonConvert.DeserializeObject<string[]>(fileNamesData);
+                string[] fileNames = JsonConvert.DeserializeObject<string[]>(fileNamesData);
                 ModuleGetPhotoItemsEventArgs e = ModuleGetPhotoItemsEventArgs.Create(uid, fileNames, this.ModuleGetPhotoItemsCallback);
                 ModuleGetPhotoItems(this, e);
                 // Handled decides here too. Compare the button events below, which count as
