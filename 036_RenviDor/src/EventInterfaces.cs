@@ -3,7 +3,7 @@ namespace RenviDor
     using System.Runtime.InteropServices;
 
     // Managed event views of the engine's source interfaces, one event per DispId, with the
-    // delegates of RenviDor.2.cs. This library holds no event provider (sink helper), so they carry
+    // delegates of RenviDor.EnumsAndEventHandlers.cs. This library holds no event provider (sink helper), so they carry
     // no ComEventInterface.
 
     [TypeLibType(TypeLibTypeFlags.FHidden), ComVisible(false)]

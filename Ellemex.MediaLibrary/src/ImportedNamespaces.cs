@@ -11,7 +11,7 @@ namespace Ellemex.MediaLibrary.DataObjects
 
 namespace Ellemex.MediaLibrary.Helper
 {
-    // Imported by 020 FacesBrowsingViewModel.2.cs.
+    // Imported by 020 FacesBrowsingViewModel.EventHandlers.cs.
     internal static class NamespaceDoc
     {
     }
@@ -19,7 +19,7 @@ namespace Ellemex.MediaLibrary.Helper
 
 namespace Ellemex.MediaLibrary.PhotoOperation
 {
-    // Imported by 020 FacesBrowsingViewModel.2.cs.
+    // Imported by 020 FacesBrowsingViewModel.EventHandlers.cs.
     internal static class NamespaceDoc
     {
     }

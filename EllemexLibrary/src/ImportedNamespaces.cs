@@ -19,7 +19,7 @@ namespace Ellemex.Library.Exceptions
 
 namespace Ellemex.Library.UI
 {
-    // Imported by 020 FacesBrowsingViewModel.3.cs.
+    // Imported by 020 FacesBrowsingViewModel.PersonsAndGroups.cs.
     internal static class NamespaceDoc
     {
     }
@@ -27,7 +27,7 @@ namespace Ellemex.Library.UI
 
 namespace Ellemex.Library.OtherWPF.Dialog
 {
-    // Imported by 020 FacesBrowsingViewModel.4.cs.
+    // Imported by 020 FacesBrowsingViewModel.CollectionUpdates.cs.
     internal static class NamespaceDoc
     {
     }
@@ -35,7 +35,7 @@ namespace Ellemex.Library.OtherWPF.Dialog
 
 namespace Ellemex.Library.Helpers
 {
-    // Imported by 020 FacesBrowsingViewModel.6.cs.
+    // Imported by 020 FacesBrowsingViewModel.ItemCommands.cs.
     internal static class NamespaceDoc
     {
     }
@@ -43,7 +43,7 @@ namespace Ellemex.Library.Helpers
 
 namespace Ellemex.Library.RecycleBinAdapter
 {
-    // Imported by 020 FacesBrowsingViewModel.6.cs.
+    // Imported by 020 FacesBrowsingViewModel.ItemCommands.cs.
     internal static class NamespaceDoc
     {
     }
@@ -51,7 +51,7 @@ namespace Ellemex.Library.RecycleBinAdapter
 
 namespace Ellemex.Library.Services
 {
-    // Imported by 020 FacesBrowsingViewModel.6.cs.
+    // Imported by 020 FacesBrowsingViewModel.ItemCommands.cs.
     internal static class NamespaceDoc
     {
     }
@@ -155,7 +155,7 @@ namespace Ellemex.Library.Error
 
 namespace Ellemex.Library.DialogService
 {
-    // Imported by 048 ImageVideoPlacesViewModel.5.cs.
+    // Imported by 048 ImageVideoPlacesViewModel.SelectionAndSorting.cs.
     internal static class NamespaceDoc
     {
     }
@@ -163,7 +163,7 @@ namespace Ellemex.Library.DialogService
 
 namespace Ellemex.Library.View.Base
 {
-    // Imported by 048 ImageVideoPlacesViewModel.6.cs.
+    // Imported by 048 ImageVideoPlacesViewModel.ItemAndGroupQueries.cs.
     internal static class NamespaceDoc
     {
     }
