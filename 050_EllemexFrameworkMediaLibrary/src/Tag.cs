@@ -405,7 +405,6 @@ namespace Ellemex.Framework.MediaLibrary {
                     IEnumerator<IEnumerable<string>> folderTagEnumerator = folderTagNames.GetEnumerator();                   
                     
 
-                    int[] oldTagFileKeys = null;
                     List<int> changedFileKeysForDelTagFile = new List<int>();
                     List<int[]> delTagKeysPerFile = new List<int[]>();
                     while (fileEnumerator.MoveNext() && userTagEnumerator.MoveNext() && folderTagEnumerator.MoveNext())
@@ -440,7 +439,6 @@ namespace Ellemex.Framework.MediaLibrary {
                                //get del tag keys(delta tag keys)
                                  if (deltaTagFileKeys != null && deltaTagFileKeys.Length != 0)
                                  {                                   
-                                     FileTag2.AddPrimaryKeys(ref oldTagFileKeys, deltaTagFileKeys);
                                      changedFileKeysForDelTagFile.Add((int)fileEnumerator.Current.PKFile);
                                      delTagKeysPerFile.Add(deltaTagFileKeys);
                                  }
