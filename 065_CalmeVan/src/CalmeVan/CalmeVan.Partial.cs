@@ -204,7 +204,7 @@ namespace CalmeVan
                         if (EllemexWICProxy.WIC_IsRawFile(currentSelectedImage) || useWICForTIFF)
                             SaveRawImage(isSaveClips, sourceImagePath, targetImagePath, targetExt);
                         else if (string.Compare(targetExt, ".tif", true) == 0)
-                            SaveTIFFImage(isSaveClips, sourceImagePath, targetImagePath, ExtensionStr, clipName);
+                            SaveTIFFImage(isSaveClips, sourceImagePath, targetImagePath, targetExt, clipName);
                         else if (string.Compare(targetExt, ExtensionStr, true) == 0 && string.Compare(targetExt, ".png", true) != 0)
                             SaveJPEGImage(isSaveClips, sourceImagePath, targetImagePath, ExtensionStr, clipName);
                         else
@@ -216,7 +216,7 @@ namespace CalmeVan
                     if (EllemexWICProxy.WIC_IsRawFile(currentSelectedImage) || useWICForTIFF)
                         SaveRawImage(isSaveClips, sourceImagePath, targetImagePath, targetExt);
                     else if(string.Compare(targetExt, ".tif", true) == 0)
-                        SaveTIFFImage(isSaveClips, sourceImagePath, targetImagePath, ExtensionStr, clipName);
+                        SaveTIFFImage(isSaveClips, sourceImagePath, targetImagePath, targetExt, clipName);
                     else if (string.Compare(targetExt, ExtensionStr, true) == 0 && string.Compare(targetExt, ".png", true) != 0)
                         SaveJPEGImage(isSaveClips, sourceImagePath, targetImagePath, ExtensionStr, clipName);
                     else
@@ -417,7 +417,7 @@ namespace CalmeVan
                         {
                             if (string.Compare(targetExt, ".tif", true) == 0)
                             {
-                                SaveTIFFImage(false, sourceImagePath, targetImagePath, ExtensionStr, string.Empty);
+                                SaveTIFFImage(false, sourceImagePath, targetImagePath, targetExt, string.Empty);
                             }
                             else if (string.Compare(targetExt, ExtensionStr, true) == 0 && string.Compare(targetExt, ".png", true) != 0)
                             {
@@ -440,7 +440,7 @@ namespace CalmeVan
                     {
                         if (string.Compare(targetExt, ".tif", true) == 0)
                         {
-                            SaveTIFFImage(false, sourceImagePath, targetImagePath, ExtensionStr, string.Empty);
+                            SaveTIFFImage(false, sourceImagePath, targetImagePath, targetExt, string.Empty);
                         }
                         else if (string.Compare(targetExt, ExtensionStr, true) == 0 && string.Compare(targetExt, ".png", true) != 0)
                         {
