@@ -132,7 +132,7 @@ namespace Ellemex.Duplicate.Helper
             return (Style)obj.GetValue(ButtonIconDisabledProperty);
         }
 
-        public static void SetButtonIconDisabled(DependencyObject obj, System.Windows.Media.ImageSource value)
+        public static void SetButtonIconDisabled(DependencyObject obj, Style value)
         {
             if (obj == null) throw new ArgumentNullException("obj");
             obj.SetValue(ButtonIconDisabledProperty, value);
@@ -166,7 +166,7 @@ namespace Ellemex.Duplicate.Helper
             return (Style)obj.GetValue(ButtonIconCheckedProperty);
         }
 
-        public static void SetButtonIconChecked(DependencyObject obj, System.Windows.Media.ImageSource value)
+        public static void SetButtonIconChecked(DependencyObject obj, Style value)
         {
             if (obj == null) throw new ArgumentNullException("obj");
             obj.SetValue(ButtonIconCheckedProperty, value);
