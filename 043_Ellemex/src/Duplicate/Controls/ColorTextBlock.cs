@@ -30,11 +30,6 @@ namespace Ellemex.Duplicate.Controls
             DependencyProperty.Register("ContentText", typeof(string), typeof(ColorTextBlock), new PropertyMetadata(null));
 
         /// <summary>
-        /// The handler for content changed.
-        /// </summary>
-        private static event PropertyChangedCallback ContentChanged;
-
-        /// <summary>
         /// The group title property object.
         /// </summary>
         public static readonly DependencyProperty GroupTitleProperty =
@@ -127,11 +122,6 @@ namespace Ellemex.Duplicate.Controls
             if (block != null)
             {
                 block.ColorTextBlock_ContentChanged(d, e);
-            }
-
-            if (ColorTextBlock.ContentChanged != null)
-            {
-                ColorTextBlock.ContentChanged(d, e);
             }
         }
 
