@@ -104,7 +104,7 @@ namespace Elnolin.Sdk.Helper.BackItUp
         public void UploadFile(string path, string mimeType, long size, DateTime modification)
         {
             // After a failed folder setup, uploads are dropped without notice. While setup is
-            // pending they queue and wait for parentId.
+            // pending they queue and wait until parentId is known and its listing has ended.
             if (this.initialized == false)
             {
                 return;
@@ -120,7 +120,8 @@ namespace Elnolin.Sdk.Helper.BackItUp
 
                 CreateFileCall createFileCall = new CreateFileCall(path, this.mimeTypeMap.ContainsKey(mimeType) ? this.mimeTypeMap[mimeType] : mimeType, size, modification);
                 this.Queue.Enqueue(createFileCall);
-                // Posted to the dispatcher. ExecuteCall returns at once until parentId is known.
+                // Posted to the dispatcher. ExecuteCall returns at once until parentId is known and
+                // the listing has ended.
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     this.ExecuteCall();
