@@ -218,7 +218,7 @@ namespace Elnolin.Sdk.Helper
                 }
                 else
                 {
-                    start = pivot;
+                    end = pivot;
                 }
             }
 
