@@ -69,7 +69,6 @@ namespace BackItUp.Modules.Home.Controls
             }
             
 
-            // When X and Y are both positive, both edges are checked.
             CustomPopupPlacement placement = new CustomPopupPlacement(p, PopupPrimaryAxis.Horizontal);
 
             return new[] { placement };
