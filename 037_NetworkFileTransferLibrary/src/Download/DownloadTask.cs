@@ -218,8 +218,9 @@ namespace NetworkFileTransferLibrary.Download
         {
             lock (this.SyncObject)
             {
-                // The stream is read once into a local. Pause, Stop or Terminate can swap the
-                // field to null at any moment, and a null stream means the data is dropped.
+                // The stream is read once into a local. Pause, Stop, Terminate and the end of a
+                // segment set the field to null under this same lock, so a null stream here means
+                // the task was paused, stopped or ended, and the data is dropped.
                 var fileStream = this.localFileStream;
                 if (fileStream != null)
                 {
@@ -395,8 +396,11 @@ namespace NetworkFileTransferLibrary.Download
             // can be moved.
             if (state != previousState)
             {
-                using (Interlocked.Exchange(ref this.localFileStream, null))
+                lock (this.SyncObject)
                 {
+                    using (Interlocked.Exchange(ref this.localFileStream, null))
+                    {
+                    }
                 }
 
                 this.TargetFilePath = Path.Combine(this.targetFileDirectory, this.targetFileName);
