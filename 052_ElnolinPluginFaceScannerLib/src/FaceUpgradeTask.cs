@@ -150,7 +150,8 @@ namespace Elnolin.Plugin.FaceScannerLib
                                     }
                                 }
                                 // A folder is listed for removal only after all its files were
-                                // visited. On an early return, the folder being worked on is kept.
+                                // visited and none of them failed. On an early return, or when one
+                                // of its files failed, the folder being worked on is kept.
                                 if (facesInFolder.Any(f => this.failedFiles.Contains(f)))
                                 {
                                     keepFaceDir = true;
