@@ -753,19 +753,15 @@ namespace SelleVan.Editing
 
                 if (null != t)
                 {
-                    var video = t;
-                    if (null != video)
+                    foreach (var item in t.Items)
                     {
-                        foreach (var item in video.Items)
+                        if (item is VideoItem)
                         {
-                            if (item is VideoItem)
+                            // Grouped video items are left out here and returned by
+                            // AllTrackOtherItems instead.
+                            if (Guid.Empty == (item as SourceItem).GroupID)
                             {
-                                // Grouped video items are left out here and returned by
-                                // AllTrackOtherItems instead.
-                                if (Guid.Empty == (item as SourceItem).GroupID)
-                                {
-                                    yield return item;
-                                }
+                                yield return item;
                             }
                         }
                     }
