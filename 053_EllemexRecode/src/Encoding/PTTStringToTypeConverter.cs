@@ -16,7 +16,7 @@ namespace Ellemex.Recode.Encoding
 
 		public T Convert(string value)
 		{
-            T result = _defValue;
+            T result;
 			if (!this.TryGetValue(value, out result))
 				result = _defValue;
 			return result;
