@@ -182,10 +182,6 @@ namespace Elnolin.Views
         {
             double range = zoomSlider.Maximum - zoomSlider.Minimum;
             double change = e.Delta;
-            // Any Delta under 1 in size becomes +1, even a
-            // negative one.
-            if (Math.Abs(change) < 1)
-                change = 1;
             double magic = range * change / 2400;
             // Clamped so the slider value never leaves [Minimum, Maximum].
             zoomSlider.Value = Math.Min(Math.Max(zoomSlider.Value + magic, zoomSlider.Minimum), zoomSlider.Maximum);
