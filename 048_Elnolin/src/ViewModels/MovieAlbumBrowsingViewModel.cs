@@ -1855,12 +1855,9 @@ namespace Elnolin.ViewModels
             if (CurrentSortMode != ItemSortMode.Position)
             {
                 ItemsSortingModes.MoveCurrentTo(ItemSortMode.Position);
-                Sort();
             }
-            else
-            {
-                Sort();
-            }
+
+            Sort();
             isBlockRefresh = false;
         }
 

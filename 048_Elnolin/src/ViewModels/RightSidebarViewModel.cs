@@ -77,11 +77,8 @@ namespace Elnolin.ViewModels
             else
             {
                 // For other content types only media info applies, so the sidebar is moved to that
-                // tab unless it is already there.
-                if (selectedTab != TabType.MediaInfo)
-                {
-                    selectedTab = TabType.MediaInfo;
-                }
+                // tab.
+                selectedTab = TabType.MediaInfo;
 
                 IsTagManagerTabVisible = IsPlacesTabVisible = false;
             }

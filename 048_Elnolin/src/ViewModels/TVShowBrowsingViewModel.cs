@@ -222,7 +222,7 @@ namespace Elnolin.ViewModels
 
                         // The confirmation is asked only once the drag is known to be device content
                         // for TV show clips.
-                        if (!quiet && isDeviceDrop)
+                        if (!quiet)
                         {
                             DeviceToPCHelper.Drop(e, MediaKind.TVShowClip, "tvshow");
                             return;

@@ -57,7 +57,7 @@ namespace Elnolin.Views
                 return;
             }
 
-            var selectedGroups = viewModel?.SelectedGroups;
+            var selectedGroups = viewModel.SelectedGroups;
             if (!selectedGroups.IsNullOrEmpty())
             {
                 // Existing group selection is pushed back into the list so returning to the view
