@@ -356,8 +356,8 @@ namespace SelleVan.AssetsManager
         /// <returns><c>true</c> if the given media type is a movie option media asset type, or <c>false</c> otherwise.</returns>
         public static bool IsMediaAsset(MediaTypes type)
         {
-            // Music and audio match only as the combined flag value, not as either flag alone.
-            return type == MediaTypes.Video || type == MediaTypes.Image || type == (MediaTypes.Music | MediaTypes.Audio);
+            // Music and audio match alone as well as in the combined flag value of their shared group.
+            return type == MediaTypes.Video || type == MediaTypes.Image || type == MediaTypes.Music || type == MediaTypes.Audio || type == (MediaTypes.Music | MediaTypes.Audio);
         }
     }
 }
