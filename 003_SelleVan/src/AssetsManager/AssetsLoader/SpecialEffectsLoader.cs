@@ -66,6 +66,7 @@ namespace SelleVan.AssetsManager.AssetsLoader
             // resolve inside that folder instead of replacing the last segment.
             _baseUri = new Uri(Path.GetDirectoryName(configFile) + Path.DirectorySeparatorChar);
 
+            bool loaded = false;
             XmlTextReader reader = null;
             try
             {
@@ -126,6 +127,7 @@ namespace SelleVan.AssetsManager.AssetsLoader
                         }
                     }
                 }
+                loaded = true;
             }
             catch (ArgumentException)
             {
@@ -156,9 +158,10 @@ namespace SelleVan.AssetsManager.AssetsLoader
                 if (reader != null)
                     reader.Close();
 
-                // Runs on every exit, including success, so meta information, localizer and any
-                // external dictionary are cleared after each load.
-                this.ResetLoader();
+                // A failed load clears meta information, localizer and any external dictionary;
+                // a successful one keeps them for sorting and localizing.
+                if (!loaded)
+                    this.ResetLoader();
             }
 
             return true;
