@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using SelleVan.AssetsManager;
 using Xunit;
@@ -9,7 +10,7 @@ namespace Editing.Tests
 {
     /// <summary>
     /// The asset manager's rules for library assets: which media types count as media files, and
-    /// how effect packs are read from their configuration files.
+    /// how effect packs are read from their configuration files and custom effect packs.
     /// </summary>
     public class AssetsManagerTests
     {
@@ -23,7 +24,7 @@ namespace Editing.Tests
             Assert.True(AssetHelper.IsMediaAsset(MediaTypes.Video));
             Assert.False(AssetHelper.IsMediaAsset(MediaTypes.VideoEffect));
         }
-    
+
         [Fact]
         public void ALoadedEffectGroupKeepsTheLocalizationDictionary()
         {
@@ -41,6 +42,38 @@ namespace Editing.Tests
 
                 Assert.True((bool)loaderType.GetMethod("LoadSpecialEffectsFromConfigFile").Invoke(loader, new object[] { configFile }));
                 Assert.Same(texts, dictionary.GetValue(loader));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void ACustomEffectPackFillsItsGroupInCategoryOrder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                string pack = Path.Combine(folder, "MyEffects.xml");
+                File.WriteAllText(pack,
+                    "<Group name=\"My Pack\">" +
+                    "<MetaInfo><PackID>7</PackID><Category>Warm</Category><Category>Cool</Category></MetaInfo>" +
+                    "<Effect name=\"Frost\" guid=\"{3AC5E986-6EFC-48ED-BE50-A87E3E326BF9}\" subid=\"2\"><Category index=\"2\" /></Effect>" +
+                    "<Effect name=\"Sunset\" guid=\"{A0390C14-6413-473F-9450-4B90EF1C50F5}\" subid=\"1\"><Category index=\"1\" /></Effect>" +
+                    "</Group>");
+                Type creatorType = Editing.GetType("SelleVan.AssetsManager.CustomEffectCreator");
+                object creator = Activator.CreateInstance(creatorType);
+                creatorType.GetProperty("MediaType").SetValue(creator, MediaTypes.VideoEffect);
+                creatorType.GetMethod("SetEnabled").Invoke(creator, new object[] { true });
+                creatorType.GetMethod("SetMetadata").Invoke(creator, new object[] { "AbsolutePath", pack });
+                creatorType.GetMethod("Done").Invoke(creator, null);
+
+                var groups = (Dictionary<string, IList<SpecialEffect>>)creatorType.GetProperty("SpecialEffectGroups").GetValue(creator);
+                IList<SpecialEffect> effects = groups.Values.Single();
+                Assert.Equal(new[] { "Sunset/Warm/1", "Frost/Cool/2" }, effects.Select(e => e.Name + "/" + e.SubGroupName + "/" + e.SubId).ToArray());
+                Assert.All(effects, e => Assert.Equal(MediaTypes.VideoEffect, e.MediaType));
             }
             finally
             {

@@ -9,8 +9,8 @@ using SelleVan.Common;
 namespace SelleVan.AssetsManager
 {
     /// <summary>
-    /// Sink that stores the AbsolutePath value and reads the custom effects from that pack when
-    /// Done is called.
+    /// Sink that stores the AbsolutePath value and reads the custom effects from that pack into
+    /// SpecialEffectGroups when Done is called.
     /// </summary>
     internal sealed class CustomEffectCreator : AcmeMetadataSinkBase
     {
@@ -55,7 +55,7 @@ namespace SelleVan.AssetsManager
         }
 
         /// <summary>
-        /// Reads the custom effects of the current pack.
+        /// Reads the custom effects of the current pack into its group of SpecialEffectGroups.
         /// </summary>
         /// <returns>Always <lang cref="true">true</lang>.</returns>
         public override bool Done()
@@ -63,7 +63,23 @@ namespace SelleVan.AssetsManager
             if (!string.IsNullOrEmpty( _currentPackPath) )
             {
                 CustomEffects myEffects = new CustomEffects();
-                myEffects.ReadEffectsFrom( _currentPackPath );
+                EffectGroup eg = myEffects.ReadEffectsFrom( _currentPackPath );
+                if (eg != null && eg.MetaInfo != null && eg.MetaInfo.Categories != null)
+                {
+                    string groupName = GetGroupNameByPackId(eg.MetaInfo.PackId);
+                    IList<SpecialEffect> effects;
+                    if (!_specialEffectGroups.TryGetValue(groupName, out effects))
+                    {
+                        effects = new List<SpecialEffect>();
+                        _specialEffectGroups.Add(groupName, effects);
+                    }
+                    foreach (CustomEffect ce in eg.CustomEffects)
+                    {
+                        SpecialEffect se = new SpecialEffect(ce.Name, MediaType, ce.Guid, Convert.ToInt32(ce.SubId, CultureInfo.InvariantCulture), true, _canUse);
+                        se.SubGroupName = ce.Category;
+                        AddToGroup(effects, se, eg);
+                    }
+                }
             }
             return true;
         }
