@@ -108,6 +108,19 @@ namespace Editing.Tests
         }
 
         [Fact]
+        public void HidingATrackClearsItsClips()
+        {
+            AudioTrack track = new AudioTrack("Audio");
+            track.UndoHistory = _history;
+            track.Insert(new AudioItem(null, 0, 30, 0, 0), TrackOperateMode.InsertWithoutOverlap);
+
+            track.IsVisible = false;
+
+            Assert.False(track.IsVisible);
+            Assert.Empty(track.Items);
+        }
+
+        [Fact]
         public void ShiftMoveWithCopyPlacesACopyOfAnEffectClip()
         {
             // A copy-drag of an effect clip to a later time on its own track.

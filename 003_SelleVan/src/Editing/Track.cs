@@ -151,7 +151,7 @@ namespace SelleVan.Editing
             {
                 if (_isVisible != value)
                 {
-                    if (_isVisible == false)
+                    if (value == false)
                     {
                         RemoveAllItems();
                     }
