@@ -281,17 +281,12 @@ namespace SelleVan.Common
         #endregion
 
         #region MouseLeftButtonDoubleClick 鼠标左键双击命令
-        /// <summary>
-        /// The accessor types are DependencyProperty while the registered value type is ICommand;
-        /// XAML goes through the registered property, and these typed accessors are used only as
-        /// they stand.
-        /// </summary>
-        public static DependencyProperty GetMouseLeftButtonDoubleClick(DependencyObject obj)
+        public static ICommand GetMouseLeftButtonDoubleClick(DependencyObject obj)
         {
-            return (DependencyProperty)obj.GetValue(MouseLeftButtonDoubleClickProperty);
+            return (ICommand)obj.GetValue(MouseLeftButtonDoubleClickProperty);
         }
 
-        public static void SetMouseLeftButtonDoubleClick(DependencyObject obj, DependencyProperty value)
+        public static void SetMouseLeftButtonDoubleClick(DependencyObject obj, ICommand value)
         {
             obj.SetValue(MouseLeftButtonDoubleClickProperty, value);
         }
