@@ -73,7 +73,8 @@ namespace SelleVan.Common
 
             if (value is ISerializable)
             {
-                throw new NotSupportedException(string.Format("The type:{0} not supported.", value.GetType().FullName));
+                ((ISerializable)value).Write(this);
+                return;
             }
 
             // Enums are stored by name; a value with no defined name gives null content.
@@ -88,7 +89,7 @@ namespace SelleVan.Common
                 throw new NotSupportedException(string.Format("The array type:{0} not supported.", value.GetType().FullName));
             }
 
-            // Only enums are accepted here; any other object throws.
+            // Only serializable objects and enums are accepted here; any other object throws.
             throw new NotImplementedException(string.Format("The {0} must be ISerializable.", value.GetType().FullName));
         }
 
