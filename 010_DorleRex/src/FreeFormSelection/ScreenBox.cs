@@ -569,8 +569,8 @@ namespace DorleRex.FreeFormSelection
         double minus = width - this.Width;
         if (Canvas.GetLeft(this) - minus < boundRect.X)
         {
-          Canvas.SetLeft(this, boundRect.X);
           width = width - (boundRect.X - (Canvas.GetLeft(this) - minus));
+          Canvas.SetLeft(this, boundRect.X);
         }
         else if (isRestricedCamera && Canvas.GetLeft(this) - minus > cameraRect.X) {
           double right = Canvas.GetLeft(this) + this.Width;
@@ -624,8 +624,8 @@ namespace DorleRex.FreeFormSelection
       if (isMove) {
         double minus = height - this.Height;
         if (Canvas.GetTop(this) - minus < boundRect.Y) {
-          Canvas.SetTop(this, boundRect.Y);
           height = height - (boundRect.Y - (Canvas.GetTop(this) - minus));
+          Canvas.SetTop(this, boundRect.Y);
         } else if (isRestricedCamera && Canvas.GetTop(this) - minus > cameraRect.Y) {
           double bottom = Canvas.GetTop(this) + this.Height;
           Canvas.SetTop(this, cameraRect.Y);
