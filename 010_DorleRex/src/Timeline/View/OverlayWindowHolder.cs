@@ -99,8 +99,8 @@ namespace DorleRex.Timeline.View
             try
             {
                 
-                // Nothing is placed while the overlay is not visible.
-                if (Overlay.Visibility == Visibility.Visible)
+                // A new overlay, not shown yet, is placed too: the Visible set below shows it.
+                if (Overlay != null)
                 {
                     Point location = this.PointToScreen(new Point());
                     // Hidden while it is moved and resized, then shown again.
