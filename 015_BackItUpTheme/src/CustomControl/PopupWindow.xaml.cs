@@ -291,13 +291,13 @@ namespace BackItUp.Theme.CustomControl
 
         public struct Win32Rect
         {
-            public int Bottom;
-
             public int Left;
+
+            public int Top;
 
             public int Right;
 
-            public int Top;
+            public int Bottom;
 
             /// <summary>
             /// Set only by ShowOrHideWin once a position has been recorded.
