@@ -192,7 +192,10 @@ namespace Ellemex.DeviceManagerLibrary
                 IPAddress.Parse(MulticastIP).GetAddressBytes());
             // Completion arrives in OnSocketEventCompleted, which reuses these same args to
             // receive the replies.
-            searchSocket.SendToAsync(asyncEvent);
+            if (!searchSocket.SendToAsync(asyncEvent))
+            {
+                OnSocketEventCompleted(searchSocket, asyncEvent);
+            }
         }
 
         /// <summary>
@@ -356,7 +359,10 @@ namespace Ellemex.DeviceManagerLibrary
                         byte[] buffer = new byte[MaxResultSize];
                         searchSocket.ReceiveBufferSize = buffer.Length;
                         e.SetBuffer(buffer, 0, MaxResultSize);
-                        searchSocket.ReceiveFromAsync(e);
+                        if (!searchSocket.ReceiveFromAsync(e))
+                        {
+                            OnSocketEventCompleted(searchSocket, e);
+                        }
                     }
 
                     break;
@@ -373,7 +379,10 @@ namespace Ellemex.DeviceManagerLibrary
                     // replaced by a newer Search stop here.
                     if (asyncEvent == e && searchSocket != null)
                     {
-                        searchSocket.ReceiveFromAsync(e);
+                        if (!searchSocket.ReceiveFromAsync(e))
+                        {
+                            OnSocketEventCompleted(searchSocket, e);
+                        }
                     }
 
                     break;
