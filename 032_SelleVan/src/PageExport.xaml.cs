@@ -137,14 +137,13 @@ namespace SelleVan
                 case ToolBarButtonId.StartExport:
                     {
                         TitleLoadInfo info = AMCMethods.ExpressFunc.GetTitleInfo();
-                        // A non-empty SelectedTimelines list limits the export to those timelines.
-                        // The query result is not checked, so the export continues whatever the
-                        // answer.
+                        // A non-empty SelectedTimelines list limits the export to those timelines;
+                        // the user is asked first, and a negative answer does not start the export.
                         bool onlySelectedTimelines = (info.SelectedTimelines != null && info.SelectedTimelines.Count > 0);
 
-                        if (onlySelectedTimelines)
+                        if (onlySelectedTimelines && !ContinueQueryHelper.GetQueryResult(QueryType.Query3Wof))
                         {
-                            ContinueQueryHelper.GetQueryResult(QueryType.Query3Wof);
+                            break;
                         }
 
                         PageExportViewModel vm = this.DataContext as PageExportViewModel;
