@@ -21,17 +21,12 @@ namespace Ellemex.Framework.Picker.ViewModels
 		private readonly ItemIdentifierCollection pidl;
 
 		/// <summary>
-		/// If the requested location does not exist on this machine, the admin tools location is
-		/// tried and used in its place, so entries may share one key.
+		/// Returns null if the requested location does not exist on this machine.
 		/// </summary>
 		private static ItemIdentifierCollection PIDLFromCSIDL(NativeMethods.CSIDL csidl)
 		{
 			IntPtr pidl;
 			if (NativeMethods.SHGetSpecialFolderLocation(IntPtr.Zero, csidl, out pidl) == 0)
-			{
-				return new ItemIdentifierCollection(pidl);
-			}
-			if (NativeMethods.SHGetSpecialFolderLocation(IntPtr.Zero, NativeMethods.CSIDL.ADMINTOOLS, out pidl) == 0)
 			{
 				return new ItemIdentifierCollection(pidl);
 			}
