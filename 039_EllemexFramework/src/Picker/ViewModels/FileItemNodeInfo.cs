@@ -15,16 +15,12 @@ namespace Ellemex.Framework.Picker.ViewModels
             new Dictionary<ItemIdentifierCollection, SpecialPlace>();
 
         /// <summary>
-        /// If the requested location cannot be resolved, the admin tools location is tried instead,
-        /// so one PIDL may end up keyed for a different place.
+        /// Returns null if the requested location cannot be resolved.
         /// </summary>
         private static ItemIdentifierCollection PIDLFromCSIDL(NativeMethods.CSIDL csidl)
         {
             IntPtr pPidl;
             int result = NativeMethods.SHGetSpecialFolderLocation(IntPtr.Zero, csidl, out pPidl);
-            if (result == 0)
-                return new ItemIdentifierCollection(pPidl);
-            result = NativeMethods.SHGetSpecialFolderLocation(IntPtr.Zero, NativeMethods.CSIDL.ADMINTOOLS, out pPidl);
             if (result == 0)
                 return new ItemIdentifierCollection(pPidl);
             return null;

@@ -22,18 +22,13 @@ namespace Ellemex.Framework.Picker.ViewModels
 		private readonly ItemIdentifierCollection pidl;
 
 		/// <summary>
-		/// Tries the requested location first and then the ADMINTOOLS location. Returns null only
-		/// when both fail, and the static constructor skips those entries.
+		/// Returns null when the requested location can't be obtained, and the static constructor
+		/// skips those entries.
 		/// </summary>
 		private static ItemIdentifierCollection PIDLFromCSIDL(NativeMethods.CSIDL csidl)
 		{
 			IntPtr pidl;
 			int res = NativeMethods.SHGetSpecialFolderLocation(IntPtr.Zero, csidl, out pidl);
-			if (res == 0)
-			{
-				return new ItemIdentifierCollection(pidl);
-			}
-			res = NativeMethods.SHGetSpecialFolderLocation(IntPtr.Zero, NativeMethods.CSIDL.ADMINTOOLS, out pidl);
 			if (res == 0)
 			{
 				return new ItemIdentifierCollection(pidl);
