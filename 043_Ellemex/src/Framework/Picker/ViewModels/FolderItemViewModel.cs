@@ -355,6 +355,10 @@ namespace Ellemex.Framework.Picker.ViewModels
 									}
 								}
 							}
+							else
+							{
+								files.Add(new FileItemViewModel(data, this));
+							}
 						}
 					}
 											}
