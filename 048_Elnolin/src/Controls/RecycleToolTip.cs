@@ -13,8 +13,6 @@ namespace Elnolin.Controls
             DependencyProperty.RegisterAttached("ToolTip", typeof(FrameworkElement), typeof(RecycleToolTip),
             new PropertyMetadata(ToolTipChanged));
 
-        static FrameworkElement owner = null;
-
         public RecycleToolTip()
         {
             Loaded += self_Loaded;
@@ -63,13 +61,13 @@ namespace Elnolin.Controls
 
         private static void ToolTipChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
+            var owner = sender as FrameworkElement;
+
             if (owner != null)
             {
-                // Detach from the previously tracked element before tracking the sender.
+                // Detach first, so setting the value again on the same element does not hook it twice.
                 owner.Loaded -= owner_Loaded;
             }
-
-            owner = sender as FrameworkElement;
 
             if (owner != null)
             {
