@@ -75,13 +75,12 @@ namespace MiniHub.ViewModels
             get { return rating; }
             set
             {
-                // The new rating is saved straight to the base settings key, not through
-                // SmartAlbumRatedStars, so subclasses that override that property keep reading
-                // their own stored value.
+                // The new rating is saved through SmartAlbumRatedStars, so each album kind keeps
+                // the rating it reads back.
                 if (rating != value)
                 {
                     rating = value;
-                    Properties.Settings.Default.SmartAlbumRatedStars = (int)value;
+                    SmartAlbumRatedStars = (int)value;
                     Properties.Settings.Default.Save();
 
                     if (value == 5)
