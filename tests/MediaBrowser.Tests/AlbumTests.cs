@@ -1,4 +1,6 @@
+using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using Ellemex.Framework.MediaLibrary;
 using MiniHub.ViewModels;
 using Xunit;
@@ -18,6 +20,21 @@ namespace MediaBrowser.Tests
             Assert.Equal(SmartAlbumType.BookMark, MiniHubSmartAlbum.GetSmartAlbumType(MiniHubSmartAlbumType.Normal));
             Assert.Equal(SmartAlbumType.RecentlyModified, MiniHubSmartAlbum.GetSmartAlbumType(MiniHubSmartAlbumType.RecentlyModified));
             Assert.Equal(default(SmartAlbumType), MiniHubSmartAlbum.GetSmartAlbumType(MiniHubSmartAlbumType.RecentlyPlayed));
+        }
+
+        [Fact]
+        public void RatedSmartAlbumViewModelsAreExportedUnderTheirOwnKind()
+        {
+            Assert.Equal(new object[] { "MainViewMode.PhotoRatedSmartAlbum" }, ExportedViewModes(typeof(PhotoRatedSmartAlbumViewModel)));
+            Assert.Equal(new object[] { "MainViewMode.VideoRatedSmartAlbum" }, ExportedViewModes(typeof(VideoRatedSmartAlbumViewModel)));
+        }
+
+        private static object[] ExportedViewModes(Type viewModel)
+        {
+            return viewModel.GetCustomAttributesData()
+                .Where(attribute => attribute.AttributeType.Name == "ExportViewModelAttribute")
+                .Select(attribute => attribute.ConstructorArguments[0].Value)
+                .ToArray();
         }
 
         [Fact]

@@ -2,7 +2,7 @@ namespace MiniHub.ViewModels
 {
     using Elnolin.Sdk.Attributes;
 
-    [ExportViewModel("MainViewMode.VideoRatedSmartAlbum")]
+    [ExportViewModel("MainViewMode.PhotoRatedSmartAlbum")]
     public class PhotoRatedSmartAlbumViewModel : PhotoVideoRatedSmartAlbumViewModel
     {
         /// <summary>

@@ -5,7 +5,7 @@ namespace MiniHub.ViewModels
     /// <summary>
     /// Uses the base settings keys, so it shares its stored star choice with the base class.
     /// </summary>
-    [ExportViewModel("MainViewMode.PhotoRatedSmartAlbum")]
+    [ExportViewModel("MainViewMode.VideoRatedSmartAlbum")]
     public class VideoRatedSmartAlbumViewModel : PhotoVideoRatedSmartAlbumViewModel
     {
     }

@@ -12,18 +12,18 @@ namespace MiniHub.Views
     /// Each rated view only fixes its settings key and view-model key; all thumbnail and album
     /// handling comes from PhotoVideoRatedSmartAlbumView.
     /// </summary>
-    [ExportViewAttribute("MainViewMode.VideoRatedSmartAlbum")]
+    [ExportViewAttribute("MainViewMode.PhotoRatedSmartAlbum")]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class PhotoRatedSmartAlbumView : PhotoVideoRatedSmartAlbumView
     {
         public PhotoRatedSmartAlbumView()
         {
             Setting = MiniHubViewSettingsHelper.Instance.Settings["PhotoRatedSmartAlbumView"];
-            DataContext = Locator.Instance.ViewModels["MainViewMode.VideoRatedSmartAlbum"];
+            DataContext = Locator.Instance.ViewModels["MainViewMode.PhotoRatedSmartAlbum"];
         }
     }
 
-    [ExportViewAttribute("MainViewMode.PhotoRatedSmartAlbum")]
+    [ExportViewAttribute("MainViewMode.VideoRatedSmartAlbum")]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class VideoRatedSmartAlbumView : PhotoVideoRatedSmartAlbumView
     {
@@ -34,7 +34,7 @@ namespace MiniHub.Views
         public VideoRatedSmartAlbumView()
         {
             Setting = MiniHubViewSettingsHelper.Instance.Settings["VideoRatedSmartAlbumView"];
-            DataContext = Locator.Instance.ViewModels["MainViewMode.PhotoRatedSmartAlbum"];
+            DataContext = Locator.Instance.ViewModels["MainViewMode.VideoRatedSmartAlbum"];
         }
     }
 }
