@@ -225,8 +225,8 @@ namespace DorleRex.control
             double left = 0;
 
             // For TopLeft, an anchor at (200,300) with VerticalOffset 5, HorizontalArrowOffset 20
-            // and HorizontalOffset 10 gives top 295 and left 190. A placement not listed leaves
-            // both at 0.
+            // and HorizontalOffset 10 gives top 295 and left 190. Left and Right centre the
+            // balloon's side on the anchor; None leaves both at 0.
             switch (hostingControl.ArrowPlacement)
             {
                 case BalloonTipArrowPlacement.TopLeft:
@@ -244,6 +244,14 @@ namespace DorleRex.control
                 case BalloonTipArrowPlacement.BottomRight:
                     top = dipLocation.Y - ActualHeight - hostingControl.VerticalOffset;
                     left = dipLocation.X - ActualWidth - hostingControl.HorizontalArrowOffset + hostingControl.HorizontalOffset;
+                    break;
+                case BalloonTipArrowPlacement.Left:
+                    top = dipLocation.Y - ActualHeight / 2 - hostingControl.VerticalOffset;
+                    left = dipLocation.X + hostingControl.HorizontalOffset;
+                    break;
+                case BalloonTipArrowPlacement.Right:
+                    top = dipLocation.Y - ActualHeight / 2 - hostingControl.VerticalOffset;
+                    left = dipLocation.X - ActualWidth + hostingControl.HorizontalOffset;
                     break;
             }
 

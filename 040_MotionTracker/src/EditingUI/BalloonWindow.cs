@@ -163,7 +163,7 @@ namespace MotionTracker.EditingUI
 
         /// <summary>
         /// Anchors to the host centre, or to an edge picked by the sign of an offset, then places
-        /// the arrow corner there.
+        /// the arrow corner there, or for Left and Right the middle of that side.
         /// </summary>
         private void UpdatePosition()
         {
@@ -209,6 +209,16 @@ namespace MotionTracker.EditingUI
                 case BalloonTipArrowPlacement.BottomRight:
                 top = pos.Y - ActualHeight - hostingControl.VerticalOffset;
                 left = pos.X - ActualWidth - hostingControl.HorizontalArrowOffset + hostingControl.HorizontalOffset;
+                    break;
+
+                case BalloonTipArrowPlacement.Left:
+                top = pos.Y - ActualHeight / 2 - hostingControl.VerticalOffset;
+                left = pos.X + hostingControl.HorizontalOffset;
+                    break;
+
+                case BalloonTipArrowPlacement.Right:
+                top = pos.Y - ActualHeight / 2 - hostingControl.VerticalOffset;
+                left = pos.X - ActualWidth + hostingControl.HorizontalOffset;
                     break;
             }
 

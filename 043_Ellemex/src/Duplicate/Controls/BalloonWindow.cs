@@ -243,6 +243,7 @@ namespace Ellemex.Duplicate.Controls
             {
                 // Top placements put the balloon below the anchor; Bottom placements subtract the
                 // balloon height so it sits above. Right placements subtract the balloon width.
+                // Left and Right centre the balloon's side on the anchor.
                 case BalloonTipArrowPlacement.TopLeft:
                     top = topLeft.Y - this.hostingControl.VerticalOffset;
                     left = topLeft.X +
@@ -271,6 +272,17 @@ namespace Ellemex.Duplicate.Controls
                         this.ActualWidth +
                         this.hostingControl.HorizontalOffset -
                         this.hostingControl.HorizontalArrowOffset;
+                    break;
+                case BalloonTipArrowPlacement.Left:
+                    top = topLeft.Y - this.ActualHeight / 2 -
+                        this.hostingControl.VerticalOffset;
+                    left = topLeft.X + this.hostingControl.HorizontalOffset;
+                    break;
+                case BalloonTipArrowPlacement.Right:
+                    top = topLeft.Y - this.ActualHeight / 2 -
+                        this.hostingControl.VerticalOffset;
+                    left = topLeft.X - this.ActualWidth +
+                        this.hostingControl.HorizontalOffset;
                     break;
                 // An unknown placement leaves the balloon at the screen origin, before any
                 // clipping.

@@ -217,8 +217,9 @@ namespace SelleVan.EditingUI.UICommon
             switch (hostingControl.ArrowPlacement)
             {
                 // Placement names where the arrow sits on the balloon: Bottom variants lift the
-                // balloon by its own height, Right variants shift it left by its own width. E.g.
-                // centre X 500, width 200, arrow offset 20, offset 0 gives TopRight left 280.
+                // balloon by its own height, Right variants shift it left by its own width, and Left
+                // and Right centre the balloon's side on the anchor. E.g. centre X 500, width 200,
+                // arrow offset 20, offset 0 gives TopRight left 280.
                 case BalloonTipArrowPlacement.TopLeft:
                     top = center.Y - hostingControl.VerticalOffset;
                     left = center.X - hostingControl.HorizontalArrowOffset + hostingControl.HorizontalOffset;
@@ -234,6 +235,14 @@ namespace SelleVan.EditingUI.UICommon
                 case BalloonTipArrowPlacement.BottomRight:
                     top = center.Y - ActualHeight - hostingControl.VerticalOffset;
                     left = center.X - ActualWidth - hostingControl.HorizontalArrowOffset + hostingControl.HorizontalOffset;
+                    break;
+                case BalloonTipArrowPlacement.Left:
+                    top = center.Y - ActualHeight / 2 - hostingControl.VerticalOffset;
+                    left = center.X + hostingControl.HorizontalOffset;
+                    break;
+                case BalloonTipArrowPlacement.Right:
+                    top = center.Y - ActualHeight / 2 - hostingControl.VerticalOffset;
+                    left = center.X - ActualWidth + hostingControl.HorizontalOffset;
                     break;
             }
 
