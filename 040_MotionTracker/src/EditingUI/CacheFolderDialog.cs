@@ -38,12 +38,12 @@ namespace MotionTracker.EditingUI
             this.InitializeComponent();
             this.DataContext = this;
             this.Owner = Application.Current.MainWindow;
-            // Written to the field, not the property, so no PropertyChanged fires during
-            // construction. Null or empty falls back to the configured segment cache folder.
-            this._cacheFolder = defaultFolder;
+            // Written through the property, so the bound path field shows it. Null or
+            // empty falls back to the configured segment cache folder.
+            this.CacheFolder = defaultFolder;
             if (string.IsNullOrEmpty(this._cacheFolder))
             {
-                this._cacheFolder = EditingSolution.Configuration.Segment.CacheFolder;
+                this.CacheFolder = EditingSolution.Configuration.Segment.CacheFolder;
             }
         }
 

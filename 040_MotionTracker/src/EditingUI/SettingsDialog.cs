@@ -68,7 +68,7 @@ namespace MotionTracker.EditingUI
 
                 
             }
-            _cacheFolder = EditingSolution.Configuration.Segment.CacheFolder;
+            CacheFolder = EditingSolution.Configuration.Segment.CacheFolder;
             // Runs before MaxCacheSize is loaded so FreeSize holds the real free space when the
             // box's TextChanged first clamps against it.
             this.GetFreeCacheSpace();
