@@ -38,8 +38,8 @@ namespace MotionTracker.EditingUI
 
         /// <summary>
         /// Builds the guide line drawn for this group: it runs at Position across the span covered
-        /// by the group's Point and Line targets. Returns null when no Line, Point or GuideLine
-        /// target is present, or when the orientation is neither horizontal nor vertical.
+        /// by the group's Point, Line and GuideLine targets. Returns null when no Line, Point or
+        /// GuideLine target is present, or when the orientation is neither horizontal nor vertical.
         /// </summary>
         public SnapLine GetSnapLine(SnapOrientation orientation)
         {
@@ -73,13 +73,13 @@ namespace MotionTracker.EditingUI
 
                 foreach (var item in this.SnapGroup)
                 {
-                    // GuideLine targets only enable the line; they never widen its extent.
+                    // GuideLine targets span from their start to their end, as Line targets do.
                     if (item.Type == SnapPositionType.Point)
                     {
                         xMin = Math.Min(xMin, item.StartPoint.X);
                         xMax = Math.Max(xMax, item.StartPoint.X);
                     }
-                    else if (item.Type == SnapPositionType.Line)
+                    else if ((item.Type == SnapPositionType.Line) || (item.Type == SnapPositionType.GuideLine))
                     {
                         xMin = Math.Min(xMin, item.StartPoint.X);
                         xMax = Math.Max(xMax, item.StartPoint.X);
@@ -103,7 +103,7 @@ namespace MotionTracker.EditingUI
                         yMin = Math.Min(yMin, item.StartPoint.Y);
                         yMax = Math.Max(yMax, item.StartPoint.Y);
                     }
-                    else if (item.Type == SnapPositionType.Line)
+                    else if ((item.Type == SnapPositionType.Line) || (item.Type == SnapPositionType.GuideLine))
                     {
                         yMin = Math.Min(yMin, item.StartPoint.Y);
                         yMax = Math.Max(yMax, item.StartPoint.Y);
