@@ -72,7 +72,7 @@ namespace MotionTracker.EditingUI
             // Runs before MaxCacheSize is loaded so FreeSize holds the real free space when the
             // box's TextChanged first clamps against it.
             this.GetFreeCacheSpace();
-            _maxCacheSize = EditingSolution.Configuration.Segment.CacheDiskLim;
+            MaxCacheSize = EditingSolution.Configuration.Segment.CacheDiskLim;
 
             // Index 0 is always the auto-select entry; the GPUs follow it, the best one first.
             _availableGpu.Add(MTResources.Strings.GetString("idsAutoSelect"));
