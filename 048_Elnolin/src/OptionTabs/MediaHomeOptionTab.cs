@@ -118,8 +118,9 @@ namespace Elnolin.OptionTabs
 				textBox.Text = textBox.Text.Remove(offset, changes[0].AddedLength);
 				textBox.Select(offset, 0);
 			}
-			// Re-checks only at length 0 or 1, where the box can switch between empty and filled.
-			if (textBox.Text.Length < 2)
+			// Re-checks where the box can switch between empty and filled: at length 0 or 1, or when
+			// the inserted text is all it holds (a number pasted into an empty box).
+			if (textBox.Text.Length < 2 || textBox.Text.Length == changes[0].AddedLength)
 			{
 				CheckNullValues();
 			}
