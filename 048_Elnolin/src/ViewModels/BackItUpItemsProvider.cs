@@ -57,9 +57,12 @@ namespace Elnolin.ViewModels
 
 		private void CallManager_Revoked(object sender, EventArgs e)
 		{
-			// Assumes the recently-added item is present at index 1; a revoke with only one item
-			// throws.
-			this.CustomItems.RemoveAt(1);
+			// The recently-added item at index 1 is present only after a successful sign-in; a revoke
+			// with only the backup item leaves it.
+			if (this.CustomItems.Count == 2)
+			{
+				this.CustomItems.RemoveAt(1);
+			}
 		}
 
 		private void CallManager_Authorized(object sender, EventArgs e)
