@@ -137,33 +137,33 @@ namespace Elnolin.ViewModels
 
 		private void LocalLibrary_FilesChanged(object sender, MediaLibraryFilesChangedEventArgs e)
 		{
-			// The handler may run off the UI thread. It works on a copy of the view, and the view
-			// itself is only changed through the Dispatcher.
-			var itemsInView = this.CollectionView.SourceCollection.Cast<Sdk.ViewModels.LibraryItemViewModel>().ToList();
-
+			// The handler may run off the UI thread, so the view is only read and changed through the
+			// Dispatcher.
 			if (!e.Added.IsNullOrEmpty())
 			{
-				IList<Sdk.ViewModels.LibraryItemViewModel> itemsToRemove = new List<Sdk.ViewModels.LibraryItemViewModel>();
-				foreach (var file in e.Added)
-				{
-					if (!string.IsNullOrEmpty(file.HashValueAtImport))
-					{
-						// A file added to the library removes at most one shown item, namely the
-						// first one whose hash matches.
-						var matchingItem = itemsInView.FirstOrDefault(item =>
-						{
-							var lastModificationDate = this.isIPhone ? System.DateTime.MinValue : item.FileModificationTime;
-							return MediaLibrary.GenerateFileHashValueForImport(item.RawFileName, item.FileSize, lastModificationDate) == file.HashValueAtImport;
-						});
-						if (matchingItem != null)
-						{
-							itemsToRemove.Add(matchingItem);
-						}
-					}
-				}
-
 				this.Dispatcher.BeginInvoke(new System.Action(() =>
 				{
+					var itemsInView = this.CollectionView.SourceCollection.Cast<Sdk.ViewModels.LibraryItemViewModel>().ToList();
+
+					IList<Sdk.ViewModels.LibraryItemViewModel> itemsToRemove = new List<Sdk.ViewModels.LibraryItemViewModel>();
+					foreach (var file in e.Added)
+					{
+						if (!string.IsNullOrEmpty(file.HashValueAtImport))
+						{
+							// A file added to the library removes at most one shown item, namely the
+							// first one whose hash matches.
+							var matchingItem = itemsInView.FirstOrDefault(item =>
+							{
+								var lastModificationDate = this.isIPhone ? System.DateTime.MinValue : item.FileModificationTime;
+								return MediaLibrary.GenerateFileHashValueForImport(item.RawFileName, item.FileSize, lastModificationDate) == file.HashValueAtImport;
+							});
+							if (matchingItem != null)
+							{
+								itemsToRemove.Add(matchingItem);
+							}
+						}
+					}
+
 					this.ItemsCollectionView.RemoveItems(this.CollectionView, itemsToRemove);
 				}));
 			}
