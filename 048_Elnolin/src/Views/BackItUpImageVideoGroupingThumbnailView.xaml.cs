@@ -50,10 +50,6 @@ namespace Elnolin.Views
         /// </summary>
         void self_Unloaded(object sender, RoutedEventArgs e)
         {
-            // Removing Loaded here means a view unloaded and then loaded again does not rewire its
-            // handlers.
-            Loaded -= self_Loaded;
-            Unloaded -= self_Unloaded;
             SizeChanged -= self_SizeChanged;
             //HACK: Strong Link to Application Global settings!
             Settings.Default.PropertyChanged -= this.Settings_PropertyChanged;
