@@ -541,8 +541,7 @@ namespace Elnolin.ViewModels
       }
       if (currentSortMode == ItemSortMode.Size)
       {
-        // The Size mode orders by DisplayName, not by file size.
-        return mediaItems.OrderBy(item => item.DisplayName).ThenBy(item => item.FileKey);
+        return mediaItems.OrderBy(item => item.FileSize).ThenBy(item => item.FileKey);
       }
 
       return mediaItems;
