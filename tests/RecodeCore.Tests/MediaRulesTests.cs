@@ -89,6 +89,19 @@ namespace RecodeCore.Tests
             Assert.Equal(new string('A', 32), BurnHelper.IsoFromJolietName(new string('a', 40)));
             Assert.Equal(string.Empty, BurnHelper.IsoFromJolietName(null));
         }
+
+        // The encoder of the audio list's WAV profile, whose transcoder profile holds one audio stream, made for a file with
+        // two: the second stream's settings are those of a container that supports nothing, and its format the profile's.
+        [Fact]
+        public void AnAudioStreamPastTheTranscodersStreamsHasNoSupportedSettings()
+        {
+            var wav = new RecodeJobManager().AllBaseProfiles.Single(p => p.ProfileName == "WAV");
+
+            var audio = EncoderFactory.CreateEncoder(wav, 2).Audio(1);
+
+            Assert.False(audio.Bitrate.IsSupported);
+            Assert.Equal(wav.Audio.AudioFormatID.ID, audio.Encoding.Value);
+        }
     }
 
     public class DeviceSelectionTests

@@ -23,14 +23,15 @@ namespace Ellemex.Recode.Encoding.PTT
         {
             _encoder = encoder;
 
-            // If the container for this index cannot be fetched, the field stays null and every
-            // property is built on a null container.
+            // If the container for this index cannot be fetched, a substitute container that
+            // supports no property stands in for it.
             try
             {
                 _audioPropertyContainer = encoder.Profile.get_AudioPropertyContainer(index);
             }
             catch (Exception)
             {
+                _audioPropertyContainer = new PttFakeProfilePropertyContainer();
             }
         }
 
