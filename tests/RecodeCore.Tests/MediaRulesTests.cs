@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.Encoding;
 using Ellemex.Recode.Helper;
@@ -101,6 +103,27 @@ namespace RecodeCore.Tests
 
             Assert.False(audio.Bitrate.IsSupported);
             Assert.Equal(wav.Audio.AudioFormatID.ID, audio.Encoding.Value);
+        }
+
+        // Under a German interface, a kept subtitle whose user chose the first tag (ENU) is made again as a kept job's
+        // subtitles are (MediaContentJobVM's constructor): it keeps ENU, while a subtitle added anew takes the interface's DEU.
+        [Fact]
+        public void AKeptSubtitleKeepsTheFirstTagWhileANewOneTakesTheInterfacesTag()
+        {
+            var culture = Thread.CurrentThread.CurrentUICulture;
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("de-DE");
+            try
+            {
+                var kept = new ProfileSubtitleAttributes(0, "kept.srt", 1) { SubtitleTagIndex = 0 };
+                var added = new ProfileSubtitleAttributes(0, "", 0);
+
+                Assert.Equal("ENU", new ItemSubtitleViewModel(kept, kept.Path, 25, 0, null, 1).SubtitleTag);
+                Assert.Equal("DEU", new ItemSubtitleViewModel(added, "added.srt", 25, 1, null, 1).SubtitleTag);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = culture;
+            }
         }
     }
 

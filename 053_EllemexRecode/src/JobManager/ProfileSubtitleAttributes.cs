@@ -15,6 +15,7 @@ namespace Ellemex.Recode.JobManager
             CombineIndex = combineIndex;
             SourceFramerate = -1;
             OldFramerateIndex = -1;
+            SubtitleTagIndex = -1;
         }
 
         public string Path { get; set; }
@@ -26,6 +27,9 @@ namespace Ellemex.Recode.JobManager
         /// </summary>
         public int CombineIndex { get; set; }
 
+        /// <summary>
+        /// The chosen entry of the language tag list; negative until one is chosen.
+        /// </summary>
         public int SubtitleTagIndex { get; set; }
 
         /// <summary>

@@ -57,14 +57,14 @@ namespace Ellemex.Recode.ViewModels
             _subtitleAttribute.Path = subtitlePath;
             _subtitleAttribute.Index = index;
             _subtitleAttribute.SourceFramerate = sourceFramerate;
-            // Tag index 0 is treated as "not chosen" and replaced by the default tag when that tag
-            // is in the list. The same happens when the stored tag really is the first entry,
-            // "ENU".
-            if (_subtitleAttribute.SubtitleTagIndex == 0)
+            // A negative tag index means "not chosen": it is replaced by the default tag when that
+            // tag is in the list, else by the first entry, "ENU". A chosen tag is kept.
+            if (_subtitleAttribute.SubtitleTagIndex < 0)
             {
                 // ToUpper is needed because _subTags holds upper-case codes and Contains compares
                 // case-sensitively.
                 var defaultTag = Utils.GetDefaultTagForSubtitles().ToUpper();
+                _subtitleAttribute.SubtitleTagIndex = 0;
                 if (_subTags.Contains(defaultTag))
                 {
                      _subtitleAttribute.SubtitleTagIndex = _subTags.IndexOf(defaultTag);
