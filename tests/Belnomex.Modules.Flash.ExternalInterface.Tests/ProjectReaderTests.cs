@@ -51,6 +51,20 @@ namespace Belnomex.Modules.Flash.ExternalInterface.Tests
         }
 
         [Fact]
+        public void RecoveredPhotobookGivesItsPagesThroughThePageReader()
+        {
+            const string document =
+                "<object xmlns:asx3m='hr.binaria.asx3m'><project asx3m:type='ca.belnomex.photobook.model.vo.PhotobookVO'>" +
+                "<pageList><pages>" +
+                "<item asx3m:type='ca.belnomex.photobook.model.vo.PhotobookPageVO'/><item asx3m:type='ca.belnomex.photobook.model.vo.PhotobookPageVO'/>" +
+                "</pages></pageList></project></object>";
+
+            var reader = Assert.IsAssignableFrom<IProjectPageReader>(ProjectReaderFactory.Create(document));
+
+            Assert.Equal(2, reader.Pages);
+        }
+
+        [Fact]
         public void CalendarPhotosMergeProjectAndDayCellsAndPagesCountMonths()
         {
             const string document =

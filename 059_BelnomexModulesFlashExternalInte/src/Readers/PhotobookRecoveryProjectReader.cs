@@ -5,9 +5,9 @@ using System.Xml;
 namespace Belnomex.Modules.Flash.ExternalInterface.Readers
 {
     /// <summary>
-    /// Pages is public here but sits outside the IProjectReader contract this class declares.
+    /// Reads recovered photobook documents; Pages counts their photobook pages.
     /// </summary>
-    public class PhotobookRecoveryProjectReader : RecoveryProjectReaderBase, IProjectReader
+    public class PhotobookRecoveryProjectReader : RecoveryProjectReaderBase, IProjectPageReader
     {
         public PhotobookRecoveryProjectReader(string document, XmlDocument xmlDocument, XmlNamespaceManager xmlNs)
             : base(document, xmlDocument, xmlNs)
