@@ -121,7 +121,7 @@ namespace CalmeVan
 
             CancelLUTApply();
 
-            RotateImage(RotateFlipType.RotateNoneFlipX);
+            RotateImage(RotateFlipType.Rotate180FlipX);
 
             rotateState = rotateState + 1 > RotateFlipType.Rotate270FlipNone ?
                 RotateFlipType.RotateNoneFlipNone : rotateState + 1;
@@ -148,7 +148,7 @@ namespace CalmeVan
 
             CancelLUTApply();
 
-            RotateImage(RotateFlipType.Rotate180FlipX);
+            RotateImage(RotateFlipType.RotateNoneFlipX);
 
             rotateState = rotateState + 1 > RotateFlipType.Rotate270FlipNone ?
                 RotateFlipType.RotateNoneFlipNone : rotateState + 1;
