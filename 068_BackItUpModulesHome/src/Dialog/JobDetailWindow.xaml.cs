@@ -230,8 +230,8 @@ namespace BackItUp.Modules.Home.Dialog
                 throw new ArgumentNullException("Job");
             }
 
-            DataContext = this;
             UIJobItem = uiJobItem;
+            DataContext = this;
         }
 
         /// <summary>
