@@ -1218,33 +1218,33 @@ namespace CalmeVan.UIControl
                 ImageEditOperation operation;
                 Size size = new Size();
 
-                // The operation, the flag and the display size are copied together under the lock.
+                // The operation, the flag and the display size are copied together under the lock,
+                // and the flag is cleared there too, so a request made after the copy stays pending.
                 // This keeps a render from mixing a new operation with an old display size.
                 lock (self.syncRoot)
                 {
                     isCreatePreview = self.isCreatePreview;
+                    self.isCreatePreview = false;
                     operation = self.PreviewOperation;
                     size = self.displayRect.Size;
                 }
                 
                 ImageSource previewImage = null;
-                // A wake with no pending request (isCreatePreview false) still posts an update,
-                // with a null image.
+                // A wake with no pending request (isCreatePreview false) renders and posts nothing.
                 if(isCreatePreview)
 				{
-					self.isCreatePreview = false;
 					previewImage = self.CreatePreviewImage(operation);
-                }
-                // MainWindow.UpdatePreview is only reached through the dispatcher, so the UI is
-                // touched on its own thread. iscuted is read at that later moment, not when the
-                // render started.
-                self.Dispatcher.BeginInvoke(new Action(delegate()
-                    {
-                        lock (self.syncRoot)
+                    // MainWindow.UpdatePreview is only reached through the dispatcher, so the UI is
+                    // touched on its own thread. iscuted is read at that later moment, not when the
+                    // render started.
+                    self.Dispatcher.BeginInvoke(new Action(delegate()
                         {
-                            self.MainWindow.UpdatePreview(previewImage, self.iscuted);
-                        }
-                    }));
+                            lock (self.syncRoot)
+                            {
+                                self.MainWindow.UpdatePreview(previewImage, self.iscuted);
+                            }
+                        }));
+                }
             }
         }
 
