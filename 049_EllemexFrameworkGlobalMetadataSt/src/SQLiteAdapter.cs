@@ -290,7 +290,7 @@ namespace Ellemex.Framework.GlobalMetadataStore
                         if (string.IsNullOrEmpty(command))//no change detected, skip save.
                         {
                             // INVALID_ID (0) is returned only when no statement was issued; every
-                            // other path returns connector.ObjectId.
+                            // other path that does not throw returns connector.ObjectId.
                             return INVALID_ID;
                         }
 
@@ -340,9 +340,9 @@ namespace Ellemex.Framework.GlobalMetadataStore
             }
             catch (DbException dbEx)
             {
-                // Failures here are only traced, not thrown. The caller gets connector.ObjectId
-                // even when the write did not happen.
-                SQLiteAdapter.TraceDatabaseException("StoreMetadata", dbEx);
+                // Failures are thrown as for the queries, so the caller never takes an unwritten
+                // object for a stored one.
+                SQLiteAdapter.HandleDatabaseException("StoreMetadata Failed", dbEx);
             }
             return connector.ObjectId;
         }

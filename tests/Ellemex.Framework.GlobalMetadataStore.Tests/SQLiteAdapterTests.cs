@@ -239,7 +239,7 @@ namespace Ellemex.Framework.GlobalMetadataStore.Tests
         }
 
         [Fact]
-        public void QueryErrorsThrowWithTheirKindWhileStoreErrorsAreOnlyTraced()
+        public void QueryAndMetadataStoreErrorsThrowWithTheirKind()
         {
             SQLiteAdapter adapter = this.Open();
             using (IDataStorageConnector connector = adapter.BeginActions(BeginActionTypes.None))
@@ -249,7 +249,9 @@ namespace Ellemex.Framework.GlobalMetadataStore.Tests
                 Assert.Equal(DBErrorCode.FatalError, ex.ErrorCode);
                 Assert.IsAssignableFrom<DbException>(ex.InnerException);
 
-                adapter.StoreMetadata(connector, "a1", Values("NoSuchColumn", 1L));
+                ex = Assert.Throws<GlobalMetadataStoreDatabaseException>(
+                    () => adapter.StoreMetadata(connector, "a1", Values("NoSuchColumn", 1L)));
+                Assert.Equal(DBErrorCode.FatalError, ex.ErrorCode);
                 Assert.Throws<InvalidOperationException>(() => adapter.DeleteMetadata(connector, "a1", new DBMetadata()));
             }
         }
