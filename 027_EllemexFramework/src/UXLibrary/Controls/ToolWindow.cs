@@ -62,6 +62,11 @@ namespace Ellemex.Framework.UXLibrary.Controls
                 "ToolWindowClose",
                 "Ellemex.Framework.UXLibrary.ToolWindow.CloseCommand",
                 typeof(ToolWindow));
+            // Setup UxGlobal event handlers, once for the class.
+            EventManager.RegisterClassHandler(
+                    typeof(ToolWindow),
+                    ButtonBase.ClickEvent,
+                    new RoutedEventHandler(OnButtonClick));
         }
 
         public ToolWindowCloseReason CloseReason { get; protected set; }
@@ -178,11 +183,6 @@ namespace Ellemex.Framework.UXLibrary.Controls
         protected override void OnInitialized(EventArgs e)
         {
             base.OnInitialized(e);
-            // Setup UxGlobal event handlers.
-            EventManager.RegisterClassHandler(
-                    typeof(ToolWindow),
-                    ButtonBase.ClickEvent,
-                    new RoutedEventHandler(OnButtonClick));
             // Make sure my command bindings survive sub-classes.
             CommandBindings.Add(
                         new CommandBinding(ToolWindowClose, DoClose, CanClose));

@@ -31,6 +31,10 @@ namespace Ellemex.Framework.UXLibrary.Controls
 		{
 			DefaultStyleKeyProperty.OverrideMetadata(typeof(ToolWindow), new FrameworkPropertyMetadata(typeof(ToolWindow)));
 			ToolWindowClose = new RoutedUICommand("ToolWindowClose", "Ellemex.Framework.UXLibrary.ToolWindow.CloseCommand", typeof(ToolWindow));
+
+			// Click bubbles here from every button in the template, registered once for the class.
+			// OnButtonClick tells the buttons apart by element name only.
+			EventManager.RegisterClassHandler(typeof(ToolWindow), ButtonBase.ClickEvent, new RoutedEventHandler(OnButtonClick));
 		}
 
 		/// <summary>
@@ -255,16 +259,12 @@ namespace Ellemex.Framework.UXLibrary.Controls
 			set { SetValue(CornerRadiusProperty, value); }
 		}
 		/// <summary>
-		/// Handles <see cref="E:System.Windows.Window.Initialized"/> event by creating standard command bindings and click event handler.
+		/// Handles <see cref="E:System.Windows.Window.Initialized"/> event by creating standard command bindings.
 		/// </summary>
 		/// <param name="e">Event arguments</param>
 		protected override void OnInitialized(EventArgs e)
 		{
 			base.OnInitialized(e);
-
-			// Click bubbles here from every button in the template. OnButtonClick tells the
-			// buttons apart by element name only.
-			EventManager.RegisterClassHandler(typeof(ToolWindow), ButtonBase.ClickEvent, new RoutedEventHandler(OnButtonClick));
 
 			// Both close commands are always executable, see CanClose. ApplicationCommands.Close
 			// is recorded as a system-menu close.
