@@ -90,6 +90,35 @@ namespace MediaBrowser.Tests
             }
         }
 
+        /// <summary>
+        /// A scene tag group, like a place group, joins the library's device event only while
+        /// something is bound to it, so the groups of a regrouping are not kept alive by the library.
+        /// </summary>
+        [Fact]
+        public void ASceneTagGroup_FollowsDeviceChangesOnlyWhileBound()
+        {
+            MediaLibraries.SetLocalLibrary(() => (LibraryAdapter)FormatterServices.GetUninitializedObject(typeof(Elnolin.Sdk.MediaLibraryAdapter)));
+            try
+            {
+                var library = MediaLibraries.LocalLibrary;
+                var group = new SceneTagGroupItemViewModel();
+                Assert.Null(DeviceChanged(library));
+
+                var raised = new List<string>();
+                PropertyChangedEventHandler binding = (sender, e) => raised.Add(e.PropertyName);
+                group.PropertyChanged += binding;
+                DeviceChanged(library).Invoke(library, null);
+                Assert.Equal(new[] { "IsFileOffline" }, raised);
+
+                group.PropertyChanged -= binding;
+                Assert.Null(DeviceChanged(library));
+            }
+            finally
+            {
+                MediaLibraries.SetLocalLibrary(null);
+            }
+        }
+
         private static EventHandler<MediaLibraryDeviceChangedEventArgs> DeviceChanged(LibraryAdapter library)
         {
             return (EventHandler<MediaLibraryDeviceChangedEventArgs>)typeof(LibraryAdapter)

@@ -22,13 +22,12 @@ namespace MiniHub.ViewModels
     {
         #region constructors
         /// <summary>
-        /// Subscribes to device changes so that bindings re-read IsFileOffline when a device comes
-        /// or goes. IsFileOffline is computed on every read, so a notification is all it needs.
+        /// Device changes make bindings re-read IsFileOffline when a device comes or goes.
+        /// IsFileOffline is computed on every read, so a notification is all it needs. The library
+        /// event is joined only while PropertyChanged has subscribers.
         /// </summary>
         public SceneTagGroupItemViewModel()
         {
-            MediaLibraries.LocalLibrary.DeviceChanged +=
-                LibraryAdapter_DeviceChanged;
         }
 
         /// <summary>
@@ -235,14 +234,36 @@ namespace MiniHub.ViewModels
         private IList<LibraryItemViewModel> items = new List<LibraryItemViewModel>();
         #endregion
         #region INotifyPropertyChanged Members
-        public event PropertyChangedEventHandler PropertyChanged;
+        private PropertyChangedEventHandler propertyChanged;
+
+        public event PropertyChangedEventHandler PropertyChanged
+        {
+            add
+            {
+                var before = propertyChanged;
+                propertyChanged += value;
+                if (before == null && propertyChanged != null)
+                {
+                    MediaLibraries.LocalLibrary.DeviceChanged += LibraryAdapter_DeviceChanged;
+                }
+            }
+            remove
+            {
+                var before = propertyChanged;
+                propertyChanged -= value;
+                if (before != null && propertyChanged == null)
+                {
+                    MediaLibraries.LocalLibrary.DeviceChanged -= LibraryAdapter_DeviceChanged;
+                }
+            }
+        }
 
         /// <summary>
         /// Report the property change.
         /// </summary>
         public void ReportPropertyChanged(params string[] propertyNames)
         {
-            var hnd = this.PropertyChanged;
+            var hnd = this.propertyChanged;
             if (hnd != null)
             {
                 if (propertyNames == null)
@@ -267,7 +288,7 @@ namespace MiniHub.ViewModels
         /// </summary>
         protected void ReportAllPropertiesChanged()
         {
-            var hnd = this.PropertyChanged;
+            var hnd = this.propertyChanged;
             if (hnd != null)
             {
                 foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(this))
