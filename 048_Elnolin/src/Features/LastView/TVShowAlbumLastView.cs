@@ -32,9 +32,9 @@ namespace Elnolin.Features.LastView
             global::Elnolin.ViewModels.TVShowAlbumBrowsingViewModel albumBrowsingView)
             : base(mainView)
         {
-            // The view mode names the movie album browsing screen, which is where TV show albums
+            // The view mode names the TV show album browsing screen, which is where TV show albums
             // are shown.
-            this.ViewMode = "MainViewMode.MovieAlbumBrowsing";
+            this.ViewMode = "MainViewMode.TVShowAlbumBrowsing";
             this.albumBrowsingView = albumBrowsingView;
         }
 
