@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Windows.Threading;
 using BackItUpCloud;
 using Elnolin.Sdk.Helper.BackItUp;
 using Xunit;
@@ -104,6 +105,37 @@ namespace MediaHub.Sdk.Tests
 
             Assert.Equal(CallResult.Unauthorized, code.Result);
             Assert.Null(code.Redirect);
+        }
+
+        [Fact]
+        public void Share_WhoseServerTakesTheBodyButNeverAnswers_FailsAfterTheTimeout()
+        {
+            // A storage server that reads the request and never sends a response.
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            try
+            {
+                // The call is sent from a thread with a running dispatcher, as CallManager sends it; the dispatcher is left
+                // when the callback has come or after 90 seconds.
+                var frame = new DispatcherFrame();
+                var deadline = DateTime.Now.AddSeconds(90);
+                var call = new CreateShareCall(new[] { "Media Home/photo.jpg" }) { StorageServer = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port };
+                bool answered = false;
+                call.Callback = c => answered = true;
+                var poll = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(100) };
+                poll.Tick += (s, e) => frame.Continue = !answered && DateTime.Now < deadline;
+                poll.Start();
+                new CloudRequest(call);
+                Dispatcher.PushFrame(frame);
+                poll.Stop();
+
+                Assert.True(answered, "the call got no answer");
+                Assert.Equal(CallResult.NoConnection, call.Result);
+            }
+            finally
+            {
+                silent.Stop();
+            }
         }
 
         // Signs in as CallManager.Start does (the one-time code, the permanent token, then the storage subscription) and

@@ -27,6 +27,11 @@ namespace Elnolin.Sdk.Helper.BackItUp
         private DispatcherTimer timeout;
 
         /// <summary>
+        /// Dispatcher of the thread that sends the request; the timers tick on it.
+        /// </summary>
+        private readonly Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+
+        /// <summary>
         /// Initializes a new instance of the CloudRequest class.
         /// </summary>
         /// <param name="call">Cloud Call object</param>
@@ -114,8 +119,8 @@ namespace Elnolin.Sdk.Helper.BackItUp
                         // The request is stored before the timer starts so that a timeout can
                         // clear it.
                         call.Request = httpRequest;
-                        // The timer is created on the calling thread and ticks only if that thread
-                        // runs a dispatcher.
+                        // The timers of both phases tick on the calling thread's dispatcher, so
+                        // only if that thread runs one.
                         StartTimer(httpRequest);
                         return;
                     }
@@ -139,7 +144,7 @@ namespace Elnolin.Sdk.Helper.BackItUp
             // can start one.
             if (timeout == null)
             {
-                timeout = new DispatcherTimer();
+                timeout = new DispatcherTimer(DispatcherPriority.Background, dispatcher);
 
                 // Uploads get 90 seconds per phase and other calls get 60. The body phase and the
                 // response phase are timed separately.
