@@ -799,7 +799,16 @@ namespace Elnolin.Sdk.Helper
 
                     using (System.Drawing.Bitmap tempImage = bitmap.Clone(new System.Drawing.Rectangle((int)finalImageLeftPosition, (int)finalImageTopPosition, width, height), System.Drawing.Imaging.PixelFormat.Format32bppArgb))
                     {
-                        return Imaging.CreateBitmapSourceFromHBitmap(tempImage.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        IntPtr hBitmap = tempImage.GetHbitmap();
+                        try
+                        {
+                            return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        }
+                        finally
+                        {
+                            // The bitmap source holds its own copy of the pixels.
+                            NativeMethods.DeleteObject(hBitmap);
+                        }
                     }
                 }
             });
