@@ -181,10 +181,13 @@ namespace Elnolin.Sdk.Helper
                 return;
             }
 
-            // The flat list and map are rebuilt from scratch. GetResultList then appends the
-            // grouped items that are not in the map yet.
+            // The flat list and map are rebuilt from scratch from the grouped items, in group
+            // order; new items that no group holds are appended after them.
             this.internalCollection.Clear();
             this.internalCollectionMap.Clear();
+
+            this.customGroup.AddItems(toBeAdded, sort);
+            this.GetResultList(this.customGroup.Items);
             foreach (object item in toBeAdded)
             {
                 if (!this.internalCollectionMap.ContainsKey(item))
@@ -193,9 +196,6 @@ namespace Elnolin.Sdk.Helper
                     this.internalCollection.Add(item);
                 }
             }
-
-            this.customGroup.AddItems(toBeAdded, sort);
-            this.GetResultList(this.customGroup.Items);
         }
 
         void RemoveUpdatedItems(IEnumerable newItems)
