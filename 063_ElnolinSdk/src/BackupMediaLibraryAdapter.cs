@@ -26,9 +26,8 @@ namespace Elnolin.Sdk
                 {
                     if (instance == null)
                     {
-                        // It takes the read-only flag from MediaLibraryAdapter, not from its own
-                        // IsReadOnly property, at the moment it is first used.
-                        instance = new BackupMediaLibraryAdapter("MediaHub", MediaLibraryAdapter.IsReadOnly);
+                        // It takes its own IsReadOnly flag at the moment it is first used.
+                        instance = new BackupMediaLibraryAdapter("MediaHub", BackupMediaLibraryAdapter.IsReadOnly);
                     }
 
                     return instance;
