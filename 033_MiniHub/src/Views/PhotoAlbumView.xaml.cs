@@ -57,11 +57,6 @@ namespace MiniHub.Views
     private void self_Unloaded( object sender, RoutedEventArgs e )
     {
       this.ItemContextPropertyDescriptor.RemoveValueChanged( this.DataContext, this.ItemContextChanged );
-
-      // After one unload the view no longer reacts to Loaded, so a reloaded instance gets no new
-      // subscription or binding.
-      this.Loaded -= self_Loaded;
-      this.Unloaded -= self_Unloaded;
     }
 
     /// <summary>

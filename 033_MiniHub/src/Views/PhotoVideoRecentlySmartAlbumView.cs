@@ -78,9 +78,6 @@ namespace MiniHub.Views
         void self_Unloaded(object sender, RoutedEventArgs e)
         {
             ItemContextPropertyDescriptor.RemoveValueChanged(DataContext, ItemContextChanged);
-
-            Loaded -= self_Loaded;
-            Unloaded -= self_Unloaded;
         }
 
         PhotoVideoRecentlySmartAlbumViewModel ViewModel
