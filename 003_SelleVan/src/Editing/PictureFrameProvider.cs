@@ -110,6 +110,7 @@ internal class PictureFrameProvider : FrameProvider
 			AssetFrame assetFrame = new AssetFrame(position, actualThumbSize, new System.Drawing.Size(imageItem.Width, imageItem.Height));
 			assetFrame.RetrieveCompleted += OnRetrieveCompleted;
 			assetFrame.RetrieveFailed += OnRetrieveFailed;
+			FrameManager.Instance.RetrieveFrame(new TrackerGrabber(mediaAsset.FullName, 1, 1, new NEEPro.TLRect2 { width = 1, height = 1 }), assetFrame);
 		}
 		else if (base.SourceItem is PlaceholderItem placeholderItem && placeholderItem.FirstFrame != null)
 		{
