@@ -265,9 +265,9 @@ namespace SelleVan.Common
                 char currentCharacter = e.Text[0];
                 bool isDigit = false;
 
-                // Allows only ASCII digits without Shift, and only the first character is tested,
-                // so no sign or decimal point can be typed.
-                if (currentCharacter >= '0' && currentCharacter <= '9' && Keyboard.Modifiers != ModifierKeys.Shift)
+                // Allows only ASCII digits, the decimal point and the minus sign without Shift, and
+                // only the first character is tested.
+                if ((currentCharacter >= '0' && currentCharacter <= '9' || currentCharacter == '.' || currentCharacter == '-') && Keyboard.Modifiers != ModifierKeys.Shift)
                 {
                     isDigit = true;
                 }
