@@ -730,15 +730,11 @@ namespace MotionTracker.EditingUI
                 //while tracking, we just pause current tracking.
                 if (!_isStopingTracking)
                 {
-                    _isStopingTracking = true;
-                    // The wait cursor stays until MotionTrackerChanged resets Mouse.OverrideCursor
-                    // on cancel or complete.
-                    Mouse.OverrideCursor = Cursors.Wait;
                     bool needStop = true;
 
-                    // For segment tracking, a one-frame request does not stop the current run.
-                    // _isStopingTracking and the wait cursor are still set, though, until the
-                    // engine reports completion.
+                    // For segment tracking, a one-frame request does not stop the current run, so
+                    // it sets neither _isStopingTracking nor the wait cursor and a later stop
+                    // request still stops it.
                     if (_trackingMethod == TrackingMethod.SegmentTracking)
                     {
                         if (trackingType == TrackingType.TrackingBackwardOneFrame ||
@@ -750,6 +746,10 @@ namespace MotionTracker.EditingUI
 
                     if (needStop)
                     {
+                        _isStopingTracking = true;
+                        // The wait cursor stays until MotionTrackerChanged resets Mouse.OverrideCursor
+                        // on cancel or complete.
+                        Mouse.OverrideCursor = Cursors.Wait;
                         EditingViewSolution.EditViewModel.CurrentTimeline.StopTracking();
                     }
                 }
