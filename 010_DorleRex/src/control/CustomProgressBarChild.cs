@@ -69,10 +69,9 @@ namespace DorleRex.control
                 animation = template.Clone();
                 
                 animation.Duration = this.Duration;
-                foreach (System.Windows.Media.Animation.Timeline timeline in animation.Children)
-                {
-                    timeline.BeginTime = this.BeginTime;
-                }
+                // The delay is put on the storyboard, not on its children, so a delayed block still
+                // runs a whole Duration instead of being cut off where the first cycle ends.
+                animation.BeginTime = this.BeginTime;
 
                 // The storyboard resolves target names through this scope, so the borders must be
                 // registered in it before BeginStoryboard.
