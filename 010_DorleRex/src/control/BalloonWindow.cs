@@ -226,9 +226,10 @@ namespace DorleRex.control
 
             // For TopLeft, an anchor at (200,300) with VerticalOffset 5, HorizontalArrowOffset 20
             // and HorizontalOffset 10 gives top 295 and left 190. Left and Right centre the
-            // balloon's side on the anchor; None leaves both at 0.
+            // balloon's side on the anchor; None, with no arrow, is placed as TopLeft.
             switch (hostingControl.ArrowPlacement)
             {
+                case BalloonTipArrowPlacement.None:
                 case BalloonTipArrowPlacement.TopLeft:
                     top = dipLocation.Y - hostingControl.VerticalOffset;
                     left = dipLocation.X - hostingControl.HorizontalArrowOffset + hostingControl.HorizontalOffset;

@@ -163,7 +163,8 @@ namespace MotionTracker.EditingUI
 
         /// <summary>
         /// Anchors to the host centre, or to an edge picked by the sign of an offset, then places
-        /// the arrow corner there, or for Left and Right the middle of that side.
+        /// the arrow corner there, or for Left and Right the middle of that side; None, with no
+        /// arrow, is placed as TopLeft.
         /// </summary>
         private void UpdatePosition()
         {
@@ -191,6 +192,7 @@ namespace MotionTracker.EditingUI
 
             switch (hostingControl.ArrowPlacement)
             {
+                case BalloonTipArrowPlacement.None:
                 case BalloonTipArrowPlacement.TopLeft:
                 top = pos.Y - hostingControl.VerticalOffset;
                 left = pos.X - hostingControl.HorizontalArrowOffset + hostingControl.HorizontalOffset;

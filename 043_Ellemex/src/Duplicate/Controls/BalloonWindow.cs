@@ -243,7 +243,9 @@ namespace Ellemex.Duplicate.Controls
             {
                 // Top placements put the balloon below the anchor; Bottom placements subtract the
                 // balloon height so it sits above. Right placements subtract the balloon width.
-                // Left and Right centre the balloon's side on the anchor.
+                // Left and Right centre the balloon's side on the anchor; None, with no arrow, is
+                // placed as TopLeft.
+                case BalloonTipArrowPlacement.None:
                 case BalloonTipArrowPlacement.TopLeft:
                     top = topLeft.Y - this.hostingControl.VerticalOffset;
                     left = topLeft.X +

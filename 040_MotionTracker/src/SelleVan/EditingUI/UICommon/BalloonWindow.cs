@@ -218,8 +218,10 @@ namespace SelleVan.EditingUI.UICommon
             {
                 // Placement names where the arrow sits on the balloon: Bottom variants lift the
                 // balloon by its own height, Right variants shift it left by its own width, and Left
-                // and Right centre the balloon's side on the anchor. E.g. centre X 500, width 200,
-                // arrow offset 20, offset 0 gives TopRight left 280.
+                // and Right centre the balloon's side on the anchor; None, with no arrow, is placed
+                // as TopLeft. E.g. centre X 500, width 200, arrow offset 20, offset 0 gives TopRight
+                // left 280.
+                case BalloonTipArrowPlacement.None:
                 case BalloonTipArrowPlacement.TopLeft:
                     top = center.Y - hostingControl.VerticalOffset;
                     left = center.X - hostingControl.HorizontalArrowOffset + hostingControl.HorizontalOffset;
