@@ -175,9 +175,9 @@ namespace BackItUp.SmartPhone.CommonWindow
                                 throw new ArgumentNullException("Please implement IWaitingPageViewModel for your CommonWindow's view model.");
 
                             _waitingPage = new WaitingPage();
-                            this.IsShowCloseButton = false;
                             _waitingPage.DataContext = this.DataContext;
                         }
+                        this.IsShowCloseButton = false;
                         page = _waitingPage;
                     }
                     break;
