@@ -105,7 +105,7 @@ namespace NorveBex.Util
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
-                return;
+                throw;
             }
             // Runs only when the body was built in full, so a partial request never reaches
             // GetResponse.
@@ -136,11 +136,13 @@ namespace NorveBex.Util
                         Console.WriteLine(reader.ReadToEnd());
                     }
                 }
+                throw;
             }
             catch (Exception e)
             {
                 System.Console.WriteLine("ERROR");
                 System.Console.WriteLine(e.Message);
+                throw;
             }
         }
         static void writeCRLF(Stream o)
