@@ -61,16 +61,19 @@ namespace Ellemex.Duplicate
         }
 
         /// <summary>
-        /// Deletes any existing file first. Failures, including having no document, are traced and
+        /// Writes to a temporary file first and deletes any existing file only after that, so a
+        /// failed save leaves it in place. Failures, including having no document, are traced and
         /// not thrown.
         /// </summary>
         public void Save(string file)
         {
             try
             {
+                string tempFile = file + ".tmp";
+                xmlDocument.Save(tempFile);
                 if (File.Exists(file))
                     File.Delete(file);
-                xmlDocument.Save(file);
+                File.Move(tempFile, file);
             }
             catch(Exception err)
             {
