@@ -186,10 +186,11 @@ namespace Ellemex.DeviceManagerLibrary
             searchSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             // The send buffer is sized to exactly one request.
             searchSocket.SendBufferSize = searchData.Length;
+            // Any leaves the sending interface to the routing table; the group address is no local interface.
             searchSocket.SetSocketOption(
                 SocketOptionLevel.IP, 
                 SocketOptionName.MulticastInterface, 
-                IPAddress.Parse(MulticastIP).GetAddressBytes());
+                IPAddress.Any.GetAddressBytes());
             // Completion arrives in OnSocketEventCompleted, which reuses these same args to
             // receive the replies.
             if (!searchSocket.SendToAsync(asyncEvent))
