@@ -450,15 +450,16 @@ namespace Ellemex.DeviceManagerLibrary
                         }
                         else if (name == "LOCATION")
                         {
-                            // Location - URL to the device info. www.xxx.xxx.xxx:xxx/media/review/
+                            // Location - URL to the device info. http://xxx.xxx.xxx.xxx:xxx/media/review/
                             location = value;
                         }
                     }
                 }
 
-                // All three parts must be present. A NOTIFY whose NTS is missing or unrecognised
-                // leaves alive null and is dropped.
-                if (isAllowedServer && (alive != null) && !string.IsNullOrEmpty(location))
+                // All three parts must be present, and the location must be an absolute URL (the
+                // heartbeat and the device manager parse it). A NOTIFY whose NTS is missing or
+                // unrecognised leaves alive null and is dropped.
+                if (isAllowedServer && (alive != null) && Uri.TryCreate(location, UriKind.Absolute, out _))
                 {
                     lock (Elnolin.Sdk.Helper.WifiTransferDeviceService.LastAccessTime)
                     {

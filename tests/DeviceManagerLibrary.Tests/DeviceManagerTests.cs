@@ -112,6 +112,41 @@ namespace Ellemex.DeviceManagerLibrary.Tests
             }
         }
 
+        /// <summary>
+        /// An announcement whose location is no URL is dropped; the heartbeat, which parses each
+        /// location, goes on and the next device is still found.
+        /// </summary>
+        [Fact]
+        public void WifiDiscovery_AnnouncementWithAMalformedLocation_IsDroppedAndTheNextDeviceFound()
+        {
+            var changed = new ManualResetEventSlim();
+            var discovery = new WifiTransferDeviceDiscovery();
+            discovery.DeviceChanged += (s, e) => changed.Set();
+            discovery.FindDevices();
+            try
+            {
+                var bad = Encoding.UTF8.GetBytes("NOTIFY * HTTP/1.1\r\nNTS: ssdp:alive\r\nSERVER: WiFi+Transfer/1.0\r\nLOCATION: 127.0.0.1:9/media/review/\r\n\r\n");
+                var good = Encoding.UTF8.GetBytes("NOTIFY * HTTP/1.1\r\nNTS: ssdp:alive\r\nSERVER: WiFi+Transfer/1.0\r\nLOCATION: http://127.0.0.1:9/\r\n\r\n");
+                using (var client = new UdpClient())
+                {
+                    for (int i = 0; i < 50 && !changed.IsSet; i++)
+                    {
+                        client.Send(bad, bad.Length, "127.0.0.1", 1900);
+                        client.Send(good, good.Length, "127.0.0.1", 1900);
+                        changed.Wait(200);
+                    }
+                }
+
+                // The heartbeat pass that raised the event had parsed every tracked location first.
+                Assert.True(changed.IsSet);
+                Assert.Equal(new[] { "http://127.0.0.1:9/" }, discovery.Devices);
+            }
+            finally
+            {
+                discovery.Dispose();
+            }
+        }
+
         [Fact]
         public void DeviceUnmounted_KeepsTheDeviceUntilItsLastVolumeGoes()
         {
