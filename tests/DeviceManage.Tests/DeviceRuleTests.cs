@@ -47,6 +47,15 @@ namespace DeviceManage.Tests
         }
 
         [Fact]
+        public void Windows7PortSpeedGivesConnectionType()
+        {
+            // The hub's USB_DEVICE_SPEED: full speed is USB 1.1, high speed USB 2.0.
+            var convert = typeof(DeviceInfoHelper).GetMethod("ConvertToConnectionTypeWin7", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            Assert.Equal(UsbConnectionTypes.Usb110, convert.Invoke(null, new object[] { UsbInfo.Enums.UsbDeviceSpeed.UsbFullSpeed }));
+            Assert.Equal(UsbConnectionTypes.Usb200, convert.Invoke(null, new object[] { UsbInfo.Enums.UsbDeviceSpeed.UsbHighSpeed }));
+        }
+
+        [Fact]
         public void ThunderboltSerialKeepsLastEightOfZeroPadding()
         {
             Assert.Equal("1A2B3C4D", Utility.TrimSerialNumber("000000001A2B3C4D"));

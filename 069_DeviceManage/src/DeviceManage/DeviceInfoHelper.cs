@@ -966,9 +966,9 @@ namespace DeviceManage
                                 {
                                     bool bWin7 = DeviceManage.Helper.Utility.IsWin7();
                                     // On Windows 7 the port's Speed enum is mapped, and elsewhere
-                                    // RealSpeed is mapped. The two mappings are not aligned: low
-                                    // speed on Windows 7 maps to Usb110 and full speed maps to
-                                    // Usb200, while RealSpeed 2, 3 and 4 map to 1.1, 2.0 and 3.0.
+                                    // RealSpeed is mapped. Both give full speed as Usb110 and high
+                                    // speed as Usb200; low speed on Windows 7 maps to Usb110, while
+                                    // RealSpeed 2, 3 and 4 map to 1.1, 2.0 and 3.0.
                                     speed = bWin7 == true ? ConvertToConnectionTypeWin7(port.Speed) : ConvertToConnectionType(port.RealSpeed);
 
                                     _log.InfoFormat(string.Format("get usb connection type: deviceID: {0}, RealSpeed:{1}, Speed(maybe useful for win7):{2} convert speed: {3}, isWin7: {4}",
@@ -1015,8 +1015,8 @@ namespace DeviceManage
         }
 
         /// <summary>
-        /// Low, full and high speed map to Usb110, Usb200 and Usb300 respectively. Any other value
-        /// maps to Unknown.
+        /// Low and full speed map to Usb110, high speed to Usb200 (USB_DEVICE_SPEED 0, 1 and 2). Any
+        /// other value maps to Unknown.
         /// </summary>
         private static UsbConnectionTypes ConvertToConnectionTypeWin7(UsbInfo.Enums.UsbDeviceSpeed speed)
         {
@@ -1025,9 +1025,9 @@ namespace DeviceManage
                 case UsbInfo.Enums.UsbDeviceSpeed.UsbLowSpeed:
                     return UsbConnectionTypes.Usb110;
                 case UsbInfo.Enums.UsbDeviceSpeed.UsbFullSpeed:
-                    return UsbConnectionTypes.Usb200;
+                    return UsbConnectionTypes.Usb110;
                 case UsbInfo.Enums.UsbDeviceSpeed.UsbHighSpeed:
-                    return UsbConnectionTypes.Usb300;
+                    return UsbConnectionTypes.Usb200;
                 default:
                     return UsbConnectionTypes.Unknown;
             }
