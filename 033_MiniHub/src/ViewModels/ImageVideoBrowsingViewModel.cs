@@ -33,7 +33,7 @@ namespace MiniHub.ViewModels
         private readonly ImageVideoFilterModes[] rawFilterModes = { ImageVideoFilterModes.Photos | ImageVideoFilterModes.Videos, ImageVideoFilterModes.Photos, ImageVideoFilterModes.Videos };
         private ICollectionView filteringModes;
         private ImageVideoFilterModes currentFilterMode;
-        private readonly System.Windows.Input.ICommand openInDefaultAppCommand;
+        private readonly System.Windows.Input.ICommand openInDefaultAppCommand = CompositionHelper.Default.Container.GetExportedValue<MainViewModel>().OpenInDefaultAppCommand;
 
         /// <summary>
         /// Any failure during setup is traced rather than thrown, so the view model can still be
@@ -302,7 +302,9 @@ namespace MiniHub.ViewModels
         }
 
         /// <summary>
-        /// Each command getter below builds a new command on every read rather than caching one.
+        /// Each command getter below builds a new command on every read rather than caching one,
+        /// except OpenInDefaultAppCommand, which returns the main view model's command taken at
+        /// construction.
         /// </summary>
         public System.Windows.Input.ICommand OpenFileDialogCommand
         {
