@@ -1123,7 +1123,8 @@ namespace Ellemex.Framework.MediaLibrary
 
           var file = (from file2 in library.Entities.File
                       from folder in library.Entities.Folder
-                      where folder.MediaObjectFolderId == objectId.FolderId && 
+                      where file2.FKFolder == folder.PKFolder &&
+                            folder.MediaObjectFolderId == objectId.FolderId && 
                             file2.FileName  == name && 
                             file2.Extension == ext
                       select file2).FirstOrDefault();
@@ -1162,7 +1163,8 @@ namespace Ellemex.Framework.MediaLibrary
 
           var file = (from file2 in library.Entities.File
                       from folder in library.Entities.Folder
-                      where folder.MediaObjectFolderId == objectId.FolderId &&
+                      where file2.FKFolder == folder.PKFolder &&
+                            folder.MediaObjectFolderId == objectId.FolderId &&
                             file2.FileName  == name &&
                             file2.Extension == ext
                       select file2).FirstOrDefault();
