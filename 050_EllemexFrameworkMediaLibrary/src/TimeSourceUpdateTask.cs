@@ -157,6 +157,7 @@ namespace Ellemex.Framework.MediaLibrary
         /// MediaObjectSource.Extended + j - 1.
         /// </summary>
         private static IPropertyKey[] takenTimeKeys = new[] { 
+                PropertyKeyFactory.Create(PredefinedPropertyKey.MimeType),
                 PropertyKeyFactory.Create(PredefinedPropertyKey.Photo_DateTaken),
                 PropertyKeyFactory.Create(PredefinedPropertyKey.ItemCreationDate),
                 PropertyKeyFactory.Create(PredefinedPropertyKey.ItemModificationDate) };
