@@ -99,6 +99,15 @@ namespace MediaHub.Sdk.Tests
         }
 
         [Fact]
+        public void Upload_OfAnEmptyFile_MakesAFile()
+        {
+            SignIn();
+            Upload("empty.txt", "text/plain", new byte[0]);
+
+            Assert.IsType<File>(Assert.Single(Send(new ListEntriesCall(appFolderId, 0, -1), token, storage).Entries));
+        }
+
+        [Fact]
         public void SignIn_WithAWrongPassword_IsRefused()
         {
             var code = Send(new OAuthCall1("https://services.backup.example/api/v1/oauth/token", Email, "wrong"), null, null);

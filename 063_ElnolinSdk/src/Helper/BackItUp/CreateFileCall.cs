@@ -7,7 +7,8 @@ using System.IO;
 namespace Elnolin.Sdk.Helper.BackItUp
 {
 	/// <summary>
-	/// Creates a file or directory entry under ParentId and returns the server's entry for it.
+	/// Creates a file or directory entry under ParentId and returns the server's entry for it. A
+	/// directory is asked for with no size and no mime type.
 	/// </summary>
 	public class CreateFileCall : EntryCall
 	{
@@ -50,7 +51,7 @@ namespace Elnolin.Sdk.Helper.BackItUp
 				IDictionary<string, object> item = new Dictionary<string, object> { 
                         { "parentid", ParentId }, 
                         { "name", name },
-                        { "is_dir", size <= 0 },
+                        { "is_dir", size <= 0 && string.IsNullOrEmpty(MimeType) },
                         { "creationdate", DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture) },
                         { "modificationdate", modification.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture) }
                     };
