@@ -6,6 +6,7 @@ using Xunit;
 namespace Duplicate.Tests
 {
     /// <summary>The scan list file that XMLFileHelper writes.</summary>
+    [Collection("The application")]
     public class XmlFileSaveTests
     {
         [Fact]

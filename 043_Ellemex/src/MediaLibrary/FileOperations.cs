@@ -101,8 +101,8 @@ namespace Ellemex.MediaLibrary
 
 		public static void Copy(string sourceFileName, string destFileName, bool overwrite)
 		{
-			// Same three-attempt policy; the last exception is only traced, so this returns
-			// normally whether or not the copy happened.
+			// Same three-attempt policy; the last exception is traced and thrown on, so the
+			// caller learns that the copy did not happen.
 			var retry = 0;
 			while (true)
 			{
@@ -116,7 +116,7 @@ namespace Ellemex.MediaLibrary
 					MHStackTrace.Instance.Trace(ex);
 					if (++retry >= 3)
 					{
-						break;
+						throw;
 					}
 					Thread.Sleep(100);
 				}
@@ -151,7 +151,7 @@ namespace Ellemex.MediaLibrary
 
 		public static void Delete(string path)
 		{
-			// Same policy as Copy: failure after three attempts is traced, not thrown.
+			// Three attempts as in Copy, but failure after the third is only traced, not thrown.
 			var retry = 0;
 			while (true)
 			{

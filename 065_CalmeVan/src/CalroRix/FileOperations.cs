@@ -8,7 +8,7 @@ namespace CalroRix
 {
     /// <summary>
     /// File helpers that retry briefly, because another process may still hold the file. The retry
-    /// methods log failures and do not rethrow them.
+    /// methods log failures; Copy rethrows the last one, the others do not.
     /// </summary>
     public static class FileOperations
     {
@@ -87,8 +87,8 @@ namespace CalroRix
         }
 
         /// <summary>
-        /// Makes three attempts, then gives up silently, so callers cannot tell that the copy
-        /// failed; they should check the destination if it matters.
+        /// Makes three attempts, then throws the last exception, so callers learn that the copy
+        /// failed.
         /// </summary>
         public static void Copy(string sourceFileName, string destFileName, bool overwrite)
         {
@@ -105,7 +105,7 @@ namespace CalroRix
                     retryTimes++;
                     if (retryTimes >= 3)
                     {
-                        break;
+                        throw;
                     }
                     Thread.Sleep(100);
                     
@@ -135,7 +135,7 @@ namespace CalroRix
         }
 
         /// <summary>
-        /// Like Copy, this gives up silently after three attempts.
+        /// Unlike Copy, this gives up silently after three attempts.
         /// </summary>
         public static void Delete(string path)
         {
