@@ -457,6 +457,19 @@ namespace Ellemex.Duplicate
 					}
 				}
 
+				// A scan started by the main button (btn_next_Click) sets no IsInProgressing but holds
+				// the list until it ends (IsAllScanFinish false), and TryAddFolderInfo refuses folders
+				// until then, so the list is replaced only once it has ended, and only if this view is
+				// still the current one, as the handover asks.
+				while (!IsAllScanFinish)
+				{
+					await Task.Delay(100);
+				}
+				if ((Locator.GetCurrentView() as IViewCommon).CurrentViewType != ViewType.HomeView)
+				{
+					return;
+				}
+
 				// If it is HomeView 
 				addedFolderInfo.Clear();
 				await TryAddFolderInfo(folders);
