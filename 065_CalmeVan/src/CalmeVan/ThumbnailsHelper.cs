@@ -66,12 +66,14 @@ namespace CalmeVan
                     noPassedBorder = thumbnailHeight;
                 }
                 // Same proportional width as the high-quality path, but taken before any turn.
-                // With orientation 5 to 8 the result comes out with width and height swapped
-                // relative to this calculation.
-                var width = noPassedBorder * image.Width / image.Height;
+                // Orientation 5 to 8 turns a quarter below, so the thumbnail is then taken with
+                // width and height swapped, and comes out at the fixed height once turned.
+                var orientationTag = Array.IndexOf(image.PropertyIdList, 0x0112) > -1 ? image.GetPropertyItem(0x0112).Value[0] : 0;
+                var turned = orientationTag >= 5 && orientationTag <= 8;
+                var width = turned ? noPassedBorder : noPassedBorder * image.Width / image.Height;
                 Image x;
                 {
-                    x = image.GetThumbnailImage(width, noPassedBorder, null, IntPtr.Zero);
+                    x = image.GetThumbnailImage(width, turned ? noPassedBorder * image.Height / image.Width : noPassedBorder, null, IntPtr.Zero);
                 }
 
                 if (x != null)
