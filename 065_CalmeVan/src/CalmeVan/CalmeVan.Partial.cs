@@ -465,13 +465,16 @@ namespace CalmeVan
 
         /// <summary>
         /// These codes are the image type numbers passed to EllemexWICProxy. Any unrecognised
-        /// extension, including gif, falls back to 4, the same code as TIFF.
+        /// extension falls back to 4, the same code as TIFF.
         /// </summary>
         private int GetImageFileType(string desExt)
         {
             int imageType = 4;
             if (string.Compare(desExt, ".heic", true) == 0)
                 imageType = 6;
+
+            if (string.Compare(desExt, ".gif", true) == 0)
+                imageType = (int)Ellemex.UCE.EncodedVideo.EllemexWIC_Bitmap_Format.EllemexWICFileGIF;
 
             if (string.Compare(desExt, ".webp", true) == 0)
                 imageType = 8;
