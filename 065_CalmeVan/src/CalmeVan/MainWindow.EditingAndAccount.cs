@@ -476,6 +476,8 @@ namespace CalmeVan
 
             borderMask.Visibility = System.Windows.Visibility.Visible;
             this.ImageLater.Clear();
+            // The pane widths are read here, on the UI thread, for the worker below.
+            var leftWider = this.ImageGridLeft.ActualWidth > this.ImageGridRight.ActualWidth;
             var t = Task.Factory.StartNew(() =>
             {
                 _log.I("source:{0} target:{1} mode:{2}", sourceImageName, filterImageName, imageProcessType);
@@ -495,7 +497,7 @@ namespace CalmeVan
 
                 // In one-image mode, if the left pane is the wider one, it is collapsed so the
                 // result fills the whole width.
-                if (imageViewMode == ImageViewMode.OneImage && this.ImageGridLeft.ActualWidth > this.ImageGridRight.ActualWidth)
+                if (imageViewMode == ImageViewMode.OneImage && leftWider)
                 {
                     Invoke(() =>
                     {
