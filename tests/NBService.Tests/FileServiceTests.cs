@@ -99,6 +99,23 @@ namespace NBService.Tests
             Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("no_such_endpoint").Result.StatusCode);
         }
 
+        [Fact]
+        public void CommitOfAChunkedUploadOntoAnExistingFileFailsAndKeepsThatFile()
+        {
+            Directory.CreateDirectory(Path.Combine(targetPath, "phone-1", "DCIM"));
+            string existing = Path.Combine(targetPath, "phone-1", "DCIM", "a.txt");
+            File.WriteAllText(existing, "content of a");
+
+            HttpResponseMessage upload = client.PostAsync("chunked_upload?upload_id=&offset=0", new ByteArrayContent(Encoding.UTF8.GetBytes("new content"))).Result;
+            Assert.Equal(HttpStatusCode.OK, upload.StatusCode);
+            string uploadId = System.Text.RegularExpressions.Regex.Match(upload.Content.ReadAsStringAsync().Result, "\"upload_id\":\"([0-9a-f]+)\"").Groups[1].Value;
+
+            HttpResponseMessage commit = Post("commit_chunked_upload", "{\"device_name\":\"phone-1\",\"path\":\"DCIM/a.txt\",\"upload_id\":\"" + uploadId + "\"}");
+
+            Assert.Equal(HttpStatusCode.InternalServerError, commit.StatusCode);
+            Assert.Equal("content of a", File.ReadAllText(existing));
+        }
+
         /// <summary>
         /// The file operations go through AlphaFS, which calls the Win32 API: Windows only.
         /// </summary>

@@ -131,6 +131,7 @@ namespace NBWcfRestLib.Files
             catch (Exception ex)
             {
                 NBService.ServiceLogImpl.DefaultLogger.Debug("Exception", ex);
+                commitResult = null;
             }
 
             return commitResult;

@@ -574,7 +574,13 @@ namespace NBWcfRestLib.Files
                     return null;
                 }
 
-                return chunkUploader.Commit();
+                MetadataInfo commitResult = chunkUploader.Commit();
+                if (commitResult == null)
+                {
+                    WriteWebReponseStatus(ErrorCode.Unknown);
+                }
+
+                return commitResult;
             }
             catch (Exception)
             {
