@@ -64,7 +64,7 @@ namespace Ellemex.DeviceManagerLibrary
 
         /// <summary>
         /// Downloads a file of the device, or uploads a local file to it; returns the target, or
-        /// null when the transfer failed.
+        /// null when the upload failed or the download wrote no file. A failed download throws.
         /// </summary>
         public override string CopyFile(Uri sourceUri, Uri targetUri, IUIMediaItem mediaItem, int options, NMDataServicesLib.INMDSProgressCallback callback)
         {

@@ -358,6 +358,7 @@ namespace Elnolin.Sdk.Helper
       catch (Exception ex)
       {
         Console.WriteLine(ex.StackTrace);
+        throw;
       }
     }
 
