@@ -852,7 +852,7 @@ namespace Elnolin.Sdk.Helper
                     return true;
                 }
             }
-            catch (WebException ex)
+            catch (Exception ex)
             {
                 Trace.TraceWarning(ex.Message);
                 return false;
