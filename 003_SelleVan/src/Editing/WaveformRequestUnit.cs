@@ -366,10 +366,11 @@ namespace SelleVan.Editing
                     cachedValues = WaveformCacheManager.Instance[_fileName, false];
                 //true, Read complete File Header, false, cache file does not exist or header of cache file is error.
                 WaveformCacheHeader waveFormCacheHeader = default(WaveformCacheHeader);
-                // A missing or mismatched cache header means the cache was built with other block
-                // settings. The header is rewritten for the current settings.
+                // A missing or mismatched cache header means the cache was built for another audio
+                // stream or with other block settings. The header is rewritten for the current ones.
                 if (!cachedValues.ReadFileHeaderInfo(ref waveFormCacheHeader)
-                    || (waveFormCacheHeader.SecondsPerGrabbing != SecondsPerGrabbing
+                    || (waveFormCacheHeader.AudioStreamId != (byte)_audioStreamId
+                        || waveFormCacheHeader.SecondsPerGrabbing != SecondsPerGrabbing
                         || waveFormCacheHeader.SamplesPerFrameMax != SamplesPerFrameMax
                         || waveFormCacheHeader.FrameRateMax != FrameRateMax))
                 {
