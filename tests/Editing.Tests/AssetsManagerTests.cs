@@ -80,5 +80,33 @@ namespace Editing.Tests
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void ARequestQueuedAfterACancelInTheSameRunStillAddsItsFiles()
+        {
+            Type factoryType = Editing.GetType("SelleVan.AssetsManager.MediaAssetManager+MediaAssetFactory");
+            object factory = Activator.CreateInstance(factoryType);
+            object queueLock = factoryType.GetField("_gsLocker", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(factory);
+            MethodInfo add = factoryType.GetMethod("AddMediaFilesAsync");
+            string missing = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".mp4");
+            var first = new MediaFilesAddingUnit { FilesToAdd = new Dictionary<string, AddAVInfo> { { missing, new AddAVInfo() } } };
+            var second = new MediaFilesAddingUnit { FilesToAdd = new Dictionary<string, AddAVInfo> { { missing, new AddAVInfo() } } };
+            var reported = new System.Threading.ManualResetEvent(false);
+            AssetAdderProgressChangedArgs result = null;
+            second.OnProgressChanged += (s, e) => { result = (AssetAdderProgressChangedArgs)e.UserState; reported.Set(); };
+
+            // The worker's run is held at its queue until the first request is cancelled and the
+            // second one is queued.
+            lock (queueLock)
+            {
+                add.Invoke(factory, new object[] { first });
+                factoryType.GetMethod("CancelAsync").Invoke(factory, null);
+                add.Invoke(factory, new object[] { second });
+            }
+
+            Assert.True(reported.WaitOne(10000));
+            Assert.Equal(missing, result.FileName);
+            Assert.Equal(SelleVan.Assets.Interface.AssetAddErrCode.NotExist, result.ErrCode);
+        }
     }
 }

@@ -56,7 +56,8 @@ namespace SelleVan.AssetsManager
             /// </summary>
             private bool _errorAbort;
             /// <summary>
-            /// true when the last worker run ended because the queue was empty
+            /// true when the last worker run ended because the queue was empty or a request
+            /// queued after a cancel was put back for the next run
             /// </summary>
             private bool _queueDrained;
 
@@ -82,7 +83,8 @@ namespace SelleVan.AssetsManager
                 _addMediaEvent.Set();
                 InternalAddUnhandledMediaFiles(mediaFilesAddingUnit);
                 // When the worker is already running, its loop picks the new request up from the
-                // queue, so one worker serves every request.
+                // queue, so one worker serves every request; after a cancel, the run that ends
+                // starts the next one for it.
                 if (!_addMediaWorker.IsBusy)
                     _addMediaWorker.RunWorkerAsync();
             }
@@ -289,10 +291,20 @@ namespace SelleVan.AssetsManager
                 _queueDrained = false;
 
                 // Drains the queue until it is empty, so requests queued while running are handled
-                // by the same run.
+                // by the same run; one queued after a cancel waits for the next run.
                 while ((mediaFilesAddingUnit = InternalRetriveUnhandledMediaFiles()) != null)
                 {
                     AssetAdderCompletedArgs addCompArg = new AssetAdderCompletedArgs(false, false);
+                    // A request queued after a cancel goes back to the queue and this run ends, so
+                    // the next run, which starts without the pending cancel, adds its files.
+                    if (_addMediaWorker.CancellationPending && mediaFilesAddingUnit.RequestCompleted == false)
+                    {
+                        lock (_gsLocker)
+                        {
+                            _addAssetRequests.Insert(0, mediaFilesAddingUnit);
+                        }
+                        break;
+                    }
                     // Requests cleared by CancelAsync arrive here with RequestCompleted already
                     // true and are reported as cancelled without adding any files.
                     if(_addMediaWorker.CancellationPending || mediaFilesAddingUnit.RequestCompleted == true)
