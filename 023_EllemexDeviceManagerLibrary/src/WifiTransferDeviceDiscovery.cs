@@ -542,6 +542,9 @@ namespace Ellemex.DeviceManagerLibrary
         {
             if (disposing)
             {
+                // The search timer is stopped, so no tick creates a search socket after disposal.
+                this.searchTimer.Stop();
+
                 if (this.asyncEvent != null)
                 {
                     this.asyncEvent.Dispose();

@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Threading;
 using DeviceConnectorLib;
 using Ellemex.DeviceMonitorLib;
 using Ellemex.Framework.SmmContracts.MediaLibrary;
@@ -145,6 +146,24 @@ namespace Ellemex.DeviceManagerLibrary.Tests
             {
                 discovery.Dispose();
             }
+        }
+
+        /// <summary>
+        /// The hub's exit after the discovery started: once disposed, the discovery's search timer
+        /// no longer runs, so no later tick makes a search socket. (Its search is not run here: it
+        /// goes to the code's multicast address.)
+        /// </summary>
+        [Fact]
+        public void WifiDiscovery_DisposedAfterFindDevices_StopsItsSearchTimer()
+        {
+            var discovery = new WifiTransferDeviceDiscovery();
+            discovery.FindDevices();
+            var searchTimer = (DispatcherTimer)typeof(WifiTransferDeviceDiscovery).GetField("searchTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(discovery);
+            Assert.True(searchTimer.IsEnabled);
+
+            discovery.Dispose();
+
+            Assert.False(searchTimer.IsEnabled);
         }
 
         [Fact]
