@@ -175,11 +175,13 @@ namespace Ellemex.DeviceManagerLibrary
             var data = string.Format(CultureInfo.CurrentCulture, searchRequest, MulticastIP, MulticastPort, SearchTimeOut, DefaultDeviceType);
             searchData = Encoding.UTF8.GetBytes(data);
             // Each tick replaces asyncEvent and searchSocket with new instances. The previous socket
-            // is closed, which ends the receive still pending on it; a datagram it took first stops
-            // its chain through the check in OnSocketEventCompleted.
+            // is closed, which ends the receive still pending on it, and the previous args are
+            // disposed; a datagram it took first stops its chain through the check in
+            // OnSocketEventCompleted.
             if (searchSocket != null)
             {
                 searchSocket.Close();
+                asyncEvent.Dispose();
             }
             asyncEvent = new SocketAsyncEventArgs();
             asyncEvent.RemoteEndPoint = new IPEndPoint(IPAddress.Parse(MulticastIP), MulticastPort);
